@@ -1,0 +1,334 @@
+using System;
+using System.Windows.Forms;
+using WelreTia;
+using Zenmevio.Client.Pc.BizControls;
+using Zenmevio.Client.Pc.Controls;
+using Zenmevio.Client.Pc.Options;
+using Zenmevio.Client.Pc.Utils;
+using Zenmevio.Client.Resource;
+using Zenmevio.Common;
+using System.Threading;
+using DisplayPortrait=Zenmevio.Client.Pc.BizControls.DisplayPortrait;
+using Zenmevio.Client.Utils;
+
+namespace Zenmevio.Client.Pc.Provsion2 {
+    public partial class CompactProfile : ProvsionControlBase {
+        private EventHandler<HttpAppEventArgs> _profileUpdateHanlder;
+        private EventHandler<SysCfgEventArgs> _sysCfgAvaildHanlder;
+        private EventHandler<ProfileRetrivedEventArgs> _profileRetrivedHandler;
+        private EventHandler<PropertiesChangedEventArgs> _personalProfileChangedHanlder;
+
+        public CompactProfile(ProvisionWizard host) : base(host) {
+            InitializeComponent();
+
+            // Defaults to index 2 (Unknow) until ShowInfo applies the stored gender.
+            comboBoxGender.SelectedIndex = 2;
+
+            LoadResource();
+
+            AttachEventHandler();
+
+            this.Disposed += CompactProfile_Disposed;
+
+            Init();
+
+            linkBindMobilEmail.Init(hm.frmWnd);
+
+            // Fetched on a pool thread so building the step does not wait on the mailbox lookup.
+            ThreadPool.QueueUserWorkItem(state => {
+                MobileMailCommandHelper.GetMobileMailBoxBindInfo(hm.frmWnd.AccountManager.CurrentUser);
+            });
+        }
+
+        void CompactProfile_Disposed(object sender, EventArgs e) {
+            DetachEventHandler();
+        }
+
+        private void Init() {
+            _tipMessage = string.Empty;
+            ShowInfo();
+            _cancelMessage = "您尚未完成个人资料填写，确实要跳过此步骤吗？";
+            // Existing users must first get the server settings, so the form stays locked until
+            // the OnSysCfgRecived handler reacts. A fresh user has no old profile to fetch, so the
+            // flag is set now and the handler will save straight away.
+            if (!hm.ProvsionData.IsFreshUser) {
+                hm.LoadSysCfg();
+                DisableAllControls();
+            } else {
+                hm.ProvsionData.Flag.IsOldProfileRetrived = true;
+            }
+
+
+            // CurrentUser is read only after FillUserIdAndPassword, so the wizard data refers to
+            // the user set up for this mobile number.
+            hm.frmWnd.AccountManager.FillUserIdAndPassword(hm.ProvsionData.MobileNo, hm.ProvsionData.Password, false);
+            hm.ProvsionData.CurrentUser = hm.frmWnd.AccountManager.CurrentUser;
+        }
+        void PersonalInfo_PropertiesChanged(object sender, PropertiesChangedEventArgs e) {
+            // The event can still arrive after the control is disposed, so it is ignored then.
+            if (IsDisposed) {
+                return;
+            }
+
+            UiErrorHelper.HandEventSafely(hm.frmWnd, delegate {
+                if (e.ContainsProperty("Portrait")) {
+                    ControlHelper.FadeinImage(this.xpbProtrait, this.hm.ProvsionData.CurrentUser.PersonalInfo.Portrait);
+                }
+
+                if (e.ContainsProperty("nickname")) {
+                    this.txtNickName.Text = (string) hm.ProvsionData.CurrentUser.PersonalInfo.Nickname;
+                }
+                if (e.ContainsProperty("gender")) {
+                    // Indexes 0, 1 and 2 follow the combo's item order of Male, FeMale and Unknow.
+                    // Any other value leaves the selection unchanged.
+                    switch (hm.ProvsionData.CurrentUser.PersonalInfo.Gender.Value) {
+                        case Gender.Male:
+                            this.comboBoxGender.SelectedIndex = 0;
+                            break;
+                        case Gender.FeMale:
+                            this.comboBoxGender.SelectedIndex = 1;
+                            break;
+                        case Gender.Unknow:
+                            this.comboBoxGender.SelectedIndex = 2;
+                            break;
+                    }
+                }
+            });
+        }
+        private void LoadResource() {
+        }
+
+        private void ShowInfo() {
+            this.txtNickName.Text = (string) hm.ProvsionData.CurrentUser.PersonalInfo.Nickname;
+            switch (hm.ProvsionData.CurrentUser.PersonalInfo.Gender.Value) {
+                case Gender.Male:
+                    this.comboBoxGender.SelectedIndex = 0;
+                    break;
+                case Gender.FeMale:
+                    this.comboBoxGender.SelectedIndex = 1;
+                    break;
+                case Gender.Unknow:
+                    this.comboBoxGender.SelectedIndex = 2;
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// Runs on Disposed. Each handler is removed only if it was created, so a partly built
+        /// control can still detach.
+        /// </summary>
+        public override void DetachEventHandler() {
+            if (_profileRetrivedHandler != null) {
+                Provisioning.OnProfileRetrived -= _profileRetrivedHandler;
+            }
+            if (_profileUpdateHanlder != null) {
+                Provisioning.OnPorfileUpdated -= _profileUpdateHanlder;
+            }
+            if (_sysCfgAvaildHanlder != null) {
+                Provisioning.OnSysCfgRecived -= _sysCfgAvaildHanlder;
+            }
+            if (_personalProfileChangedHanlder != null) {
+                this.hm.frmWnd.AccountManager.CurrentUser.PersonalInfo.PropertiesChanged -= _personalProfileChangedHanlder;
+            }
+        }
+        private void AttachEventHandler() {
+            _profileRetrivedHandler = delegate(object sender, ProfileRetrivedEventArgs e) {
+                hm.ProvsionData.Flag.IsOldProfileRetrived = true;
+                RestoreAllControlsStatus();
+                ShowInfo();
+                this.txtNickName.Focus();
+            };
+            Provisioning.OnProfileRetrived += _profileRetrivedHandler;
+
+
+            _profileUpdateHanlder = delegate(object sender, HttpAppEventArgs e)
+            {
+                // A non-empty ErrorMessage means the save failed. The step stays put and the user
+                // can edit and retry.
+                if (e.ErrorMessage.Length > 0) {
+                    RestoreAllControlsStatus();
+                    hm.ShowProgress(false);
+                    hm.MsgBox.ShowError(FindForm(), e.ErrorMessage);
+                } else {
+                    // Drops the locally persisted record keyed by this user's Sid.
+                    hm.frmWnd.AccountManager.CurrentUser.PersistentManager.DelById(hm.ProvsionData.CurrentUser.Sid.ToString());
+                    RestoreAllControlsStatus();
+                    hm.ShowProgress(false);
+                    // With an empty message, CancelConfirmMsg no longer asks before skipping,
+                    // since the profile is saved.
+                    _cancelMessage = string.Empty;
+                    hm.EnableNextStep(true);
+
+                    FireMoveNextEvent(this, e);
+                }
+            };
+            Provisioning.OnPorfileUpdated += _profileUpdateHanlder;
+
+
+            _sysCfgAvaildHanlder = delegate(object sender, SysCfgEventArgs e) {
+                ServerUriSetting setting = hm.Config.SystemSetting.ServerUriSetting;
+                if (e.IsValid) {
+                    hm.ProvsionData.Flag.SysCfgRefreshed = true;
+                    hm.ProvsionData.ProvsionUrl.UriGetPic = setting.UriGetPicCode;
+                    hm.ProvsionData.ProvsionUrl.UriGetSms = setting.UriApplySubSvc;
+                    hm.ProvsionData.ProvsionUrl.UriSubSvc = setting.UriSubSvc;
+                    hm.ProvsionData.ProvsionUrl.UriSsiLogin = setting.UriSsiAppSignIn;
+
+                    hm.ProvsionData.ProvsionUrl.UriSetProfile       = setting.UriInitProfile;
+                    hm.ProvsionData.ProvsionUrl.UriGetGeneralInfo   = setting.UriGetGeneralInfo;
+                    hm.ProvsionData.ProvsionUrl.UriGetProfile       = setting.UriGetPersonalInfo; 
+
+                    TryRetriveProfile();
+                    RestoreAllControlsStatus();
+                } else {
+                    RestoreAllControlsStatus();
+                }
+            };
+            Provisioning.OnSysCfgRecived += _sysCfgAvaildHanlder;
+
+            // The delegate is kept so DetachEventHandler removes the same instance.
+            this._personalProfileChangedHanlder = this.PersonalInfo_PropertiesChanged;
+            this.hm.frmWnd.AccountManager.CurrentUser.PersonalInfo.PropertiesChanged += this._personalProfileChangedHanlder;
+        }
+
+        private void TryRetriveProfile() {
+            // True for fresh users or once the old profile has arrived, so the entered data is
+            // saved. Otherwise the stored profile is fetched first, and its arrival handler
+            // unlocks the form.
+            if (hm.ProvsionData.Flag.IsOldProfileRetrived) {
+                // 已经取回了用户的资料
+                Provisioning.SetProfile(hm.ProvsionData);
+            } else {
+                Provisioning.RetriveProfile(hm.ProvsionData);
+            }
+            
+        }
+
+        #region ProvsionControlBase members
+
+        public override string CancelConfirmMsg {
+            get { return _cancelMessage; }
+        }
+
+        /// <summary>
+        /// Going back is never offered from this step.
+        /// </summary>
+        public override bool CanMovePrivious {
+            get { return false; }
+        }
+
+        public override ProvsionStage NextStage {
+            get { return ProvsionStage.SaveProperties; }
+        }
+
+        /// <summary>
+        /// ProposedValue is written only after validation passes. On failure the profile is left
+        /// untouched.
+        /// </summary>
+        public override bool GetValidData() {
+            if (CheckData()) {
+                switch (this.comboBoxGender.SelectedIndex) {
+                    case 0:
+                        hm.ProvsionData.CurrentUser.PersonalInfo.Gender.ProposedValue = Gender.Male;
+                        break;
+                    case 1:
+                        hm.ProvsionData.CurrentUser.PersonalInfo.Gender.ProposedValue = Gender.FeMale;
+                        break;
+                    case 2:
+                        hm.ProvsionData.CurrentUser.PersonalInfo.Gender.ProposedValue = Gender.Unknow;
+                        break;
+                }
+                hm.ProvsionData.CurrentUser.PersonalInfo.Nickname.ProposedValue = txtNickName.Text;
+                return true;
+            }
+            return false;
+        }
+
+        private bool CheckData() {
+            // The trimmed text is written back, so a name of only spaces counts as empty and the
+            // saved nickname carries no outer spaces.
+            txtNickName.Text = txtNickName.Text.Trim();
+            if (string.IsNullOrEmpty(txtNickName.Text)) {
+                BalloonHelper.ShowBallon(txtNickName, "请设置您的昵称！", "错误！", 1000);
+                return false;
+            }
+            if (!ContentFilter.Instance.IsValidNickName(txtNickName.Text)) {
+                BalloonHelper.ShowBallon(txtNickName, string.Format("昵称不能为{0}！", txtNickName.Text), "错误！", 1000);
+                return false;
+            }
+
+            return true;
+        }
+
+        protected override void DisableAllControls() {
+            txtNickName.Enabled = false;
+            this.comboBoxGender.Enabled = false;
+            btnDetailProfile.Enabled = false;
+            hm.DisableAllButtons();
+        }
+
+        protected override void RestoreAllControlsStatus() {
+            this.comboBoxGender.Enabled = true;
+            txtNickName.Enabled = true;
+            btnDetailProfile.Enabled = true;
+            hm.SetButtonStatus(this);
+        }
+
+        public override void MoveToNextStage() {
+            if (GetValidData()) {
+                // If the settings were never loaded, the save is deferred. The OnSysCfgRecived
+                // handler calls TryRetriveProfile, which issues SetProfile once the settings
+                // arrive.
+                if (!hm.ProvsionData.Flag.SysCfgRefreshed) {
+                    // 系统配置没有配置好, 重取系统配置
+                    hm.LoadSysCfg();
+                } else {
+                    Provisioning.SetProfile(hm.ProvsionData);
+                }
+                // The controls stay locked until OnPorfileUpdated or OnSysCfgRecived restores
+                // them. This keeps a second save from starting while one is in flight.
+                DisableAllControls();
+            }
+        }
+
+        #endregion
+
+        private void btnDetailProfile_Click(object sender, EventArgs e) {
+            switch (this.comboBoxGender.SelectedIndex) {
+                case 0:
+                    hm.ProvsionData.CurrentUser.PersonalInfo.Gender.ProposedValue = Gender.Male;
+                    break;
+                case 1:
+                    hm.ProvsionData.CurrentUser.PersonalInfo.Gender.ProposedValue = Gender.FeMale;
+                    break;
+                case 2:
+                    hm.ProvsionData.CurrentUser.PersonalInfo.Gender.ProposedValue = Gender.Unknow;
+                    break;
+            }
+            // An empty nickname is not copied, so the dialog keeps the stored one. This text is
+            // neither trimmed nor validated here.
+            if (!string.IsNullOrEmpty(txtNickName.Text)) {
+                hm.ProvsionData.CurrentUser.PersonalInfo.Nickname.ProposedValue = txtNickName.Text;
+            }
+            InitProfile infoForm = new InitProfile(hm.ProvsionData, hm.frmWnd);
+            ControlHelper.ShowDialogCenterOnParent(infoForm, hm);
+
+            // The dialog may have changed nickname or gender, so the fields are refreshed from the
+            // profile.
+            ShowInfo();
+        }
+
+        /// <summary>
+        /// A new portrait is shown through the "Portrait" property change, not here.
+        /// </summary>
+        private void xBtnProtrait_Click(object sender, EventArgs e) {
+            PortraitForm form = new PortraitForm(this.hm.frmWnd);
+            ControlHelper.ShowDialogCenterOnParent(form, this);
+        }
+
+        private void xpbProtrait_Click(object sender, EventArgs e) {
+            PortraitForm form = new PortraitForm(this.hm.frmWnd);
+            ControlHelper.ShowDialogCenterOnParent(form, this);
+        }
+    }
+}

@@ -1,0 +1,45 @@
+using System.Net;
+using System.Net.Sockets;
+using Zenmevio.Base.Sipc;
+using Zenmevio.Base.Sipc.Packet;
+
+namespace Zenmevio.Client.Base
+{
+    public delegate void HttpConnectionModeChangedDelegate(object sender, HttpConnectionModeChangedEventArgs e);
+
+    public enum HttpConnectionMode
+    {
+        Director,
+        UseSocksProxy,
+        UseHttpProxy,
+        Disable
+    }
+
+    /// <summary>
+    /// ConnectionFactory forwards every call to the one registered instance. CreateHTSSipConnection
+    /// is reached through CreateHTSpSipConnection.
+    /// </summary>
+    public interface IConnectionManager
+    {
+        HttpWebRequest CreateHttpWebRequest(string url, object context, bool doPost, bool withCookie);
+        ISipConnection CreateSipConnection(object context);
+        void Reset();
+        void TestConnection(TestConnectionCallBack callBack, IConnectionConfigation configation, ConnectionType connectionType);
+
+        /// <summary>
+        /// Raised with the new mode carried in HttpConnectionModeChangedEventArgs.
+        /// </summary>
+        event HttpConnectionModeChangedDelegate ConnectionModeChanged;
+        IWebProxy WebProxy { get; }
+        ISipConnection CreateTcpSipConnection(object context);
+        ISipConnection CreateHTSSipConnection(object context);
+    }
+
+    public enum TestConnectionStatus
+    {
+        Info,
+        Successed,
+        Failed
+    }
+    public delegate void TestConnectionCallBack(TestConnectionStatus status, string desc);
+}

@@ -1,0 +1,11 @@
+namespace WelreTia
+{
+    /// <summary>
+    /// Enable is 1 and Disable is 0, the reverse of SOLDETIASetting.
+    /// </summary>
+    public enum LongSMSSetting
+    {
+        Enable = 1,
+        Disable = 0
+    }
+}

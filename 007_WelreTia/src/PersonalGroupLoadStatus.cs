@@ -1,0 +1,13 @@
+namespace WelreTia
+{
+    /// <summary>
+    /// Load progress of a personal group; Failed ends the load.
+    /// </summary>
+    public enum PersonalGroupLoadStatus
+    {
+        None = 0,
+        Loading = 1,
+        Loaded = 2,
+        Failed = 3,
+    }    
+}

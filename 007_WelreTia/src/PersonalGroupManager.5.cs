@@ -1,0 +1,399 @@
+using System;
+using Zenmevio.Common;
+using Zenmevio.Client.Data;
+
+namespace WelreTia
+{
+    public partial class PersonalGroupManager : UserItemBase
+    {
+        ////////////////////////////////自定义事件////////////////////////////////////
+
+        #region 退出群摧毁事件
+        internal void OnMemberExited(PersonalGroupMemberEventArgs e)
+        {
+            // Handlers run only when someone subscribed. They are marshalled to the UI thread, so
+            // Windows Forms handlers may touch controls directly.
+            if (null != this.eh)
+            {
+                FuncDispatcher.InvokeEventHandlerInUiThread(this, this.eh, e);
+            }
+        }
+        #endregion
+
+        #region 群成员发生变化（新增）
+        /// <summary>
+        /// Raised when a member joins the group. Handlers receive the member args on the UI thread.
+        /// </summary>
+        internal void OnMemberJoined(PersonalGroupMemberEventArgs e)
+        {
+            if (null != this.ei)
+            {
+                FuncDispatcher.InvokeEventHandlerInUiThread(this, this.ei, e);
+            }
+        }
+        #endregion
+
+        #region 群成员发生变化
+        /// <summary>
+        /// Several members can change at once. Listeners get one batched args object, not one event
+        /// per member.
+        /// </summary>
+        internal void OnMembersInfoChanged(GroupMembersInfoChangedEventArgs e)
+        {
+            if (null != this.ej)
+            {
+                FuncDispatcher.InvokeEventHandlerInUiThread(this, this.ej, e);
+            }
+        }
+        #endregion
+
+        #region 同意或拒绝入群回复事件
+        /// <summary>
+        /// Carries the outcome of an approve-or-reject reply to a join request.
+        /// </summary>
+        internal void OnReplyResult(PersonalGroupReplyResultEventArgs e)
+        {
+            if (this.ek != null)
+            {
+                FuncDispatcher.InvokeEventHandlerInUiThread(this, this.ek, e);
+            }
+        }
+        #endregion
+
+        #region 群被删除
+        internal void OnGroupDeleted(PersonalGroupEventArgs e)
+        {
+            if (null != this.el)
+            {
+                FuncDispatcher.InvokeEventHandlerInUiThread(this, this.el, e);
+            }
+        }
+        #endregion
+
+        #region 群成员被删除
+        internal void OnMemberDeleted(GroupMemberDeletedEventArgs e)
+        {
+            if (null != this.eo)
+            {
+                FuncDispatcher.InvokeEventHandlerInUiThread(this, this.eo, e);
+            }
+        }
+        #endregion
+
+        #region 申请加入群(Super manager使用)
+        /// <summary>
+        /// Only the super manager is expected to handle join applications, so listeners should
+        /// check identity before acting.
+        /// </summary>
+        internal void OnApplyJoinGroup(ApplyJoinGroupEventArgs e)
+        {
+            if (this.eq != null)
+            {
+                FuncDispatcher.InvokeEventHandlerInUiThread(this, this.eq, e);
+            }
+        }
+        #endregion
+
+        ////////////////////////////////事件处理方法////////////////////////////////////
+
+        #region 群被删除
+        internal void OnGroupRemoved(PersonalGroupEventArgs e)
+        {
+            if (null != this.em)
+            {
+                FuncDispatcher.InvokeEventHandlerInUiThread(this, this.em, e);
+            }
+        }
+        #endregion
+
+        #region 新加入群事件
+        /// <summary>
+        /// Raised when this user gains a group, as opposed to a member being added to an existing
+        /// group.
+        /// </summary>
+        internal void OnGroupAdded(PersonalGroupEventArgs e)
+        {
+            if (null != this.en)
+            {
+                FuncDispatcher.InvokeEventHandlerInUiThread(this, this.en, e);
+            }
+        }
+        #endregion
+
+        #region 摧毁Member对象（被动）
+        /// <summary>
+        /// Unlike OnMemberExited, this reports a member object being torn down passively rather
+        /// than a user action.
+        /// </summary>
+        internal void OnMemberDestroyed(MemberDestroyedEventArgs e)
+        {
+            if (null != this.er)
+            {
+                FuncDispatcher.InvokeEventHandlerInUiThread(this, this.er, e);
+            }
+        }
+        #endregion
+
+        #region 成员复活
+        internal void OnMemberRelive(PersonalGroupMemberEventArgs e)
+        {
+            if (null != this.es)
+            {
+                FuncDispatcher.InvokeEventHandlerInUiThread(this, this.es, e);
+            }
+        }
+        #endregion
+
+        #region Me的权限发生变化
+        /// <summary>
+        /// Adding to or removing from a delegate is a read-modify-write. The shared lock stops two
+        /// concurrent subscribers from losing each other's handler.
+        /// </summary>
+        public event EventHandler<GroupMemberIdentifyEventArgs> MeIdentityChanged
+        {
+            add
+            {
+                lock (mEventLocker)
+                {
+                    ev += value;
+                }
+            }
+            remove
+            {
+                lock (mEventLocker)
+                {
+                    ev -= value;
+                }
+            }
+        }
+        /// <summary>
+        /// Same UI-thread dispatch as the other raisers. A handler that blocks here blocks the UI.
+        /// </summary>
+        internal void OnMeIdentityChanged(GroupMemberIdentifyEventArgs e)
+        {
+            if (null != this.ev)
+            {
+                FuncDispatcher.InvokeEventHandlerInUiThread(this, ev, e);
+            }
+        }
+        #endregion
+
+        #region 邀请群成员
+        public event EventHandler<InviteJoinGroupEventArgs> InviteJoinGroup
+        {
+            add
+            {
+                lock (mEventLocker)
+                {
+                    ew += value;
+                }
+            }
+            remove
+            {
+                lock (mEventLocker)
+                {
+                    ew -= value;
+                }
+            }
+        }
+        internal void OnInviteJoinGroup(InviteJoinGroupEventArgs e)
+        {
+            if (null != this.ew)
+            {
+                FuncDispatcher.InvokeEventHandlerInUiThread(this, this.ew, e);
+            }
+        }
+        #endregion
+        #region 通知WEB有好友加入群
+        public event EventHandler<PersonalGroupEventArgs> WebJoinGroup
+        {
+            add
+            {
+                lock (mEventLocker)
+                {
+                    ey += value;
+                }
+            }
+            remove
+            {
+                lock (mEventLocker)
+                {
+                    ey -= value;
+                }
+            }
+        }
+        internal void OnWebJoinGroup(PersonalGroupEventArgs e)
+        {
+            if (null != ey)
+            {
+                FuncDispatcher.InvokeEventHandlerInUiThread(this, ey, e);
+            }
+        }
+        #endregion
+        #region 修改Group表单
+        public event EventHandler<PersonalGroupEventArgs> UpdateGroupForm
+        {
+            add
+            {
+                lock (mEventLocker)
+                {
+                    ez += value;
+                }
+            }
+            remove
+            {
+                lock (mEventLocker)
+                {
+                    ez -= value;
+                }
+            }
+        }
+        internal void OnUpdateGroupForm(PersonalGroupEventArgs e)
+        {
+            if (null != ez)
+            {
+                FuncDispatcher.InvokeEventHandlerInUiThread(this, ez, e);
+            }
+        }
+        #endregion
+        #region GetGroupTopic
+        /// <summary>
+        /// Named like a request, but this is an event. Listeners are told topic data for a group is
+        /// available.
+        /// </summary>
+        public event EventHandler<PersonalGroupEventArgs> GetGroupTopic
+        {
+            add
+            {
+                lock (mEventLocker)
+                {
+                    fa += value;
+                }
+            }
+            remove
+            {
+                lock (mEventLocker)
+                {
+                    fa -= value;
+                }
+            }
+        }
+        internal void OnGetGroupTopic(PersonalGroupEventArgs e)
+        {
+            if (null != fa)
+            {
+                FuncDispatcher.InvokeEventHandlerInUiThread(this, fa, e);
+            }
+        }
+        #endregion Group话题
+        #region 群信息发生变化
+        internal void OnGroupInfoChanged(PersonalGroupEventArgs e)
+        {
+            if (this.et != null)
+            {
+                FuncDispatcher.InvokeEventHandlerInUiThread(this, this.et, e);
+            }
+        }
+        #endregion
+
+        #region 我（wap群）被从群里移除
+        /// <summary>
+        /// Raised when this user is removed from a group, which is distinct from OnMemberDeleted
+        /// for other members.
+        /// </summary>
+        internal void OnMeBeDeleted(PersonalGroupEventArgs e)
+        {
+            if (this.eu != null)
+            {
+                FuncDispatcher.InvokeEventHandlerInUiThread(this, this.eu, e);
+            }
+        }
+        #endregion
+
+        #region 邀请群好友进入群组通知
+        public event EventHandler<BuddyInviteJoinGroupEventArgs> BuddyInviteJoinGroup
+        {
+            add
+            {
+                lock (mEventLocker)
+                {
+                    fb += value;
+                }
+            }
+            remove
+            {
+                lock (mEventLocker)
+                {
+                    fb -= value;
+                }
+            }
+        }
+
+        internal void OnBuddyInviteJoinGroup(BuddyInviteJoinGroupEventArgs e)
+        {
+            if (this.fb != null)
+            {
+                FuncDispatcher.InvokeEventHandlerInUiThread(this, this.fb, e);
+            }
+        }
+        #endregion
+
+        #region 群组批准加入相应
+        public event EventHandler<ApproveInviteJoinResultEventArgs> ApproveInviteJoinResult
+        {
+            add
+            {
+                lock (mEventLocker)
+                {
+                    fc += value;
+                }
+            }
+            remove
+            {
+                lock (mEventLocker)
+                {
+                    fc -= value;
+                }
+            }
+        }
+
+        internal void OnApproveInviteJoinResult(ApproveInviteJoinResultEventArgs e)
+        {
+            if (this.fc != null)
+            {
+                FuncDispatcher.InvokeEventHandlerInUiThread(this, this.fc, e);
+            }
+        }
+        #endregion
+
+        #region 群组邀请加入相应
+
+        public event EventHandler<InviteJoinResultEventArgs> InviteJoinResult
+        {
+            add
+            {
+                lock (mEventLocker)
+                {
+                    fd += value;
+                }
+            }
+            remove
+            {
+                lock (mEventLocker)
+                {
+                    fd -= value;
+                }
+            }
+        }
+
+        internal void OnInviteJoinResult(InviteJoinResultEventArgs e)
+        {
+            if (this.fd != null)
+            {
+                FuncDispatcher.InvokeEventHandlerInUiThread(this, this.fd, e);
+            }
+        }
+        #endregion
+
+    }
+}

@@ -1,0 +1,896 @@
+#region
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Text;
+using System.Xml;
+using Zenmevio.Base.Sipc;
+using Zenmevio.Client.Base;
+using Zenmevio.Client.Utils;
+using Zenmevio.Utils;
+using System.Drawing;
+using System.Threading;
+using System.IO;
+#endregion
+
+namespace WelreTia
+{
+	public partial class PersonalGroupManager : UserItemBase
+	{
+		#region private method
+		private void DownLoadGroupPortraitInThread(object context)
+		{
+			try
+			{
+				var grp = context as PersonalGroup;
+				// Without a portrait download address there is nothing to fetch, so the group
+				// keeps its current picture.
+				if (string.IsNullOrEmpty((string)grp.GroupInfo.GetGroupPortraitHds))
+				{
+					return;
+				}
+				// Asks for the 96-pixel portrait of this group by its uri.
+				string url = (string)grp.GroupInfo.GetGroupPortraitHds + "?uri=" + grp.Uri.Raw + "&size=96";
+				HttpWebRequest request = ConnectionFactory.CreateHttpWebRequest(url, grp, false, true);
+				request.Accept = "image/pjpeg;image/jpeg;image/bmp;image/x-windows-bmp;image/png;image/gif";
+				System.Drawing.Image img = null;
+				using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
+				{
+					if (response.StatusCode == System.Net.HttpStatusCode.OK)
+					{
+						img = System.Drawing.Image.FromStream(response.GetResponseStream());
+					}
+					else
+					{
+						// A non-OK status is reported but not thrown, so no picture is saved and
+						// no change event is raised.
+						RecordErrorToSoldetia(((int)response.StatusCode).ToString(), "http", "群形象下载失败");
+					}
+					response.Close();
+				}
+
+				if (img != null)
+				{
+					// The portrait is saved locally with the hash of its CRC before the in-memory
+					// value changes and listeners are notified.
+					Owner.PersistentManager.SavePortrait(grp.Uri, img, grp.GroupInfo.PortraitCrc.GetHashCode());
+					grp.GroupInfo.Portrait = new ProposedData<Image>(img);
+					OnGroupInfoChanged(new PersonalGroupEventArgs(grp));
+				}
+			}
+			catch (Exception ex)
+			{
+				//获取图片失败
+				ClientLogger.WriteGeneral("群形象下载失败", ex.ToString());
+				RecordErrorToSoldetia("", "exception", "群形象下载失败");
+			}
+		}
+		#endregion
+		/// <summary>
+		/// Sets the load status to Loading before sending; every path (response, send failure,
+		/// timeout) ends by calling DoAfterGetGroupList.
+		/// </summary>
+		public bool AsyncGetGroupList(AsyncBizOperation op)
+		{
+			Owner.PersonalGroups.GroupLoadStatus = PersonalGroupLoadStatus.Loading;
+			SipRequest req = Owner.CreateSipRequest("S");
+			req.Message.AddHeader(new SipcEventHeader("PGGetGroupList"));
+			req.Context = op;
+			StringWriter sw = new StringWriter();
+			XmlHelper.CreateXmlWriterForSipRequest(sw, null, delegate(XmlWriter writer, object context)
+			{
+				writer.WriteStartElement("group-list");
+				// The local version is sent only when one exists and a forced reload is not
+				// requested, letting the server answer that nothing changed.
+				if (!Owner.ForceGetIgnoreLocalVersion && !string.IsNullOrEmpty(Owner.PersonalGroups.Version))
+				{
+					writer.WriteAttributeString("version", Owner.PersonalGroups.Version);
+				}
+				writer.WriteAttributeString("attributes", "name;identity");
+				writer.WriteEndElement();
+			});
+			req.Message.Body = sw.ToString();
+			sw.Dispose();
+			req.FinalResponseReceived += finalResponseReceived_AsyncGetGroupList;
+			req.SendMessageFailed += delegate(object sender, FailedEventArgs e)
+			{
+				Owner.PersonalGroups.GroupLoadStatus =
+					PersonalGroupLoadStatus.Failed;
+				DoAfterGetGroupList();
+			};
+			req.WaitResponseTimeout += delegate(object sender, EventArgs e)
+			{
+				Owner.PersonalGroups.GroupLoadStatus =
+					PersonalGroupLoadStatus.Failed;
+				DoAfterGetGroupList();
+			};
+			ErrorHelper.HandleSendRequestErrorAndTimeout(req);
+			Owner.SendSipMessage(req);
+			return true;
+		}
+
+		void finalResponseReceived_AsyncGetGroupList(object sender, SipResponseReceivedEventArgs e)
+		{
+			try
+			{
+				SipResponse response = e.Response;
+				var op = response.Request.Context as AsyncBizOperation;
+				if (!response.IsOK)
+				{
+					LogHelper.LogReceivedSipMessage(response);
+					string errorMessage = string.Empty;
+					int statusCode = response.Message.StatusCode;
+					errorMessage = "获取群列表失败！";
+					op.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs(errorMessage));
+				}
+				else
+				{
+					try
+					{
+						if (response.Message.Body.Trim() != string.Empty)
+						{
+
+							var doc = new XmlDocument();
+							doc.LoadXml(response.Message.Body.Trim());
+							// When the server returns the same version as the local one, the local
+							// list is kept as is; the finally blocks still fire success and set
+							// the status to Loaded.
+							if (!Owner.ForceGetIgnoreLocalVersion
+								&&
+								Owner.PersonalGroups.Version ==
+								doc.DocumentElement.SelectSingleNode("group-list").Attributes["version"].Value)
+							{
+								return;
+							}
+
+							int groupCount = 0;
+							var glist = doc.DocumentElement.SelectSingleNode("group-list") as XmlNode;
+							if (glist != null)
+							{
+								groupCount = glist.ChildNodes.Count;
+							}
+							string soldetiaErrorMsg = string.Format("<QAN a=\"{0}\" b=\"{1}\" />",
+								groupCount.ToString(), response.Message.StatusCode.ToString());
+							Owner.SoldetiaManager.Record(soldetiaErrorMsg);
+
+							Owner.PersonalGroups.Version =
+									doc.DocumentElement.SelectSingleNode("group-list").Attributes[
+										"version"].Value;
+
+							//拿到群列表中对应的uri的列表
+							List<string> uris = new List<string>();
+
+							foreach (XmlNode node in doc.DocumentElement.SelectSingleNode("group-list"))
+							{
+								if (node.Attributes["uri"] != null)
+								{
+									string uri = node.Attributes["uri"].Value;
+									uris.Add(uri);
+
+									//向群列表中增加节点
+									PersonalGroup group;
+									if (Owner.PersonalGroups[uri] == null)
+									{
+										group = new PersonalGroup(Owner, node.Attributes["uri"].Value);
+										Owner.PersonalGroups.Add(group);
+									}
+									else
+									{
+										group = Owner.PersonalGroups[uri];
+									}
+
+									// The identity attribute is read unguarded; a group node
+									// without it throws, which the outer catch logs, stopping the
+									// rest of the update.
+									if (node.Attributes["identity"].Value != null)
+									{
+										group.UserInfo.GroupUserIdentity =
+											new ProposedData<UserIdentity>((UserIdentity)
+																				   Convert.ToInt32(
+																					   node.Attributes[
+																						   "identity"].Value));
+									}
+
+									LoadGroupInfoFromXmlNode(group, node);
+								}
+							}
+
+							//删除本地群列表中对应群的uri是无效的
+							lock (Owner.PersonalGroups.SyncRoot)
+							{
+								// Walks backwards so that removing a group does not shift the
+								// indexes still to be visited. Any local group whose uri was
+								// absent from the server list is dropped.
+								for (int i = Owner.PersonalGroups.Count - 1; i >= 0; i--)
+								{
+									PersonalGroup grp = Owner.PersonalGroups[i];
+									if (!uris.Contains(grp.Uri.Raw))
+									{
+										Owner.PersonalGroups.Remove(grp);
+									}
+								}
+							}
+
+							op.FireSuccessedInUiThread(EventArgs.Empty);
+							SavePersonalGroupsToLocal();
+						}
+					}
+					finally
+					{
+						// This fires on every OK response, so on a changed list success is raised
+						// twice, once before saving and once here.
+						op.FireSuccessedInUiThread(EventArgs.Empty);
+					}
+				}
+			}
+			catch (Exception ex)
+			{
+				ClientLogger.WriteException(ex);
+			}
+			finally
+			{
+				// Runs after any outcome, including a non-OK response or a parse exception, so
+				// GroupLoadStatus ends as Loaded there rather than Failed; only send failure and
+				// timeout set Failed.
+				Owner.PersonalGroups.GroupLoadStatus = PersonalGroupLoadStatus.Loaded;
+				DoAfterGetGroupList();
+			}
+		}
+
+		///<summary>
+		///申请加入固定群
+		///</summary>
+		///<param name="group">理论上来说，这时候group.Uri.Raw是有效的（如果是通过邀请加入这里的值为null）</param>
+		/// <param name="description"> </param>
+		/// <param name="nickname"> </param>
+		///<param name="op"></param>
+		public bool AsyncApplyJoinGroup(PersonalGroup group, string description, string nickname, AsyncBizOperation op)
+		{
+			// Both the group and the operation are required, since the response handler reads the
+			// group back from the operation.
+			if (group == null || op == null)
+			{
+				return false;
+			}
+
+			SipRequest req = Owner.CreateSipRequest("S");
+			req.Message.AddHeader(new SipcEventHeader("PGApplyGroup"));
+			string groupUri = group.Uri.Raw;
+			op.ContextForBiz = group;
+			req.Context = op;
+
+			StringWriter sw = new StringWriter();
+			XmlHelper.CreateXmlWriterForSipRequest(sw, groupUri, delegate(XmlWriter writer, object context)
+			{
+				writer.WriteStartElement("group");
+				writer.WriteAttributeString("uri", groupUri);
+				writer.WriteAttributeString("nickname", nickname);
+				writer.WriteAttributeString("desc", description);
+				writer.WriteEndElement();
+			});
+			req.Message.Body = sw.ToString();
+			sw.Dispose();
+
+			req.FinalResponseReceived += finalResponseReceived_AsyncApplyJoinGroup;
+			ErrorHelper.HandleSendRequestErrorAndTimeout(req);
+			Owner.SendSipMessage(req);
+			return true;
+		}
+
+		private void finalResponseReceived_AsyncApplyJoinGroup(object sender, SipResponseReceivedEventArgs e)
+		{
+			SipResponse response = e.Response;
+			var op = response.Request.Context as AsyncBizOperation;
+
+			// Any status outside 200..300 is an error. Codes 404, 403, 409, 461, 520, 521 and 522
+			// get their own messages; anything else gets the generic failure text.
+			if ((response.Message.StatusCode < 200) || (response.Message.StatusCode > 300))
+			{
+				LogHelper.LogReceivedSipMessage(response);
+				var errorMessage = string.Empty;
+				int responseCode = response.Message.StatusCode;
+				switch (responseCode)
+				{
+					case 404:
+						errorMessage = "您申请的群不存在！";
+						break;
+					case 403:
+						errorMessage = "群状态是禁用状态！";
+						break;
+					case 409:
+						errorMessage = "您已经达到了加入群数量的上限！";
+						break;
+					case 461:
+						errorMessage = "您已经是该群成员！";
+						break;
+					case 520:
+						errorMessage = "您要加入的群人数已经达到上限！";
+						break;
+					case 521:
+						errorMessage = "该群设置为拒绝所有人加入申请，您不能加入！";
+						break;
+					case 522:
+						errorMessage = "您不能频繁发送加入群申请！";
+						break;
+					default:
+						errorMessage = "申请加入群失败！";
+						break;
+				}
+				op.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs(errorMessage));
+				return;
+			}
+
+			var doc = new XmlDocument();
+			doc.LoadXml(response.Message.Body.Trim());
+
+			var node = doc.DocumentElement.SelectSingleNode("group");
+			var groupUri = node.Attributes["uri"].Value;
+
+			// 先从AsyncBizOperation的ContextForBiz中拿
+			var group = op.ContextForBiz as PersonalGroup;
+			node = doc.DocumentElement.SelectSingleNode("status-code");
+			var statusCode = int.Parse(node.Attributes["value"].Value);
+			// 200 means a newly created application: the group must not already be in the local
+			// list, otherwise nothing is done.
+			if (response.Message.StatusCode == 200)
+			{
+				if (Owner.PersonalGroups[groupUri] != null)
+				{
+					return;
+				}
+				// The group passed in may lack a valid uri (joining by invitation), so a fresh
+				// group is built from the uri the server returned.
+				if (group == null || group.Uri.Raw != groupUri)
+				{
+					group = new PersonalGroup(Owner, groupUri);
+					op.ContextForBiz = group;
+				}
+				var opForPgInfo = new AsyncBizOperation();
+				AsyncGetPersonalInfo(group, opForPgInfo);
+				// Clearing the attribute version and portrait CRC makes the following info request
+				// fetch the full attributes and picture.
+				group.AttributeVersion = string.Empty; //加入群时，重置Attribute和portrait
+				group.GroupInfo.PortraitCrc = string.Empty;
+				AsyncGetGroupInfo(group, opForPgInfo);
+
+				bool byPassedInvitation = false;
+				// Status 1 means joined at once, 2 rejected, 3 waiting for approval. Cases 1 and 3
+				// subscribe to the group afterwards.
+				switch (statusCode)
+				{
+					case 1:
+						group.UserInfo.GroupUserIdentity =
+							new ProposedData<UserIdentity>(UserIdentity.Member);
+						byPassedInvitation = true;
+						AsyncStartGroupConversation(group);
+						AsyncSetPresence(group, new AsyncBizOperation());
+						OnReplyResult(new PersonalGroupReplyResultEventArgs(group, "", "System",false));
+						break;
+					case 2:
+						group.UserInfo.GroupUserIdentity =
+							new ProposedData<UserIdentity>(UserIdentity.Rejct);
+						break;
+					case 3:
+						byPassedInvitation = true;
+						group.UserInfo.GroupUserIdentity =
+							new ProposedData<UserIdentity>(UserIdentity.WaitingApprove);
+						break;
+				}
+				op.FireSuccessedInUiThread(EventArgs.Empty);
+				Owner.PersonalGroups.Add(group);
+				OnGroupAdded(new PersonalGroupEventArgs(group));
+				SavePersonalGroupsToLocal();
+				if (byPassedInvitation)
+				{
+					AsyncSubscribeGroup(group, opForPgInfo, false); //否则邀请他，他 订阅的自己所在的群，不会订阅到这个群！
+				}
+			}
+			else if (response.Message.StatusCode == 202)
+			{
+				// 202 updates a group that must already be in the local list; an unknown uri is
+				// ignored.
+				if (Owner.PersonalGroups[groupUri] == null)
+				{
+					return;
+				}
+				// The instance in the local list wins over the one carried by the operation, so
+				// events and saving refer to the stored group.
+				if (Owner.PersonalGroups[groupUri] != group)
+				{
+					group = Owner.PersonalGroups[groupUri];
+					op.ContextForBiz = group;
+				}
+				switch (statusCode)
+				{
+					case 1:
+						group.UserInfo.GroupUserIdentity = new ProposedData<UserIdentity>(UserIdentity.Member);
+						AsyncStartGroupConversation(group);
+						if (Owner.Configuration.SystemSetting.IsV3Protocol)
+						{
+							AsyncSubscribeGroup(group, new AsyncBizOperation(), false);
+						}
+						AsyncSetPresence(group, new AsyncBizOperation());
+						OnReplyResult(new PersonalGroupReplyResultEventArgs(group, "", "System",false));
+						break;
+					case 2:
+						group.UserInfo.GroupUserIdentity = new ProposedData<UserIdentity>(UserIdentity.Rejct);
+						break;
+					case 3:
+						group.UserInfo.GroupUserIdentity = new ProposedData<UserIdentity>(UserIdentity.WaitingApprove);
+						break;
+				}
+				op.FireSuccessedInUiThread(EventArgs.Empty);
+				OnGroupInfoChanged(new PersonalGroupEventArgs(group));
+				SavePersonalGroupsToLocal();
+			}
+			// Reached for both 200 and 202; early returns skip it.
+			RegisterKeepAlive();
+		}
+
+		public bool AsyncUndoApply(PersonalGroup group, AsyncBizOperation op)
+		{
+			SipRequest req = Owner.CreateSipRequest("S");
+			req.Message.AddHeader(new SipcEventHeader("PGCancelApplication"));
+
+			op.ContextForBiz = group;
+			req.Context = op;
+			StringWriter sw = new StringWriter();
+			XmlHelper.CreateXmlWriterForSipRequest(sw, group, delegate(XmlWriter writer, object context)
+			{
+				string groupUri = (context as PersonalGroup).Uri.Raw;
+				writer.WriteStartElement("applications");
+				writer.WriteStartElement("application");
+				writer.WriteAttributeString("group-uri", groupUri);
+				writer.WriteEndElement();
+				writer.WriteEndElement();
+			});
+			req.Message.Body = sw.ToString();
+			sw.Dispose();
+
+			req.FinalResponseReceived += finalResponseReceived_AsyncUndoApply;
+			ErrorHelper.HandleSendRequestErrorAndTimeout(req);
+			Owner.SendSipMessage(req);
+			return true;
+		}
+
+		private void finalResponseReceived_AsyncUndoApply(object sender, SipResponseReceivedEventArgs e)
+		{
+			SipResponse response = e.Response;
+			var op = response.Request.Context as AsyncBizOperation;
+			if (!response.IsOK)
+			{
+				LogHelper.LogReceivedSipMessage(response);
+				string errorMessage = string.Empty;
+				int statusCode = response.Message.StatusCode;
+				errorMessage = "撤销申请失败！";
+				op.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs(errorMessage));
+				return;
+			}
+			var group = op.ContextForBiz as PersonalGroup;
+			var doc = new XmlDocument();
+			doc.LoadXml(response.Message.Body.Trim());
+			var node = doc.SelectSingleNode("applications").SelectSingleNode("application");
+			// Defaults to 200 when the application carries no status code, treating the
+			// cancellation as accepted.
+			int statusCode1 = 200;
+			if (node.Attributes["status-code"].Value != null)
+			{
+				statusCode1 = int.Parse(node.Attributes["status-code"].Value);
+				group.GroupInfo.StatusCode = statusCode1.ToString();
+			}
+			if (statusCode1 != 200)
+			{
+				string errorMessage = string.Empty;
+				int statusCode = statusCode1;
+				switch (statusCode)
+				{
+					case 404:
+						errorMessage = "找不到该申请！";
+						break;
+					case 522:
+						errorMessage = "该申请已经批复！";
+						break;
+					default:
+						errorMessage = "撤销申请失败！";
+						break;
+				}
+				op.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs(errorMessage));
+				return;
+			}
+			op.ContextForBiz = group;
+			op.FireSuccessedInUiThread(EventArgs.Empty);
+			// The group is removed locally and its presence subscription is dropped only after the
+			// server confirmed the cancellation.
+			Owner.PersonalGroups.Remove(group);
+			OnGroupRemoved(new PersonalGroupEventArgs(group));
+			AsyncUnsubscribeGroup(group, op);
+		}
+
+		public 	void AsyncGetGroupResponsibility(AsyncBizOperation op)
+		{
+			if (string.IsNullOrEmpty(Owner.Configuration.SystemSetting.SysClientSetting.NN_ResponsibilityDeclUrl))
+			{
+				return;
+			}
+			ThreadPool.QueueUserWorkItem(GetGroupResponsibilityInThread, op);
+		}
+
+
+		private void GetGroupResponsibilityInThread(object context)
+		{
+			var op = context as AsyncBizOperation;
+			try
+			{
+				var req = ConnectionFactory.CreateHttpWebRequest(
+						Owner.Configuration.SystemSetting.SysClientSetting.NN_ResponsibilityDeclUrl,
+						op, false, true);
+
+				using (var response = (HttpWebResponse)req.GetResponse())
+				{
+					// Records the HTTP status in the field code before checking it; a non-OK
+					// status returns without firing success or error.
+					code = (int)response.StatusCode;
+					if (response.StatusCode != HttpStatusCode.OK)
+					{
+						return;
+					}
+
+					using (Stream stream = response.GetResponseStream())
+					{
+						using (var reader = new StreamReader(stream, Encoding.UTF8))
+						{
+							op.ContextForBiz = reader.ReadToEnd();
+							op.FireSuccessedInUiThread(EventArgs.Empty);
+
+						}
+					}
+				}
+			}
+			catch (Exception)
+			{
+				op.FireZenmevioErrorInUiThread(
+						new ZenmevioErrorEventArgs("获取免责声明失败！"));
+				RecordErrorToSoldetia("", "http", "获取群的免责声明发生错误");
+			}
+		}
+
+		public void AsyncHandleGroupInvite(string groupUri, Contact inviter, bool result, AsyncBizOperation op)
+		{
+			SipRequest req = Owner.CreateSipRequest("S");
+			req.Message.AddHeader(new SipcEventHeader("PGHandleInviteJoinGroup"));
+
+			op.ContextForBiz = groupUri;
+			req.Context = op;
+			StringWriter sw = new StringWriter();
+			XmlHelper.CreateXmlWriterForSipRequest(sw, groupUri, delegate(XmlWriter writer, object context)
+			{
+				writer.WriteStartElement("handle");
+				writer.WriteAttributeString("group-uri", groupUri);
+				writer.WriteAttributeString("invitee-nickname", Owner.Nickname);
+				writer.WriteAttributeString("inviter-uri", inviter.Uri.Raw);
+				writer.WriteAttributeString("inviter-nickname",
+					string.IsNullOrEmpty((string)inviter.PersonalInfo.Nickname) ? inviter.DisplayName : (string)inviter.PersonalInfo.Nickname);
+				// Action 1 accepts the invitation, 2 declines it.
+				writer.WriteAttributeString("action", result ? "1" : "2");
+				writer.WriteEndElement();
+			});
+			req.Message.Body = sw.ToString();
+			sw.Dispose();
+
+			req.FinalResponseReceived += finalResponseReceived_AsyncHandleGroupInvite;
+			req.WaitResponseTimeout += req_WaitResponseTimeout;
+			ErrorHelper.HandleSendRequestErrorAndTimeout(req);
+			Owner.SendSipMessage(req);
+		}
+
+		private void finalResponseReceived_AsyncHandleGroupInvite(object sender, SipResponseReceivedEventArgs e)
+		{
+			SipResponse response = e.Response;
+			var op = response.Request.Context as AsyncBizOperation;
+			if (!response.IsOK)
+			{
+				LogHelper.LogReceivedSipMessage(response);
+				// 437 is reported with the "vip" tag and no message, so the UI can treat it
+				// separately from the listed errors.
+				if (response.Message.StatusCode == 437)
+				{
+					op.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs(string.Empty, "vip"));
+					return;
+				}
+				string errorMessage = string.Empty;
+				int statusCode = response.Message.StatusCode;
+				switch (statusCode)
+				{
+					case 400:
+						errorMessage = "请求格式错误！";
+						break;
+					case 404:
+						errorMessage = "该群已经不存在！";
+						break;
+					case 409:
+						errorMessage = "该群成员数量已达上限！";
+						break;
+					case 434:
+						errorMessage = "您已经是该群成员！";
+						break;
+					case 438:
+						errorMessage = "您不是该群的被邀请者！";
+						break;
+					case 439:
+						errorMessage = "您没有开通飞信服务！";
+						break;
+					case 500:
+						errorMessage = "服务器内部错误！";
+						break;
+					default:
+						errorMessage = "处理邀请失败！";
+						break;
+				}
+				op.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs(errorMessage));
+				return;
+			}
+			op.FireSuccessedInUiThread(EventArgs.Empty);
+		}
+
+		#region recommend groups topic
+		public GroupTopicCollection RecommendGroupTopics
+		{
+			get
+			{
+				if (_recommendGroupTopics == null)
+				{
+					_recommendGroupTopics = new GroupTopicCollection();
+				}
+				return _recommendGroupTopics;
+			}
+		}
+
+		/// <summary>
+		/// Despite the log text, this only requests the topics from the server.
+		/// </summary>
+		public void GetGroupTopics()
+		{
+			ClientLogger.WriteGeneral("从本地加载群推荐话题缓存数据....");
+			AsyncGetGroupTopics();
+		}
+
+		public void AsyncGetGroupTopics()
+		{
+			SipRequest req = Owner.CreateSipRequest("S");
+			req.Message.AddHeader(new SipcEventHeader("PGGetGroupTopic"));
+			StringWriter sw = new StringWriter();
+			XmlHelper.CreateXmlWriterForSipRequest(sw, null, delegate(XmlWriter writer, object context)
+			{
+				writer.WriteStartElement("topic-list");
+				if (!Owner.ForceGetIgnoreLocalVersion
+				&&
+				!string.IsNullOrEmpty(RecommendGroupTopics.Version))
+				{
+					writer.WriteAttributeString("version", RecommendGroupTopics.Version);
+				}
+				writer.WriteEndElement();
+			});
+			req.Message.Body = sw.ToString();
+			sw.Dispose();
+
+			req.FinalResponseReceived += finalResponseReceived_AsyncGetGroupTopics;
+			ErrorHelper.HandleSendRequestErrorAndTimeout(req);
+			Owner.SendSipMessage(req);
+		}
+
+		void finalResponseReceived_AsyncGetGroupTopics(object sender, SipResponseReceivedEventArgs e)
+		{
+			try
+			{
+				SipResponse response = e.Response;
+				if (!response.IsOK)
+				{
+					ClientLogger.WriteGeneral("获取群推荐话题失败！");
+				}
+				else
+				{
+					if (response.Message.Body.Trim() != string.Empty)
+					{
+						var doc = new XmlDocument();
+						doc.LoadXml(response.Message.Body.Trim());
+						var node = doc.FirstChild.FirstChild;
+						LoadGroupTopicsFromXmlNode(node);
+						ClientLogger.WriteGeneral("获取群推荐话题成功！");
+					}
+				}
+			}
+			catch (Exception ex)
+			{
+				ClientLogger.WriteException(ex);
+			}
+		}
+
+		private void LoadGroupTopicsFromXmlNode(XmlNode node)
+		{
+			if (node == null)
+			{
+				return;
+			}
+			if (node.Attributes["version"] == null)
+			{
+				return;
+			}
+			string version = node.Attributes["version"].Value;
+			// An unchanged version keeps the current topics; a new version replaces the whole
+			// collection.
+			if (RecommendGroupTopics.Version == version)
+			{
+				return;
+			}
+			RecommendGroupTopics.Clear();
+			RecommendGroupTopics.Version = version;
+			if (node.Attributes["max-count"] != null)
+			{
+				RecommendGroupTopics.MaxCount = Convert.ToInt32(node.Attributes["max-count"].Value);
+			}
+			GroupTopicInfo topic;
+			foreach (XmlNode groupNode in node.ChildNodes)
+			{
+				topic = new GroupTopicInfo();
+				if (groupNode.Attributes["title"] != null)
+				{
+					topic.Title = StringHelper.DecodString(groupNode.Attributes["title"].Value);
+				}
+				if (groupNode.Attributes["url"] != null)
+				{
+					topic.URL = groupNode.Attributes["url"].Value;
+				}
+				if (groupNode.Attributes["member-uri"] != null)
+				{
+					topic.MemberUri = groupNode.Attributes["member-uri"].Value;
+				}
+				if (groupNode.Attributes["create-date"] != null)
+				{
+					// Convert.ToDateTime parses with the current culture; an unparseable date
+					// throws and is caught by the response handler, leaving the topics partly
+					// filled.
+					topic.CreateDate = Convert.ToDateTime(groupNode.Attributes["create-date"].Value);
+				}
+				if (groupNode.Attributes["topic-type"] != null)
+				{
+					topic.TopicType = (GroupTopicInfo.GroupTopicType)Convert.ToInt32(groupNode.Attributes["topic-type"].Value);
+				}
+				if (groupNode.Attributes["id"] != null)
+				{
+					topic.ID = groupNode.Attributes["id"].Value;
+				}
+
+				RecommendGroupTopics.Add(topic);
+			}
+		}
+		#endregion
+
+		#region subscribe
+		public void AsyncSubscribeAllGroup(AsyncBizOperation op, bool subPresense)
+		{
+			AsyncSubscribeGroup(null, op, subPresense);
+		}
+
+		/// <summary>
+		/// A null group subscribes to every group currently in the local list. Each subscribe
+		/// reuses one call id and raises its sequence number.
+		/// </summary>
+		public void AsyncSubscribeGroup(PersonalGroup group, AsyncBizOperation op, bool subPresense)
+		{
+			SipRequest req =
+				Owner.CreateSipRequest("SUB", _subscribeCallId, _subscribeCesq++);
+			req.Message.AddHeader(new SipcEventHeader("PGPresence"));
+
+			op.ContextForBiz = group;
+			req.Context = op;
+			StringWriter sw = new StringWriter();
+			XmlHelper.CreateXmlWriterForSipRequest(sw, group, delegate(XmlWriter writer, object context)
+			{
+				var grp = context as PersonalGroup;
+				var groups = new List<PersonalGroup>();
+				if (grp != null)
+				{
+					groups.Add(grp);
+				}
+				else
+				{
+					// Copies the groups under the collection lock so the list is not changed by
+					// another thread while it is read.
+					lock (Owner.PersonalGroups.SyncRoot)
+					{
+						foreach (PersonalGroup g in Owner.PersonalGroups)
+						{
+							groups.Add(g);
+						}
+					}
+				}
+				BuildSubScribeXmlBody(subPresense, writer, groups);
+			});
+			req.Message.Body = sw.ToString();
+			sw.Dispose();
+
+			req.FinalResponseReceived += finalResponseReceived_AsyncSubscribeGroup;
+			ErrorHelper.HandleSendRequestErrorAndTimeout(req);
+			Owner.SendSipMessage(req);
+		}
+
+		protected virtual void BuildSubScribeXmlBody(
+			bool subPresense,
+			XmlWriter writer,
+			List<PersonalGroup> groups)
+		{
+			writer.WriteStartElement("subscription");
+			writer.WriteStartElement("groups");
+			foreach (PersonalGroup grp in groups)
+			{
+				writer.WriteStartElement("group");
+				writer.WriteAttributeString("uri", grp.Uri.Raw);
+				writer.WriteEndElement();
+			}
+			writer.WriteEndElement();
+
+			writer.WriteStartElement("presence");
+
+			writer.WriteStartElement("basic");
+			writer.WriteAttributeString("attributes", "all");
+			writer.WriteEndElement();
+
+			writer.WriteStartElement("member");
+			// With presence off only member identity is subscribed; with it on every member
+			// attribute is subscribed.
+			if (subPresense)
+			{
+				writer.WriteAttributeString("attributes", "all");
+			}
+			else
+			{
+				writer.WriteAttributeString("attributes", "identity");
+			}
+			writer.WriteEndElement();
+
+			writer.WriteStartElement("management");
+			writer.WriteAttributeString("attributes", "all");
+			writer.WriteEndElement();
+			writer.WriteEndElement();
+
+			writer.WriteEndElement();
+		}
+
+		protected void finalResponseReceived_AsyncSubscribeGroup(
+			object sender,
+			SipResponseReceivedEventArgs e)
+		{
+			SipResponse response = e.Response;
+			if (!response.IsOK)
+			{
+				LogHelper.LogReceivedSipMessage(response);
+				return;
+			}
+
+			if (!string.IsNullOrEmpty(response.Message.Body.Trim()))
+			{
+				// Only the first successful subscription registers the refresh timer; later
+				// responses leave the existing one.
+				if (!GlobalTimer.IsHandlerRegistered(KeepSubscribe_Tick))
+				{
+					// Defaults to 5 hours when the response has no Expires. The refresh is
+					// scheduled 30 minutes early, e.g. 18000 - 1800 = 16200 seconds, passed as
+					// 162000 timer units.
+					int expires = 5*60*60;
+					if (response.Message.Expires != null)
+					{
+						expires = response.Message.Expires.Seconds;
+					}
+					expires = expires - 30*60;
+					GlobalTimer.Register(KeepSubscribe_Tick, expires*10);
+				}
+
+				var doc = new XmlDocument();
+				doc.LoadXml(response.Message.Body.Trim());
+				XmlNode node = doc.SelectSingleNode("//groups");
+				LoadSubscribeFromXmlNode(node);
+			}
+		}
+		#endregion
+	}
+}

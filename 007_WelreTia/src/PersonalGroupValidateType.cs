@@ -1,0 +1,12 @@
+namespace WelreTia
+{
+    /// <summary>
+    /// Numeric order differs from declaration order: NeedValidate is 3 and AllRejct is 2.
+    /// </summary>
+    public enum PersonalGroupValidateType
+    {
+        AllAgree = 1,
+        NeedValidate = 3,
+        AllRejct = 2
+    }    
+}

@@ -1,0 +1,11 @@
+namespace WelreTia
+{
+    /// <summary>
+    /// Unknown (0) is the default for unset values.
+    /// </summary>
+    public enum ShareContentFileType
+    {
+        Unknown = 0,
+        DirectSendImage = 1
+    }
+}

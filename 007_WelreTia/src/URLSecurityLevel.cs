@@ -1,0 +1,12 @@
+namespace WelreTia
+{
+    /// <summary>
+    /// Unknown marks a URL found in neither list.
+    /// </summary>
+    public enum URLSecurityLevel
+    {
+        WhiteList = 0,
+        BlackList = 1,
+        Unknown = 2
+    }
+}
