@@ -4,22 +4,6 @@ namespace AxAvatarLib {
     //============================================================================
 
     // Summary:
-    //     New event type created for the event AvatarLib._DAvatarXEvents_GetSendMessageEventHandler::GetSendMessage()
-    public class _DAvatarXEvents_GetSendMessageEvent {
-        // The parameter command of the event AvatarLib._DAvatarXEvents_GetSendMessageEventHandler::GetSendMessage()
-        public short command;
-        /// <summary>
-        /// command is a short here, while the matching command of
-        /// _DAvatarXEvents_GetSendCommandEvent is a string.
-        /// </summary>
-        public _DAvatarXEvents_GetSendMessageEvent(short command) {
-            this.command = command;
-        }
-    }
-
-    //============================================================================
-
-    // Summary:
     //     New event type created for the event AvatarLib._DAvatarXEvents_GetSendCommandEventHandler::GetSendCommand()
     public class _DAvatarXEvents_GetSendCommandEvent {
         // The parameter command of the event AvatarLib._DAvatarXEvents_GetSendCommandEventHandler::GetSendCommand()

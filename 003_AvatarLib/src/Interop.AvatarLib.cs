@@ -199,6 +199,12 @@ namespace AvatarLib
     [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
     [DispId(2073)]
     public virtual extern void SetAvaWindowStatus(int s);
+    
+    public virtual extern event _DAvatarXEvents_GetSendMessageEventHandler GetSendMessage;
+    public virtual extern event _DAvatarXEvents_GetSendCommandEventHandler GetSendCommand;
+    public virtual extern event _DAvatarXEvents_GetUserImageEventHandler GetUserImage;
+    public virtual extern event _DAvatarXEvents_GetUserEmotionEventHandler GetUserEmotion;
+    public virtual extern event _DAvatarXEvents_GetLastAvaErrorEventHandler GetLastAvaError;
   }
   
   /// <summary>
