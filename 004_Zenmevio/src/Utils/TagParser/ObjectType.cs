@@ -14,6 +14,12 @@ namespace Zenmevio.Utils.TagParser {
         Emotion = 0,
         CustomizedEmotion,
         Image,
-        Other
+        Other,
+        /// <summary>
+        /// The names the chat editor uses: an OBJECT of TYPE "CE" is a customized emotion, one of
+        /// TYPE "IMG" an image sent directly.
+        /// </summary>
+        CustomEmotion = CustomizedEmotion,
+        DirectSendImage = Image
     }
 }
