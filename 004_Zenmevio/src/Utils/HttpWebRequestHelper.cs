@@ -1,6 +1,5 @@
 using System;
 using System.Text;
-using System.Web;
 
 namespace Zenmevio.Utils
 {
@@ -11,12 +10,12 @@ namespace Zenmevio.Utils
     {
         public static string UrlEncode(string text)
         {
-            return string.IsNullOrEmpty(text) ? string.Empty : HttpUtility.UrlEncode(text, Encoding.UTF8);
+            return string.IsNullOrEmpty(text) ? string.Empty : System.Web.HttpUtility.UrlEncode(text, Encoding.UTF8);
         }
 
         public static string UrlDecode(string text)
         {
-            return string.IsNullOrEmpty(text) ? string.Empty : HttpUtility.UrlDecode(text, Encoding.UTF8);
+            return string.IsNullOrEmpty(text) ? string.Empty : System.Web.HttpUtility.UrlDecode(text, Encoding.UTF8);
         }
     }
 }
