@@ -107,7 +107,7 @@ namespace Zenmevio.Client.Resource
 				return _innerTree;
 			}
 		}
-        public AdministrativeAreaTree WeatherTree
+        public AdministrativeAreaTree ChinaWeatherTree
         {
             get
             {

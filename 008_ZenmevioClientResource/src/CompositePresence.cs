@@ -28,6 +28,10 @@ namespace Zenmevio.Client.Resource
             _isLiteUser = IsLiteUser;
             _isBlock = false;
         }
+        public CompositePresence(MainPresence mp)
+            : this(mp, null)
+        {
+        }
         /// <summary>
         /// Flags not passed default to false.
         /// </summary>

@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using Zenmevio.Client.Log;
 
 namespace Zenmevio.Client.Resource
 {

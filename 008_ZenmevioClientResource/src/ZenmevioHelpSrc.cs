@@ -29,9 +29,16 @@ namespace Zenmevio.Client.Resource
         ReSubscribe = 100,
         Faq = 105,
         SelfService = 110,
+        Basic = 115,
+        ClientV1 = 120,
+        optionsForm = 125,
         /// <summary>
         /// No member is zero, so default(ZenmevioHelpSrc) matches no topic.
         /// </summary>
         Unspcified = 999,
+        /// <summary>
+        /// The same as Unspcified: help opens with no topic.
+        /// </summary>
+        None = Unspcified,
     }
 }

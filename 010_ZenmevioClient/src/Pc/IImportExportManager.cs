@@ -2,9 +2,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using WelreTia;
 using Zenmevio.Common;
-using Zenmevio.Client.Utils.AdrBook.ImportExportUtil;
-using Zenmevio.Client.Utils.AdrBook;
-using Zenmevio.Common.Expt;
 
 namespace Zenmevio.Client.Pc
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Windows.Forms;
-using Zenmevio.Client.Presentation;
 using WelreTia;
 using Zenmevio.Common;
 

@@ -72,5 +72,46 @@ namespace Zenmevio.Client.Utils
     /// </summary>
     SendMailToContact  = 3002,
 
+    /// <summary>
+    /// 绑定邮箱
+    /// </summary>
+    EmailBind = 3003,
+    Score_StartUrl = 1015,
+    my_more = 1016,
+    VipGuide = 1033,
+    VipMiddle = 1034,
+    CS_COM_COUPLE_HOW_COME = 3340,
+    CS_COM_COUPLE_CARD_VIP_WEB = 3341,
+    CS_COM_COUPLE_NET_VIP_WEB = 3342,
+    CS_COM_COUPLE_NONE_VIP_WEB = 3343,
+
+    /// <summary>
+    /// The names below are other callers' names for the functions above.
+    /// </summary>
+    HomePage = Website,
+    ChangeSid = ChangeSID,
+    Feike = NavigateToFeike,
+    FeikeSite = NavigateToFeike,
+    ViewFeiKe = NavigateToFeike,
+    Score = ScoreLogin,
+    User_Buy_SipNo = GoodSIDList,
+    SetColorRing = ColorRing,
+    MoblieMailNew = MobilEmailApply,
+    CarrierMail = EnterMobileMailBox,
+    VipArea = Vip_Area,
+    VipMain = Vip_Area,
+    VipSenior = Vip_Senior,
+    VipJunior = Vip_Junior,
+    VipSophomore = Vip_Sophomore,
+    VipTicket = Vip_Ticket,
+    VipInFront = Vip_Infront,
+    VipMoreBuddy = Vip_MoreBuddy,
+    VipScoreAccelerate = Vip_ScoreAccele,
+    VipCreateGroup = Vip_CreateGroup,
+    VipJoinGroups = Vip_JoinGroup,
+    VIPManager = Vip_Manager,
+    VipSipNo = Vip_SipNo,
+    VipContent = Vip_Content,
+
   }
 }
