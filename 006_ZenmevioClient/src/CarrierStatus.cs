@@ -8,6 +8,24 @@ namespace Zenmevio.Client
         Unknown = -1,
         Normal,
         Paused,
-        Removed
+        Removed,
+        Pausing,
+        Inactive,
+        NotAvailable,
+        NoCarrier,
+        Mobile,
+        Mournful,
+        NeedToOperate,
+        Teleservice,
+        Tourist,
+        WaitMigrationToMcloud,
+
+        // Other callers' names for the states above.
+        None = Normal,
+        Suspend = Paused,
+        Suspended = Paused,
+        Deregistration = Removed,
+        Closed = Removed,
+        NotExist = Removed
     }
 }
