@@ -11,6 +11,19 @@ namespace Zenmevio.Client
         /// </summary>
         V4 = 2,
         V4Temp = 1,
-        V3 = 0
+        V3 = 0,
+        /// <summary>
+        /// PasswordV3, V2Pm5 (the temporary password) and V4Md5 are other names for V3, V4Temp
+        /// and V4. Plain is a typed password hashed with the user's internal id, PlainNotPreserved
+        /// and Clrtxt one hashed without it, and Encryption the hash the server handed back for a
+        /// cached password.
+        /// </summary>
+        PasswordV3 = V3,
+        V2Pm5 = V4Temp,
+        V4Md5 = V4,
+        Plain = 3,
+        PlainNotPreserved = 4,
+        Clrtxt = 5,
+        Encryption = 6
     }
 }

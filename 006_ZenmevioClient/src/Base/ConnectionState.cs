@@ -13,6 +13,18 @@ namespace Zenmevio.Client.Base
         Connecting = 10,
         Connected = 11,
         Disconnecting = 20,
-        Disconnected = 21
+        Disconnected = 21,
+        /// <summary>
+        /// Other names the code uses for the same states: the transports say Opened and Closed
+        /// where the connection layer says Connected and Disconnected, and a connection that has
+        /// registered counts as LoggedIn.
+        /// </summary>
+        NotInit = Initialized,
+        Close = Initialized,
+        Opened = Connected,
+        LoggedIn = Connected,
+        Closing = Disconnecting,
+        DisConnecting = Disconnecting,
+        Closed = Disconnected
     }
 }

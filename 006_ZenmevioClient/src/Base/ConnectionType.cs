@@ -8,6 +8,8 @@ namespace Zenmevio.Client.Base
     {
         Direct,
         SocksProxy,
-        HttpProxy
+        HttpProxy,
+        Socks = SocksProxy,
+        Http = HttpProxy
     }
 }

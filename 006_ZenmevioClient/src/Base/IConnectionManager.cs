@@ -1,7 +1,6 @@
 using System.Net;
 using System.Net.Sockets;
 using Zenmevio.Base.Sipc;
-using Zenmevio.Base.Sipc.Packet;
 
 namespace Zenmevio.Client.Base
 {
@@ -39,7 +38,16 @@ namespace Zenmevio.Client.Base
     {
         Info,
         Successed,
-        Failed
+        Failed,
+        /// <summary>
+        /// The connection layer reports Progress, Success and Finished; the test window shows
+        /// Info and Warning in blue and Exception in red.
+        /// </summary>
+        Progress = Info,
+        Success = Successed,
+        Finished = Successed,
+        Warning = Successed,
+        Exception = Failed
     }
     public delegate void TestConnectionCallBack(TestConnectionStatus status, string desc);
 }

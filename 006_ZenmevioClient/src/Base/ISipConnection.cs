@@ -1,7 +1,6 @@
 using System;
 using Zenmevio.Base.Sipc;
 using System.Net;
-using Zenmevio.Base.Connection;
 
 namespace Zenmevio.Client.Base
 {
@@ -100,6 +99,17 @@ namespace Zenmevio.Client
         /// <summary>
         ///  http+tcp
         /// </summary>
-        HttpTunnel
+        HttpTunnel,
+        /// <summary>
+        /// The upper-case names are the same transports: TCP is Tcp, HTTP the HTTP tunnel Http,
+        /// Https and TCPHTS the http+tcp tunnel (HTTPS CONNECT), SocksSipConnection the
+        /// TCP stream through a SOCKS proxy. No transport here makes TCPSG.
+        /// </summary>
+        TCP = Tcp,
+        HTTP = Http,
+        Https = HttpTunnel,
+        TCPHTS = HttpTunnel,
+        SocksSipConnection = Socket,
+        TCPSG
     }
 }

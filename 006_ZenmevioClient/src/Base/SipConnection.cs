@@ -4,9 +4,6 @@ using System.Security.Permissions;
 using System.Net.Sockets;
 
 using Zenmevio.Base.Sipc;
-using Zenmevio.Base.Sipc.Packet;
-using Zenmevio.Base.Connection;
-using Zenmevio.Base.Transport;
 using Zenmevio.Base;
 
 
