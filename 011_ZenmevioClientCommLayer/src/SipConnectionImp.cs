@@ -12,7 +12,7 @@ using WelreTia;
 using Zenmevio.Client.Utils;
 using Zenmevio.Utils;
 using Zenmevio.Client.CommLayer.Common;
-using Zenmevio.Client.Resource.StringTable;
+using ClientCommLayerString = Zenmevio.Client.Resource.StringTable.ClientCommLayerString;
 
 namespace Zenmevio.Client.CommLayer
 {

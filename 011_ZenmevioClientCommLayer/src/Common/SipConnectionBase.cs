@@ -11,7 +11,7 @@ namespace Zenmevio.Client.CommLayer.Common
     using Zenmevio.Base.Sipc;
     using Zenmevio.Client.Base;
     using Zenmevio.Client.Base.Comm;
-    using Zenmevio.Client.Resource.StringTable;
+    using static Zenmevio.Client.Resource.StringTable;
     using Zenmevio.Client.Utils;
 
     /// <summary>

@@ -149,7 +149,7 @@ namespace Zenmevio.Client.CommLayer.Common
         {
             try
             {
-                SendWindow window = new SendWindow(this.SendCtrlPeriod, 100);
+                SendWindow window = new SendWindow(SendCtrlPeriod, 100);
 
                 while (true)
                 {
@@ -260,7 +260,7 @@ namespace Zenmevio.Client.CommLayer.Common
             // Starts as non-zero so the loop condition holds before the first receive.
             int recvCount = Int32.MaxValue;
             byte[] buffer = new byte[4096];
-            SendWindow window = new SendWindow(this.SendCtrlPeriod, 100);
+            SendWindow window = new SendWindow(SendCtrlPeriod, 100);
             bool Sending = false;
             SipMessageBase pendingSend = null;
 

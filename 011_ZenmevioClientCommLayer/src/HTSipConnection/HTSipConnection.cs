@@ -13,7 +13,6 @@ using Zenmevio.Client.Base.Comm;
 using WelreTia;
 using Zenmevio.Client.CommLayer.TcpSipConnection;
 using Zenmevio.Utils;
-using Zenmevio.Client.Implement;
 using System.Net.Security;
 using System.IO;
 using System.Text.RegularExpressions;

@@ -7,6 +7,7 @@ using System.Net.Sockets;
 using Zenmevio.Client.Resource;
 using Zenmevio.Client.Utils;
 using Zenmevio.Client.CommLayer.SocksSipConnection;
+using Core = WelreTia;
 
 namespace Zenmevio.Client.CommLayer.NetworkDetect
 {

@@ -1,7 +1,7 @@
 using System.Net.Sockets;
 using System.Threading;
 using Zenmevio.Client.CommLayer;
-using Zenmevio.Client.Resource.StringTable;
+using static Zenmevio.Client.Resource.StringTable;
 using Zenmevio.Client.Utils;
 
 namespace Zenmevio.Client.CommLayer.SocksSipConnection
@@ -33,7 +33,8 @@ namespace Zenmevio.Client.CommLayer.SocksSipConnection
         NoAuth = 0x00,
         GssApi = 0x01,
         Password = 0x02,
-        NoAcceptable = 0xFF
+        NoAcceptable = 0xFF,
+        None = NoAuth
     }
 
 

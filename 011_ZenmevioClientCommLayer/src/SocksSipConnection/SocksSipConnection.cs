@@ -5,7 +5,7 @@ using System.Net;
 using Zenmevio.Client.Base;
 using Zenmevio.Client.CommLayer.Common;
 using Zenmevio.Client.Utils;
-using Zenmevio.Client.Resource.StringTable;
+using static Zenmevio.Client.Resource.StringTable;
 namespace Zenmevio.Client.CommLayer.SocksSipConnection
 {
 	/// <summary>
@@ -124,7 +124,12 @@ namespace Zenmevio.Client.CommLayer.SocksSipConnection
 
 		protected override bool Poll(int microSeconds, SelectMode mode)
 		{
-			throw new Exception("The method or operation is not implemented.");
+			return Client.Poll(microSeconds, mode);
+		}
+
+		protected override void RegisterReceivingWaitHandle(System.Threading.AutoResetEvent waitHandle)
+		{
+			TcpSipConnection.TcpSipConnection.RegisterReceivingWaitHandle(Client.Socket, waitHandle);
 		}
 
 		protected override int ReceiveMessage(byte[] buffer)

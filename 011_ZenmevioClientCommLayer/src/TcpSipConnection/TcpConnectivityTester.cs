@@ -2,9 +2,8 @@ using System;
 using System.Threading;
 
 using Zenmevio.Client.Base;
-using Zenmevio.Client.Resource.StringTable;
+using NetworkSettingOption = Zenmevio.Client.Resource.StringTable.NetworkSettingOption;
 using WelreTia;
-using Zenmevio.Client.SipBase;
 using Zenmevio.Client.Utils;
 
 namespace Zenmevio.Client.CommLayer.TcpSipConnection
