@@ -8,6 +8,26 @@ namespace Zenmevio.Client
         Unknown = -1,
         Normal,
         Paused,
-        Removed
+        Removed,
+        /// <summary>
+        /// Other names the callers use: None is the normal state, Suspended, Suspend and Pausing
+        /// are Paused, Closed and Deregistration are Removed. The rest are restricted states of
+        /// their own, each its own number.
+        /// </summary>
+        None = Normal,
+        Suspended = Paused,
+        Suspend = Paused,
+        Pausing = Paused,
+        Closed = Removed,
+        Deregistration = Removed,
+        NeedToOperate = 3,
+        NotAvailable,
+        Mournful,
+        Teleservice,
+        Tourist,
+        Inactive,
+        NoCarrier,
+        WaitMigrationToMcloud,
+        Mobile
     }
 }

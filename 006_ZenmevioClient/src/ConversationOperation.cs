@@ -8,6 +8,23 @@ namespace Zenmevio.Client
         ImChat,
         SmsChat,//isms
         MmsChat,
-        SendFile
+        SendFile,
+        /// <summary>
+        /// Other names the callers use for the same operations; None and Unknown open a
+        /// conversation without choosing one.
+        /// </summary>
+        IM = ImChat,
+        Chat = ImChat,
+        InstanceChat = ImChat,
+        InitiateChat = ImChat,
+        StartIm = ImChat,
+        StartImSms = ImChat,
+        SendMessage = ImChat,
+        SMS = SmsChat,
+        SendSms = SmsChat,
+        MultiSMS = SmsChat,
+        File = SendFile,
+        Unknown = -1,
+        None = Unknown
     }
 }

@@ -12,5 +12,8 @@ namespace Zenmevio.Client
         Expand,
         MessageSetting,
         MemberList,
+        // Other names the callers use: View opens the normal page, Manage the member list.
+        View = Normal,
+        Manage = MemberList,
     }
 }

@@ -12,6 +12,18 @@ namespace Zenmevio.Client
         GroupSms,
         Ivr,
         InviteJoinGroup,
-        AddressBook        
+        AddressBook,
+        /// <summary>
+        /// Other names the callers use for the same selections; the two remark selections are
+        /// their own.
+        /// </summary>
+        MultiSelect = MultiConversation,
+        SelectContactsSms = GroupSms,
+        SelectIVRContact = Ivr,
+        SelectInviteContact = InviteJoinGroup,
+        Friend = InviteJoinGroup,
+        SelectMobileBookContact = AddressBook,
+        SelectRemarkable,
+        SelectAddImContremarkable
     }
 }

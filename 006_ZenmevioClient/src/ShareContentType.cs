@@ -22,6 +22,20 @@ namespace Zenmevio.Client
         V2TcpClient = 0x00020000,
         V2Udp = 0x00040000,
         V2TcpRelay = 0x00100000,
-        V2HttpRelay = 0x00200000
+        V2HttpRelay = 0x00200000,
+        /// <summary>
+        /// Other names the callers use: Tcp is TCP, the V2 channels without their prefix, Relay
+        /// both V2 relays, P2PMask the three V2 direct channels, RTcp the HTTP relay download.
+        /// PCLargeFile is the V2 large-file flow.
+        /// </summary>
+        Tcp = TCP,
+        TcpServer = V2TcpServer,
+        TcpClient = V2TcpClient,
+        Udp = V2Udp,
+        TcpRelay = V2TcpRelay,
+        Relay = V2TcpRelay | V2HttpRelay,
+        P2PMask = V2TcpServer | V2TcpClient | V2Udp,
+        RTcp = V2HttpRelay,
+        PCLargeFile = 0x00400000
     }
 }
