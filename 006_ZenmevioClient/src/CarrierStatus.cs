@@ -9,23 +9,26 @@ namespace Zenmevio.Client
         Normal,
         Paused,
         Removed,
-        Pausing,
-        Inactive,
+        /// <summary>
+        /// Other names the callers use: None is the normal state, Suspended, Suspend and Pausing
+        /// are Paused, Closed, Deregistration and NotExist are Removed. The rest are restricted states of
+        /// their own, each its own number.
+        /// </summary>
+        None = Normal,
+        Suspended = Paused,
+        Suspend = Paused,
+        Pausing = Paused,
+        Closed = Removed,
+        Deregistration = Removed,
+        NotExist = Removed,
+        NeedToOperate = 3,
         NotAvailable,
-        NoCarrier,
-        Mobile,
         Mournful,
-        NeedToOperate,
         Teleservice,
         Tourist,
+        Inactive,
+        NoCarrier,
         WaitMigrationToMcloud,
-
-        // Other callers' names for the states above.
-        None = Normal,
-        Suspend = Paused,
-        Suspended = Paused,
-        Deregistration = Removed,
-        Closed = Removed,
-        NotExist = Removed
+        Mobile
     }
 }
