@@ -1076,7 +1076,14 @@ namespace WelreTia
 	{
 		NoResponse,
 		Agree,
-		Reject
+		Reject,
+		// The contact-list relation-status values share these numbers: 0 waiting for the other
+		// side, 1 friends on both sides, 2 declined.
+		Unconfirmed = NoResponse,
+		IRequesting = NoResponse,
+		Bothway = Agree,
+		MutualFriend = Agree,
+		RequestingYou = Reject
 	}
 
 	//联系人组事件类型

@@ -94,7 +94,7 @@ namespace WelreTia {
             this.Owner.ContactList.AsyncGetContactInfoV4(this, false, op);
         }
 
-        public virtual RichString RichDisplayName
+        public virtual rich_string RichDisplayName
         {
             get
             {

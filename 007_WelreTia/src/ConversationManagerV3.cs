@@ -87,8 +87,8 @@ namespace WelreTia
             }
 
 
-            // Only TCP and TCPHTS build a dialog here. Any other connection type leaves conv and
-            // dlg null, and the following lines would then throw NullReferenceException.
+            // TCP and TCPHTS open their own connection to the conversation server; the HTTP
+            // tunnel keeps the dialog on the main connection.
             if (Owner.SipConnection.ConnectionType == SipConnectionType.TCP)
             {
                 conv = new ConversationV3(Owner, callId);
@@ -98,6 +98,11 @@ namespace WelreTia
             {
                 conv = new ConversationV3(Owner, callId);
                 dlg = new DialogHTSV3(conv);
+            }
+            else
+            {
+                conv = new ConversationV3(Owner, callId);
+                dlg = new DialogHttpV3(conv);
             }
 
             // The conversation is registered before any invite is sent, so a find during the

@@ -2,17 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using NI.Ocean;
-using NI.Ocean.PIM;
-using NI.Ocean.Security;
-using Zenmevio.Client.ClientResource;
-using Zenmevio.Client.UserResource;
 using Zenmevio.Client.Resource;
-using Zenmevio.Client.Data;
-using Zenmevio.Client.Data.Interface;
 using System.Xml;
-using Zenmevio.Client.Data.FetionType;
-using Zenmevio.Client.Data.Message.Interface;
 using System.Drawing;
 using System.IO;
 
@@ -21,7 +12,7 @@ namespace WelreTia
 	/// <summary>
 	/// 会话窗口的设置
 	/// </summary>
-	public class ConversationSetting : NI.Ocean.PropertyDictionary, IUserConfig
+	public class ConversationSetting : PropertyDictionary, IUserConfig
 	{
 		int _lastX;
 		int _lastY;

@@ -13,7 +13,7 @@ namespace WelreTia
 		event EventHandler<TranFailedEventArgs> TransportFailed;
 		event EventHandler TransportCompleted;
 
-		FileTransportor.TransportingFile TargetFile { get; set; }
+		P2P.FileTransportor.TransportingFile TargetFile { get; set; }
 		TransportState State { get; }
 		void Start();
 		void Stop();

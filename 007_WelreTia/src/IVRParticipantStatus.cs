@@ -19,6 +19,24 @@ namespace WelreTia
 		[Description("Zenmevio.Client.Resource.StringTable.IVR.Accept")]
 		Accept = 3,
 		[Description("Zenmevio.Client.Resource.StringTable.IVR.OverTime")]
-		OverTime = 4
+		OverTime = 4,
+		[Description("Zenmevio.Client.Resource.StringTable.IVR.DeclineInvite")]
+		InsufficientBalance = 5,
+		// Other names the callers use for the same states. A participant starts in Inviting,
+		// which IVR.Status reads as Wait.
+		[Description("Zenmevio.Client.Resource.StringTable.IVR.Inviting")]
+		Wait = Inviting,
+		[Description("Zenmevio.Client.Resource.StringTable.IVR.CancelInvite")]
+		Cancelled = Cancel,
+		[Description("Zenmevio.Client.Resource.StringTable.IVR.DeclineInvite")]
+		Reject = Decline,
+		[Description("Zenmevio.Client.Resource.StringTable.IVR.DeclineInvite")]
+		Rejected = Decline,
+		[Description("Zenmevio.Client.Resource.StringTable.IVR.Accept")]
+		Accepted = Accept,
+		[Description("Zenmevio.Client.Resource.StringTable.IVR.OverTime")]
+		Overtime = OverTime,
+		[Description("Zenmevio.Client.Resource.StringTable.IVR.OverTime")]
+		Timeout = OverTime
 	}
 }

@@ -21,6 +21,9 @@ namespace WelreTia
         SipcRegister = 1004,
         SipcAuth = 1005,
         RetrivePersonalInfo = 1010,
+        GetContactsList = 1011,
+        GetContactsInfo = 1012,
+        GetPermission = 1015,
         GetScore = 1013,
         GetMobilEmailInfo = 1014,
         SubscribePresence = 1020,
@@ -29,6 +32,7 @@ namespace WelreTia
         GetChannelInfo = 1055,
         DownloadPortrait = 1060,
         GetAddressBook = 1065,
+        GetMobilePhoneBook = 1066,
         Retry = 1070
     }
 }
