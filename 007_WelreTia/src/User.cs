@@ -1,53 +1,64 @@
 using System;
 using System.Collections.Generic;
-using Zenmevio.Client.Data;
 using System.Xml;
-using Zenmevio.Client.RemoteInterface;
 using Zenmevio.Utils;
 using Zenmevio.Common;
 using Zenmevio.Base.Sipc;
-using System.Net.Sockets;
 using System.Xml.XPath;
+using Zenmevio.Client;
 using Zenmevio.Client.Base;
 using System.IO;
 using Zenmevio.Client.Utils;
 using Zenmevio.Client.Resource;
-using System.Windows.Forms;
-using Zenmevio.Client.P2P;
-using Zenmevio.Client.Base.SharedContent;
-using Zenmevio.Utils.Base;
-using Zenmevio.Base.Configuration;
-using WelreTia.Configuration;
+using System.Security.Cryptography;
+using System.Text;
+using System.Threading;
+using WelreTia.Blog;
+using WelreTia.Caps;
+using WelreTia.CustomEmotion;
+using WelreTia.History;
 
 namespace WelreTia
 {
     /// <summary>
     /// 当前登录用户对象
     /// </summary>
-    public partial class User : DataObject, IEmployeeProperty
+    public partial class User : AsyncBizOperation
     {
         /// <summary>
-        /// A single polling manager shared by all users; presence changes switch its mode.
+        /// Domain of the SIPC service; it names the request line until the sign-in reply gives the
+        /// user's URI.
         /// </summary>
-        private static IPollingManager pollingManager = ConfigManager.GetPollingManager();
+        public const string DefaultDomain = "im.example";
+
+        /// <summary>
+        /// Seconds to wait for a synchronous SIPC reply, the same as the connection's own timeout.
+        /// </summary>
+        private const int SyncRequestTimeout = 90 * 1000;
 
         public static User CurrentUser;
-        SipHeartBeater _heartBeater;
+
+        /// <summary>
+        /// Difference between the server clock (HTTP Date of the navigator reply) and this machine.
+        /// </summary>
+        private static TimeSpan _serverTimeOffset = TimeSpan.Zero;
 
         IicUri _iicUri;
-        UserBuddyList _userBuddyList;
+        long _sid;
+        string _internalId;
+        readonly IPersistentManager _persistentManager;
+        ISipConnection _sipConnection;
+        UserAccountStatus _status = UserAccountStatus.Inited;
+        string _loginStep = string.Empty;
+        Thread _loginThread;
 
         DateTime _loginTime;
-        AccountSetting _accountSetting;
 
         private List<ShareContent.OtherSideOption> _shareContentOptions = new List<ShareContent.OtherSideOption>();
         public event EventHandler<SipRequestReceivedEventArgs> SipRequestReceived;
         public event EventHandler<SipRequestReceivedEventArgs> SipNotifyReceived;
 
-        private List<AsyncShareContent> receivedAsyncP2PContent = new List<AsyncShareContent>();
-        private List<AsyncShareContent> openedAsyncP2PContent = new List<AsyncShareContent>();
-
-        private static readonly SoldetiaManager soldetiaManager = new SoldetiaManager();
+        private readonly SoldetiaManager soldetiaManager;
 
         /// <summary>
         /// Falls back to local time when no user is logged in or the time client throws, so callers
@@ -63,21 +74,47 @@ namespace WelreTia
                     {
                         return DateTime.Now;
                     }
-                    return CurrentUser.TimeServerClient.CurrentTime;
+                    return DateTime.Now + _serverTimeOffset;
                 }
                 catch
                 {
                     return DateTime.Now;
                 }
             }
+            set { _serverTimeOffset = value - DateTime.Now; }
         }
-        public User(AsyncBizOperation op, IicUri uri)
-            : base(op)
+
+        /// <summary>
+        /// The user is made once by the account manager and signs in and out many times; every
+        /// part that belongs to it is made here and cleared on each login.
+        /// </summary>
+        public User(IPersistentManager persistentManager)
+            : base(null)
         {
-            _userBuddyList = new UserBuddyList(this);
-            this._ownerStatus = new Presence(this);
-            _iicUri = uri;
-            _accountSetting = new AccountSetting(this);
+            _persistentManager = persistentManager;
+            CurrentUser = this;
+            soldetiaManager = new SoldetiaManager(this);
+            _personalInfo = new UserInfo(this);
+            _presence = new UserPresence(this);
+            _configuration = new Configuration(this);
+            _blackList = new BlackList(this);
+            _permissionManager = new PermissionManager(this);
+            _contactList = new ContactListV4(this);
+            _personalGroups = new PersonalGroupCollection(this);
+            _personalGroupManager = new PersonalGroupManagerV3(this);
+            _verificationManager = new VerificationManager(this);
+            _verificationManagerV4 = new VerificationManagerV4(this);
+            _valueAddedService = new UserValueAddedService();
+            _mobileMailInfo = new MobileMailInfo(this);
+            _addressBookList = new AddressBookList(this);
+            _portraitDownloader = new PortraitHelper(this);
+            _mobilePhoneBook = new MobilePhoneBook(this);
+            _weatherReportManager = new WeatherReportManager(this);
+            _ivrManager = new IVRManager(this);
+            _adManager = new AdManager(this);
+            _conversationManager = new ConversationManagerV3(this);
+            _customEmotionManager = new CustomEmotionManager(this);
+            _feikeManager = new BlogManager(this);
         }
 
         #region Info
@@ -85,51 +122,70 @@ namespace WelreTia
         public IicUri Uri
         {
             get { return _iicUri; }
+            set { _iicUri = value; }
         }
-        public Presence Presence
+        public UserPresence Presence
         {
-            get { return _ownerStatus; }
+            get { return _presence; }
         }
 
-        public int Sid
+        /// <summary>
+        /// The number from the URI once it is known; before that the number the user signed in with.
+        /// </summary>
+        public long Sid
         {
             get
             {
-                return _iicUri.Sid;
+                if (_iicUri != null && _iicUri.Sid > 0)
+                {
+                    return _iicUri.Sid;
+                }
+                return _sid;
             }
+            set { _sid = value; }
         }
 
-        public UserBuddyList GroupList
+        public string Domain
         {
-            get { return _userBuddyList; }
-        }
-
-        public string UserName
-        {
-            get { return _userName; }
-            set
+            get
             {
-                _userName = value;
+                if (_iicUri != null && !string.IsNullOrEmpty(_iicUri.Domain))
+                {
+                    return _iicUri.Domain;
+                }
+                return DefaultDomain;
             }
         }
 
-        public DateTime Birthday
+        public string InternalId
         {
-            get { return _birthday; }
-            set { _birthday = value; }
+            get { return _internalId ?? string.Empty; }
+            set { _internalId = value; }
         }
 
-        public string Country
+        /// <summary>
+        /// The stored internal id, null while the sign-in has not given one.
+        /// </summary>
+        public string InnerInternalId
         {
-            get { return _country; }
-            set { _country = value; }
+            get { return _internalId; }
+        }
+
+        public string MobileNo
+        {
+            get { return _personalInfo.MobileNo; }
+        }
+
+        public string Nickname
+        {
+            get { return (string)_personalInfo.Nickname; }
         }
 
         #endregion
 
-        public PersonalInfo PersonalInfo
+        public UserInfo PersonalInfo
         {
-            get { return this; }
+            get { return _personalInfo; }
         }
 
         public AsyncBizOperation BizOperation
@@ -145,178 +201,923 @@ namespace WelreTia
             get { return _loginTime; }
         }
 
-        public new void Save()
-        {
-            base.Save();
-            OnSave();
-        }
+        #region Parts of the user
 
-        internal void InnerSave()
-        {
-            DoSaveBasicData();
-            SaveUserData(UserData);
+        readonly UserInfo _personalInfo;
+        readonly UserPresence _presence;
+        readonly Configuration _configuration;
+        readonly BlackList _blackList;
+        readonly PermissionManager _permissionManager;
+        readonly ContactListV4 _contactList;
+        readonly PersonalGroupCollection _personalGroups;
+        readonly PersonalGroupManagerV3 _personalGroupManager;
+        readonly VerificationManager _verificationManager;
+        readonly VerificationManagerV4 _verificationManagerV4;
+        readonly UserValueAddedService _valueAddedService;
+        readonly MobileMailInfo _mobileMailInfo;
+        readonly AddressBookList _addressBookList;
+        readonly PortraitHelper _portraitDownloader;
+        readonly MobilePhoneBook _mobilePhoneBook;
+        readonly WeatherReportManager _weatherReportManager;
+        readonly IVRManager _ivrManager;
+        readonly AdManager _adManager;
+        readonly ConversationManagerV3 _conversationManager;
+        readonly CustomEmotionManager _customEmotionManager;
+        readonly BlogManager _feikeManager;
+        readonly ClientInfo _clientInfo = new ClientInfo();
+        readonly CapabilityList _capability = new CapabilityList();
+        readonly Reg1ResultV4 _reg1ResultV4 = new Reg1ResultV4();
+        readonly Reg2ResultV4 _reg2ResultV4 = new Reg2ResultV4();
+        readonly Reg2Result _reg2Result = new Reg2Result();
+        readonly Dictionary<string, string> _credentials = new Dictionary<string, string>();
+        readonly Dictionary<string, ZenmevioService> _subscribedServices = new Dictionary<string, ZenmevioService>();
 
-            _accountSetting.Save();
-        }
-        internal void InnerSave(XmlDocument doc)
-        {
-            DoSaveBasicData();
-            XmlHelper.SaveXmlDocumentByDelegate(doc, delegate (XmlWriter writer)
-            {
-                writer.WriteStartElement("configuration");
-                writer.WriteStartElement("user");
-                foreach (XmlNode n in UserData.ChildNodes)
-                {
-                    writer.WriteNode(n.CreateNavigator(), false);
-                }
-                writer.WriteEndElement();
+        public Configuration Configuration { get { return _configuration; } }
+        public IPersistentManager PersistentManager { get { return _persistentManager; } }
+        public ContactList ContactList { get { return _contactList; } }
+        public BlackList BlackList { get { return _blackList; } }
+        public PermissionManager PermissionManager { get { return _permissionManager; } }
+        public PermissionDict GlobalPermission { get { return _permissionManager.UserGlobalPermission; } }
+        public PersonalGroupCollection PersonalGroups { get { return _personalGroups; } }
+        public PersonalGroupManager PersonalGroupManager { get { return _personalGroupManager; } }
+        public VerificationManager VerificationManager { get { return _verificationManager; } }
+        public VerificationManagerV4 VerificationManagerV4 { get { return _verificationManagerV4; } }
+        public UserValueAddedService ValueAddedService { get { return _valueAddedService; } }
+        public MobileMailInfo MobileMailInfo { get { return _mobileMailInfo; } }
+        public AddressBookList AddressBookList { get { return _addressBookList; } }
+        public PortraitHelper PortraitDownloader { get { return _portraitDownloader; } }
+        public MobilePhoneBook MobilePhoneBook { get { return _mobilePhoneBook; } }
+        public WeatherReportManager WeatherReportManager { get { return _weatherReportManager; } }
+        public IVRManager IVRManager { get { return _ivrManager; } }
+        public AdManager AdManager { get { return _adManager; } }
+        public ConversationManagerV3 ConversationManager { get { return _conversationManager; } }
+        public CustomEmotionManager CustomEmotionManager { get { return _customEmotionManager; } }
+        public BlogManager FeikeManager { get { return _feikeManager; } }
+        public ClientInfo ClientInfo { get { return _clientInfo; } }
+        public CapabilityList Capability { get { return _capability; } }
+        public Reg1ResultV4 Reg1ResultV4 { get { return _reg1ResultV4; } }
+        public Reg2ResultV4 Reg2ResultV4 { get { return _reg2ResultV4; } }
+        public Reg2Result Reg2Result { get { return _reg2Result; } }
 
-                _accountSetting.Save(doc);
-                writer.WriteEndElement();
-
-            });
-        }
         /// <summary>
-        /// Skips saving when the account has no real mobile number, so no config file is written
-        /// under an empty or "0" name.
+        /// The message history store; the UI that owns the history database sets it.
         /// </summary>
-        internal override void OnSave()
+        public IHistoryManager HistoryManager { get; set; }
+
+        /// <summary>
+        /// Sign-in credentials by domain, as the SSI reply listed them.
+        /// </summary>
+        public Dictionary<string, string> Credentials { get { return _credentials; } }
+
+        /// <summary>
+        /// Services of the account by id, from the services node of the sign-in reply or its cache.
+        /// </summary>
+        public Dictionary<string, ZenmevioService> SubscribedServices { get { return _subscribedServices; } }
+
+        #endregion
+
+        #region Account state
+
+        internal UserLastPresence _lastPresence;
+
+        public UserAccounts.AccountData CurrentAccount { get; set; }
+        public string Password { get; set; }
+        public string TempPassword { get; set; }
+        public PasswordTypeEnum PasswordType { get; set; }
+        public bool AutoLogin { get; set; }
+        public MainPresence InitPresence { get; set; }
+        public string Carrier { get; set; }
+        public string RegisterEmail { get; set; }
+        public string ServiceVersion { get; set; }
+        public bool IsLiteUser { get; set; }
+        public DateTime LastestLoginTime { get; set; }
+        public string LastSsiCredential { get; set; }
+        public string SsiCredential { get; set; }
+        public string AesKey { get; set; }
+        public bool ForceGetIgnoreLocalVersion { get; set; }
+        public bool LoginCancelled { get; set; }
+        public bool IsRetryPreLoggin { get; set; }
+        public bool SubscribePresenceOK { get; set; }
+        public bool BeenSubscribedPresence { get; set; }
+        public int ExpiredSeconds { get; set; }
+        public long RegCallId { get; set; }
+        public int RegCSeq { get; set; }
+        public ILoginListner LoginListner { get; set; }
+
+        CarrierStatus _carrierStatus = CarrierStatus.Normal;
+        public CarrierStatus CarrierStatus
         {
-            if (string.IsNullOrEmpty(Uri.PureMobileNo) || Uri.PureMobileNo == "0")
+            get { return _carrierStatus; }
+            set
             {
-                ClientLogger.WriteGeneral("SavePersonalInfoException", "MobileNo is Empty!!!");
+                if (_carrierStatus == value) return;
+                _carrierStatus = value;
+                FuncDispatcher.InvokeEventHandlerInUiThread(this, CarrierChanged, EventArgs.Empty);
+            }
+        }
+
+        public bool IsVip
+        {
+            get { return _valueAddedService.IsVip; }
+        }
+
+        /// <summary>
+        /// Language of the client, sent to the server on registration.
+        /// </summary>
+        public string AcceptLanguage
+        {
+            get { return System.Globalization.CultureInfo.CurrentUICulture.Name; }
+        }
+
+        /// <summary>
+        /// A stable id of this machine and Windows account: the hash of the machine and user names.
+        /// </summary>
+        public string MachineCode
+        {
+            get
+            {
+                using (MD5 md5 = MD5.Create())
+                {
+                    byte[] hash = md5.ComputeHash(Encoding.UTF8.GetBytes(Environment.MachineName + "\\" + Environment.UserName));
+                    return BitConverter.ToString(hash).Replace("-", string.Empty);
+                }
+            }
+        }
+
+        /// <summary>
+        /// True once the user is online and has stayed so since the last sign-in.
+        /// </summary>
+        public bool IsContinuousOnline
+        {
+            get { return _status == UserAccountStatus.Normal && _loginTime != DateTime.MinValue && _loginTime <= DateTime.Now; }
+        }
+
+        public bool AsLogon
+        {
+            get { return _status == UserAccountStatus.Normal || _status == UserAccountStatus.Login; }
+        }
+
+        public string LoginStep
+        {
+            get { return _loginStep; }
+            set
+            {
+                _loginStep = value;
+                FuncDispatcher.InvokeEventHandlerInUiThread(this, LoginStepChanged, EventArgs.Empty);
+            }
+        }
+
+        /// <summary>
+        /// Every change is raised at once on the changing thread (RealtimeStatusChanged) and then
+        /// on the UI thread (StatusChanged).
+        /// </summary>
+        public UserAccountStatus Status
+        {
+            get { return _status; }
+            set
+            {
+                UserAccountStatus old = _status;
+                if (old == value) return;
+                _status = value;
+                if (value == UserAccountStatus.Normal || value == UserAccountStatus.Login)
+                {
+                    _loginTime = DateTime.Now;
+                }
+                UserSatusChangedEventArgs e = new UserSatusChangedEventArgs(old, value);
+                EventHandler<UserSatusChangedEventArgs> realtime = RealtimeStatusChanged;
+                if (realtime != null)
+                {
+                    realtime(this, e);
+                }
+                FuncDispatcher.InvokeEventHandlerInUiThread(this, StatusChanged, e);
+            }
+        }
+
+        public string SsicUrlEncoded
+        {
+            get { return System.Web.HttpUtility.UrlEncode(SsiCredential ?? string.Empty); }
+        }
+
+        public event EventHandler<UserSatusChangedEventArgs> StatusChanged;
+        public event EventHandler<UserSatusChangedEventArgs> RealtimeStatusChanged;
+        public event EventHandler LoginStepChanged;
+        public event EventHandler CarrierChanged;
+        public event EventHandler<ZenmevioErrorEventArgs> AutoLoginFailed;
+        public event EventHandler<EventArgs> ValidateVerification;
+        public event EventHandler<ZenmevioNotifyEventArgs> RegistrationNotifyReceived;
+        public event EventHandler<ExServiceEventArgs> ExServicesStatusChanged;
+
+        internal void ValidateVerificationInUiThread(EventArgs e)
+        {
+            FuncDispatcher.InvokeEventHandlerInUiThread(this, ValidateVerification, e);
+        }
+
+        internal void FireExServicesStatusChanged(ExServiceEventArgs e)
+        {
+            FuncDispatcher.InvokeEventHandlerInUiThread(this, ExServicesStatusChanged, e);
+        }
+
+        /// <summary>
+        /// An error of a request goes to its own operation when that one has a handler, else to the
+        /// user's ZenmevioError.
+        /// </summary>
+        internal void FireZenmevioErrorInUiThread(ZenmevioErrorEventArgs e, AsyncBizOperation op)
+        {
+            if (op != null && op != this && op.IsZenmevioErrorHandled)
+            {
+                op.FireZenmevioErrorInUiThread(e);
+            }
+            else
+            {
+                FireZenmevioErrorInUiThread(e);
+            }
+        }
+
+        /// <summary>
+        /// Tells the operation's multi-message receiver, if any, that one more reply has come.
+        /// </summary>
+        internal void TryCallReceiveMessageOnOp(AsyncBizOperation op)
+        {
+            if (op != null && op.MultiMessageReceiver != null)
+            {
+                op.MultiMessageReceiver.ReceiveMessage();
+            }
+        }
+
+        /// <summary>
+        /// Raises the user's own change notice, so views of the user and its settings reload.
+        /// </summary>
+        internal void SafeRaiseChanged(AsyncBizOperation op)
+        {
+            try
+            {
+                _personalInfo.InnerFirePropertiesChanged();
+            }
+            catch (Exception ex)
+            {
+                ClientLogger.WriteException(ex);
+            }
+        }
+
+        #endregion
+
+        #region Password
+
+        /// <summary>
+        /// The V4 digest of a password: SHA-1 of the password bytes, and, once the internal id is
+        /// known, SHA-1 of the id's UTF-8 bytes followed by that first digest. Upper-case hex.
+        /// </summary>
+        public string HashPasswordV4(string userId, byte[] password)
+        {
+            using (SHA1 sha = SHA1.Create())
+            {
+                byte[] first = sha.ComputeHash(password ?? new byte[0]);
+                if (string.IsNullOrEmpty(userId))
+                {
+                    return ToHex(first);
+                }
+                return ToHex(SaltWithUserId(sha, userId, first));
+            }
+        }
+
+        /// <summary>
+        /// Turns a first-stage digest (HashPasswordV4 with no user id) into the digest for that id,
+        /// so a password kept before the id was known needs no plain text.
+        /// </summary>
+        public string DoHashPasswordV4(string userId, string firstStageDigest)
+        {
+            if (string.IsNullOrEmpty(userId) || string.IsNullOrEmpty(firstStageDigest))
+            {
+                return firstStageDigest;
+            }
+            using (SHA1 sha = SHA1.Create())
+            {
+                return ToHex(SaltWithUserId(sha, userId, FromHex(firstStageDigest)));
+            }
+        }
+
+        private static byte[] SaltWithUserId(SHA1 sha, string userId, byte[] digest)
+        {
+            byte[] id = Encoding.UTF8.GetBytes(userId);
+            byte[] data = new byte[id.Length + digest.Length];
+            Buffer.BlockCopy(id, 0, data, 0, id.Length);
+            Buffer.BlockCopy(digest, 0, data, id.Length, digest.Length);
+            return sha.ComputeHash(data);
+        }
+
+        private static string ToHex(byte[] data)
+        {
+            return BitConverter.ToString(data).Replace("-", string.Empty);
+        }
+
+        private static byte[] FromHex(string hex)
+        {
+            if (hex.Length % 2 != 0)
+            {
+                throw new FormatException("digest is not hex: " + hex);
+            }
+            byte[] data = new byte[hex.Length / 2];
+            for (int i = 0; i < data.Length; i++)
+            {
+                data[i] = Convert.ToByte(hex.Substring(i * 2, 2), 16);
+            }
+            return data;
+        }
+
+        #endregion
+
+        #region Credentials
+
+        /// <summary>
+        /// The credential of a domain from the sign-in reply, empty if there is none.
+        /// </summary>
+        public string GetDomainCredential(string domain)
+        {
+            string c;
+            lock (_credentials)
+            {
+                return _credentials.TryGetValue(domain ?? string.Empty, out c) ? c : string.Empty;
+            }
+        }
+
+        public string GetCredential(string url)
+        {
+            return GetCredential(url, false);
+        }
+
+        /// <summary>
+        /// The credential for a URL: that of the longest credential domain its host ends with, else
+        /// the SSI cookie, unless exactOnly asks for a domain match only.
+        /// </summary>
+        public string GetCredential(string url, bool exactOnly)
+        {
+            string host = url ?? string.Empty;
+            System.Uri parsed;
+            if (System.Uri.TryCreate(host, UriKind.Absolute, out parsed))
+            {
+                host = parsed.Host;
+            }
+            else
+            {
+                int at = host.IndexOf('@');
+                if (at >= 0) host = host.Substring(at + 1);
+            }
+            string best = null;
+            int bestLength = -1;
+            lock (_credentials)
+            {
+                foreach (KeyValuePair<string, string> kv in _credentials)
+                {
+                    if (host.EndsWith(kv.Key, StringComparison.OrdinalIgnoreCase) && kv.Key.Length > bestLength)
+                    {
+                        best = kv.Value;
+                        bestLength = kv.Key.Length;
+                    }
+                }
+            }
+            if (best != null) return best;
+            return exactOnly ? string.Empty : (SsiCredential ?? string.Empty);
+        }
+
+        internal void ClearSsiCredential()
+        {
+            SsiCredential = null;
+            lock (_credentials)
+            {
+                _credentials.Clear();
+            }
+        }
+
+        internal void ClearRegState()
+        {
+            RegCallId = 0;
+            RegCSeq = 0;
+        }
+
+        #endregion
+
+        #region Login and logout
+
+        /// <summary>
+        /// Sets the account that the next login uses; the number is a mobile number or a sid.
+        /// </summary>
+        public void Initialize(long id, string password, string tempPassword, PasswordTypeEnum passwordType)
+        {
+            _iicUri = null;
+            _internalId = null;
+            _sid = 0;
+            _personalInfo.MobileNo = string.Empty;
+            if (ZenmevioHelper.IsSelmelinMobileNo(id))
+            {
+                _personalInfo.MobileNo = id.ToString();
+                _sid = UserAccounts.GetMappedSid(id.ToString());
+            }
+            else
+            {
+                _sid = id;
+            }
+            _internalId = UserAccounts.GetMappedInternalID(id.ToString());
+            if (string.IsNullOrEmpty(_internalId)) _internalId = null;
+            Password = password;
+            TempPassword = tempPassword;
+            PasswordType = passwordType;
+            LoginCancelled = false;
+        }
+
+        /// <summary>
+        /// Runs the login steps on a worker thread; the outcome comes back through Status.
+        /// </summary>
+        public void AsyncLogin(MainPresence presence, bool auto)
+        {
+            InitPresence = presence;
+            AutoLogin = auto;
+            LoginCancelled = false;
+            Status = UserAccountStatus.Preloggin;
+            _loginThread = new Thread(DoLoginThread);
+            _loginThread.Name = "LoginThread";
+            _loginThread.IsBackground = true;
+            _loginThread.Start();
+        }
+
+        private void DoLoginThread()
+        {
+            LoginFramework framework = new LoginFramework(this);
+            framework.Login();
+            if (_status == UserAccountStatus.Normal || _status == UserAccountStatus.Login)
+            {
+                try
+                {
+                    AsyncSendHeartBeatNegotiate();
+                }
+                catch (Exception ex)
+                {
+                    ClientLogger.WriteException(ex);
+                }
+            }
+        }
+
+        public void AsyncCancelLogin()
+        {
+            LoginCancelled = true;
+            Thread t = _loginThread;
+            if (t != null && t.IsAlive)
+            {
+                t.Abort();
+            }
+            CloseConnection();
+            Status = UserAccountStatus.Offline;
+        }
+
+        /// <summary>
+        /// Ends a login that failed: the connection is dropped and the failure reported, to the
+        /// auto-login handler first when this login was automatic.
+        /// </summary>
+        internal void DoLoginFailed(LoginException lEx)
+        {
+            if (_status == UserAccountStatus.Offline)
+            {
                 return;
             }
-
-            ClientConfig.WriteDataFile(ClientConfig.ActualPersonalConfigPath, delegate (XmlWriter w, FileFormatModel cfmodel)
+            CloseConnection();
+            Status = UserAccountStatus.Offline;
+            ZenmevioErrorEventArgs e = new ZenmevioErrorEventArgs(lEx.PlainText ?? lEx.Message, lEx.Message, lEx);
+            if (AutoLogin && AutoLoginFailed != null)
             {
-                if (cfmodel is BinaryFileFormatModel)
+                FuncDispatcher.InvokeEventHandlerInUiThread(this, AutoLoginFailed, e);
+            }
+            else
+            {
+                FireZenmevioErrorInUiThread(e);
+            }
+        }
+
+        public void AsyncLogout()
+        {
+            AsyncLogout(SignoutMode.Normal, null);
+        }
+
+        /// <summary>
+        /// Unregisters (R with expiry 0), closes the connection and goes Offline; done is set
+        /// once that has happened.
+        /// </summary>
+        public void AsyncLogout(SignoutMode mode, EventWaitHandle done)
+        {
+            ThreadPool.QueueUserWorkItem(delegate
+            {
+                try
                 {
-                    w.WriteStartElement("configuration");
-                    w.WriteStartElement("user");
-                    foreach (XmlNode n in UserData.ChildNodes)
+                    ISipConnection conn = _sipConnection;
+                    if (conn != null && conn.State == ConnectionState.Connected)
                     {
-                        w.WriteNode(n.CreateNavigator(), false);
+                        SipRequest req = CreateSipRequest("R");
+                        req.Message.AddHeader(new SipcExpiresHeader(0));
+                        conn.Send(req);
                     }
-                    w.WriteEndElement();
-                    _accountSetting.Save();
-                    w.WriteEndElement();
+                }
+                catch (Exception ex)
+                {
+                    ClientLogger.WriteException(ex);
+                }
+                finally
+                {
+                    CloseConnection();
+                    Status = mode == SignoutMode.Normal ? UserAccountStatus.Offline : UserAccountStatus.Logout;
+                    if (done != null) done.Set();
+                }
+            });
+        }
+
+        private void CloseConnection()
+        {
+            ISipConnection conn = _sipConnection;
+            SipConnection = null;
+            if (conn != null)
+            {
+                try
+                {
+                    conn.Close();
+                }
+                catch (Exception ex)
+                {
+                    ClientLogger.WriteException(ex);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Removes the saved account and everything kept for it on this machine.
+        /// </summary>
+        internal void EraseAccount(string id)
+        {
+            UserAccounts.EraseAccountElement(id);
+            UserAccounts.EraseMappingElement(id);
+            if (_persistentManager != null)
+            {
+                _persistentManager.DelById(id);
+            }
+        }
+
+        /// <summary>
+        /// Loads the configuration cached for this account, for offline login and cached sign-in.
+        /// </summary>
+        internal void DoLoadZenmevioUserConfiguration()
+        {
+            _configuration.LoadZenmevioUserCfg();
+            _configuration.LoadWndUserCfg();
+            _personalInfo.LoadPersonalXmlNode(null);
+        }
+
+        #endregion
+
+        #region SIPC
+
+        /// <summary>
+        /// The connection of this login. Requests that arrive on it are sent on to the user's
+        /// listeners: N and BN to SipNotifyReceived, the others to SipRequestReceived.
+        /// </summary>
+        public ISipConnection SipConnection
+        {
+            get { return _sipConnection; }
+            set
+            {
+                if (_sipConnection == value) return;
+                if (_sipConnection != null)
+                {
+                    _sipConnection.RequestReceived -= SipConnection_RequestReceived;
+                }
+                _sipConnection = value;
+                if (_sipConnection != null)
+                {
+                    _sipConnection.RequestReceived += SipConnection_RequestReceived;
+                }
+            }
+        }
+
+        private void SipConnection_RequestReceived(object sender, SipRequestReceivedEventArgs e)
+        {
+            try
+            {
+                string method = e.Request.Message.Method;
+                if (method == "N" || method == "BN")
+                {
+                    DoReceiveRegistrationNotify(e.Request);
+                    RaiseSipNotifyReceived(e);
                 }
                 else
                 {
-                    w.WriteStartElement("configuration");
-                    w.WriteStartElement("user");
-                    foreach (XmlNode n in UserData.ChildNodes)
-                    {
-                        w.WriteNode(n.CreateNavigator(), false);
-                    }
-                    w.WriteEndElement();
-                    _accountSetting.Save();
-                    w.WriteEndElement();
+                    RaiseSipRequestReceived(e);
                 }
+            }
+            catch (Exception ex)
+            {
+                ClientLogger.WriteException(ex);
+            }
+        }
+
+        /// <summary>
+        /// A registration notify of type deregistered means the account signed in elsewhere: the
+        /// user is told and logged out.
+        /// </summary>
+        private void DoReceiveRegistrationNotify(SipRequest req)
+        {
+            SipcEventHeader ev = req.Message.Event as SipcEventHeader;
+            if (ev == null || ev.Value != ConstTable.SipCommand.Registration || string.IsNullOrEmpty(req.Message.Body))
+            {
+                return;
+            }
+            XmlDocument doc = new XmlDocument();
+            doc.XmlResolver = null;
+            doc.LoadXml(req.Message.Body);
+            XmlNode node = doc.SelectSingleNode("events/event[@type='" + ConstTable.XmlItems.AV_Deregistered + "']");
+            if (node == null)
+            {
+                return;
+            }
+            FuncDispatcher.InvokeEventHandlerInUiThread(this, RegistrationNotifyReceived,
+                new ZenmevioNotifyEventArgs(StringTable.User.MsgDeregistered));
+            AsyncLogout(SignoutMode.Normal, null);
+        }
+
+        public SipRequest CreateSipRequest(string method)
+        {
+            ISipConnection conn = _sipConnection;
+            long callId = conn != null ? conn.NextCallId() : 1;
+            return CreateSipRequest(method, callId, 1);
+        }
+
+        /// <summary>
+        /// A request of this user: From is the sid, with the given Call-ID and CSeq.
+        /// </summary>
+        public SipRequest CreateSipRequest(string method, long callId, int cSeq)
+        {
+            return new SipRequest(CreateSipcRequest(method, callId, cSeq));
+        }
+
+        public SipRequestEx CreateSipRequestEx(string method, AsyncBizOperation op)
+        {
+            ISipConnection conn = _sipConnection;
+            long callId = conn != null ? conn.NextCallId() : 1;
+            return CreateSipRequestEx(method, callId, 1, op);
+        }
+
+        public SipRequestEx CreateSipRequestEx(string method, long callId, int cSeq, AsyncBizOperation op)
+        {
+            return new SipRequestEx(CreateSipcRequest(method, callId, cSeq), op);
+        }
+
+        private SipcRequest CreateSipcRequest(string method, long callId, int cSeq)
+        {
+            SipcRequest req = new SipcRequest(method, Domain);
+            req.AddHeader(new SipcFromHeader(Sid.ToString()));
+            req.AddHeader(new SipcCallIdHeader(callId));
+            req.AddHeader(new SipcCSeqHeader(cSeq, method));
+            return req;
+        }
+
+        private SipRequest InnerCreateSipRequest(string method)
+        {
+            return CreateSipRequest(method);
+        }
+
+        public SipResponse CreateSipResponse(SipRequest req)
+        {
+            return CreateSipResponse(req, 200, "OK");
+        }
+
+        public SipResponse CreateSipResponse(SipRequest req, int statusCode, string reasonPhrase)
+        {
+            return new SipResponse(statusCode, reasonPhrase, req);
+        }
+
+        /// <summary>
+        /// Sends on this login's connection; without one the message fails at once through its
+        /// SendMessageFailed event, as a broken connection would.
+        /// </summary>
+        public void SendSipMessage(SipMessageBase msg)
+        {
+            ISipConnection conn = _sipConnection;
+            if (conn == null)
+            {
+                EventHandler<FailedEventArgs> failed = msg.InnerSendMessageFailed;
+                if (failed != null)
+                {
+                    failed(msg, new FailedEventArgs(new InvalidOperationException("no SIPC connection"), "no SIPC connection"));
+                }
+                return;
+            }
+            conn.Send(msg);
+        }
+
+        /// <summary>
+        /// The URI and name of a user known by internal id: from the contact list, else asked of
+        /// the server (GetContactInfoV4), waiting for the reply when wait is true.
+        /// </summary>
+        internal void GetUri(string internalId, out string uri, out string displayName, bool wait)
+        {
+            uri = null;
+            displayName = null;
+            Contact c = _contactList.FindContactByInternalID(internalId);
+            if (c != null && c.Uri != null)
+            {
+                uri = c.Uri.Raw;
+                displayName = c.DisplayName;
+                return;
+            }
+            SipRequest req = CreateSipRequest("S");
+            req.Message.AddHeader(new SipcEventHeader("GetContactInfoV4"));
+            StringWriter w = new StringWriter();
+            XmlHelper.CreateXmlWriterForSipRequest(w, null, writer =>
+            {
+                writer.WriteStartElement("contact");
+                writer.WriteAttributeString("user-id", internalId);
+                writer.WriteEndElement();
             });
+            req.Message.Body = w.ToString();
+            string foundUri = null, foundName = null;
+            ManualResetEvent replied = new ManualResetEvent(false);
+            req.FinalResponseReceived += delegate (object sender, SipResponseReceivedEventArgs e)
+            {
+                try
+                {
+                    if (e.Response.IsOK && !string.IsNullOrEmpty(e.Response.Message.Body))
+                    {
+                        XmlDocument doc = new XmlDocument();
+                        doc.LoadXml(e.Response.Message.Body);
+                        XmlNode node = doc.SelectSingleNode("results/contact");
+                        if (node != null)
+                        {
+                            foundUri = XmlHelper.ReadXmlAttributeString(node, "uri");
+                            foundName = XmlHelper.ReadXmlAttributeString(node, "nickname");
+                        }
+                    }
+                }
+                catch (Exception ex)
+                {
+                    ClientLogger.WriteException(ex);
+                }
+                finally
+                {
+                    replied.Set();
+                }
+            };
+            SendSipMessage(req);
+            if (wait && replied.WaitOne(SyncRequestTimeout, false))
+            {
+                uri = foundUri;
+                displayName = foundName;
+            }
         }
 
-        public override void DoSaveBasicData()
-        {
-            base.DoSaveBasicData();
+        #endregion
 
-            BasicData.Attributes["uri"].Value = Uri.PureMobileNo;
-            BasicData.Attributes["sid"].Value = Uri.Sid.ToString();
-            BasicData.Attributes["impi"].Value = Uri.ImpiPureMobileNo;
-            BasicData.Attributes["domain"].Value = Uri.Domain;
-            BasicData.Attributes["pstn"].Value = Uri.Pstn;
-            BasicData.Attributes["mobileuri"].Value = Uri.RawMobile;
-            BasicData.Attributes["emailuri"].Value = Uri.RawEmail;
-        }
-
-        internal static void Remove()
-        {
-            CurrentUser = null;
-        }
-        public XmlNode GetSettingElement()
-        {
-            return null;
-        }
-
-        #region 用户本地文件的读取和保存
+        #region Sign-in reply
 
         /// <summary>
-        /// 创建和读取 UserInfo.xml 的整体结构
+        /// Applies the parts of the registration reply (Reg2ResultV4) to the user: client info,
+        /// profile, settings, contact list, services, quotas, capabilities and credentials.
+        /// fromCache is true when the nodes come from the local copy, which is then not saved again.
         /// </summary>
-        /// <param name="mobileNo"></param>
-        /// <param name="s"></param>
-        /// <returns></returns>
-        internal static XmlDocument NewUserInfo(string mobileNo, out Stream s)
+        internal void ParseUserInfoNode(bool fromCache)
         {
-            s = null;
-            // The "+86" prefix is removed so that the file name and attributes use the bare mobile
-            // number.
-            if (mobileNo.StartsWith("+86"))
+            Reg2ResultV4 r = _reg2ResultV4;
+            if (r.ClientInfo != null)
             {
-                mobileNo = mobileNo.Remove(0, 3);
+                _clientInfo.LoadClientXmlNode(r.ClientInfo);
             }
-            FileStream fs = null;
-            string xmlPath = Path.Combine(Utility.SaveLocation.PersonalConfigDirectory, ClientContext.TrustedKey + "\\" + ClientConfig.GetPersonalConfigName(mobileNo));
-            // A skeleton is written only for a new account. FileMode.CreateNew throws rather than
-            // overwrite a file created meanwhile.
-            if (!File.Exists(xmlPath))
+            if (r.PersonalInfo != null)
             {
-                Directory.CreateDirectory(Path.Combine(Utility.SaveLocation.PersonalConfigDirectory, ClientContext.TrustedKey));
-                using (fs = new FileStream(xmlPath, FileMode.CreateNew, FileAccess.ReadWrite))
-                using (XmlWriter writer = XmlWriter.Create(fs))
+                string version = XmlHelper.ReadXmlAttributeString(r.PersonalInfo, "version");
+                if (r.PersonalInfo.Attributes.Count > 1 || version != _personalInfo.Version)
                 {
-                    writer.WriteStartElement("configuration");
-                    writer.WriteStartElement("user");
-                    writer.WriteStartElement("basic");
-                    writer.WriteAttributeString("uri", mobileNo);
-                    writer.WriteAttributeString("sid", mobileNo);
-                    writer.WriteAttributeString("impi", mobileNo);
-                    writer.WriteAttributeString("domain", ClientConfig._DomainString);
-                    writer.WriteAttributeString("mobileuri", "tel:" + mobileNo);
-                    writer.WriteAttributeString("emailuri", string.Empty);
-                    writer.WriteAttributeString("call-forwarding", bool.FalseString.ToLowerInvariant());
-                    writer.WriteEndElement();//basic
-                    writer.WriteEndElement();//user
-                    writer.WriteEndElement();//configuration
-
-                    writer.Flush();
-
+                    _personalInfo.LoadPersonalXmlNode(r.PersonalInfo);
+                    if (!fromCache && r.PersonalInfo.Attributes.Count > 1)
+                    {
+                        _persistentManager.SaveUserInfo(_personalInfo.SaveToXmlNode);
+                    }
                 }
-
             }
-
-            return ClientConfig.ReadData(xmlPath, out s);
+            if (r.Configs != null)
+            {
+                _configuration.UserSetting.ParseConfigsV4(r.Configs);
+            }
+            if (r.CustomConfig != null)
+            {
+                _configuration.UserSetting.ParseCustomConfigV4(r.CustomConfig);
+            }
+            if (r.ContactList != null)
+            {
+                _contactList.ParseContactListXmlV4(r.ContactList);
+            }
+            if (r.Services != null)
+            {
+                string serviceVersion = XmlHelper.ReadXmlAttributeString(r.Services, "version");
+                LoadServicesNode(r.Services);
+                ServiceVersion = serviceVersion;
+                _valueAddedService.LoadUserServiceXmlNode(r.Services.SelectNodes("service"));
+                if (!fromCache)
+                {
+                    _persistentManager.SaveSubscribedServiceInfos(serviceNode =>
+                    {
+                        XmlHelper.SetNodeAttribute(serviceNode, "version", ServiceVersion);
+                        serviceNode.InnerXml = ToServiceNodeXml();
+                    });
+                }
+            }
+            if (r.Quotas != null)
+            {
+                _valueAddedService.LoadQuotaXmlNodeV4(r.Quotas);
+            }
+            if (r.CapabilityList != null)
+            {
+                LoadCapabilityNode(r.CapabilityList);
+            }
+            if (r.Credentials != null)
+            {
+                lock (_credentials)
+                {
+                    foreach (XmlNode node in r.Credentials.SelectNodes("credential"))
+                    {
+                        string domain = XmlHelper.ReadXmlAttributeString(node, "domain");
+                        if (!string.IsNullOrEmpty(domain))
+                        {
+                            _credentials[domain] = XmlHelper.ReadXmlAttributeString(node, "c");
+                        }
+                    }
+                }
+            }
         }
 
         /// <summary>
-        /// 创建和读取 personalinfo.xml 的整体结构
+        /// capability-list: basic-caps, contact-caps and extended-caps masks in hex, and one
+        /// carrier child (name, contact-caps) for each carrier with its own contact mask.
         /// </summary>
-        /// <param name="userMobileNo"></param>
-        /// <param name="s"></param>
-        /// <returns></returns>
-        internal static XmlDocument NewPersonalInfo(string userMobileNo, out Stream s)
+        private void LoadCapabilityNode(XmlNode node)
         {
-            s = null;
-            if (userMobileNo.StartsWith("+86"))
+            string basic = XmlHelper.ReadXmlAttributeString(node, "basic-caps");
+            string contact = XmlHelper.ReadXmlAttributeString(node, "contact-caps");
+            string extended = XmlHelper.ReadXmlAttributeString(node, "extended-caps");
+            if (!string.IsNullOrEmpty(basic)) _capability.BasicCapsMask = basic;
+            if (!string.IsNullOrEmpty(contact)) _capability.ContactCapsMask = contact;
+            if (!string.IsNullOrEmpty(extended)) _capability.ExtendedCapsMask = extended;
+            foreach (XmlNode carrier in node.SelectNodes("carrier"))
             {
-                userMobileNo = userMobileNo.Remove(0, 3);
+                _capability.SetCarrierCaps(XmlHelper.ReadXmlAttributeString(carrier, "name"),
+                    XmlHelper.ReadXmlAttributeString(carrier, "contact-caps"));
             }
-            FileStream fs = null;
-            string ret = Path.Combine(Utility.SaveLocation.PersonalConfigDirectory, ClientContext.TrustedKey + "\\" + ClientConfig.GetPersonalConfigName(userMobileNo));
-            if (!File.Exists(ret))
-            {
-                Directory.CreateDirectory(Path.Combine(Utility.SaveLocation.PersonalConfigDirectory, ClientContext.TrustedKey));
-                using (fs = new FileStream(ret, FileMode.CreateNew, FileAccess.ReadWrite))
-                using (XmlWriter writer = XmlWriter.Create(fs))
-                {
-                    IPersonalInfo_V3_5 p = NewPersonInfo35();
-                    PersonalInfo.CreatePersonalInfoFile(writer, p);
+        }
 
-                    writer.Flush();
+        /// <summary>
+        /// Reads the services node (reply or cache): each service child id, name, desc and
+        /// subscribed (1/0). The cache passes its root, whose version attribute is kept too.
+        /// </summary>
+        internal void LoadServicesNode(XmlNode servicesNode)
+        {
+            if (servicesNode == null)
+            {
+                return;
+            }
+            XmlAttribute version = servicesNode.Attributes != null ? servicesNode.Attributes["version"] : null;
+            if (version != null && string.IsNullOrEmpty(ServiceVersion))
+            {
+                ServiceVersion = version.Value;
+            }
+            lock (_subscribedServices)
+            {
+                _subscribedServices.Clear();
+                foreach (XmlNode node in servicesNode.SelectNodes("service"))
+                {
+                    string id = XmlHelper.ReadXmlAttributeString(node, "id");
+                    if (string.IsNullOrEmpty(id)) continue;
+                    _subscribedServices[id] = new ZenmevioService(id,
+                        XmlHelper.ReadXmlAttributeString(node, "name"),
+                        XmlHelper.ReadXmlAttributeString(node, "desc"),
+                        XmlHelper.ReadXmlAttributeString(node, "subscribed") == "1");
                 }
             }
-            return ClientConfig.ReadData(ret, out s);
+        }
+
+        /// <summary>
+        /// The services in the form LoadServicesNode reads, for the local cache.
+        /// </summary>
+        internal string ToServiceNodeXml()
+        {
+            StringBuilder sb = new StringBuilder();
+            using (XmlWriter w = XmlWriter.Create(sb, new XmlWriterSettings { OmitXmlDeclaration = true, ConformanceLevel = ConformanceLevel.Fragment }))
+            {
+                lock (_subscribedServices)
+                {
+                    foreach (ZenmevioService s in _subscribedServices.Values)
+                    {
+                        w.WriteStartElement("service");
+                        w.WriteAttributeString("id", s.ID);
+                        w.WriteAttributeString("name", s.Name ?? string.Empty);
+                        w.WriteAttributeString("desc", s.Description ?? string.Empty);
+                        w.WriteAttributeString("subscribed", s.Subscribed ? "1" : "0");
+                        w.WriteEndElement();
+                    }
+                }
+            }
+            return sb.ToString();
         }
 
         #endregion
@@ -374,72 +1175,6 @@ namespace WelreTia
             SendSipMessage(heartbeatinfo_req);
         }
 
-        private void AsyncSendTranfer(string to, string content)
-        {
-            SipRequest heartbeatinfo_req = InnerCreateSipRequest("IN");
-            heartbeatinfo_req.Message.AddHeader(new SipcContentTypeHeader("application/datatranfer"));
-            heartbeatinfo_req.Message.AddHeader(new SipcToHeader(Uri.Raw));
-
-            StringWriter strWriter = new StringWriter();
-            XmlHelper.CreateXmlWriterForSipMessage(strWriter, null, delegate (System.Xml.XmlWriter w, Object context)
-            {
-                w.WriteStartElement("transfer");
-                w.WriteAttributeString("contenttype", "IncomingCalling");
-                w.WriteAttributeString("to", to);
-                w.WriteStartElement("notification");
-                w.WriteAttributeString("content", content);
-                w.WriteEndElement();
-                w.WriteEndElement();
-            }, "service");
-
-            heartbeatinfo_req.Message.Body = strWriter.ToString();
-            SendSipMessage(heartbeatinfo_req);
-        }
-
-        private void AsyncSendChangeDeviceRequest(SharedMobile mobile)
-        {
-            SipRequest heartbeatinfo_req = InnerCreateSipRequest("IN");
-            heartbeatinfo_req.Message.AddHeader(new SipcContentTypeHeader("application/changedeviceinfo"));
-            heartbeatinfo_req.Message.AddHeader(new SipcToHeader(Uri.Raw));
-
-            StringWriter strWriter = new StringWriter();
-            XmlHelper.CreateXmlWriterForSipMessage(strWriter, null, delegate (System.Xml.XmlWriter w, Object context)
-            {
-                w.WriteStartElement("request");
-                w.WriteAttributeString("command", mobile.Command);
-                w.WriteAttributeString("event-id", mobile.EventId);
-                w.WriteAttributeString("user-id", mobile.Owner);
-                w.WriteAttributeString("device-id", mobile.Guid);
-                w.WriteEndElement();
-            }, "service");
-
-            heartbeatinfo_req.Message.Body = strWriter.ToString();
-            SendSipMessage(heartbeatinfo_req);
-        }
-
-        private void OneStepLogin(SipInviteResponse sipLoginRespond)
-        {
-            // The first "K" header names the body type of the one-step login response; unknown
-            // types are ignored.
-            string contentType = sipLoginRespond.Message.GetHeaders("K")[0].Value;//One step sip invite body contentType
-            switch (contentType)
-            {
-                case "application/om-privacy":
-                    ResetMemberCard35(sipLoginRespond.Message.Body);
-                    break;
-                case "application/services":
-                    ResetServiceConfigure(sipLoginRespond.Message.Body);
-                    break;
-                case "application/buddylist":
-                    ResetUserBuddyList(sipLoginRespond.Message.Body);
-                    break;
-                case "application/passert+xml":
-                    break;
-                default:
-                    break;
-            }
-        }
-
         #region Event
 
         /// <summary>
@@ -463,15 +1198,6 @@ namespace WelreTia
 
         #endregion
 
-        #region 获取短信存储对象
-
-        internal SMSCollection SMSFromFeiXinContacts
-        {
-            get;
-            set;
-        }
-        #endregion
-
         #region Soldetia
         public SoldetiaManager SoldetiaManager
         {
@@ -487,26 +1213,5 @@ namespace WelreTia
 
         #endregion
 
-        internal void AddReceivedAsyncContent(AsyncShareContent content)
-        {
-            content.Owner = this;
-            receivedAsyncP2PContent.Add(content);
-        }
-
-        #region 在离开或者忙碌的时候，心跳会发生变化
-        private void Presence_PresenceChanged(object sender, EventArgs e)
-        {
-            // Away and busy switch to heartbeat-only polling; any other presence restores normal
-            // polling.
-            if (Presence.MainPresence == MainPresence.Away || Presence.MainPresence == MainPresence.Busy)
-            {
-                pollingManager.PollingHeartStart();
-            }
-            else
-            {
-                pollingManager.PollingStart();
-            }
-        }
-        #endregion
     }
 }
