@@ -104,7 +104,7 @@ namespace WelreTia
             _personalGroupManager = new PersonalGroupManagerV3(this);
             _verificationManager = new VerificationManager(this);
             _verificationManagerV4 = new VerificationManagerV4(this);
-            _valueAddedService = new UserValueAddedService();
+            _valueAddedService = new UserValueAddedService(this);
             _mobileMailInfo = new MobileMailInfo(this);
             _addressBookList = new AddressBookList(this);
             _portraitDownloader = new PortraitHelper(this);
