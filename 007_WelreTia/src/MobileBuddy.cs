@@ -65,7 +65,7 @@ namespace WelreTia
                 }
                 // A carrier status of NotExist means the number has no carrier behind it, so
                 // texting is off whatever the relation is.
-                if (CarrierStatus == Zenmevio.Common.CarrierStatus.NotExist)
+                if (CarrierStatus == Zenmevio.Client.CarrierStatus.NotExist)
                 {
                     return false;
                 }
@@ -90,7 +90,7 @@ namespace WelreTia
                 {
                     return false;
                 }
-                if (CarrierStatus == Zenmevio.Common.CarrierStatus.NotExist)
+                if (CarrierStatus == Zenmevio.Client.CarrierStatus.NotExist)
                 {
                     return false;
                 }

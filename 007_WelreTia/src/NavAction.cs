@@ -42,7 +42,7 @@ namespace WelreTia
             : base(user, listener)
         {
             // Initialize the navigation server uri
-            navUri = Configuration.FixedClientSetting.Instance.NavigatorServerUri;
+            navUri = Configuration.FixedClientSetting.NavigatorServerUri;
             if (string.IsNullOrEmpty(navUri))
             {
                 throw new ArgumentNullException("navigator uri should not be null!");
@@ -71,13 +71,13 @@ namespace WelreTia
                     // address is used instead.
                     if (ipAdd.Length <= 0)
                     {
-                        navUri = Configuration.FixedClientSetting.Instance.NavigatorServerUriCandidateIP;
+                        navUri = Configuration.FixedClientSetting.NavigatorServerUriCandidateIP;
                     }
                 }
             }
             catch (Exception ex)
             {
-                navUri = Configuration.FixedClientSetting.Instance.NavigatorServerUriCandidateIP;
+                navUri = Configuration.FixedClientSetting.NavigatorServerUriCandidateIP;
                 ClientLogger.WriteGeneral("DNS解析错误", ex.Message);
             }
             finally
@@ -129,7 +129,7 @@ namespace WelreTia
 
                         // A different navigation address makes the cached user data invalid, so
                         // config, user info, contacts and permissions are deleted.
-                        if (!Configuration.FixedClientSetting.Instance.NavigatorServerUri.Equals(
+                        if (!Configuration.FixedClientSetting.NavigatorServerUri.Equals(
                             User.Configuration.SystemSetting.NavigatorServerUri,
                             StringComparison.CurrentCultureIgnoreCase))
                         {

@@ -1,4 +1,3 @@
-using Zenmevio.Common.PersonalInfo;
 
 namespace WelreTia
 {

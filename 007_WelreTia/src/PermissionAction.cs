@@ -1,4 +1,5 @@
 using System;
+using Zenmevio.Client;
 using WelreTia.Login;
 using Zenmevio.Client.Data;
 using Zenmevio.Client.Utils;

@@ -6,6 +6,19 @@ namespace WelreTia
 {
     public partial class PersonalGroupManager : UserItemBase
     {
+        /// <summary>
+        /// Store of the events below that have their own add and remove; the lock guards it.
+        /// </summary>
+        private readonly object mEventLocker = new object();
+        private EventHandler<GroupMemberIdentifyEventArgs> ev;
+        private EventHandler<InviteJoinGroupEventArgs> ew;
+        private EventHandler<PersonalGroupEventArgs> ey;
+        private EventHandler<PersonalGroupEventArgs> ez;
+        private EventHandler<PersonalGroupEventArgs> fa;
+        private EventHandler<BuddyInviteJoinGroupEventArgs> fb;
+        private EventHandler<ApproveInviteJoinResultEventArgs> fc;
+        private EventHandler<InviteJoinResultEventArgs> fd;
+
         ////////////////////////////////自定义事件////////////////////////////////////
 
         #region 退出群摧毁事件
@@ -13,9 +26,9 @@ namespace WelreTia
         {
             // Handlers run only when someone subscribed. They are marshalled to the UI thread, so
             // Windows Forms handlers may touch controls directly.
-            if (null != this.eh)
+            if (null != this.MemberExited)
             {
-                FuncDispatcher.InvokeEventHandlerInUiThread(this, this.eh, e);
+                FuncDispatcher.InvokeEventHandlerInUiThread(this, this.MemberExited, e);
             }
         }
         #endregion
@@ -26,9 +39,9 @@ namespace WelreTia
         /// </summary>
         internal void OnMemberJoined(PersonalGroupMemberEventArgs e)
         {
-            if (null != this.ei)
+            if (null != this.MemberJoined)
             {
-                FuncDispatcher.InvokeEventHandlerInUiThread(this, this.ei, e);
+                FuncDispatcher.InvokeEventHandlerInUiThread(this, this.MemberJoined, e);
             }
         }
         #endregion
@@ -40,9 +53,9 @@ namespace WelreTia
         /// </summary>
         internal void OnMembersInfoChanged(GroupMembersInfoChangedEventArgs e)
         {
-            if (null != this.ej)
+            if (null != this.MembersInfoChanged)
             {
-                FuncDispatcher.InvokeEventHandlerInUiThread(this, this.ej, e);
+                FuncDispatcher.InvokeEventHandlerInUiThread(this, this.MembersInfoChanged, e);
             }
         }
         #endregion
@@ -53,9 +66,9 @@ namespace WelreTia
         /// </summary>
         internal void OnReplyResult(PersonalGroupReplyResultEventArgs e)
         {
-            if (this.ek != null)
+            if (this.ReplyResult != null)
             {
-                FuncDispatcher.InvokeEventHandlerInUiThread(this, this.ek, e);
+                FuncDispatcher.InvokeEventHandlerInUiThread(this, this.ReplyResult, e);
             }
         }
         #endregion
@@ -63,9 +76,9 @@ namespace WelreTia
         #region 群被删除
         internal void OnGroupDeleted(PersonalGroupEventArgs e)
         {
-            if (null != this.el)
+            if (null != this.GroupDeleted)
             {
-                FuncDispatcher.InvokeEventHandlerInUiThread(this, this.el, e);
+                FuncDispatcher.InvokeEventHandlerInUiThread(this, this.GroupDeleted, e);
             }
         }
         #endregion
@@ -73,9 +86,9 @@ namespace WelreTia
         #region 群成员被删除
         internal void OnMemberDeleted(GroupMemberDeletedEventArgs e)
         {
-            if (null != this.eo)
+            if (null != this.MemberDeleted)
             {
-                FuncDispatcher.InvokeEventHandlerInUiThread(this, this.eo, e);
+                FuncDispatcher.InvokeEventHandlerInUiThread(this, this.MemberDeleted, e);
             }
         }
         #endregion
@@ -87,9 +100,9 @@ namespace WelreTia
         /// </summary>
         internal void OnApplyJoinGroup(ApplyJoinGroupEventArgs e)
         {
-            if (this.eq != null)
+            if (this.ApplyJoinGroup != null)
             {
-                FuncDispatcher.InvokeEventHandlerInUiThread(this, this.eq, e);
+                FuncDispatcher.InvokeEventHandlerInUiThread(this, this.ApplyJoinGroup, e);
             }
         }
         #endregion
@@ -99,9 +112,9 @@ namespace WelreTia
         #region 群被删除
         internal void OnGroupRemoved(PersonalGroupEventArgs e)
         {
-            if (null != this.em)
+            if (null != this.GroupRemoved)
             {
-                FuncDispatcher.InvokeEventHandlerInUiThread(this, this.em, e);
+                FuncDispatcher.InvokeEventHandlerInUiThread(this, this.GroupRemoved, e);
             }
         }
         #endregion
@@ -113,9 +126,9 @@ namespace WelreTia
         /// </summary>
         internal void OnGroupAdded(PersonalGroupEventArgs e)
         {
-            if (null != this.en)
+            if (null != this.GroupAdded)
             {
-                FuncDispatcher.InvokeEventHandlerInUiThread(this, this.en, e);
+                FuncDispatcher.InvokeEventHandlerInUiThread(this, this.GroupAdded, e);
             }
         }
         #endregion
@@ -127,9 +140,9 @@ namespace WelreTia
         /// </summary>
         internal void OnMemberDestroyed(MemberDestroyedEventArgs e)
         {
-            if (null != this.er)
+            if (null != this.MemberDestroyed)
             {
-                FuncDispatcher.InvokeEventHandlerInUiThread(this, this.er, e);
+                FuncDispatcher.InvokeEventHandlerInUiThread(this, this.MemberDestroyed, e);
             }
         }
         #endregion
@@ -137,9 +150,9 @@ namespace WelreTia
         #region 成员复活
         internal void OnMemberRelive(PersonalGroupMemberEventArgs e)
         {
-            if (null != this.es)
+            if (null != this.MemberRelive)
             {
-                FuncDispatcher.InvokeEventHandlerInUiThread(this, this.es, e);
+                FuncDispatcher.InvokeEventHandlerInUiThread(this, this.MemberRelive, e);
             }
         }
         #endregion
@@ -289,9 +302,9 @@ namespace WelreTia
         #region 群信息发生变化
         internal void OnGroupInfoChanged(PersonalGroupEventArgs e)
         {
-            if (this.et != null)
+            if (this.GroupInfoChanged != null)
             {
-                FuncDispatcher.InvokeEventHandlerInUiThread(this, this.et, e);
+                FuncDispatcher.InvokeEventHandlerInUiThread(this, this.GroupInfoChanged, e);
             }
         }
         #endregion
@@ -303,9 +316,9 @@ namespace WelreTia
         /// </summary>
         internal void OnMeBeDeleted(PersonalGroupEventArgs e)
         {
-            if (this.eu != null)
+            if (this.MeBeDeleted != null)
             {
-                FuncDispatcher.InvokeEventHandlerInUiThread(this, this.eu, e);
+                FuncDispatcher.InvokeEventHandlerInUiThread(this, this.MeBeDeleted, e);
             }
         }
         #endregion

@@ -107,7 +107,7 @@ namespace WelreTia
 
                 ((SipcMessage)req.Message).Headers.Add(new SipcCNHeader(cnonce));
 
-                ((SipcMessage)req.Message).Headers.Add(new SipcCLHeader("pc", FixedClientSetting.Version));
+                ((SipcMessage)req.Message).Headers.Add(new SipcCLHeader("pc", Configuration.FixedClientSetting.Version));
 
                 req.FinalResponseReceived += finalResponseReceived;
                 req.SendMessageFailed += sendMessageFailed;

@@ -1,4 +1,5 @@
 using System;
+using Zenmevio.Client;
 using System.IO;
 using System.Net;
 using System.Text;

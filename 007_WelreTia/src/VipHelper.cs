@@ -1,4 +1,5 @@
 using System;
+using Zenmevio.Client;
 using Zenmevio.Common;
 using Zenmevio.Client.Resource;
 using Zenmevio.Client.Utils;

@@ -8,8 +8,6 @@ using Zenmevio.Client.Resource;
 using Zenmevio.Client.Base;
 using Zenmevio.Base;
 using Zenmevio.Base.Sipc;
-using Zenmevio.Protocol.Imp;
-using Zenmevio.Protocol.Imp.Element;
 using Zenmevio.Common;
 using Zenmevio.Utils;
 using Zenmevio.Client.Utils;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Zenmevio.FetionProtocol;
 using WelreTia.P2P.ICE.Message;
 
 namespace WelreTia

@@ -42,9 +42,9 @@ namespace WelreTia
         private void BuildLogHeader(User user)
         {
             string ver = string.Format("【飞信版本】：{0}(Build {1}) - {2}",
-                Zenmevio.Client.Configuration.FixedClientSetting.Version,
-                Zenmevio.Client.Configuration.FixedClientSetting.BuildDate,
-                Zenmevio.Client.Configuration.FixedClientSetting.Branch);
+                Configuration.FixedClientSetting.Version,
+                Configuration.FixedClientSetting.BuildDate,
+                Configuration.FixedClientSetting.Branch);
             string os = Environment.OSVersion.ToString();
             string dC = System.Globalization.CultureInfo.CurrentCulture.Name;
             
@@ -56,14 +56,14 @@ namespace WelreTia
                 Zenmevio.Client.Utils.Information.Hardware.NetworkInfo.Instance.Network);
 
             string hintInfo = "【候选连接方式】：";
-            if (Configuration.NetworkSetting.Instance.UseDirect)
+            if (NetworkSetting.Instance.UseDirect)
             {
                 hintInfo += "\r\n\t直接连接";
             }
-            if (Configuration.NetworkSetting.Instance.UseHttpProxy)
+            if (NetworkSetting.Instance.UseHttpProxy)
             {
                 hintInfo += "\r\n\t通过HTTP代理连接";
-                if (Configuration.NetworkSetting.Instance.UseIeProxy)
+                if (NetworkSetting.Instance.UseIeProxy)
                 {
                     hintInfo += "且使用IE代理设置";
                 }
@@ -113,7 +113,7 @@ namespace WelreTia
                                             message,
                                             ex.InnerException != null ? ex.InnerException.Message : string.Empty);
         }
-        public void NotifyLoginFailed(LoginStage stage, string message, Core.LoginException lEx)
+        public void NotifyLoginFailed(LoginStage stage, string message, LoginException lEx)
         {
             try
             {
