@@ -84,12 +84,43 @@ namespace WelreTia.P2P.BlockingTransportor
             socket = result.CreateSocket(ep);
             if (result is TcpConnectingResult)
             {
-                Client.Utils.ClientLogger.WriteGeneral("P2P", "使用Tcp方式进行文件传输");
+                Zenmevio.Client.Utils.ClientLogger.WriteGeneral("P2P", "使用Tcp方式进行文件传输");
             }
             else
             {
-                Client.Utils.ClientLogger.WriteGeneral("P2P", "使用Udp方式进行文件传输");
+                Zenmevio.Client.Utils.ClientLogger.WriteGeneral("P2P", "使用Udp方式进行文件传输");
             }
+        }
+
+        /// <summary>
+        /// Reads count bytes; null when stopped, when the other side closed, or after
+        /// FailTimeMicroSec with nothing to read.
+        /// </summary>
+        protected byte[] ReadExactly(int count)
+        {
+            byte[] data = new byte[count];
+            int read = 0;
+            long waited = 0;
+            while (read < count && !stoped)
+            {
+                if (!socket.Poll(SelectTimeout))
+                {
+                    waited += SelectTimeout;
+                    if (waited >= FailTimeMicroSec)
+                    {
+                        return null;
+                    }
+                    continue;
+                }
+                int n = socket.Receive(data, read, count - read);
+                if (n <= 0)
+                {
+                    return null;
+                }
+                read += n;
+                waited = 0;
+            }
+            return read == count ? data : null;
         }
 
         public override void Start()

@@ -1,7 +1,6 @@
 using System;
 using WelreTia.P2P.ICE;
 using NCindy.Session.AIO;
-using NCindy.Handler;
 using NCindy;
 using NCindy.Util.Logging;
 using System.Reflection;

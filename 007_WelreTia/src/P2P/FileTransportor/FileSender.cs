@@ -2,7 +2,6 @@ using System;
 using System.Threading;
 using WelreTia.P2P.ICE;
 using NCindy.Session.AIO;
-using NCindy.Handler;
 using NCindy;
 using NCindy.Buffer;
 using NCindy.Util.Logging;

@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 using NCindy.Session.AIO;
-using NCindy.Handler;
 using NCindy;
 using WelreTia.P2P.ICE;
 using NCindy.Util.Logging;

@@ -10,8 +10,6 @@ using System.Reflection;
 using System.Text;
 using System.Threading;
 using WelreTia.P2P.FileTransportor;
-using WelreTia.P2P.TransportProtocols;
-using WelreTia.P2P.TransportProtocols.AIO;
 using Zenmevio.Client.Utils;
 using NCindy;
 using NCindy.Packet;
@@ -19,7 +17,7 @@ using NCindy.Session;
 using NCindy.Session.AIO;
 using NCindy.Util;
 using NCindy.Util.Logging;
-using ShareContent;
+using static WelreTia.ShareContent;
 
 #endregion
 
@@ -162,7 +160,7 @@ namespace WelreTia.P2P.ICE
         private const int WAIT_TIME = 100; // every 100 ms, send the punching
         private readonly Peer remotePeer; //填充接收到的Sid
         private readonly Peer localPeer;
-        private Configuration.Entity.User localUser;
+        private User localUser;
 
         private readonly string stunServer;
         private readonly int stunPort;
@@ -189,7 +187,7 @@ namespace WelreTia.P2P.ICE
 
         private readonly List<IPEndPoint> allRemoteEndpoints = new List<IPEndPoint>();
 
-        protected P2PSessionFinder(Configuration.Entity.User localUser, Peer remotePeer, string stunServer,
+        protected P2PSessionFinder(User localUser, Peer remotePeer, string stunServer,
                                    int stunPort)
         {
             ClientLogger.WriteGeneral("P2P", String.Format("Stun server - {0}:{1}", stunServer, stunPort));
