@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Data.Common;
+using System.Data.SQLite;
 using System.Text;
 using System.Text.RegularExpressions;
 
@@ -14,7 +15,7 @@ namespace WelreTia.DataBase
     {
         User _currentUser;
         Player _currentPlayer;
-        DbHelper _dbHelper;
+        protected DbHelper _dbHelper;
 
         #region 属性
         public User CurrentUser
@@ -575,7 +576,7 @@ namespace WelreTia.DataBase
 
         protected void Dispose(bool disposed)
         {
-            
+            if (disposed) Close();
         }
 
         public void Dispose()
