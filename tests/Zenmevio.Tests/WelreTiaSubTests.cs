@@ -1,5 +1,8 @@
 using System;
+using System.Data.SQLite;
+using System.IO;
 using System.Net;
+using Zenmevio.Client.Data;
 using WelreTia.P2P.ICE.Message;
 using Xunit;
 
@@ -113,6 +116,45 @@ namespace Zenmevio.Tests
             byte[] foreign = new byte[20];
             foreign[0] = 0x47; foreign[1] = 0x45; // "GE" of an HTTP request
             Assert.Throws<ArgumentException>(() => new StunMessage().Parse(foreign));
+        }
+
+        [Fact]
+        public void History_database_file_is_written_and_read_with_native_sqlite()
+        {
+            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".db");
+            try
+            {
+                using (DbHelper db = DbHelper.CreateInstance(file, "100001"))
+                {
+                    db.ExecuteNonQuery("CREATE TABLE [Player] ([Uri] TEXT, [Name] TEXT, [Time] DATETIME)", null);
+                    DateTime time = new DateTime(2026, 12, 13, 8, 30, 0);
+                    db.ExecuteNonQuery("INSERT INTO [Player] VALUES (@Uri, @Name, @Time)", "sip:1", "O'Neil", time);
+
+                    // one value serves a name that stands twice
+                    Assert.Equal(1, db.ExecuteScalar("SELECT COUNT(*) FROM [Player] WHERE [Uri] = @Uri OR [Name] = @Uri", "sip:1"));
+                    using (SQLiteDataReader reader = db.ExecuteReader("SELECT * FROM [Player]", null))
+                    {
+                        Assert.True(reader.Read());
+                        Assert.Equal("O'Neil", reader["Name"]);
+                        Assert.Equal(time, (DateTime)reader["Time"]);
+                    }
+                    Assert.Contains("Player", db.Objects);
+
+                    db.JoinTransaction();
+                    db.ExecuteNonQuery("DELETE FROM [Player]", null);
+                    db.RollbackTransaction();
+                    Assert.Equal(1, db.ExecuteScalar("SELECT COUNT(*) FROM [Player]", null));
+                    Assert.Throws<ArgumentException>(() => db.ExecuteScalar("SELECT @A, @B", 1));
+                }
+                Assert.True(File.Exists(file));
+
+                File.WriteAllText(file, new string('x', 4096));
+                Assert.Null(DbHelper.CreateInstance(file, "100001"));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
         }
     }
 }
