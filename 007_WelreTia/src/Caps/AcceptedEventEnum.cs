@@ -1,5 +1,4 @@
 using System;
-using Zenmevio.FetionProtocol;
 
 namespace WelreTia.Caps
 {
