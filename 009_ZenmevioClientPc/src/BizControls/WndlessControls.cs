@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Zenmevio.Base;
 using WelreTia;
-using Zenmevio.Client.Interface;
 using Zenmevio.Client.Utils;
 using Drawing = System.Drawing;
 using System.Windows.Forms;
@@ -33,6 +32,16 @@ namespace Zenmevio.Client.Pc.BizControls
             if (ControlAdded != null)
                 ControlAdded(index);
             return index;
+        }
+        /// <summary>
+        /// Puts control in the place (and Handle) of the control at index.
+        /// </summary>
+        public void Replace(int index, XFormWndlessControl control)
+        {
+            List[index] = control;
+            control.Handle = index;
+            if (ControlAdded != null)
+                ControlAdded(index);
         }
         public XFormWndlessControl this[int index]
         {
