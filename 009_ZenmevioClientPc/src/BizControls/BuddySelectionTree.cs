@@ -692,7 +692,7 @@ namespace Zenmevio.Client.Pc.BizControls
 
             // Show mode One uses a single-row item height. Any other mode uses a double row.
             int heightHandle = 1;
-            if (_contactShowMode == ContactShowMode.SHOW_Type_One)
+            if (_contactShowMode == ShowMode.SingleRow)
             {
                 heightHandle = 1;
             }

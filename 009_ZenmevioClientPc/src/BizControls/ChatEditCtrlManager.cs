@@ -2324,7 +2324,7 @@ namespace Zenmevio.Client.Pc.BizControls
             // emoticons and URLs are recognised.
             if (ConvertSymbol && !this.SimpleConversationMode && forceParseSystemEmotion != false)
             {
-                List<object> infos = EmoticonParser.ParseString(forceParseCustomEmotion?this._user : null, sText);
+                List<object> infos = WelreTia.EmoticonParser.ParseString(forceParseCustomEmotion?this._user : null, sText);
                 foreach (object obj in infos)
                 {
                     if (obj is SystemEmoticon)
@@ -3213,7 +3213,7 @@ namespace Zenmevio.Client.Pc.BizControls
                     textBefore += sChangedText;
                 }
                 string segment = textBefore + textAfter;
-                List<object> infos = EmoticonParser.ParseString(this._user, segment);
+                List<object> infos = WelreTia.EmoticonParser.ParseString(this._user, segment);
                 // textPos tracks offsets in the parsed string; insertPos tracks offsets in the
                 // box, which grows by 1 for each image instead of by the shortcut length.
                 int textPos = segmentStart;

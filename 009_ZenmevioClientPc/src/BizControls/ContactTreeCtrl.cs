@@ -1462,7 +1462,7 @@ namespace Zenmevio.Client.Pc.BizControls
             // column, emoticons as images and URLs as their text. Every piece gets the source
             // column's rectangle moved right, with emoticons made square at the column height.
             string src = srcCol.ColumnText;
-            List<object> strObj = EmoticonParser.ParseString(null, srcCol.ColumnText);
+            List<object> strObj = WelreTia.EmoticonParser.ParseString(null, srcCol.ColumnText);
             ColumnCollection coll = new ColumnCollection();
             Rectangle colRec = srcCol.ColumnRec;
             // An empty parse still yields one empty text column. Later painting reads
@@ -2204,7 +2204,7 @@ namespace Zenmevio.Client.Pc.BizControls
         /// 处理滚动条消息，触发主窗口的滚动事件
         /// </summary>
         /// <param name="m"></param>
-        protected override void WndProc(ref Message m)
+        protected override void WndProc(ref System.Windows.Forms.Message m)
         {
 
 

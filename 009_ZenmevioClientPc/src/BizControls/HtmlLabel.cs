@@ -313,7 +313,7 @@ namespace Zenmevio.Client.Pc.BizControls
                     return;
                 }
                 //解析Emotion
-                List<object> objectList = EmoticonParser.ParseString(null, node.Text);
+                List<object> objectList = WelreTia.EmoticonParser.ParseString(null, node.Text);
                 foreach (object obj in objectList)
                 {
                     if (obj is Emoticon)

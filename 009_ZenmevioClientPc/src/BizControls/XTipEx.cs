@@ -301,7 +301,7 @@ namespace Zenmevio.Client.Pc.BizControls
 				if (this._convertSymbol)
 				{
 					string msg = sText;
-					List<Object> l = EmoticonParser.ParseString((User)null, msg);
+					List<Object> l = WelreTia.EmoticonParser.ParseString((User)null, msg);
 					// Layout starts just right of the icon column, matching SetReturn and the edit
 					// box's left edge.
 					int x = this.ClientRectangle.X + this.Padding.Left + 16 + 1;
