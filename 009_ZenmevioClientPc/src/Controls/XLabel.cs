@@ -1,0 +1,45 @@
+using System.ComponentModel;
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace Zenmevio.Client.Pc.Controls
+{
+    /// <summary>
+    /// Label that can draw a one-colour border around itself. The border is drawn only when
+    /// BorderColor is set and ButtonBorderStyle is not None.
+    /// </summary>
+    public class XLabel : Label
+    {
+        private Color _borderColor = Color.Empty;
+        private ButtonBorderStyle _buttonBorderStyle = ButtonBorderStyle.None;
+
+        /// <summary>
+        /// Colour of the border; Color.Empty draws none.
+        /// </summary>
+        [DefaultValue(typeof(Color), "")]
+        public Color BorderColor
+        {
+            get { return _borderColor; }
+            set { _borderColor = value; Invalidate(); }
+        }
+
+        /// <summary>
+        /// Line style of the border; None draws none.
+        /// </summary>
+        [DefaultValue(ButtonBorderStyle.None)]
+        public ButtonBorderStyle ButtonBorderStyle
+        {
+            get { return _buttonBorderStyle; }
+            set { _buttonBorderStyle = value; Invalidate(); }
+        }
+
+        protected override void OnPaint(PaintEventArgs e)
+        {
+            base.OnPaint(e);
+            if (_borderColor != Color.Empty && _buttonBorderStyle != ButtonBorderStyle.None)
+            {
+                ControlPaint.DrawBorder(e.Graphics, ClientRectangle, _borderColor, _buttonBorderStyle);
+            }
+        }
+    }
+}
