@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using System.Reflection;
 using System.Drawing;
 using Zenmevio.Client.Utils;
-using Zenmevio.Client.Pc.Theme.ToolObject;
 
 namespace Zenmevio.Client.Pc.Controls
 {
