@@ -45,6 +45,7 @@ namespace Zenmevio.Tests
         }
     }
 
+    [Collection("ResourcesDir")]
     public class ResourceLoaderTests : IDisposable
     {
         private readonly string _dir;
@@ -170,6 +171,60 @@ namespace Zenmevio.Tests
             Assert.Equal("China", translator.BelongToProvince("1101"));
             Assert.Equal("China.Beijing.", translator.ToRegionPath(null, "CN", "11", "11"));
             Assert.Equal(string.Empty, new UserRegionInfo(string.Empty).ToString());
+        }
+    }
+
+    /// <summary>
+    /// Reads the data files the program ships (008_ZenmevioClientResource/Resources) as the
+    /// program does, by resource name.
+    /// </summary>
+    [Collection("ResourcesDir")]
+    public class ShippedDataTests : IDisposable
+    {
+        private readonly string _oldDir;
+
+        public ShippedDataTests()
+        {
+            _oldDir = ZenmevioResources.ResourcesDir;
+            string root = AppDomain.CurrentDomain.BaseDirectory;
+            while (root != null && !Directory.Exists(Path.Combine(root, "008_ZenmevioClientResource")))
+            {
+                root = Path.GetDirectoryName(root.TrimEnd(Path.DirectorySeparatorChar));
+            }
+            Assert.NotNull(root);
+            ZenmevioResources.ResourcesDir = Path.Combine(root, "008_ZenmevioClientResource", "Resources");
+        }
+
+        public void Dispose()
+        {
+            ZenmevioResources.ResourcesDir = _oldDir;
+        }
+
+        [Fact]
+        public void Region_and_weather_lists_load_and_name_stored_regions()
+        {
+            AdministrativeAreaTree world = WorldAdminAreaDataProvider.Instance.Tree;
+            Assert.Equal("北京", world["CN"]["11"].Name);
+            Assert.True(world["SG"].ContainsKey("SGNullProvince"));
+            Assert.Contains(WorldAdminAreaDataProvider.SpecialArea["CN"], n => n.Attributes["Code"].Value == "HK");
+
+            CodeTraslator weather = new CodeTraslator(WorldAdminAreaDataProvider.Instance.ChinaWeatherTree);
+            UserRegionInfo city = new UserRegionInfo("CN.gd.51");
+            weather.CodeToWeatherRegionInfoEx(city);
+            Assert.Equal("广东", city.Province);
+            Assert.Equal("深圳", city.City);
+            UserRegionInfo special = new UserRegionInfo("HK..");
+            weather.CodeToWeatherRegionInfoEx(special);
+            Assert.Equal("香港", special.City);
+            Assert.Equal("北京", weather.ToCity("10"));
+        }
+
+        [Fact]
+        public void Enum_texts_come_from_the_shipped_dictionary()
+        {
+            Assert.Equal("鼠", ZENMEVIOEnums.GetEnumDescription(LunarAnimal.Rat));
+            Assert.Equal(LunarAnimal.Dog, ZENMEVIOEnums.GetEnumByDescription<LunarAnimal>("狗"));
+            Assert.Equal(6, ZENMEVIOEnums.GetEnumDescriptionList<BloodType>().Count);
         }
     }
 }
