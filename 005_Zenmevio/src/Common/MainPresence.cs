@@ -33,12 +33,12 @@ namespace Zenmevio.Common
 
         Away = 100,
         AW = Away,
-        AWAY = Away,
+        LEAVE = Away,
         MainPresenceAway = Away,
         PRESENCESTATUS_AWAY = Away,
         Idle = 101,
         NA = 102,
-        LEAVE = 103,
+        AWAY = 103,
         VACATION = 104,
 
         OnThePhone = 150,

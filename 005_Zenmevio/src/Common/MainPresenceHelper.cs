@@ -30,7 +30,7 @@ namespace Zenmevio.Common
                 case MainPresence.Away:
                 case MainPresence.Idle:
                 case MainPresence.NA:
-                case MainPresence.LEAVE:
+                case MainPresence.AWAY:
                 case MainPresence.VACATION:
                     return StringTable.Presence.MI_Away;
                 case MainPresence.Meeting:
