@@ -225,6 +225,16 @@ namespace Zenmevio.Tests
             Assert.Equal("鼠", ZENMEVIOEnums.GetEnumDescription(LunarAnimal.Rat));
             Assert.Equal(LunarAnimal.Dog, ZENMEVIOEnums.GetEnumByDescription<LunarAnimal>("狗"));
             Assert.Equal(6, ZENMEVIOEnums.GetEnumDescriptionList<BloodType>().Count);
+
+            // The profile page reads the birthday's animal back through the same texts.
+            ChineseCalendar calendar = new ChineseCalendar(new DateTime(2024, 2, 9));
+            Assert.Equal(LunarAnimal.Rabbit, ZENMEVIOEnums.GetEnumByDescription<LunarAnimal>(calendar.LunarAnimal));
+            Assert.Equal(LunarAnimal.Dragon, ZENMEVIOEnums.GetEnumByDescription<LunarAnimal>(new ChineseCalendar(new DateTime(2024, 2, 10)).LunarAnimal));
+            string text;
+            Assert.Equal(Horoscope.Aquarius, (Horoscope)calendar.FormatHoroscope(out text));
+            Assert.Equal(ZENMEVIOEnums.GetEnumDescription(Horoscope.Aquarius), text);
+            Assert.Equal(Horoscope.Capricorn, (Horoscope)new ChineseCalendar(new DateTime(2000, 1, 19)).FormatHoroscope(out text));
+            Assert.Equal(Horoscope.Aries, (Horoscope)new ChineseCalendar(new DateTime(2000, 3, 21)).FormatHoroscope(out text));
         }
     }
 }
