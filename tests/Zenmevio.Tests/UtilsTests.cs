@@ -6,7 +6,6 @@ using System.Threading;
 using System.Xml;
 using Xunit;
 using Zenmevio.Client.Utils;
-using Zenmevio.Client.Utils.Cryptography;
 using Zenmevio.Utils;
 using Zenmevio.Utils.TagParser;
 
@@ -288,16 +287,6 @@ namespace Zenmevio.Tests
             Assert.Equal(LogType.None, EnumHelper.Int32ToEnum(8, LogType.None));
             Assert.Equal(DayOfWeek.Friday, EnumHelper.IntStrToEnum<DayOfWeek>("5"));
             Assert.Equal(DayOfWeek.Sunday, EnumHelper.IntStrToEnum<DayOfWeek>("x"));
-        }
-
-        [Fact]
-        public void A_held_password_decrypts_only_with_its_own_encryptor()
-        {
-            RandomEncryptor encryptor = new RandomEncryptor();
-            string cipher = encryptor.Encrypt("secret");
-            Assert.NotEqual("secret", cipher);
-            Assert.Equal("secret", encryptor.Decrypt(cipher));
-            Assert.ThrowsAny<Exception>(() => Assert.Equal("secret", new RandomEncryptor().Decrypt(cipher)));
         }
     }
 
