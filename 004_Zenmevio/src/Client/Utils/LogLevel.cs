@@ -46,4 +46,21 @@ namespace Zenmevio.Client.Utils
     {
         BizError = 20
     }
+
+    /// <summary>
+    /// Levels on the same scale, as the provisioning wizard names them.
+    /// </summary>
+    public enum LogCategory
+    {
+        Error = 20
+    }
+
+    /// <summary>
+    /// The parts of the contact tip that log; a record's number is its level.
+    /// </summary>
+    public enum _client_logger_source
+    {
+        source_contact_tip_feike = 0,
+        source_contact_tip_signature = 1
+    }
 }
