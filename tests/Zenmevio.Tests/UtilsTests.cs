@@ -281,6 +281,32 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
+        public void A_collection_refresh_sorts_new_items_into_update_add_and_delete()
+        {
+            var result = CollectionHelper.RefreshCollection(new[] { 1, 2, 3 },
+                new[] { new KeyValuePair<int, string>(2, "b"), new KeyValuePair<int, string>(4, "d"), new KeyValuePair<int, string>(2, "x") }, true);
+            Assert.Equal(new[] { 1, 3 }, result.ToDelete);
+            Assert.Equal("b", Assert.Single(result.ToUpdate).Value);
+            Assert.Equal(4, Assert.Single(result.ToAdd).Key);
+            Assert.Empty(CollectionHelper.RefreshCollection(new[] { 1 }, new KeyValuePair<int, string>[0], false).ToDelete);
+        }
+
+        [Fact]
+        public void Names_spell_by_the_initials_of_their_characters()
+        {
+            Assert.Equal("zsli4h", SpellHelper.MakeSpellCode("张三Li 4号", SpellOptions.Abbreviated));
+            Assert.Equal(string.Empty, SpellHelper.MakeSpellCode(null, SpellOptions.Full));
+        }
+
+        [Fact]
+        public void Dropped_text_is_told_from_a_chat_drag()
+        {
+            string text;
+            Assert.False(Zenmevio.Client.Utils.ZenmevioDragDropHelper.DragDropHelper.GetDragDropText("plain", out text));
+            Assert.Equal("plain", text);
+        }
+
+        [Fact]
         public void Enums_are_read_from_numbers_with_a_fallback()
         {
             Assert.Equal(LogType.File | LogType.CategoryFile, EnumHelper.Int32ToEnum(3, LogType.None));
@@ -325,6 +351,23 @@ namespace Zenmevio.Tests
             Assert.InRange(back.Red, 199, 201);
             Assert.InRange(back.Green, 99, 101);
             Assert.InRange(back.Blue, 49, 51);
+        }
+
+        [Fact]
+        public void The_theme_matrix_turns_hue_and_keeps_grey()
+        {
+            QColorMatrix matrix = new QColorMatrix();
+            matrix.SetSaturation(1, System.Drawing.Drawing2D.MatrixOrder.Append);
+            matrix.RotateHue(120);
+            System.Drawing.Imaging.ColorMatrix m = matrix.m;
+            // Red becomes green.
+            Assert.InRange(m.Matrix00, -0.01f, 0.01f);
+            Assert.InRange(m.Matrix01, 0.99f, 1.01f);
+            QColorMatrix grey = new QColorMatrix();
+            grey.TranslateColors(0.1f, System.Drawing.Drawing2D.MatrixOrder.Append);
+            grey.SetSaturation(0, System.Drawing.Drawing2D.MatrixOrder.Append);
+            Assert.InRange(grey.m.Matrix00 + grey.m.Matrix10 + grey.m.Matrix20, 0.99f, 1.01f);
+            Assert.InRange(grey.m.Matrix40, 0.09f, 0.11f);
         }
 
         [Fact]
