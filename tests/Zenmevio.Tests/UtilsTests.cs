@@ -101,6 +101,22 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
+        public void Typed_names_are_limited_by_bytes_with_two_for_a_chinese_character()
+        {
+            Assert.Equal(7, ControlHelper.GetByteCount("张三ab1"));
+            using (System.Windows.Forms.TextBox box = new System.Windows.Forms.TextBox())
+            {
+                box.Text = "张三李四abcd";
+                box.SelectionStart = 0;
+                box.SelectionLength = 0;
+                Assert.False(ControlHelper.CheckKeyPressValid(box, '王', 12));
+                Assert.True(ControlHelper.CheckKeyPressValid(box, 'e', 13));
+                box.SelectionLength = 1;
+                Assert.True(ControlHelper.CheckKeyPressValid(box, '王', 12));
+            }
+        }
+
+        [Fact]
         public void Packed_text_unpacks_to_the_same_text()
         {
             string text = "<personal nickname=\"小明\"/>";

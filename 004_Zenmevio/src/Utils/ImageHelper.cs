@@ -986,6 +986,23 @@ namespace Zenmevio.Utils
             return null;
         }
 
+        /// <summary>
+        /// Loads the picture of a file without keeping the file open or locked; an animated GIF
+        /// keeps its frames. Null when the file is missing or no picture.
+        /// </summary>
+        public static Image GetImage(string path)
+        {
+            try
+            {
+                // The stream must live as long as the image, which reads frames from it.
+                return Image.FromStream(new MemoryStream(File.ReadAllBytes(path)));
+            }
+            catch
+            {
+                return null;
+            }
+        }
+
         public static Image Base64ToImage(string strInput, int width, int height)
         {
             Image image = Base64ToImage(strInput);

@@ -142,6 +142,71 @@ namespace Zenmevio.Client.Utils
             
         }
 
+        /// <summary>
+        /// The length of text in bytes as the servers count it: two for a non-ASCII (Chinese)
+        /// character, one for any other, so a limit of 10 allows 5 Chinese characters.
+        /// </summary>
+        public static int GetByteCount(string text)
+        {
+            int count = 0;
+            if (text != null)
+            {
+                foreach (char c in text)
+                {
+                    count += c < 0x80 ? 1 : 2;
+                }
+            }
+            return count;
+        }
+
+        /// <summary>
+        /// Whether typing keyChar over the box's selection keeps its text within maxBytes.
+        /// </summary>
+        public static bool CheckKeyPressValid(TextBoxBase box, char keyChar, int maxBytes)
+        {
+            string rest = box.Text.Remove(box.SelectionStart, box.SelectionLength);
+            return GetByteCount(rest) + GetByteCount(keyChar.ToString()) <= maxBytes;
+        }
+
+        /// <summary>
+        /// Pastes (Ctrl+V or Shift+Insert) into a focused box only as much of the clipboard
+        /// text as keeps the box within maxBytes; true when the paste was handled here.
+        /// </summary>
+        public static bool ProcessCmdKey(TextBoxBase box, int maxBytes, Keys keyData)
+        {
+            if (!box.Focused || (keyData != (Keys.Control | Keys.V) && keyData != (Keys.Shift | Keys.Insert)))
+            {
+                return false;
+            }
+            string paste = Clipboard.ContainsText() ? Clipboard.GetText() : string.Empty;
+            int room = maxBytes - GetByteCount(box.Text.Remove(box.SelectionStart, box.SelectionLength));
+            int length = 0;
+            while (length < paste.Length && GetByteCount(paste.Substring(0, length + 1)) <= room)
+            {
+                length++;
+            }
+            box.SelectedText = paste.Substring(0, length);
+            return true;
+        }
+
+        /// <summary>
+        /// Lets the parent show through the window (WS_EX_TRANSPARENT), or stops it.
+        /// </summary>
+        public static void MakeTransparent(bool transparent, IntPtr handle)
+        {
+            const int WS_EX_TRANSPARENT = 0x20;
+            try
+            {
+                int style = (int)NativeMethods.GetWindowLong(handle, WindowLongIndex.GWL_EXSTYLE);
+                style = transparent ? style | WS_EX_TRANSPARENT : style & ~WS_EX_TRANSPARENT;
+                NativeMethods.SetWindowLong(handle, WindowLongIndex.GWL_EXSTYLE, new IntPtr(style));
+            }
+            catch (Exception)
+            {
+                // No native window styles here (no user32): the box stays as it is.
+            }
+        }
+
         public static void SetAcceptSpecialCharsOnly(Control ctrl, char[] szSpecial)
         {
             new SetControlAcceptSpecialChars(ctrl, szSpecial);
