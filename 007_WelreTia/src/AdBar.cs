@@ -6,6 +6,7 @@ using Zenmevio.Client.Base;
 using Zenmevio.Client.Data;
 using Zenmevio.Client.Utils;
 using Zenmevio.Utils;
+using Zenmevio.Client;
 
 namespace WelreTia
 {

@@ -7,6 +7,7 @@ using Zenmevio.Utils;
 using Zenmevio.Common;
 using Zenmevio.Client.Resource;
 using Zenmevio.Client.Utils;
+using Zenmevio.Client;
 
 namespace WelreTia
 {
@@ -513,7 +514,7 @@ namespace WelreTia
                     int otherGroup = Int32.MaxValue;
                     // Group 19 is overwritten by the relation-status branches below, so it only
                     // survives if none of them assigns.
-                    if (this.Contact.PersonalInfo.Provision == Provision.PersionalInfo && this.Contact.Type != ContactType.Friend_Single_VMS)
+                    if (this.Contact.PersonalInfo.Provision == ContactInfoProvision.PersionalInfo && this.Contact.Type != ContactType.Friend_Single_VMS)
                     {
                         // 去掉名片版之后，不属于 2 和 3 类，归类到 19
                         myGroup = 19;
@@ -580,7 +581,7 @@ namespace WelreTia
 
                     // This tests this.Contact, not otherObj.Contact, and is later overwritten by
                     // the relation-status branches anyway.
-                    if (this.Contact.PersonalInfo.Provision == Provision.PersionalInfo)
+                    if (this.Contact.PersonalInfo.Provision == ContactInfoProvision.PersionalInfo)
                     {
                         otherGroup = 19;
                     }
@@ -947,7 +948,7 @@ namespace WelreTia
                 return false;
             }
 
-            if (contact.PersonalInfo.Provision == Provision.PersionalInfo && contact.Type != ContactType.Friend_Single_VMS)
+            if (contact.PersonalInfo.Provision == ContactInfoProvision.PersionalInfo && contact.Type != ContactType.Friend_Single_VMS)
             {
                 return false;
             }

@@ -4,12 +4,12 @@ using Zenmevio.Client.Resource;
 using Zenmevio.Client.Base;
 using Zenmevio.Client.Utils;
 using Zenmevio.Utils;
-using Zenmevio.Protocols.Sip;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Xml;
 using System.IO;
+using Zenmevio.Client;
 
 namespace WelreTia
 {
@@ -511,7 +511,7 @@ namespace WelreTia
         /// <param name="version"></param>
         private void AsyncGetAddressBookList(AsyncBizOperation op, string version)
         {
-            SipRequest req = CreateSipRequest(RequestMethod.S);
+            SipRequest req = CreateSipRequest("S");
 
             req.Message.AddHeader(new SipcEventHeader("GetAddressListV4"));
 
@@ -963,7 +963,7 @@ namespace WelreTia
             }
 
 
-            SipRequest req = CreateSipRequest(RequestMethod.S);
+            SipRequest req = CreateSipRequest("S");
 
             req.Message.AddHeader(new SipcEventHeader("SetAddressListV4"));
 

@@ -6,10 +6,7 @@ using WelreTia;
 using Zenmevio.Client.Base;
 
 using Zenmevio.Base;
-using Zenmevio.Base.Utils;
 using Zenmevio.Base.Sipc;
-using Zenmevio.Protocol.Imp;
-using Zenmevio.Protocol.Imp.Element;
 using Zenmevio.Common;
 using Zenmevio.Utils;
 using Zenmevio.Client.Utils;

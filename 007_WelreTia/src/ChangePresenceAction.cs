@@ -4,11 +4,10 @@ using System.Threading;
 using Zenmevio.Utils;
 using Zenmevio.Client.Base;
 using Zenmevio.Common;
-using Zenmevio.Base.Event;
 using Zenmevio.Base.Sipc;
 using Zenmevio.Client.Utils;
 using Zenmevio.Client.Data;
-using Zenmevio.Client.Resources;
+using Zenmevio.Client;
 
 namespace WelreTia
 {

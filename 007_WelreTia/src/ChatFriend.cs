@@ -7,10 +7,7 @@ using Zenmevio.Client.Base;
 using WelreTia;
 
 using Zenmevio.Base;
-using Zenmevio.Base.Utils;
 using Zenmevio.Base.Sipc;
-using Zenmevio.Protocol.Imp;
-using Zenmevio.Protocol.Imp.Element;
 using Zenmevio.Common;
 using Zenmevio.Utils;
 using Zenmevio.Client.Utils;

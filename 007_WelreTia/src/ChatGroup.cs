@@ -2,13 +2,11 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-using Zenmevio.Client.Data.ContractManage;
 using Zenmevio.Client.Utils;//for logger
 using Zenmevio.Client.Base;
 using Zenmevio.Utils;
 using Zenmevio.Base;
 using Zenmevio.Base.Sipc;//for sipc
-using Zenmevio.Base.Sipc.Message;//for conventionalmessage
 
 namespace WelreTia
 {

@@ -3,6 +3,7 @@ using System.Xml;
 using System.Text;
 using Zenmevio.Utils;
 using Zenmevio.Common.PersonalInfo;
+using Utils = Zenmevio.Client.Utils;
 
 namespace WelreTia
 {

@@ -1,6 +1,7 @@
 namespace WelreTia {
     using Zenmevio.Base;
     using Zenmevio.Base.Sipc;
+    using Zenmevio.Client;
     using Zenmevio.Client.Base;
     using WelreTia.Caps;
     using Zenmevio.Client.Data;
@@ -168,7 +169,7 @@ namespace WelreTia {
             {
                 // Mobile buddies are exempt here, so they still show their normal presence text
                 // when the service is closed.
-                if (this._info.Provision == Provision.Closed && this.Type != ContactType.MobileBuddy)
+                if (this._info.Provision == ContactInfoProvision.Closed && this.Type != ContactType.MobileBuddy)
                 {
                     return "飞信服务已关闭";
                 }
@@ -601,7 +602,7 @@ namespace WelreTia {
         {
             get
             {
-                if (this.PersonalInfo.Provision == Provision.Opened)
+                if (this.PersonalInfo.Provision == ContactInfoProvision.Opened)
                 {
                     return false;
                 }
@@ -624,7 +625,7 @@ namespace WelreTia {
                 {
                     return false;
                 }
-                if (((((this.Type != ContactType.ZenmevioBuddy) || (this.PersonalInfo.Provision == Provision.Closed)) || this.IsInBlackList) || !this.RelationStatusIsAgree))
+                if (((((this.Type != ContactType.ZenmevioBuddy) || (this.PersonalInfo.Provision == ContactInfoProvision.Closed)) || this.IsInBlackList) || !this.RelationStatusIsAgree))
                 {
                     return false;
                 }
@@ -680,7 +681,7 @@ namespace WelreTia {
                 {
                     return false;
                 }
-                if (this.PersonalInfo.Provision == Provision.Closed)
+                if (this.PersonalInfo.Provision == ContactInfoProvision.Closed)
                 {
                     return false;
                 }
@@ -715,7 +716,7 @@ namespace WelreTia {
                 {
                     return false;
                 }
-                if (((this.PersonalInfo.Provision == Provision.Closed) && (this.Type != ContactType.MobileBuddy)))
+                if (((this.PersonalInfo.Provision == ContactInfoProvision.Closed) && (this.Type != ContactType.MobileBuddy)))
                 {
                     return false;
                 }
@@ -770,11 +771,11 @@ namespace WelreTia {
                 {
                     return false;
                 }
-                if (((this.PersonalInfo.Provision == Provision.Closed) && (this.Type != ContactType.MobileBuddy)))
+                if (((this.PersonalInfo.Provision == ContactInfoProvision.Closed) && (this.Type != ContactType.MobileBuddy)))
                 {
                     return false;
                 }
-                if (this.PersonalInfo.Provision == Provision.Closed)
+                if (this.PersonalInfo.Provision == ContactInfoProvision.Closed)
                 {
                     return false;
                 }
@@ -823,7 +824,7 @@ namespace WelreTia {
                 {
                     return false;
                 }
-                if (((this.PersonalInfo.Provision == Provision.Closed) && (this.Type != ContactType.MobileBuddy)))
+                if (((this.PersonalInfo.Provision == ContactInfoProvision.Closed) && (this.Type != ContactType.MobileBuddy)))
                 {
                     return false;
                 }
@@ -898,7 +899,7 @@ namespace WelreTia {
                 {
                     return false;
                 }
-                if ((this.PersonalInfo.Provision == Provision.Closed) && (this.Type != ContactType.MobileBuddy))
+                if ((this.PersonalInfo.Provision == ContactInfoProvision.Closed) && (this.Type != ContactType.MobileBuddy))
                 {
                     return false;
                 }
@@ -1002,7 +1003,7 @@ namespace WelreTia {
                 {
                     return false;
                 }
-                if ((this.PersonalInfo.Provision == Provision.Closed) && (this.Type != ContactType.MobileBuddy))
+                if ((this.PersonalInfo.Provision == ContactInfoProvision.Closed) && (this.Type != ContactType.MobileBuddy))
                 {
                     return false;
                 }
@@ -1118,7 +1119,7 @@ namespace WelreTia {
                 relationStatus = this.RelationStatus;
                 // An accepted contact whose service is closed shows the closed icon. Blocked
                 // contacts were already handled above.
-                if ((((relationStatus.GetValueOrDefault() == 1) && relationStatus.HasValue)) && ((this.PersonalInfo.Provision == Provision.Closed) && (this.Type != ContactType.ChatFriend)))
+                if ((((relationStatus.GetValueOrDefault() == 1) && relationStatus.HasValue)) && ((this.PersonalInfo.Provision == ContactInfoProvision.Closed) && (this.Type != ContactType.ChatFriend)))
                 {
                     return ZenmevioPresenceIconsEx.Instance.IMClosed;
                 }
@@ -1525,11 +1526,11 @@ namespace WelreTia {
             }
             if (isOpen)
             {
-                this.Permissions[Permission.PermissionPointName.Identity].SetProposedValueSafely(1);
+                this.Permissions[PermissionPointName.Identity].SetProposedValueSafely(1);
             }
             else
             {
-                this.Permissions[Permission.PermissionPointName.Identity].SetProposedValueSafely(0);
+                this.Permissions[PermissionPointName.Identity].SetProposedValueSafely(0);
             }
             AsyncBizOperation op = new AsyncBizOperation();
             this.PersonalInfo.AsyncSetContactInfo(op);
@@ -1878,7 +1879,7 @@ namespace WelreTia {
             else if (this.RelationStatus == 2)
             {
                 //拒绝对方
-                if (this.Type == ContactType.MobileBuddy && this.PersonalInfo.Provision != Provision.Opened)
+                if (this.Type == ContactType.MobileBuddy && this.PersonalInfo.Provision != ContactInfoProvision.Opened)
                 {
                     thisState = 19;
                 }
@@ -1900,7 +1901,7 @@ namespace WelreTia {
             }
             // This override runs after the relation-based rank, so a closed non-mobile contact
             // ends up at 25 whatever its relation status or presence.
-            if (this.PersonalInfo.Provision == Provision.Closed && this.Type != ContactType.MobileBuddy)
+            if (this.PersonalInfo.Provision == ContactInfoProvision.Closed && this.Type != ContactType.MobileBuddy)
             {
                 thisState = 25;
             }
@@ -1943,7 +1944,7 @@ namespace WelreTia {
             else if (other.RelationStatus == 2)
             {
                 //拒绝对方
-                if (other.Type == ContactType.MobileBuddy && other.PersonalInfo.Provision != Provision.Opened)
+                if (other.Type == ContactType.MobileBuddy && other.PersonalInfo.Provision != ContactInfoProvision.Opened)
                 {
                     state = 19;
                 }
@@ -1964,7 +1965,7 @@ namespace WelreTia {
                 }
             }
 
-            if (other.PersonalInfo.Provision == Provision.Closed && other.Type != ContactType.MobileBuddy)
+            if (other.PersonalInfo.Provision == ContactInfoProvision.Closed && other.Type != ContactType.MobileBuddy)
             {
                 state = 25;
             }

@@ -2,13 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Xml;
 using Zenmevio.Utils;
-using Zenmevio.Utils.Collection;
-using Zenmevio.Utils.Net;
 using Zenmevio.Common;
 using SR = Zenmevio.Client.Resource.StringTable;
 using System.Collections;
 using Zenmevio.Client.Base;
-using WelreTia.Settings;
 using Zenmevio.Base.Sipc;
 
 namespace WelreTia
@@ -29,7 +26,9 @@ namespace WelreTia
         {
             Copy,
             Move,
-            Delete
+            Delete,
+            // ContactInfo.AsyncSetContactInfo calls copying into a group Add.
+            Add = Copy
         }
 
         public override int Id
@@ -147,7 +146,7 @@ namespace WelreTia
                 Owner.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs(SR.ContactGroup.MsgCannotDelelte_HasContacts, 402), op);
                 return false;
             }
-            SipRequest req = Owner.CreateSipRequest(SipRequestMethod.S);
+            SipRequest req = Owner.CreateSipRequest("S");
             req.Message.AddHeader(new SipcEventHeader("DeleteBuddyList"));
             String xmlContent;
             using (System.IO.StringWriter sw = new System.IO.StringWriter())
@@ -285,7 +284,7 @@ namespace WelreTia
                     }
                 }
             }//end lock
-            SipRequest req = CreateSipRequest(SipRequestMethod.S);
+            SipRequest req = CreateSipRequest("S");
             req.Message.AddHeader(new SipcEventHeader("SetBuddyListInfo"));
             //构建请求消息体
             String xmlContent;

@@ -10,10 +10,10 @@ using Zenmevio.Client.Base;
 using WelreTia.Blog;
 using Zenmevio.Client.Resource;
 using Zenmevio.Client.Utils;
-using Zenmevio.Client.Utils.Properties;
 using Zenmevio.Common;
 using Zenmevio.Common.PersonalInfo;
 using Zenmevio.Utils;
+using Zenmevio.Client;
 
 namespace WelreTia
 {
@@ -565,7 +565,7 @@ namespace WelreTia
 		{
 			get
 			{
-				if (Owner.Type == EntityType.FreeUser)
+				if (Owner.Type == ContactType.MobileBuddy)
 				{
 					return 0;
 				}

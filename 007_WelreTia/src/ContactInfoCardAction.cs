@@ -2,7 +2,6 @@ using System;
 using WelreTia.Login;
 using Zenmevio.Client.Data;
 using Zenmevio.Client.Utils;
-using Zenmevio.Client.Data.ContractManage;
 
 namespace WelreTia
 {

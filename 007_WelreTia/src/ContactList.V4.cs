@@ -1,6 +1,7 @@
 namespace WelreTia
 {
     using Zenmevio.Base.Sipc;
+    using Zenmevio.Client;
     using Zenmevio.Client.Base;
     using Zenmevio.Client.Data;
     using Zenmevio.Client.Resource;
@@ -173,9 +174,9 @@ namespace WelreTia
 
             #region 打包SipRequest
 
-            SipRequest req = CreateSipRequest(SipMethodName.S);
+            SipRequest req = CreateSipRequest("S");
 
-            req.Message.AddHeader(new SipcEventHeader(SipEvents.AddBuddyV4));
+            req.Message.AddHeader(new SipcEventHeader(ConstTable.SipCommand.AddBuddyV4));
 
             // The response handler reads Bool1 back to choose the 404 message for a mobile number
             // or an account ID.
@@ -449,8 +450,8 @@ namespace WelreTia
 
         internal void AsyncSubscribeContactsV4(AsyncBizOperation op)
         {
-            var req = CreateSipRequest(SipMethodName.SUB);
-            req.Message.AddHeader(new SipcEventHeader(SipEvents.PresenceV4));
+            var req = CreateSipRequest("SUB");
+            req.Message.AddHeader(new SipcEventHeader(ConstTable.SipCommand.PresenceV4));
             req.Context = op;
 
             using (var w = new StringWriter())
@@ -791,9 +792,9 @@ namespace WelreTia
             if (op == null)
                 op = new AsyncBizOperation();
 
-            var req = Owner.CreateSipRequestEx(SipMethodName.S, op);
+            var req = Owner.CreateSipRequestEx("S", op);
 
-            req.Message.AddHeader(new SipcEventHeader(SipEvents.GetContactInfoV4));
+            req.Message.AddHeader(new SipcEventHeader(ConstTable.SipCommand.GetContactInfoV4));
 
             req.Context = op;
 
@@ -908,7 +909,7 @@ namespace WelreTia
                     c.PersonalInfo.MobileNo = c.Uri.MobileNo;
                 }
 
-                c.ParseInfoNode(node);
+                c.ParseInfoNode(node, DownloadPortraitPriority.Normal, null);
 
 
             }
@@ -949,22 +950,22 @@ namespace WelreTia
                 LogHelper.LogFatalError("user-id不合法");
                 return false;
             }
-            if (result != (int)ParseAddBuddyResult.Agree && result != (int)ParseAddBuddyResult.Reject && result != (int)ParseAddBuddyResult.Ignore) //处理请求
+            if (result != (int)ContactRelationStatus.Agree && result != (int)ContactRelationStatus.Reject && result != (int)ContactRelationStatus.NoResponse) //处理请求
             {
                 LogHelper.LogFatalError("result参数不合法");
                 return false;
             }
 
             // A reject with no explicit block choice means the sender is not blocked.
-            if (result == (int)ParseAddBuddyResult.Reject && isBlock == null)//拒绝时又没有指定
+            if (result == (int)ContactRelationStatus.Reject && isBlock == null)//拒绝时又没有指定
             {
                 isBlock = false;
             }
 
 
-            var req = Owner.CreateSipRequest(SipMethodName.S);
+            var req = Owner.CreateSipRequest("S");
 
-            req.Message.AddHeader(new SipcEventHeader(SipEvents.HandleContactRequestV4));
+            req.Message.AddHeader(new SipcEventHeader(ConstTable.SipCommand.HandleContactRequestV4));
 
             req.Context = op;
 
@@ -982,7 +983,7 @@ namespace WelreTia
                         writer.WriteAttributeString("result", result.ToString());//处理结果
 
 
-                        if (result == (int)ParseAddBuddyResult.Agree)
+                        if (result == (int)ContactRelationStatus.Agree)
                         {
                             // A null group id is written as an empty string.
                             writer.WriteAttributeString("buddy-lists", targetGroupId.ToString());
@@ -996,7 +997,7 @@ namespace WelreTia
                                 writer.WriteAttributeString("local-name", localName);
 
                         }
-                        else if (result == (int)ParseAddBuddyResult.Reject)
+                        else if (result == (int)ContactRelationStatus.Reject)
                         {
                             // Blocking on reject turns off both instant messages and basic
                             // presence for the sender.
@@ -1109,9 +1110,9 @@ namespace WelreTia
             if (userIDs.Length == 0)
                 return;
 
-            var req = Owner.CreateSipRequest(SipMethodName.S);
+            var req = Owner.CreateSipRequest("S");
 
-            req.Message.AddHeader(new SipcEventHeader(SipEvents.RemoveFromBlacklistV4));
+            req.Message.AddHeader(new SipcEventHeader(ConstTable.SipCommand.RemoveFromBlacklistV4));
 
             req.Context = op;
 

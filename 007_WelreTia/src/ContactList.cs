@@ -4,7 +4,6 @@ using Zenmevio.Client.Data;
 using Zenmevio.Client.Resource;
 using Zenmevio.Client.Utils;
 using Zenmevio.Common;
-using Zenmevio.Data;
 using Zenmevio.Utils;
 using System;
 using System.Collections;
@@ -13,6 +12,7 @@ using System.ComponentModel;
 using System.IO;
 using System.Threading;
 using System.Xml;
+using Zenmevio.Client;
 
 namespace WelreTia
 {

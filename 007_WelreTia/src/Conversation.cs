@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Zenmevio.Client.Base;
-using WelreTia.Settings;
 using Zenmevio.Base.Sipc;
 
 namespace WelreTia
@@ -194,7 +193,7 @@ namespace WelreTia
                 _hasCreateTempGroup = true;
             }//end lock           
             // _cSeq++ uses the current value then advances it, so the first request carries 1.
-            SipRequest req = CreateSipRequest(SipRequestMethod.S, this.CallId, _cSeq++);
+            SipRequest req = CreateSipRequest("S", this.CallId, _cSeq++);
             req.Message.AddHeader(new SipcEventHeader("CreateTemporaryGroup"));
             req.Message.AddHeader(new SipcSupportedHeader("text/html-fragment"));
             String xmlContent;

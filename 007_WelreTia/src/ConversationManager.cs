@@ -7,6 +7,8 @@ using Zenmevio.Client.Resource;
 using Zenmevio.Client.Utils;
 using Zenmevio.Common;
 using WelreTia.Blog;
+using Zenmevio.Client;
+using Zenmevio.Utils;
 
 namespace WelreTia
 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Zenmevio.Client.Base;
 using Zenmevio.Client.Utils;
 using Zenmevio.Common;
+using Zenmevio.Client;
 
 namespace WelreTia
 {

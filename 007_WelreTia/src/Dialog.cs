@@ -12,13 +12,11 @@ using Zenmevio.Common;
 using System.IO;
 using Zenmevio.Client.Data;
 using System.Xml.XPath;
-using Zenmevio.Client.Data.Models.Entities;
 using System.Xml;
-using Zenmevio.Base.Http;
-using Zenmevio.Utils.Base;
 using WelreTia.ShareContentV2;
 using WelreTia.P2P.ICE;
 using WelreTia.P2P.FileTransportor;
+using Zenmevio.Client;
 
 namespace WelreTia
 {
@@ -2315,7 +2313,7 @@ namespace WelreTia
             }
 
             DownLoadShareContent download = null;
-            ShareContentType type = this.Configuration.FixedClientSetting.ShareContentType;
+            ShareContentType type = Configuration.FixedClientSetting.ShareContentType;
             var otherOption = ParserEndPoints(req.Message.Body);
             // Transfers always target the first participant, so offers are handled as one-to-one.
             P2PSessionFinder finder = new P2PSessionFinder(Participants[0].Contact.Uri.Sid, Participants[0].Contact.InternalId, false);

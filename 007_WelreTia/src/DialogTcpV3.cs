@@ -4,6 +4,8 @@ using System.Collections.Generic;
 using Zenmevio.Base.Sipc;
 using Zenmevio.Client.Base;
 using Zenmevio.Client.Utils;
+using Utils = Zenmevio.Client.Utils;
+using Zenmevio.Common;
 
 namespace WelreTia
 {

@@ -8,10 +8,8 @@ using Zenmevio.Common;
 using Zenmevio.Utils.TagParser;
 using System.Timers;
 using Zenmevio.Base.Sipc;
-using Zenmevio.Net.Sockets.Http;
 using System.Net;
 using Zenmevio.Utils;
-using Zenmevio.Utils.Logging;
 
 namespace WelreTia
 {

@@ -6,14 +6,13 @@ using Zenmevio.Client.Base;
 using WelreTia.P2P;
 using WelreTia.P2P.FileTransportor;
 using Zenmevio.Client.Utils;
-using WelreTia.Messaging;
 using Zenmevio.Utils;
 using System.Net;
 using System.Threading;
 using System.IO;
 using WelreTia.P2P.ICE;
 using System.Runtime.CompilerServices;
-using Zenmevio.Client.Base.Events;
+using Zenmevio.Client;
 
 namespace WelreTia
 {
@@ -373,7 +372,7 @@ namespace WelreTia
                 var message = new ShareContentMessage(this.CurrentDialog,
                     "您接收了{0}", From.DisplayName, this.From.Uri.Raw, true);
 
-                message.Time = this.User.ServerTime;
+                message.Time = User.ServerTime;
                 message.MessageType = MessageType.ImFile;
                 message.Extend = this.FilePath;
                 message.SaveMessage();
@@ -467,6 +466,7 @@ namespace WelreTia
                         this.CalculatePosition(ref startPosition, ref endPosition);
                         tryCount = 0;
                         _tryInterval = 500; //500ms  
+                        HttpWebResponse response = null;
                         while (true)
                         {
 
@@ -484,7 +484,7 @@ namespace WelreTia
                             request.Headers.Add("Pragma", SessionId);
                             //可能在GetResponse的过程中会发生异常
 
-                            HttpWebResponse response = null;                                                        
+                            response = null;
                             try
                             {
                                 response = (request.GetResponse() as HttpWebResponse);
@@ -713,7 +713,7 @@ namespace WelreTia
         private void RecordErrorToSoldetia(string code,string errortype,string summary)
         {
 
-            var record = string.Format("<RAA a=\"{0}\" b=\"{1}\" c=\"{2}\" d=\"{3}\"/>", this.User.ServerTime.ToString("yyyy-MM-dd HH:mm:ss"), code, errortype,
+            var record = string.Format("<RAA a=\"{0}\" b=\"{1}\" c=\"{2}\" d=\"{3}\"/>", User.ServerTime.ToString("yyyy-MM-dd HH:mm:ss"), code, errortype,
                 summary);
             this.Owner.SoldetiaManager.Record(record);
         }

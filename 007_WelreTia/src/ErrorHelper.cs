@@ -13,7 +13,7 @@ namespace WelreTia
             HandleSendRequestErrorAndTimeout(req, null, null, null);
         }
 
-        public static void HandleSendRequestErrorAndTimeout(SipRequest req,
+        public static void HandleSendRequestErrorAndTimeout(this SipRequest req,
             User user,
             AsyncBizOperation op,
             String errmsg)

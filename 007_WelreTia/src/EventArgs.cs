@@ -8,6 +8,7 @@ using Zenmevio.Common;
 
 using System.Threading;
 using S = Zenmevio.Client.Resource.StringTable;
+using Zenmevio.Client;
 
 namespace WelreTia
 {

@@ -1,6 +1,7 @@
 using System;
 using System.Xml;
 using Zenmevio.Utils;
+using Client = Zenmevio.Client;
 
 namespace WelreTia
 {

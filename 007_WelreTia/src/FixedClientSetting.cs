@@ -7,7 +7,7 @@ using System.Reflection;
 using System.IO;
 using System.Reflection.Emit;
 using Zenmevio.Client.Resource;
-using Zenmevio.Common.Xml;
+using Zenmevio.Client;
 
 namespace WelreTia
 {

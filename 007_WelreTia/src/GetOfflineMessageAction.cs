@@ -3,10 +3,8 @@ using System.Threading;
 using Zenmevio.Utils;
 using Zenmevio.Client.Data;
 using Zenmevio.Client.Base;
-using Zenmevio.Base.Utils;
 using Zenmevio.Base.Sipc;
 using Zenmevio.Client.Utils;
-using Zenmevio.Base.Profile;
 
 namespace WelreTia
 {

@@ -9,8 +9,6 @@ using Zenmevio.Client.Utils;
 using WelreTia.Login;
 using Zenmevio.Utils;
 using Zenmevio.Common;
-using Zenmevio.Base.Utils;
-using Zenmevio.Base.Profile;
 
 namespace WelreTia
 {

@@ -1,4 +1,3 @@
-using Zenmevio.Core;
 using Zenmevio.Common;
 using Zenmevio.Utils;
 

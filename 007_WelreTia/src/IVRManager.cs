@@ -6,6 +6,7 @@ using Zenmevio.Base.Sipc;
 using Zenmevio.Utils;
 using Zenmevio.Client.Utils;
 using Zenmevio.Common.Permission;
+using Zenmevio.Client;
 
 namespace WelreTia
 {

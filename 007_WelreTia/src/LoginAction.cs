@@ -12,11 +12,11 @@ using Zenmevio.Common;
 using Zenmevio.Client.Base;
 using Zenmevio.Client.Utils;
 using Zenmevio.Client.Data;
-using Zenmevio.Client.Resources;
 using WelreTia.Login;
 
 using System.Xml.XPath;
 using System.Net;
+using Zenmevio.Client;
 
 namespace WelreTia
 {

@@ -1,6 +1,7 @@
 using System;
 
 using System.Runtime.Serialization;
+using Resource = Zenmevio.Client.Resource;
 
 namespace WelreTia
 {

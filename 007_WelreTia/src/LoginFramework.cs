@@ -4,11 +4,11 @@ using System.Threading;
 using System.Diagnostics;
 
 using Zenmevio.Client.Utils;
-using Zenmevio.Client.Utils.Information.Software;
 using Zenmevio.Common;
 using Zenmevio.Client.Resource;
 using Zenmevio.Client.Base;
 using Zenmevio.Client.Data;
+using Zenmevio.Client;
 
 namespace WelreTia
 {
