@@ -12,6 +12,11 @@ namespace WelreTia
         GeneralSms = 1,
         UserPic = 2,
         Sms = 3,
-        PicSms = 4
+        PicSms = 4,
+        // The names the verification window uses.
+        Picture = GeneralPic,
+        PictureAndSms = PicSms,
+        GPS = GeneralSms,
+        NoencodemobileNoencodepc = 5
     }
 }

@@ -1035,6 +1035,8 @@ namespace WelreTia
 
         [System.ComponentModel.Description("Zenmevio.Client.Resource.StringTable.PersonalInfo.ElseEmail")]
         ElseEmail = 3,
+
+        WORK = WorkEmail,
 	}
 
 	/// <summary>
@@ -1044,7 +1046,15 @@ namespace WelreTia
 	{
 		None,
 		Inviting,
-		Invited
+		Invited,
+		// The names the conversation window uses for the same three states.
+		Unknown = None,
+		Inited = None,
+		Closed = None,
+		Opening = Inviting,
+		Initializing = Inviting,
+		Initialized = Inviting,
+		Joined = Invited
 	}
 
 	/// <summary>
@@ -1097,6 +1107,8 @@ namespace WelreTia
 		NameChanged,
 		//联系人组变更
 		ContactCountChanged,
+		RENAMED = NameChanged,
+		Removed = Deleted,
 	}
 
 	//联系人事件类型
@@ -1117,7 +1129,21 @@ namespace WelreTia
 		//联系人详细信息变更
 		InfoChanged,
 		//联系人频率变更
-		FrequencyChanged
+		FrequencyChanged,
+		//联系人类型变更
+		TypeChanged,
+		// Kinds the contact tree raises itself: a full redraw and the pointer resting on a contact.
+		Full,
+		MouseHover,
+		// The names the contact list views use for the kinds above.
+		Removed = Deleted,
+		RemoveContact = Deleted,
+		Updated = PropertiesChanged,
+		Presence = PresenceChanged,
+		Groups = BelongGroupChanged,
+		Membership = BlockChanged,
+		PersonalInfo = InfoChanged,
+		ContactFrequencyChanged = FrequencyChanged
 	}
 
 	/// <summary>
@@ -1141,7 +1167,8 @@ namespace WelreTia
 		/// <summary>
 		/// This is the catch-all for failures that none of the earlier members describe.
 		/// </summary>
-		UnKonwError//没有被指定的错误
+		UnKonwError,//没有被指定的错误
+		Success = OK
 	}
 
     /// <summary>

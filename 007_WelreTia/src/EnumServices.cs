@@ -38,6 +38,7 @@ namespace WelreTia
 		/// 飞信通讯录
 		/// </summary>
 		PhoneBook = 7,
+		mobilephonebook = PhoneBook,
 		/// <summary>
 		/// VIP大二
 		/// </summary>

@@ -13,6 +13,9 @@ namespace WelreTia
 		/// <summary>
 		/// 通过邮箱添加
 		/// </summary>
-		RegisterEmail = 2
+		RegisterEmail = 2,
+
+		MobileNo = MobileNumber,
+		Email = RegisterEmail
 	}
 }

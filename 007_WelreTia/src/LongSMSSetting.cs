@@ -6,6 +6,8 @@ namespace WelreTia
     public enum LongSMSSetting
     {
         Enable = 1,
-        Disable = 0
+        Disable = 0,
+        // Long messages go out as one concatenated SMS of 154-character parts.
+        SMS157 = Enable
     }
 }
