@@ -58,7 +58,7 @@ namespace WelreTia
         {
             get { return ProposedValue; }
         }
-        public static explicit operator ProposedData<T>(T value)
+        public static implicit operator ProposedData<T>(T value)
         {
             return new ProposedData<T>(value);
         }
