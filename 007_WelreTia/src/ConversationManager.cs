@@ -322,12 +322,11 @@ namespace WelreTia
             {
                 return;
             }
-            using (AutoResetEvent auto = new AutoResetEvent(false))
-            {
-                FindConversationFormEventArgs e = new FindConversationFormEventArgs(conv, auto, contact, message, createNewForm);
-                FuncDispatcher.InvokeEventHandlerInUiThread(this, FindConversationForm, e);
-                auto.WaitOne(FindFormTimeout, false);
-            }
+            // Not disposed here: a handler that answers after the timeout still sets it.
+            AutoResetEvent auto = new AutoResetEvent(false);
+            FindConversationFormEventArgs e = new FindConversationFormEventArgs(conv, auto, contact, message, createNewForm);
+            FuncDispatcher.InvokeEventHandlerInUiThread(this, FindConversationForm, e);
+            auto.WaitOne(FindFormTimeout, false);
         }
 
         #endregion
