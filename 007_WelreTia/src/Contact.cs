@@ -490,6 +490,15 @@ namespace WelreTia {
         }
         
         /// <summary>
+        /// Whether the contact's presence is subscribed with the contact list; phone-book entries
+        /// say no.
+        /// </summary>
+        internal virtual bool CanSubscribedPresence
+        {
+            get { return true; }
+        }
+
+        /// <summary>
         /// 是否显示在好友列表(主要用于显示企信通联系人,在好友摘要界面和复制粘贴分组到好友界面)
         /// </summary>
         public virtual bool IsShowInContactList

@@ -366,7 +366,7 @@ namespace WelreTia
                 SipRequest req = CreateSipRequest("M", Owner.SipConnection.NextCallId(), 1);
                 req.Message.AddHeader(new SipcToHeader(uri.Raw));
                 req.Message.AddHeader(new SipcEventHeader(eventName));
-                req.Message.Body = body.EncodString();
+                req.Message.Body = StringHelper.EncodString(body);
                 req.FinalResponseReceived += delegate(object sender, SipResponseReceivedEventArgs e)
                 {
                     int code = e.Response.Message.StatusCode;
