@@ -1,13 +1,16 @@
+using System;
 using System.Net;
+using System.Xml;
 using WelreTia;
 using Xunit;
+using Zenmevio.Common;
 using StringTable = Zenmevio.Client.Resource.StringTable;
 
 namespace Zenmevio.Tests
 {
     /// <summary>
-    /// Sign-in failures: the text and codes the sign-in screen shows, and which network failures
-    /// the configuration download retries.
+    /// Sign-in failures (the text and codes the sign-in screen shows, which network failures the
+    /// configuration download retries) and the user's own presence texts.
     /// </summary>
     public class WelreTiaALTests
     {
@@ -66,6 +69,51 @@ namespace Zenmevio.Tests
             Assert.False(ExceptionHandler.IsRetryNeeded(null));
             Assert.Equal(1629, ExceptionHandler.HandleWebException(null));
             Assert.Equal(1604, ExceptionHandler.HandleWebException(new WebException("t", WebExceptionStatus.Timeout)));
+        }
+        static CustomPresenceCollection NewCustomPresences()
+        {
+            return (CustomPresenceCollection)Activator.CreateInstance(typeof(CustomPresenceCollection), true);
+        }
+
+        [Fact]
+        public void Custom_presence_texts_come_back_from_the_saved_settings()
+        {
+            CustomPresenceCollection saved = NewCustomPresences();
+            Assert.True(saved.TryAdd("在开会", MainPresence.Busy));
+            Assert.True(saved.TryAdd("吃饭去了 <&>", MainPresence.Away));
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml(saved.ToString());
+
+            CustomPresenceCollection loaded = NewCustomPresences();
+            loaded.LoadXml(doc.DocumentElement);
+
+            Assert.Equal(2, loaded.Count);
+            Assert.Equal(MainPresence.Busy, loaded["在开会"]);
+            Assert.Equal("吃饭去了 <&>", loaded[1].Desccription);
+            Assert.Equal(MainPresence.Away, loaded[1].BasicPresence);
+            Assert.False(loaded.Modified);
+        }
+
+        [Fact]
+        public void Custom_presence_texts_stay_unique_and_unreadable_entries_are_skipped()
+        {
+            CustomPresenceCollection c = NewCustomPresences();
+            Assert.True(c.TryAdd("a", MainPresence.Away));
+            Assert.False(c.TryAdd("a", MainPresence.Busy));
+            Assert.True(c.TryAdd("b", MainPresence.Busy));
+            Assert.False(c.TryUpdate("b", "a", MainPresence.Busy));
+            Assert.True(c.TryUpdate("b", "b", MainPresence.Away));
+            Assert.Equal(MainPresence.Away, c["b"]);
+            Assert.Equal(MainPresence.InValid, c["x"]);
+            Assert.False(c.TryRemove("x"));
+            Assert.True(c.Modified);
+
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml("<CustomerPresences><CustomerPresence100>x</CustomerPresence100><Other>y</Other>"
+                + "<CustomerPresenceAbc>z</CustomerPresenceAbc><CustomerPresence600>x</CustomerPresence600></CustomerPresences>");
+            c.LoadXml(doc.DocumentElement);
+            Assert.Equal(1, c.Count);
+            Assert.Equal(MainPresence.Away, c["x"]);
         }
     }
 }
