@@ -140,7 +140,7 @@ namespace WelreTia
 
 				ContactInfoItem<DateTime> info = BirthDate;
 				if (info != null && info.Value > NullBirthDate)
-					return info.Value.BirthdayToAge(User.ServerTime);
+					return ZenmevioHelper.BirthdayToAge(info.Value, User.ServerTime);
 				else
 					return 0;
 			}
@@ -1102,7 +1102,7 @@ namespace WelreTia
 							}
 							else
 							{
-								Nickname = Nickname.CloneWithContactSetValue(attribute.Value.ReplaceCrLfToSpace());
+								Nickname = Nickname.CloneWithContactSetValue(StringHelper.ReplaceCrLfToSpace(attribute.Value));
 							}
 							UpdateDisplayName();
 							continue;
@@ -1126,7 +1126,7 @@ namespace WelreTia
 								MobileNo = mobileNoString;
 							continue;
 						case "impresa":
-							Owner.Presence.MoodPhrase = attribute.Value.ReplaceCrLfToSpace();
+							Owner.Presence.MoodPhrase = StringHelper.ReplaceCrLfToSpace(attribute.Value);
 							continue;
 						case "portrait-crc":
 							PortraitCrc = attribute.Value;
@@ -1135,7 +1135,7 @@ namespace WelreTia
 							OwnerUser.PortraitDownloader.AsyncGetPortrait(this, priority);
 							continue;
 						case "gender":
-							Gender = attribute.Value.IntStrToEnum<Gender>();
+							Gender = EnumHelper.IntStrToEnum<Gender>(attribute.Value);
 							continue;
 						case "birth-date":
 							try
@@ -1181,13 +1181,13 @@ namespace WelreTia
 							Notes = Notes.CloneWithContactSetValue(attribute.Value);
 							continue;
 						case "lunar-animal":
-							LunarAnimal = attribute.Value.IntStrToEnum<LunarAnimal>();
+							LunarAnimal = EnumHelper.IntStrToEnum<LunarAnimal>(attribute.Value);
 							continue;
 						case "horoscope":
-							Horoscope = attribute.Value.IntStrToEnum<Horoscope>();
+							Horoscope = EnumHelper.IntStrToEnum<Horoscope>(attribute.Value);
 							continue;
 						case "blood-type":
-							BloodType = BloodType.CloneWithContactSetValue(attribute.Value.IntStrToEnum<global::Zenmevio.Common.BloodType>());
+							BloodType = BloodType.CloneWithContactSetValue(EnumHelper.IntStrToEnum<global::Zenmevio.Common.BloodType>(attribute.Value));
 							continue;
 						case "occupation":
 							if (!int.TryParse(attribute.Value, out value))
@@ -1239,7 +1239,7 @@ namespace WelreTia
 							Owner.Carrier = attribute.Value;
 							continue;
 						case "carrier-status":  // 运营商状态
-							Owner.CarrierStatus = attribute.Value.IntStrToEnum<CarrierStatus>();
+							Owner.CarrierStatus = EnumHelper.IntStrToEnum<CarrierStatus>(attribute.Value);
 							continue;
 						case "services":
 							Owner.ValueAddedService.LoadServiceString(attribute.Value);
@@ -1427,7 +1427,7 @@ namespace WelreTia
 						case "blood-type":
 							if (value2.Length > 0)
 							{
-								BloodType = BloodType.CloneWithUserSetValue(value2.IntStrToEnum<BloodType>());
+								BloodType = BloodType.CloneWithUserSetValue(EnumHelper.IntStrToEnum<BloodType>(value2));
 							}
 							else
 							{

@@ -541,7 +541,7 @@ namespace WelreTia
 
         internal void AsyncDoLogout(AsyncBizOperation op)
         {
-            User.TryCallReceiveMessageOnOp(op);
+            Owner.TryCallReceiveMessageOnOp(op);
         }
 
         #endregion
