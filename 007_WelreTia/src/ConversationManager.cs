@@ -7,6 +7,8 @@ using Zenmevio.Client.Resource;
 using Zenmevio.Client.Utils;
 using Zenmevio.Common;
 using WelreTia.Blog;
+using Zenmevio.Client;
+using Zenmevio.Utils;
 
 namespace WelreTia
 {
@@ -320,12 +322,11 @@ namespace WelreTia
             {
                 return;
             }
-            using (AutoResetEvent auto = new AutoResetEvent(false))
-            {
-                FindConversationFormEventArgs e = new FindConversationFormEventArgs(conv, auto, contact, message, createNewForm);
-                FuncDispatcher.InvokeEventHandlerInUiThread(this, FindConversationForm, e);
-                auto.WaitOne(FindFormTimeout, false);
-            }
+            // Not disposed here: a handler that answers after the timeout still sets it.
+            AutoResetEvent auto = new AutoResetEvent(false);
+            FindConversationFormEventArgs e = new FindConversationFormEventArgs(conv, auto, contact, message, createNewForm);
+            FuncDispatcher.InvokeEventHandlerInUiThread(this, FindConversationForm, e);
+            auto.WaitOne(FindFormTimeout, false);
         }
 
         #endregion
@@ -365,7 +366,7 @@ namespace WelreTia
                 SipRequest req = CreateSipRequest("M", Owner.SipConnection.NextCallId(), 1);
                 req.Message.AddHeader(new SipcToHeader(uri.Raw));
                 req.Message.AddHeader(new SipcEventHeader(eventName));
-                req.Message.Body = body.EncodString();
+                req.Message.Body = StringHelper.EncodString(body);
                 req.FinalResponseReceived += delegate(object sender, SipResponseReceivedEventArgs e)
                 {
                     int code = e.Response.Message.StatusCode;
