@@ -1,3 +1,4 @@
+using Zenmevio.Common.PersonalInfo;
 
 namespace WelreTia
 {

@@ -5,6 +5,7 @@ namespace WelreTia
     using System.Text;
     using System.Windows.Forms;
     using Zenmevio.Base.Sipc;
+    using Zenmevio.Common.PersonalInfo;
     using Zenmevio.Client.Base;
     using Zenmevio.Utils;
     using Zenmevio.Client.Utils;
