@@ -140,12 +140,12 @@ namespace WelreTia
                 // custom WeatherReportSetting wins, then the profile city code for non-lite users.
                 Common.PersonalInfo.UserRegionInfo ur = new Common.PersonalInfo.UserRegionInfo(_user.PersonalInfo.UserRegion.Value);
 
-                if (ur.UserNationalityCode != "CN" &&  _user.IsLiteUser && _user.Configuration.UserSetting.CustomWeatherSetting == CustomWeatherSetting.Default)
+                if (ur.UserNationalityCode != "CN" &&  _user.IsLiteUser && _user.Configuration.UserSetting.CustomWeatherSetting == (int)CustomWeatherSetting.Default)
                 {
                     return "10";
                 }
 
-                if (_user.Configuration.UserSetting.CustomWeatherSetting == CustomWeatherSetting.Default)
+                if (_user.Configuration.UserSetting.CustomWeatherSetting == (int)CustomWeatherSetting.Default)
                 {
                     if (!_user.IsLiteUser)
                         return ur.CityCode.ToString();
@@ -180,7 +180,7 @@ namespace WelreTia
                     _user.Configuration.UserSetting.WeatherRegionSetting = new ProposedData<string>(@"CN.bj.10.");
                 }
 
-                if (_user.Configuration.UserSetting.CustomWeatherSetting == CustomWeatherSetting.Default && !String.IsNullOrEmpty(_user.PersonalInfo.CarrieUserRegion.Value))
+                if (_user.Configuration.UserSetting.CustomWeatherSetting == (int)CustomWeatherSetting.Default && !String.IsNullOrEmpty(_user.PersonalInfo.CarrieUserRegion.Value))
                 {
                     _user.Configuration.UserSetting.WeatherRegionSetting = new ProposedData<string>(_user.PersonalInfo.CarrieUserRegion.Value);
                 }
