@@ -4,6 +4,7 @@ using System.Text;
 using System.Xml;
 using Zenmevio.Utils;
 using System.IO;
+using Utils = Zenmevio.Client.Utils;
 
 namespace WelreTia
 {

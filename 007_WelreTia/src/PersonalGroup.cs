@@ -16,6 +16,7 @@ namespace WelreTia
         /// holds subscribers.
         /// </summary>
         private EventHandler<GroupLoadStatusChangedEventArgs> gh;
+        private readonly object mEventLocker = new object();
         public event EventHandler<GroupLoadStatusChangedEventArgs> MemberLoadStatusChanged
         {
             add

@@ -8,6 +8,7 @@ using Zenmevio.Client.Resource;
 using Zenmevio.Base.Sipc;
 using System.Collections.Generic;
 using Zenmevio.BIZ.BIZ;
+using Utils = Zenmevio.Client.Utils;
 
 namespace WelreTia
 {

@@ -1,4 +1,5 @@
 using System;
+using Zenmevio.Common;
 using System.Drawing;
 using Zenmevio.Client.Resource;
 
@@ -190,7 +191,7 @@ namespace WelreTia
                 {
                     foreach (PersonalGroupMember member in Owner.Members)
                     {
-                        if(member.Presence.MainPresence == Components.ConstPresenceIndex.PC_PRESENCE_AVAILABLE)
+                        if(member.Presence.MainPresence == MainPresence.Online)
                         { 
                             count ++;
                         }

@@ -9,5 +9,10 @@ namespace WelreTia
         Loading = 1,
         Loaded = 2,
         Failed = 3,
+        /// <summary>
+        /// Names the message dialog and the group views use for None and Loaded.
+        /// </summary>
+        Undefined = None,
+        Done = Loaded,
     }    
 }

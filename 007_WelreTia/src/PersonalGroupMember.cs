@@ -1,6 +1,7 @@
 using Zenmevio.Common;
 using System;
 using System.Xml;
+using Common = Zenmevio.Common;
 
 namespace WelreTia
 {
@@ -185,7 +186,7 @@ namespace WelreTia
                     return OwnerContact.EnableInvite;
                 else
                 {
-                    return Presence.MainPresence == PresenceStatus.Mobile;
+                    return Presence.MainPresence == MainPresence.MobileOnline;
                 }
             }
         }
@@ -352,7 +353,7 @@ namespace WelreTia
 
         public void setMemeberOffline()
         {
-            Presence.RealValue = (int)PresenceStatus.Offline;
+            Presence.RealValue = (int)MainPresence.Offline;
         }
 
     }

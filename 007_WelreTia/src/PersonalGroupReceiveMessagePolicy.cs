@@ -8,5 +8,9 @@ namespace WelreTia
         Accept = 1,
         AcceptButNotShow = 2,
         Reject = 3,
+        /// <summary>
+        /// Messages are received and answered but neither shown nor counted.
+        /// </summary>
+        ReceiveOnly = 4,
     }    
 }

@@ -215,7 +215,7 @@ namespace WelreTia
                     {
                         return ZenmevioPortrait.GetMobilePortrait(120, 120);
                     }
-                    else if(ci.Owner.Type == MemberType.Vodafone)
+                    else if(ci.Owner.Type == ContactType.VodafoneBuddy)
                     {
                         return ZenmevioPortrait.GetVodafonePortrait(120, 120);
                     }

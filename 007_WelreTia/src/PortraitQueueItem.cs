@@ -3,6 +3,7 @@ using System.Collections.Generic;
 
 using Zenmevio.Client.Base;
 using Zenmevio.Utils;
+using Common = Zenmevio.Common;
 
 namespace WelreTia
 {

@@ -1,5 +1,6 @@
 #region
 using System;
+using Core = WelreTia;
 #endregion
 
 namespace WelreTia

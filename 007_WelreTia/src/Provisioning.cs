@@ -1,3 +1,4 @@
+using Client = Zenmevio.Client;
 namespace WelreTia
 {
     using System;

@@ -4,6 +4,7 @@ using System.Xml;
 using Zenmevio.Utils;
 using Zenmevio.Client.Utils.Cryptography;
 using Zenmevio.Common;
+using Client = Zenmevio.Client;
 
 namespace WelreTia
 {

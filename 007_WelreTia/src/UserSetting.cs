@@ -100,7 +100,7 @@ namespace WelreTia
             WeatherReportSetting.ProposedValue = string.Empty;
             CustomWeatherSetting.ProposedValue = 0;
 
-            SoldetiaSetting.ProposedValue = Client.Core.SOLDETIASetting.Unknow;
+            SoldetiaSetting.ProposedValue = SOLDETIASetting.Unknow;
 
         }
         #region 个人终端逻辑

@@ -23,6 +23,10 @@ namespace WelreTia
         /// <summary>
         /// 大三
         /// </summary>
-        senior = 3
+        senior = 3,
+        /// <summary>
+        /// Not a VIP: the level of a user with no VIP service (freshman).
+        /// </summary>
+        none = freshman
     }
 }

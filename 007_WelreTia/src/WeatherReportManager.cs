@@ -8,6 +8,8 @@ using System.Threading;
 using Zenmevio.Utils;
 using Zenmevio.Client.Base;
 using Zenmevio.Client.Utils; 
+using Common = Zenmevio.Common;
+using Resource = Zenmevio.Client.Resource;
 
 namespace WelreTia
 {

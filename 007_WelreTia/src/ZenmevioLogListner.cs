@@ -1,4 +1,5 @@
 using System;
+using Resource = Zenmevio.Client.Resource;
 
 namespace WelreTia
 {
