@@ -3,6 +3,7 @@ using System.Xml;
 using Zenmevio.Client.Utils;
 using Zenmevio.Client.Resource;
 using Zenmevio.Client.Data;
+using Zenmevio.Client;
 
 namespace WelreTia
 {

@@ -5,6 +5,7 @@ using System.Xml;
 using Zenmevio.Client.Resource;
 using Zenmevio.Common;
 using Zenmevio.Utils;
+using Zenmevio.Client;
 
 namespace WelreTia
 {

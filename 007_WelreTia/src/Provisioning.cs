@@ -1,4 +1,5 @@
 using Client = Zenmevio.Client;
+using Zenmevio.Client;
 namespace WelreTia
 {
     using System;

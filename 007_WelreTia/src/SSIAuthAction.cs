@@ -4,6 +4,7 @@ using Zenmevio.Client.Resource;
 using Zenmevio.Client.Utils;
 using System.Xml;
 using Zenmevio.Common;
+using Zenmevio.Client;
 
 namespace WelreTia
 {

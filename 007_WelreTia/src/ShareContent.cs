@@ -14,8 +14,8 @@ using Zenmevio.Client.Utils;
 using Zenmevio.Client.Base;
 using Zenmevio.Client.Resource;
 using WelreTia.P2P.FileTransportor;
-using WelreTia.Configuration;
 using WelreTia.P2P.ICE;
+using Zenmevio.Client;
 
 namespace WelreTia
 {

@@ -7,6 +7,14 @@ namespace WelreTia
     {
         Block = 0,
         Relay = 1,
-        P2P = 2
+        P2P = 2,
+        /// <summary>
+        /// Through the TCP channel of the conversation server (ShareContentV2).
+        /// </summary>
+        RTcp = 3,
+        /// <summary>
+        /// No way chosen yet.
+        /// </summary>
+        Unknown = -1
     }
 }

@@ -8,6 +8,7 @@ using Zenmevio.Base.Sipc;
 using Zenmevio.Client.Data;
 using Zenmevio.Client.Utils;
 using Zenmevio.Common;
+using Zenmevio.Client;
 
 namespace WelreTia
 {

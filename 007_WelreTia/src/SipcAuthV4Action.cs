@@ -7,6 +7,7 @@ using Zenmevio.Utils;
 using Zenmevio.Common;
 using Zenmevio.Client.Utils;
 using Zenmevio.Base.Sipc;
+using Zenmevio.Client;
 
 namespace WelreTia
 {

@@ -5,6 +5,7 @@ using System.Xml;
 using Zenmevio.Client.Base;
 using Zenmevio.Client.Utils;
 using Zenmevio.Utils;
+using Zenmevio.Client;
 
 
 namespace WelreTia

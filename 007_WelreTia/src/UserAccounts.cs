@@ -5,6 +5,7 @@ using Zenmevio.Utils;
 using Zenmevio.Client.Utils.Cryptography;
 using Zenmevio.Common;
 using Client = Zenmevio.Client;
+using Zenmevio.Client;
 
 namespace WelreTia
 {
