@@ -10,7 +10,6 @@ using Zenmevio.Client.Base;
 using Zenmevio.Client.Resource;
 using Zenmevio.Client.Utils;
 using Zenmevio.Utils;
-using Zenmevio.Utils.Net;
 using Zenmevio.Client.Data;
 
 namespace WelreTia
@@ -23,7 +22,7 @@ namespace WelreTia
 
         public void AsyncUpdateGroupInfo(PersonalGroup group, AsyncBizOperation op)
         {
-            SipRequest req = this.Owner.CreateSipRequest(REQ_METHOD.S);
+            SipRequest req = this.Owner.CreateSipRequest("S");
             req.Message.AddHeader(new SipcEventHeader("PGUpdateGroupInfo"));
 
             op.ContextForBiz = group;
@@ -93,7 +92,7 @@ namespace WelreTia
             if (!response.IsOK)
             {
                 
-                this.LogHelper.LogReceivedSipMessage(response);
+                LogHelper.LogReceivedSipMessage(response);
                 string errorDesc = string.Empty;
 
                 switch (response.Message.StatusCode)
@@ -135,7 +134,7 @@ namespace WelreTia
 
         public void AsyncSetMemberPermission(PersonalGroupMember member, AsyncBizOperation op)
         {
-            SipRequest req = this.Owner.CreateSipRequest(REQ_METHOD.S);
+            SipRequest req = this.Owner.CreateSipRequest("S");
             req.Message.AddHeader(new SipcEventHeader("PGSetMemberPermission"));
 
             op.ContextForBiz = member;
@@ -172,7 +171,7 @@ namespace WelreTia
                 // On any failure the proposed role is dropped, so the member shows its previous
                 // identity again.
                 member.GroupMemeberInfo.GroupUserIdentity.RemoveProposedValue();
-                this.LogHelper.LogReceivedSipMessage(response);
+                LogHelper.LogReceivedSipMessage(response);
                 // Status 438 is reported with an empty message and the "vip" tag. The caller is
                 // expected to present it differently from the text errors below.
                 if (response.Message.StatusCode == 438)
@@ -234,7 +233,7 @@ namespace WelreTia
 
         public void AsyncHandleGroupJoin(PersonalGroupMember member, string approveAdvice,string note, AsyncBizOperation op)
         {
-            SipRequest req = this.Owner.CreateSipRequest(REQ_METHOD.S);
+            SipRequest req = this.Owner.CreateSipRequest("S");
             req.Message.AddHeader(new SipcEventHeader("PGHandleApplication"));
 
             op.ContextForBiz = member;
@@ -274,7 +273,7 @@ namespace WelreTia
             if (!response.IsOK)
             {
                                 
-                this.LogHelper.LogReceivedSipMessage(response);
+                LogHelper.LogReceivedSipMessage(response);
                 return;
             }
 
@@ -333,7 +332,7 @@ namespace WelreTia
 
         public void AsyncDeleteGroupMember(PersonalGroupMember member, AsyncBizOperation op)
         {
-            SipRequest req = this.Owner.CreateSipRequest(REQ_METHOD.S);
+            SipRequest req = this.Owner.CreateSipRequest("S");
             req.Message.AddHeader(new SipcEventHeader("PGDeleteGroupMember"));
 
             op.ContextForBiz = member;
@@ -368,7 +367,7 @@ namespace WelreTia
             PersonalGroup group = new PersonalGroup(this.Owner, member.OwnerGroup.Uri.Raw);
             if (!response.IsOK)
             {
-                this.LogHelper.LogReceivedSipMessage(response);
+                LogHelper.LogReceivedSipMessage(response);
                 string errorDesc = string.Empty;
                 switch (response.Message.StatusCode)
                 {
@@ -394,7 +393,7 @@ namespace WelreTia
 
             if (statusCode != 200)
             {
-                this.LogHelper.LogReceivedSipMessage(response);
+                LogHelper.LogReceivedSipMessage(response);
                 string errorDesc = string.Empty;
                 switch (statusCode)
                 {
@@ -578,7 +577,7 @@ namespace WelreTia
 
         public bool AsyncDeletePersonalGroup(PersonalGroup group, AsyncBizOperation op)
         {
-            SipRequest req = this.Owner.CreateSipRequest(REQ_METHOD.S);
+            SipRequest req = this.Owner.CreateSipRequest("S");
             req.Message.AddHeader(new SipcEventHeader("PGDeleteGroup"));
 
             op.ContextForBiz = group;
@@ -621,7 +620,7 @@ namespace WelreTia
             PersonalGroup group = op.ContextForBiz as PersonalGroup;
             if (!response.IsOK)
             {
-                this.LogHelper.LogReceivedSipMessage(response);
+                LogHelper.LogReceivedSipMessage(response);
                 string errorDesc = string.Empty;
 
                 switch (response.Message.StatusCode)
@@ -676,7 +675,7 @@ namespace WelreTia
                 return;
             }
 
-            SipRequest req = this.Owner.CreateSipRequest(REQ_METHOD.S);
+            SipRequest req = this.Owner.CreateSipRequest("S");
             req.Message.AddHeader(new SipcEventHeader("PGInviteJoinGroup"));
 
             op.ContextForBiz = group;
@@ -752,7 +751,7 @@ namespace WelreTia
             PersonalGroup group = op.ContextForBiz as PersonalGroup;
             if (!response.IsOK)
             {
-                this.LogHelper.LogReceivedSipMessage(response);
+                LogHelper.LogReceivedSipMessage(response);
                 string errorDesc = string.Empty;
                 switch (response.Message.StatusCode)
                 {
@@ -839,7 +838,7 @@ namespace WelreTia
             if (op == null)
                 return;
 
-            SipRequest req = this.Owner.CreateSipRequest(REQ_METHOD.S);
+            SipRequest req = this.Owner.CreateSipRequest("S");
             req.Message.AddHeader(new SipcEventHeader("PGApproveInviteJoin"));
 
             op.ContextForBiz = group;

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using Zenmevio.Base.Sipc;
 using Zenmevio.Client.Base;
 using Zenmevio.Client.Data;
-using Zenmevio.Client.Resources;
+using Zenmevio.Common;
 using System;
 
 using Zenmevio.Client.Utils;
@@ -670,7 +670,7 @@ namespace WelreTia
             }
             string uri = node.FirstChild.Attributes["inviter-uri"].Value;
             string nickname = node.FirstChild.Attributes["inviter-nickname"].Value;
-            Contact inviter = Owner.ContactList.FindOrCreateContact(uri);
+            Contact inviter = Owner.ContactList.FindOrCreateContact(uri, new AsyncBizOperation());
             // Invitations from blocked contacts are dropped before anything is created or logged.
             if (inviter.IsBlocked)//不接受黑名单中的用户邀请加群
             {
@@ -897,7 +897,7 @@ namespace WelreTia
                 {
                     return;
                 }
-                Contact invitee = Owner.ContactList.FindOrCreateContact(inviteeUri);
+                Contact invitee = Owner.ContactList.FindOrCreateContact(inviteeUri, new AsyncBizOperation());
                 if (invitee.IsBlocked)
                 {
                     return;
@@ -937,7 +937,7 @@ namespace WelreTia
                 {
                     return;
                 }
-                Contact inviterContact = Owner.ContactList.FindOrCreateContact(inviter);
+                Contact inviterContact = Owner.ContactList.FindOrCreateContact(inviter, new AsyncBizOperation());
                 if (inviterContact.IsBlocked)
                 {
                     return;
@@ -951,7 +951,7 @@ namespace WelreTia
                 // the nickname from the notice, even for saved contacts.
                 foreach (System.Xml.XmlNode item in memberNode.ChildNodes)
                 {
-                    Contact contact = Owner.ContactList.FindOrCreateContact(item.Attributes["uri"].Value);
+                    Contact contact = Owner.ContactList.FindOrCreateContact(item.Attributes["uri"].Value, new AsyncBizOperation());
                     contact.DisplayName = item.Attributes["nickname"].Value;
                     invitees.Add(contact);
                 }

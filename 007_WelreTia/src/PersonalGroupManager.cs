@@ -8,6 +8,8 @@ using Zenmevio.Base.Sipc;
 using Zenmevio.Client.Base;
 using Zenmevio.Client.Utils;
 using Zenmevio.Utils;
+using Zenmevio.Client;
+using Zenmevio.Common;
 using System.Drawing;
 using System.Threading;
 using System.IO;
@@ -891,6 +893,625 @@ namespace WelreTia
 				LoadSubscribeFromXmlNode(node);
 			}
 		}
+		#endregion
+
+		#region state, loaders and the steps after each load
+
+		/// <summary>
+		/// Interval of the group keep-alive, in timer units of 100 ms (five minutes).
+		/// </summary>
+		private const int KeepAliveInterval = 5 * 60 * 10;
+
+		// Subscribe and unsubscribe requests share one Call-ID, taken from the connection at the
+		// first subscription of a login, with a growing CSeq.
+		protected long _subscribeCallId;
+		protected int _subscribeCesq = 1;
+		private DateTime getGroupListStartTime;
+		private DateTime groupDeleteTime;
+		private int code;
+		private GroupTopicCollection _recommendGroupTopics;
+		// Groups this user deleted; their delete notice is not reported again.
+		private readonly List<string> _deletedGroups = new List<string>();
+		// Groups whose member list waits to be loaded, one request at a time.
+		private readonly Queue<PersonalGroup> _memberListQueue = new Queue<PersonalGroup>();
+		private bool _memberListLoading;
+
+		/// <summary>
+		/// Group data are loaded when the user is online: first the local copy, then the group
+		/// list from the server; going offline stops the timers and drops the groups.
+		/// </summary>
+		public PersonalGroupManager(User owner)
+			: base(owner)
+		{
+			owner.SipNotifyReceived += owner_SipNotifyReceived;
+			owner.RealtimeStatusChanged += owner_RealtimeStatusChanged;
+		}
+
+		private void owner_RealtimeStatusChanged(object sender, UserSatusChangedEventArgs e)
+		{
+			try
+			{
+				if (e.NewStatus == UserAccountStatus.Normal)
+				{
+					_subscribeCallId = Owner.SipConnection != null ? Owner.SipConnection.NextCallId() : 1;
+					_subscribeCesq = 1;
+					_deletedGroups.Clear();
+					LoadPersonalGroupsFromLocal();
+					AsyncGetGroupList(new AsyncBizOperation());
+				}
+				else if (e.OldStatus == UserAccountStatus.Normal)
+				{
+					GlobalTimer.Unregister(KeepSubscribe_Tick);
+					GlobalTimer.Unregister(AsyncSendKeepAlive);
+					lock (_memberListQueue)
+					{
+						_memberListQueue.Clear();
+						_memberListLoading = false;
+					}
+					Owner.PersonalGroups.Clear();
+				}
+			}
+			catch (Exception ex)
+			{
+				ClientLogger.WriteException(ex);
+			}
+		}
+
+		/// <summary>
+		/// After the group list: the info of every group is asked for, each group gets its
+		/// conversation, the groups are subscribed, the presence is set, and the member lists are
+		/// queued.
+		/// </summary>
+		private void DoAfterGetGroupList()
+		{
+			if (Owner.PersonalGroups.GroupLoadStatus != PersonalGroupLoadStatus.Loaded || Owner.PersonalGroups.Count == 0)
+			{
+				return;
+			}
+			AsyncGetAllGroupInfo(new AsyncBizOperation());
+			List<PersonalGroup> groups = new List<PersonalGroup>();
+			lock (Owner.PersonalGroups.SyncRoot)
+			{
+				foreach (PersonalGroup group in Owner.PersonalGroups)
+				{
+					groups.Add(group);
+				}
+			}
+			foreach (PersonalGroup group in groups)
+			{
+				AsyncStartGroupConversation(group);
+			}
+			AsyncSubscribeAllGroup(new AsyncBizOperation(), false);
+			AsyncSetAllGroupPresence(new AsyncBizOperation());
+			RegisterKeepAlive();
+			lock (_memberListQueue)
+			{
+				foreach (PersonalGroup group in groups)
+				{
+					if (!group.UserInfo.IsRejctOrWaitingApprove && !_memberListQueue.Contains(group))
+					{
+						_memberListQueue.Enqueue(group);
+					}
+				}
+			}
+			LoadNextMemberList();
+		}
+
+		/// <summary>
+		/// Loads a group's member list now (a message came before it was loaded).
+		/// </summary>
+		internal void GetGroupMemberList(PersonalGroup group, AsyncBizOperation op)
+		{
+			group.MemberLoadStatus = PersonalGroupLoadStatus.Loading;
+			group.OnMemberLoadStatusChanged(new GroupLoadStatusChangedEventArgs(PersonalGroupLoadStatus.Loading, false));
+			AsyncGetGroupMemberList(group, op);
+		}
+
+		/// <summary>
+		/// A member list load ended, one way or the other: the next queued group is loaded.
+		/// </summary>
+		private void DoAfterGetGroupMemberList(PersonalGroup group)
+		{
+			lock (_memberListQueue)
+			{
+				_memberListLoading = false;
+			}
+			LoadNextMemberList();
+		}
+
+		private void LoadNextMemberList()
+		{
+			PersonalGroup next = null;
+			lock (_memberListQueue)
+			{
+				while (!_memberListLoading && _memberListQueue.Count > 0)
+				{
+					PersonalGroup g = _memberListQueue.Dequeue();
+					if (Owner.PersonalGroups[g.Uri.Raw] == g && g.MemberLoadStatus != PersonalGroupLoadStatus.Loading)
+					{
+						next = g;
+						_memberListLoading = true;
+					}
+				}
+			}
+			if (next != null)
+			{
+				GetGroupMemberList(next, new AsyncBizOperation());
+			}
+		}
+
+		/// <summary>
+		/// A group this user left or lost: its conversation ends, its resources go and the local
+		/// copy is saved without it.
+		/// </summary>
+		private void DoAfterDeleteGroup(PersonalGroup group)
+		{
+			Conversation conv = group.GroupConversation;
+			group.GroupConversation = null;
+			if (conv != null && conv.CurrentDialog != null)
+			{
+				conv.CurrentDialog.Close();
+			}
+			SavePersonalGroupsToLocal();
+		}
+
+		internal void RaiseMemberInfoChanged(PersonalGroupMember member)
+		{
+			OnMembersInfoChanged(new GroupMembersInfoChangedEventArgs(new List<PersonalGroupMember>(new PersonalGroupMember[] { member })));
+		}
+
+		public void AsyncDownLoadGroupPortrait(PersonalGroup group)
+		{
+			ThreadPool.QueueUserWorkItem(DownLoadGroupPortraitInThread, group);
+		}
+
+		/// <summary>
+		/// Records a failed group request for the statistics log.
+		/// </summary>
+		private void RecordErrorToSoldetia(string statusCode, string kind, string description)
+		{
+			Owner.SoldetiaManager.Record(string.Format("<QAE t=\"{0}\" c=\"{1}\" k=\"{2}\" d=\"{3}\" />",
+				User.ServerTime.ToString("yyyy-MM-dd HH:mm:ss"), statusCode, kind, description));
+		}
+
+		private void req_WaitResponseTimeout(object sender, EventArgs e)
+		{
+			SipRequest req = sender as SipRequest;
+			AsyncBizOperation op = req != null ? req.Context as AsyncBizOperation : null;
+			if (op != null)
+			{
+				op.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs(Zenmevio.Client.Resource.StringTable.MsgWaitResponseTimeout));
+			}
+		}
+
+		private void RegisterKeepAlive()
+		{
+			if (!GlobalTimer.IsHandlerRegistered(AsyncSendKeepAlive))
+			{
+				GlobalTimer.Register(AsyncSendKeepAlive, KeepAliveInterval);
+			}
+		}
+
+		/// <summary>
+		/// Keeps the group presence alive; without a keep-alive request of its own the older
+		/// protocol renews the subscription.
+		/// </summary>
+		protected virtual void AsyncSendKeepAlive(Object sender, EventArgs e)
+		{
+			KeepSubscribe_Tick(sender, e);
+		}
+
+		/// <summary>
+		/// Makes the group's conversation: one dialog to the group URI, open at once.
+		/// </summary>
+		public virtual void AsyncStartGroupConversation(PersonalGroup group)
+		{
+			if (group.UserInfo.IsRejctOrWaitingApprove || group.GroupConversation != null)
+			{
+				return;
+			}
+			Conversation conversation = new Conversation(Owner);
+			Dialog di = new PersonalGroupDialog(conversation, group);
+			conversation.Dialogs.Add(di);
+			di.ContentType = MessageContentType.HtmlFragment;
+			di.Status = DialogStatus.Invited;
+			group.GroupConversation = conversation;
+		}
+
+		private static UserIdentity ReadIdentity(XmlNode node, string name, UserIdentity defaultValue)
+		{
+			int value;
+			XmlAttribute attr = node.Attributes[name];
+			if (attr != null && int.TryParse(attr.Value, out value))
+			{
+				return (UserIdentity)value;
+			}
+			return defaultValue;
+		}
+
+		private static int ReadInt(XmlNode node, string name, int defaultValue)
+		{
+			int value;
+			XmlAttribute attr = node.Attributes[name];
+			return attr != null && int.TryParse(attr.Value, out value) ? value : defaultValue;
+		}
+
+		/// <summary>
+		/// A group node of the group list or of a group info reply: name, category, introduce,
+		/// bulletin, valid-type, enable-member-invited, enable-searched (1 = yes), portrait-crc,
+		/// get-group-portrait-hds, set-group-portrait-hds, rank, max-rank, member-count,
+		/// limit-member-count, create-time, group-activity, hot-percent, status-code and
+		/// attributes-version. A new portrait CRC starts the portrait download.
+		/// </summary>
+		private void LoadGroupInfoFromXmlNode(PersonalGroup group, XmlNode node)
+		{
+			if (group == null || node == null || node.Attributes == null)
+			{
+				return;
+			}
+			PersonalGroupInfo info = group.GroupInfo;
+			string oldCrc = info.PortraitCrc;
+			foreach (XmlAttribute attr in node.Attributes)
+			{
+				switch (attr.Name)
+				{
+					case "name": info.Name = new ProposedData<string>(attr.Value); break;
+					case "category": info.Category = new ProposedData<string>(attr.Value); break;
+					case "introduce": info.Introduce = new ProposedData<string>(attr.Value); break;
+					case "bulletin": info.Bulletin = new ProposedData<string>(attr.Value); break;
+					case "tags": info.Tags = new ProposedData<string>(attr.Value); break;
+					case "valid-type": info.ValidateType = new ProposedData<PersonalGroupValidateType>((PersonalGroupValidateType)ReadInt(node, attr.Name, 0)); break;
+					case "enable-member-invited": info.EnableMemberInvited = new ProposedData<PersonalGroupEnableMemberInvited>((PersonalGroupEnableMemberInvited)ReadInt(node, attr.Name, 0)); break;
+					case "enable-searched": info.EnableSearched = new ProposedData<bool>(attr.Value == "1"); break;
+					case "portrait-crc": info.PortraitCrc = attr.Value; break;
+					case "get-group-portrait-hds": info.GetGroupPortraitHds = new ProposedData<string>(attr.Value); break;
+					case "set-group-portrait-hds": info.SetGroupPortraitHds = new ProposedData<string>(attr.Value); break;
+					case "rank": info.GroupRank = ReadInt(node, attr.Name, 0); break;
+					case "max-rank": info.MaxRank = ReadInt(node, attr.Name, 0); break;
+					case "member-count": info.MembersCount = ReadInt(node, attr.Name, 0); break;
+					case "limit-member-count": info.LimitMemberCount = ReadInt(node, attr.Name, 0); break;
+					case "hot-percent": info.GetHotPercent = new ProposedData<int>(ReadInt(node, attr.Name, 0)); break;
+					case "group-activity": info.GroupActivity = attr.Value; break;
+					case "status-code": info.StatusCode = attr.Value; break;
+					case "attributes-version": group.AttributeVersion = attr.Value; break;
+					case "identity": group.UserInfo.GroupUserIdentity = new ProposedData<UserIdentity>(ReadIdentity(node, attr.Name, UserIdentity.Member)); break;
+					case "create-time":
+						DateTime created;
+						if (DateTime.TryParse(attr.Value, out created)) info.CreateDate = created;
+						break;
+				}
+			}
+			if (!string.IsNullOrEmpty(info.PortraitCrc) && info.PortraitCrc != oldCrc)
+			{
+				AsyncDownLoadGroupPortrait(group);
+			}
+			OnGroupInfoChanged(new PersonalGroupEventArgs(group));
+		}
+
+		/// <summary>
+		/// The groups node of a group info reply or notice: one group child per group known here.
+		/// </summary>
+		private void LoadGroupsInfoFromXmlNode(XmlNode groupsNode)
+		{
+			if (groupsNode == null)
+			{
+				return;
+			}
+			XmlNodeList nodes = groupsNode.Name == "group" ? groupsNode.SelectNodes("self::group") : groupsNode.SelectNodes("group");
+			foreach (XmlNode node in nodes)
+			{
+				XmlAttribute uri = node.Attributes["uri"];
+				PersonalGroup group = uri != null ? Owner.PersonalGroups[uri.Value] : null;
+				if (group != null)
+				{
+					LoadGroupInfoFromXmlNode(group, node);
+				}
+			}
+			SavePersonalGroupsToLocal();
+		}
+
+		/// <summary>
+		/// The group info carried by an invitation: group-name and the group attributes.
+		/// </summary>
+		private void LoadInviteGroupInfoFromXmlNode(PersonalGroup group, XmlNode node, bool raise)
+		{
+			XmlAttribute name = node.Attributes["group-name"];
+			if (name != null)
+			{
+				group.GroupInfo.Name = new ProposedData<string>(name.Value);
+			}
+			LoadGroupInfoFromXmlNode(group, node);
+			if (raise)
+			{
+				OnGroupInfoChanged(new PersonalGroupEventArgs(group));
+			}
+		}
+
+		/// <summary>
+		/// This user's settings in a group: identity, group-nickname, msg-recv-policy,
+		/// sms-recv-policy (1 = yes) and client-data.
+		/// </summary>
+		private void LoadPersonalInfoFromXmlNode(XmlNode node, PersonalGroup group)
+		{
+			if (node == null || group == null)
+			{
+				return;
+			}
+			PersonalGroupUserInfo info = group.UserInfo;
+			foreach (XmlAttribute attr in node.Attributes)
+			{
+				switch (attr.Name)
+				{
+					case "identity": info.GroupUserIdentity = new ProposedData<UserIdentity>(ReadIdentity(node, attr.Name, UserIdentity.Member)); break;
+					case "group-nickname": info.GroupNickName = new ProposedData<string>(attr.Value); break;
+					case "msg-recv-policy": info.GroupReceiveMessagePolicy = new ProposedData<PersonalGroupReceiveMessagePolicy>((PersonalGroupReceiveMessagePolicy)ReadInt(node, attr.Name, (int)PersonalGroupReceiveMessagePolicy.Accept)); break;
+					case "sms-recv-policy": info.GroupReceiveSMSPolicy = new ProposedData<bool>(attr.Value == "1"); break;
+					case "client-data": info.GroupClientSetting = new PersonalGroupUserInfo.PersonGroupClientSetting(attr.Value); break;
+				}
+			}
+			OnGroupInfoChanged(new PersonalGroupEventArgs(group));
+		}
+
+		/// <summary>
+		/// A member of a member list: nickname (in the group), iicnickname (own nickname) and
+		/// identity.
+		/// </summary>
+		private void LoadMemberInfoFromXmlNode(XmlNode node, PersonalGroupMember member)
+		{
+			PersonalGroupMemberInfo info = member.GroupMemeberInfo;
+			XmlAttribute attr = node.Attributes["iicnickname"];
+			info.IicNickName = attr != null ? attr.Value : string.Empty;
+			attr = node.Attributes["nickname"];
+			info.GroupInnerNickName = attr != null ? attr.Value : string.Empty;
+			info.GroupUserIdentity = new ProposedData<UserIdentity>(ReadIdentity(node, "identity", UserIdentity.Member));
+			attr = node.Attributes["user-id"];
+			if (attr != null)
+			{
+				member.InternalId = attr.Value;
+			}
+			info.ComputeGroupNickName();
+		}
+
+		/// <summary>
+		/// Presence of members: each group child lists member children (uri) whose presence is a
+		/// pr child (as in contact presence) or a state attribute.
+		/// </summary>
+		private void LoadGroupsPresenceChangedXmlNode(XmlNode node)
+		{
+			List<PersonalGroupMember> changed = new List<PersonalGroupMember>();
+			foreach (XmlNode groupNode in node.SelectNodes("descendant-or-self::group"))
+			{
+				XmlAttribute uri = groupNode.Attributes["uri"];
+				PersonalGroup group = uri != null ? Owner.PersonalGroups[uri.Value] : null;
+				if (group == null)
+				{
+					continue;
+				}
+				foreach (XmlNode memberNode in groupNode.SelectNodes("member"))
+				{
+					XmlAttribute memberUri = memberNode.Attributes["uri"];
+					PersonalGroupMember member = memberUri != null ? group.Members[memberUri.Value] : null;
+					if (member == null)
+					{
+						continue;
+					}
+					XmlNode pr = memberNode.SelectSingleNode("pr");
+					if (pr != null)
+					{
+						member.Presence.LoadXmlNode(pr);
+					}
+					else
+					{
+						member.Presence.RealValue = ReadInt(memberNode, "state", (int)MainPresence.Offline);
+					}
+					changed.Add(member);
+				}
+			}
+			if (changed.Count > 0)
+			{
+				OnMembersInfoChanged(new GroupMembersInfoChangedEventArgs(changed));
+			}
+		}
+
+		/// <summary>
+		/// The subscription reply or notice: presence of members and, where given, each group's
+		/// identity of this user.
+		/// </summary>
+		private void LoadSubscribeFromXmlNode(XmlNode groupsNode)
+		{
+			if (groupsNode == null)
+			{
+				return;
+			}
+			foreach (XmlNode groupNode in groupsNode.SelectNodes("group"))
+			{
+				XmlAttribute uri = groupNode.Attributes["uri"];
+				PersonalGroup group = uri != null ? Owner.PersonalGroups[uri.Value] : null;
+				if (group != null && groupNode.Attributes["identity"] != null)
+				{
+					group.UserInfo.GroupUserIdentity = new ProposedData<UserIdentity>(ReadIdentity(groupNode, "identity", UserIdentity.Member));
+				}
+			}
+			LoadGroupsPresenceChangedXmlNode(groupsNode);
+		}
+
+		/// <summary>
+		/// Changed identities: group children with member children (uri, identity). A change of
+		/// this user's identity is raised as MeIdentityChanged.
+		/// </summary>
+		private void LoadMemberIdentifyChangedXmlNode(XmlNode node)
+		{
+			List<PersonalGroupMember> changed = new List<PersonalGroupMember>();
+			foreach (XmlNode groupNode in node.SelectNodes("descendant-or-self::group"))
+			{
+				XmlAttribute uri = groupNode.Attributes["uri"];
+				PersonalGroup group = uri != null ? Owner.PersonalGroups[uri.Value] : null;
+				if (group == null)
+				{
+					continue;
+				}
+				foreach (XmlNode memberNode in groupNode.SelectNodes("member"))
+				{
+					XmlAttribute memberUri = memberNode.Attributes["uri"];
+					if (memberUri == null || memberNode.Attributes["identity"] == null)
+					{
+						continue;
+					}
+					UserIdentity identity = ReadIdentity(memberNode, "identity", UserIdentity.Member);
+					if (Owner.Uri != null && memberUri.Value == Owner.Uri.Raw)
+					{
+						UserIdentity old = group.UserInfo.GroupUserIdentity != null ? group.UserInfo.GroupUserIdentity.Value : identity;
+						group.UserInfo.GroupUserIdentity = new ProposedData<UserIdentity>(identity);
+						OnMeIdentityChanged(new GroupMemberIdentifyEventArgs(group, old, identity));
+					}
+					PersonalGroupMember member = group.Members[memberUri.Value];
+					if (member != null)
+					{
+						member.GroupMemeberInfo.GroupUserIdentity = new ProposedData<UserIdentity>(identity);
+						changed.Add(member);
+					}
+				}
+			}
+			if (changed.Count > 0)
+			{
+				OnMembersInfoChanged(new GroupMembersInfoChangedEventArgs(changed));
+			}
+		}
+
+		/// <summary>
+		/// Saves the groups (list version, each group with its info, this user's settings and the
+		/// member list) for the next start and for offline use.
+		/// </summary>
+		private void SavePersonalGroupsToLocal()
+		{
+			if (Owner.PersistentManager == null)
+			{
+				return;
+			}
+			List<PersonalGroup> groups = new List<PersonalGroup>();
+			lock (Owner.PersonalGroups.SyncRoot)
+			{
+				foreach (PersonalGroup g in Owner.PersonalGroups)
+				{
+					groups.Add(g);
+				}
+			}
+			try
+			{
+				Owner.PersistentManager.SavePersonalGroups(delegate(XmlNode section)
+				{
+					XmlDocument doc = section.OwnerDocument;
+					section.RemoveAll();
+					XmlHelper.SetNodeAttribute(section, "version", Owner.PersonalGroups.Version);
+					foreach (PersonalGroup g in groups)
+					{
+						XmlElement ge = doc.CreateElement("group");
+						PersonalGroupInfo info = g.GroupInfo;
+						ge.SetAttribute("uri", g.Uri.Raw);
+						ge.SetAttribute("attributes-version", g.AttributeVersion ?? string.Empty);
+						ge.SetAttribute("name", (string)info.Name ?? string.Empty);
+						ge.SetAttribute("category", (string)info.Category ?? string.Empty);
+						ge.SetAttribute("introduce", (string)info.Introduce ?? string.Empty);
+						ge.SetAttribute("bulletin", (string)info.Bulletin ?? string.Empty);
+						ge.SetAttribute("valid-type", info.ValidateType == null ? "0" : ((int)info.ValidateType.Value).ToString());
+						ge.SetAttribute("enable-member-invited", info.EnableMemberInvited == null ? "0" : ((int)info.EnableMemberInvited.Value).ToString());
+						ge.SetAttribute("enable-searched", info.EnableSearched != null && info.EnableSearched.Value ? "1" : "2");
+						ge.SetAttribute("portrait-crc", info.PortraitCrc ?? string.Empty);
+						ge.SetAttribute("get-group-portrait-hds", (string)info.GetGroupPortraitHds ?? string.Empty);
+						ge.SetAttribute("set-group-portrait-hds", (string)info.SetGroupPortraitHds ?? string.Empty);
+						ge.SetAttribute("member-count", info.MembersCount.ToString());
+						ge.SetAttribute("limit-member-count", info.LimitMemberCount.ToString());
+
+						XmlElement pe = doc.CreateElement("personal");
+						PersonalGroupUserInfo ui = g.UserInfo;
+						pe.SetAttribute("identity", ui.GroupUserIdentity == null ? ((int)UserIdentity.Member).ToString() : ((int)ui.GroupUserIdentity.Value).ToString());
+						pe.SetAttribute("group-nickname", ui.GroupNickName == null ? string.Empty : (ui.GroupNickName.Value ?? string.Empty));
+						pe.SetAttribute("msg-recv-policy", ui.GroupReceiveMessagePolicy == null ? ((int)PersonalGroupReceiveMessagePolicy.Accept).ToString() : ((int)ui.GroupReceiveMessagePolicy.Value).ToString());
+						pe.SetAttribute("sms-recv-policy", ui.GroupReceiveSMSPolicy != null && ui.GroupReceiveSMSPolicy.Value ? "1" : "2");
+						if (ui.GroupClientSetting != null)
+						{
+							pe.SetAttribute("client-data", ui.GroupClientSetting.ToString());
+						}
+						ge.AppendChild(pe);
+
+						XmlElement me = doc.CreateElement("members");
+						me.SetAttribute("member-list-major-version", g.Members.MainVersion ?? string.Empty);
+						me.SetAttribute("member-list-minor-version", g.Members.SecondVersion ?? string.Empty);
+						lock (g.Members.SyncObject)
+						{
+							foreach (PersonalGroupMember m in g.Members)
+							{
+								XmlElement mm = doc.CreateElement("member");
+								mm.SetAttribute("uri", m.Uri.Raw);
+								mm.SetAttribute("user-id", m.InternalId ?? string.Empty);
+								mm.SetAttribute("iicnickname", m.GroupMemeberInfo.IicNickName ?? string.Empty);
+								mm.SetAttribute("nickname", m.GroupMemeberInfo.GroupInnerNickName ?? string.Empty);
+								mm.SetAttribute("identity", m.GroupMemeberInfo.GroupUserIdentity == null ? ((int)UserIdentity.Member).ToString() : ((int)m.GroupMemeberInfo.GroupUserIdentity.Value).ToString());
+								me.AppendChild(mm);
+							}
+						}
+						ge.AppendChild(me);
+						section.AppendChild(ge);
+					}
+				});
+			}
+			catch (Exception ex)
+			{
+				ClientLogger.WriteException(ex);
+			}
+		}
+
+		/// <summary>
+		/// Reads what SavePersonalGroupsToLocal wrote, so the groups show before the server
+		/// answers and the versions let the server send only what changed.
+		/// </summary>
+		internal void LoadPersonalGroupsFromLocal()
+		{
+			if (Owner.PersistentManager == null)
+			{
+				return;
+			}
+			try
+			{
+				Owner.PersistentManager.LoadPersonalGroups(delegate(XmlNode section)
+				{
+					if (section == null)
+					{
+						return;
+					}
+					Owner.PersonalGroups.Version = XmlHelper.ReadXmlAttributeString(section, "version");
+					foreach (XmlNode ge in section.SelectNodes("group"))
+					{
+						string uri = XmlHelper.ReadXmlAttributeString(ge, "uri");
+						if (string.IsNullOrEmpty(uri) || Owner.PersonalGroups[uri] != null)
+						{
+							continue;
+						}
+						PersonalGroup group = new PersonalGroup(Owner, uri);
+						LoadGroupInfoFromXmlNode(group, ge);
+						LoadPersonalInfoFromXmlNode(ge.SelectSingleNode("personal"), group);
+						XmlNode me = ge.SelectSingleNode("members");
+						if (me != null)
+						{
+							group.Members.MainVersion = XmlHelper.ReadXmlAttributeString(me, "member-list-major-version");
+							group.Members.SecondVersion = XmlHelper.ReadXmlAttributeString(me, "member-list-minor-version");
+							foreach (XmlNode mm in me.SelectNodes("member"))
+							{
+								PersonalGroupMember member = new PersonalGroupMember(Owner, XmlHelper.ReadXmlAttributeString(mm, "uri"), group);
+								LoadMemberInfoFromXmlNode(mm, member);
+								group.Members.Add(member);
+							}
+						}
+						Owner.PersonalGroups.Add(group);
+					}
+				});
+			}
+			catch (Exception ex)
+			{
+				ClientLogger.WriteException(ex);
+			}
+		}
+
 		#endregion
 	}
 }

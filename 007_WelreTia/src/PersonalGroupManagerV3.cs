@@ -39,7 +39,7 @@ namespace WelreTia
             writer.WriteStartElement("subscription");
             // Status 0 is sent when the user's presence is forbid, and 400 otherwise;
             // AsyncSetAllGroupPresence uses the same mapping.
-            writer.WriteAttributeString("status", Owner.Presence.MainPresence == Components.ConstPresenceIndex.PC_PRESENCE_FORBID ? "0" : "400");
+            writer.WriteAttributeString("status", Owner.Presence.MainPresence == MainPresence.Hidden ? "0" : "400");
             writer.WriteAttributeString("client-type", "PC");
 
             writer.WriteStartElement("groups");
@@ -130,7 +130,7 @@ namespace WelreTia
                     delegate(XmlWriter writer, Object context)
                     {
                         string status = "400";
-                        if (Owner.Presence.MainPresence == Components.ConstPresenceIndex.PC_PRESENCE_FORBID)
+                        if (Owner.Presence.MainPresence == MainPresence.Hidden)
                         {
                             status = "0";
                         }
