@@ -1,13 +1,11 @@
 using System;
 using Zenmevio.Client.Base;
 using Zenmevio.Client.Utils;
-using WelreTia.GroupConversation;
 using System.Threading;
 using Zenmevio.Utils.TagParser;
 using Zenmevio.Client.Resource;
 using Zenmevio.Base.Sipc;
 using System.Collections.Generic;
-using Zenmevio.BIZ.BIZ;
 using Utils = Zenmevio.Client.Utils;
 
 namespace WelreTia

@@ -1,4 +1,5 @@
 using System;
+using Zenmevio.Common;
 using System.Collections.Generic;
 using System.Xml;
 using System.Timers;

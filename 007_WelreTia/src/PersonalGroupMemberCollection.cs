@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Xml;
 using Zenmevio.Common;
-using Zenmevio.Common.Xml;
 
 namespace WelreTia
 {

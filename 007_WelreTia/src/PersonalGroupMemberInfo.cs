@@ -1,4 +1,5 @@
 using System;
+using Zenmevio.Common;
 using Zenmevio.Utils;
 using Zenmevio.Client.Resource;
 using System.Drawing;
@@ -24,7 +25,7 @@ namespace WelreTia
         public Boolean HasGroupAbility
         {
             // Uses the real presence value, not the main one used by OnLineMembersCount.
-            get { return (Owner.Presence.RealValue == Components.ConstPresenceIndex.PC_PRESENCE_AVAILABLE); }                      
+            get { return (Owner.Presence.RealValue == (int)MainPresence.Online); }                      
         }
         public Image GroupAbilityImage 
         {
