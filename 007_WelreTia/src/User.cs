@@ -115,6 +115,7 @@ namespace WelreTia
             _conversationManager = new ConversationManagerV3(this);
             _customEmotionManager = new CustomEmotionManager(this);
             _feikeManager = new BlogManager(this);
+            _scoreInfo = new ScoreInfo(this);
         }
 
         #region Info
@@ -225,6 +226,7 @@ namespace WelreTia
         readonly CustomEmotionManager _customEmotionManager;
         readonly BlogManager _feikeManager;
         readonly ClientInfo _clientInfo = new ClientInfo();
+        readonly ScoreInfo _scoreInfo;
         readonly CapabilityList _capability = new CapabilityList();
         readonly Reg1ResultV4 _reg1ResultV4 = new Reg1ResultV4();
         readonly Reg2ResultV4 _reg2ResultV4 = new Reg2ResultV4();
@@ -254,6 +256,7 @@ namespace WelreTia
         public CustomEmotionManager CustomEmotionManager { get { return _customEmotionManager; } }
         public BlogManager FeikeManager { get { return _feikeManager; } }
         public ClientInfo ClientInfo { get { return _clientInfo; } }
+        public ScoreInfo ScoreInfo { get { return _scoreInfo; } }
         public CapabilityList Capability { get { return _capability; } }
         public Reg1ResultV4 Reg1ResultV4 { get { return _reg1ResultV4; } }
         public Reg2ResultV4 Reg2ResultV4 { get { return _reg2ResultV4; } }
@@ -1007,6 +1010,10 @@ namespace WelreTia
             if (r.ContactList != null)
             {
                 _contactList.ParseContactListXmlV4(r.ContactList);
+            }
+            if (r.Score != null)
+            {
+                _scoreInfo.LoadXmlNode(r.Score);
             }
             if (r.Services != null)
             {

@@ -1251,7 +1251,7 @@ namespace WelreTia
                 }
 
                 //尝试将正确的Op返回
-                User.TryCallReceiveMessageOnOp(op);
+                Owner.TryCallReceiveMessageOnOp(op);
             }
             catch (Exception exp)
             {
