@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Zenmevio.Utils;
 using Zenmevio.Utils.TagParser;
-using WelreTia.Data;
 using Zenmevio.Client.Resource;
 using Zenmevio.Client.Utils;
 

@@ -1,4 +1,5 @@
 using System;
+using Zenmevio.Common;
 using System.Text;
 using System.IO;
 using System.Net;
@@ -8,9 +9,7 @@ using System.Xml.XPath;
 using System.Text.RegularExpressions;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;
-using Zenmevio.Client.Configuring.Result;
 using Zenmevio.Client.Base;
-using Zenmevio.Client.Configuration;
 using Zenmevio.Client.Utils;
 
 namespace WelreTia

@@ -4,7 +4,6 @@ using WelreTia.Login;
 using Zenmevio.Client.Data;
 using Zenmevio.Client.Utils;
 using Zenmevio.Utils;
-using Zenmevio.Client.Data.ContractManage;
 
 namespace WelreTia
 {

@@ -6,7 +6,6 @@ using Zenmevio.Base.Sipc;
 using System.Xml;
 using Zenmevio.Client.Base;
 using Zenmevio.Utils;
-using Zenmevio.Client.Data.ContractManage;
 namespace WelreTia
 {
     /// <summary>

@@ -15,7 +15,6 @@ namespace WelreTia
 
     using Zenmevio.Client.Resource;
     using Zenmevio.Utils;
-    using Zenmevio.Client.Configuration;
 
 
     /// <summary>

@@ -5,14 +5,10 @@ using Zenmevio.Client.Data;
 using Zenmevio.Client.Base;
 using Zenmevio.Client.Utils;
 using Zenmevio.Base.Sipc;
-using Zenmevio.Base.Event;
 using System.Xml;
 using Zenmevio.Common;
-using Zenmevio.Client.Resources;
 using WelreTia;
 using WelreTia.History;
-using Zenmevio.Client.Data.Holders;
-using Zenmevio.Base.Utils;
 
 
 namespace WelreTia

@@ -1,5 +1,4 @@
 using System;
-using Zenmevio.Util.Common;
 
 namespace WelreTia
 {

@@ -1,4 +1,3 @@
-using Zenmevio.Util.Common;
 
 namespace WelreTia
 {

@@ -5,7 +5,6 @@ using System.Xml;
 using Zenmevio.Base;
 using Zenmevio.Base.Sipc;
 using Zenmevio.Client.Base;
-using Zenmevio.Client.Configuration;
 using Zenmevio.Client.Data;
 using Zenmevio.Client.Utils;
 using Zenmevio.Utils;

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Xml;
-using Zenmevio.Base.Ndk;
 using Zenmevio.Base.Sipc;
 using Zenmevio.Client;
 using Zenmevio.Client.Base;
@@ -9,7 +8,6 @@ using WelreTia.Blog;
 using Zenmevio.Client.Utils;
 using Zenmevio.Common;
 using Zenmevio.Utils;
-using Zenmevio.Client.Data.DataAccess;
 
 namespace WelreTia
 {
