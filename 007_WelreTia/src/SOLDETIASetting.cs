@@ -7,6 +7,14 @@ namespace WelreTia
     {
         Enable = 0,
         Disable = 1,
-        Unknow = 2
+        Unknow = 2,
+        /// <summary>
+        /// Names the statistics manager and the introduction page use: the user allowed it
+        /// (Permit, Accept), refused it (Reject) or has not decided (User_NotOpen).
+        /// </summary>
+        Permit = Enable,
+        Accept = Enable,
+        Reject = Disable,
+        User_NotOpen = Unknow
     }
 }
