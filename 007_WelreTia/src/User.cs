@@ -236,7 +236,7 @@ namespace WelreTia
 
         public Configuration Configuration { get { return _configuration; } }
         public IPersistentManager PersistentManager { get { return _persistentManager; } }
-        public ContactList ContactList { get { return _contactList; } }
+        public ContactListV4 ContactList { get { return _contactList; } }
         public BlackList BlackList { get { return _blackList; } }
         public PermissionManager PermissionManager { get { return _permissionManager; } }
         public PermissionDict GlobalPermission { get { return _permissionManager.UserGlobalPermission; } }

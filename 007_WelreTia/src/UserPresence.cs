@@ -23,6 +23,11 @@ namespace WelreTia
         /// </summary>
         private const int SensorPollPeriod = 5000;
 
+        /// <summary>
+        /// The presence in which a VIP user shows the VIP badge even without a VIP icon (online).
+        /// </summary>
+        public const MainPresence SUPER = MainPresence.Online;
+
         private readonly User _owner;
         private int _previousPresencePriority;
         private IPresenceSensor[] _sensors = new IPresenceSensor[0];
