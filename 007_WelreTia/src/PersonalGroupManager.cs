@@ -1513,5 +1513,211 @@ namespace WelreTia
 		}
 
 		#endregion
+
+		#region create group, group categories
+
+		private PersonalGroupCategory _groupCategory;
+
+		/// <summary>
+		/// The group categories (a tree of id and name) from the group-category address, kept
+		/// locally and fetched again when the system configuration has a newer
+		/// groupcategory-version. The categories fill in when the download ends.
+		/// </summary>
+		public PersonalGroupCategory GroupCategory
+		{
+			get
+			{
+				if (_groupCategory == null)
+				{
+					_groupCategory = new PersonalGroupCategory();
+					try
+					{
+						if (Owner.PersistentManager != null)
+						{
+							Owner.PersistentManager.LoadPersonalGroupCategorys(delegate(XmlNode section)
+							{
+								LoadGroupCategoryXmlNode(section);
+							});
+						}
+					}
+					catch (Exception ex)
+					{
+						ClientLogger.WriteException(ex);
+					}
+					string serverVersion = Owner.Configuration.SystemSetting.GroupMsgSetting.GroupCategoryVersion.ToString();
+					if (_groupCategory.Categorys.Count == 0 || _groupCategory.Version != serverVersion)
+					{
+						ThreadPool.QueueUserWorkItem(DownloadGroupCategoryInThread, serverVersion);
+					}
+				}
+				return _groupCategory;
+			}
+		}
+
+		/// <summary>
+		/// &lt;categories version&gt; with category children (id, name), each holding its
+		/// sub-categories.
+		/// </summary>
+		private void LoadGroupCategoryXmlNode(XmlNode root)
+		{
+			if (root == null)
+			{
+				return;
+			}
+			XmlNode categories = root.Name == "categories" ? root : root.SelectSingleNode("categories");
+			if (categories == null)
+			{
+				return;
+			}
+			lock (_groupCategory)
+			{
+				_groupCategory.Categorys.Clear();
+				_groupCategory.Version = XmlHelper.ReadXmlAttributeString(categories, "version");
+				foreach (XmlNode node in categories.SelectNodes("category"))
+				{
+					PersonalGroupCategory.Category category = new PersonalGroupCategory.Category();
+					category.Id = XmlHelper.ReadXmlAttributeString(node, "id");
+					category.Name = XmlHelper.ReadXmlAttributeString(node, "name");
+					List<PersonalGroupCategory.Category> subs = new List<PersonalGroupCategory.Category>();
+					foreach (XmlNode subNode in node.SelectNodes("category"))
+					{
+						PersonalGroupCategory.Category sub = new PersonalGroupCategory.Category();
+						sub.Id = XmlHelper.ReadXmlAttributeString(subNode, "id");
+						sub.Name = XmlHelper.ReadXmlAttributeString(subNode, "name");
+						sub.Parent = category;
+						subs.Add(sub);
+					}
+					_groupCategory.Categorys[category] = subs;
+				}
+			}
+		}
+
+		private void DownloadGroupCategoryInThread(object state)
+		{
+			try
+			{
+				string url = Owner.Configuration.SystemSetting.ServerUriSetting.GroupCategory;
+				if (string.IsNullOrEmpty(url))
+				{
+					return;
+				}
+				HttpWebRequest request = ConnectionFactory.CreateHttpWebRequest(url, Owner, false, true);
+				string body;
+				using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
+				using (StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.UTF8))
+				{
+					body = reader.ReadToEnd();
+				}
+				XmlDocument doc = new XmlDocument();
+				doc.XmlResolver = null;
+				doc.LoadXml(body);
+				LoadGroupCategoryXmlNode(doc.DocumentElement);
+				if (Owner.PersistentManager != null)
+				{
+					Owner.PersistentManager.SavePersonalGroupCategorys(delegate(XmlNode section)
+					{
+						section.InnerXml = doc.DocumentElement.OuterXml;
+					});
+				}
+			}
+			catch (Exception ex)
+			{
+				ClientLogger.WriteGeneral("群分类下载失败", ex.ToString());
+				RecordErrorToSoldetia("", "http", "群分类下载失败");
+			}
+		}
+
+		/// <summary>
+		/// Creates a group (S / PGCreateGroup) from the details the user filled in; the reply's
+		/// group node gives its URI. The user is its super manager; op succeeds with the new
+		/// group's info as ContextForBiz.
+		/// </summary>
+		public void AsyncCreatePersonalGroup(AsyncBizOperation op, PersonalGroupInfo info)
+		{
+			SipRequest req = Owner.CreateSipRequest("S");
+			req.Message.AddHeader(new SipcEventHeader("PGCreateGroup"));
+			op.ContextForBiz = info;
+			req.Context = op;
+			StringWriter sw = new StringWriter();
+			XmlHelper.CreateXmlWriterForSipRequest(sw, info, delegate(XmlWriter writer, object context)
+			{
+				writer.WriteStartElement("group");
+				writer.WriteAttributeString("name", (string)info.Name ?? string.Empty);
+				writer.WriteAttributeString("category", (string)info.Category ?? string.Empty);
+				writer.WriteAttributeString("introduce", (string)info.Introduce ?? string.Empty);
+				writer.WriteAttributeString("bulletin", (string)info.Bulletin ?? string.Empty);
+				writer.WriteAttributeString("valid-type", info.ValidateType == null ? "0" : ((int)info.ValidateType.Value).ToString());
+				writer.WriteAttributeString("enable-member-invited", info.EnableMemberInvited == null ? "0" : ((int)info.EnableMemberInvited.Value).ToString());
+				writer.WriteAttributeString("enable-searched", info.EnableSearched != null && info.EnableSearched.Value ? "1" : "2");
+				writer.WriteEndElement();
+			});
+			req.Message.Body = sw.ToString();
+			sw.Dispose();
+			req.FinalResponseReceived += finalResponseReceived_AsyncCreatePersonalGroup;
+			req.WaitResponseTimeout += req_WaitResponseTimeout;
+			ErrorHelper.HandleSendRequestErrorAndTimeout(req);
+			Owner.SendSipMessage(req);
+		}
+
+		private void finalResponseReceived_AsyncCreatePersonalGroup(object sender, SipResponseReceivedEventArgs e)
+		{
+			SipResponse response = e.Response;
+			AsyncBizOperation op = response.Request.Context as AsyncBizOperation;
+			PersonalGroupInfo info = op.ContextForBiz as PersonalGroupInfo;
+			try
+			{
+				if (!response.IsOK)
+				{
+					LogHelper.LogReceivedSipMessage(response);
+					string error;
+					switch (response.Message.StatusCode)
+					{
+						case 486:
+							error = "您创建的群数量已达上限！";
+							break;
+						case 400:
+							error = "输入有误，请重新输入。";
+							break;
+						default:
+							error = "创建群失败！";
+							break;
+					}
+					op.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs(error));
+					return;
+				}
+				XmlDocument doc = new XmlDocument();
+				doc.XmlResolver = null;
+				doc.LoadXml(response.Message.Body.Trim());
+				XmlNode node = doc.SelectSingleNode("//group");
+				string uri = node == null ? null : XmlHelper.ReadXmlAttributeString(node, "uri");
+				if (string.IsNullOrEmpty(uri))
+				{
+					op.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs("创建群失败！"));
+					return;
+				}
+				PersonalGroup group = new PersonalGroup(Owner, uri);
+				group.GroupInfo = info;
+				group.UserInfo.GroupUserIdentity = new ProposedData<UserIdentity>(UserIdentity.SuperManager);
+				LoadGroupInfoFromXmlNode(group, node);
+				if (node.Attributes["group-list-version"] != null)
+				{
+					Owner.PersonalGroups.Version = node.Attributes["group-list-version"].Value;
+				}
+				Owner.PersonalGroups.Add(group);
+				AsyncStartGroupConversation(group);
+				AsyncSubscribeGroup(group, new AsyncBizOperation(), false);
+				AsyncSetPresence(group, new AsyncBizOperation());
+				OnGroupAdded(new PersonalGroupEventArgs(group));
+				SavePersonalGroupsToLocal();
+				op.FireSuccessedInUiThread(EventArgs.Empty);
+			}
+			catch (Exception ex)
+			{
+				ClientLogger.WriteException(ex);
+				op.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs("创建群失败！"));
+			}
+		}
+
+		#endregion
 	}
 }

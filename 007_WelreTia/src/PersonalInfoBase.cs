@@ -159,6 +159,16 @@ namespace WelreTia
             return true;
         }
 
+        /// <summary>
+        /// Stops waiting for a blog download: the blog is no longer shown and the next download may
+        /// start.
+        /// </summary>
+        public void CancelGettingBlog()
+        {
+            _blogActived = false;
+            ReleaseGettingBlog();
+        }
+
         internal void InnerFirePropertiesChanged()
         {
             InnerFirePropertyChanged();

@@ -262,6 +262,13 @@ namespace WelreTia
         {
             get { return GetPropertyValue<string>("upload-feipdata-url",string.Empty); }
         }
+        /// <summary>
+        /// Where the statistics records (Soldetia) are uploaded: the upload-feipdata-url address.
+        /// </summary>
+        public string UriSoldetiaUpload
+        {
+            get { return UriUploadFeipdata; }
+        }
         public string UriGetFeiptactic
         {
             get
