@@ -116,6 +116,7 @@ namespace WelreTia
             _customEmotionManager = new CustomEmotionManager(this);
             _feikeManager = new BlogManager(this);
             _scoreInfo = new ScoreInfo(this);
+            _scheduleSmsMgr = new ScheduleSmsManager(this);
         }
 
         #region Info
@@ -227,6 +228,7 @@ namespace WelreTia
         readonly BlogManager _feikeManager;
         readonly ClientInfo _clientInfo = new ClientInfo();
         readonly ScoreInfo _scoreInfo;
+        readonly ScheduleSmsManager _scheduleSmsMgr;
         readonly CapabilityList _capability = new CapabilityList();
         readonly Reg1ResultV4 _reg1ResultV4 = new Reg1ResultV4();
         readonly Reg2ResultV4 _reg2ResultV4 = new Reg2ResultV4();
@@ -257,6 +259,7 @@ namespace WelreTia
         public BlogManager FeikeManager { get { return _feikeManager; } }
         public ClientInfo ClientInfo { get { return _clientInfo; } }
         public ScoreInfo ScoreInfo { get { return _scoreInfo; } }
+        public ScheduleSmsManager ScheduleSmsMgr { get { return _scheduleSmsMgr; } }
         public CapabilityList Capability { get { return _capability; } }
         public Reg1ResultV4 Reg1ResultV4 { get { return _reg1ResultV4; } }
         public Reg2ResultV4 Reg2ResultV4 { get { return _reg2ResultV4; } }
