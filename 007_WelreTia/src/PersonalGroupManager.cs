@@ -931,7 +931,7 @@ namespace WelreTia
 		{
 			try
 			{
-				if (e.NewStatus == UserAccountStatus.Normal)
+				if (User.IsLogonStatus(e.NewStatus) && !User.IsLogonStatus(e.OldStatus))
 				{
 					_subscribeCallId = Owner.SipConnection != null ? Owner.SipConnection.NextCallId() : 1;
 					_subscribeCesq = 1;
@@ -939,7 +939,7 @@ namespace WelreTia
 					LoadPersonalGroupsFromLocal();
 					AsyncGetGroupList(new AsyncBizOperation());
 				}
-				else if (e.OldStatus == UserAccountStatus.Normal)
+				else if (User.IsLogonStatus(e.OldStatus) && !User.IsLogonStatus(e.NewStatus))
 				{
 					GlobalTimer.Unregister(KeepSubscribe_Tick);
 					GlobalTimer.Unregister(AsyncSendKeepAlive);

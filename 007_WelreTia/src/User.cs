@@ -355,12 +355,21 @@ namespace WelreTia
         /// </summary>
         public bool IsContinuousOnline
         {
-            get { return _status == UserAccountStatus.Normal && _loginTime != DateTime.MinValue && _loginTime <= DateTime.Now; }
+            get { return IsLogonStatus(_status) && _loginTime != DateTime.MinValue && _loginTime <= DateTime.Now; }
         }
 
         public bool AsLogon
         {
-            get { return _status == UserAccountStatus.Normal || _status == UserAccountStatus.Login; }
+            get { return IsLogonStatus(_status); }
+        }
+
+        /// <summary>
+        /// The states of a signed-in user: the login ends in Login (presence set), the login steps
+        /// test Normal and the windows test Online.
+        /// </summary>
+        internal static bool IsLogonStatus(UserAccountStatus status)
+        {
+            return status == UserAccountStatus.Normal || status == UserAccountStatus.Login || status == UserAccountStatus.Online;
         }
 
         public string LoginStep
@@ -385,7 +394,7 @@ namespace WelreTia
                 UserAccountStatus old = _status;
                 if (old == value) return;
                 _status = value;
-                if (value == UserAccountStatus.Normal || value == UserAccountStatus.Login)
+                if (IsLogonStatus(value) && !IsLogonStatus(old))
                 {
                     _loginTime = DateTime.Now;
                 }
@@ -649,7 +658,7 @@ namespace WelreTia
         {
             LoginFramework framework = new LoginFramework(this);
             framework.Login();
-            if (_status == UserAccountStatus.Normal || _status == UserAccountStatus.Login)
+            if (IsLogonStatus(_status))
             {
                 try
                 {

@@ -173,7 +173,7 @@ namespace WelreTia
         {
             try
             {
-                if (_owner.Status != UserAccountStatus.Normal && _owner.Status != UserAccountStatus.Login)
+                if (!User.IsLogonStatus(_owner.Status))
                 {
                     return;
                 }
