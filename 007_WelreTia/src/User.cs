@@ -115,6 +115,8 @@ namespace WelreTia
             _conversationManager = new ConversationManagerV3(this);
             _customEmotionManager = new CustomEmotionManager(this);
             _feikeManager = new BlogManager(this);
+            _scoreInfo = new ScoreInfo(this);
+            _scheduleSmsMgr = new ScheduleSmsManager(this);
         }
 
         #region Info
@@ -225,6 +227,8 @@ namespace WelreTia
         readonly CustomEmotionManager _customEmotionManager;
         readonly BlogManager _feikeManager;
         readonly ClientInfo _clientInfo = new ClientInfo();
+        readonly ScoreInfo _scoreInfo;
+        readonly ScheduleSmsManager _scheduleSmsMgr;
         readonly CapabilityList _capability = new CapabilityList();
         readonly Reg1ResultV4 _reg1ResultV4 = new Reg1ResultV4();
         readonly Reg2ResultV4 _reg2ResultV4 = new Reg2ResultV4();
@@ -234,7 +238,7 @@ namespace WelreTia
 
         public Configuration Configuration { get { return _configuration; } }
         public IPersistentManager PersistentManager { get { return _persistentManager; } }
-        public ContactList ContactList { get { return _contactList; } }
+        public ContactListV4 ContactList { get { return _contactList; } }
         public BlackList BlackList { get { return _blackList; } }
         public PermissionManager PermissionManager { get { return _permissionManager; } }
         public PermissionDict GlobalPermission { get { return _permissionManager.UserGlobalPermission; } }
@@ -254,6 +258,8 @@ namespace WelreTia
         public CustomEmotionManager CustomEmotionManager { get { return _customEmotionManager; } }
         public BlogManager FeikeManager { get { return _feikeManager; } }
         public ClientInfo ClientInfo { get { return _clientInfo; } }
+        public ScoreInfo ScoreInfo { get { return _scoreInfo; } }
+        public ScheduleSmsManager ScheduleSmsMgr { get { return _scheduleSmsMgr; } }
         public CapabilityList Capability { get { return _capability; } }
         public Reg1ResultV4 Reg1ResultV4 { get { return _reg1ResultV4; } }
         public Reg2ResultV4 Reg2ResultV4 { get { return _reg2ResultV4; } }
@@ -349,12 +355,21 @@ namespace WelreTia
         /// </summary>
         public bool IsContinuousOnline
         {
-            get { return _status == UserAccountStatus.Normal && _loginTime != DateTime.MinValue && _loginTime <= DateTime.Now; }
+            get { return IsLogonStatus(_status) && _loginTime != DateTime.MinValue && _loginTime <= DateTime.Now; }
         }
 
         public bool AsLogon
         {
-            get { return _status == UserAccountStatus.Normal || _status == UserAccountStatus.Login; }
+            get { return IsLogonStatus(_status); }
+        }
+
+        /// <summary>
+        /// The states of a signed-in user: the login ends in Login (presence set), the login steps
+        /// test Normal and the windows test Online.
+        /// </summary>
+        internal static bool IsLogonStatus(UserAccountStatus status)
+        {
+            return status == UserAccountStatus.Normal || status == UserAccountStatus.Login || status == UserAccountStatus.Online;
         }
 
         public string LoginStep
@@ -379,7 +394,7 @@ namespace WelreTia
                 UserAccountStatus old = _status;
                 if (old == value) return;
                 _status = value;
-                if (value == UserAccountStatus.Normal || value == UserAccountStatus.Login)
+                if (IsLogonStatus(value) && !IsLogonStatus(old))
                 {
                     _loginTime = DateTime.Now;
                 }
@@ -643,7 +658,7 @@ namespace WelreTia
         {
             LoginFramework framework = new LoginFramework(this);
             framework.Login();
-            if (_status == UserAccountStatus.Normal || _status == UserAccountStatus.Login)
+            if (IsLogonStatus(_status))
             {
                 try
                 {
@@ -1007,6 +1022,10 @@ namespace WelreTia
             if (r.ContactList != null)
             {
                 _contactList.ParseContactListXmlV4(r.ContactList);
+            }
+            if (r.Score != null)
+            {
+                _scoreInfo.LoadXmlNode(r.Score);
             }
             if (r.Services != null)
             {
