@@ -49,7 +49,7 @@ namespace WelreTia.Blog
             }
             catch (Exception e)
             {
-                Utils.ClientLogger.WriteException(e);
+                Zenmevio.Client.Utils.ClientLogger.WriteException(e);
                 return string.Empty;
             }
         }
@@ -71,7 +71,7 @@ namespace WelreTia.Blog
             }
             catch (Exception e)
             {
-                Utils.ClientLogger.WriteException(e);
+                Zenmevio.Client.Utils.ClientLogger.WriteException(e);
             }
         }
 

@@ -5,7 +5,6 @@ using Zenmevio.Client.Base;
 using Zenmevio.Client.Resource;
 using Zenmevio.Client.Utils;
 using Zenmevio.Utils;
-using Zenmevio.Utils.Thread;
 using System.Xml;
 
 

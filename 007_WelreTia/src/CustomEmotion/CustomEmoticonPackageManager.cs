@@ -205,7 +205,7 @@ namespace WelreTia.CustomEmotion
                             name, fileName, out status);
                     }
 
-                    if (status == CustomEmotionStatus.Success)
+                    if (status == CustomEmotionStatus.OK)
                         successEmotionsCount++;
                     else
                     {

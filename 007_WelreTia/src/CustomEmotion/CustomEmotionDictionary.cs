@@ -51,7 +51,7 @@ namespace WelreTia.CustomEmotion
             // exception. For example, start=2 and end=4 return 3 items.
             if (start < 0 || end < start || end >= LstEmoitons.Count)
             {
-                Utils.ClientLogger.WriteGeneral(
+                Zenmevio.Client.Utils.ClientLogger.WriteGeneral(
                    string.Format("GetEmotions 参数错误。start={0}, end={1}, lstEmotion.Count={2}",
                                 start, end, LstEmoitons.Count));
             }
