@@ -2,6 +2,7 @@ using System;
 using System.Data.SQLite;
 using System.IO;
 using System.Net;
+using WelreTia.P2P;
 using Zenmevio.Client.Data;
 using WelreTia.P2P.ICE.Message;
 using Xunit;
@@ -150,6 +151,48 @@ namespace Zenmevio.Tests
 
                 File.WriteAllText(file, new string('x', 4096));
                 Assert.Null(DbHelper.CreateInstance(file, "100001"));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        private class ReceivedFile : TransFileInfo
+        {
+        }
+
+        [Fact]
+        public void Interrupted_file_receipt_is_found_again_with_its_progress()
+        {
+            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".db");
+            try
+            {
+                string id;
+                using (TransportManager store = new TransportManager(file))
+                {
+                    ReceivedFile first = new ReceivedFile { SourceSID = 100001, SourceFileName = "a.zip", FileSize = 5000, First100MMd5 = "0123", LocalFilePath = "/tmp/a.zip" };
+                    Assert.False(store.GetFileInfo(first));
+                    id = first.Id;
+                    Assert.True(store.UpdateCompletedSize(id, 2048));
+                    Assert.True(store.UpdateLocalFilePath(id, "/tmp/b.zip"));
+                }
+                using (TransportManager store = new TransportManager(file))
+                {
+                    ReceivedFile again = new ReceivedFile { SourceSID = 100001, SourceFileName = "a.zip", FileSize = 5000, First100MMd5 = "0123" };
+                    Assert.True(store.GetFileInfo(again));
+                    Assert.Equal(id, again.Id);
+                    Assert.Equal(2048, again.CompletedSize);
+                    Assert.Equal("/tmp/b.zip", again.LocalFilePath);
+
+                    // another file of the same name (other content) is a new receipt
+                    ReceivedFile other = new ReceivedFile { SourceSID = 100001, SourceFileName = "a.zip", FileSize = 5000, First100MMd5 = "4567" };
+                    Assert.False(store.GetFileInfo(other));
+                    Assert.NotEqual(id, other.Id);
+
+                    Assert.True(store.DeleteCompletedFile(id));
+                    Assert.False(store.UpdateCompletedSize(id, 4096));
+                }
             }
             finally
             {

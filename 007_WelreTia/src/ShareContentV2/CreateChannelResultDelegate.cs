@@ -1,4 +1,5 @@
 using System;
+using Zenmevio.Client;
 
 namespace WelreTia.ShareContentV2
 {

@@ -1,5 +1,6 @@
 using System;
 using System.Net.Sockets;
+using Zenmevio.Client;
 
 namespace WelreTia.ShareContentV2
 {

@@ -10,6 +10,7 @@ using Zenmevio.Base.Sipc;
 using Zenmevio.Client.Base;
 using Zenmevio.Client.Utils;
 using Zenmevio.Utils;
+using Zenmevio.Client;
 
 using WelreTia.P2P.FileTransportor;
 

@@ -7,6 +7,7 @@ using Zenmevio.Client.Base;
 using Zenmevio.Client.Utils;
 using System.Threading;
 using System.IO;
+using Zenmevio.Client;
 namespace WelreTia.ShareContentV2
 {
     internal class TcpChannel : Socket, IDataChannel

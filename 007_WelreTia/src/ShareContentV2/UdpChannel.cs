@@ -2,6 +2,7 @@ using System;
 using System.Net;
 using System.Net.Sockets;
 using NCindy.Protocol.UDT;
+using Zenmevio.Client;
 
 namespace WelreTia.ShareContentV2
 {
