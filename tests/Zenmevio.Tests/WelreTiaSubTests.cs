@@ -2,6 +2,8 @@ using System;
 using System.Data.SQLite;
 using System.IO;
 using System.Net;
+using WelreTia.Blog;
+using WelreTia.Caps;
 using WelreTia.P2P;
 using Zenmevio.Client.Data;
 using WelreTia.P2P.ICE.Message;
@@ -198,6 +200,90 @@ namespace Zenmevio.Tests
             {
                 File.Delete(file);
             }
+        }
+
+        [Fact]
+        public void Capability_masks_turn_into_the_flags_features_check()
+        {
+            CapabilityList caps = new CapabilityList();
+            caps.BasicCapsMask = "21";
+            caps.ContactCapsMask = "0x1001";
+            caps.ExtendedCapsMask = "2";
+
+            Assert.True(caps.B_PCClient);
+            Assert.True(caps.B_ReceiveSms);
+            Assert.False(caps.B_WebClient);
+            Assert.True(caps.C_RouteSms);
+            Assert.True(caps.C_IM);
+            Assert.False(caps.C_ForceSms);
+            Assert.True(caps.E_DirectSms);
+            Assert.False(caps.E_Vip);
+            Assert.Equal("1001", caps.ContactCapsMask);
+
+            // a mask that is not hex throws and leaves the flags as they were
+            Assert.Throws<FormatException>(() => caps.BasicCapsMask = "zz");
+            Assert.True(caps.B_PCClient);
+            caps.BasicCapsMask = null;
+            Assert.False(caps.B_PCClient);
+        }
+
+        [Fact]
+        public void Carrier_caps_fall_back_to_the_account_wide_list()
+        {
+            CapabilityList caps = new CapabilityList();
+            caps.ContactCapsMask = "1";
+            caps.SetCarrierCaps("CarrierX", "2");
+
+            Assert.True(caps.GetCarrierCaps("carrierx").C_ForceSms);
+            Assert.False(caps.GetCarrierCaps("carrierx").C_RouteSms);
+            Assert.Same(caps, caps.GetCarrierCaps("other"));
+        }
+
+        [Fact]
+        public void Friend_blog_tips_are_read_with_their_embedded_photos()
+        {
+            string xml = "<friendtips><state code=\"1\"/><result lasttype=\"2\">"
+                + "<text><type>post</type><url>http://blog.test/p/1</url><title>Trip</title><summary>Sea and sun</summary></text>"
+                + "<version>7</version><photos>"
+                + "<item><title>Beach</title><url>http://blog.test/a/1</url><imgstream>" + Convert.ToBase64String(new byte[] { 1, 2, 3 }) + "</imgstream></item>"
+                + "<item><title>No picture</title></item>"
+                + "</photos></result></friendtips>";
+
+            FriendBlog blog = BlogHelper.ParseFriendBlogFromXml(xml);
+
+            Assert.True(blog.State);
+            Assert.Equal(2, blog.LastType);
+            Assert.Equal(7, blog.Version);
+            Assert.Equal("Trip", blog.Text.Title);
+            Assert.Equal("http://blog.test/p/1", blog.Text.Url);
+            Assert.Single(blog.Photos);
+            Assert.Equal("Beach", blog.Photos[0].Title);
+            Assert.Equal(new byte[] { 1, 2, 3 }, blog.Photos[0].ImgStream.ToArray());
+
+            Assert.Null(BlogHelper.ParseFriendBlogFromXml("<usertips/>"));
+            Assert.Null(BlogHelper.ParseFriendBlogFromXml("not xml"));
+        }
+
+        [Fact]
+        public void User_blog_comments_survive_the_cache_round_trip()
+        {
+            string xml = "<usertips><state code=\"true\"/><result><version>3</version><commentaries>"
+                + "<item><type>reply</type><username>Ann</username><summary>Nice &amp; short</summary><url>http://blog.test/c/9</url></item>"
+                + "</commentaries></result></usertips>";
+
+            UserBlog blog = BlogHelper.ParseUserBlogFromXml(xml);
+            UserBlog cached = BlogHelper.ParseUserBlogFromXml(BlogHelper.UserBlogToXmlString(blog));
+
+            foreach (UserBlog b in new[] { blog, cached })
+            {
+                Assert.True(b.State);
+                Assert.Equal(3, b.Version);
+                Assert.Single(b.Commentaries);
+                Assert.Equal("Ann", b.Commentaries[0].UserNickName);
+                Assert.Equal("Nice & short", b.Commentaries[0].Summary);
+                Assert.Equal("http://blog.test/c/9", b.Commentaries[0].Url);
+            }
+            Assert.Null(BlogHelper.ParseUserBlogFromXml("<friendtips/>"));
         }
     }
 }
