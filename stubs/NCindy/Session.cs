@@ -93,6 +93,12 @@ namespace NCindy.Session
             if (obj != null) Raise(ObjectReceived, obj);
         }
 
+        /// <summary>Whether anyone listens for received objects yet.</summary>
+        protected bool HasReceiver
+        {
+            get { return ObjectReceived != null; }
+        }
+
         protected void RaiseSent(object obj)
         {
             Raise(ObjectSent, obj);
@@ -348,6 +354,12 @@ namespace NCindy.Session.AIO
         {
             while (State != SessionState.Closed)
             {
+                // messages wait in the socket until a listener is attached, so none is lost
+                if (!HasReceiver)
+                {
+                    System.Threading.Thread.Sleep(10);
+                    continue;
+                }
                 byte[] msg;
                 if (!innerSocket.TryReceive(500, out msg)) continue;
                 if (msg == null) break;
