@@ -9,6 +9,7 @@ using System.Windows.Forms;
 using System.Threading;
 using WelreTia.P2P.ICE;
 using WelreTia.P2P.BlockingTransportor;
+using Zenmevio.Client;
 using Zenmevio.Client.Utils;
 
 namespace WelreTia.P2P.FileTransportor
