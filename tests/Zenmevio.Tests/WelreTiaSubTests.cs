@@ -2,9 +2,13 @@ using System;
 using System.Data.SQLite;
 using System.IO;
 using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using System.Threading.Tasks;
 using WelreTia.Blog;
 using WelreTia.Caps;
 using WelreTia.P2P;
+using WelreTia.P2P.ICE;
 using Zenmevio.Client.Data;
 using WelreTia.P2P.ICE.Message;
 using Xunit;
@@ -284,6 +288,108 @@ namespace Zenmevio.Tests
                 Assert.Equal("http://blog.test/c/9", b.Commentaries[0].Url);
             }
             Assert.Null(BlogHelper.ParseUserBlogFromXml("<friendtips/>"));
+        }
+
+        // A STUN server on this machine: it answers each binding request with the address it came
+        // from; a request to change address or port is answered from its second socket.
+        private sealed class LocalStunServer : IDisposable
+        {
+            private readonly Socket _main = Bound();
+            private readonly Socket _other = Bound();
+            private readonly Thread _thread;
+            private volatile bool _stopped;
+
+            public LocalStunServer()
+            {
+                _thread = new Thread(Serve) { IsBackground = true };
+                _thread.Start();
+            }
+
+            public int Port { get { return ((IPEndPoint)_main.LocalEndPoint).Port; } }
+
+            private static Socket Bound()
+            {
+                Socket s = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
+                s.Bind(new IPEndPoint(IPAddress.Loopback, 0));
+                return s;
+            }
+
+            private void Serve()
+            {
+                byte[] buffer = new byte[512];
+                while (!_stopped)
+                {
+                    EndPoint from = new IPEndPoint(IPAddress.Any, 0);
+                    int n;
+                    try
+                    {
+                        if (!_main.Poll(100000, SelectMode.SelectRead)) continue;
+                        n = _main.ReceiveFrom(buffer, ref from);
+                    }
+                    catch (ObjectDisposedException) { return; }
+                    catch (SocketException) { continue; }
+                    bool change = n >= 28 && buffer[21] == 0x03 && (buffer[27] & 0x06) != 0;
+                    byte[] id = new byte[16];
+                    Buffer.BlockCopy(buffer, 4, id, 0, 16);
+                    IPEndPoint client = (IPEndPoint)from;
+                    IPEndPoint changed = (IPEndPoint)_other.LocalEndPoint;
+                    byte[] response = BindingResponse(id,
+                        Address(0x0001, client.Address.GetAddressBytes(), client.Port),
+                        Address(0x0005, changed.Address.GetAddressBytes(), changed.Port));
+                    (change ? _other : _main).SendTo(response, client);
+                }
+            }
+
+            public void Dispose()
+            {
+                _stopped = true;
+                _thread.Join(2000);
+                _main.Close();
+                _other.Close();
+            }
+        }
+
+        [Fact]
+        public void Public_endpoint_is_asked_of_the_stun_server()
+        {
+            using (LocalStunServer server = new LocalStunServer())
+            using (Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp))
+            {
+                socket.Bind(new IPEndPoint(IPAddress.Loopback, 0));
+
+                IPEndPoint mapped = StunClient.GetPublicEndpoint(socket, "127.0.0.1", server.Port);
+
+                Assert.Equal(socket.LocalEndPoint, mapped);
+            }
+        }
+
+        [Fact]
+        public void Nat_type_query_walks_the_stun_tests()
+        {
+            using (LocalStunServer server = new LocalStunServer())
+            {
+                Task<StunResult> query = Task.Run(() => StunClient.Query("127.0.0.1", server.Port));
+
+                Assert.True(query.Wait(10000));
+                // the server answered the change request, so any host may reach this port
+                Assert.Equal(StunNetType.FullCone, query.Result.NetType);
+                Assert.Equal(IPAddress.Loopback, query.Result.PublicEndPoint.Address);
+                Assert.Equal(query.Result.LocalEndPoint.Port, query.Result.PublicEndPoint.Port);
+            }
+        }
+
+        [Fact]
+        public void No_public_endpoint_without_an_answer()
+        {
+            using (Socket silent = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp))
+            using (Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp))
+            {
+                silent.Bind(new IPEndPoint(IPAddress.Loopback, 0));
+                socket.Bind(new IPEndPoint(IPAddress.Loopback, 0));
+
+                Assert.Null(StunClient.GetPublicEndpoint(socket, "127.0.0.1", ((IPEndPoint)silent.LocalEndPoint).Port));
+                Assert.Throws<ArgumentNullException>(() => StunClient.GetPublicEndpoint(socket, null, 3478));
+            }
         }
     }
 }
