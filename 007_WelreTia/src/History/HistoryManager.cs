@@ -35,6 +35,8 @@ namespace WelreTia.History
 
         private readonly string _dataSourceString;
         private readonly string _password;
+        // messages are saved from the network threads; writes go one at a time
+        private readonly object _writeLock = new object();
 
         /// <summary>
         /// Opens the history file (it is made with its tables when new). When the file cannot be
@@ -103,6 +105,14 @@ namespace WelreTia.History
 
         private bool Save(IMessage msg, ref List<Player> known)
         {
+            lock (_writeLock)
+            {
+                return DoSave(msg, known);
+            }
+        }
+
+        private bool DoSave(IMessage msg, List<Player> known)
+        {
             try
             {
                 if (string.IsNullOrEmpty(msg.ID))
@@ -134,7 +144,10 @@ namespace WelreTia.History
             catch (Exception ex)
             {
                 ClientLogger.WriteException(ex);
-                _dbHelper.RollbackTransaction();
+                if (_dbHelper != null)
+                {
+                    _dbHelper.RollbackTransaction();
+                }
                 return false;
             }
         }
@@ -160,6 +173,14 @@ namespace WelreTia.History
         /// </summary>
         public void UpdatePlayer(Player oldPlayer, Player newPlayer)
         {
+            lock (_writeLock)
+            {
+                DoUpdatePlayer(oldPlayer, newPlayer);
+            }
+        }
+
+        private void DoUpdatePlayer(Player oldPlayer, Player newPlayer)
+        {
             try
             {
                 _dbHelper.JoinTransaction();
@@ -180,7 +201,10 @@ namespace WelreTia.History
             catch (Exception ex)
             {
                 ClientLogger.WriteException(ex);
-                _dbHelper.RollbackTransaction();
+                if (_dbHelper != null)
+                {
+                    _dbHelper.RollbackTransaction();
+                }
             }
         }
 
