@@ -961,11 +961,11 @@ namespace Zenmevio.Client.Pc.BizControls
                                 if (iconSize < 96)
                                 {
                                     m_rich_name.Draw(g, host.Font, drawColor, newRect,
-                                                vcenter, out nLeftName);
+                                                vcenter, ref nLeftName);
                                 }
                                 else
                                 {
-                                    m_rich_name.Draw(g, host.Font, drawColor, newRect, vcenter, out nLeftName);
+                                    m_rich_name.Draw(g, host.Font, drawColor, newRect, vcenter, ref nLeftName);
                                 }
                             }
                         } while (false);
@@ -1069,12 +1069,12 @@ namespace Zenmevio.Client.Pc.BizControls
                      if (IsVIP)
                      {
                          m_rich_name.Draw(g, host.Font, Color.Red, n1Rect,
-                             vcenter, out nLeft);
+                             vcenter, ref nLeft);
                      }
                      else
                      {
                          m_rich_name.Draw(g, host.Font, Color.Black, n1Rect,
-                             vcenter, out nLeft);
+                             vcenter, ref nLeft);
                      }
                      SizeF sizeName = m_rich_name.MeasureText(g, host.Font);
                      bool isnamecomplete = true;
@@ -1101,7 +1101,7 @@ namespace Zenmevio.Client.Pc.BizControls
                                     nNameRight,
                                     n1Rect.Bottom);
                                 {
-                                    m_rich_personal_message.Draw(g, host.Font, Color.Gray, n2Rect, vcenter, out nLeft);
+                                    m_rich_personal_message.Draw(g, host.Font, Color.Gray, n2Rect, vcenter, ref nLeft);
                                 }
                             }
                             else
@@ -1113,7 +1113,7 @@ namespace Zenmevio.Client.Pc.BizControls
                                     rc.Bottom - m_inner_space);
                                 {
                                     m_rich_personal_message.Draw(g, host.Font, Color.Gray, n2Rect,
-                                        vcenter, out nNameLeft);
+                                        vcenter, ref nNameLeft);
                                 }
                             }
                             nLeft += m_inner_space;
@@ -1311,12 +1311,12 @@ namespace Zenmevio.Client.Pc.BizControls
                 if (IsVIP)
                 {
                     m_rich_name.Draw(g, host.Font, Color.Red, nNameRect, 
-                        vcenter, out nLeft);
+                        vcenter, ref nLeft);
                 }
                 else
                 {
                     m_rich_name.Draw(g, host.Font, Color.Black, nNameRect, 
-                        vcenter, out nLeft);
+                        vcenter, ref nLeft);
                 }
                 SizeF sizeName = m_rich_name.MeasureText(g, host.Font);
                 if (sizeName.Width >= nNameRect.Width)
@@ -1332,7 +1332,7 @@ namespace Zenmevio.Client.Pc.BizControls
                             nNameRect.Top,
                             nNameRight,
                             nNameRect.Bottom);
-                        m_rich_personal_message.Draw(g, host.Font, Color.Gray, nMessageRect, vcenter, out nLeft);
+                        m_rich_personal_message.Draw(g, host.Font, Color.Gray, nMessageRect, vcenter, ref nLeft);
                         if (m_rich_personal_message.MeasureText(g, host.Font).Width >= nMessageRect.Width)
                         {
                             return;
