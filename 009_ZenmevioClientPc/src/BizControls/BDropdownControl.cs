@@ -122,6 +122,29 @@ namespace Zenmevio.Client.Pc.BizControls
 
         protected abstract void PaintText(Graphics g);
 
+        /// <summary>
+        /// The control takes the width of its text and button; false keeps the width it is given.
+        /// </summary>
+        protected virtual bool AutoFitWidth
+        {
+            get { return true; }
+        }
+
+        /// <summary>
+        /// A left press on the text (not on the button); true when the subclass handled it, else
+        /// the drop-down menu opens.
+        /// </summary>
+        protected virtual bool OnTextAreaMouseDown(MouseEventArgs e)
+        {
+            return false;
+        }
+
+        /// <summary>Where the drop-down button is drawn.</summary>
+        protected Rectangle DropDownButtonBounds
+        {
+            get { return new Rectangle(Width - dropDownButtonWidth - 2, 0, dropDownButtonWidth, Height); }
+        }
+
         #endregion
 
         /// <summary>
@@ -130,7 +153,7 @@ namespace Zenmevio.Client.Pc.BizControls
         /// </summary>
         private Size AvailableSize()
         {
-            if (Parent == null)
+            if (!AutoFitWidth || Parent == null)
                 return Size;
             return new Size(Math.Max(dropDownButtonWidth, Parent.ClientSize.Width - Left), Height);
         }
@@ -143,7 +166,7 @@ namespace Zenmevio.Client.Pc.BizControls
             preferredSize = AvailableSize();
             totalWidth = MeasureTextWidth(g) + (_enableDropdownButton ? dropDownButtonWidth + 4 : 0);
             AdjustTextSize(g);
-            if (totalWidth > 0 && Width != totalWidth)
+            if (AutoFitWidth && totalWidth > 0 && Width != totalWidth)
                 Width = totalWidth;
         }
 
@@ -165,7 +188,7 @@ namespace Zenmevio.Client.Pc.BizControls
                 g.DrawImage(backImage, bounds);
             PaintText(g);
             if (_enableDropdownButton)
-                PaintDropDownButton(g, new Rectangle(Width - dropDownButtonWidth - 2, 0, dropDownButtonWidth, Height));
+                PaintDropDownButton(g, DropDownButtonBounds);
             if (Enabled && !border.IsEmpty)
             {
                 using (Pen pen = new Pen(border))
@@ -210,6 +233,9 @@ namespace Zenmevio.Client.Pc.BizControls
                 return;
             _mouseDown = true;
             Invalidate();
+            bool onButton = _enableDropdownButton && DropDownButtonBounds.Contains(e.Location);
+            if (!onButton && OnTextAreaMouseDown(e))
+                return;
             if (_dropDownMenu != null && _enableDropdownButton)
                 _dropDownMenu.Show(this, new Point(0, Height));
         }
