@@ -46,3 +46,14 @@ namespace Zenmevio.Client.Pc.BizControls
     /// </summary>
     public delegate string DelegateConvert(string text);
 }
+
+namespace Zenmevio.Client.Pc.BizControls
+{
+    /// <summary>Kind of a tip shown in a chat window, which decides its icon.</summary>
+    public enum ConversationTipType
+    {
+        Information,
+        Warning,
+        Error
+    }
+}

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 
 using Zenmevio.Client;
 using Zenmevio.Client.Pc.Theme;
-using Zenmevio.Client.Resources;
 
 using Core = WelreTia;
 

@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.Drawing;
 using Zenmevio.Client.Utils;
 using WelreTia;
-using WelreTia.Services;
 using Zenmevio.Client.Pc.Controls;
 
 namespace Zenmevio.Client.Pc.BizControls

@@ -6,7 +6,6 @@ using System.Windows.Forms;
 
 using Win = System.Windows.Forms;
 using Zenmevio.Client.Pc.XControlStyle;
-using Zenmevio.Client.Pc.ChatForms;
 using Zenmevio.Client.Pc.Theme;
 
 using Zenmevio.Client.Utils;

@@ -108,7 +108,6 @@ namespace Zenmevio.Client.Pc.BizControls
 {
     using System.Drawing;
     using System.Windows.Forms;
-    using Zenmevio.Client.Right;
 
     public class XIMForm : FormEx
     {

@@ -5,9 +5,7 @@ using System.Drawing;
 using System.ComponentModel;
 using std;
 using WelreTia;
-using Zenmevio.Client.Pc.Core;
 
-using Zenmevio.Client.Pc.Utils;
 using Zenmevio.Client.Utils;
 using Zenmevio.Client.Utils.Win32;
 using Zenmevio.Utils;

@@ -2,7 +2,6 @@ using System;
 
 using System.Windows.Forms;
 
-using Zenmevio.Client.Pc.Base;
 
 namespace Zenmevio.Client.Pc.BizControls
 {
