@@ -551,7 +551,7 @@ namespace Zenmevio.Client.Pc
             {
                 // The pixels in the key colour are cut out of the window region, which gives a
                 // shaped window. The old region is disposed by the WndRegion setter.
-                WndRegion = BitmapToRegion.Convert(BackBufferBitmap, Style.TransParentColor.Color, TransparencyMode.TransparentPixel);
+                WndRegion = BitmapToRegion.Convert(BackBufferBitmap, Style.TransParentColor.Color, TransparencyMode.ColorKeyTransparent);
             }
             // Elements are laid out after the background is redrawn and before invalidation, so
             // the next paint shows the new sizes together.
