@@ -8,9 +8,7 @@ using Zenmevio.Client.Utils;
 using Zenmevio.Utils;
 using WelreTia.Blog;
 using Zenmevio.Client.Pc.BizControls;
-using Zenmevio.Client.Pc.ControlHelpers;
 using System.Windows.Forms;
-using Zenmevio.Client.Pc.Properties;
 using Zenmevio.Client.Pc.ContactTreeManager;
 
 namespace Zenmevio.Client.Pc.ContactTreeManager

@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 
 
-using Zenmevio.Kernal.SysLog;
 using Zenmevio.Client.Pc;
 using WelreTia;
 using Zenmevio.Client.Utils;

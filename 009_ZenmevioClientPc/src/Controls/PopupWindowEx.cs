@@ -43,7 +43,7 @@ namespace Zenmevio.Client.Pc.Controls
         /// This message is hidden and swallowed instead of passed on. The form is then neither
         /// closed nor disposed and can be shown again.
         /// </summary>
-        protected override void WndProc(ref Message m)
+        protected override void WndProc(ref System.Windows.Forms.Message m)
         {
             //屏蔽 ALT+F4 按键
             if (m.Msg == 274 && m.WParam == (System.IntPtr)61536)

@@ -8,7 +8,6 @@ using Zenmevio.Client.Pc.Theme;
 using Zenmevio.Client.Utils;
 using Zenmevio.Client.Utils.Win32;
 using Zenmevio.Client.Pc.BizControls;
-using Zenmevio.Client.Pc.PortableForm;
 
 namespace Zenmevio.Client.Pc.Controls
 {
@@ -21,7 +20,7 @@ namespace Zenmevio.Client.Pc.Controls
 
         #region 系统变量
         private IFrameworkWindow _frameworkWin;
-        public Core.User CurrentUser
+        public User CurrentUser
         {
             // Read through the framework window each time, so it reflects the account currently
             // signed in.

@@ -93,7 +93,7 @@ namespace Zenmevio.Client.Pc.IMForm
         /// Handles WM_MOVING and WM_SIZING by changing the proposed rectangle in place, and
         /// WM_EXITSIZEMOVE by clearing the snap state. Other messages pass through untouched.
         /// </summary>
-        public void StickProc(ref Message m)
+        public void StickProc(ref System.Windows.Forms.Message m)
         {
             Point mousePos;
             InnerWin32.RECT rect;

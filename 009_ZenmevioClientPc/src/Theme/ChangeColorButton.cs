@@ -266,7 +266,7 @@ namespace Zenmevio.Client.Pc.Theme
             // be read straight after.
             RGB src = new RGB(color);
             var hsl = new HSL();
-            ColorConverter.RGB2HSL(src, hsl);
+            Zenmevio.Client.Utils.ColorConverter.RGB2HSL(src, hsl);
 
             // The saturation boost is a third of the remaining headroom, capped at 0.1, so
             // saturation never passes 1. A saturation of 0.4 gives 0.2, capped to 0.1. A
@@ -283,7 +283,7 @@ namespace Zenmevio.Client.Pc.Theme
                 halfHsl.Luminance = 1;
             else
                 halfHsl.Luminance += 0.1;
-            ColorConverter.HSL2RGB(halfHsl, src);
+            Zenmevio.Client.Utils.ColorConverter.HSL2RGB(halfHsl, src);
             Color halfLum1 = src.Color;
 
             // This step builds on halfHsl's already raised luminance, so halfLum2 sits up to 0.13
@@ -292,13 +292,13 @@ namespace Zenmevio.Client.Pc.Theme
                 halfHsl.Luminance = 1;
             else
                 halfHsl.Luminance += 0.03;
-            ColorConverter.HSL2RGB(halfHsl, src);
+            Zenmevio.Client.Utils.ColorConverter.HSL2RGB(halfHsl, src);
             Color halfLum2 = src.Color;
 
             // halfLum3 gets the same saturation boost but keeps the original luminance.
             var halfHsl1 = new HSL(hsl.Hue, hsl.Saturation, hsl.Luminance);
             halfHsl1.Saturation += SaturationV;
-            ColorConverter.HSL2RGB(halfHsl1, src);
+            Zenmevio.Client.Utils.ColorConverter.HSL2RGB(halfHsl1, src);
             Color halfLum3 = src.Color;
 
             // The lower band runs from the base colour out to the lighter tint at the centre and

@@ -362,6 +362,15 @@ namespace Zenmevio.Client.Pc.WndlessControls
         }
 
         /// <summary>
+        /// Repaints a part of the host, given in host coordinates.
+        /// </summary>
+        public void Invalidate(Rectangle rc)
+        {
+            if (_visible && _owned != null)
+                _owned.Invalidate(rc);
+        }
+
+        /// <summary>
         /// Repaints the control's place in the host at once.
         /// </summary>
         public void UpdateAll()
