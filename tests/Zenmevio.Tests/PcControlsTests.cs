@@ -225,6 +225,46 @@ namespace Zenmevio.Tests
         }
         #endregion
 
+        #region sign-in password box
+        private static string FakeDigest(string userId, byte[] password)
+        {
+            return (userId ?? "") + ":" + System.Text.Encoding.UTF8.GetString(password).ToUpperInvariant();
+        }
+
+        [Fact]
+        public void A_typed_password_leaves_the_box_only_as_its_digest_with_and_without_the_user_id()
+        {
+            XPasswordEdit box = new XPasswordEdit();
+            box.DoEncrypt = FakeDigest;
+            box.UserID = "900001";
+            box.AppendText("secret");
+
+            Assert.False(box.AutoInputed);
+            Assert.Equal("900001:SECRET", box.Text);
+            Assert.Equal(":SECRET", box.TempText);
+        }
+
+        [Fact]
+        public void A_saved_password_comes_back_unchanged_until_the_user_edits_the_box()
+        {
+            XPasswordEdit box = new XPasswordEdit();
+            box.DoEncrypt = FakeDigest;
+            box.UserID = "900001";
+            box.Text = "SAVEDDIGEST";
+            box.IsPasswordV3 = true;
+
+            Assert.True(box.AutoInputed);
+            Assert.Equal("SAVEDDIGEST", box.Text);
+            Assert.Equal("SAVEDDIGEST", box.TempText);
+
+            box.AppendText("x");
+
+            Assert.False(box.AutoInputed);
+            Assert.False(box.IsPasswordV3);
+            Assert.NotEqual("SAVEDDIGEST", box.Text);
+        }
+        #endregion
+
         #region screen capture selection
         [Fact]
         public void A_selection_rectangle_with_negative_sides_is_normalized_from_its_far_corner()
