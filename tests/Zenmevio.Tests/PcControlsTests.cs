@@ -79,6 +79,39 @@ namespace Zenmevio.Tests
             Assert.Equal(1, colorChanged);
         }
 
+        private static float[] Apply(QColorMatrix q, float r, float g, float b)
+        {
+            System.Drawing.Imaging.ColorMatrix m = q.m;
+            float[] v = { r, g, b, 1, 1 };
+            float[] o = new float[3];
+            for (int j = 0; j < 3; j++)
+                for (int i = 0; i < 5; i++)
+                    o[j] += v[i] * m[i, j];
+            return o;
+        }
+
+        [Fact]
+        public void The_theme_colour_matrix_turns_hue_keeps_greys_and_shifts_and_desaturates()
+        {
+            QColorMatrix hue = new QColorMatrix();
+            hue.RotateHue(120);
+            float[] red = Apply(hue, 1, 0, 0);
+            Assert.Equal(0f, red[0], 3);
+            Assert.Equal(1f, red[1], 3);
+            Assert.Equal(0f, red[2], 3);
+            float[] grey = Apply(hue, 0.5f, 0.5f, 0.5f);
+            Assert.Equal(0.5f, grey[0], 3);
+            Assert.Equal(0.5f, grey[2], 3);
+
+            QColorMatrix steps = new QColorMatrix();
+            steps.TranslateColors(0.1f, System.Drawing.Drawing2D.MatrixOrder.Append);
+            steps.SetSaturation(0f, System.Drawing.Drawing2D.MatrixOrder.Append);
+            float[] flat = Apply(steps, 0.9f, 0.1f, 0.1f);
+            Assert.Equal(flat[0], flat[1], 3);
+            Assert.Equal(flat[1], flat[2], 3);
+            Assert.Equal(0.3086f * 1.0f + (0.6094f + 0.0820f) * 0.2f, flat[0], 3);
+        }
+
         [Fact]
         public void Theme_colours_read_as_rgb_argb_html_or_name_and_anything_else_is_empty()
         {
