@@ -346,6 +346,20 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
+        public void The_song_after_the_last_follows_the_play_mode()
+        {
+            Random rnd = new Random(1);
+            Assert.Equal(-1, MusicPlayerPanel.NextIndex(2, 3, PlayMode.Order, false, rnd));
+            Assert.Equal(0, MusicPlayerPanel.NextIndex(2, 3, PlayMode.Order, true, rnd));
+            Assert.Equal(0, MusicPlayerPanel.NextIndex(2, 3, PlayMode.Cyc, false, rnd));
+            Assert.Equal(2, MusicPlayerPanel.NextIndex(2, 3, PlayMode.SingleRepeat, false, rnd));
+            Assert.Equal(0, MusicPlayerPanel.NextIndex(2, 3, PlayMode.SingleRepeat, true, rnd));
+            for (int i = 0; i < 20; i++)
+                Assert.NotEqual(1, MusicPlayerPanel.NextIndex(1, 3, PlayMode.Random, false, rnd));
+            Assert.Equal(-1, MusicPlayerPanel.NextIndex(-1, 0, PlayMode.Cyc, false, rnd));
+        }
+
+        [Fact]
         public void Inserting_a_range_skips_null_entries_and_keeps_the_rest_together()
         {
             MusicItemCollection items = new MusicItemCollection();

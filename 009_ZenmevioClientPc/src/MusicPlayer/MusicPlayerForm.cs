@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using Zenmevio.Client.Pc.BizControls;
-using Zenmevio.Client.Pc.Helper;
 using System.ComponentModel;
 using System.Drawing;
 using Zenmevio.Client.Utils;
@@ -48,6 +47,7 @@ namespace Zenmevio.Client.Pc.MusicPlayer
             // The panel gets the main window, not the framework object, so it can show or activate
             // that window.
             _MusicPlayerPanel.FrameworkWnd = _FrameworkWnd.MainWindow;
+            _MusicPlayerPanel.ShowMainForm += new EventHandler(_MusicPlayerPanel_ShowMainForm);
 
             Assembly asm = Assembly.GetAssembly(typeof(MusicPlayerForm));
             this._MusicPlayerPanel.PlayingImage = ResourceHelper.GetResImage(asm, "Zenmevio.Client.Pc.Resource.MusicPlayer.playing.png");
