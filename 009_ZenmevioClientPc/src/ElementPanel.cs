@@ -5,8 +5,8 @@ using System.Windows.Forms;
 using System.Xml;
 using System.Drawing.Imaging;
 using Zenmevio.Client.Pc.Theme;
-using Zenmevio.Client.Pc.General;
 using Zenmevio.Client.Pc.BizControls;
+using Zenmevio.Client.Utils;
 namespace Zenmevio.Client.Pc
 {
     /// <summary>

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Zenmevio.Client.Pc.BizControls;
 using Zenmevio.Client.Pc.BizControls.Common;
-using Zenmevio.Client.ZenmevioClientEntry;
 using WelreTia;
 using System.ComponentModel;
 using System.Drawing;

@@ -6,7 +6,6 @@ using Zenmevio.Client.Pc.Theme;
 using Zenmevio.Client.Pc.Win32;
 using Zenmevio.Client.Pc.XControlStyle;
 using Zenmevio.Client.Resource;
-using Zenmevio.Client.Resource.MessageHandler.Text;
 using Zenmevio.Client.Utils;
 using System;
 

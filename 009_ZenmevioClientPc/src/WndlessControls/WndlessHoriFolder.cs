@@ -3,8 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using Zenmevio.Client.Utils;
 using Zenmevio.Client.Pc.Theme;
-using Zenmevio.Client.Pc.Style;
-using Zenmevio.Client.Pc.Config;
 using Zenmevio.Client.Resource;
 using System.Drawing.Imaging;
 
