@@ -1045,7 +1045,7 @@ namespace Zenmevio.Client.Pc.AddressBook
             base.OnDragItemIntoOver(drgevent, data);
         }
 
-        protected override Boolean ProcessCmdKey(ref Message msg, Keys keyData)
+        protected override Boolean ProcessCmdKey(ref System.Windows.Forms.Message msg, Keys keyData)
         {
             bool fCanOpen = false;
             bool isGroup = false;
