@@ -300,6 +300,7 @@ namespace Zenmevio.Client.Pc.WndlessControls
                 return;
             Rectangle old = _bounds;
             _bounds = rc;
+            OnBoundsChanged(EventArgs.Empty);
             // Both the old and the new place are repainted.
             if (_owned != null)
             {
@@ -317,6 +318,13 @@ namespace Zenmevio.Client.Pc.WndlessControls
                     _owned.ResumeInvalidate();
                 }
             }
+        }
+
+        /// <summary>
+        /// Called after Bounds changed, before the host repaints.
+        /// </summary>
+        protected virtual void OnBoundsChanged(EventArgs e)
+        {
         }
 
         /// <summary>
