@@ -142,6 +142,24 @@ namespace Zenmevio.Tests
         }
         #endregion
 
+        #region weather
+        [Fact]
+        public void A_forecast_is_shown_with_its_texts_and_nothing_shows_without_one()
+        {
+            WelreTia.WeatherInfo info = new WelreTia.WeatherInfo("小雨", "12~18℃", "东风", "3", "0");
+            using (WeatherUIInfo ui = WeatherHelper.GetTodayUIInfo(info, new DateTime(2026, 12, 13), true))
+            {
+                Assert.Equal("小雨", ui.DisplayDesc);
+                Assert.Equal("12~18℃", ui.DisplayTemp);
+                Assert.Equal("3级", ui.DisplayWindPower);
+                Assert.Null(ui.DisplayDescFirstImg);
+            }
+            Assert.Null(WeatherHelper.GetTodayUIInfo(info, DateTime.MinValue, true));
+            Assert.Null(WeatherHelper.GetTomorrowUIInfo(null));
+            Assert.Equal("星期日", WeatherHelper.GetDisplayWeek(new DateTime(2026, 12, 13)));
+        }
+        #endregion
+
         #region colour track bar
         [Fact]
         public void The_colour_track_bar_keeps_its_value_in_range_and_reports_each_change()
