@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Zenmevio.Client.Pc.BizControls;
 using Zenmevio.Client.Pc.BizControls.Common;
-using Zenmevio.Client.ZenmevioClientEntry;
 using WelreTia;
 using System.ComponentModel;
 using System.Drawing;
@@ -1046,7 +1045,7 @@ namespace Zenmevio.Client.Pc.AddressBook
             base.OnDragItemIntoOver(drgevent, data);
         }
 
-        protected override Boolean ProcessCmdKey(ref Message msg, Keys keyData)
+        protected override Boolean ProcessCmdKey(ref System.Windows.Forms.Message msg, Keys keyData)
         {
             bool fCanOpen = false;
             bool isGroup = false;
