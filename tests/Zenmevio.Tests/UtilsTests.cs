@@ -323,6 +323,16 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
+        public void Remembered_passwords_are_stored_protected_and_read_back()
+        {
+            string stored = SecurityHelper.EncryptPassword("pa55word");
+            Assert.DoesNotContain("pa55word", stored);
+            Assert.Equal("pa55word", SecurityHelper.DecryptPassword(stored));
+            Assert.Equal(string.Empty, SecurityHelper.EncryptPassword(string.Empty));
+            Assert.ThrowsAny<Exception>(() => SecurityHelper.DecryptPassword("bm90IHByb3RlY3RlZA=="));
+        }
+
+        [Fact]
         public void Enums_are_read_from_numbers_with_a_fallback()
         {
             Assert.Equal(LogType.File | LogType.CategoryFile, EnumHelper.Int32ToEnum(3, LogType.None));

@@ -350,7 +350,7 @@ namespace Zenmevio.Client.Utils
         /// Printable ASCII from '!' (33) to '~' (126). Space and every non-ASCII character are
         /// excluded.
         /// </summary>
-        static bool IsPasswordChar(char ch)
+        public static bool IsPasswordChar(char ch)
         {
             int n = ch;
             return n >= 33 && n < 127;
