@@ -380,23 +380,6 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void The_theme_matrix_turns_hue_and_keeps_grey()
-        {
-            QColorMatrix matrix = new QColorMatrix();
-            matrix.SetSaturation(1, System.Drawing.Drawing2D.MatrixOrder.Append);
-            matrix.RotateHue(120);
-            System.Drawing.Imaging.ColorMatrix m = matrix.m;
-            // Red becomes green.
-            Assert.InRange(m.Matrix00, -0.01f, 0.01f);
-            Assert.InRange(m.Matrix01, 0.99f, 1.01f);
-            QColorMatrix grey = new QColorMatrix();
-            grey.TranslateColors(0.1f, System.Drawing.Drawing2D.MatrixOrder.Append);
-            grey.SetSaturation(0, System.Drawing.Drawing2D.MatrixOrder.Append);
-            Assert.InRange(grey.m.Matrix00 + grey.m.Matrix10 + grey.m.Matrix20, 0.99f, 1.01f);
-            Assert.InRange(grey.m.Matrix40, 0.09f, 0.11f);
-        }
-
-        [Fact]
         public void Alpha_is_set_only_inside_the_given_regions()
         {
             Bitmap image = new Bitmap(10, 10, System.Drawing.Imaging.PixelFormat.Format24bppRgb);

@@ -971,19 +971,21 @@ namespace Zenmevio.Utils
         /// </summary>
         /// <param name="path">物理路径</param>
         /// <returns></returns>
-        public static Image IsImageFile(string path)
+        public static bool IsImageFile(string path)
         {
             try
             {
-                // Returns the loaded image rather than a bool. A non-null result is a decoded
-                // image that the caller now owns and should dispose. Null means the path is
-                // missing or is not a readable image.
-                return Image.FromFile(path);
+                // The file counts when it decodes as a picture; false for a missing or
+                // unreadable one.
+                using (Image image = Image.FromFile(path))
+                {
+                    return true;
+                }
             }
             catch
             {
             }
-            return null;
+            return false;
         }
 
         /// <summary>

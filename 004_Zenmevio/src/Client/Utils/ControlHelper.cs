@@ -268,9 +268,9 @@ namespace Zenmevio.Client.Utils
         }
 
         /// <summary>
-        /// This handler is never subscribed.
+        /// Subscribed by the sign-in id box, which filters keys before KeyPress.
         /// </summary>
-        static void ctrlAcceptDigitOnly_KeyDown(object sender, KeyEventArgs e)
+        public static void ctrlAcceptDigitOnly_KeyDown(object sender, KeyEventArgs e)
         {
             try
             {
@@ -709,6 +709,14 @@ namespace Zenmevio.Client.Utils
             }
         }
         
+        /// <summary>
+        /// As ShowDialogCenterOnParent with doDispose: the form is disposed once closed.
+        /// </summary>
+        public static DialogResult ShowDialogCenterOnParent(this Form form, IWin32Window parent)
+        {
+            return ShowDialogCenterOnParent(form, parent, true);
+        }
+
         /// <summary>
         /// Centers on the owning form only when it is usable: handle created, visible and not
         /// minimized. Otherwise the dialog centers on the screen. With doDispose, the form is
