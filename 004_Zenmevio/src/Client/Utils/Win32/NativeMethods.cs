@@ -97,6 +97,19 @@ namespace Zenmevio.Client.Utils.Win32
     }
 
     /// <summary>
+    /// The WM_NCHITTEST answers: which part of the window the point is on.
+    /// </summary>
+    public enum HitTest
+    {
+        Caption = 2,
+        Left = 10,
+        Right = 11,
+        Top = 12,
+        Bottom = 15,
+        BottomRight = 17
+    }
+
+    /// <summary>
     /// ShowWindow commands.
     /// </summary>
     public enum WindowShowStyle
