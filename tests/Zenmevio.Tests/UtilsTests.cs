@@ -333,6 +333,15 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
+        public void Stored_hotkeys_read_as_modifiers_and_key()
+        {
+            Zenmevio.Client.Utils.Win32.HotKey key = new Zenmevio.Client.Utils.Win32.HotKey(0x00410003);
+            Assert.True(key.IsValid);
+            Assert.Equal("Ctrl+Alt+A", key.ToString());
+            Assert.False(new Zenmevio.Client.Utils.Win32.HotKey(3).IsValid);
+        }
+
+        [Fact]
         public void Enums_are_read_from_numbers_with_a_fallback()
         {
             Assert.Equal(LogType.File | LogType.CategoryFile, EnumHelper.Int32ToEnum(3, LogType.None));
