@@ -6,6 +6,7 @@ using Zenmevio.Client.Pc.Controls;
 using System.Windows.Forms;
 using WelreTia;
 using System.IO;
+using Zenmevio.Common;
 
 namespace Zenmevio.Client.Pc
 {

@@ -6,6 +6,7 @@ using System.ComponentModel;
 using Zenmevio.Client.Pc.BizControls;
 using Zenmevio.Client.Pc.Properties;
 using WelreTia;
+using Core = WelreTia;
 using Zenmevio.Utils;
 using Zenmevio.Client.Utils;
 using Zenmevio.Client.Resource;

@@ -1,10 +1,9 @@
 using System.Security.Cryptography;
 using WelreTia;
+using Core = WelreTia;
 using Zenmevio.Client.Utils;
-using Zenmevio.Protocols.SDK;
 using Zenmevio.Client.Pc.CustomEmotionUI;
 using System.Windows.Forms;
-using Zenmevio.Client.Mcp;
 
 namespace Zenmevio.Client.Pc
 {

@@ -1,8 +1,6 @@
 using System;
 using System.Text;
 using WelreTia;
-using Zenmevio.Client.Config;
-using Zenmevio.Client.Configuration;
 using Zenmevio.Client.Utils;
 
 namespace Zenmevio.Client.Pc

@@ -9,10 +9,11 @@ using Zenmevio.Client.Resource;
 using Zenmevio.Client.Utils;
 using Zenmevio.Common;
 using Zenmevio.Utils;
+using Win32 = Zenmevio.Client.Utils.Win32;
 
 namespace Zenmevio.Client.Pc
 {
-    public class InviteControl : UserControl
+    public partial class InviteControl : UserControl
     {
         private const int lblMessagePadding = 5;
         private bool _showGroup = true;
@@ -1074,7 +1075,7 @@ namespace Zenmevio.Client.Pc
                                 {
                                     (n as BuddySelectionBuddyNode).CheckState = CheckState.Unchecked;
                                 }
-                                this.FormatGroupCheckState(n as PaintTreeNode);
+                                FormatGroupCheckState(n as PaintTreeNode);
                             }
 
                         }
