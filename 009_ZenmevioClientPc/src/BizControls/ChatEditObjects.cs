@@ -434,7 +434,7 @@ namespace Zenmevio.Client.Pc.BizControls
         }
     }
 
-    public delegate void ChatEditClickEventHandler(object sender, ChatEditClickEventArgs e);
+    public delegate int ChatEditClickEventHandler(object sender, ChatEditClickEventArgs e);
     public delegate int BeforeContextMenuShowHandler(object sender, ChatEditEventArgs e);
     public delegate int ChatEditDropHandler(object sender, ChatEditDropEventArgs e);
 }

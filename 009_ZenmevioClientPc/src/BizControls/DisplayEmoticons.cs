@@ -410,7 +410,7 @@ namespace Zenmevio.Client.Pc.BizControls
                 endIndex = m_customEmotionMgr.OwnerEmotions.Count - 1;
             }
 
-            List<Client.Core.CustomEmotion.CustomEmotion> continueEmos =
+            List<WelreTia.CustomEmotion.CustomEmotion> continueEmos =
                 m_customEmotionMgr.OwnerEmotions.GetEmotions( startIndex, endIndex );
 
             // An empty result leaves the grid cleared.

@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using WelreTia;
+using Core = WelreTia;
 using Zenmevio.Client.Pc.ContactTreeManager;
 using Zenmevio.Client.Utils;
 
@@ -525,7 +526,7 @@ namespace Zenmevio.Client.Pc.BizControls
         /// The base handler still runs first and its result is returned unchanged; Escape only adds
         /// the Hide notification on top of it.
         /// </summary>
-        protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+        protected override bool ProcessCmdKey(ref System.Windows.Forms.Message msg, Keys keyData)
         {
             bool processed = base.ProcessCmdKey(ref msg, keyData);
             if (Keys.Escape == keyData)
