@@ -9,6 +9,7 @@ namespace Zenmevio.Client.Pc.BizControls
     using System.Collections.Generic;
     using WelreTia;
     using Zenmevio.Client.Resource;
+    using Zenmevio.Client.Utils;
     using System.ComponentModel;
     using System.Drawing.Drawing2D;
     using System.Runtime.InteropServices;

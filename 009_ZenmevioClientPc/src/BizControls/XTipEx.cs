@@ -14,6 +14,7 @@ using Zenmevio.Client.Resource;
 using WelreTia;
 using Zenmevio.Utils.TagParser;
 using Zenmevio.Utils;
+using Zenmevio.Client.Utils;
 using System.ComponentModel;
 namespace Zenmevio.Client.Pc.BizControls
 {
