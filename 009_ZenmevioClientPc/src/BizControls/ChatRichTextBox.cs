@@ -718,6 +718,11 @@ namespace Zenmevio.Client.Pc.BizControls
         }
 
         /// <summary>Hides or shows the selection while the box has no focus.</summary>
+        public void HideFocusSelection(bool hide)
+        {
+            HideFocusSelection(hide, false);
+        }
+
         public void HideFocusSelection(bool hide, bool changeStyle)
         {
             SendMessage(Handle, EM_HIDESELECTION, new IntPtr(hide ? 1 : 0), new IntPtr(changeStyle ? 1 : 0));

@@ -47,6 +47,7 @@ namespace Zenmevio.Client.Pc.BizControls
         private bool _regionInited;
         private int _baseWidth;
         private int _baseHeight;
+        private Image _background;
         private Size _displaySize;
         private Point _displayLocation;
 
@@ -193,6 +194,19 @@ namespace Zenmevio.Client.Pc.BizControls
                 _baseHeight = value;
                 if (this.WindowState == FormWindowState.Normal && value > 0)
                     this.Height = value;
+            }
+        }
+
+        /// <summary>
+        /// Image drawn over the client area, inside the frame; null draws none.
+        /// </summary>
+        public Image Background
+        {
+            get { return _background; }
+            set
+            {
+                _background = value;
+                Invalidate();
             }
         }
 
@@ -606,6 +620,8 @@ namespace Zenmevio.Client.Pc.BizControls
             if (bounds.Width <= 0 || bounds.Height <= 0)
                 return;
 
+            if (_background != null)
+                g.DrawImage(_background, Rectangle.FromLTRB(Padding.Left, Padding.Top, bounds.Right - Padding.Right, bounds.Bottom - Padding.Bottom));
             PaintTitle(g, bounds);
             PaintHemline(g, bounds);
             PaintBorder(g, bounds);
