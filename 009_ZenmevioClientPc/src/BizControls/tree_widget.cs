@@ -454,15 +454,20 @@ namespace Zenmevio.Client.Pc.BizControls
             if (it == null || it.is_end)
                 return end;
             end_edit(false);
-            for (tree<item_type>.iterator child = first_child(it); !child.is_end; child = next_sibling(child))
-                forget(child);
-            forget(it);
+            forget_subtree(it);
             tree<item_type>.iterator next = m_items.erase(it);
             if (fRepaint)
                 relayout();
             else
                 m_visible_items.Clear();
             return next;
+        }
+
+        private void forget_subtree(tree<item_type>.iterator it)
+        {
+            for (tree<item_type>.iterator child = first_child(it); !child.is_end; child = next_sibling(child))
+                forget_subtree(child);
+            forget(it);
         }
 
         /// <summary>Drops an erased item from hover, focus and selection.</summary>
