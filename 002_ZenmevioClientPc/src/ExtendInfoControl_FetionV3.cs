@@ -151,7 +151,7 @@ namespace Zenmevio.Client.Pc
                     // checked.
                     if (rbAllReject.Checked)
                     {
-                        _personalGroup.GroupInfo.ValidateType.ProposedValue = PersonalGroupValidateType.AllReject;
+                        _personalGroup.GroupInfo.ValidateType.ProposedValue = PersonalGroupValidateType.AllRejct;
                     }
                     else if (rbAllAgree.Checked)
                     {
@@ -159,7 +159,7 @@ namespace Zenmevio.Client.Pc
                     }
                     else
                     {
-                        _personalGroup.GroupInfo.ValidateType.ProposedValue = PersonalGroupValidateType.NeedApprove;
+                        _personalGroup.GroupInfo.ValidateType.ProposedValue = PersonalGroupValidateType.NeedValidate;
                     }
 
                     #region v4.1.6 加入成员邀请控制
@@ -215,7 +215,7 @@ namespace Zenmevio.Client.Pc
 
                     PersonalGroupValidateType validateType = _personalGroup.GroupInfo.ValidateType.Value;
                     // Any validate type other than AllReject or AllAgree is shown as NeedApprove.
-                    if (validateType == PersonalGroupValidateType.AllReject)
+                    if (validateType == PersonalGroupValidateType.AllRejct)
                     {
                         rbAllReject.Checked = true;
                     }
@@ -230,7 +230,7 @@ namespace Zenmevio.Client.Pc
 
                     #region
 
-                    if (validateType == PersonalGroupValidateType.AllReject)
+                    if (validateType == PersonalGroupValidateType.AllRejct)
                     {
                         cbEnableBuddyInvite.Checked = false;
                         cbEnableBuddyInvite.Enabled = false;

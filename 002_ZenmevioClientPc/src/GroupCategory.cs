@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using System.Collections.Generic;
-using Zenmevio.Client.Pc.Services;
 using WelreTia;
 
 namespace Zenmevio.Client.Pc

@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using Zenmevio.Client.Pc.BizControls;
 using Zenmevio.Client.Pc.Controls;
-using Zenmevio.Client.Service;
 using WelreTia;
-using Zenmevio.Client.Pc.ContactListForms;
 using Zenmevio.Client.Utils;
 using Zenmevio.Common;
 
@@ -163,9 +161,9 @@ namespace Zenmevio.Client.Pc
                 op.ZenmevioError += new EventHandler<ZenmevioErrorEventArgs>(op_ZenmevioError);
                 op.Successed += new EventHandler(op_Successed);
                 //只有群主或是管理员可以直接邀请好友加入群
-                if (_inviteGroup.UserInfo.GroupUserIdentity.Value == UserIdentity.Owner
-                    || _inviteGroup.UserInfo.GroupUserIdentity.Value == UserIdentity.Admin
-                    || _inviteGroup.GroupInfo.ValidateType.Value == PersonalGroupValidateType.NoNeedValidate)
+                if (_inviteGroup.UserInfo.GroupUserIdentity.Value == UserIdentity.SuperManager
+                    || _inviteGroup.UserInfo.GroupUserIdentity.Value == UserIdentity.Manager
+                    || _inviteGroup.GroupInfo.ValidateType.Value == PersonalGroupValidateType.AllAgree)
                 {
                     //直接发送好友邀请
                     CurrentUser.PersonalGroupManager.AsyncInviteFriends(this._inviteControl.SelectedContacts, _inviteGroup, op);

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using Zenmevio.Client;
 using WelreTia;
-using Zenmevio.Client.Logic;
 using Zenmevio.Client.Pc.Controls;
 using Zenmevio.Client.Pc.BizControls;
 using Zenmevio.Client.Resource;
@@ -142,11 +141,11 @@ namespace Zenmevio.Client.Pc
                 OptionsItem oi = null;
                 if (m_group_options.Equals(sender))
                 {
-                    if (-1 == this.m_group_options.selected_index)
+                    if (-1 == this.m_group_options.get_selected_index())
                     {
                         return;
                     }
-                    oi = _optionItems[m_group_options.selected_index];
+                    oi = _optionItems[m_group_options.get_selected_index()];
                 }
 
                 // oc_ModifiedStateChanged rebuilds the state from all pages. If the same page is
@@ -238,7 +237,7 @@ namespace Zenmevio.Client.Pc
                     {
                         // Keys in _optionItems are the positions returned by add. Later lookups by
                         // selected_index and by key 0 depend on that.
-                        indez = m_group_options.@add(new Zenmevio.Client.Pc.BizControls.headicon(null, oi.Text));
+                        indez = m_group_options.@add(new Zenmevio.Client.Pc.BizControls.headicon((System.Drawing.Image)null, oi.Text));
                         ((oi.OptionsControl.Control as GroupOptionsControlBase))._personalGroup = _personalGroup;
                         ((oi.OptionsControl.Control as GroupOptionsControlBase)).UpdateData(false);
                         _optionItems.Add(indez, oi);

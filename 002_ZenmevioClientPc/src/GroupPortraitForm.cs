@@ -126,14 +126,14 @@ namespace Zenmevio.Client.Pc
         private void lbPortrait_SelectedIndexChanged(object sender, EventArgs e)
         {     
             // 获取当前选择的项
-            BizControls.headicon item = lbPortrait.selected_item;
+            BizControls.headicon item = lbPortrait.get_selected_item();
             if (item == null)
             {
                 this.buttonDel.Enabled = false;
                 this.buttonOK.Enabled = false;
                 return;
             }
-            int current = lbPortrait.selected_index;
+            int current = lbPortrait.get_selected_index();
             // Everything at or before the custom separator is a built-in picture or a separator,
             // so only items after it can be deleted.
             if (current <= m_index_of_customicon)
@@ -315,13 +315,13 @@ namespace Zenmevio.Client.Pc
                 if(lbPortrait.SelectedIndex == -1) { return; }
 
                 // 获取当前选择的项
-                BizControls.headicon item = lbPortrait.selected_item;
+                BizControls.headicon item = lbPortrait.get_selected_item();
                 if (item == null) { return; }
 
                 // 记录删除的项
                 this._delPortrait.Add(item);
 
-                int current = lbPortrait.selected_index;
+                int current = lbPortrait.get_selected_index();
                 // An item removed above the separator moves the separator up one place, so the
                 // stored index follows it.
                 if (current < m_index_of_customicon)
@@ -438,7 +438,7 @@ namespace Zenmevio.Client.Pc
                 }
 
                 // 将结果写入到ResultImg
-                BizControls.headicon selected_icon = lbPortrait.selected_item;
+                BizControls.headicon selected_icon = lbPortrait.get_selected_item();
                 {
                     // The result is an independent copy, so the list's image can be disposed and
                     // the caller keeps a live bitmap. OK is only enabled while something is

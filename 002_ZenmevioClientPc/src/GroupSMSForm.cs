@@ -124,7 +124,7 @@ namespace Zenmevio.Client.Pc
 
             //instantiate chat editor manager
             _historyChatManager = new ChatEditCtrlManager(txtHistory, true);
-            _historyChatManager.LinkButtonClick += delegate(object s, ChatEditClickEventArgs a) { _historyChatManager_LinkButtonClick(s, a); };
+            _historyChatManager.LinkButtonClick += new ChatEditClickEventHandler(_historyChatManager_LinkButtonClick);
             _historyChatManager.DefaultTextFont = new Font("宋体", 10.5f, FontStyle.Regular);
             _historyChatManager.SelectionFont = new Font("宋体", 10.5f, FontStyle.Regular);
             _historyChatManager.ForeColor = SystemColors.ControlText;

@@ -280,7 +280,7 @@ namespace Zenmevio.Client.Pc
 					LiveUpdate._checkTime = DateTime.Now;
 
 					//强制更新
-					if (this.updateInfo != null && this.updateInfo.Type == UpdateType.Forced)
+					if (this.updateInfo != null && this.updateInfo.Type == UpdateType.force)
 					{
 						this._canLogin = false;
 					}
@@ -408,7 +408,7 @@ namespace Zenmevio.Client.Pc
 		{
 			MainWindowSetting mwSetting
 				= ((MainForm)this._mainWnd).CurrentUser.Configuration.UserSetting.MainWindowSetting;
-			if (mwSetting.LiveUpdateTime == "nerver" && this.updateInfo.Type != UpdateType.Forced)
+			if (mwSetting.LiveUpdateTime == "nerver" && this.updateInfo.Type != UpdateType.force)
 			{
 				return true;
 			}
@@ -444,7 +444,7 @@ namespace Zenmevio.Client.Pc
 						{
 							if (promptLiveUpdate.ShowUpdate() != DialogResult.Yes)
 							{
-								if (updateInfo.Type == UpdateType.Forced
+								if (updateInfo.Type == UpdateType.force
 									&& _mainWnd.AccountManager.CurrentUser.Status != UserAccountStatus.InGCS)
 								{
 									ShellHelper.ApplicationExit();
