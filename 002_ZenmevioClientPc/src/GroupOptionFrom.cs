@@ -252,10 +252,10 @@ namespace Zenmevio.Client.Pc
                 }
                 this.pnlContent.Controls.Clear();
                 this.pnlContent.Controls.Add(_optionItems[0].OptionsControl.Control);
-                // Option is used as a list position. Values outside 0 to 3 open the first page, so
+                // Option is used as a list position. Values with no page open the first page, so
                 // an option of 5 shows page 0.
                 int selectedOption = (int)Option;
-                if (selectedOption < 0 || selectedOption > 3)
+                if (selectedOption < 0 || selectedOption >= _optionItems.Count)
                 {
                     selectedOption = 0;
                 }
