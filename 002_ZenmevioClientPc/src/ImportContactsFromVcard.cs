@@ -181,9 +181,7 @@ namespace Zenmevio.Client.Pc
                 }
                 else //否则，返回转义的分号
                 {
-                    // Replacing the whole string with itself means any value that has no semicolon
-                    // comes back as \;.
-                    return strToReverse.Replace(strToReverse, @"\;");
+                    return strToReverse.Replace(slashValue, ";").Replace(sigleSlashValue, "\\");
                 }
             }
             return string.Empty;

@@ -114,11 +114,11 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void Vcard_import_reads_name_mobile_company_and_a_seven_part_work_address()
+        public void Vcard_import_reads_name_mobile_company_a_seven_part_work_address_and_a_one_part_home_address()
         {
             string path = WriteFile(".vcf",
                 "BEGIN:VCARD\r\nVERSION:2.1\r\nN:Smith;John;;;\r\nTEL;CELL;VOICE:13800000005\r\n" +
-                "ORG:Acme;Sales\r\nTITLE:Engineer\r\nADR;WORK:;;Street 1;City;Region;100000;Country\r\n" +
+                "ORG:Acme;Sales\r\nTITLE:Engineer\r\nADR;WORK:;;Street 1;City;Region;100000;Country\r\nADR;HOME:Block A\\; Room 2\r\n" +
                 "EMAIL;PREF;INTERNET:john@example.com\r\nEND:VCARD\r\n",
                 new UTF8Encoding(true));
             XmlDocument doc = new XmlDocument();
@@ -130,6 +130,7 @@ namespace Zenmevio.Tests
             Assert.Equal("Acme", c["公司"].InnerText);
             Assert.Equal("Engineer", c["职位"].InnerText);
             Assert.Equal("CountryRegionCityStreet 1100000", c["公司地址"].InnerText);
+            Assert.Equal("Block A; Room 2", c["居住地址"].InnerText);
             Assert.Equal("john@example.com", c["电子邮件地址"].InnerText);
         }
 
