@@ -3,27 +3,16 @@ namespace Zenmevio.Client.Pc
     using Zenmevio.Client;
     using WelreTia;
     using WelreTia.ConversationFilter;
-    using WelreTia.ForwardingMessage;
-    using WelreTia.ImportExport;
     using Zenmevio.Client.Pc;
     using Zenmevio.Client.Pc.BizControls;
-    using Zenmevio.Client.Pc.BizControls.FormManage;
     using Zenmevio.Client.Pc.BizControls.NotifyWindows;
     using Zenmevio.Client.Pc.Controls;
-    using Zenmevio.Client.Pc.Controls.DesignUtils;
-    using Zenmevio.Client.Pc.ConversationSharingContents;
-    using Zenmevio.Client.Pc.Favorites;
-    using Zenmevio.Client.Pc.FeiUpdateCenter;
     using Zenmevio.Client.Pc.IMForm;
-    using Zenmevio.Client.Pc.IMForm.FileTransfer;
     using Zenmevio.Client.Pc.MessageHistory2;
     using Zenmevio.Client.Pc.UserAccount;
-    using Zenmevio.Client.Pc.UserAccount.FxBackUp;
     using Zenmevio.Client.Resource;
-    using Zenmevio.Client.UserSetting;
     using Zenmevio.Client.Utils;
     using Zenmevio.Client.Utils.Win32;
-    using Zenmevio.Data;
     using Zenmevio.Utils;
     using System;
     using System.ComponentModel;
@@ -1054,6 +1043,300 @@ namespace Zenmevio.Client.Pc
             get
             {
                 return this.components;
+            }
+        }
+
+        private EventHandler im;
+        private EventHandler io;
+
+        /// <summary>
+        /// The parts a designer file would hold: the container, the tray icon, the two docked
+        /// panels (toolbar on top, ad bar at the bottom) and the handlers of the form itself.
+        /// </summary>
+        private void InitializeComponent()
+        {
+            this.components = new System.ComponentModel.Container();
+            this.trayIcon = new NotifyIcon(this.components);
+            this.timerMain = new System.Windows.Forms.Timer(this.components);
+            this.panel1 = new Panel();
+            this.panel2 = new Panel();
+            base.SuspendLayout();
+            this.trayIcon.MouseClick += new MouseEventHandler(this.trayIcon_MouseClick);
+            this.panel1.Dock = DockStyle.Top;
+            this.panel1.Name = "panel1";
+            this.panel2.Dock = DockStyle.Bottom;
+            this.panel2.Name = "panel2";
+            base.KeyPreview = true;
+            base.Name = "MainForm";
+            base.KeyDown += new KeyEventHandler(this.MainUIForm_KeyDown);
+            base.SizeChanged += new EventHandler(this.MainUIForm_SizeChanged);
+            base.VisibleChanged += new EventHandler(this.MainForm_VisibleChanged);
+            base.ResumeLayout(false);
+        }
+
+        /// <summary>
+        /// The menus the main window shows from its title, portrait and colour buttons are made on
+        /// first use, since the portrait menu needs the contact and account managers.
+        /// </summary>
+        private void CreateFetionShowMain()
+        {
+            this._helpMenu = null;
+            this._portraitDropDownMenu = null;
+            this._changeColorMenu = null;
+        }
+
+        internal BizControls.menu_widget MainMenu
+        {
+            get { return this.menuMain; }
+        }
+
+        internal BizControls.menu_widget HelpMenu
+        {
+            get
+            {
+                if (this._helpMenu == null)
+                {
+                    this._helpMenu = this.BuildHelpMenu(true);
+                }
+                return this._helpMenu;
+            }
+        }
+
+        internal BizControls.menu_widget PortraitDropDownMenu
+        {
+            get
+            {
+                if (this._portraitDropDownMenu == null)
+                {
+                    this._portraitDropDownMenu = this.BuildPortraitDropDownMenu();
+                }
+                return this._portraitDropDownMenu;
+            }
+        }
+
+        internal BizControls.menu_widget ChangeColorMenu
+        {
+            get
+            {
+                if (this._changeColorMenu == null)
+                {
+                    this._changeColorMenu = this.BuildChangeColorMenu();
+                    this._changeColorMenu.Opening += new CancelEventHandler(this.ChangeColorMenu_Opening);
+                }
+                return this._changeColorMenu;
+            }
+        }
+
+        /// <summary>
+        /// The nickname drop-down: the presences, personal info, the SMS choice and sign out/exit,
+        /// refreshed by the account manager each time it opens.
+        /// </summary>
+        private void InitializeStatueMenu()
+        {
+            UserAccountManager mgrAccount = (UserAccountManager)this.AccountManager;
+            this.cmStatus = new BizControls.menu_widget(this.components);
+            this.cmStatus.Items.AddRange(mgrAccount.GetPresenceMenuItems(false, false, true, true));
+            this.cmStatus.Opening += new CancelEventHandler(mgrAccount.OnStatusMenuOpening);
+            this.cmMoodPhrases = new BizControls.menu_widget(this.components);
+        }
+
+        public void ActiveMainWindow()
+        {
+            // While the boss key hides everything, nothing is brought back.
+            if (BossKey.Hidden)
+            {
+                return;
+            }
+            this.trayIcon.Visible = true;
+            if (!base.Visible)
+            {
+                base.Show();
+            }
+            if (base.WindowState == FormWindowState.Minimized)
+            {
+                NativeMethods.ShowWindow(base.Handle, NativeMethods.SW_RESTORE);
+            }
+            base.Activate();
+        }
+
+        public void ShowAbout(IWin32Window owner)
+        {
+            AboutMe about = new AboutMe(this);
+            ControlHelper.ShowDialogCenterOnParent(about, owner ?? this, true);
+        }
+
+        private void CurrentUser_StatusChanged(object sender, UserSatusChangedEventArgs e)
+        {
+            UiErrorHelper.HandEventSafely(this, delegate {
+                switch (e.NewStatus)
+                {
+                    case UserAccountStatus.Online:
+                        this.SwitchMainWindow(true);
+                        if (!this._hadLogined)
+                        {
+                            this.HadLogined = true;
+                            this.RegCaptureScreenHotKey();
+                        }
+                        break;
+                    case UserAccountStatus.Offline:
+                    case UserAccountStatus.Failed:
+                    case UserAccountStatus.LostEnded:
+                        this.SwitchMainWindow(false);
+                        this.ResetChannels();
+                        break;
+                }
+                this.SetTrayIconAndText();
+            });
+        }
+
+        private void MainWindowSetting_PropertiesChanged(object sender, PropertiesChangedEventArgs e)
+        {
+            MainWindowSetting setting = this.CurrentUser.Configuration.UserSetting.MainWindowSetting;
+            foreach (string name in e)
+            {
+                switch (name)
+                {
+                    case "TopMost":
+                        base.TopMost = setting.TopMost;
+                        break;
+                    case "WindowsAnchor":
+                        this.UpdateMainFormUseStikerEffect(setting.WindowsAnchor && this._hadLogined);
+                        break;
+                    case "HotKey":
+                    case "HotKeyHide":
+                        if (this._hadLogined)
+                        {
+                            HotKey.Unregister(base.Handle, 0);
+                            HotKey.Unregister(base.Handle, 1);
+                            this.TryLoadHotKey();
+                        }
+                        break;
+                    case "CaptureScreen":
+                        if (this._hadLogined)
+                        {
+                            this.RegCaptureScreenHotKey();
+                        }
+                        break;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Hot keys (0 shows the main window, 1 is the boss key, 2 captures the screen), the
+        /// registered messages of a second copy (started, callme, emoticon pack), the taskbar
+        /// coming back, power and session changes, and the taskbar's system menu.
+        /// </summary>
+        protected override void WndProc(ref System.Windows.Forms.Message m)
+        {
+            const int WM_POWERBROADCAST = 0x218;
+            const int WM_WTSSESSION_CHANGE = 0x2B1;
+            const int WM_HOTKEY = 0x312;
+            const int WM_SYSMENU = 0x313;
+            if (m.Msg == WM_HOTKEY)
+            {
+                if (!this._disableHotKey)
+                {
+                    switch (m.WParam.ToInt32())
+                    {
+                        case HotKeyId:
+                            this.ActiveMainWindow();
+                            break;
+                        case HotKeyBossId:
+                            this.HideOrShow();
+                            break;
+                        case HotKeyCapture:
+                            this.DoCaptureScreen();
+                            break;
+                    }
+                }
+                return;
+            }
+            if (m.Msg == WM_POWERBROADCAST)
+            {
+                this.ProcessPowerWinMessage(ref m);
+            }
+            else if (m.Msg == WM_WTSSESSION_CHANGE && this._hadLogined)
+            {
+                Sensor.SysLockSensor sensor = Sensor.SysLockSensor.GetInstance(this);
+                sensor.ProccessWndMsg(m, sensor.on_event_simple);
+            }
+            else if (m.Msg == WM_SYSMENU)
+            {
+                this.CreateSystemMenu().Show(this, base.PointToClient(Cursor.Position));
+                return;
+            }
+            else if (m.Msg != 0 && m.Msg == this.WM_FETIONSTARTED)
+            {
+                this.ActiveMainWindow();
+            }
+            else if (m.Msg != 0 && m.Msg == this.WM_TASKBARCREATED)
+            {
+                this.trayIcon.Visible = false;
+                this.trayIcon.Visible = !BossKey.Hidden;
+            }
+            else if (m.Msg != 0 && m.Msg == CallMeHelper.WM_FETION_CALLME
+                && m.WParam.ToInt32() == CallMeHelper.FetionProcessFlag && m.LParam.ToInt32() != base.Handle.ToInt32())
+            {
+                string arg = ReadSharedText(CallMeHelper.CallMeShareMemory, CallMeHelper.CallMeShareMemorySize);
+                if (!string.IsNullOrEmpty(arg))
+                {
+                    this.ActiveMainWindow();
+                    CallMe.ParseCallMeParams(arg);
+                }
+                return;
+            }
+            else if (m.Msg != 0 && m.Msg == ImportPackHelper.WM_Fetion_ImportEmoticonPack
+                && m.WParam.ToInt32() == ImportPackHelper.FetionProcessFlag && m.LParam.ToInt32() != base.Handle.ToInt32())
+            {
+                string packPath = ReadSharedText(ImportPackHelper.IMPORTEMOTICONPACKSHAREMEMORY, ImportPackHelper.IMPORTEMOTICONPACKSHAREMEMORYSIZE);
+                if (!string.IsNullOrEmpty(packPath))
+                {
+                    ImportPackHelper.PackPath = packPath;
+                    this.ActiveMainWindow();
+                    if (this.CurrentUser.Status != UserAccountStatus.Online && this.CurrentUser.Status != UserAccountStatus.Offline && this.io != null)
+                    {
+                        this.io(this, EventArgs.Empty);
+                    }
+                    ImportPack.GetInstance(this).Import();
+                }
+                return;
+            }
+            base.WndProc(ref m);
+        }
+
+        private void avatarMain_GetLastAvaError(object sender, AxAvatarLib._DAvatarXEvents_GetLastAvaErrorEvent e)
+        {
+            ClientLogger.WriteGeneral("Avatar", e.err);
+            if (e.err == this.avataInvalid)
+            {
+                this.setAvataMain = false;
+            }
+        }
+
+        /// <summary>
+        /// Reads what a second copy wrote to the named shared memory: text in the system code
+        /// page, ended by the first zero byte.
+        /// </summary>
+        private static string ReadSharedText(string name, int size)
+        {
+            try
+            {
+                using (ShareMemory sm = ShareMemory.Create(name, size, false))
+                {
+                    if (sm == null)
+                    {
+                        return string.Empty;
+                    }
+                    byte[] data = new byte[size];
+                    sm.Read(data, 0, size);
+                    int length = Array.IndexOf<byte>(data, 0);
+                    return System.Text.Encoding.Default.GetString(data, 0, (length < 0) ? size : length);
+                }
+            }
+            catch (Exception ex)
+            {
+                ClientLogger.WriteException(ex);
+                return string.Empty;
             }
         }
     }

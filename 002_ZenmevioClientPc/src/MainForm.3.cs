@@ -3,15 +3,11 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Text;
 using System.Windows.Forms;
-using Zenmevio.Client.BaseStruct;
 using WelreTia;
-using Zenmevio.Client.EventProcSystem.Context;
 using Zenmevio.Client.Pc.BizControls;
-using Zenmevio.Client.Pc.MasterUI;
 using Zenmevio.Client.Resource;
 using Zenmevio.Client.Utils;
 using Zenmevio.Utils;
-using Zenmevio.Client.Pc.SkinMasterUI;
 using Zenmevio.Client.Utils.Win32;
 
 namespace Zenmevio.Client.Pc

@@ -1,28 +1,13 @@
 namespace Zenmevio.Client.Pc
 {
     using Zenmevio.Client;
-    using Zenmevio.Client.Common;
     using WelreTia;
-    using Zenmevio.Client.Log;
     using Zenmevio.Client.Pc.EFormControl;
-    using Zenmevio.Client.Pc.EFormControl._4_UIChannel._2_Other;
-    using Zenmevio.Client.Pc.EFormControl.Address;
-    using Zenmevio.Client.Pc.EFormControl.Conversation;
     using Zenmevio.Client.Pc.SOLDETIA;
-    using Zenmevio.Client.Pc.Fetion;
-    using Zenmevio.Client.Pc.SmsDataManager;
-    using Zenmevio.Client.Pc.SmsInvite;
-    using Zenmevio.Client.Pc.UIChannel.MobileMMS;
-    using Zenmevio.Client.Pc.UIChannel.SmsOperator;
-    using Zenmevio.Client.Pc.UIChannel.SmsSend;
     using Zenmevio.Client.Pc.UIContactList;
     using Zenmevio.Client.Resource;
     using Zenmevio.Client.Utils;
-    using Zenmevio.Client.Utils.Configuration;
-    using Zenmevio.Client.Utils.RecentLoginUser;
     using Zenmevio.Client.Utils.sensmon;
-    using Zenmevio.Client.Utils.ShellLink;
-    using Zenmevio.Client.Utils.sync;
     using Zenmevio.Client.Utils.Win32;
     using Zenmevio.Common;
     using Zenmevio.Utils;

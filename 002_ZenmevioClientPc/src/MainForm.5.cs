@@ -11,8 +11,6 @@ using Zenmevio.Client.Pc.Theme;
 using Zenmevio.Client.Utils;
 using Zenmevio.Client.Pc.Controls;
 using Zenmevio.Client.Pc.EFormControl;
-using Zenmevio.Client.Data.Entity;
-using Zenmevio.Client.Presenter;
 using Zenmevio.Client.Pc.BizControls;
 
 namespace Zenmevio.Client.Pc
@@ -1035,7 +1033,7 @@ namespace Zenmevio.Client.Pc
         /// nothing on the logon screen or while the menu is already open, so a held key cannot
         /// reopen it.
         /// </summary>
-        protected override bool ProcessKeyPreview(ref Message m)
+        protected override bool ProcessKeyPreview(ref System.Windows.Forms.Message m)
         {
 			if (m.Msg == (int)Win32.WM.SYSKEYDOWN)
 			{

@@ -4,21 +4,12 @@ using Zenmevio.Client.Base;
 using WelreTia;
 using Zenmevio.Client.Pc.BizControls;
 using Zenmevio.Client.Pc.Controls;
-using Zenmevio.Client.Pc.HelperControl;
 using Zenmevio.Client.Pc.UIContactList;
-using Zenmevio.Client.Pc.UIConversation;
-using Zenmevio.Client.Pc.UIProfile;
 using Zenmevio.Client.Resource;
 using Zenmevio.Client.Utils;
 using Zenmevio.Common;
 using Microsoft.Win32;
-using Zenmevio.Services.CommLayer;
-using Zenmevio.Client.Utils.Notify;
-using Zenmevio.Client.Pc.DialogForm;
-using Zenmevio.Resource.Pc;
-using Zenmevio.Client.Base.Controls.TalkBox;
 using Zenmevio.Utils;
-using Zenmevio.Client.Pc.Security;
 using ContactListControl = Zenmevio.Client.Pc.UIContactList.ContactListControl;
 
 namespace Zenmevio.Client.Pc

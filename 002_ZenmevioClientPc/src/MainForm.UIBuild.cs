@@ -9,25 +9,13 @@ using Zenmevio.Client.Pc.BizControls;
 using Zenmevio.Client.Pc.Channel;
 using Zenmevio.Client.Pc.Controls;
 using Zenmevio.Client.Pc.EFormControl;
-using Zenmevio.Client.Pc.Helper;
-using Zenmevio.Client.Pc.HelpForm;
-using Zenmevio.Client.Pc.Properties;
-using Zenmevio.Client.Pc.Resource;
 using Zenmevio.Client.Pc.Sensor;
-using Zenmevio.Client.Pc.ShortcutKeyService;
 using Zenmevio.Client.Resource;
 using Zenmevio.Client.Utils;
 using Zenmevio.Client.Utils.Win32;
-using Zenmevio.Core;
-using Zenmevio.Core.SceneDataModel;
-using Zenmevio.DataModel;
-using Zenmevio.EFormControl;
-using Zenmevio.EForms;
 using Zenmevio.Utils;
 using System.Diagnostics.CodeAnalysis;
 using Zenmevio.Client.Pc.Theme;
-using FetionOffice.FetionPc;
-using Zenmevio.Core.Server.Ndaf;
 
 namespace Zenmevio.Client.Pc
 {
@@ -776,11 +764,11 @@ namespace Zenmevio.Client.Pc
         /// <param name="eventName"></param>
         private void RaiseHideAdvChanel(string eventName)
         {
-            if (ir != null)
+            if (HideAdvChanel != null)
             {
                 // The event is raised only when there are subscribers, because invoking a null
                 // delegate would throw.
-                ir(this, new PositionEventArgs(eventName));//通知处理过程中订阅了这个EVENT的方法 
+                HideAdvChanel(this, new PositionEventArgs(eventName));//通知处理过程中订阅了这个EVENT的方法 
             }
         }
     }

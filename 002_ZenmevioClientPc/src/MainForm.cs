@@ -18,26 +18,15 @@ using Zenmevio.Client.Utils;
 using Zenmevio.Client.Resource;
 using Zenmevio.Client.CommLayer;
 using Zenmevio.Client.Pc.Theme;
-using Zenmevio.Client.Pc.WebBrowserInteraction;
 using Zenmevio.Client.Pc.EFormControl;
 using Zenmevio.Client.Utils.Win32;
-using Zenmevio.Client.Pc.Advertise;
 using WelreTia;
 using Zenmevio.Client.Pc.Controls;
 using Zenmevio.Client.Pc.IMForm;
-using Zenmevio.Diag;
-using Zenmevio.Base.Win32;
-using Zenmevio.Base.Diag;
-using Zenmevio.Server;
-using Zenmevio.Server.Protocol.Fetion;
 using Zenmevio.Utils;
 using WelreTia.ConversationFilter;
-using Zenmevio.Client.Pc.DataImporting;
 using Zenmevio.Client.Pc.AddressBook;
-using Zenmevio.Client.Pc.MessageHistory;
 using Zenmevio.Client.Pc.SOLDETIA;
-using Zenmevio.Client.Reward.Pc;
-using Zenmevio.Client.ThirdParty.GameCluster;
 namespace Zenmevio.Client.Pc
 {
 	public partial class MainForm : EForm, IFrameworkWindow
@@ -772,7 +761,12 @@ namespace Zenmevio.Client.Pc
 					ClientLogger.WriteGeneral("注册AVATAR控件失败");
 				}
 				
-				FuncDispatcher.OnEventHandler(this, this.OnShowMessageBox, EventArgs.Empty);
+				FuncDispatcher.OnEventHandler(this, this.im, EventArgs.Empty);
+				// An emoticon pack that waits for the login asks the sign-in screen to log in.
+				if (this._loginCheck)
+				{
+					FuncDispatcher.OnEventHandler(this, this.io, EventArgs.Empty);
+				}
             }
 			catch (Exception exc)
 			{
