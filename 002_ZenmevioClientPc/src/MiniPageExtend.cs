@@ -1,9 +1,7 @@
 using System;
-using Zenmevio.Client.Pc.MiniPage;
 using System.Windows.Forms;
 using WelreTia;
 using Zenmevio.Client.Pc.BizControls;
-using Zenmevio.Client.Pc.MobileEmail;
 
 namespace Zenmevio.Client.Pc
 {

@@ -2,12 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
-using Zenmevio.Client.Pc.MiniPage;
 using WelreTia;
 using Zenmevio.Client.Resource;
 using Zenmevio.Client.Pc.BizControls;
-using Zenmevio.Client.Entity;
-using WelreTia.Xml;
+using Core = WelreTia;
 
 
 namespace Zenmevio.Client.Pc

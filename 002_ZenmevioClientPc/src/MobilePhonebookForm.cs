@@ -2,12 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using WelreTia;
-using Zenmevio.Client.Ioc;
 using Zenmevio.Client.Pc.BizControls;
 using Zenmevio.Client.Pc.Controls;
 using Zenmevio.Client.Utils;
 using Zenmevio.Common;
-using Zenmevio.Services.Utils;
 using Zenmevio.Utils;
 
 namespace Zenmevio.Client.Pc

@@ -10,7 +10,6 @@ using System.Threading;
 using Zenmevio.Utils;
 using Zenmevio.Common;
 using Zenmevio.Client;
-using Zenmevio.Client.Pc.Managers;
 using Zenmevio.Client.Resource;
 using Zenmevio.Client.Utils;
 using ImsResource = Zenmevio.Client.Resource;

@@ -4,11 +4,8 @@ using System.Windows.Forms;
 using System.Drawing;
 
 using WelreTia;
-using Zenmevio.Client.Sys;
-using Zenmevio.Client.UI.Controls;
 using Zenmevio.Client.Utils;
 using Zenmevio.Client.Pc.BizControls;
-using Zenmevio.Client.Xml.Dom;
 using Zenmevio.Utils;
 using Zenmevio.Client.Pc.Controls;
 

@@ -596,7 +596,7 @@ namespace Zenmevio.Client.Pc
 		/// </summary>
 		bool m_isResetedScrollbar = false;
 
-		protected override void WndProc(ref Message m)
+		protected override void WndProc(ref System.Windows.Forms.Message m)
 		{
 			try
 			{

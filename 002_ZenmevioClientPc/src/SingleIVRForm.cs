@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using Zenmevio.Client.Pc.Controls;
 using Zenmevio.Client.Pc.Theme;
-using Zenmevio.Client.Pc.Properties;
 using WelreTia;
 using Zenmevio.Client.Utils;
 using System.Drawing;

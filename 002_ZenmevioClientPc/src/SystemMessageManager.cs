@@ -3,13 +3,9 @@ using System.Collections.Generic;
 using WelreTia;
 using WelreTia.History;
 using Zenmevio.Client.Resource;
-using Zenmevio.Client.Pc.Common;
-using WelreTia.Converation.SendSystemMessage;
-using Zenmevio.Client.UserConfig;
 using Zenmevio.Client.Utils;
 using System.IO;
 using System.Windows.Forms;
-using Zenmevio.Services.PreviewProxy;
 
 namespace Zenmevio.Client.Pc
 {

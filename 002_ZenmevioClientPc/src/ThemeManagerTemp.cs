@@ -2,32 +2,13 @@ using System;
 using System.Windows.Forms;
 using System.Xml;
 using Zenmevio.Client.Pc.Theme;
-using Zenmevio.Client.Pc.Theme.ThemeFile;
-using Zenmevio.Client.Pc.Theme.ThemeFile.ProtoType;
-using Zenmevio.ClientOP;
 using Zenmevio.Client.Resource;
-using Zenmevio.Client.Pc.TcpClient;
-using Zenmevio.Client.Pc.Config;
-using Zenmevio.Client.Pc.Dialog;
 using Util = Zenmevio.Client.Utils;
 using Zenmevio.Client.Pc.BizControls;
 using System.Xml.Serialization;
 using System.Runtime.CompilerServices;
 using System.Security.Principal;
-using Zenmevio.Client.Pc.ExceptionHandling;
-using Zenmevio.Client.Pc.Core.ProtoClientCache;
-using Zenmevio.Client.Pc.Language;
-using Zenmevio.Client.Pc.Core.Util;
 using WelreTia;
-using WelreTia.AsyncNetwork;
-using Zenmevio.Client.Pc.BizControls.UserLogin.Api;
-using Zenmevio.Client.Pc.BizControls.UserLogin.Component;
-using Zenmevio.Client.Pc.BizControls.TipBox;
-using Zenmevio.Services.Sns;
-using Zenmevio.Client.Pc.Protocol.ProtoUpdateAssociation;
-using Zenmevio.Client.Pc.Core.NetworkStatus;
-using Zenmevio.Client.Pc.Core.BackupAndRestore;
-using Outlook = Microsoft.Office.Interop.Outlook;
 
 namespace Zenmevio.Client.Pc
 {

@@ -3,7 +3,6 @@ using System.Windows.Forms;
 
 
 using WelreTia;
-using Zenmevio.Client.Properties;
 using Zenmevio.Client.Utils;
 
 namespace Zenmevio.Client.Pc

@@ -9,16 +9,15 @@ using System.Windows.Forms;
 using System.Xml;
 
 using WelreTia;
-using Zenmevio.Client.MessageSnap;
 using Zenmevio.Client.Pc.BizControls;
 using Zenmevio.Client.Pc.BizControls.NotifyWindows;
-using Zenmevio.Client.Pc.Conversation;
 using Zenmevio.Client.Pc.Provsion2;
 using Zenmevio.Client.Pc.Sensor;
 using Zenmevio.Client.Resource;
 using Zenmevio.Client.Utils;
 using Zenmevio.Common;
 using Zenmevio.Utils;
+using Core = WelreTia;
 
 namespace Zenmevio.Client.Pc
 {

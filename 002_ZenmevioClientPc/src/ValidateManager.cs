@@ -3,7 +3,6 @@
 using System;
 using System.Windows.Forms;
 using WelreTia;
-using Zenmevio.Client.UserData;
 using Zenmevio.Client.Utils.Win32;
 
 using Zenmevio.Client.Utils;

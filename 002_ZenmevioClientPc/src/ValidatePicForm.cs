@@ -6,6 +6,7 @@ using Zenmevio.Client.Pc.BizControls;
 using Zenmevio.Client.Pc.Controls;
 using WelreTia;
 using Zenmevio.Client.Utils;
+using Core = WelreTia;
 
 namespace Zenmevio.Client.Pc
 {

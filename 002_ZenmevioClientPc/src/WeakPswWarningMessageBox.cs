@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using WelreTia;
 using Zenmevio.Client.Utils;
-using Zenmevio.Client.Config;
 using Zenmevio.Client.Resource;
 using Zenmevio.Client.Pc.BizControls;
 
