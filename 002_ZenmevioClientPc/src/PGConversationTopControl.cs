@@ -156,7 +156,7 @@ namespace Zenmevio.Client.Pc
             {
                 // Any identity other than Founder turns group SMS mode off, but only if it is on,
                 // so SendSMSChanged is raised once.
-                if (_group.UserInfo.GroupUserIdentity.Value != UserIdentity.Founder && SendSMS)
+                if (_group.UserInfo.GroupUserIdentity.Value != UserIdentity.SuperManager && SendSMS)
                     SendSMS = !SendSMS;
                 InitPopedom();
             }
@@ -262,7 +262,7 @@ namespace Zenmevio.Client.Pc
 
         private void InitPopedom()
         {
-            if (_group.UserInfo.GroupUserIdentity.Value == UserIdentity.Founder || _group.UserInfo.GroupUserIdentity.Value == UserIdentity.Administraior || _group.GroupInfo.EnableMemberInvited.Value == PersonalGroupEnableMemberInvited.Yes)
+            if (_group.UserInfo.GroupUserIdentity.Value == UserIdentity.SuperManager || _group.UserInfo.GroupUserIdentity.Value == UserIdentity.Manager || _group.GroupInfo.EnableMemberInvited.Value == PersonalGroupEnableMemberInvited.Enable)
             {
                 pnlOperate.Width = 64;
             }
