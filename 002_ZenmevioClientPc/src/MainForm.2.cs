@@ -1327,10 +1327,7 @@ namespace Zenmevio.Client.Pc
                     {
                         return string.Empty;
                     }
-                    byte[] data = new byte[size];
-                    sm.Read(data, 0, size);
-                    int length = Array.IndexOf<byte>(data, 0);
-                    return System.Text.Encoding.Default.GetString(data, 0, (length < 0) ? size : length);
+                    return System.Text.Encoding.Default.GetString(sm.Read());
                 }
             }
             catch (Exception ex)
