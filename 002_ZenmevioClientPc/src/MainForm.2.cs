@@ -133,19 +133,19 @@ namespace Zenmevio.Client.Pc
         {
             if (this.CurrentUser.CarrierStatus == CarrierStatus.Suspended)
             {
-                this._sms_button.State = ElementButton.ButtonState.Disabled;
-                this.mScheduleSmsWizardButton.State = ElementButton.ButtonState.Disabled;
-                this._phone_chat_button.State = ElementButton.ButtonState.Disabled;
-                this._mms_button.State = ElementButton.ButtonState.Disabled;
-                this._direct_sms_button.State = ElementButton.ButtonState.Disabled;
+                this._sms_button.State = ElementButton.ButtonState.STATE_DISABLE;
+                this.mScheduleSmsWizardButton.State = ElementButton.ButtonState.STATE_DISABLE;
+                this._phone_chat_button.State = ElementButton.ButtonState.STATE_DISABLE;
+                this._mms_button.State = ElementButton.ButtonState.STATE_DISABLE;
+                this._direct_sms_button.State = ElementButton.ButtonState.STATE_DISABLE;
             }
             else
             {
-                this._sms_button.State = ElementButton.ButtonState.Normal;
-                this.mScheduleSmsWizardButton.State = ElementButton.ButtonState.Normal;
-                this._phone_chat_button.State = ElementButton.ButtonState.Normal;
-                this._mms_button.State = ElementButton.ButtonState.Normal;
-                this._direct_sms_button.State = ElementButton.ButtonState.Normal;
+                this._sms_button.State = ElementButton.ButtonState.STATE_NORMAL;
+                this.mScheduleSmsWizardButton.State = ElementButton.ButtonState.STATE_NORMAL;
+                this._phone_chat_button.State = ElementButton.ButtonState.STATE_NORMAL;
+                this._mms_button.State = ElementButton.ButtonState.STATE_NORMAL;
+                this._direct_sms_button.State = ElementButton.ButtonState.STATE_NORMAL;
             }
         }
 

@@ -161,7 +161,7 @@ namespace Zenmevio.Client.Pc
                 // A new event is made for each suspend and is handed to the logout, which signals
                 // it when done.
                 this.SuspendAre = new AutoResetEvent(false);
-                CurrentUser.AsyncLogout(SignoutMode.SystemSuspend, this.SuspendAre);
+                CurrentUser.AsyncLogout(SignoutMode.Standby, this.SuspendAre);
                 // Blocks the message handler for at most 0x2710 (10000) ms so the logout can
                 // finish before the system sleeps. If the timeout passes, the method goes on
                 // without logging an error.
@@ -576,7 +576,7 @@ namespace Zenmevio.Client.Pc
             this._chanel_tab_name.NameID = "ChanelNameTab";
             this._chanel_tab_name._font = this.Font;
             // The tab name is only a label, so it starts disabled and hidden.
-            this._chanel_tab_name.State = ElementButton.ButtonState.Disable;
+            this._chanel_tab_name.State = ElementButton.ButtonState.STATE_DISABLE;
             this._chanel_tab_name.Visible = false;
             this._back_panel = new ElementPanel();
             this._back_panel.NameID = "BackPanel";

@@ -167,7 +167,7 @@ namespace Zenmevio.Client.Pc
                 _regist_mail_button._tooltip = "绑定139邮箱";
                 // Resetting the state to Normal clears any pressed or hover look left on the bind
                 // button.
-                _regist_mail_button.State = ElementButton.ButtonState.Normal;
+                _regist_mail_button.State = ElementButton.ButtonState.STATE_NORMAL;
             }
         }
 
@@ -1035,7 +1035,7 @@ namespace Zenmevio.Client.Pc
         /// </summary>
         protected override bool ProcessKeyPreview(ref System.Windows.Forms.Message m)
         {
-			if (m.Msg == (int)Win32.WM.SYSKEYDOWN)
+			if (m.Msg == 0x0104) // WM_SYSKEYDOWN
 			{
 				if (((int)m.LParam & 0x80000) == 0x80000)
 				{
