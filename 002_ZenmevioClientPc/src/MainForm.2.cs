@@ -1050,8 +1050,8 @@ namespace Zenmevio.Client.Pc
         private EventHandler io;
 
         /// <summary>
-        /// The parts a designer file would hold: the container, the tray icon, the two docked
-        /// panels (toolbar on top, ad bar at the bottom) and the handlers of the form itself.
+        /// The parts a designer file would hold: the container, the tray icon, the list and ad
+        /// panels, and the handlers of the form itself.
         /// </summary>
         private void InitializeComponent()
         {
@@ -1062,9 +1062,8 @@ namespace Zenmevio.Client.Pc
             this.panel2 = new Panel();
             base.SuspendLayout();
             this.trayIcon.MouseClick += new MouseEventHandler(this.trayIcon_MouseClick);
-            this.panel1.Dock = DockStyle.Top;
+            // The group and ad panel elements place panel1 (lists) and panel2 (ad bar).
             this.panel1.Name = "panel1";
-            this.panel2.Dock = DockStyle.Bottom;
             this.panel2.Name = "panel2";
             base.KeyPreview = true;
             base.Name = "MainForm";
@@ -1142,10 +1141,10 @@ namespace Zenmevio.Client.Pc
 
         public void ActiveMainWindow()
         {
-            // While the boss key hides everything, nothing is brought back.
+            // Windows the boss key hid come back with the main window.
             if (BossKey.Hidden)
             {
-                return;
+                this.HideOrShow();
             }
             this.trayIcon.Visible = true;
             if (!base.Visible)
