@@ -161,7 +161,7 @@ namespace Zenmevio.Client.Pc
                 {
                     if (null == val) { continue; }
 
-                    int index = m_default_options.add(new headicon(null, val.Text));
+                    int index = m_default_options.add(new headicon((string)null, val.Text));
                     _optionItems.Add(index, val);
 
                     if (val.ControlAvailable)
@@ -186,11 +186,11 @@ namespace Zenmevio.Client.Pc
                         int iii = 0;
                         if (0 == idx)
                         {
-                            iii = m_personal_options.add(new headicon(null, ii.Text));
+                            iii = m_personal_options.add(new headicon((string)null, ii.Text));
                         }
                         else
                         {
-                            iii = m_system_options.add(new headicon(null, ii.Text));
+                            iii = m_system_options.add(new headicon((string)null, ii.Text));
                             // add returns a position inside the system list, so it is shifted past
                             // the personal items to keep keys unique in _optionItems. The personal
                             // category is handled first, so its count is already final here. With
@@ -260,20 +260,20 @@ namespace Zenmevio.Client.Pc
                 {
                     // -1 means nothing is selected. Returning avoids a missing-key lookup in
                     // _optionItems.
-                    if (-1 == m_default_options.selected_index) { return; }
-                    ocpii = _optionItems[m_default_options.selected_index];
+                    if (-1 == m_default_options.get_selected_index()) { return; }
+                    ocpii = _optionItems[m_default_options.get_selected_index()];
                 }
                 else if (((object)m_system_options).Equals(sender))
                 {
-                    if (-1 == m_system_options.selected_index) { return; }
+                    if (-1 == m_system_options.get_selected_index()) { return; }
                     // This reverses the key offset from Reset: system key = system index +
                     // personal count.
-                    ocpii = _optionItems[m_system_options.selected_index + m_personal_options.Items.Count];
+                    ocpii = _optionItems[m_system_options.get_selected_index() + m_personal_options.Items.Count];
                 }
                 else if (((object)m_personal_options).Equals(sender))
                 {
-                    if (-1 == m_personal_options.selected_index) { return; }
-                    ocpii = _optionItems[m_personal_options.selected_index];
+                    if (-1 == m_personal_options.get_selected_index()) { return; }
+                    ocpii = _optionItems[m_personal_options.get_selected_index()];
                 }
 
                 // The handler is attached only while ControlAvailable is false. An item whose
