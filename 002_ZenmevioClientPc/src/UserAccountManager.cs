@@ -536,7 +536,7 @@ namespace Zenmevio.Client.Pc
             for (int i = items.Length - 1; i >= 0; i--)
             {
                 Contact buddy = CurrentUser.ContactList.RecentBuddies[i];
-                item = new menu_radioitem(buddy.DisplayName.GetPaddingStringEndEllipsis(MenuTextLength).Replace("&", "&&"));
+                item = new menu_radioitem(StringHelper.GetPaddingStringEndEllipsis(buddy.DisplayName, MenuTextLength).Replace("&", "&&"));
                 item.Tag = buddy.Uri;
                 item.Image = buddy.PresenceIcon;
                 item.Click += new EventHandler(miRecentBuddies_Click);
@@ -774,7 +774,7 @@ namespace Zenmevio.Client.Pc
                 {
                     // Pads or ends the text with an ellipsis at 30 characters and doubles each
                     // "&", so WinForms does not read it as a mnemonic prefix.
-                    item = CreatePresenceMenuItem(cp, cp.Desccription.GetPaddingStringEndEllipsis(MenuTextLength).Replace("&", "&&"), true);
+                    item = CreatePresenceMenuItem(cp, StringHelper.GetPaddingStringEndEllipsis(cp.Desccription, MenuTextLength).Replace("&", "&&"), true);
                     item.Enabled = CurrentUser.Status == UserAccountStatus.Online;
                     presenceItems.Insert(index++, item);
                     if (userPresence.IsCustomizedPresence && userPresence.Text == cp.Desccription)
