@@ -512,7 +512,7 @@ namespace Zenmevio.Client.Pc
             this._status_link.Style.Cursor = Cursors.Hand;
             this._status_link.Style._location = new Point(12, 0x22);
             this._status_link.Style._size = new Size(80, 0x1a);
-            this._status_link.Style._yAlignment = EAlignment.Center;
+            this._status_link.Style._yAlignment = EAlignment.center;
             this._status_link.Style._fontPaddingLeft = 0x19;
             this._status_link.Style._fontFamily = "宋体";
             this._title_caption = new ElementStatic();
