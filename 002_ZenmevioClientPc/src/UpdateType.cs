@@ -6,6 +6,8 @@ namespace Zenmevio.Client.Pc
     public enum UpdateType
     {
         force,
-        optional
+        optional,
+        // The name the live update checks; the server's text "force" parses to the same value.
+        Forced = force
     }
 }
