@@ -71,7 +71,12 @@ namespace Zenmevio.Client.Pc
 
         private void Manager_GroupAdded(object sender, PersonalGroupEventArgs e)
         {
-            InUiThread(delegate { _tree.add_group_sorted(e.PersonalGroup, true); });
+            // A group the list already shows (a sign-in again) is replaced, not doubled.
+            InUiThread(delegate
+            {
+                _tree.remove_group(e.PersonalGroup, false);
+                _tree.add_group_sorted(e.PersonalGroup, true);
+            });
         }
 
         private void Manager_GroupRemoved(object sender, PersonalGroupEventArgs e)
