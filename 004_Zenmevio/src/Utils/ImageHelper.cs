@@ -971,19 +971,38 @@ namespace Zenmevio.Utils
         /// </summary>
         /// <param name="path">物理路径</param>
         /// <returns></returns>
-        public static Image IsImageFile(string path)
+        public static bool IsImageFile(string path)
         {
             try
             {
-                // Returns the loaded image rather than a bool. A non-null result is a decoded
-                // image that the caller now owns and should dispose. Null means the path is
-                // missing or is not a readable image.
-                return Image.FromFile(path);
+                // The file counts when it decodes as a picture; false for a missing or
+                // unreadable one.
+                using (Image image = Image.FromFile(path))
+                {
+                    return true;
+                }
             }
             catch
             {
             }
-            return null;
+            return false;
+        }
+
+        /// <summary>
+        /// Loads the picture of a file without keeping the file open or locked; an animated GIF
+        /// keeps its frames. Null when the file is missing or no picture.
+        /// </summary>
+        public static Image GetImage(string path)
+        {
+            try
+            {
+                // The stream must live as long as the image, which reads frames from it.
+                return Image.FromStream(new MemoryStream(File.ReadAllBytes(path)));
+            }
+            catch
+            {
+                return null;
+            }
         }
 
         public static Image Base64ToImage(string strInput, int width, int height)
