@@ -317,7 +317,7 @@ namespace Zenmevio.Client.Pc
         {
             foreach (ConversationWindow window in ((ConversationManagerImp)this.ConversationManager).AllConversatonWindows)
             {
-                if (window.bActived && window.EnableCaptureScreen)
+                if (window.BeActivated && window.EnableCaptureScreen)
                 {
                     this.CaptureScreen2ConversationWindow(window);
                     return;
