@@ -103,7 +103,7 @@ namespace Zenmevio.Client.Pc
                 {
                     mobileNo = mobileNo.Substring(mobileNo.Length - 11);
                 }
-                _framework.ContactManager.ShowAddBuddyWindow(_framework.MainWindow, mobileNo, null, null, nickName: name);
+                _framework.ContactManager.ShowAddBuddyWindow(_framework.MainWindow, mobileNo, null, null, name, null, Zenmevio.Common.ContactType.All);
             }
             catch (Exception exception)
             {
