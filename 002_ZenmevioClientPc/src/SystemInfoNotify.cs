@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Drawing.Text;
 using Zenmevio.Client.Pc.BizControls.NotifyWindows;
 using Zenmevio.Client.Pc.BizControls.NotifyWindows.Templates;
-using Zenmevio.Client.Pc.BizControls.GraphicsExtend;
 using WelreTia;
 
 namespace Zenmevio.Client.Pc
