@@ -1,28 +1,13 @@
 namespace Zenmevio.Client.Pc
 {
     using Zenmevio.Client;
-    using Zenmevio.Client.Common;
     using WelreTia;
-    using Zenmevio.Client.Log;
     using Zenmevio.Client.Pc.EFormControl;
-    using Zenmevio.Client.Pc.EFormControl._4_UIChannel._2_Other;
-    using Zenmevio.Client.Pc.EFormControl.Address;
-    using Zenmevio.Client.Pc.EFormControl.Conversation;
     using Zenmevio.Client.Pc.SOLDETIA;
-    using Zenmevio.Client.Pc.Fetion;
-    using Zenmevio.Client.Pc.SmsDataManager;
-    using Zenmevio.Client.Pc.SmsInvite;
-    using Zenmevio.Client.Pc.UIChannel.MobileMMS;
-    using Zenmevio.Client.Pc.UIChannel.SmsOperator;
-    using Zenmevio.Client.Pc.UIChannel.SmsSend;
     using Zenmevio.Client.Pc.UIContactList;
     using Zenmevio.Client.Resource;
     using Zenmevio.Client.Utils;
-    using Zenmevio.Client.Utils.Configuration;
-    using Zenmevio.Client.Utils.RecentLoginUser;
     using Zenmevio.Client.Utils.sensmon;
-    using Zenmevio.Client.Utils.ShellLink;
-    using Zenmevio.Client.Utils.sync;
     using Zenmevio.Client.Utils.Win32;
     using Zenmevio.Common;
     using Zenmevio.Utils;
@@ -176,7 +161,7 @@ namespace Zenmevio.Client.Pc
                 // A new event is made for each suspend and is handed to the logout, which signals
                 // it when done.
                 this.SuspendAre = new AutoResetEvent(false);
-                CurrentUser.AsyncLogout(SignoutMode.SystemSuspend, this.SuspendAre);
+                CurrentUser.AsyncLogout(SignoutMode.Standby, this.SuspendAre);
                 // Blocks the message handler for at most 0x2710 (10000) ms so the logout can
                 // finish before the system sleeps. If the timeout passes, the method goes on
                 // without logging an error.
@@ -527,7 +512,7 @@ namespace Zenmevio.Client.Pc
             this._status_link.Style.Cursor = Cursors.Hand;
             this._status_link.Style._location = new Point(12, 0x22);
             this._status_link.Style._size = new Size(80, 0x1a);
-            this._status_link.Style._yAlignment = EAlignment.Center;
+            this._status_link.Style._yAlignment = EAlignment.center;
             this._status_link.Style._fontPaddingLeft = 0x19;
             this._status_link.Style._fontFamily = "宋体";
             this._title_caption = new ElementStatic();
@@ -591,7 +576,7 @@ namespace Zenmevio.Client.Pc
             this._chanel_tab_name.NameID = "ChanelNameTab";
             this._chanel_tab_name._font = this.Font;
             // The tab name is only a label, so it starts disabled and hidden.
-            this._chanel_tab_name.State = ElementButton.ButtonState.Disable;
+            this._chanel_tab_name.State = ElementButton.ButtonState.STATE_DISABLE;
             this._chanel_tab_name.Visible = false;
             this._back_panel = new ElementPanel();
             this._back_panel.NameID = "BackPanel";

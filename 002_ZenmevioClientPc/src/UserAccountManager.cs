@@ -9,16 +9,15 @@ using System.Windows.Forms;
 using System.Xml;
 
 using WelreTia;
-using Zenmevio.Client.MessageSnap;
 using Zenmevio.Client.Pc.BizControls;
 using Zenmevio.Client.Pc.BizControls.NotifyWindows;
-using Zenmevio.Client.Pc.Conversation;
 using Zenmevio.Client.Pc.Provsion2;
 using Zenmevio.Client.Pc.Sensor;
 using Zenmevio.Client.Resource;
 using Zenmevio.Client.Utils;
 using Zenmevio.Common;
 using Zenmevio.Utils;
+using Core = WelreTia;
 
 namespace Zenmevio.Client.Pc
 {
@@ -537,7 +536,7 @@ namespace Zenmevio.Client.Pc
             for (int i = items.Length - 1; i >= 0; i--)
             {
                 Contact buddy = CurrentUser.ContactList.RecentBuddies[i];
-                item = new menu_radioitem(buddy.DisplayName.GetPaddingStringEndEllipsis(MenuTextLength).Replace("&", "&&"));
+                item = new menu_radioitem(StringHelper.GetPaddingStringEndEllipsis(buddy.DisplayName, MenuTextLength).Replace("&", "&&"));
                 item.Tag = buddy.Uri;
                 item.Image = buddy.PresenceIcon;
                 item.Click += new EventHandler(miRecentBuddies_Click);
@@ -775,7 +774,7 @@ namespace Zenmevio.Client.Pc
                 {
                     // Pads or ends the text with an ellipsis at 30 characters and doubles each
                     // "&", so WinForms does not read it as a mnemonic prefix.
-                    item = CreatePresenceMenuItem(cp, cp.Desccription.GetPaddingStringEndEllipsis(MenuTextLength).Replace("&", "&&"), true);
+                    item = CreatePresenceMenuItem(cp, StringHelper.GetPaddingStringEndEllipsis(cp.Desccription, MenuTextLength).Replace("&", "&&"), true);
                     item.Enabled = CurrentUser.Status == UserAccountStatus.Online;
                     presenceItems.Insert(index++, item);
                     if (userPresence.IsCustomizedPresence && userPresence.Text == cp.Desccription)
