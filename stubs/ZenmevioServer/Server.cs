@@ -198,6 +198,26 @@ namespace ZenmevioServer
             return Interlocked.Increment(ref _callId);
         }
 
+        private readonly Dictionary<string, long[]> _pairs = new Dictionary<string, long[]>();
+
+        /// <summary>
+        /// The Call-ID and next CSeq for messages from one user to another: one Call-ID a pair, so
+        /// the receiver's client puts them all in the conversation the first one opened.
+        /// </summary>
+        internal long[] PairCallId(Account from, Account to)
+        {
+            lock (_pairs)
+            {
+                long[] pair;
+                if (!_pairs.TryGetValue(from.Sid + ">" + to.Sid, out pair))
+                {
+                    _pairs[from.Sid + ">" + to.Sid] = pair = new long[] { NextCallId(), 0 };
+                }
+                pair[1]++;
+                return new long[] { pair[0], pair[1] };
+            }
+        }
+
         internal string NextMessageId()
         {
             return Interlocked.Increment(ref _messageId).ToString();
@@ -339,6 +359,7 @@ namespace ZenmevioServer
         public string Nickname;
         public string Body;
         public long CallId;
+        public int CSeq = 1;
         public string Date = DateTime.UtcNow.ToString("r");
         public string MessageId;
 
@@ -350,7 +371,7 @@ namespace ZenmevioServer
                 req.AddHeader(new Zenmevio.Base.Sipc.SipcFromHeader(From));
             }
             req.AddHeader(new Zenmevio.Base.Sipc.SipcCallIdHeader(CallId != 0 ? CallId : server.NextCallId()));
-            req.AddHeader(new Zenmevio.Base.Sipc.SipcCSeqHeader(1, Method));
+            req.AddHeader(new Zenmevio.Base.Sipc.SipcCSeqHeader(CSeq, Method));
             if (Event != null)
             {
                 req.AddHeader(new Zenmevio.Base.Sipc.SipcEventHeader(Event));

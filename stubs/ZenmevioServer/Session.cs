@@ -188,7 +188,14 @@ namespace ZenmevioServer
                     auth = a;
                 }
             }
-            if (auth == null)
+            if (auth == null && Registered && req.GetHeaders(SipcHeaderNames.CN).Length == 0)
+            {
+                // a refresh of a live registration
+                SipcResponse rsp = new SipcResponse(200, "OK", req);
+                rsp.AddHeader(new SipcExpiresHeader(600));
+                Send(rsp);
+            }
+            else if (auth == null)
             {
                 RegisterStep1(req);
             }
@@ -213,7 +220,7 @@ namespace ZenmevioServer
             }
             Account = account;
             _nonce = ComputeAuthResponseV4.GenNonce();
-            SipcResponse rsp = new SipcResponse(401, "Unauthoried", req);
+            SipcResponse rsp = new SipcResponse(401, "Unauthorized", req);
             rsp.AddHeader(new SipcWWWAuthenticateHeader(string.Format(
                 "Digest algorithm=\"SHA1-sess-v4\",nonce=\"{0}\",key=\"{1}\",signature=\"{2}\"",
                 _nonce, _server.SessionKeyHex, _server.Sign(cn[0].Value, _nonce))));
@@ -394,9 +401,12 @@ namespace ZenmevioServer
                 Reply(req, 404, "Not Found", null);
                 return;
             }
+            long[] pair = _server.PairCallId(Account, peer);
             SipcRequestData m = new SipcRequestData
             {
                 From = Account.Uri(Domain),
+                CallId = pair[0],
+                CSeq = (int)pair[1],
                 ContentType = req.ContentType != null ? req.ContentType.Value : "text/plain",
                 Nickname = Account.Nickname,
                 Body = req.Body,
@@ -727,7 +737,7 @@ namespace ZenmevioServer
                 for (int i = 0; i < g.Members.Count; i++)
                 {
                     Account m = g.Members[i];
-                    sb.AppendFormat("<member uri=\"{0}\" user-id=\"{1}\" nickname=\"{2}\" identity=\"{3}\"/>", m.Uri(Domain), m.UserId, Esc(m.Nickname), i == 0 ? 1 : 3);
+                    sb.AppendFormat("<member uri=\"{0}\" user-id=\"{1}\" iicnickname=\"{2}\" identity=\"{3}\"/>", m.Uri(Domain), m.UserId, Esc(m.Nickname), i == 0 ? 1 : 3);
                 }
                 sb.Append("</group>");
             }
