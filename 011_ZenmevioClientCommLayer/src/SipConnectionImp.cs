@@ -139,15 +139,6 @@ namespace Zenmevio.Client.CommLayer
     }
     #endregion
 
-    #region SipStatus enum
-    public enum SipStatus
-    {
-        None,
-        SkipRetry,
-        CloseImmediately
-    }
-    #endregion
-
     /// <summary>
     /// Wraps one underlying ISipConnection (conBase). Connect tries each registered transport type
     /// in turn and keeps the first one that reaches Connected and registers; all events are

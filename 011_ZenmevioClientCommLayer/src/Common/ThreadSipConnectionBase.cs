@@ -421,6 +421,36 @@ namespace Zenmevio.Client.CommLayer.Common
         {
             throw new NotImplementedException("This Method MUST be Implemented in Derived Classes.");
         }
+
+        /// <summary>
+        /// Sets waitHandle from a background thread while the socket has data or has been closed
+        /// by the peer, until the socket is disposed. The socket stays in blocking mode.
+        /// </summary>
+        protected static void WatchReadable(Socket socket, AutoResetEvent waitHandle)
+        {
+            Thread watcher = new Thread(delegate()
+            {
+                try
+                {
+                    while (true)
+                    {
+                        if (socket.Poll(200000, SelectMode.SelectRead))
+                        {
+                            waitHandle.Set();
+                            Thread.Sleep(20);
+                        }
+                    }
+                }
+                catch (ObjectDisposedException)
+                {
+                }
+                catch (SocketException)
+                {
+                }
+            });
+            watcher.IsBackground = true;
+            watcher.Start();
+        }
         #endregion
     }
 }

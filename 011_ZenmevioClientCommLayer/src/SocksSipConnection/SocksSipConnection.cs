@@ -129,7 +129,7 @@ namespace Zenmevio.Client.CommLayer.SocksSipConnection
 
 		protected override void RegisterReceivingWaitHandle(System.Threading.AutoResetEvent waitHandle)
 		{
-			TcpSipConnection.TcpSipConnection.RegisterReceivingWaitHandle(Client.Socket, waitHandle);
+			WatchReadable(Client.Socket, waitHandle);
 		}
 
 		protected override int ReceiveMessage(byte[] buffer)

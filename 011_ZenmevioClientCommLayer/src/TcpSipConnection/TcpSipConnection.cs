@@ -165,42 +165,15 @@ namespace Zenmevio.Client.CommLayer.TcpSipConnection
 
         protected override void RegisterReceivingWaitHandle(AutoResetEvent waitHandle)
         {
-            RegisterReceivingWaitHandle(_clientSocket, waitHandle);
-        }
-
-        internal static void RegisterReceivingWaitHandle(Socket socket, AutoResetEvent waitHandle)
-        {
             if (Environment.OSVersion.Platform != PlatformID.Win32NT)
             {
-                // ws2_32 is Windows only. Elsewhere a watcher thread sets the event while the
-                // socket has data or has been closed by the peer, until the socket is disposed.
-                Thread watcher = new Thread(delegate()
-                {
-                    try
-                    {
-                        while (true)
-                        {
-                            if (socket.Poll(200000, SelectMode.SelectRead))
-                            {
-                                waitHandle.Set();
-                                Thread.Sleep(20);
-                            }
-                        }
-                    }
-                    catch (ObjectDisposedException)
-                    {
-                    }
-                    catch (SocketException)
-                    {
-                    }
-                });
-                watcher.IsBackground = true;
-                watcher.Start();
+                // ws2_32 is Windows only.
+                WatchReadable(_clientSocket, waitHandle);
                 return;
             }
             // WSAEventSelect also switches the socket to non-blocking mode, which is why sends can
             // throw WouldBlock and why reads are guarded by Poll.
-            SocketError error = WSAEventSelect(socket.Handle, waitHandle.SafeWaitHandle, AsyncEventBits.FdAllEvents);
+            SocketError error = WSAEventSelect(_clientSocket.Handle, waitHandle.SafeWaitHandle, AsyncEventBits.FdAllEvents);
             if (error != SocketError.Success)
             {
                 throw new SocketException((int)error);

@@ -1,0 +1,186 @@
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using Xunit;
+using Zenmevio.Base.Sipc;
+using Zenmevio.Client;
+using Zenmevio.Client.Base;
+using Zenmevio.Client.CommLayer;
+
+namespace Zenmevio.Tests
+{
+    /// <summary>
+    /// Runs the connection layer against a listener on this machine that plays a SOCKS 5 proxy
+    /// (user name and password) and then the SIPC server behind it.
+    /// </summary>
+    public class CommLayerTests : IDisposable
+    {
+        readonly TcpListener _listener = new TcpListener(IPAddress.Loopback, 0);
+        readonly List<string> _seen = new List<string>();
+        ISipConnection _conn;
+        TcpClient _server;
+
+        public CommLayerTests()
+        {
+            _listener.Start();
+            var asm = typeof(SipConnectionException).Assembly;
+            Type optionType = asm.GetType("Zenmevio.Client.CommLayer.SocksSipConnection.SocksSipConnectionOption");
+            object option = Activator.CreateInstance(optionType, new object[] { "127.0.0.1", ((IPEndPoint)_listener.LocalEndpoint).Port, "alice", "secret" });
+            // SOCKS 5 only, so a refusal is not tried again as SOCKS 4.
+            optionType.GetProperty("Ver").SetValue(option, Enum.ToObject(asm.GetType("Zenmevio.Client.CommLayer.SocksSipConnection.SocksVer"), 5));
+            _conn = (ISipConnection)Activator.CreateInstance(asm.GetType("Zenmevio.Client.CommLayer.SocksSipConnection.SocksSipConnection"), new object[] { null, option });
+        }
+
+        public void Dispose()
+        {
+            _conn.Close();
+            if (_server != null) _server.Close();
+            _listener.Stop();
+        }
+
+        static void ReadExactly(NetworkStream s, byte[] b, int count)
+        {
+            int off = 0;
+            while (off < count)
+            {
+                int n = s.Read(b, off, count - off);
+                if (n == 0) throw new Exception("closed");
+                off += n;
+            }
+        }
+
+        /// <summary>
+        /// Accepts the client and answers its SOCKS 5 handshake, granting the connect if allow.
+        /// </summary>
+        void Accept(bool allow)
+        {
+            _conn.Connect("sipc.example", 8080);
+            _server = _listener.AcceptTcpClient();
+            _server.ReceiveTimeout = 5000;
+            NetworkStream s = _server.GetStream();
+            byte[] b = new byte[512];
+            ReadExactly(s, b, 2); int n = b[1]; ReadExactly(s, b, n);
+            _seen.Add("methods:" + n);
+            s.Write(new byte[] { 5, 2 }, 0, 2);
+            ReadExactly(s, b, 2); int ul = b[1]; ReadExactly(s, b, ul); string user = Encoding.UTF8.GetString(b, 0, ul);
+            ReadExactly(s, b, 1); int pl = b[0]; ReadExactly(s, b, pl);
+            _seen.Add(user + "/" + Encoding.UTF8.GetString(b, 0, pl));
+            s.Write(new byte[] { 1, 0 }, 0, 2);
+            ReadExactly(s, b, 5); int hl = b[4]; ReadExactly(s, b, hl + 2);
+            _seen.Add(Encoding.ASCII.GetString(b, 0, hl) + ":" + (b[hl] << 8 | b[hl + 1]));
+            byte[] reply = { 5, (byte)(allow ? 0 : 5), 0, 1, 127, 0, 0, 1, 0x1F, 0x90 };
+            s.Write(reply, 0, reply.Length);
+        }
+
+        void Open()
+        {
+            var opened = new ManualResetEvent(false);
+            _conn.StateChanged += (s, e) => { if (e.NewState == ConnectionState.Connected) opened.Set(); };
+            Accept(true);
+            Assert.True(opened.WaitOne(5000), "the connection did not open");
+        }
+
+        SipcRequest ReadRequest()
+        {
+            var parser = new SipcParser();
+            SipcRequest got = null;
+            parser.RequestReceived += (s, r) => got = r;
+            var buf = new byte[4096];
+            while (got == null)
+            {
+                int n = _server.GetStream().Read(buf, 0, buf.Length);
+                Assert.True(n > 0, "the client closed");
+                parser.Parse(buf, 0, n);
+            }
+            return got;
+        }
+
+        void Write(string text)
+        {
+            byte[] b = Encoding.UTF8.GetBytes(text);
+            _server.GetStream().Write(b, 0, b.Length);
+            Thread.Sleep(50);
+        }
+
+        [Fact]
+        public void Request_goes_out_through_the_proxy_and_its_split_reply_comes_back_to_it()
+        {
+            Open();
+            Assert.Equal(new[] { "methods:2", "alice/secret", "sipc.example:8080" }, _seen);
+
+            var req = new SipRequest("S", "im.example");
+            req.Message.AddHeader(new SipcFromHeader("100001"));
+            req.Message.AddHeader(new SipcCallIdHeader(_conn.NextCallId()));
+            req.Message.AddHeader(new SipcCSeqHeader(1, "S"));
+            req.Message.AddHeader(new SipcEventHeader("GetContactInfoV4"));
+            req.Message.Body = "<args><contact uri=\"sip:2@im.example\"/></args>";
+            var done = new ManualResetEvent(false);
+            SipResponse final = null;
+            req.FinalResponseReceived += (s, e) => { final = e.Response; done.Set(); };
+            _conn.Send(req);
+
+            SipcRequest onWire = ReadRequest();
+            Assert.Equal("S", onWire.Method);
+            Assert.Equal("GetContactInfoV4", onWire.Event.Value);
+            Assert.Equal(req.Message.Body, onWire.Body);
+
+            // The body comes as a 188 part, a heartbeat, then the final 200 split inside its body.
+            string ids = "I: " + onWire.CallId.Value + "\r\nQ: 1 S\r\n";
+            Write("SIPC/4.0 188 Part\r\n" + ids + "L: 15\r\n\r\n<results><conta\r\n");
+            Write("SIPC/4.0 200 OK\r\n" + ids + "L: 22\r\n\r\nct n=\"好\"");
+            Assert.False(done.WaitOne(300), "the final reply came before its whole body");
+            Write("/></results>");
+            Assert.True(done.WaitOne(5000), "no final reply");
+            Assert.True(final.IsOK);
+            Assert.Same(req, final.Request);
+            Assert.Equal("<results><contact n=\"好\"/></results>", final.Message.Body);
+        }
+
+        [Fact]
+        public void Request_from_the_server_is_handed_up_and_a_stray_reply_is_dropped()
+        {
+            Open();
+            var got = new ManualResetEvent(false);
+            SipRequest incoming = null;
+            _conn.RequestReceived += (s, e) => { incoming = e.Request; got.Set(); };
+
+            var bn = new SipcRequest("BN", "100001");
+            bn.AddHeader(new SipcCallIdHeader(5));
+            bn.AddHeader(new SipcCSeqHeader(1, "BN"));
+            bn.AddHeader(new SipcEventHeader("PresenceV4"));
+            bn.Body = "<events></events>";
+            Write("SIPC/4.0 200 OK\r\nI: 99\r\nQ: 1 S\r\n\r\n" + bn.ToString());
+            Assert.True(got.WaitOne(5000), "the server's request was not handed up");
+            Assert.Equal("BN", incoming.Message.Method);
+            Assert.Equal("PresenceV4", incoming.Message.Event.Value);
+            Assert.Equal("<events></events>", incoming.Message.Body);
+            Assert.Equal(ConnectionState.Connected, _conn.State);
+        }
+
+        [Fact]
+        public void Garbage_from_the_server_closes_the_connection()
+        {
+            Open();
+            var closed = new ManualResetEvent(false);
+            _conn.StateChanged += (s, e) => { if (e.NewState == ConnectionState.Disconnected) closed.Set(); };
+            Write("HELLO WORLD\r\n\r\n");
+            Assert.True(closed.WaitOne(5000), "the connection stayed open");
+        }
+
+        [Fact]
+        public void Proxy_that_refuses_the_server_fails_the_connect()
+        {
+            var failed = new ManualResetEvent(false);
+            FailedEventArgs why = null;
+            _conn.ConnectFailed += (s, e) => { why = e; failed.Set(); };
+            Accept(false);
+            Assert.True(failed.WaitOne(5000), "no failure reported");
+            Assert.IsAssignableFrom<SipConnectionException>(why.FailedException);
+            Assert.Equal("ConnectToServerError", why.FailedException.GetType().GetProperty("ErrorCode").GetValue(why.FailedException).ToString());
+            Assert.NotEqual(ConnectionState.Connected, _conn.State);
+        }
+    }
+}
