@@ -10,7 +10,8 @@ namespace Zenmevio.Tests
 {
     /// <summary>
     /// Sign-in failures (the text and codes the sign-in screen shows, which network failures the
-    /// configuration download retries) and the user's own presence texts.
+    /// configuration download retries), the user's own presence texts,
+    /// local overrides of a contact's details and a buddy's ring-back tone.
     /// </summary>
     public class WelreTiaALTests
     {
@@ -114,6 +115,61 @@ namespace Zenmevio.Tests
             c.LoadXml(doc.DocumentElement);
             Assert.Equal(1, c.Count);
             Assert.Equal(MainPresence.Away, c["x"]);
+        }
+        [Fact]
+        public void A_local_override_of_a_contact_detail_wins_and_asks_again_when_the_contact_changes_it()
+        {
+            ContactInfoItem<string> name = new ContactInfoItem<string>("Tom");
+            Assert.Equal("Tom", name.Value);
+            Assert.False(name.HasUserSetData);
+
+            ContactInfoItem<string> mine = name.CloneWithUserSetValue("Tommy", string.Empty);
+            Assert.Equal("Tommy", mine.Value);
+            Assert.False(mine.ShouldPrompt);
+
+            ContactInfoItem<string> changed = mine.CloneWithContactSetValue("Thomas");
+            Assert.Equal("Tommy", changed.Value);
+            Assert.True(changed.ShouldPrompt);
+            changed.AcceptUserSetData();
+            Assert.False(changed.ShouldPrompt);
+
+            changed.OverrideUserSetData();
+            Assert.Equal("Thomas", changed.Value);
+            Assert.False(name.CloneWithUserSetValue(string.Empty, string.Empty).HasUserSetData);
+        }
+
+        [Fact]
+        public void A_pending_setting_edit_counts_only_when_it_differs_and_can_be_dropped()
+        {
+            ProposedData<int> minutes = 5;
+            Assert.False(minutes.HasProposedValue);
+            minutes.Value = 5;
+            Assert.False(minutes.HasProposedValue);
+            minutes.Value = 7;
+            Assert.True(minutes.HasProposedValue);
+            Assert.Equal(7, (int)minutes);
+            Assert.Equal(5, minutes.OriginalValue);
+            minutes.RemoveProposedValue();
+            Assert.Equal(5, minutes.Value);
+        }
+
+        [Fact]
+        public void A_buddys_ring_back_tone_is_read_from_its_presence_node()
+        {
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml("<tone><tone-name>Song</tone-name><singer>Ann</singer><price>x</price>"
+                + "<download-times>12</download-times><tone-valid>1</tone-valid><unknown>y</unknown></tone>");
+            CrbtToBuddy tone = new CrbtToBuddy();
+            Assert.False(tone.IsValid());
+
+            tone.TryLoadXmlNode(doc.DocumentElement);
+
+            Assert.True(tone.IsValid());
+            Assert.Equal("Song", tone.ToneName);
+            Assert.Equal("Ann", tone.Singer);
+            Assert.Equal(0d, tone.Price);
+            Assert.Equal(12, tone.DownloadTimes);
+            Assert.True(tone.IsExpired);
         }
     }
 }
