@@ -27,6 +27,15 @@ namespace WelreTia
         /// <summary>
         /// Not a VIP: the level of a user with no VIP service (freshman).
         /// </summary>
-        none = freshman
+        none = freshman,
+        /// <summary>
+        /// Names the profile pages use: None and VipLevel0 for no VIP, VipLevel1 to VipLevel3 for
+        /// the three VIP levels.
+        /// </summary>
+        None = freshman,
+        VipLevel0 = freshman,
+        VipLevel1 = sophomore,
+        VipLevel2 = junior,
+        VipLevel3 = senior
     }
 }
