@@ -93,10 +93,10 @@ namespace WelreTia
         {
             _persistentManager = persistentManager;
             CurrentUser = this;
-            soldetiaManager = new SoldetiaManager(this);
             _personalInfo = new UserInfo(this);
             _presence = new UserPresence(this);
             _configuration = new Configuration(this);
+            soldetiaManager = new SoldetiaManager(this);
             _blackList = new BlackList(this);
             _permissionManager = new PermissionManager(this);
             _contactList = new ContactListV4(this);
@@ -113,7 +113,6 @@ namespace WelreTia
             _ivrManager = new IVRManager(this);
             _adManager = new AdManager(this);
             _conversationManager = new ConversationManagerV3(this);
-            _customEmotionManager = new CustomEmotionManager(this);
             _feikeManager = new BlogManager(this);
             _scoreInfo = new ScoreInfo(this);
             _scheduleSmsMgr = new ScheduleSmsManager(this);
@@ -224,7 +223,7 @@ namespace WelreTia
         readonly IVRManager _ivrManager;
         readonly AdManager _adManager;
         readonly ConversationManagerV3 _conversationManager;
-        readonly CustomEmotionManager _customEmotionManager;
+        CustomEmotionManager _customEmotionManager;
         readonly BlogManager _feikeManager;
         readonly ClientInfo _clientInfo = new ClientInfo();
         readonly ScoreInfo _scoreInfo;
@@ -255,7 +254,20 @@ namespace WelreTia
         public IVRManager IVRManager { get { return _ivrManager; } }
         public AdManager AdManager { get { return _adManager; } }
         public ConversationManagerV3 ConversationManager { get { return _conversationManager; } }
-        public CustomEmotionManager CustomEmotionManager { get { return _customEmotionManager; } }
+        /// <summary>
+        /// Made on first use: its files live under the signed-in account's folder.
+        /// </summary>
+        public CustomEmotionManager CustomEmotionManager
+        {
+            get
+            {
+                if (_customEmotionManager == null)
+                {
+                    _customEmotionManager = new CustomEmotionManager(this);
+                }
+                return _customEmotionManager;
+            }
+        }
         public BlogManager FeikeManager { get { return _feikeManager; } }
         public ClientInfo ClientInfo { get { return _clientInfo; } }
         public ScoreInfo ScoreInfo { get { return _scoreInfo; } }
