@@ -2,6 +2,13 @@ using System;
 using System.Data.SQLite;
 using System.IO;
 using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using System.Threading.Tasks;
+using WelreTia.Blog;
+using WelreTia.Caps;
+using WelreTia.P2P;
+using WelreTia.P2P.ICE;
 using Zenmevio.Client.Data;
 using WelreTia.P2P.ICE.Message;
 using Xunit;
@@ -154,6 +161,234 @@ namespace Zenmevio.Tests
             finally
             {
                 File.Delete(file);
+            }
+        }
+
+        private class ReceivedFile : TransFileInfo
+        {
+        }
+
+        [Fact]
+        public void Interrupted_file_receipt_is_found_again_with_its_progress()
+        {
+            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".db");
+            try
+            {
+                string id;
+                using (TransportManager store = new TransportManager(file))
+                {
+                    ReceivedFile first = new ReceivedFile { SourceSID = 100001, SourceFileName = "a.zip", FileSize = 5000, First100MMd5 = "0123", LocalFilePath = "/tmp/a.zip" };
+                    Assert.False(store.GetFileInfo(first));
+                    id = first.Id;
+                    Assert.True(store.UpdateCompletedSize(id, 2048));
+                    Assert.True(store.UpdateLocalFilePath(id, "/tmp/b.zip"));
+                }
+                using (TransportManager store = new TransportManager(file))
+                {
+                    ReceivedFile again = new ReceivedFile { SourceSID = 100001, SourceFileName = "a.zip", FileSize = 5000, First100MMd5 = "0123" };
+                    Assert.True(store.GetFileInfo(again));
+                    Assert.Equal(id, again.Id);
+                    Assert.Equal(2048, again.CompletedSize);
+                    Assert.Equal("/tmp/b.zip", again.LocalFilePath);
+
+                    // another file of the same name (other content) is a new receipt
+                    ReceivedFile other = new ReceivedFile { SourceSID = 100001, SourceFileName = "a.zip", FileSize = 5000, First100MMd5 = "4567" };
+                    Assert.False(store.GetFileInfo(other));
+                    Assert.NotEqual(id, other.Id);
+
+                    Assert.True(store.DeleteCompletedFile(id));
+                    Assert.False(store.UpdateCompletedSize(id, 4096));
+                }
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void Capability_masks_turn_into_the_flags_features_check()
+        {
+            CapabilityList caps = new CapabilityList();
+            caps.BasicCapsMask = "21";
+            caps.ContactCapsMask = "0x1001";
+            caps.ExtendedCapsMask = "2";
+
+            Assert.True(caps.B_PCClient);
+            Assert.True(caps.B_ReceiveSms);
+            Assert.False(caps.B_WebClient);
+            Assert.True(caps.C_RouteSms);
+            Assert.True(caps.C_IM);
+            Assert.False(caps.C_ForceSms);
+            Assert.True(caps.E_DirectSms);
+            Assert.False(caps.E_Vip);
+            Assert.Equal("1001", caps.ContactCapsMask);
+
+            // a mask that is not hex throws and leaves the flags as they were
+            Assert.Throws<FormatException>(() => caps.BasicCapsMask = "zz");
+            Assert.True(caps.B_PCClient);
+            caps.BasicCapsMask = null;
+            Assert.False(caps.B_PCClient);
+        }
+
+        [Fact]
+        public void Carrier_caps_fall_back_to_the_account_wide_list()
+        {
+            CapabilityList caps = new CapabilityList();
+            caps.ContactCapsMask = "1";
+            caps.SetCarrierCaps("CarrierX", "2");
+
+            Assert.True(caps.GetCarrierCaps("carrierx").C_ForceSms);
+            Assert.False(caps.GetCarrierCaps("carrierx").C_RouteSms);
+            Assert.Same(caps, caps.GetCarrierCaps("other"));
+        }
+
+        [Fact]
+        public void Friend_blog_tips_are_read_with_their_embedded_photos()
+        {
+            string xml = "<friendtips><state code=\"1\"/><result lasttype=\"2\">"
+                + "<text><type>post</type><url>http://blog.test/p/1</url><title>Trip</title><summary>Sea and sun</summary></text>"
+                + "<version>7</version><photos>"
+                + "<item><title>Beach</title><url>http://blog.test/a/1</url><imgstream>" + Convert.ToBase64String(new byte[] { 1, 2, 3 }) + "</imgstream></item>"
+                + "<item><title>No picture</title></item>"
+                + "</photos></result></friendtips>";
+
+            FriendBlog blog = BlogHelper.ParseFriendBlogFromXml(xml);
+
+            Assert.True(blog.State);
+            Assert.Equal(2, blog.LastType);
+            Assert.Equal(7, blog.Version);
+            Assert.Equal("Trip", blog.Text.Title);
+            Assert.Equal("http://blog.test/p/1", blog.Text.Url);
+            Assert.Single(blog.Photos);
+            Assert.Equal("Beach", blog.Photos[0].Title);
+            Assert.Equal(new byte[] { 1, 2, 3 }, blog.Photos[0].ImgStream.ToArray());
+
+            Assert.Null(BlogHelper.ParseFriendBlogFromXml("<usertips/>"));
+            Assert.Null(BlogHelper.ParseFriendBlogFromXml("not xml"));
+        }
+
+        [Fact]
+        public void User_blog_comments_survive_the_cache_round_trip()
+        {
+            string xml = "<usertips><state code=\"true\"/><result><version>3</version><commentaries>"
+                + "<item><type>reply</type><username>Ann</username><summary>Nice &amp; short</summary><url>http://blog.test/c/9</url></item>"
+                + "</commentaries></result></usertips>";
+
+            UserBlog blog = BlogHelper.ParseUserBlogFromXml(xml);
+            UserBlog cached = BlogHelper.ParseUserBlogFromXml(BlogHelper.UserBlogToXmlString(blog));
+
+            foreach (UserBlog b in new[] { blog, cached })
+            {
+                Assert.True(b.State);
+                Assert.Equal(3, b.Version);
+                Assert.Single(b.Commentaries);
+                Assert.Equal("Ann", b.Commentaries[0].UserNickName);
+                Assert.Equal("Nice & short", b.Commentaries[0].Summary);
+                Assert.Equal("http://blog.test/c/9", b.Commentaries[0].Url);
+            }
+            Assert.Null(BlogHelper.ParseUserBlogFromXml("<friendtips/>"));
+        }
+
+        // A STUN server on this machine: it answers each binding request with the address it came
+        // from; a request to change address or port is answered from its second socket.
+        private sealed class LocalStunServer : IDisposable
+        {
+            private readonly Socket _main = Bound();
+            private readonly Socket _other = Bound();
+            private readonly Thread _thread;
+            private volatile bool _stopped;
+
+            public LocalStunServer()
+            {
+                _thread = new Thread(Serve) { IsBackground = true };
+                _thread.Start();
+            }
+
+            public int Port { get { return ((IPEndPoint)_main.LocalEndPoint).Port; } }
+
+            private static Socket Bound()
+            {
+                Socket s = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
+                s.Bind(new IPEndPoint(IPAddress.Loopback, 0));
+                return s;
+            }
+
+            private void Serve()
+            {
+                byte[] buffer = new byte[512];
+                while (!_stopped)
+                {
+                    EndPoint from = new IPEndPoint(IPAddress.Any, 0);
+                    int n;
+                    try
+                    {
+                        if (!_main.Poll(100000, SelectMode.SelectRead)) continue;
+                        n = _main.ReceiveFrom(buffer, ref from);
+                    }
+                    catch (ObjectDisposedException) { return; }
+                    catch (SocketException) { continue; }
+                    bool change = n >= 28 && buffer[21] == 0x03 && (buffer[27] & 0x06) != 0;
+                    byte[] id = new byte[16];
+                    Buffer.BlockCopy(buffer, 4, id, 0, 16);
+                    IPEndPoint client = (IPEndPoint)from;
+                    IPEndPoint changed = (IPEndPoint)_other.LocalEndPoint;
+                    byte[] response = BindingResponse(id,
+                        Address(0x0001, client.Address.GetAddressBytes(), client.Port),
+                        Address(0x0005, changed.Address.GetAddressBytes(), changed.Port));
+                    (change ? _other : _main).SendTo(response, client);
+                }
+            }
+
+            public void Dispose()
+            {
+                _stopped = true;
+                _thread.Join(2000);
+                _main.Close();
+                _other.Close();
+            }
+        }
+
+        [Fact]
+        public void Public_endpoint_is_asked_of_the_stun_server()
+        {
+            using (LocalStunServer server = new LocalStunServer())
+            using (Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp))
+            {
+                socket.Bind(new IPEndPoint(IPAddress.Loopback, 0));
+
+                IPEndPoint mapped = StunClient.GetPublicEndpoint(socket, "127.0.0.1", server.Port);
+
+                Assert.Equal(socket.LocalEndPoint, mapped);
+            }
+        }
+
+        [Fact]
+        public void Nat_type_query_walks_the_stun_tests()
+        {
+            using (LocalStunServer server = new LocalStunServer())
+            {
+                Task<StunResult> query = Task.Run(() => StunClient.Query("127.0.0.1", server.Port));
+
+                Assert.True(query.Wait(10000));
+                // the server answered the change request, so any host may reach this port
+                Assert.Equal(StunNetType.FullCone, query.Result.NetType);
+                Assert.Equal(IPAddress.Loopback, query.Result.PublicEndPoint.Address);
+                Assert.Equal(query.Result.LocalEndPoint.Port, query.Result.PublicEndPoint.Port);
+            }
+        }
+
+        [Fact]
+        public void No_public_endpoint_without_an_answer()
+        {
+            using (Socket silent = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp))
+            using (Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp))
+            {
+                silent.Bind(new IPEndPoint(IPAddress.Loopback, 0));
+                socket.Bind(new IPEndPoint(IPAddress.Loopback, 0));
+
+                Assert.Null(StunClient.GetPublicEndpoint(socket, "127.0.0.1", ((IPEndPoint)silent.LocalEndPoint).Port));
+                Assert.Throws<ArgumentNullException>(() => StunClient.GetPublicEndpoint(socket, null, 3478));
             }
         }
     }
