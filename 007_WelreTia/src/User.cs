@@ -277,10 +277,67 @@ namespace WelreTia
         public Reg2ResultV4 Reg2ResultV4 { get { return _reg2ResultV4; } }
         public Reg2Result Reg2Result { get { return _reg2Result; } }
 
+        private const string HistoryFileName = "History.db";
+        private const string TransportFileName = "Transport.db";
+        HistoryManager _historyManager;
+        string _historyFile;
+        WelreTia.P2P.TransportManager _transportManager;
+        string _transportFile;
+
         /// <summary>
-        /// The message history store; the UI that owns the history database sets it.
+        /// The message history of the signed-in account, a database in its history folder; none
+        /// before the account's folders are known. Another account gets its own database.
         /// </summary>
-        public IHistoryManager HistoryManager { get; set; }
+        public IHistoryManager HistoryManager
+        {
+            get
+            {
+                string dir = _persistentManager == null ? null : _persistentManager.BaseDirForHistory;
+                if (string.IsNullOrEmpty(dir))
+                {
+                    return _historyManager;
+                }
+                string file = Path.Combine(dir, HistoryFileName);
+                if (_historyManager == null || _historyFile != file)
+                {
+                    Directory.CreateDirectory(dir);
+                    if (_historyManager != null)
+                    {
+                        _historyManager.Dispose();
+                    }
+                    _historyManager = new HistoryManager(this, file, null);
+                    _historyFile = file;
+                }
+                return _historyManager;
+            }
+        }
+
+        /// <summary>
+        /// The state of resumable file receipts of the signed-in account, kept in its folder.
+        /// </summary>
+        public WelreTia.P2P.TransportManager TransportManager
+        {
+            get
+            {
+                string dir = _persistentManager == null ? null : _persistentManager.BaseDirForZenmevio;
+                if (string.IsNullOrEmpty(dir))
+                {
+                    return _transportManager;
+                }
+                string file = Path.Combine(dir, TransportFileName);
+                if (_transportManager == null || _transportFile != file)
+                {
+                    Directory.CreateDirectory(dir);
+                    if (_transportManager != null)
+                    {
+                        _transportManager.Dispose();
+                    }
+                    _transportManager = new WelreTia.P2P.TransportManager(file);
+                    _transportFile = file;
+                }
+                return _transportManager;
+            }
+        }
 
         /// <summary>
         /// Sign-in credentials by domain, as the SSI reply listed them.
