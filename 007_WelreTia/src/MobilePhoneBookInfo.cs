@@ -1,6 +1,5 @@
 using System;
 using Zenmevio.Common;
-using Zenmevio.Common.AddressParser;
 using System.Xml;
 using Zenmevio.Utils;
 
@@ -114,7 +113,7 @@ namespace WelreTia
 
         public override ContactType Type
         {
-            get { return Contact.CreateContactType(ReservedContactListNames.PhoneBook, AddressType.Tel); }
+            get { return ContactType.MobileContact; }
         }
 
         public override bool IsVip

@@ -77,7 +77,7 @@ namespace WelreTia
             // Only non-group bodies go through EncodString; group bodies are sent as raw text.
             if (iic.Type != IicUriType.PGroup)
             {
-                req.Message.Body = content.EncodString();
+                req.Message.Body = StringHelper.EncodString(content);
             }
             else
             {
