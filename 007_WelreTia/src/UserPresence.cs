@@ -16,7 +16,7 @@ namespace WelreTia
     /// The presence of the signed-in user: the value the server holds for the user, the mood
     /// phrase (kept in the user's profile), and the idle sensors that switch it to away and back.
     /// </summary>
-    public class UserPresence : Presence
+    public class UserPresence : Presence, ICommittable
     {
         /// <summary>
         /// Milliseconds between two polls of the presence sensors.
@@ -137,6 +137,15 @@ namespace WelreTia
         {
             _owner.PersonalInfo.MoodPhrase.ProposedValue = phrase ?? string.Empty;
             _owner.PersonalInfo.CommitChanges(op);
+        }
+
+        /// <summary>
+        /// Proposed presence values (shown presence, SMS-online time) go to the server with the
+        /// profile (SetUserInfoV4); with nothing proposed nothing is sent.
+        /// </summary>
+        public bool CommitChanges(AsyncBizOperation op)
+        {
+            return _owner.PersonalInfo.CommitChanges(op);
         }
 
         #region Sensors
