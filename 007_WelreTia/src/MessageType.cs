@@ -25,6 +25,8 @@ namespace WelreTia
         EjectGroup = 0x00004000,
         InviteJoinGroup = 0x00008000,
         System = 0x00010000,
+        // The name the history export uses for system messages.
+        SystemMessage = System,
         /// <summary>
         /// Mask entries such as Message, File, Buddy and Group are unions of the single flags above
         /// them, used to filter by category.

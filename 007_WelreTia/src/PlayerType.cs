@@ -24,7 +24,9 @@ namespace WelreTia
 		/// <summary>
 		/// 群
 		/// </summary>
-		Group = 8
+		Group = 8,
+		// The name the history pages use for the system sender.
+		SystemMessage = System
 
 	}
 }
