@@ -6,6 +6,8 @@ namespace WelreTia
     public enum PersonalGroupEnableMemberInvited
     {
         Enable = 1,
-        Disable = 2
+        Disable = 2,
+        // The name the group conversation bar uses.
+        Yes = Enable
     }    
 }

@@ -7,6 +7,11 @@ namespace WelreTia
     {
         AllAgree = 1,
         NeedValidate = 3,
-        AllRejct = 2
+        AllRejct = 2,
+        // Names the group pages use.
+        AllReject = AllRejct,
+        NoNeedValidate = AllAgree,
+        NeedApprove = NeedValidate,
+        ValidateNeeded = NeedValidate
     }    
 }

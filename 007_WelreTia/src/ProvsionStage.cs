@@ -11,6 +11,15 @@ namespace WelreTia
         Password = 5,
         Resume = 7,
         CompactProfile = 10,
-        ChangeSID = 13
+        ChangeSID = 13,
+        // Names the sign-up wizard pages use: the page each stage shows, and SelectNext for a page
+        // that has not chosen its next stage yet.
+        Init = SelectRegType,
+        GetPicCode = License,
+        GetSmsPwd = Password,
+        SetProfileAndPwd = CompactProfile,
+        SaveProperties = Registered,
+        FinishPage = Registered,
+        SelectNext = -1
     }
 }

@@ -6,6 +6,11 @@ namespace WelreTia
     public enum ShareContentFileType
     {
         Unknown = 0,
-        DirectSendImage = 1
+        DirectSendImage = 1,
+        // Names the conversation window uses: a plain file, and a picture sent straight into the
+        // conversation.
+        None = Unknown,
+        Image = DirectSendImage,
+        Picture = DirectSendImage
     }
 }

@@ -18,6 +18,8 @@ namespace WelreTia
 		/// <summary>
 		/// off，相当于注销登录
 		/// </summary>
-		Unsubsribed
+		Unsubsribed,
+		// The name the main window uses when the system suspends.
+		SystemSuspend = Standby
 	}
 }

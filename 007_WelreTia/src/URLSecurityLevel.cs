@@ -7,6 +7,9 @@ namespace WelreTia
     {
         WhiteList = 0,
         BlackList = 1,
-        Unknown = 2
+        Unknown = 2,
+        // Names the chat editor uses.
+        Safe = WhiteList,
+        Suspected = Unknown
     }
 }

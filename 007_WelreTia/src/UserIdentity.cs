@@ -24,6 +24,14 @@ namespace WelreTia
 		/// <summary>
 		/// 被踢
 		/// </summary>
-		Rejct = 5
+		Rejct = 5,
+		// Names the group pages use; NotJoined and Quited are the user outside the group.
+		Founder = SuperManager,
+		Owner = SuperManager,
+		Admin = Manager,
+		Administraior = Manager,
+		Rejected = Rejct,
+		NotJoined = 0,
+		Quited = 6
 	}
 }
