@@ -43,6 +43,44 @@ namespace WelreTia
         /// <summary>
         /// NoneGroup is All with the Group nibble 0xF000 cleared.
         /// </summary>
-        NoneGroup = 0x7FFF0FFF
+        NoneGroup = 0x7FFF0FFF,
+
+        // Names the history pages use: one name for each kind, and CHAT, FILE, ADDBUDDY, INVITESMS
+        // and DirectSMS for the masks of chats, files, buddy requests, group invitations and
+        // direct messages; INVALID is no kind at all.
+        IM_MSG = IM,
+        SMS = ForceSMS,
+        SMS_DIRECT_SEND = DirectNoteSMS,
+        DIRECTNOTE = DirectNoteSMS,
+        SMS_FETION = FetionTransmitSMS,
+        SHORTMESSAGE = FetionTransmitSMS,
+        IM_FILE = ImFile,
+        PICTURE = ImFile,
+        WAP_PUSH_FILE = WapPushFile,
+        TO_BE_BUDDY = AddBuddyRequest,
+        ADD_BUDDY_REQ = AddBuddyRequest,
+        ANSWER_TO_BE_BUDDY = AddBuddyResponse,
+        ADD_BUDDY_REQ_RESULT = AddBuddyResponse,
+        IM_INVITE = InviteJoinGroup,
+        SYSTEM = System,
+        SYSTEM_MSG = System,
+        SystemInfo = System,
+        RecievedSystemMessage = System,
+        CHAT = Message,
+        FILE = File,
+        FILETRANSFER = File,
+        SendFile = File,
+        FileHistory = File,
+        SendFileSuccessFul = File,
+        ADDBUDDY = Buddy,
+        AddFriend = Buddy,
+        AddBuddyMessage = Buddy,
+        RecieveAddBuddyRequest = Buddy,
+        INVITESMS = Group,
+        InviteContactJoinGroup = Group,
+        InviteJoinGroupRequest = Group,
+        DirectSMS = DirectMessage,
+        DIRECT_SMS = DirectMessage,
+        INVALID = 0
     }
 }

@@ -26,7 +26,26 @@ namespace WelreTia
 		/// </summary>
 		Group = 8,
 		// The name the history pages use for the system sender.
-		SystemMessage = System
+		SystemMessage = System,
+		// Names the history pages use: the user, contacts of the buddy list, the kinds of people
+		// the history keeps apart from them, and UnDefine for none.
+		SELF = User,
+		Self = User,
+		MySelf = User,
+		CurUser = User,
+		Buddy = Contact,
+		PC = Contact,
+		ChatFriend = Contact,
+		DirectSMS = DirectNote,
+		DirectSms = DirectNote,
+		SMS = DirectNote,
+		IMGroup = Group,
+		Linkman = 3,
+		SchoolFriend = 4,
+		ListGroup = 5,
+		OPS = 6,
+		DeletedContact = 10,
+		UnDefine = -1
 
 	}
 }
