@@ -116,6 +116,7 @@ namespace WelreTia
             _feikeManager = new BlogManager(this);
             _scoreInfo = new ScoreInfo(this);
             _scheduleSmsMgr = new ScheduleSmsManager(this);
+            _filterManager = new WelreTia.ConversationFilter.FilterManager(this);
         }
 
         #region Info
@@ -228,6 +229,7 @@ namespace WelreTia
         readonly ClientInfo _clientInfo = new ClientInfo();
         readonly ScoreInfo _scoreInfo;
         readonly ScheduleSmsManager _scheduleSmsMgr;
+        readonly WelreTia.ConversationFilter.FilterManager _filterManager;
         readonly CapabilityList _capability = new CapabilityList();
         readonly Reg1ResultV4 _reg1ResultV4 = new Reg1ResultV4();
         readonly Reg2ResultV4 _reg2ResultV4 = new Reg2ResultV4();
@@ -272,6 +274,7 @@ namespace WelreTia
         public ClientInfo ClientInfo { get { return _clientInfo; } }
         public ScoreInfo ScoreInfo { get { return _scoreInfo; } }
         public ScheduleSmsManager ScheduleSmsMgr { get { return _scheduleSmsMgr; } }
+        public WelreTia.ConversationFilter.FilterManager FilterManager { get { return _filterManager; } }
         public CapabilityList Capability { get { return _capability; } }
         public Reg1ResultV4 Reg1ResultV4 { get { return _reg1ResultV4; } }
         public Reg2ResultV4 Reg2ResultV4 { get { return _reg2ResultV4; } }
