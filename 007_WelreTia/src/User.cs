@@ -437,11 +437,12 @@ namespace WelreTia
 
         /// <summary>
         /// The states of a signed-in user: the login ends in Login (presence set), the login steps
-        /// test Normal and the windows test Online.
+        /// test Normal and the windows test Online or LoggedIn.
         /// </summary>
         internal static bool IsLogonStatus(UserAccountStatus status)
         {
-            return status == UserAccountStatus.Normal || status == UserAccountStatus.Login || status == UserAccountStatus.Online;
+            return status == UserAccountStatus.Normal || status == UserAccountStatus.Login || status == UserAccountStatus.Online
+                || status == UserAccountStatus.LoggedIn;
         }
 
         public string LoginStep
