@@ -175,7 +175,7 @@ namespace WelreTia
                 lock (_syncObjSmsStatus)
                 {
                     //记录以前的状态
-                    TimeSpan oldVal = SmsStatus.OriginalValue;
+                    TimeSpan oldVal = SmsStatus == null ? TimeSpan.Zero : SmsStatus.OriginalValue;
                     TimeSpan newVal = value.OriginalValue;
 
                     //更新属性
