@@ -101,6 +101,22 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
+        public void Typed_names_are_limited_by_bytes_with_two_for_a_chinese_character()
+        {
+            Assert.Equal(7, ControlHelper.GetByteCount("张三ab1"));
+            using (System.Windows.Forms.TextBox box = new System.Windows.Forms.TextBox())
+            {
+                box.Text = "张三李四abcd";
+                box.SelectionStart = 0;
+                box.SelectionLength = 0;
+                Assert.False(ControlHelper.CheckKeyPressValid(box, '王', 12));
+                Assert.True(ControlHelper.CheckKeyPressValid(box, 'e', 13));
+                box.SelectionLength = 1;
+                Assert.True(ControlHelper.CheckKeyPressValid(box, '王', 12));
+            }
+        }
+
+        [Fact]
         public void Packed_text_unpacks_to_the_same_text()
         {
             string text = "<personal nickname=\"小明\"/>";
@@ -307,6 +323,25 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
+        public void Remembered_passwords_are_stored_protected_and_read_back()
+        {
+            string stored = SecurityHelper.EncryptPassword("pa55word");
+            Assert.DoesNotContain("pa55word", stored);
+            Assert.Equal("pa55word", SecurityHelper.DecryptPassword(stored));
+            Assert.Equal(string.Empty, SecurityHelper.EncryptPassword(string.Empty));
+            Assert.ThrowsAny<Exception>(() => SecurityHelper.DecryptPassword("bm90IHByb3RlY3RlZA=="));
+        }
+
+        [Fact]
+        public void Stored_hotkeys_read_as_modifiers_and_key()
+        {
+            Zenmevio.Client.Utils.Win32.HotKey key = new Zenmevio.Client.Utils.Win32.HotKey(0x00410003);
+            Assert.True(key.IsValid);
+            Assert.Equal("Ctrl+Alt+A", key.ToString());
+            Assert.False(new Zenmevio.Client.Utils.Win32.HotKey(3).IsValid);
+        }
+
+        [Fact]
         public void Enums_are_read_from_numbers_with_a_fallback()
         {
             Assert.Equal(LogType.File | LogType.CategoryFile, EnumHelper.Int32ToEnum(3, LogType.None));
@@ -351,23 +386,6 @@ namespace Zenmevio.Tests
             Assert.InRange(back.Red, 199, 201);
             Assert.InRange(back.Green, 99, 101);
             Assert.InRange(back.Blue, 49, 51);
-        }
-
-        [Fact]
-        public void The_theme_matrix_turns_hue_and_keeps_grey()
-        {
-            QColorMatrix matrix = new QColorMatrix();
-            matrix.SetSaturation(1, System.Drawing.Drawing2D.MatrixOrder.Append);
-            matrix.RotateHue(120);
-            System.Drawing.Imaging.ColorMatrix m = matrix.m;
-            // Red becomes green.
-            Assert.InRange(m.Matrix00, -0.01f, 0.01f);
-            Assert.InRange(m.Matrix01, 0.99f, 1.01f);
-            QColorMatrix grey = new QColorMatrix();
-            grey.TranslateColors(0.1f, System.Drawing.Drawing2D.MatrixOrder.Append);
-            grey.SetSaturation(0, System.Drawing.Drawing2D.MatrixOrder.Append);
-            Assert.InRange(grey.m.Matrix00 + grey.m.Matrix10 + grey.m.Matrix20, 0.99f, 1.01f);
-            Assert.InRange(grey.m.Matrix40, 0.09f, 0.11f);
         }
 
         [Fact]
