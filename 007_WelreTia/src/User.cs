@@ -634,14 +634,14 @@ namespace WelreTia
         }
 
         /// <summary>
-        /// The credential for a URL: that of the longest credential domain its host ends with, else
-        /// the SSI cookie, unless exactOnly asks for a domain match only.
+        /// The credential for a URL or a URI (sip:sid@domain): that of the longest credential domain
+        /// its host ends with, else the SSI cookie, unless exactOnly asks for a domain match only.
         /// </summary>
         public string GetCredential(string url, bool exactOnly)
         {
             string host = url ?? string.Empty;
             System.Uri parsed;
-            if (System.Uri.TryCreate(host, UriKind.Absolute, out parsed))
+            if (System.Uri.TryCreate(host, UriKind.Absolute, out parsed) && !string.IsNullOrEmpty(parsed.Host))
             {
                 host = parsed.Host;
             }
