@@ -470,6 +470,7 @@ namespace WelreTia
                 if (IsLogonStatus(value) && !IsLogonStatus(old))
                 {
                     _loginTime = DateTime.Now;
+                    ThreadPool.QueueUserWorkItem(NegotiateHeartBeat);
                 }
                 UserSatusChangedEventArgs e = new UserSatusChangedEventArgs(old, value);
                 EventHandler<UserSatusChangedEventArgs> realtime = RealtimeStatusChanged;
@@ -731,16 +732,20 @@ namespace WelreTia
         {
             LoginFramework framework = new LoginFramework(this);
             framework.Login();
-            if (IsLogonStatus(_status))
+        }
+
+        /// <summary>
+        /// Once signed in, the heartbeat is negotiated with the server.
+        /// </summary>
+        private void NegotiateHeartBeat(object state)
+        {
+            try
             {
-                try
-                {
-                    AsyncSendHeartBeatNegotiate();
-                }
-                catch (Exception ex)
-                {
-                    ClientLogger.WriteException(ex);
-                }
+                AsyncSendHeartBeatNegotiate();
+            }
+            catch (Exception ex)
+            {
+                ClientLogger.WriteException(ex);
             }
         }
 
