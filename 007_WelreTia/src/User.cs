@@ -93,6 +93,20 @@ namespace WelreTia
         {
             _persistentManager = persistentManager;
             CurrentUser = this;
+            // The saved accounts (ids, remembered passwords, auto-login) are read once, before the
+            // sign-in screen lists them.
+            if (persistentManager != null)
+            {
+                UserAccounts.SetPersistentManager(persistentManager);
+                try
+                {
+                    UserAccounts.LoadFromLocal();
+                }
+                catch (Exception ex)
+                {
+                    ClientLogger.WriteException(ex);
+                }
+            }
             _personalInfo = new UserInfo(this);
             _presence = new UserPresence(this);
             _configuration = new Configuration(this);
