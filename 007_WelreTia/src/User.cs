@@ -378,10 +378,21 @@ namespace WelreTia
         public PasswordTypeEnum PasswordType { get; set; }
         public bool AutoLogin { get; set; }
         public MainPresence InitPresence { get; set; }
-        public string Carrier { get; set; }
+        string _carrier = string.Empty;
+        public string Carrier
+        {
+            get { return _carrier; }
+            set { _carrier = value ?? string.Empty; }
+        }
         public string RegisterEmail { get; set; }
         public string ServiceVersion { get; set; }
-        public bool IsLiteUser { get; set; }
+        /// <summary>
+        /// A user without a mobile carrier (signed up without a phone number), as for contacts.
+        /// </summary>
+        public bool IsLiteUser
+        {
+            get { return string.IsNullOrEmpty(Carrier); }
+        }
         public DateTime LastestLoginTime { get; set; }
         public string LastSsiCredential { get; set; }
         public string SsiCredential { get; set; }
