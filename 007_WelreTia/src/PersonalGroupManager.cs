@@ -1129,6 +1129,14 @@ namespace WelreTia
 			return defaultValue;
 		}
 
+		/// <summary>
+		/// The text of a group property, empty while the property is unset.
+		/// </summary>
+		private static string Text(ProposedData<string> value)
+		{
+			return value == null || value.Value == null ? string.Empty : value.Value;
+		}
+
 		private static int ReadInt(XmlNode node, string name, int defaultValue)
 		{
 			int value;
@@ -1409,16 +1417,16 @@ namespace WelreTia
 						PersonalGroupInfo info = g.GroupInfo;
 						ge.SetAttribute("uri", g.Uri.Raw);
 						ge.SetAttribute("attributes-version", g.AttributeVersion ?? string.Empty);
-						ge.SetAttribute("name", (string)info.Name ?? string.Empty);
-						ge.SetAttribute("category", (string)info.Category ?? string.Empty);
-						ge.SetAttribute("introduce", (string)info.Introduce ?? string.Empty);
-						ge.SetAttribute("bulletin", (string)info.Bulletin ?? string.Empty);
+						ge.SetAttribute("name", Text(info.Name));
+						ge.SetAttribute("category", Text(info.Category));
+						ge.SetAttribute("introduce", Text(info.Introduce));
+						ge.SetAttribute("bulletin", Text(info.Bulletin));
 						ge.SetAttribute("valid-type", info.ValidateType == null ? "0" : ((int)info.ValidateType.Value).ToString());
 						ge.SetAttribute("enable-member-invited", info.EnableMemberInvited == null ? "0" : ((int)info.EnableMemberInvited.Value).ToString());
 						ge.SetAttribute("enable-searched", info.EnableSearched != null && info.EnableSearched.Value ? "1" : "2");
 						ge.SetAttribute("portrait-crc", info.PortraitCrc ?? string.Empty);
-						ge.SetAttribute("get-group-portrait-hds", (string)info.GetGroupPortraitHds ?? string.Empty);
-						ge.SetAttribute("set-group-portrait-hds", (string)info.SetGroupPortraitHds ?? string.Empty);
+						ge.SetAttribute("get-group-portrait-hds", Text(info.GetGroupPortraitHds));
+						ge.SetAttribute("set-group-portrait-hds", Text(info.SetGroupPortraitHds));
 						ge.SetAttribute("member-count", info.MembersCount.ToString());
 						ge.SetAttribute("limit-member-count", info.LimitMemberCount.ToString());
 
@@ -1642,10 +1650,10 @@ namespace WelreTia
 			XmlHelper.CreateXmlWriterForSipRequest(sw, info, delegate(XmlWriter writer, object context)
 			{
 				writer.WriteStartElement("group");
-				writer.WriteAttributeString("name", (string)info.Name ?? string.Empty);
-				writer.WriteAttributeString("category", (string)info.Category ?? string.Empty);
-				writer.WriteAttributeString("introduce", (string)info.Introduce ?? string.Empty);
-				writer.WriteAttributeString("bulletin", (string)info.Bulletin ?? string.Empty);
+				writer.WriteAttributeString("name", Text(info.Name));
+				writer.WriteAttributeString("category", Text(info.Category));
+				writer.WriteAttributeString("introduce", Text(info.Introduce));
+				writer.WriteAttributeString("bulletin", Text(info.Bulletin));
 				writer.WriteAttributeString("valid-type", info.ValidateType == null ? "0" : ((int)info.ValidateType.Value).ToString());
 				writer.WriteAttributeString("enable-member-invited", info.EnableMemberInvited == null ? "0" : ((int)info.EnableMemberInvited.Value).ToString());
 				writer.WriteAttributeString("enable-searched", info.EnableSearched != null && info.EnableSearched.Value ? "1" : "2");

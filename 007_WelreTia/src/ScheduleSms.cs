@@ -299,7 +299,7 @@ namespace WelreTia
                 writer.WriteAttributeString("version", this.Version);
             }
             // Only the time of day is written, with no date.
-            writer.WriteAttributeString("send-time", this.SendTime.ToLongTimeString());
+            writer.WriteAttributeString("send-time", this.SendTime.ToUniversalTime().ToString("yyyy-MM-dd HH:mm:ss"));
             writer.WriteAttributeString("type", this.IsDirectSms.ToString());
 
             writer.WriteStartElement("message");
