@@ -298,7 +298,7 @@ namespace WelreTia
             {
                 writer.WriteAttributeString("version", this.Version);
             }
-            // Only the time of day is written, with no date.
+            // Written in UTC, as the server sends it and as LoadXml reads it back.
             writer.WriteAttributeString("send-time", this.SendTime.ToUniversalTime().ToString("yyyy-MM-dd HH:mm:ss"));
             writer.WriteAttributeString("type", this.IsDirectSms.ToString());
 
