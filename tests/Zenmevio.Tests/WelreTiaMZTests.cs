@@ -135,5 +135,26 @@ namespace Zenmevio.Tests
             Buffer.BlockCopy(data, offset, r, 0, count);
             return r;
         }
+
+        [Fact]
+        public void Registration_reply_gives_versions_presence_result_and_offline_messages()
+        {
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml("<results><user-info personal-info-version=\"3\" contact-version=\"7\" permission-version=\"\"/>"
+                + "<presence result=\"204\"/></results>");
+            Reg2Result r = new Reg2Result();
+            r.LoadFromXml(doc);
+            Assert.Equal("3", r.PersonalInfoVer);
+            Assert.Equal("7", r.ContactVer);
+            Assert.Equal(Reg2Result.INVALID_VALUE, r.PermissionVer);
+            Assert.True(r.IsSetPresenceOK);
+            Assert.True(r.HasOfflineMessage); // no has-offline-message: fetch anyway
+
+            doc.LoadXml("<results><user-info has-offline-message=\"0\"/><presence result=\"ok\"/></results>");
+            r.LoadFromXml(doc);
+            Assert.False(r.HasOfflineMessage);
+            Assert.False(r.IsSetPresenceOK);
+            Assert.Equal(Reg2Result.INVALID_VALUE, r.ContactVer);
+        }
     }
 }
