@@ -9,6 +9,7 @@ using WelreTia.Blog;
 using WelreTia.Caps;
 using WelreTia.P2P;
 using WelreTia.P2P.ICE;
+using WelreTia.SOLDETIA;
 using Zenmevio.Client.Data;
 using WelreTia.P2P.ICE.Message;
 using Xunit;
@@ -390,6 +391,17 @@ namespace Zenmevio.Tests
                 Assert.Null(StunClient.GetPublicEndpoint(socket, "127.0.0.1", ((IPEndPoint)silent.LocalEndPoint).Port));
                 Assert.Throws<ArgumentNullException>(() => StunClient.GetPublicEndpoint(socket, null, 3478));
             }
+        }
+
+        [Fact]
+        public void System_record_is_one_element_with_the_machine_details()
+        {
+            System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
+            doc.LoadXml(new SysInfo().ToString());
+
+            Assert.Equal("SysInfo", doc.DocumentElement.Name);
+            Assert.Equal(Environment.OSVersion.VersionString, doc.DocumentElement.GetAttribute("OS"));
+            Assert.StartsWith(Environment.ProcessorCount + " ", doc.DocumentElement.GetAttribute("CPU"));
         }
     }
 }
