@@ -5,6 +5,7 @@ using System.Drawing.Design;
 using System.Runtime.InteropServices;
 using Zenmevio.Client.Pc.Theme;
 using Zenmevio.Client.Pc.Win32;
+using Zenmevio.Client.Utils;
 
 namespace Zenmevio.Client.Pc.Controls
 {

@@ -1,5 +1,6 @@
 using System.Windows.Forms;
 using System.Drawing;
+using Zenmevio.Client.Utils;
 
 namespace Zenmevio.Client.Pc.WndlessControls
 {
