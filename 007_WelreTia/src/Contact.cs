@@ -1,6 +1,7 @@
 namespace WelreTia {
     using Zenmevio.Base;
     using Zenmevio.Base.Sipc;
+    using Zenmevio.Client;
     using Zenmevio.Client.Base;
     using WelreTia.Caps;
     using Zenmevio.Client.Data;
@@ -168,7 +169,7 @@ namespace WelreTia {
             {
                 // Mobile buddies are exempt here, so they still show their normal presence text
                 // when the service is closed.
-                if (this._info.Provision == Provision.Closed && this.Type != ContactType.MobileBuddy)
+                if (this._info.Provision == ContactInfoProvision.Closed && this.Type != ContactType.MobileBuddy)
                 {
                     return "飞信服务已关闭";
                 }
@@ -489,6 +490,15 @@ namespace WelreTia {
         }
         
         /// <summary>
+        /// Whether the contact's presence is subscribed with the contact list; phone-book entries
+        /// say no.
+        /// </summary>
+        internal virtual bool CanSubscribedPresence
+        {
+            get { return true; }
+        }
+
+        /// <summary>
         /// 是否显示在好友列表(主要用于显示企信通联系人,在好友摘要界面和复制粘贴分组到好友界面)
         /// </summary>
         public virtual bool IsShowInContactList
@@ -601,7 +611,7 @@ namespace WelreTia {
         {
             get
             {
-                if (this.PersonalInfo.Provision == Provision.Opened)
+                if (this.PersonalInfo.Provision == ContactInfoProvision.Opened)
                 {
                     return false;
                 }
@@ -624,7 +634,7 @@ namespace WelreTia {
                 {
                     return false;
                 }
-                if (((((this.Type != ContactType.ZenmevioBuddy) || (this.PersonalInfo.Provision == Provision.Closed)) || this.IsInBlackList) || !this.RelationStatusIsAgree))
+                if (((((this.Type != ContactType.ZenmevioBuddy) || (this.PersonalInfo.Provision == ContactInfoProvision.Closed)) || this.IsInBlackList) || !this.RelationStatusIsAgree))
                 {
                     return false;
                 }
@@ -680,7 +690,7 @@ namespace WelreTia {
                 {
                     return false;
                 }
-                if (this.PersonalInfo.Provision == Provision.Closed)
+                if (this.PersonalInfo.Provision == ContactInfoProvision.Closed)
                 {
                     return false;
                 }
@@ -715,7 +725,7 @@ namespace WelreTia {
                 {
                     return false;
                 }
-                if (((this.PersonalInfo.Provision == Provision.Closed) && (this.Type != ContactType.MobileBuddy)))
+                if (((this.PersonalInfo.Provision == ContactInfoProvision.Closed) && (this.Type != ContactType.MobileBuddy)))
                 {
                     return false;
                 }
@@ -770,11 +780,11 @@ namespace WelreTia {
                 {
                     return false;
                 }
-                if (((this.PersonalInfo.Provision == Provision.Closed) && (this.Type != ContactType.MobileBuddy)))
+                if (((this.PersonalInfo.Provision == ContactInfoProvision.Closed) && (this.Type != ContactType.MobileBuddy)))
                 {
                     return false;
                 }
-                if (this.PersonalInfo.Provision == Provision.Closed)
+                if (this.PersonalInfo.Provision == ContactInfoProvision.Closed)
                 {
                     return false;
                 }
@@ -823,7 +833,7 @@ namespace WelreTia {
                 {
                     return false;
                 }
-                if (((this.PersonalInfo.Provision == Provision.Closed) && (this.Type != ContactType.MobileBuddy)))
+                if (((this.PersonalInfo.Provision == ContactInfoProvision.Closed) && (this.Type != ContactType.MobileBuddy)))
                 {
                     return false;
                 }
@@ -898,7 +908,7 @@ namespace WelreTia {
                 {
                     return false;
                 }
-                if ((this.PersonalInfo.Provision == Provision.Closed) && (this.Type != ContactType.MobileBuddy))
+                if ((this.PersonalInfo.Provision == ContactInfoProvision.Closed) && (this.Type != ContactType.MobileBuddy))
                 {
                     return false;
                 }
@@ -1002,7 +1012,7 @@ namespace WelreTia {
                 {
                     return false;
                 }
-                if ((this.PersonalInfo.Provision == Provision.Closed) && (this.Type != ContactType.MobileBuddy))
+                if ((this.PersonalInfo.Provision == ContactInfoProvision.Closed) && (this.Type != ContactType.MobileBuddy))
                 {
                     return false;
                 }
@@ -1118,7 +1128,7 @@ namespace WelreTia {
                 relationStatus = this.RelationStatus;
                 // An accepted contact whose service is closed shows the closed icon. Blocked
                 // contacts were already handled above.
-                if ((((relationStatus.GetValueOrDefault() == 1) && relationStatus.HasValue)) && ((this.PersonalInfo.Provision == Provision.Closed) && (this.Type != ContactType.ChatFriend)))
+                if ((((relationStatus.GetValueOrDefault() == 1) && relationStatus.HasValue)) && ((this.PersonalInfo.Provision == ContactInfoProvision.Closed) && (this.Type != ContactType.ChatFriend)))
                 {
                     return ZenmevioPresenceIconsEx.Instance.IMClosed;
                 }
@@ -1525,11 +1535,11 @@ namespace WelreTia {
             }
             if (isOpen)
             {
-                this.Permissions[Permission.PermissionPointName.Identity].SetProposedValueSafely(1);
+                this.Permissions[PermissionPointName.Identity].SetProposedValueSafely(1);
             }
             else
             {
-                this.Permissions[Permission.PermissionPointName.Identity].SetProposedValueSafely(0);
+                this.Permissions[PermissionPointName.Identity].SetProposedValueSafely(0);
             }
             AsyncBizOperation op = new AsyncBizOperation();
             this.PersonalInfo.AsyncSetContactInfo(op);
@@ -1878,7 +1888,7 @@ namespace WelreTia {
             else if (this.RelationStatus == 2)
             {
                 //拒绝对方
-                if (this.Type == ContactType.MobileBuddy && this.PersonalInfo.Provision != Provision.Opened)
+                if (this.Type == ContactType.MobileBuddy && this.PersonalInfo.Provision != ContactInfoProvision.Opened)
                 {
                     thisState = 19;
                 }
@@ -1900,7 +1910,7 @@ namespace WelreTia {
             }
             // This override runs after the relation-based rank, so a closed non-mobile contact
             // ends up at 25 whatever its relation status or presence.
-            if (this.PersonalInfo.Provision == Provision.Closed && this.Type != ContactType.MobileBuddy)
+            if (this.PersonalInfo.Provision == ContactInfoProvision.Closed && this.Type != ContactType.MobileBuddy)
             {
                 thisState = 25;
             }
@@ -1943,7 +1953,7 @@ namespace WelreTia {
             else if (other.RelationStatus == 2)
             {
                 //拒绝对方
-                if (other.Type == ContactType.MobileBuddy && other.PersonalInfo.Provision != Provision.Opened)
+                if (other.Type == ContactType.MobileBuddy && other.PersonalInfo.Provision != ContactInfoProvision.Opened)
                 {
                     state = 19;
                 }
@@ -1964,7 +1974,7 @@ namespace WelreTia {
                 }
             }
 
-            if (other.PersonalInfo.Provision == Provision.Closed && other.Type != ContactType.MobileBuddy)
+            if (other.PersonalInfo.Provision == ContactInfoProvision.Closed && other.Type != ContactType.MobileBuddy)
             {
                 state = 25;
             }

@@ -1,3 +1,5 @@
+using Client = Zenmevio.Client;
+using Zenmevio.Client;
 namespace WelreTia
 {
     using System;
@@ -13,7 +15,6 @@ namespace WelreTia
 
     using Zenmevio.Client.Resource;
     using Zenmevio.Utils;
-    using Zenmevio.Client.Configuration;
 
 
     /// <summary>

@@ -4,6 +4,8 @@ using System.Xml;
 using Zenmevio.Utils;
 using Zenmevio.Client.Utils.Cryptography;
 using Zenmevio.Common;
+using Client = Zenmevio.Client;
+using Zenmevio.Client;
 
 namespace WelreTia
 {

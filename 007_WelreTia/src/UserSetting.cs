@@ -5,6 +5,7 @@ namespace WelreTia
     using System.Text;
     using System.Windows.Forms;
     using Zenmevio.Base.Sipc;
+    using Zenmevio.Common.PersonalInfo;
     using Zenmevio.Client.Base;
     using Zenmevio.Utils;
     using Zenmevio.Client.Utils;
@@ -99,7 +100,7 @@ namespace WelreTia
             WeatherReportSetting.ProposedValue = string.Empty;
             CustomWeatherSetting.ProposedValue = 0;
 
-            SoldetiaSetting.ProposedValue = Client.Core.SOLDETIASetting.Unknow;
+            SoldetiaSetting.ProposedValue = SOLDETIASetting.Unknow;
 
         }
         #region 个人终端逻辑
