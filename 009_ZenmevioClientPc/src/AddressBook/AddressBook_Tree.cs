@@ -790,7 +790,7 @@ namespace Zenmevio.Client.Pc.AddressBook
             {
                 // A new tip is shown only while the main window is the foreground window, so a tip
                 // never pops over another application.
-                if (iframework_wnd.MainWindow.Handle != Win32.NativeMethods.GetForegroundWindow())
+                if (iframework_wnd.MainWindow.Handle != NativeMethods.GetForegroundWindow())
                     return;
                 if (hover_item == null || hover_item.is_equal(this.end)) return;
 
