@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using Zenmevio.Client.Utils;
-using Zenmevio.Client.Resource.StringTable;
+using static Zenmevio.Client.Resource.StringTable;
 using Zenmevio.Client.Resource;
 using WelreTia;
 using Zenmevio.Client.Pc.BizControls;
@@ -58,7 +58,7 @@ namespace Zenmevio.Client.Pc
             this.lbVersion.Text = string.Format(AboutMeStringTable.lbVersion, fcs.Version);
             lnkCopyright.Text = AboutMeStringTable.lnkCopyright;
 
-            btnOk.Text = Common.TitleConfirm;
+            btnOk.Text = StringTable.Common.TitleConfirm;
             
 
         }

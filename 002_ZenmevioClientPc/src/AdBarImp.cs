@@ -6,7 +6,6 @@ using System.Drawing;
 using Zenmevio.Client.Utils;
 using WelreTia;
 using Zenmevio.Client.Resource;
-using Zenmevio.Client.ConversationResource;
 
 namespace Zenmevio.Client.Pc
 {

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using Zenmevio.Client;
 using WelreTia;
 using Zenmevio.Client.Utils;
-using Zenmevio.Client.Pc.ClientRes;
 using Zenmevio.Client.Pc.BizControls;
 using Zenmevio.Client.Pc.Controls;
 

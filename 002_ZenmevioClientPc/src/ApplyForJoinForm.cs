@@ -90,7 +90,7 @@ namespace Zenmevio.Client.Pc
                         // The note input stays visible only for validate types other than AllAgree
                         // and AllReject.
                         if (_personalgroup.GroupInfo.ValidateType.Value == PersonalGroupValidateType.AllAgree ||
-                            _personalgroup.GroupInfo.ValidateType.Value == PersonalGroupValidateType.AllReject)
+                            _personalgroup.GroupInfo.ValidateType.Value == PersonalGroupValidateType.AllRejct)
                         {
                             //隐藏输入区
                             this.pnlApplyNote.Visible = false;
@@ -191,10 +191,10 @@ namespace Zenmevio.Client.Pc
                 case PersonalGroupValidateType.AllAgree:
                     xlblAttention.Text = StringTable.SearchPersonalGroup.Attention_AllAgree;
                     break;
-                case PersonalGroupValidateType.AllReject:
+                case PersonalGroupValidateType.AllRejct:
                     xlblAttention.Text = StringTable.SearchPersonalGroup.Attention_AllReject;
                     break;
-                case PersonalGroupValidateType.ValidateNeeded:
+                case PersonalGroupValidateType.NeedValidate:
                     xlblAttention.Text = StringTable.SearchPersonalGroup.Attention_NeedApprove;
                     break;
                 default:

@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Text.RegularExpressions;
 
 using Zenmevio.Common;
-using Zenmevio.Client.Pc.ClientRes;
 using WelreTia;
 using Zenmevio.Client;
 using Zenmevio.Client.Utils;

@@ -5,7 +5,7 @@ using WelreTia;
 using System.Drawing;
 using Zenmevio.Client.Pc.Controls;
 using Zenmevio.Client.Pc.BizControls;
-using Zenmevio.Client.Pc.BizDialogs;
+using Core = WelreTia;
 using Zenmevio.Utils;
 using Zenmevio.Common;
 using Zenmevio.Client.Utils;

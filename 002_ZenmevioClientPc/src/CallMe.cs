@@ -30,14 +30,14 @@ namespace Zenmevio.Client.Pc
         {
             _mainForm = mainForm;
             //订阅用户状态变化时间
-            _mainForm.CurrentUser.StatusChanged += new EventHandler<Client.Core.UserSatusChangedEventArgs>(CurrentUser_StatusChanged);
+            _mainForm.CurrentUser.StatusChanged += new EventHandler<WelreTia.UserSatusChangedEventArgs>(CurrentUser_StatusChanged);
         }
         /// <summary>
         /// on user status changed
         /// </summary>
         /// <param name="sender">parameter none</param>
         /// <param name="e">parameter none</param>
-        public static void CurrentUser_StatusChanged(object sender, Client.Core.UserSatusChangedEventArgs e)
+        public static void CurrentUser_StatusChanged(object sender, WelreTia.UserSatusChangedEventArgs e)
         {
             switch (e.NewStatus)
             {

@@ -511,7 +511,7 @@ namespace Zenmevio.Client.Pc
             //no need to paint backforund
         }
 
-        protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+        protected override bool ProcessCmdKey(ref System.Windows.Forms.Message msg, Keys keyData)
         {
             // Swallows F1 so the help request does not reach other handlers while capturing.
             if (keyData == Keys.F1)

@@ -1,11 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-using Zenmevio.Core;
-using Zenmevio.Core.CommLayer;
-using Zenmevio.ClientLog;
 
-using Roster = Zenmevio.ClientCore.Roster;
 
 namespace Zenmevio.Client.Pc
 {

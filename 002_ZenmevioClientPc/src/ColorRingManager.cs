@@ -6,7 +6,6 @@ using Zenmevio.Client.Pc.BizControls;
 using Zenmevio.Client.Utils;
 using Zenmevio.Client.Utils.Win32;
 using Microsoft.Win32;
-using Zenmevio.Client.UserData;
 
 namespace Zenmevio.Client.Pc {
     /// <summary>

@@ -1,7 +1,6 @@
 namespace Zenmevio.Client.Pc
 {
     using WelreTia;
-    using Zenmevio.Client.Storage;
     using Zenmevio.Client.Utils;
     using Zenmevio.Client.Utils.Win32;
     using Zenmevio.Common;

@@ -667,7 +667,7 @@ _curConversation = null;
 		/// A conversation counts as a group chat only when its current dialog has more than one
 		/// participant.
 		/// </summary>
-		bool IsMultiConversation
+		internal bool IsMultiConversation
 		{
 			get
 			{

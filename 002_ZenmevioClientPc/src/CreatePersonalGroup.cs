@@ -57,7 +57,7 @@ namespace Zenmevio.Client.Pc
             }
         }
 
-        private void op_ZenmevioError(object sender, Core.ZenmevioErrorEventArgs e)
+        private void op_ZenmevioError(object sender, ZenmevioErrorEventArgs e)
         {
             _framework.UnifiedMessageBox.ShowError(this, e.Summary);
             // Both buttons were disabled when the request was sent. Enabling them again lets the

@@ -3,7 +3,7 @@ using Zenmevio.Client.Pc.BizControls;
 using Zenmevio.Client.Pc.Controls;
 using Zenmevio.Client.Pc.CustomEmotionUI;
 using Zenmevio.Client.Resource;
-using Zenmevio.Client.Resource.StringTable.CustomEmotions;
+using static Zenmevio.Client.Resource.StringTable.CustomEmotions;
 
 namespace Zenmevio.Client.Pc
 {

@@ -12,7 +12,7 @@ using Zenmevio.Client.Pc.CustomEmotionUI;
 using WelreTia;
 using WelreTia.CustomEmotion;
 using Zenmevio.Client.Resource;
-using Zenmevio.Client.Resource.StringTable.CustomEmotions;
+using CustomEmotionManager = Zenmevio.Client.Resource.StringTable.CustomEmotions.CustomEmotionManager;
 using System.Threading;
 using Zenmevio.Client.Utils;
 
