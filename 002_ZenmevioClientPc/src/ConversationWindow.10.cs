@@ -4,30 +4,18 @@ using System.Drawing.Imaging;
 using System.Windows.Forms;
 using AxAvatarLib;
 using WelreTia;
-using WelreTia.Configuration;
 using WelreTia.CustomEmotion;
-using WelreTia.Localization;
-using Zenmevio.Client.Extensibility;
 using Zenmevio.Client.Pc.BizControls;
-using Zenmevio.Client.Pc.Configuration;
-using Zenmevio.Client.Pc.Configuration.CalendarManager;
-using Zenmevio.Client.Pc.Configuration.ConversationManager;
-using Zenmevio.Client.Pc.Configuration.SMSandMMSManager;
 using Zenmevio.Client.Pc.Controls;
 using Zenmevio.Client.Pc.Sensor;
 using Zenmevio.Client.Pc.Utils;
 using Zenmevio.Client.Resource;
 using Zenmevio.Client.Utils;
 using Zenmevio.Common;
-using Zenmevio.PluginFramework.Legacy.CustomEmoticonsPlugin;
-using Zenmevio.PluginFramework.Legacy.PicturesPlugin;
-using Zenmevio.PluginFramework.Legacy.FetionShopPlugin;
-using Zenmevio.PluginFramework.Legacy.CrazyWordPlugin;
 
 #region
 
 using WelreTia.DirectSendImageModule;
-using Zenmevio.Client.Pc.Configuration.FeiTuWindow;
 
 #endregion
 

@@ -7,17 +7,10 @@ using Zenmevio.Client.Base;
 using WelreTia;
 using Zenmevio.Client.Utils;
 using Zenmevio.Client.Resource;
-using Zenmevio.Client.Txt.WndlessControls;
 using Zenmevio.Utils;
-using Zenmevio.Utils.Security;
-using Zenmevio.Xml.Private;
-using MakeOnline;
 
 using Graph = System.Drawing;
-using Zenmevio.Client.Resource.Sound;
-using Zenmevio.Client.UpdateBoss;
 using Zenmevio.Client.Pc.BizControls;
-using Zenmevio.Client.Pc.BizControls.level_widget;
 using Zenmevio.Client.Pc.WndlessControls;
 
 

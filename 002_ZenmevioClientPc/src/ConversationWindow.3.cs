@@ -12,7 +12,6 @@ namespace Zenmevio.Client.Pc
 	using Zenmevio.Client.Pc.BizControls.Conversation;
 	using Zenmevio.Client.Utils;
 	using Zenmevio.Utils;
-	using Zenmevio.Framework;
 	using System.ComponentModel;
 	using System.Data;
     using Zenmevio.Client.Resource;

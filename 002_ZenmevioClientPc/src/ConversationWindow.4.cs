@@ -1,20 +1,13 @@
 namespace Zenmevio.Client.Pc
 {
-    using Zenmevio.BizControls;
     using Zenmevio.Client;
-    using Zenmevio.Client.Config;
     using WelreTia;
-    using Zenmevio.Client.CurrentEnvironment;
-    using Zenmevio.Client.Framework;
     using Zenmevio.Client.Pc;
     using Zenmevio.Client.Pc.BizControls;
     using Zenmevio.Client.Resource;
     using Zenmevio.Client.Utils;
     using Zenmevio.Common;
     using Zenmevio.Common.Utils;
-    using Zenmevio.DataModel;
-    using Zenmevio.DataModel.Conversation;
-    using Zenmevio.DataModel.Setting;
     using System;
     using System.Collections.Generic;
     using System.ComponentModel;
@@ -433,7 +426,7 @@ namespace Zenmevio.Client.Pc
                     {
                         this.ContactFetionShowPresenceChanged();
                     }
-                    this.SetContactFetionShowPresence(base.CurrentContact);
+                    this.SetContactFetionShowPresence(this.CurrentContact);
                 }
             }
             catch (Exception exception2)
@@ -453,7 +446,7 @@ namespace Zenmevio.Client.Pc
                     // before InitContactInfo reloads the header.
                     if (e.ContainsAnyOfProperties(new string[] { "sid", "uri" }))
                     {
-                        base.Uri = owner.Uri.Raw;
+                        this.Uri = owner.Uri.Raw;
                         this.InitContactInfo(owner);
                     }
                     this.contactToolTip.Tag = owner.DisplayName;
@@ -571,7 +564,7 @@ namespace Zenmevio.Client.Pc
         {
             // With a single participant the window behaves as a one-to-one chat. From the second
             // participant on, the single-contact uri and number are cleared and group rules apply.
-            if (base.CurrentConversation.CurrentDialog.Participants.Count == 1)
+            if (this.CurrentConversation.CurrentDialog.Participants.Count == 1)
             {
                 this.InitContactInfo(contact);
             }
@@ -582,7 +575,7 @@ namespace Zenmevio.Client.Pc
                 this.InitSMSInfo();
                 this.InitControlEnable(contact);
                 // In a group, SMS and MMS are unchecked and the plain-message option is selected.
-                if (base.CurrentConversation.CurrentDialog.Participants.Count > 1)
+                if (this.CurrentConversation.CurrentDialog.Participants.Count > 1)
                 {
                     this.tsInvite.Enabled = this.EnableInvite;
                     this.tsSendFile.Enabled = this.EnableSendFile;

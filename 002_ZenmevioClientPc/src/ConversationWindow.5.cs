@@ -12,6 +12,7 @@ using Zenmevio.Client.Pc.Utils;
 using WelreTia.CustomEmotion;
 using Zenmevio.Utils;
 using Zenmevio.Common;
+using Message = WelreTia.Message;
 
 namespace Zenmevio.Client.Pc
 {

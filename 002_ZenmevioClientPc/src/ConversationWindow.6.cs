@@ -4,15 +4,11 @@ using System.Windows.Forms;
 using System.Drawing;
 using Zenmevio.Client.Resource;
 using WelreTia;
-using Zenmevio.Client.Configurations;
 using Zenmevio.Client.Pc.BizControls;
 using Zenmevio.Client.Utils;
 using Zenmevio.Common;
-using Zenmevio.Client.Pc.BizMediumForms;
-using Zenmevio.Client.Pc.BizMediumForms.Xeno;
 using Microsoft.Win32;
 using AvatarLib;
-using Zenmevio.Client.Setting;
 using Zenmevio.Utils;
 using Message = WelreTia.Message;
 

@@ -1,18 +1,11 @@
 using WelreTia;
 using Zenmevio.Client.Pc.BizControls;
 using Zenmevio.Client.Pc.Controls;
-using Zenmevio.Client.Pc.Localize;
-using Zenmevio.Client.Pc.Skins;
 using Zenmevio.Client.Pc.WndlessControls;
-using Zenmevio.Client.ResourceManagement;
 using Zenmevio.Client.Resource;
 using Zenmevio.Client.Utils;
-using Zenmevio.Client.UxTheme;
 using Zenmevio.Common;
-using Zenmevio.Impl;
-using Zenmevio.Util.Codecs;
 using Zenmevio.Utils;
-using NetMsg.MediaService;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -176,7 +169,7 @@ namespace Zenmevio.Client.Pc
 					// is found, no contact hint is set.
 					if (this.CurrentConversation != null && this.CurrentConversation.CurrentDialog != null)
 					{
-						if (!base.IsMultiConversation)
+						if (!this.IsMultiConversation)
 						{
 							if (this.CurrentConversation.CurrentDialog.Participants.Count > 0)
 							{
@@ -184,7 +177,7 @@ namespace Zenmevio.Client.Pc
 								this.InitContactToolTipInfo(contact, true);
 								// For stranger windows, the stranger hint replaces whatever the
 								// contact hint wrote.
-								if (base.IsXenoConversationWindow)
+								if (this.IsXenoConversationWindow)
 								{
 									this.InitXenoConversationTipInfo(contact);
 								}
@@ -201,7 +194,7 @@ namespace Zenmevio.Client.Pc
 						if (contact2 != null)
 						{
 							this.InitContactToolTipInfo(contact2, true);
-							if (base.IsXenoConversationWindow)
+							if (this.IsXenoConversationWindow)
 							{
 								this.InitXenoConversationTipInfo(contact2);
 							}

@@ -8,24 +8,13 @@ using Zenmevio.Client;
 using WelreTia;
 using Zenmevio.Client.Resource;
 using Zenmevio.Client.Utils;
-using Zenmevio.Common.Protocol.Base.Contact;
 using Zenmevio.Utils;
 using Zenmevio.Client.Pc.BizControls;
 using Zenmevio.Common;
 using System.Diagnostics;
-using Zenmevio.Client.XenoMessage;
-using Zenmevio.Client.XenoMessage.UIAdapter;
-using Zenmevio.Client.Pc.FriendRecommend;
-using XtremeCommandBars;
-using Zenmevio.Client.Utils.MessageAudit;
-using AxAVATARLib;
 using Zenmevio.Client.Utils.Win32;
 using System.Collections.Concurrent;
-using Zenmevio.Client.Utils.Net;
 using System.Linq;
-using Zenmevio.Client.Pc.OperationManager;
-using Zenmevio.Client.FetionFramework;
-using WebCastingFx;
 
 namespace Zenmevio.Client.Pc
 {

@@ -8,11 +8,9 @@ using System.IO.Compression;
 using System.Text;
 using System.Windows.Forms;
 
-using Zenmevio.Common.Repository;
 using Zenmevio.Common;
 using Zenmevio.Common.Permission;
 using WelreTia;
-using Zenmevio.Client.Bases;
 using Zenmevio.Client.Resource;
 using Zenmevio.Client.Utils;
 using Zenmevio.Client.Pc;

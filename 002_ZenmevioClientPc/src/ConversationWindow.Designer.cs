@@ -943,7 +943,7 @@ namespace Zenmevio.Client.Pc
             this.pnlForWhiteBackground.Location = new System.Drawing.Point(95, 1);
             this.pnlForWhiteBackground.Name = "pnlForWhiteBackground";
             this.pnlForWhiteBackground.Size = new System.Drawing.Size(446, 216);
-            this.pnlForWhiteBackground.TabIndex = this.idleCount;
+            this.pnlForWhiteBackground.TabIndex = idleCount;
             // 
             // inputVScrollBar
             // 
@@ -984,7 +984,7 @@ namespace Zenmevio.Client.Pc
             this.rtfInput.BorderColor = System.Drawing.Color.Empty;
             this.rtfInput.BorderStyle = System.Windows.Forms.BorderStyle.None;
             this.rtfInput.Location = new System.Drawing.Point(6, 4);
-            this.rtfInput.Margin = new System.Windows.Forms.Padding(this.idleCount);
+            this.rtfInput.Margin = new System.Windows.Forms.Padding(idleCount);
             this.rtfInput.MaxLength = 500;
             this.rtfInput.Name = "rtfInput";
             this.rtfInput.Size = new System.Drawing.Size(436, 205);
@@ -1164,7 +1164,7 @@ namespace Zenmevio.Client.Pc
             this.pnlNav.Dock = System.Windows.Forms.DockStyle.Right;
             this.pnlNav.Location = new System.Drawing.Point(690, 0);
             this.pnlNav.Name = "pnlNav";
-            this.pnlNav.Size = new System.Drawing.Size(this.idleCount, 772);
+            this.pnlNav.Size = new System.Drawing.Size(idleCount, 772);
             this.pnlNav.TabIndex = 3;
             this.pnlNav.Visible = false;
             // 
@@ -1386,7 +1386,7 @@ namespace Zenmevio.Client.Pc
             this.pnlContainer.Location = new System.Drawing.Point(4, 0);
             this.pnlContainer.Name = "pnlContainer";
             this.pnlContainer.Size = new System.Drawing.Size(700, 825);
-            this.pnlContainer.TabIndex = this.idleCount;
+            this.pnlContainer.TabIndex = idleCount;
             // 
             // plShowToolStrip
             // 

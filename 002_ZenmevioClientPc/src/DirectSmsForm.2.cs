@@ -3,13 +3,10 @@ namespace Zenmevio.Client.Pc
     using Zenmevio.Client;
     using WelreTia;
     using Zenmevio.Client.Pc.BizControls;
-    using Zenmevio.Client.Pc.Script;
-    using Zenmevio.Client.Pc.Script.JsObject;
     using Zenmevio.Client.Pc.Utils;
     using Zenmevio.Client.Pc.WndlessControls;
-    using Zenmevio.Client.Pc.WndWidgetControls;
     using Zenmevio.Client.Resource;
-    using Zenmevio.Client.Resource.StringTable;
+    using static Zenmevio.Client.Resource.StringTable;
     using Zenmevio.Client.Utils;
     using Zenmevio.Common;
     using Zenmevio.Utils;

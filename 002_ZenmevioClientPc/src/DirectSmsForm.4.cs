@@ -3,13 +3,11 @@ using System.Drawing;
 using System.Windows.Forms;
 using Zenmevio.Client.Pc.BizControls.Conversation;
 using Zenmevio.Client.Pc.BizControls;
-using Zenmevio.Client.Pc.BizWindows;
 using WelreTia;
 using Zenmevio.Client.Pc.Controls;
 using Zenmevio.Client.Utils;
 using Zenmevio.Client.Resource;
 using Zenmevio.Client.Utils.Win32;
-using Zenmevio.Client.UtilityMethods;
 using Zenmevio.Client.Pc.WndlessControls;
 using Zenmevio.Common;
 namespace Zenmevio.Client.Pc

@@ -15,10 +15,8 @@ using Zenmevio.Client.Pc;
 using Zenmevio.Client.Pc.WndlessControls;
 using Zenmevio.Client.Pc.BizControls;
 using Zenmevio.Client.Pc.Utils;
-using Zenmevio.Client.Pc.CsHelpers.Cairo;
 using Zenmevio.Client.Pc.Controls;
 using Zenmevio.Client.Utils;
-using Zenmevio.Client.Resource.Bitmaps;
 using Zenmevio.Client.Resource;
 using Zenmevio.Client.Pc.ScheduleSmsUI;
 
