@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using Zenmevio.Client;
 using WelreTia;
-using Zenmevio.Client.Logic;
 using Zenmevio.Client.Pc.Controls;
 using Zenmevio.Client.Pc.BizControls;
 using Zenmevio.Client.Resource;
@@ -142,11 +141,11 @@ namespace Zenmevio.Client.Pc
                 OptionsItem oi = null;
                 if (m_group_options.Equals(sender))
                 {
-                    if (-1 == this.m_group_options.selected_index)
+                    if (-1 == this.m_group_options.get_selected_index())
                     {
                         return;
                     }
-                    oi = _optionItems[m_group_options.selected_index];
+                    oi = _optionItems[m_group_options.get_selected_index()];
                 }
 
                 // oc_ModifiedStateChanged rebuilds the state from all pages. If the same page is
@@ -238,7 +237,7 @@ namespace Zenmevio.Client.Pc
                     {
                         // Keys in _optionItems are the positions returned by add. Later lookups by
                         // selected_index and by key 0 depend on that.
-                        indez = m_group_options.@add(new Zenmevio.Client.Pc.BizControls.headicon(null, oi.Text));
+                        indez = m_group_options.@add(new Zenmevio.Client.Pc.BizControls.headicon((System.Drawing.Image)null, oi.Text));
                         ((oi.OptionsControl.Control as GroupOptionsControlBase))._personalGroup = _personalGroup;
                         ((oi.OptionsControl.Control as GroupOptionsControlBase)).UpdateData(false);
                         _optionItems.Add(indez, oi);
@@ -253,10 +252,10 @@ namespace Zenmevio.Client.Pc
                 }
                 this.pnlContent.Controls.Clear();
                 this.pnlContent.Controls.Add(_optionItems[0].OptionsControl.Control);
-                // Option is used as a list position. Values outside 0 to 3 open the first page, so
+                // Option is used as a list position. Values with no page open the first page, so
                 // an option of 5 shows page 0.
                 int selectedOption = (int)Option;
-                if (selectedOption < 0 || selectedOption > 3)
+                if (selectedOption < 0 || selectedOption >= _optionItems.Count)
                 {
                     selectedOption = 0;
                 }

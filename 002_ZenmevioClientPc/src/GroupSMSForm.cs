@@ -11,7 +11,6 @@ using System.Drawing;
 using Zenmevio.Client.Pc.Properties;
 using Zenmevio.Utils;
 using Zenmevio.Client.Pc.Controls;
-using Zenmevio.Client.Sys;
 using System.Collections;
 using Zenmevio.Client.Pc.Utils;
 

@@ -11,8 +11,6 @@ using Zenmevio.Client.Pc.Theme;
 using Zenmevio.Client.Utils;
 using Zenmevio.Client.Pc.Controls;
 using Zenmevio.Client.Pc.EFormControl;
-using Zenmevio.Client.Data.Entity;
-using Zenmevio.Client.Presenter;
 using Zenmevio.Client.Pc.BizControls;
 
 namespace Zenmevio.Client.Pc
@@ -169,7 +167,7 @@ namespace Zenmevio.Client.Pc
                 _regist_mail_button._tooltip = "绑定139邮箱";
                 // Resetting the state to Normal clears any pressed or hover look left on the bind
                 // button.
-                _regist_mail_button.State = ElementButton.ButtonState.Normal;
+                _regist_mail_button.State = ElementButton.ButtonState.STATE_NORMAL;
             }
         }
 
@@ -1035,9 +1033,9 @@ namespace Zenmevio.Client.Pc
         /// nothing on the logon screen or while the menu is already open, so a held key cannot
         /// reopen it.
         /// </summary>
-        protected override bool ProcessKeyPreview(ref Message m)
+        protected override bool ProcessKeyPreview(ref System.Windows.Forms.Message m)
         {
-			if (m.Msg == (int)Win32.WM.SYSKEYDOWN)
+			if (m.Msg == 0x0104) // WM_SYSKEYDOWN
 			{
 				if (((int)m.LParam & 0x80000) == 0x80000)
 				{
