@@ -16,6 +16,14 @@ namespace Zenmevio.Utils
             _image = image;
         }
 
+        /// <summary>
+        /// A picture handed on where an AmigoImage is wanted (an emoticon's original image).
+        /// </summary>
+        public static implicit operator AmigoImage(Image image)
+        {
+            return image == null ? null : new AmigoImage(image);
+        }
+
         public Image Image
         {
             get { return _image; }

@@ -289,6 +289,11 @@ namespace Zenmevio.Client.Pc.WndlessControls
             }
         }
 
+        public void SetBounds(int x, int y, int width, int height)
+        {
+            SetBounds(x, y, width, height, BoundsSpecified.All);
+        }
+
         public void SetBounds(int x, int y, int width, int height, BoundsSpecified specified)
         {
             Rectangle rc = _bounds;
