@@ -1,4 +1,5 @@
 using WelreTia;
+using Zenmevio.Common;
 using Zenmevio.Client.Pc.WndlessControls;
 using Zenmevio.Client.Resource;
 using Zenmevio.Client.Utils;

@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using WelreTia;
+using Zenmevio.Common;
 using Core = WelreTia;
 using Zenmevio.Client.Pc.ContactTreeManager;
 using Zenmevio.Client.Utils;
