@@ -12,7 +12,6 @@ namespace Zenmevio.Client.Pc
 	using Zenmevio.Client.Pc.BizControls.Conversation;
 	using Zenmevio.Client.Utils;
 	using Zenmevio.Utils;
-	using Zenmevio.Framework;
 	using System.ComponentModel;
 	using System.Data;
     using Zenmevio.Client.Resource;
@@ -667,7 +666,7 @@ _curConversation = null;
 		/// A conversation counts as a group chat only when its current dialog has more than one
 		/// participant.
 		/// </summary>
-		bool IsMultiConversation
+		internal bool IsMultiConversation
 		{
 			get
 			{
