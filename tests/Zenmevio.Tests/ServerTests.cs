@@ -11,14 +11,17 @@ using System.Xml;
 using WelreTia;
 using Xunit;
 using Zenmevio.Base.Sipc;
+using Zenmevio.Client;
+using Zenmevio.Client.Base;
 using ZenmevioServer;
 
 namespace Zenmevio.Tests
 {
     /// <summary>
     /// The local stand-in server (stubs/ZenmevioServer) on a free loopback port, driven with the
-    /// program's own SIPC classes and ComputeAuthResponseV4 (the comm layer's connections and the
-    /// login actions are not in the build yet).
+    /// program's own SIPC classes and ComputeAuthResponseV4, and through the comm layer's
+    /// SocksSipConnection (TcpSipConnection, ConnectionManagerImp and the login actions are not in
+    /// the build yet).
     /// </summary>
     public class ServerTests : IDisposable
     {
@@ -170,6 +173,118 @@ namespace Zenmevio.Tests
             sms.Body = "by SMS";
             Assert.Equal(200, alice.Send(sms).StatusCode);
             Assert.Contains(_server.SentSms, s => s.FromSid == "900001" && s.Text == "by SMS");
+        }
+
+        [Fact]
+        public void CommLayerConnectionRegistersAndGetsItsMessage()
+        {
+            // a SOCKS 5 hop in front of the server, as the client's SOCKS transport needs one
+            TcpListener proxy = new TcpListener(IPAddress.Loopback, 0);
+            proxy.Start();
+            new Thread(() => Relay(proxy.AcceptTcpClient())) { IsBackground = true }.Start();
+            var asm = typeof(ISipConnection).Assembly;
+            Type optionType = asm.GetType("Zenmevio.Client.CommLayer.SocksSipConnection.SocksSipConnectionOption");
+            object option = Activator.CreateInstance(optionType, new object[] { "127.0.0.1", ((IPEndPoint)proxy.LocalEndpoint).Port, "u", "p" });
+            optionType.GetProperty("Ver").SetValue(option, Enum.ToObject(asm.GetType("Zenmevio.Client.CommLayer.SocksSipConnection.SocksVer"), 5));
+            ISipConnection conn = (ISipConnection)Activator.CreateInstance(asm.GetType("Zenmevio.Client.CommLayer.SocksSipConnection.SocksSipConnection"), new object[] { null, option });
+            try
+            {
+                var opened = new ManualResetEvent(false);
+                var got = new BlockingCollection<SipRequest>();
+                conn.StateChanged += (s, e) => { if (e.NewState == ConnectionState.Connected) opened.Set(); };
+                conn.RequestReceived += (s, e) => got.Add(e.Request);
+                conn.Connect("127.0.0.1", _server.Port);
+                Assert.True(opened.WaitOne(5000), "the connection did not open");
+
+                long regCallId = conn.NextCallId();
+                SipRequest reg1 = BobRequest(conn, "R", regCallId, 1);
+                reg1.Message.AddHeader(new SipcCNHeader(ComputeAuthResponseV4.GenNonce()));
+                SipResponse challenge = SendAndWait(conn, reg1);
+                Assert.Equal(401, challenge.Message.StatusCode);
+                SipcWWWAuthenticateHeader w = challenge.Message.WWWAuthenticate;
+                SipRequest reg2 = BobRequest(conn, "R", regCallId, 2);
+                reg2.Message.AddHeader(new SipcAuthorizationHeader("Digest", "SHA1-sess-v4", ComputeAuthResponseV4.ComputeResponse(w.Key, Sha1Hex("bob-pw"), w.Nonce, ComputeAuthResponseV4.GenerateKey())));
+                SipResponse ok = SendAndWait(conn, reg2);
+                Assert.Equal(200, ok.Message.StatusCode);
+                Assert.Contains("u=\"sip:900001@im.example\"", ok.Message.Body);
+
+                SipcClient alice = Connect();
+                SignIn(alice, "900001", "alice-pw");
+                SipcRequest im = alice.Request("M", "900001", 1);
+                im.AddHeader(new SipcToHeader("sip:900002@im.example"));
+                im.Body = "through the comm layer";
+                Assert.Equal(200, alice.Send(im).StatusCode);
+                SipRequest m;
+                while (got.TryTake(out m, 10000) && m.Message.Method != "M") { }
+                Assert.Equal("through the comm layer", m.Message.Body);
+                Assert.Equal("sip:900001@im.example", m.Message.From.Value);
+            }
+            finally
+            {
+                conn.Close();
+                proxy.Stop();
+            }
+        }
+
+        static SipRequest BobRequest(ISipConnection conn, string method, long callId, int cseq)
+        {
+            SipRequest req = new SipRequest(method, "im.example");
+            req.Message.AddHeader(new SipcFromHeader("900002"));
+            req.Message.AddHeader(new SipcCallIdHeader(callId));
+            req.Message.AddHeader(new SipcCSeqHeader(cseq, method));
+            return req;
+        }
+
+        static SipResponse SendAndWait(ISipConnection conn, SipRequest req)
+        {
+            var done = new ManualResetEvent(false);
+            SipResponse final = null;
+            req.FinalResponseReceived += (s, e) => { final = e.Response; done.Set(); };
+            conn.Send(req);
+            Assert.True(done.WaitOne(10000), "no final reply to " + req.Message.Method);
+            return final;
+        }
+
+        /// <summary>
+        /// Answers a SOCKS 5 handshake (user and password) and then joins the two sockets.
+        /// </summary>
+        static void Relay(TcpClient client)
+        {
+            NetworkStream s = client.GetStream();
+            byte[] b = new byte[512];
+            Read(s, b, 2); Read(s, b, b[1]);
+            s.Write(new byte[] { 5, 2 }, 0, 2);
+            Read(s, b, 2); Read(s, b, b[1]); Read(s, b, 1); Read(s, b, b[0]);
+            s.Write(new byte[] { 1, 0 }, 0, 2);
+            Read(s, b, 5); int hl = b[3] == 1 ? 3 : b[4]; Read(s, b, hl + 2);   // IPv4 or name
+            TcpClient server = new TcpClient();
+            server.Connect(IPAddress.Loopback, b[hl] << 8 | b[hl + 1]);
+            byte[] reply = { 5, 0, 0, 1, 127, 0, 0, 1, b[hl], b[hl + 1] };
+            s.Write(reply, 0, reply.Length);
+            new Thread(() => Pump(server.GetStream(), s)) { IsBackground = true }.Start();
+            Pump(s, server.GetStream());
+        }
+
+        static void Read(NetworkStream s, byte[] b, int count)
+        {
+            for (int off = 0; off < count;)
+            {
+                int n = s.Read(b, off, count - off);
+                if (n == 0) throw new IOException("closed");
+                off += n;
+            }
+        }
+
+        static void Pump(NetworkStream from, NetworkStream to)
+        {
+            byte[] buf = new byte[8192];
+            try
+            {
+                int n;
+                while ((n = from.Read(buf, 0, buf.Length)) > 0) to.Write(buf, 0, n);
+            }
+            catch (Exception) { }
+            to.Close();
         }
 
         SipcClient Connect()
