@@ -138,7 +138,13 @@ namespace ZenmevioServer
                         Message(req, ev);
                         break;
                     case "I":
-                        Reply(req, 200, "OK", null);
+                        // the peer's features: all that the inviter offers
+                        SipcResponse ok = new SipcResponse(200, "OK", req);
+                        foreach (SipcHeader k in req.GetHeaders(SipcHeaderNames.Supported))
+                        {
+                            ok.AddHeader(new SipcSupportedHeader(k.Value));
+                        }
+                        Send(ok);
                         break;
                     case "A":
                         break;
@@ -279,7 +285,6 @@ namespace ZenmevioServer
             Send(rsp);
             _server.Log(account.Sid + " signed in");
             _server.PushPresenceToWatchers(account);
-            _server.DeliverOffline(account, this);
         }
 
         private string PersonalXml(Account a, string localVersion)
@@ -352,6 +357,8 @@ namespace ZenmevioServer
                 {
                     SendPresence(buddies);
                 }
+                // the client subscribes once its login is done: the messages kept for it go now
+                _server.DeliverOffline(Account, this);
             }
             else if (ev == "PGPresence")
             {

@@ -165,6 +165,10 @@ namespace Zenmevio.Tests
             SipcClient carol = Connect();
             XmlDocument reg = SignIn(carol, "900003", "carol-pw");
             Assert.Equal("1", reg.SelectSingleNode("results/user-info/@has-offline-message").Value);
+            SipcRequest sub = carol.Request("SUB", "900003", 1);
+            sub.AddHeader(new SipcEventHeader("PresenceV4"));
+            sub.Body = "<args><subscription self=\"v4default;mail-count\" buddy=\"v4default\" version=\"0\"/></args>";
+            Assert.Equal(200, carol.Send(sub).StatusCode);
             Assert.Equal("see you, Carol", carol.NextRequest("M").Body);
 
             SipcRequest sms = alice.Request("M", "900001", 1);
