@@ -744,6 +744,21 @@ namespace Zenmevio.Client.Pc
         {
             DoLoadData(load, _pathAddressBook, "AddressBook", _syncObjPhoneBook);
         }
+
+        /// <summary>
+        /// The mobile phone book, beside the address book in its own file.
+        /// </summary>
+        public void SavePhonebookData(PersistentDelegate save)
+        {
+            if (!_host.AccountManager.CurrentUser.Configuration.UserSetting.SaveMyInfo)
+                return;
+            DoSaveData(save, _dirZenmevio + "MobilePhoneBook.dat", "MobilePhoneBook", _syncObjPhoneBook);
+        }
+
+        public void LoadPhonebookData(PersistentDelegate load)
+        {
+            DoLoadData(load, _dirZenmevio + "MobilePhoneBook.dat", "MobilePhoneBook", _syncObjPhoneBook);
+        }
         #region Portrait - 缓存格式
         public bool SavePortrait(IicUri uri, Image portrait, Int32 crc)
         {

@@ -177,6 +177,8 @@ namespace Zenmevio.Client
 
         void SaveAddressBookData(PersistentDelegate save);
         void LoadAddressBookData(PersistentDelegate load);
+        void SavePhonebookData(PersistentDelegate save);
+        void LoadPhonebookData(PersistentDelegate load);
 
         void LoadSubscribedServiceInfos(PersistentDelegate load);
         void SaveSubscribedServiceInfos(PersistentDelegate save);
