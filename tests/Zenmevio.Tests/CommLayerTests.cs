@@ -182,5 +182,39 @@ namespace Zenmevio.Tests
             Assert.Equal("ConnectToServerError", why.FailedException.GetType().GetProperty("ErrorCode").GetValue(why.FailedException).ToString());
             Assert.NotEqual(ConnectionState.Connected, _conn.State);
         }
+        [Fact]
+        public void Tcp_transport_carries_a_request_and_its_reply_and_closes_when_the_server_does()
+        {
+            var asm = typeof(ConnectionManagerImp).Assembly;
+            object option = Activator.CreateInstance(asm.GetType("Zenmevio.Client.CommLayer.TcpSipConnection.TcpSipConnectionOption"));
+            _conn = (ISipConnection)Activator.CreateInstance(asm.GetType("Zenmevio.Client.CommLayer.TcpSipConnection.TcpSipConnection"), new object[] { null, option });
+            Assert.Equal(SipConnectionType.TCP, _conn.ConnectionType);
+            var opened = new ManualResetEvent(false);
+            var closed = new ManualResetEvent(false);
+            _conn.StateChanged += (s, e) =>
+            {
+                if (e.NewState == ConnectionState.Opened) opened.Set();
+                if (e.NewState == ConnectionState.Closed) closed.Set();
+            };
+            _conn.Connect("127.0.0.1", ((IPEndPoint)_listener.LocalEndpoint).Port);
+            _server = _listener.AcceptTcpClient();
+            _server.ReceiveTimeout = 5000;
+            Assert.True(opened.WaitOne(5000), "the connection did not open");
+
+            var req = new SipRequest("R", "im.example");
+            req.Message.AddHeader(new SipcCallIdHeader(_conn.NextCallId()));
+            req.Message.AddHeader(new SipcCSeqHeader(1, "R"));
+            var done = new ManualResetEvent(false);
+            SipResponse final = null;
+            req.FinalResponseReceived += (s, e) => { final = e.Response; done.Set(); };
+            _conn.Send(req);
+            SipcRequest onWire = ReadRequest();
+            Write(new SipcResponse(401, "Unauthoried", onWire).ToString());
+            Assert.True(done.WaitOne(5000), "no final reply");
+            Assert.Equal(401, final.Message.StatusCode);
+
+            _server.Close();
+            Assert.True(closed.WaitOne(5000), "the connection stayed open after the server closed");
+        }
     }
 }
