@@ -79,7 +79,7 @@ namespace Zenmevio.Client.Pc
                 return;
             }
 
-            if (CurrentUser.Status != UserAccountStatus.LoggedIn)
+            if (CurrentUser.Status != UserAccountStatus.Online)
             {
                 return;
             }
@@ -419,7 +419,7 @@ namespace Zenmevio.Client.Pc
 
             // Nothing is shown to a logged-out user or when there is no contact.
             if (c == null ||
-                CurrentUser.Status != UserAccountStatus.LoggedIn)
+                CurrentUser.Status != UserAccountStatus.Online)
             {
                 return;
             }

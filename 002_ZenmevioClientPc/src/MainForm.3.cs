@@ -878,7 +878,7 @@ namespace Zenmevio.Client.Pc
                         SetTrayIconTextAfterLogon();
                     }
                     break;
-                case UserAccountStatus.Login:
+                case UserAccountStatus.Loginning:
                     SetTrayIconOnPending();
                     SetTrayIconText(AppDictionary.CurrentClientName + "-" + StringTable.User.MsgLoginning);
                     break;

@@ -598,7 +598,7 @@ namespace Zenmevio.Client.Pc.ContactTreeManager
             try
             {
                 // Errors that arrive after logout are dropped rather than shown.
-                if (UserAccountStatus.LoggedIn != owner.iframe.AccountManager.CurrentUser.Status)
+                if (UserAccountStatus.Online != owner.iframe.AccountManager.CurrentUser.Status)
                 {
                     return;
                 }
@@ -611,7 +611,7 @@ namespace Zenmevio.Client.Pc.ContactTreeManager
         }
         void on_download_crbt_err(object sender, ZenmevioErrorEventArgs args)
         {
-            if (UserAccountStatus.LoggedIn != owner.iframe.AccountManager.CurrentUser.Status)
+            if (UserAccountStatus.Online != owner.iframe.AccountManager.CurrentUser.Status)
             {
                 return;
             }
