@@ -14,7 +14,7 @@ namespace Zenmevio.Client.Pc.BizControls
         private AmigoImage _image;
         private ChatEditEventType _imageType = ChatEditEventType.SystemEmotion;
         private WelreTia.CustomEmotion.CustomEmotion _customEmotion;
-        private DirectSendImage _directSendImage;
+        private WelreTia.DirectSendImage _directSendImage;
         private int _frameCount = 1;
         private int _frame;
         private int _elapsed;
@@ -33,7 +33,7 @@ namespace Zenmevio.Client.Pc.BizControls
             _imageType = imageType;
         }
 
-        public ChatEditImageObject(OleKey key, int index, string text, DirectSendImage directSendImage, AmigoImage image)
+        public ChatEditImageObject(OleKey key, int index, string text, WelreTia.DirectSendImage directSendImage, AmigoImage image)
             : this(key, index, text, image, ChatEditEventType.DirectSendImage)
         {
             _directSendImage = directSendImage;
@@ -55,7 +55,7 @@ namespace Zenmevio.Client.Pc.BizControls
             get { return _customEmotion; }
         }
 
-        public DirectSendImage DirectSendImage
+        public WelreTia.DirectSendImage DirectSendImage
         {
             get { return _directSendImage; }
         }
