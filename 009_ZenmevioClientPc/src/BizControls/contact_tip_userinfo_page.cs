@@ -416,7 +416,7 @@ namespace Zenmevio.Client.Pc.BizControls
             {
                 // Enterprise contacts and contacts whose relation is not Allowed are treated as
                 // strangers: their phone row is hidden and the ring-tone link is not shown.
-                bool is_allowed = owner.contact.Type != ContactType.EnterpriseContact && owner.contact.RelationStatus == (int)UserGroupRelationStatus.Allowed;
+                bool is_allowed = owner.contact.Type != ContactType.EnterpriseContact && owner.contact.RelationStatus == (int)ContactRelationStatus.Bothway;
                 if (!is_allowed)
                 {
                     b_stranger = true;
@@ -681,7 +681,7 @@ namespace Zenmevio.Client.Pc.BizControls
 
                 if (owner.contact != null && owner.contact.Type != ContactType.EnterpriseContact)
                 {
-                    if (owner.contact.RelationStatus == (int)UserGroupRelationStatus.Allowed)
+                    if (owner.contact.RelationStatus == (int)ContactRelationStatus.Bothway)
                     {
                         m_size.Height += 16;
                     }
