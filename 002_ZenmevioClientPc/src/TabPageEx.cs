@@ -13,6 +13,10 @@ namespace Zenmevio.Client.Pc
     {
         private int _tabHeigh = 35;
         private int _spaceFix = 0;
+        private int _tabStartPos = 20;
+        private bool _showCloseButton;
+        private bool _isUseThemeStyle;
+        private TabPageExCollection _tabPageExList;
         private System.Drawing.Color _ColorLine = Color.FromArgb(180, 180, 210);
         private Image _tabImageBackgroup = null;
         private TabPageEx _selectedTagePageEx;
@@ -23,6 +27,50 @@ namespace Zenmevio.Client.Pc
             get { return _tabHeigh; }
             set { _tabHeigh = value; }
         }
+
+        /// <summary>Where the first tab starts, from the left edge.</summary>
+        public int TabStartPos
+        {
+            get { return _tabStartPos; }
+            set { _tabStartPos = value; }
+        }
+
+        /// <summary>The space between two tabs.</summary>
+        public int SpaceFix
+        {
+            get { return _spaceFix; }
+            set { _spaceFix = value; }
+        }
+
+        /// <summary>A close button at the right end of the strip raises EventClickCloseButton.</summary>
+        public bool ShowCloseButton
+        {
+            get { return _showCloseButton; }
+            set { _showCloseButton = value; this.Invalidate(); }
+        }
+
+        /// <summary>The strip takes the parent's colour instead of its own gradient.</summary>
+        public bool IsUseThemeStyle
+        {
+            get { return _isUseThemeStyle; }
+            set { _isUseThemeStyle = value; this.Invalidate(); }
+        }
+
+        /// <summary>The pages in the order they were added; adding one here adds its tab.</summary>
+        public TabPageExCollection TabPageExList
+        {
+            get
+            {
+                if (_tabPageExList == null)
+                    _tabPageExList = new TabPageExCollection(this);
+                return _tabPageExList;
+            }
+        }
+
+        public event EventHandler EventClickCloseButton;
+
+        /// <summary>Raised with the control's new size, so that its form can follow it.</summary>
+        public event Action<Size> eventRenewSize;
 
         #region 重绘的背景
 
@@ -56,7 +104,7 @@ namespace Zenmevio.Client.Pc
             // twice.
             if (this.Controls.Contains(value))
                 return;
-            int i = 20;//左开始位置
+            int i = _tabStartPos;//左开始位置
             // Every child is cast to TabPageEx, so Controls must hold nothing else. Offsets
             // accumulate left to right: with 70-wide tabs and no spacing, the third tab starts at
             // 20 + 70 + 70 = 160.
@@ -76,6 +124,35 @@ namespace Zenmevio.Client.Pc
         {
             value.Click -= new EventHandler(tpe_Click);
             this.Controls.Remove(value);
+        }
+
+        /// <summary>Selects the page at index in TabPageExList, as a click on its tab does.</summary>
+        public void SelectTab(int index)
+        {
+            tpe_Click(TabPageExList[index], EventArgs.Empty);
+        }
+
+        private Rectangle CloseButtonRectangle
+        {
+            get { return new Rectangle(Width - 18, (_tabHeigh - 12) / 2, 12, 12); }
+        }
+
+        protected override void OnMouseClick(MouseEventArgs e)
+        {
+            base.OnMouseClick(e);
+            if (_showCloseButton && CloseButtonRectangle.Contains(e.Location) && EventClickCloseButton != null)
+            {
+                EventClickCloseButton(this, EventArgs.Empty);
+            }
+        }
+
+        protected override void OnSizeChanged(EventArgs e)
+        {
+            base.OnSizeChanged(e);
+            if (eventRenewSize != null)
+            {
+                eventRenewSize(this.Size);
+            }
         }
 
         public TabPageEx SelectedTagePageEx
@@ -132,7 +209,12 @@ namespace Zenmevio.Client.Pc
 
             Rectangle t = new Rectangle(0, 0, this.Width, _tabHeigh);
 
-            if (_tabImageBackgroup != null)
+            if (_isUseThemeStyle && Parent != null)
+            {
+                using (SolidBrush brush = new SolidBrush(Parent.BackColor))
+                    e.Graphics.FillRectangle(brush, t);
+            }
+            else if (_tabImageBackgroup != null)
             {
                 // The image is drawn at its own size from the top-left corner and is not stretched
                 // to the strip.
@@ -148,7 +230,61 @@ namespace Zenmevio.Client.Pc
                 }
             }
             using (Pen pen = new Pen(_ColorLine, 1))
+            {
                 e.Graphics.DrawLine(pen, new Point(0, _tabHeigh - 1), new Point(Width, _tabHeigh - 1));
+                if (_showCloseButton)
+                {
+                    Rectangle r = CloseButtonRectangle;
+                    e.Graphics.DrawLine(pen, r.Left + 2, r.Top + 2, r.Right - 2, r.Bottom - 2);
+                    e.Graphics.DrawLine(pen, r.Right - 2, r.Top + 2, r.Left + 2, r.Bottom - 2);
+                }
+            }
+        }
+
+        /// <summary>The pages of a TabControlEx, in the order their tabs were added.</summary>
+        public class TabPageExCollection : System.Collections.Generic.IEnumerable<TabPageEx>
+        {
+            private readonly TabControlEx _owner;
+            private readonly System.Collections.Generic.List<TabPageEx> _pages = new System.Collections.Generic.List<TabPageEx>();
+
+            public TabPageExCollection(TabControlEx owner)
+            {
+                _owner = owner;
+            }
+
+            public TabPageEx this[int index]
+            {
+                get { return _pages[index]; }
+            }
+
+            public int Count
+            {
+                get { return _pages.Count; }
+            }
+
+            public void Add(TabPageEx page)
+            {
+                if (_pages.Contains(page))
+                    return;
+                _owner.AddTabPage(page);
+                _pages.Add(page);
+            }
+
+            public void Remove(TabPageEx page)
+            {
+                _owner.RemoveTabPage(page);
+                _pages.Remove(page);
+            }
+
+            public System.Collections.Generic.IEnumerator<TabPageEx> GetEnumerator()
+            {
+                return _pages.GetEnumerator();
+            }
+
+            System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
+            {
+                return _pages.GetEnumerator();
+            }
         }
     }
 

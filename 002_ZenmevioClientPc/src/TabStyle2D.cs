@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.ComponentModel;
 using System.Drawing.Drawing2D;
+using Zenmevio.Client.Utils;
 
 namespace Zenmevio.Client.Pc
 {

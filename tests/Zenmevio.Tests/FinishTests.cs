@@ -5,6 +5,7 @@ using System.IO;
 using System.Runtime.InteropServices;
 using WelreTia;
 using Xunit;
+using Zenmevio.Client.Pc;
 using Zenmevio.Utils.TagParser;
 
 namespace Zenmevio.Tests
@@ -70,6 +71,41 @@ namespace Zenmevio.Tests
             }
             DirectSendImage placeHolder = new DirectSendImage(null, "ABC.JPG") { IsPlaceHolder = true };
             Assert.Throws<InvalidOperationException>(() => placeHolder.Save(path));
+        }
+    }
+
+    public class TabControlExTests
+    {
+        [Fact]
+        public void Tabs_are_laid_out_from_the_start_position_and_SelectTab_changes_the_page_once()
+        {
+            using (Bitmap icon = new Bitmap(16, 16))
+            using (TabControlEx tabs = new TabControlEx())
+            {
+                tabs.TabStartPos = 5;
+                tabs.SpaceFix = 3;
+                TabPageEx first = new TabPageEx(new TabStyle3D(icon));
+                TabPageEx second = new TabPageEx(new TabStyle3D(icon));
+                tabs.TabPageExList.Add(first);
+                tabs.TabPageExList.Add(second);
+                tabs.TabPageExList.Add(first);
+
+                Assert.Equal(2, tabs.TabPageExList.Count);
+                Assert.Equal(5, first.TabLeftFix);
+                Assert.Equal(5 + first.TabStyleEx.TabRectangle.Width + 3, second.TabLeftFix);
+
+                int changes = 0;
+                tabs.SelectedTabChange += delegate { changes++; };
+                tabs.SelectTab(1);
+                tabs.SelectTab(1);
+                Assert.Same(second, tabs.SelectedTagePageEx);
+                Assert.Equal(1, changes);
+
+                Size renewed = Size.Empty;
+                tabs.eventRenewSize += delegate(Size size) { renewed = size; };
+                tabs.Size = new Size(200, 120);
+                Assert.Equal(new Size(200, 120), renewed);
+            }
         }
     }
 }
