@@ -3234,6 +3234,10 @@ namespace Zenmevio.Client.Resource  {
             public static readonly string JoinTitlePrefix = "申请加入";
             public static readonly string SeeDetailTitlePrefix = "";
 
+            // 收到入群邀请时两个按钮的文本
+            public static readonly string BtnAgree = "同意";
+            public static readonly string BtnRefuse = "拒绝";
+
             /// <summary>
             /// The two spaces in 群  ID： are part of the label.
             /// </summary>

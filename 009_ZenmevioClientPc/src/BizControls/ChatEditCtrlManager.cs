@@ -108,6 +108,7 @@ namespace Zenmevio.Client.Pc.BizControls
 
 
         #region 初始化
+        public ChatEditCtrlManager(ChatRichTextBox richTextBox) : this(richTextBox, false) { }
         public ChatEditCtrlManager(ChatRichTextBox richTextBox, bool bReadOnly) : this(richTextBox, bReadOnly, null) { }
 
         public ChatEditCtrlManager(ChatRichTextBox richTextBox, bool bReadOnly, User user)

@@ -20,6 +20,8 @@ namespace Zenmevio.Client.Pc.BizControls
         private Boolean _showSecondBorder = true;
         private bool _useHandCursor = true;
         private Image _imageVIP;
+        private readonly ToolTip _toolTip = new ToolTip();
+        private string _toolTipText = string.Empty;
 
         public DisplayPortrait()
         {
@@ -51,6 +53,17 @@ namespace Zenmevio.Client.Pc.BizControls
                     Size = new Size(102, 102);
             }
        }
+
+        /// <summary>The text shown when the mouse rests on the portrait.</summary>
+        public string ToolTipText
+        {
+            get { return _toolTipText; }
+            set
+            {
+                _toolTipText = value ?? string.Empty;
+                _toolTip.SetToolTip(this, _toolTipText);
+            }
+        }
 
         public Image VIPIcon
         {
