@@ -1,12 +1,17 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Data.SQLite;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using System.Threading.Tasks;
+using WelreTia;
 using WelreTia.Blog;
 using WelreTia.Caps;
+using WelreTia.DataBase;
+using WelreTia.History;
 using WelreTia.P2P;
 using WelreTia.P2P.ICE;
 using WelreTia.SOLDETIA;
@@ -402,6 +407,102 @@ namespace Zenmevio.Tests
             Assert.Equal("SysInfo", doc.DocumentElement.Name);
             Assert.Equal(Environment.OSVersion.VersionString, doc.DocumentElement.GetAttribute("OS"));
             Assert.StartsWith(Environment.ProcessorCount + " ", doc.DocumentElement.GetAttribute("CPU"));
+        }
+
+        private static InstantMessage Im(string id, Player from, Player to, DateTime time, string body)
+        {
+            InstantMessage m = new InstantMessage(id, from, body, MessageType.IM, to);
+            m.Time = time;
+            return m;
+        }
+
+        [Fact]
+        public void History_is_stored_and_paged_from_the_newest_end()
+        {
+            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".dat");
+            Player me = new Player("me", "Me", PlayerType.User);
+            Player bob = new Player("bob", "Bob", PlayerType.Contact);
+            DateTime start = new DateTime(2026, 1, 1, 10, 0, 0);
+            try
+            {
+                using (HistoryManager history = new HistoryManager(null, file, "100001"))
+                {
+                    for (int i = 0; i < 45; i++)
+                    {
+                        Assert.True(history.SaveMessage(i % 2 == 0
+                            ? Im("m" + i, me, new Player("bob", "Bob", PlayerType.Contact, MessageStatus.Successed), start.AddMinutes(i), "hello " + i + (i == 8 ? " 50%_off" : ""))
+                            : Im("m" + i, bob, new Player("me", "Me", PlayerType.User, MessageStatus.Successed), start.AddMinutes(i), "hello " + i)));
+                    }
+                    Assert.False(history.SaveMessage(Im("m3", bob, me, start, "again")));
+
+                    int count;
+                    IList<InstantMessage> newest = history.LoadMessages<InstantMessage>(bob, MessageType.All, 0, out count);
+                    Assert.Equal(45, count);
+                    Assert.Equal(20, newest.Count);
+                    Assert.Equal("hello 25", newest[0].Body);
+                    Assert.Equal("hello 44", newest[19].Body);
+                    Assert.Equal(start.AddMinutes(25), newest[0].Time);
+
+                    IList<InstantMessage> oldest = history.LoadMessages<InstantMessage>(bob, MessageType.All, 2, out count);
+                    Assert.Equal(5, oldest.Count);
+                    Assert.Equal("hello 0", oldest[0].Body);
+                    Assert.Equal("bob", oldest[0].Receivers[0].InternalID);
+
+                    // '%' and '_' are searched for as they are
+                    IList<InstantMessage> found = history.SearchMessages<InstantMessage>(MessageType.All, "50%_", 0, out count);
+                    Assert.Equal(1, count);
+                    Assert.Equal("m8", found[0].ID);
+
+                    Player selected;
+                    int page;
+                    history.LoadMessages<InstantMessage>(oldest[1], out selected, out page, out count);
+                    Assert.Equal("bob", selected.InternalID);
+                    Assert.Equal(2, page);
+
+                    Assert.Equal(new[] { "hello 43", "hello 44" }, history.LoadRecentMessages<InstantMessage>(bob, 2).Select(m => m.Body));
+                }
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void Exported_history_file_is_read_and_pruned_through_DbManager()
+        {
+            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".dat");
+            Player me = new Player("me", "Me", PlayerType.User);
+            Player bob = new Player("bob", "Bob", PlayerType.Contact);
+            Player ann = new Player("ann", "Ann", PlayerType.Contact);
+            try
+            {
+                using (HistoryManager history = new HistoryManager(null, file, "100001"))
+                {
+                    history.SaveMessage(Im("b1", bob, me, new DateTime(2026, 1, 1), "from bob"));
+                    history.SaveMessage(Im("a1", me, ann, new DateTime(2026, 1, 2), "to ann"));
+                }
+
+                DbManager db = new DbManager(null);
+                Assert.True(db.Open(file, "100001"));
+                Assert.True(db.CheckDB());
+                Assert.Equal(new[] { "b1", "a1" }, db.LoadMessages<InstantMessage>().Select(m => m.ID));
+
+                // keep only bob's history, as an export for bob does
+                Assert.True(db.DeleteMessage(new List<Player> { bob }));
+                Assert.Equal(new[] { "b1" }, db.LoadMessages<InstantMessage>().Select(m => m.ID));
+                Assert.False(db.ExistPlayer("ann"));
+                Assert.True(db.DeleteMessage("b1"));
+                Assert.Empty(db.LoadMessages<InstantMessage>());
+                db.Close();
+
+                File.WriteAllText(file, new string('x', 4096));
+                Assert.False(db.Open(file, "100001"));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
         }
     }
 }
