@@ -161,6 +161,16 @@ namespace Zenmevio.Tests
                 }
                 Assert.True(File.Exists(file));
 
+                // the program's paths are Windows paths; the file lands where they point
+                string dir = Path.GetDirectoryName(file);
+                string windowsPath = dir + "\\" + Path.GetFileName(file) + "-win.db";
+                using (DbHelper db = DbHelper.CreateInstance(windowsPath, null))
+                {
+                    Assert.NotNull(db);
+                }
+                Assert.True(File.Exists(Path.Combine(dir, Path.GetFileName(file) + "-win.db")));
+                File.Delete(Path.Combine(dir, Path.GetFileName(file) + "-win.db"));
+
                 File.WriteAllText(file, new string('x', 4096));
                 Assert.Null(DbHelper.CreateInstance(file, "100001"));
             }

@@ -38,7 +38,8 @@ namespace Zenmevio.Client.Data
             {
                 LoadNativeLibrary();
                 SQLiteConnectionStringBuilder builder = new SQLiteConnectionStringBuilder();
-                builder.DataSource = file;
+                // The program builds Windows paths; native SQLite does not see Mono's path mapping.
+                builder.DataSource = Path.DirectorySeparatorChar == '/' ? file.Replace('\\', '/') : file;
                 connection = new SQLiteConnection(builder.ConnectionString);
                 connection.Open();
                 DbHelper helper = new DbHelper(connection);
