@@ -10,6 +10,7 @@ using System.Threading.Tasks;
 using WelreTia;
 using WelreTia.Blog;
 using WelreTia.Caps;
+using WelreTia.CustomEmotion;
 using WelreTia.DataBase;
 using WelreTia.History;
 using WelreTia.P2P;
@@ -513,6 +514,33 @@ namespace Zenmevio.Tests
             {
                 File.Delete(file);
             }
+        }
+
+        [Fact]
+        public void Stored_custom_emoticon_is_read_and_sent_with_name_and_id_only()
+        {
+            string stored = "<object type=\"CE\" id=\"9f3ab2\" name=\"smile\" shortcut=\"/s\" animated=\"1\" clicks=\"3\" "
+                + "expiredate=\"2026-12-31 08:00:00\">/s</object>";
+
+            CustomEmotion emoticon = CustomEmotion.FromXml(stored);
+
+            Assert.Equal("9F3AB2", emoticon.Id);
+            Assert.Equal("smile", emoticon.Name);
+            Assert.Equal("/s", emoticon.ShortCut);
+            Assert.True(emoticon.Animated);
+            Assert.Equal(3, emoticon.Clicks);
+            Assert.Equal(new DateTime(2026, 12, 31, 8, 0, 0), emoticon.ExpireDate);
+
+            System.Xml.XmlDocument sent = new System.Xml.XmlDocument();
+            sent.LoadXml(emoticon.ToMessageXML());
+            Assert.Equal("9f3ab2", sent.DocumentElement.GetAttribute("ID"));
+            Assert.Equal("smile", sent.DocumentElement.GetAttribute("NAME"));
+            Assert.Equal("", sent.DocumentElement.GetAttribute("CLICKS"));
+            Assert.Equal("/s", sent.DocumentElement.InnerText);
+
+            CustomEmotion again = CustomEmotion.FromXml(emoticon.ToXML());
+            Assert.Equal(emoticon.ShortCut, again.ShortCut);
+            Assert.Equal(3, again.Clicks);
         }
     }
 }
