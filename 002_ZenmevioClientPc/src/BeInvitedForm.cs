@@ -80,7 +80,7 @@ namespace Zenmevio.Client.Pc
             }
             catch (Exception ex)
             {
-                Utils.ClientLogger.WriteException(ex);
+                Client.Utils.ClientLogger.WriteException(ex);
             }
         }
 
@@ -97,7 +97,7 @@ namespace Zenmevio.Client.Pc
             }
             catch (Exception ex)
             {
-                Utils.ClientLogger.WriteException(ex);
+                Client.Utils.ClientLogger.WriteException(ex);
             }
         }
 
@@ -132,12 +132,12 @@ namespace Zenmevio.Client.Pc
                 else if (uri.Type == IicUriType.Group && this._inviteGroup != null)
                 {
                     ApplyForJoinForm frm = new ApplyForJoinForm(this._framework, this._inviteGroup, ApplyForJoinForm.FormKind.GroupInfo);
-                    Utils.ControlHelper.ShowDialogCenterOnParent(frm, this);
+                    Client.Utils.ControlHelper.ShowDialogCenterOnParent(frm, this);
                 }
             }
             catch (Exception ex)
             {
-                Utils.ClientLogger.WriteException(ex);
+                Client.Utils.ClientLogger.WriteException(ex);
             }
         }
 
@@ -167,7 +167,7 @@ namespace Zenmevio.Client.Pc
                         dlg.XbtnOK.Text = StringTable.VipNotify.SubVipServer;
                         // OK opens VIP management and leaves this dialog open. Any other result
                         // closes the invite dialog.
-                        if (Utils.ControlHelper.ShowDialogCenterOnParent(dlg, this.Owner) == DialogResult.OK)
+                        if (Client.Utils.ControlHelper.ShowDialogCenterOnParent(dlg, this.Owner) == DialogResult.OK)
                         {
                             this._framework.AccountManager.VipManager();
                         }
@@ -193,7 +193,7 @@ namespace Zenmevio.Client.Pc
             }
             catch (Exception ex)
             {
-                Utils.ClientLogger.WriteException(ex);
+                Client.Utils.ClientLogger.WriteException(ex);
                 // Logs the failure to SoldetiaManager with the server time. The b attribute is left
                 // empty.
                 string record = string.Format("<RAA a=\"{0}\" b=\"{1}\" c=\"{2}\" d=\"{3}\"/>",
@@ -210,7 +210,7 @@ namespace Zenmevio.Client.Pc
             }
             catch (Exception ex)
             {
-                Utils.ClientLogger.WriteException(ex);
+                Client.Utils.ClientLogger.WriteException(ex);
             }
         }
 
@@ -232,7 +232,7 @@ namespace Zenmevio.Client.Pc
                         VipHintDialog dlg = new VipHintDialog(this._framework.AccountManager.CurrentUser);
                         dlg.SetHintText(StringTable.VipNotify.JoinGroup_VipSubOnline);
                         dlg.XbtnOK.Text = StringTable.VipNotify.SubVipServer;
-                        if (Utils.ControlHelper.ShowDialogCenterOnParent(dlg, this) == DialogResult.OK)
+                        if (Client.Utils.ControlHelper.ShowDialogCenterOnParent(dlg, this) == DialogResult.OK)
                         {
                             this._framework.AccountManager.VipManager();
                         }
@@ -249,7 +249,7 @@ namespace Zenmevio.Client.Pc
             }
             catch (Exception ex)
             {
-                Utils.ClientLogger.WriteException(ex);
+                Client.Utils.ClientLogger.WriteException(ex);
             }
         }
 
@@ -270,7 +270,7 @@ namespace Zenmevio.Client.Pc
             }
             catch (Exception ex)
             {
-                Utils.ClientLogger.WriteException(ex);
+                Client.Utils.ClientLogger.WriteException(ex);
             }
         }
 
@@ -284,7 +284,7 @@ namespace Zenmevio.Client.Pc
             }
             catch (Exception ex)
             {
-                Utils.ClientLogger.WriteException(ex);
+                Client.Utils.ClientLogger.WriteException(ex);
             }
         }
 
@@ -295,12 +295,12 @@ namespace Zenmevio.Client.Pc
                 if (this._inviteGroup != null)
                 {
                     ApplyForJoinForm frm = new ApplyForJoinForm(this._framework, this._inviteGroup, ApplyForJoinForm.FormKind.GroupInfo);
-                    Utils.ControlHelper.ShowDialogCenterOnParent(frm, this);
+                    Client.Utils.ControlHelper.ShowDialogCenterOnParent(frm, this);
                 }
             }
             catch (Exception ex)
             {
-                Utils.ClientLogger.WriteException(ex);
+                Client.Utils.ClientLogger.WriteException(ex);
             }
         }
 

@@ -36,7 +36,7 @@ namespace Zenmevio.Client.Pc
             }
             catch(Exception ex)
             {
-                Utils.ClientLogger.WriteException(ex);
+                Client.Utils.ClientLogger.WriteException(ex);
             }
             base.OnClosed(e);
         }
@@ -53,7 +53,7 @@ namespace Zenmevio.Client.Pc
             }
             catch (System.Exception ex)
             {
-                Utils.ClientLogger.WriteException(ex);
+                Client.Utils.ClientLogger.WriteException(ex);
             }
         }
 
@@ -109,7 +109,7 @@ namespace Zenmevio.Client.Pc
             }
             catch (Exception ex)
             {
-                Utils.ClientLogger.WriteException(ex);
+                Client.Utils.ClientLogger.WriteException(ex);
             }
         }
 
@@ -142,7 +142,7 @@ namespace Zenmevio.Client.Pc
             }
             catch (System.Exception ex)
             {
-                Utils.ClientLogger.WriteException(ex);
+                Client.Utils.ClientLogger.WriteException(ex);
                 return false;
             }
             return true;

@@ -288,12 +288,12 @@ namespace Zenmevio.Client.Pc
             catch (IOException ei)
             {
                 _frameworkWin.UnifiedMessageBox.ShowInfo(this, "导出失败,请确认磁盘空间充足以及文件是否正在被使用！");
-                Utils.ClientLogger.WriteException(ei);
+                Client.Utils.ClientLogger.WriteException(ei);
             }
             catch (Exception e)
             {
                 _frameworkWin.UnifiedMessageBox.ShowInfo(this, "导出失败！");
-                Utils.ClientLogger.WriteException(e);
+                Client.Utils.ClientLogger.WriteException(e);
             }
         }
 
@@ -507,7 +507,7 @@ namespace Zenmevio.Client.Pc
             }
             catch (Exception ei)
             {
-                Utils.ClientLogger.WriteException(ei);
+                Client.Utils.ClientLogger.WriteException(ei);
             }
         }
 
@@ -594,7 +594,7 @@ namespace Zenmevio.Client.Pc
             }
             catch (Exception ei)
             {
-                Utils.ClientLogger.WriteException(ei);
+                Client.Utils.ClientLogger.WriteException(ei);
             }
         }
 

@@ -32,7 +32,7 @@ namespace Zenmevio.Client.Pc
             {
 
                 Pc.Options.MobileEmailBindForm _mobileemailbind = new Options.MobileEmailBindForm(_iframewin);
-                Utils.ControlHelper.ShowDialogCenterOnParent(_mobileemailbind, _iframewin.MainWindow);
+                Client.Utils.ControlHelper.ShowDialogCenterOnParent(_mobileemailbind, _iframewin.MainWindow);
             }
         }
 
@@ -101,7 +101,7 @@ namespace Zenmevio.Client.Pc
             }
             catch (Exception ex)
             {
-                Utils.ClientLogger.WriteException(ex);
+                Client.Utils.ClientLogger.WriteException(ex);
             }
             return string.Empty;
         }

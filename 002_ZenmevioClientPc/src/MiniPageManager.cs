@@ -130,7 +130,7 @@ namespace Zenmevio.Client.Pc
             try
             {
                 string url = CurrentUser.Configuration.SystemSetting.SysClientSetting.NN_MiniPageUrl;
-                url = Utils.ShellHelper.ParseUrl(url, CurrentUser.Credentials);
+                url = Client.Utils.ShellHelper.ParseUrl(url, CurrentUser.Credentials);
                 Core.FixedClientSetting setting = Core.FixedClientSetting.Instance;
                 // The client version is appended with "&", which assumes the parsed URL already
                 // has a query string; a URL that is not absolute and well formed stops navigation.

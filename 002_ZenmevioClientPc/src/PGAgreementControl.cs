@@ -31,7 +31,7 @@ namespace Zenmevio.Client.Pc
             }
             catch (System.Exception ex)
             {
-                Utils.ClientLogger.WriteException(ex);
+                Client.Utils.ClientLogger.WriteException(ex);
             }
         }
     }

@@ -89,7 +89,7 @@ namespace Zenmevio.Client.Pc
             // A missing or disposed report form is logged, and the popup closes without reporting.
             if (_frm == null || _frm.IsDisposed)
             {
-                Utils.ClientLogger.WriteException(new Exception("传入了空的举报窗口"));      
+                Client.Utils.ClientLogger.WriteException(new Exception("传入了空的举报窗口"));      
                 this.Close();
                 return;
             }

@@ -9,7 +9,6 @@ using Zenmevio.Client.Pc.BizControls;
 using Zenmevio.Client.Utils;
 using Zenmevio.Client.Utils.Win32;
 using Zenmevio.Utils;
-using Zenmevio.Utils.Win32;
 using Zenmevio.Client;
 
 namespace Zenmevio.Client.Pc.Channel

@@ -2,16 +2,11 @@ using System;
 using System.Windows.Forms;
 
 
-using Zenmevio.Client.Business;
 using WelreTia;
-using WelreTia.EventArguments;
 using Zenmevio.Client.Pc.BizControls;
 using Zenmevio.Client.Pc.Controls;
-using Zenmevio.Client.Properties;
 using Zenmevio.Client.Resource;
-using Zenmevio.Client.Config;
 using Zenmevio.Client;
-using Zenmevio.Client.Skins;
 
 namespace Zenmevio.Client.Pc.MessageHistory2
 {

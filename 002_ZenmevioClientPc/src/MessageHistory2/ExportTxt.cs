@@ -9,7 +9,6 @@ using Zenmevio.Client.Resource;
 using System.Windows.Forms;
 using Zenmevio.Client.Utils;
 using WelreTia.DataBase;
-using Zenmevio.Client.Entity;
 using Zenmevio.Common;
 
 namespace Zenmevio.Client.Pc.MessageHistory2

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using WelreTia;
-using WelreTia.MessageHistoryDbService;
-using Zenmevio.Windows.Core.Database;
 
 namespace Zenmevio.Client.Pc.MessageHistory2
 {

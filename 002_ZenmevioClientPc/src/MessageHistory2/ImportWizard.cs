@@ -7,7 +7,6 @@ using WelreTia;
 using Zenmevio.Client.Pc.Controls;
 using Zenmevio.Client.Utils;
 using Zenmevio.Client.Pc.BizControls;
-using Zenmevio.Client.Pc.BizMessageBox;
 using Zenmevio.Client.Pc.MessageHistory2;
 
 namespace Zenmevio.Client.Pc.MessageHistory2

@@ -9,8 +9,6 @@ using Zenmevio.Client.Utils;
 using System.Threading;
 using System.Drawing;
 using WelreTia.History;
-using Zenmevio.Client.Pc.IMClientProject;
-using Zenmevio.Resource;
 using Zenmevio.Utils;
 
 namespace Zenmevio.Client.Pc.MessageHistory2

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Windows.Forms;
 using WelreTia;
-using Zenmevio.Client.Resource.StringTable;
+using static Zenmevio.Client.Resource.StringTable;
 using Zenmevio.Client.Pc.Controls;
 
 namespace Zenmevio.Client.Pc.MessageHistory2

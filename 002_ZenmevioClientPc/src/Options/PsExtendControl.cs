@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using Zenmevio.Client.Pc.UIComm;
 using WelreTia;
 using Zenmevio.Client.Resource;
 using Zenmevio.Client.Pc.Controls;

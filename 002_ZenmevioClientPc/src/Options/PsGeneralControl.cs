@@ -5,17 +5,15 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Xml;
 using WelreTia;
+using Core = WelreTia;
 using Zenmevio.Client.Utils;
 using Zenmevio.Client.Pc.Controls;
 using Zenmevio.Client.Pc.BizControls;
 using Zenmevio.Client.Resource;
-using Zenmevio.Client.Resource.Properties;
 using Zenmevio.Utils;
 using Zenmevio.Common;
 using Zenmevio.Client.Pc.Utils;
-using Zenmevio.Client.Pc.ConstUI;
 using Zenmevio.Client.Pc.WndlessControls;
-using Zenmevio.Client.Pc.ExternalToolKit;
 
 namespace Zenmevio.Client.Pc.Options
 {

@@ -7,6 +7,7 @@ using Zenmevio.Client.Resource;
 using Zenmevio.Client.Pc.Controls;
 using Zenmevio.Client.Pc.Utils;
 using WelreTia;
+using Core = WelreTia;
 using Zenmevio.Client.Utils;
 
 namespace Zenmevio.Client.Pc.Options

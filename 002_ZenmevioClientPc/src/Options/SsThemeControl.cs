@@ -4,7 +4,6 @@ using System.Drawing.Imaging;
 using System.Text;
 using System.Windows.Forms;
 using System.Drawing;
-using Zenmevio.Client.Pc.XControl;
 using Zenmevio.Client.Pc.BizControls;
 using WelreTia;
 using Zenmevio.Client.Pc.Theme;

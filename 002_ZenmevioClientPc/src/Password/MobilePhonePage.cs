@@ -2,8 +2,6 @@ using WelreTia;
 using WelreTia.Password;
 using Zenmevio.Client.Pc.BizControls;
 using Zenmevio.Client.Pc.Controls;
-using Zenmevio.Client.Pc.Handlers;
-using Zenmevio.Client.Pc.Skin;
 using Zenmevio.Client.Pc.Utils;
 using Zenmevio.Utils;
 using System;

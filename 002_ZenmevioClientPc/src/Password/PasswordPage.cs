@@ -7,7 +7,6 @@ using Zenmevio.Utils;
 using Zenmevio.Client.Pc.Controls;
 using Zenmevio.Client.Pc.Utils;
 using Zenmevio.Client.Utils;
-using Zenmevio.Client.Pc.SignIn;
 
 namespace Zenmevio.Client.Pc.Password
 {

@@ -1,11 +1,11 @@
 using WelreTia;
+using Core = WelreTia;
 using Zenmevio.Client.Pc.BizControls;
 using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Text;
 using System.Windows.Forms;
-using Zenmevio.Client.Pc.Helper;
 using Zenmevio.Client.Utils;
 
 namespace Zenmevio.Client.Pc.Provsion2

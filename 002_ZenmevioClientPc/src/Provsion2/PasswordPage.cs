@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using WelreTia;
+using Core = WelreTia;
 using Zenmevio.Client.Utils;
 using Zenmevio.Client.Pc;
 using Zenmevio.Client.Pc.Utils;

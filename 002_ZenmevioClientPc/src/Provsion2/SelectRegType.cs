@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 
-using Zenmevio.Client.Resource.StringTable;
+using static Zenmevio.Client.Resource.StringTable;
 using Zenmevio.Client.Utils;
 
 namespace Zenmevio.Client.Pc.Provsion2

@@ -7,12 +7,6 @@ using System.Drawing;
 using Zenmevio.Client.Resource;
 using WelreTia;
 using Zenmevio.Client.Pc.BizControls;
-using Zenmevio.Client.Pc.Core;
-using Zenmevio.Client.Utility;
-using Zenmevio.Client.UI;
-using Zenmevio.Client.ZENMEVIOLocalizedResource;
-using Zenmevio.Client.Interface;
-using Zenmevio.Client.UI.Skin;
 
 namespace Zenmevio.Client.Pc.SOLDETIA
 {

@@ -3,12 +3,8 @@ using System.Drawing;
 using System.Drawing.Text;
 using System.Windows.Forms;
 using WelreTia;
-using Zenmevio.Client.ZENMEVIOLocalizedResource;
 using Zenmevio.Client.Pc.BizControls;
 using Zenmevio.Client.Pc.Controls;
-using Zenmevio.Client.UI;
-using Zenmevio.Client.UI.Skin;
-using Zenmevio.Client.UI.Themes;
 
 namespace Zenmevio.Client.Pc.SOLDETIA
 {

@@ -2,15 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using WelreTia;
-using Zenmevio.Client.Pc.FriendListControl;
-using Zenmevio.Client.UserConfig;
 using Zenmevio.Client.Resource;
 using Zenmevio.Client.Utils;
 
 
 namespace Zenmevio.Client.Pc.ScheduleSmsUI
 {
-    public partial class Step0 : ScheduleSMSStepControlBase
+    public partial class Step0 : StepControlBase
     {
         InviteControl _inviteControl;
 

@@ -5,17 +5,13 @@ using System.Drawing;
 using System.Text;
 using System.Windows.Forms;
 using WelreTia;
-using Zenmevio.Client.Framework.Windows;
 using Zenmevio.Client.Pc.Controls;
 using Zenmevio.Client.Pc.Utils;
-using Zenmevio.Client.Pc.SendSmsUI;
-using Zenmevio.Client.Framework.Globalization;
 using Zenmevio.Client.Resource;
-using Zenmevio.Client.Pc.SysSetting.Private;
 
 namespace Zenmevio.Client.Pc.ScheduleSmsUI
 {
-    public class Step1 : ScheduleSMSStepControlBase
+    public class Step1 : StepControlBase
     {
         private Zenmevio.Client.Pc.Controls.XTextBox _xtxtReceivers;
         private Zenmevio.Client.Pc.Controls.XTextBox _xtxtContent;

@@ -3,16 +3,13 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using AvatarResource = Zenmevio.Client.ResX.AvatarResource;
 using WelreTia;
-using Zenmevio.Client.Pc.Command;
 using Zenmevio.Client.Pc.ScheduleSmsUI;
-using Zenmevio.Client.ResX;
-using Zenmevio.Client.Pc.Core;
 using Zenmevio.Client.Pc.Utils;
 using Zenmevio.Client.Pc.Controls;
 using Zenmevio.Client.Utils;
 namespace Zenmevio.Client.Pc.ScheduleSmsUI
 {
-    public partial class Step2 : ScheduleSMSStepControlBase
+    public partial class Step2 : StepControlBase
     {
         Timer _timer;
 

@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using WelreTia;
 using Zenmevio.Common;
-using Zenmevio.Client.Ioc;
 
 namespace Zenmevio.Client.Pc.ScheduleSmsUI
 {

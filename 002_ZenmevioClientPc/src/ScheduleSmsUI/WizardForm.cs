@@ -15,7 +15,7 @@ namespace Zenmevio.Client.Pc.ScheduleSmsUI
     public class WizardForm : XIMDialog
     {
         private IFrameworkWindow _framework;
-        private List<ScheduleSMSStepControlBase> _stepControls; //向导控制的所有步骤控件
+        private List<StepControlBase> _stepControls; //向导控制的所有步骤控件
         private List<Contact> _smsReceivers;  //短信接收人
         private string _smsContent;
         private DateTime _smsSendTime;
@@ -43,7 +43,7 @@ namespace Zenmevio.Client.Pc.ScheduleSmsUI
             // Index 0 puts the step container at the front of the form's z-order.
             Controls.SetChildIndex(_pContainer, 0);
             _framework = framework;
-            _stepControls = new List<ScheduleSMSStepControlBase>();
+            _stepControls = new List<StepControlBase>();
             _stepControls.Add(new Step0(_framework, receivers));
             _stepControls.Add(new Step1(_framework));
             _stepControls.Add(new Step2(_framework));
@@ -113,11 +113,11 @@ namespace Zenmevio.Client.Pc.ScheduleSmsUI
         {
             get { return _framework.AccountManager.CurrentUser; }
         }
-        private ScheduleSMSStepControlBase CurrentScheduleSMSStepControl
+        private StepControlBase CurrentScheduleSMSStepControl
         {
             // _pMain always holds exactly one step, because ChangeToStep clears it before adding
             // the next step.
-            get { return _pMain.Controls[0] as ScheduleSMSStepControlBase; }
+            get { return _pMain.Controls[0] as StepControlBase; }
         }
 
         private void _xbtnPre_Click(object sender, EventArgs e)
@@ -164,7 +164,7 @@ namespace Zenmevio.Client.Pc.ScheduleSmsUI
         {
             try
             {
-                EnableChanged(sender as ScheduleSMSStepControlBase);
+                EnableChanged(sender as StepControlBase);
             }
             catch (Exception exp)
             {
@@ -199,7 +199,7 @@ namespace Zenmevio.Client.Pc.ScheduleSmsUI
             {
                 _xbtnNext.Text = "下一步";
             }
-            ScheduleSMSStepControlBase ctrl = _stepControls[stepNum];
+            StepControlBase ctrl = _stepControls[stepNum];
             if (ctrl == null) return;
             // The gathered values are pushed into the target step before it is shown, so moving
             // back or forward shows what was already entered.
@@ -213,7 +213,7 @@ namespace Zenmevio.Client.Pc.ScheduleSmsUI
             ChangeStepImage(CurrentScheduleSMSStepControl);
             EnableChanged(CurrentScheduleSMSStepControl);
         }
-        private void EnableChanged(ScheduleSMSStepControlBase currentScheduleSMSStepControl)
+        private void EnableChanged(StepControlBase currentScheduleSMSStepControl)
         {
             if (currentScheduleSMSStepControl == null) return;
 
@@ -229,7 +229,7 @@ namespace Zenmevio.Client.Pc.ScheduleSmsUI
 
             _xbtnPre.Visible = currentScheduleSMSStepControl.EnablePrev;
         }
-        private void ChangeStepImage(ScheduleSMSStepControlBase currentScheduleSMSStepControl)
+        private void ChangeStepImage(StepControlBase currentScheduleSMSStepControl)
         {
             switch (currentScheduleSMSStepControl.StepNum)
             {

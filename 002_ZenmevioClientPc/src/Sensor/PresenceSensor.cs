@@ -3,18 +3,9 @@ using System.Text;
 using Zenmevio.Common;
 using WelreTia;
 using System.Windows.Forms;
-using Zenmevio.Client.Windows;
-using Zenmevio.Client.Controller;
-using Zenmevio.Client.PcCommLayer;
 using Zenmevio.Client.Utils;
-using Zenmevio.Client.PcUtils.Property;
 using Zenmevio.Client.Utils.Win32;
 using Microsoft.Win32;
-using Zenmevio.Client.Service;
-using Zenmevio.Client.Framework.Themes;
-using Zenmevio.Client.Framework.Services;
-using Zenmevio.Client.PcUtils;
-using NetBase;
 
 namespace Zenmevio.Client.Pc.Sensor
 {

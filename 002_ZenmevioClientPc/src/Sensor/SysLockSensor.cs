@@ -1,5 +1,4 @@
 using System;
-using WelreTia.Converation;
 using Zenmevio.Client.Utils;
 using Zenmevio.Client.Utils.sensmon;
 using System.Windows.Forms;

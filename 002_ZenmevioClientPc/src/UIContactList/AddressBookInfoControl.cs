@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using WelreTia;
+using Core = WelreTia;
 using Zenmevio.Client.Pc.WndlessControls;
 using Zenmevio.Client.Pc.Controls;
 using Zenmevio.Client.Resource;

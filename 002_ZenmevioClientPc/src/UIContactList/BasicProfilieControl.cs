@@ -6,11 +6,9 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 
-using Zenmevio.Client.Config;
 using WelreTia;
+using Core = WelreTia;
 using Zenmevio.Client.Utils;
-using Zenmevio.Client.Network;
-using Zenmevio.Client.Framework;
 using Zenmevio.Client.Resource;
 using Zenmevio.Client.Pc.BizControls;
 using Zenmevio.Client.Pc.Controls;
@@ -134,7 +132,7 @@ namespace Zenmevio.Client.Pc.UIContactList
                 // GetKeyState sets the high bit (32768, 0x8000) while the key is held. So this
                 // branch runs only for a Ctrl+double-click, which writes the contact's diagnostic
                 // fields to the log.
-                bool flag = !((Utils.Win32.NativeMethods.GetKeyState((int)System.Windows.Forms.Keys.ControlKey) & 32768) == 0);
+                bool flag = !((Client.Utils.Win32.NativeMethods.GetKeyState((int)System.Windows.Forms.Keys.ControlKey) & 32768) == 0);
                 if (flag)
                 {
                     string strValue;

@@ -8,7 +8,6 @@ using Zenmevio.Client.Pc.BizControls;
 using Zenmevio.Client.Utils;
 using Zenmevio.Client.Resource;
 using WelreTia;
-using Zenmevio.Client.Pc.TaskBar;
 
 namespace Zenmevio.Client.Pc.UIContactList
 {

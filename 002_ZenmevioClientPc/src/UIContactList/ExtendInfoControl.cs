@@ -4,8 +4,6 @@ using WelreTia;
 using Zenmevio.Client.Resource;
 using Zenmevio.Common;
 using Zenmevio.Utils;
-using Zenmevio.Service.Obj;
-using Zenmevio.Common.ExceptionHandler;
 using Zenmevio.Client.Pc.BizControls;
 using Zenmevio.Client.Pc.Controls;
 

@@ -322,7 +322,7 @@ namespace Zenmevio.Client.Pc.UIContactList
                 dividFreq = 0;
             }
             // The threshold is logged once each time the frequency grouping is built.
-            Utils.ClientLogger.WriteGeneral(string.Format("最近联系人组频率值：{0}", dividFreq.ToString()));
+            Client.Utils.ClientLogger.WriteGeneral(string.Format("最近联系人组频率值：{0}", dividFreq.ToString()));
             #endregion
 
             #region 

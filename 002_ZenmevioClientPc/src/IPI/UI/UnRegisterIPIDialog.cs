@@ -1,3 +1,4 @@
+using Core = WelreTia;
 using System;
 using System.ComponentModel;
 using System.Drawing;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Threading;
 using WelreTia;
-using Zenmevio.Client.Pc.MainWin;
 using Zenmevio.Client.Pc.Controls;
 using Zenmevio.Client.Resource;
 

@@ -6,7 +6,6 @@ using Zenmevio.Client.Utils;
 using Zenmevio.Client.Pc;
 using Zenmevio.Client.Pc.BizControls;
 using Zenmevio.Client.Resource;
-using Zenmevio.Client.io;
 using WelreTia;
 
 namespace Zenmevio.Client.Pc.ImportExport.ImportAddressBook

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Zenmevio.Client.Pc.BizControls;
+using Zenmevio.Client.Pc.ScheduleSmsUI;
 
 namespace Zenmevio.Client.Pc.ImportExport.ImportAddressBook
 {
