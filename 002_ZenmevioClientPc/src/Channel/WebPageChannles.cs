@@ -271,7 +271,7 @@ namespace Zenmevio.Client.Pc.Channel
                 byte[] postData = CreatePostData(FrameworkWnd.AccountManager.CurrentUser);
 
                 InnerWebBrowser.ObjectForScripting = this;
-                InnerWebBrowser.Navigate(InitUrl, postData);
+                InnerWebBrowser.WebBrowser.Navigate(InitUrl, null, postData, "Content-Type: application/x-www-form-urlencoded\r\n");
             }
             return true;
         }
@@ -348,7 +348,7 @@ namespace Zenmevio.Client.Pc.Channel
             {
                 InitUrl = targetUrl;
                 byte[] postData = CreatePostData(FrameworkWnd.AccountManager.CurrentUser);                
-                InnerWebBrowser.Navigate(InitUrl, postData);
+                InnerWebBrowser.WebBrowser.Navigate(InitUrl, null, postData, "Content-Type: application/x-www-form-urlencoded\r\n");
             }
             return true;
         }

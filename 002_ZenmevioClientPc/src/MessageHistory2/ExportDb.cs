@@ -68,7 +68,7 @@ namespace Zenmevio.Client.Pc.MessageHistory2
                 return;
             }
             // For All the lists may be empty, because the whole file is copied as is.
-            if (param.Context != MessageIEContext.All && param.Players.Count <= 0 && param.MessageTypes.Count <= 0)
+            if (param.Context != ExportContext.All && param.Players.Count <= 0 && param.MessageTypes.Count <= 0)
             {
                 OnFailed(new MessageIEErrorEventArgs(null, "没有可导出的内容。"));
                 return;
@@ -111,7 +111,7 @@ namespace Zenmevio.Client.Pc.MessageHistory2
                 // The live history file is overwritten onto the destination; with All the copy is
                 // the whole export.
                 File.Copy(CurrentUser.HistoryManager.DataSourceString, param.ExportPath, true);
-                if (param.Context == MessageIEContext.All)
+                if (param.Context == ExportContext.All)
                 {
                     OnCompleted(new EventArgs());
                     return;

@@ -144,7 +144,7 @@ namespace Zenmevio.Client.Pc.MessageHistory2
             // The All choice replaces whatever players and types the caller chose: history
             // players, personal groups, contacts and direct-note players are merged, with Contains
             // skipping ones already listed, and the four type logs are always added.
-            if (param.Context == MessageIEContext.All)
+            if (param.Context == ExportContext.All)
             {
                 param.Players = CurrentUser.HistoryManager.LoadPlayer();
                 foreach (PersonalGroup personGroup in CurrentUser.PersonalGroups)

@@ -149,7 +149,7 @@ namespace Zenmevio.Client.Pc.Options
                 foreach (Contact contact2 in _contacts)
                 {
                     String memberInfo = getDisplayString(contact2);
-                    lsBlackList.add(new headicon(null, memberInfo, memberInfo));
+                    lsBlackList.add(new headicon((System.Drawing.Image)null, memberInfo, memberInfo));
 
                     if (blackListAddForm != null && blackListAddForm.LastContact != null)
                     {

@@ -79,5 +79,17 @@ namespace Zenmevio.Client.Pc.Properties
         internal static Bitmap portraitBackground { get { return Get("portraitBackground"); } }
         internal static Bitmap splitarrow { get { return Get("splitarrow"); } }
         internal static Bitmap splitarrowgray0 { get { return Get("splitarrowgray0"); } }
+        internal static Bitmap 前进 { get { return Get("前进"); } }
+        internal static Bitmap 动感 { get { return Get("动感"); } }
+        internal static Bitmap 奥运 { get { return Get("奥运"); } }
+        internal static Bitmap 洒脱 { get { return Get("洒脱"); } }
+        internal static Bitmap 甜蜜 { get { return Get("甜蜜"); } }
+        internal static Bitmap 祥云 { get { return Get("祥云"); } }
+        internal static Bitmap 移动 { get { return Get("移动"); } }
+        internal static Bitmap 童话 { get { return Get("童话"); } }
+        internal static Bitmap 自然 { get { return Get("自然"); } }
+        internal static Bitmap 飘逸 { get { return Get("飘逸"); } }
+        internal static Bitmap 默认 { get { return Get("默认"); } }
+        internal static Bitmap 提示_16 { get { return Get("提示_16"); } }
     }
 }

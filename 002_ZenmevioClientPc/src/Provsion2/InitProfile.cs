@@ -53,8 +53,8 @@ namespace Zenmevio.Client.Pc.Provsion2
             this.lbOptionItems.TabIndex = 5;
             this.pnlContainer.Controls.Add(this.lbOptionItems);
 
-            lbOptionItems.add(new headicon(null, "基本资料"));
-            lbOptionItems.add(new headicon(null, "扩展资料"));
+            lbOptionItems.add(new headicon((System.Drawing.Image)null, "基本资料"));
+            lbOptionItems.add(new headicon((System.Drawing.Image)null, "扩展资料"));
 
 
             // Array order must match the list items added above, because the selected index picks

@@ -37,6 +37,13 @@ namespace Zenmevio.Client.Pc.Provsion2
         /// Set only by the host constructor; stays null when the parameterless constructor is used.
         /// </summary>
         protected ProvisionWizard _host;
+        /// <summary>
+        /// The host wizard, under the name the pages use.
+        /// </summary>
+        protected ProvisionWizard hm
+        {
+            get { return _host; }
+        }
         private IContainer components = null;
 
         public ProvsionControlBase()

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using AvatarResource = Zenmevio.Client.ResX.AvatarResource;
 using WelreTia;
 using Zenmevio.Client.Pc.ScheduleSmsUI;
 using Zenmevio.Client.Pc.Utils;

@@ -213,7 +213,7 @@ namespace Zenmevio.Client.Pc.UIContactList
 
 
 
-        protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+        protected override bool ProcessCmdKey(ref System.Windows.Forms.Message msg, Keys keyData)
         {
             // A true result marks the key as handled and stops further processing.
             if (Client.Utils.ControlHelper.ProcessCmdKey(this.textBoxMyName, 10, keyData))
