@@ -349,7 +349,7 @@ namespace Zenmevio.Client.Pc.UIContactList
             int? status = c.RelationStatus;
             // A null status fails the first comparison already, so the HasValue test adds nothing.
             // Only two-way friends raise a notice.
-            if (status != RelationStatus.BothWay || !status.HasValue)
+            if (status != (int)ContactRelationStatus.Bothway || !status.HasValue)
                 return false;
 
             if (c.IsBlocked)
@@ -463,7 +463,7 @@ namespace Zenmevio.Client.Pc.UIContactList
             _owner.ContactList.AsyncGetContactInfoV4(c, false, new AsyncBizOperation());
 
             //mibile & agreed --> notify 
-            if (c is MobileBuddy && c.RelationStatus == RelationStatus.BothWay)
+            if (c is MobileBuddy && c.RelationStatus == (int)ContactRelationStatus.Bothway)
             {
                 AgreeMobileBuddyEventArgsCol.Add(e);
                 handleArgeeMobileBuddy();
@@ -471,7 +471,7 @@ namespace Zenmevio.Client.Pc.UIContactList
 
             }
             //pc or mobile, agressed or refusedf
-            if (!(c.RelationStatus != RelationStatus.BothWay) || !(c.RelationStatus != 2))
+            if (!(c.RelationStatus != (int)ContactRelationStatus.Bothway) || !(c.RelationStatus != 2))
             {
                 NotifyWindowAddBuddyResult wnd = null;
 
