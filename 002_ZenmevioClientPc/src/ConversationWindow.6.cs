@@ -4,15 +4,11 @@ using System.Windows.Forms;
 using System.Drawing;
 using Zenmevio.Client.Resource;
 using WelreTia;
-using Zenmevio.Client.Configurations;
 using Zenmevio.Client.Pc.BizControls;
 using Zenmevio.Client.Utils;
 using Zenmevio.Common;
-using Zenmevio.Client.Pc.BizMediumForms;
-using Zenmevio.Client.Pc.BizMediumForms.Xeno;
 using Microsoft.Win32;
 using AvatarLib;
-using Zenmevio.Client.Setting;
 using Zenmevio.Utils;
 using Message = WelreTia.Message;
 
@@ -83,7 +79,7 @@ namespace Zenmevio.Client.Pc
                 return;
             }
 
-            if (CurrentUser.Status != UserAccountStatus.LoggedIn)
+            if (CurrentUser.Status != UserAccountStatus.Online)
             {
                 return;
             }
@@ -423,7 +419,7 @@ namespace Zenmevio.Client.Pc
 
             // Nothing is shown to a logged-out user or when there is no contact.
             if (c == null ||
-                CurrentUser.Status != UserAccountStatus.LoggedIn)
+                CurrentUser.Status != UserAccountStatus.Online)
             {
                 return;
             }
