@@ -9,7 +9,6 @@ using Zenmevio.Client.Pc.BizControls;
 using Zenmevio.Client.Utils;
 using Zenmevio.Client.Utils.Win32;
 using Zenmevio.Utils;
-using Zenmevio.Utils.Win32;
 using Zenmevio.Client;
 
 namespace Zenmevio.Client.Pc.Channel
@@ -272,7 +271,7 @@ namespace Zenmevio.Client.Pc.Channel
                 byte[] postData = CreatePostData(FrameworkWnd.AccountManager.CurrentUser);
 
                 InnerWebBrowser.ObjectForScripting = this;
-                InnerWebBrowser.Navigate(InitUrl, postData);
+                InnerWebBrowser.WebBrowser.Navigate(InitUrl, null, postData, "Content-Type: application/x-www-form-urlencoded\r\n");
             }
             return true;
         }
@@ -349,7 +348,7 @@ namespace Zenmevio.Client.Pc.Channel
             {
                 InitUrl = targetUrl;
                 byte[] postData = CreatePostData(FrameworkWnd.AccountManager.CurrentUser);                
-                InnerWebBrowser.Navigate(InitUrl, postData);
+                InnerWebBrowser.WebBrowser.Navigate(InitUrl, null, postData, "Content-Type: application/x-www-form-urlencoded\r\n");
             }
             return true;
         }
