@@ -540,7 +540,7 @@ namespace Zenmevio.Client.Pc
             // Toggles the proposed show flag and commits it; the visible change then follows
             // through the presence-change path, not from here.
             CurrentUser.Presence.Show.ProposedValue = !CurrentUser.Presence.Show;
-            CurrentUser.PersonalInfo.CommitChanges();
+            CurrentUser.PersonalInfo.CommitChanges(new AsyncBizOperation());
         }
 
         #endregion
@@ -649,7 +649,7 @@ namespace Zenmevio.Client.Pc
         {
             try
             {
-                if (!FixedClientSetting.EnableFetionShow)
+                if (!FixedClientSetting.Instance.EnableFetionShow)
                 {
                     return false;
                 }
@@ -681,7 +681,7 @@ namespace Zenmevio.Client.Pc
         {
             try
             {
-                if (!FixedClientSetting.EnableFetionShow)
+                if (!FixedClientSetting.Instance.EnableFetionShow)
                 {
                     return false;
                 }

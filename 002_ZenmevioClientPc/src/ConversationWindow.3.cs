@@ -15,6 +15,9 @@ namespace Zenmevio.Client.Pc
 	using System.ComponentModel;
 	using System.Data;
     using Zenmevio.Client.Resource;
+    using System.Collections.Generic;
+    using WelreTia.CustomEmotion;
+    using Zenmevio.Common;
 
 	public partial class ConversationWindow : BaseConversationWindow
 	{
@@ -1095,5 +1098,407 @@ _curConversation = null;
             SetFetionShowEnable(true);
         }
 		#endregion       
+
+        #region 会话、联系人和输入信息
+
+        /// <summary>
+        /// Hooks the dialog's message, participant, nudge, background and show events, and lists
+        /// the participants it already has. RemoveDialogEvent unhooks the same handlers.
+        /// </summary>
+        private void InitCurrentDialog(Dialog dialog)
+        {
+            dialog.MessageRecieved += new EventHandler<MessageEventArgs>(dialog_MessageRecieved);
+            dialog.SendMessageFailed += new EventHandler<MessageSendFailedEventArgs>(dialog_SendMessageFailed);
+            dialog.AddParticipant += new EventHandler<ParticipantEventArgs>(dialog_AddParticipant);
+            dialog.RemoveParticipant += new EventHandler<ParticipantEventArgs>(dialog_RemoveParticipant);
+            dialog.ReceiveNudgeRequest += new EventHandler<ParticipantEventArgs>(dialog_ReceiveNudgeRequest);
+            dialog.ShareBackgroundAction += new EventHandler<ShareBackgroundEventArgs>(dialog_ShareBackgroundAction);
+            dialog.FetionShowCommandReceived += new EventHandler<FetionShowCommandEventArgs>(DialogFetionShowCommandReceived);
+            dialog.IsMultiConversationChanged += new EventHandler(ConversationWindow_DialogInfoChanged);
+            foreach (ConversationParticipant participant in dialog.Participants)
+            {
+                if (participant.Contact != null)
+                {
+                    AddParticipant(participant.Contact);
+                }
+            }
+        }
+
+        private void RemoveDialogEvent(Dialog dialog)
+        {
+            dialog.MessageRecieved -= new EventHandler<MessageEventArgs>(dialog_MessageRecieved);
+            dialog.SendMessageFailed -= new EventHandler<MessageSendFailedEventArgs>(dialog_SendMessageFailed);
+            dialog.AddParticipant -= new EventHandler<ParticipantEventArgs>(dialog_AddParticipant);
+            dialog.RemoveParticipant -= new EventHandler<ParticipantEventArgs>(dialog_RemoveParticipant);
+            dialog.ReceiveNudgeRequest -= new EventHandler<ParticipantEventArgs>(dialog_ReceiveNudgeRequest);
+            dialog.ShareBackgroundAction -= new EventHandler<ShareBackgroundEventArgs>(dialog_ShareBackgroundAction);
+            dialog.FetionShowCommandReceived -= new EventHandler<FetionShowCommandEventArgs>(DialogFetionShowCommandReceived);
+            dialog.IsMultiConversationChanged -= new EventHandler(ConversationWindow_DialogInfoChanged);
+        }
+
+        /// <summary>
+        /// A conversation that moves on to a new dialog (a chat becoming a group chat) brings the
+        /// window along to it.
+        /// </summary>
+        private void Dialogs_AddDialog(object sender, DialogEventArgs e)
+        {
+            if (IsDisposed || sender as Conversation != _curConversation)
+            {
+                return;
+            }
+            try
+            {
+                InitCurrentDialog(e.Dialog);
+                InitControlEnable(CurrentContact);
+                InitFormCaptionAndText();
+            }
+            catch (Exception ex)
+            {
+                HandleException(ex);
+            }
+        }
+
+        private void dialog_MessageRecieved(object sender, MessageEventArgs e)
+        {
+            if (IsDisposed)
+            {
+                return;
+            }
+            AppendMessage(e.Message);
+        }
+
+        private void dialog_SendMessageFailed(object sender, MessageSendFailedEventArgs e)
+        {
+            if (IsDisposed)
+            {
+                return;
+            }
+            AppendSendMessageError(e.Message == null ? string.Empty : e.Message.Content, e.Error);
+        }
+
+        private void dialog_AddParticipant(object sender, ParticipantEventArgs e)
+        {
+            if (IsDisposed || e.Participant == null || e.Participant.Contact == null)
+            {
+                return;
+            }
+            AddParticipant(e.Participant.Contact);
+        }
+
+        private void dialog_RemoveParticipant(object sender, ParticipantEventArgs e)
+        {
+            if (IsDisposed || e.Participant == null || e.Participant.Contact == null)
+            {
+                return;
+            }
+            RemoveContact(e.Participant.Contact);
+        }
+
+        /// <summary>
+        /// "消息发送失败:【reason】message" in red at the end of the history.
+        /// </summary>
+        private void AppendSendMessageError(string message, string error)
+        {
+            using (new Scroll2End(this._historyChatManager, this.historyVScrollBar))
+            {
+                AppendInfo(string.Format(StringTable.Conversation.MsgMessageSendFailed, error, message));
+            }
+        }
+
+        /// <summary>
+        /// Shows the one-to-one contact in the window: uri, number, caption, menus, block state
+        /// and tooltip, and follows the contact's changes from now on.
+        /// </summary>
+        internal void InitContactInfo(Contact contact)
+        {
+            if (contact == null)
+            {
+                return;
+            }
+            _uri = contact.Uri.Raw;
+            _moibleNo = contact.PersonalInfo.MobileNo;
+            AddContactEvent(contact);
+            InitPicContactInfo(contact);
+            InitControls(contact);
+            InitBlockControl(contact);
+            InitInputBoxMaxLength(contact);
+            InitTooltipInfo();
+            InitFormCaptionAndText();
+        }
+
+        /// <summary>
+        /// Enables the send controls for the current state and shows the SMS count line only while
+        /// SMS mode is on.
+        /// </summary>
+        internal void InitSMSInfo()
+        {
+            tsSendSMS.Enabled = EnableSendSms;
+            if (!tsSendSMS.Enabled)
+            {
+                tsSendSMS.Checked = false;
+            }
+            rtfInput.Enabled = EnableInput;
+            lblSMSSendInfo.Visible = tsSendSMS.Checked;
+            InitSMSInputInfo();
+        }
+
+        /// <summary>
+        /// "还可输入[n]个字符": what is left of the input limit while SMS mode is on.
+        /// </summary>
+        private void InitSMSInputInfo()
+        {
+            try
+            {
+                if (!tsSendSMS.Checked)
+                {
+                    return;
+                }
+                int left = Math.Max(0, rtfInput.MaxLength - rtfInput.TextLength);
+                lblSMSSendInfo.Text = string.Format(StringTable.Conversation.MsgSMSInputInfo, left);
+            }
+            catch (Exception ex)
+            {
+                // A failure while counting clears the line rather than leaving stale numbers.
+                ClientLogger.WriteException(ex);
+                lblSMSSendInfo.Text = string.Empty;
+            }
+        }
+
+        /// <summary>
+        /// An SMS is held to the online SMS length, a message to the one-message length.
+        /// </summary>
+        private void InitInputBoxMaxLength(Contact contact)
+        {
+            rtfInput.MaxLength = tsSendSMS.Checked ? SysSmsSetting.MaxMsgLenSmsOnline : SysConversationSetting.MaxLengthOneMessage;
+            InitSMSInputInfo();
+        }
+
+        /// <summary>
+        /// The caption shows the VIP mark of a one-to-one contact who has one.
+        /// </summary>
+        private void initContactVIPImage(Contact contact)
+        {
+            InitFormCaptionAndText();
+        }
+
+        private MessageType CurrentMessageType
+        {
+            get { return tsSendSMS.Checked ? MessageType.Sms : MessageType.Im; }
+        }
+
+        private void CurrentUser_StatusChanged(object sender, UserSatusChangedEventArgs e)
+        {
+            if (IsDisposed)
+            {
+                return;
+            }
+            try
+            {
+                if (e.NewStatus == UserAccountStatus.Online)
+                {
+                    // Back online under another account, the window closes instead of coming
+                    // back to life.
+                    if (CurrentUser.Uri.Raw != _myUri)
+                    {
+                        this.Close();
+                        return;
+                    }
+                    tsMain.Enabled = true;
+                    InitControlEnable(CurrentContact);
+                    rtfInput.Enabled = EnableInput;
+                }
+                else if (e.OldStatus == UserAccountStatus.Online)
+                {
+                    DoUserNotLogon();
+                }
+                InitTooltipInfo();
+            }
+            catch (Exception ex)
+            {
+                HandleException(ex);
+            }
+        }
+
+        /// <summary>
+        /// Offline: nothing can be typed or sent until the user is back.
+        /// </summary>
+        private void DoUserNotLogon()
+        {
+            rtfInput.Enabled = false;
+            btnSend.Enabled = false;
+            tsSendMessage.Enabled = false;
+            tsMain.Enabled = false;
+        }
+
+        #endregion
+
+        #region 聊天框事件
+
+        private int historyChat_LinkClick(object sender, ChatEditClickEventArgs e)
+        {
+            try
+            {
+                if (e.EventType == ChatEditEventType.Picture)
+                {
+                    ConversationManagerImp.ExecuteFile(this, e.Text);
+                }
+            }
+            catch (Exception ex)
+            {
+                HandleException(ex);
+            }
+            return 1;
+        }
+
+        private int historyChatManager_LinkButtonClick(object sender, ChatEditClickEventArgs e)
+        {
+            try
+            {
+                if (CurrentUser.Status != UserAccountStatus.Online || e.EventType != ChatEditEventType.LinkButton)
+                {
+                    return 1;
+                }
+                switch (e.Command)
+                {
+                    case "SETHISTORY":
+                        _frameworkWnd.ShowOptions("SsHis");
+                        break;
+                    case "MOREMESSAGE":
+                        ShowMessageHistory();
+                        break;
+                }
+            }
+            catch (Exception ex)
+            {
+                HandleException(ex);
+            }
+            return 1;
+        }
+
+        private int _historyChatManager_BeforeContextMenuShow(object sender, ChatEditEventArgs e)
+        {
+            try
+            {
+                tsHistoryChatSelectAll.Enabled = rtfHistory.Text != string.Empty;
+                // Copy is disabled when the menu opens over link text.
+                tsHistoryChatCopy.Enabled = _historyChatManager.CanCopy && !(e.EventType == ChatEditEventType.LinkText);
+            }
+            catch (Exception ex)
+            {
+                HandleException(ex);
+            }
+            return 1;
+        }
+
+        /// <summary>
+        /// A double click on a custom emotion in the history offers to add it to the user's own.
+        /// </summary>
+        private int _historyChatManager_DoubleClick(object sender, ChatEditClickEventArgs e)
+        {
+            try
+            {
+                if (_historyChatManager.SelectedObject is CustomEmotion)
+                {
+                    HistoryAddToCustomEmotion(_historyChatManager.SelectedObject as CustomEmotion);
+                }
+            }
+            catch (Exception ex)
+            {
+                HandleException(ex);
+            }
+            return 1;
+        }
+
+        private int _inputChatManager_LinkClick(object sender, ChatEditClickEventArgs e)
+        {
+            return historyChat_LinkClick(sender, e);
+        }
+
+        private int _inputChatManager_DoubleClick(object sender, ChatEditClickEventArgs e)
+        {
+            return 1;
+        }
+
+        private int _inputChatManager_BeforeContextMenuShow(object sender, ChatEditEventArgs e)
+        {
+            InitEditMenu();
+            return 1;
+        }
+
+        /// <summary>
+        /// A contact dropped on the input joins the chat; dropped files are sent.
+        /// </summary>
+        private int _inputChatManager_DragDrop(object sender, ChatEditDropEventArgs e)
+        {
+            return _historyChatManager_DragDrop(sender, e);
+        }
+
+        private void rtfHistory_DragOver(object sender, DragEventArgs e)
+        {
+            e.Effect = e.Data.GetDataPresent(DataFormats.FileDrop) && EnableSendFile ? DragDropEffects.Copy : DragDropEffects.None;
+        }
+
+        private void rtfInput_DragOver(object sender, DragEventArgs e)
+        {
+            rtfHistory_DragOver(sender, e);
+        }
+
+        /// <summary>
+        /// Files on the clipboard are sent as files, one by one.
+        /// </summary>
+        private void DoPasteFile()
+        {
+            if (!Clipboard.ContainsFileDropList() || !EnableSendFile)
+            {
+                return;
+            }
+            foreach (string path in Clipboard.GetFileDropList())
+            {
+                SendFile(path);
+            }
+        }
+
+        private void ExecuteFile(string fileName)
+        {
+            ConversationManagerImp.ExecuteFile(this, fileName);
+        }
+
+        /// <summary>
+        /// Appends a link button to the history and gives back its key.
+        /// </summary>
+        private OleKey InsertLinkButton(string command, string text, Keys hotkey)
+        {
+            OleKey key = OleKeyManager.NewKey();
+            _historyChatManager.AppentString(" ");
+            _historyChatManager.InsertLink(_historyChatManager.Length - 1, key, text, command, null, hotkey, null);
+            return key;
+        }
+
+        private void InsertShareContentLinkButton(string command, string text, Keys hotkey, ShareContent sc)
+        {
+            _dicLinkButtonShareContent.Add(InsertLinkButton(command, text, hotkey), sc);
+        }
+
+        /// <summary>
+        /// The link buttons of a transfer stop working once it is retried or over.
+        /// </summary>
+        private void FindShareContentLinkAndCancel(ShareContent sc)
+        {
+            List<OleKey> keys = new List<OleKey>();
+            foreach (KeyValuePair<OleKey, ShareContent> pair in _dicLinkButtonShareContent)
+            {
+                if (pair.Value == sc)
+                {
+                    keys.Add(pair.Key);
+                }
+            }
+            foreach (OleKey key in keys)
+            {
+                _historyChatManager.CancelLink(key);
+                _dicLinkButtonShareContent.Remove(key);
+            }
+        }
+
+        #endregion
 	}
 }

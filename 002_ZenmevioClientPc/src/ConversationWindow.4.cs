@@ -283,6 +283,19 @@ namespace Zenmevio.Client.Pc
             this.tsBlock.ToolTipText = this.tsBlock.Text;
         }
 
+        /// <summary>
+        /// A robot only chats: invite, SMS, MMS, voice and files are off.
+        /// </summary>
+        private void InitRobotControls()
+        {
+            this.tsSendSMS.Checked = false;
+            this.tsSendSMS.Enabled = false;
+            this.tsSendMMS.Enabled = false;
+            this.tsInvite.Enabled = false;
+            this.tsIVR.Enabled = false;
+            this.tsSendFile.Enabled = false;
+        }
+
         private void contact_TypeChanged(object sender, ContactTypeChangedEventArgs ev)
         {
             try
@@ -865,7 +878,7 @@ namespace Zenmevio.Client.Pc
                 // decides how each one goes out.
                 foreach (DirectSendImage image3 in directSendImages)
                 {
-                    this.SendFile(this.SendSMS, image3.FilePath, ShareContentFileType.Picture);
+                    this.SendFile(this.SendSMS, image3.FilePath, ShareContentFileType.DirectSendImage);
                 }
             }
             catch (Exception exception2)

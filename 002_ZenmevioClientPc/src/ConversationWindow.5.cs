@@ -146,7 +146,7 @@ namespace Zenmevio.Client.Pc
                 // The IM that announces the image goes out first. Then the old "resend" link is
                 // cancelled, and only after that is the file uploaded again.
                 FindShareContentLinkAndCancel(sc);
-                SendFile(false, dsi.FilePath, ShareContentFileType.Image);
+                SendFile(false, dsi.FilePath, ShareContentFileType.DirectSendImage);
             }
             catch (Exception ex)
             {
@@ -183,7 +183,7 @@ namespace Zenmevio.Client.Pc
 
         private void SendFile(bool toMobile, String filePath)
         {
-            SendFile(toMobile, filePath, ShareContentFileType.None);
+            SendFile(toMobile, filePath, ShareContentFileType.Unknown);
         }
         private void SendFile(bool toMobile, string filePath, ShareContentFileType fileType)
         {
@@ -204,7 +204,7 @@ namespace Zenmevio.Client.Pc
                 // A multi-person dialog that has shrunk to one participant and has no shared
                 // content yet is closed and reopened as a one-to-one conversation with that
                 // contact, and the send is then retried on it. The retry passes only toMobile and
-                // filePath, so it goes through the overload that uses ShareContentFileType.None.
+                // filePath, so it goes through the overload that uses ShareContentFileType.Unknown.
                 if (CurrentConversation.CurrentDialog.ShareContents.Count == 0 &&
                     CurrentConversation.CurrentDialog.IsMultiConversation && CurrentConversation.CurrentDialog.Participants.Count == 1)
                 {

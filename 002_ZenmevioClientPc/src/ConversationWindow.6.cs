@@ -727,7 +727,7 @@ namespace Zenmevio.Client.Pc
                     maxCount, true, true, null, oldList, false, false, false, false))
                 {
                     form.Text = Zenmevio.Client.Resource.StringTable.Conversation.MsgSelectContacts;
-                    form.SelectType = Zenmevio.Client.SelectContactsType.矩形选择;
+                    form.SelectType = Zenmevio.Client.SelectContactsType.MultiConversation;
                     form.Location = this.Location;
                     if (form.ShowDialog(this) == DialogResult.OK)
                     {

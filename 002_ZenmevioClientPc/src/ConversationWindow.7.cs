@@ -358,7 +358,7 @@ namespace Zenmevio.Client.Pc
 			// flag selects the _LongSms variant of the SMS-related messages.
 			bool flag = this.UserSetting.LongSmsSetting == LongSMSSetting.Enable;
 			// Conference contacts are exempt from the not-provisioned hint.
-			if (contact.PersonalInfo.Provision == ProvisionStatus.UnProvisioned && contact.Type != ContactType.TencentConference)
+			if (contact.PersonalInfo.Provision == 0 && contact.Type != ContactType.TencentConference)
 			{
 				this.tipInfo = StringTable.Conversation.MsgContactNotProvision;
 				return;

@@ -1370,6 +1370,35 @@ namespace Zenmevio.Client.Pc
                 ttShowTool.SetToolTip(pictShowToolStrip, StringTable.Conversation.pictShowToolShow);
             }
         }
+
+        private void pictShowRight_MouseHover(object sender, EventArgs e)
+        {
+            ttShowTool.SetToolTip(pictShowRight, pnlRight.Visible ? StringTable.Conversation.pictShowRightHide : StringTable.Conversation.pictShowRightShow);
+        }
+
+        /// <summary>
+        /// The block button itself blocks (or unblocks) the one-to-one contact, as its menu item does.
+        /// </summary>
+        private void tsbBlock_ButtonClick(object sender, EventArgs e)
+        {
+            tsBlock_Click(sender, e);
+        }
+
+        private void picOwner_PortraitMouseMove(object sender, EventArgs e)
+        {
+            if (pnlOwnerPortraitToolBar != null)
+            {
+                pnlOwnerPortraitToolBar.Visible = true;
+            }
+        }
+
+        private void picOwner_PortraitMouseLeave(object sender, EventArgs e)
+        {
+            if (pnlOwnerPortraitToolBar != null)
+            {
+                pnlOwnerPortraitToolBar.Visible = false;
+            }
+        }
         #endregion
         #endregion
     }
