@@ -6,7 +6,6 @@ namespace Zenmevio.Client.Pc
     using Zenmevio.Client.Pc.Utils;
     using Zenmevio.Client.Pc.WndlessControls;
     using Zenmevio.Client.Resource;
-    using static Zenmevio.Client.Resource.StringTable;
     using Zenmevio.Client.Utils;
     using Zenmevio.Common;
     using Zenmevio.Utils;
@@ -662,7 +661,7 @@ namespace Zenmevio.Client.Pc
                     {
                         foreach (Contact contact in this._sendees.Keys)
                         {
-                            this._frameworkWnd.ContactManager.ShowAddBuddyWindow(null, this._sendees[contact]);
+                            this._frameworkWnd.ContactManager.ShowAddBuddyWindow(null, this._sendees[contact], null, string.Empty, null, Zenmevio.Common.ContactType.All);
                         }
                     }
                     else
@@ -681,7 +680,7 @@ namespace Zenmevio.Client.Pc
                         }
                         if ((dictionary.Count == 1) && !string.IsNullOrEmpty(mobileNo))
                         {
-                            this._frameworkWnd.ContactManager.ShowAddBuddyWindow(null, mobileNo);
+                            this._frameworkWnd.ContactManager.ShowAddBuddyWindow(null, mobileNo, null, string.Empty, null, Zenmevio.Common.ContactType.All);
                         }
                         else if (dictionary.Count > 1)
                         {
@@ -856,7 +855,7 @@ namespace Zenmevio.Client.Pc
             }
             else
             {
-                base.ShowMessageHistory();
+                this.ShowMessageHistory();
             }
         }
 
@@ -874,7 +873,7 @@ namespace Zenmevio.Client.Pc
                 {
                     contact2 = contact;
                 }
-                base.BlockContact(contact2);
+                this.BlockContact(contact2);
             }
         }
 

@@ -24,6 +24,7 @@ using Zenmevio.Client.Pc.ScheduleSmsUI;
 using Zenmevio.Client.Pc.Properties;
 
 using Zenmevio.Common;
+using Message = System.Windows.Forms.Message;
 #endregion
 
 namespace Zenmevio.Client.Pc
@@ -448,7 +449,7 @@ namespace Zenmevio.Client.Pc
         {
             buddylistbox_item<ItemContactWithNo> selectedItem = this._lstContacts.SelectedItem as buddylistbox_item<ItemContactWithNo>;
             string mobileNo = selectedItem.context.ItemString;
-            this._frameworkWnd.ContactManager.ShowAddBuddyWindow(this, mobileNo);
+            this._frameworkWnd.ContactManager.ShowAddBuddyWindow(this, mobileNo, null, string.Empty, null, Zenmevio.Common.ContactType.All);
         }
 
         private void tsSendeeAddToAddressBook_Click(object sender, EventArgs e)
