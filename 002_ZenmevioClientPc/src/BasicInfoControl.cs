@@ -9,7 +9,6 @@ using Zenmevio.Utils;
 using Zenmevio.Client.Pc.Utils;
 using Zenmevio.Client.Resource;
 using Zenmevio.Client.Pc.BizControls;
-using Zenmevio.Client.Net;
 using Zenmevio.Client.Pc.Controls;
 
 namespace Zenmevio.Client.Pc
