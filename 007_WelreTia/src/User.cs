@@ -93,10 +93,24 @@ namespace WelreTia
         {
             _persistentManager = persistentManager;
             CurrentUser = this;
-            soldetiaManager = new SoldetiaManager(this);
+            // The saved accounts (ids, remembered passwords, auto-login) are read once, before the
+            // sign-in screen lists them.
+            if (persistentManager != null)
+            {
+                UserAccounts.SetPersistentManager(persistentManager);
+                try
+                {
+                    UserAccounts.LoadFromLocal();
+                }
+                catch (Exception ex)
+                {
+                    ClientLogger.WriteException(ex);
+                }
+            }
             _personalInfo = new UserInfo(this);
             _presence = new UserPresence(this);
             _configuration = new Configuration(this);
+            soldetiaManager = new SoldetiaManager(this);
             _blackList = new BlackList(this);
             _permissionManager = new PermissionManager(this);
             _contactList = new ContactListV4(this);
@@ -113,10 +127,10 @@ namespace WelreTia
             _ivrManager = new IVRManager(this);
             _adManager = new AdManager(this);
             _conversationManager = new ConversationManagerV3(this);
-            _customEmotionManager = new CustomEmotionManager(this);
             _feikeManager = new BlogManager(this);
             _scoreInfo = new ScoreInfo(this);
             _scheduleSmsMgr = new ScheduleSmsManager(this);
+            _filterManager = new WelreTia.ConversationFilter.FilterManager(this);
         }
 
         #region Info
@@ -224,11 +238,12 @@ namespace WelreTia
         readonly IVRManager _ivrManager;
         readonly AdManager _adManager;
         readonly ConversationManagerV3 _conversationManager;
-        readonly CustomEmotionManager _customEmotionManager;
+        CustomEmotionManager _customEmotionManager;
         readonly BlogManager _feikeManager;
         readonly ClientInfo _clientInfo = new ClientInfo();
         readonly ScoreInfo _scoreInfo;
         readonly ScheduleSmsManager _scheduleSmsMgr;
+        readonly WelreTia.ConversationFilter.FilterManager _filterManager;
         readonly CapabilityList _capability = new CapabilityList();
         readonly Reg1ResultV4 _reg1ResultV4 = new Reg1ResultV4();
         readonly Reg2ResultV4 _reg2ResultV4 = new Reg2ResultV4();
@@ -255,20 +270,91 @@ namespace WelreTia
         public IVRManager IVRManager { get { return _ivrManager; } }
         public AdManager AdManager { get { return _adManager; } }
         public ConversationManagerV3 ConversationManager { get { return _conversationManager; } }
-        public CustomEmotionManager CustomEmotionManager { get { return _customEmotionManager; } }
+        /// <summary>
+        /// Made on first use: its files live under the signed-in account's folder.
+        /// </summary>
+        public CustomEmotionManager CustomEmotionManager
+        {
+            get
+            {
+                if (_customEmotionManager == null)
+                {
+                    _customEmotionManager = new CustomEmotionManager(this);
+                }
+                return _customEmotionManager;
+            }
+        }
         public BlogManager FeikeManager { get { return _feikeManager; } }
         public ClientInfo ClientInfo { get { return _clientInfo; } }
         public ScoreInfo ScoreInfo { get { return _scoreInfo; } }
         public ScheduleSmsManager ScheduleSmsMgr { get { return _scheduleSmsMgr; } }
+        public WelreTia.ConversationFilter.FilterManager FilterManager { get { return _filterManager; } }
         public CapabilityList Capability { get { return _capability; } }
         public Reg1ResultV4 Reg1ResultV4 { get { return _reg1ResultV4; } }
         public Reg2ResultV4 Reg2ResultV4 { get { return _reg2ResultV4; } }
         public Reg2Result Reg2Result { get { return _reg2Result; } }
 
+        private const string HistoryFileName = "History.db";
+        private const string TransportFileName = "Transport.db";
+        HistoryManager _historyManager;
+        string _historyFile;
+        WelreTia.P2P.TransportManager _transportManager;
+        string _transportFile;
+
         /// <summary>
-        /// The message history store; the UI that owns the history database sets it.
+        /// The message history of the signed-in account, a database in its history folder; none
+        /// before the account's folders are known. Another account gets its own database.
         /// </summary>
-        public IHistoryManager HistoryManager { get; set; }
+        public IHistoryManager HistoryManager
+        {
+            get
+            {
+                string dir = _persistentManager == null ? null : _persistentManager.BaseDirForHistory;
+                if (string.IsNullOrEmpty(dir))
+                {
+                    return _historyManager;
+                }
+                string file = Path.Combine(dir, HistoryFileName);
+                if (_historyManager == null || _historyFile != file)
+                {
+                    Directory.CreateDirectory(dir);
+                    if (_historyManager != null)
+                    {
+                        _historyManager.Dispose();
+                    }
+                    _historyManager = new HistoryManager(this, file, null);
+                    _historyFile = file;
+                }
+                return _historyManager;
+            }
+        }
+
+        /// <summary>
+        /// The state of resumable file receipts of the signed-in account, kept in its folder.
+        /// </summary>
+        public WelreTia.P2P.TransportManager TransportManager
+        {
+            get
+            {
+                string dir = _persistentManager == null ? null : _persistentManager.BaseDirForZenmevio;
+                if (string.IsNullOrEmpty(dir))
+                {
+                    return _transportManager;
+                }
+                string file = Path.Combine(dir, TransportFileName);
+                if (_transportManager == null || _transportFile != file)
+                {
+                    Directory.CreateDirectory(dir);
+                    if (_transportManager != null)
+                    {
+                        _transportManager.Dispose();
+                    }
+                    _transportManager = new WelreTia.P2P.TransportManager(file);
+                    _transportFile = file;
+                }
+                return _transportManager;
+            }
+        }
 
         /// <summary>
         /// Sign-in credentials by domain, as the SSI reply listed them.
@@ -292,10 +378,21 @@ namespace WelreTia
         public PasswordTypeEnum PasswordType { get; set; }
         public bool AutoLogin { get; set; }
         public MainPresence InitPresence { get; set; }
-        public string Carrier { get; set; }
+        string _carrier = string.Empty;
+        public string Carrier
+        {
+            get { return _carrier; }
+            set { _carrier = value ?? string.Empty; }
+        }
         public string RegisterEmail { get; set; }
         public string ServiceVersion { get; set; }
-        public bool IsLiteUser { get; set; }
+        /// <summary>
+        /// A user without a mobile carrier (signed up without a phone number), as for contacts.
+        /// </summary>
+        public bool IsLiteUser
+        {
+            get { return string.IsNullOrEmpty(Carrier); }
+        }
         public DateTime LastestLoginTime { get; set; }
         public string LastSsiCredential { get; set; }
         public string SsiCredential { get; set; }
@@ -365,11 +462,12 @@ namespace WelreTia
 
         /// <summary>
         /// The states of a signed-in user: the login ends in Login (presence set), the login steps
-        /// test Normal and the windows test Online.
+        /// test Normal and the windows test Online or LoggedIn.
         /// </summary>
         internal static bool IsLogonStatus(UserAccountStatus status)
         {
-            return status == UserAccountStatus.Normal || status == UserAccountStatus.Login || status == UserAccountStatus.Online;
+            return status == UserAccountStatus.Normal || status == UserAccountStatus.Login || status == UserAccountStatus.Online
+                || status == UserAccountStatus.LoggedIn;
         }
 
         public string LoginStep
@@ -397,6 +495,7 @@ namespace WelreTia
                 if (IsLogonStatus(value) && !IsLogonStatus(old))
                 {
                     _loginTime = DateTime.Now;
+                    ThreadPool.QueueUserWorkItem(NegotiateHeartBeat);
                 }
                 UserSatusChangedEventArgs e = new UserSatusChangedEventArgs(old, value);
                 EventHandler<UserSatusChangedEventArgs> realtime = RealtimeStatusChanged;
@@ -561,14 +660,14 @@ namespace WelreTia
         }
 
         /// <summary>
-        /// The credential for a URL: that of the longest credential domain its host ends with, else
-        /// the SSI cookie, unless exactOnly asks for a domain match only.
+        /// The credential for a URL or a URI (sip:sid@domain): that of the longest credential domain
+        /// its host ends with, else the SSI cookie, unless exactOnly asks for a domain match only.
         /// </summary>
         public string GetCredential(string url, bool exactOnly)
         {
             string host = url ?? string.Empty;
             System.Uri parsed;
-            if (System.Uri.TryCreate(host, UriKind.Absolute, out parsed))
+            if (System.Uri.TryCreate(host, UriKind.Absolute, out parsed) && !string.IsNullOrEmpty(parsed.Host))
             {
                 host = parsed.Host;
             }
@@ -658,16 +757,20 @@ namespace WelreTia
         {
             LoginFramework framework = new LoginFramework(this);
             framework.Login();
-            if (IsLogonStatus(_status))
+        }
+
+        /// <summary>
+        /// Once signed in, the heartbeat is negotiated with the server.
+        /// </summary>
+        private void NegotiateHeartBeat(object state)
+        {
+            try
             {
-                try
-                {
-                    AsyncSendHeartBeatNegotiate();
-                }
-                catch (Exception ex)
-                {
-                    ClientLogger.WriteException(ex);
-                }
+                AsyncSendHeartBeatNegotiate();
+            }
+            catch (Exception ex)
+            {
+                ClientLogger.WriteException(ex);
             }
         }
 
