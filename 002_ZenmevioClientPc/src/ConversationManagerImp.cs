@@ -224,14 +224,78 @@ namespace Zenmevio.Client.Pc
 
         #region 开始会话
 
+        /// <summary>
+        /// Without contacts (as from the main menu) the user picks them first.
+        /// </summary>
         public void StartConversation(IWin32Window owner, ConversationOperation operation, params string[] contactUris)
         {
-            StartConversation(owner, operation, null, false, null, null, contactUris);
+            StartConversation(owner, operation, contactUris == null || contactUris.Length == 0, contactUris);
         }
 
         public void StartConversation(IWin32Window owner, ConversationOperation operation, bool showSelectContactsForm, params string[] contactUris)
         {
+            if (showSelectContactsForm)
+            {
+                if (operation == ConversationOperation.MultiSMS)
+                {
+                    // The batch SMS window has its own contact picker.
+                    StartMultiSMS(owner, SelectedContacts(contactUris));
+                    return;
+                }
+                contactUris = SelectContacts(owner, operation, contactUris);
+                if (contactUris == null)
+                {
+                    return;
+                }
+            }
             StartConversation(owner, operation, null, false, null, null, contactUris);
+        }
+
+        private List<Contact> SelectedContacts(string[] contactUris)
+        {
+            List<Contact> contacts = new List<Contact>();
+            if (contactUris != null)
+            {
+                foreach (string uri in contactUris)
+                {
+                    Contact c = CurrentUser.ContactList.FindContact(uri);
+                    if (c != null)
+                    {
+                        contacts.Add(c);
+                    }
+                }
+            }
+            return contacts;
+        }
+
+        /// <summary>
+        /// The contacts the user picks for a chat (up to the participant limit) or for a file (one);
+        /// null when the picker is cancelled or nobody is picked.
+        /// </summary>
+        private string[] SelectContacts(IWin32Window owner, ConversationOperation operation, string[] contactUris)
+        {
+            if (CurrentUser.Status != UserAccountStatus.Online)
+            {
+                return null;
+            }
+            int maxCount = operation == ConversationOperation.SendFile ? 1 : CurrentUser.Configuration.SystemSetting.SysConversationSetting.MaxParticipations - 1;
+            using (InviteForm form = new InviteForm(_frameworkWnd,
+                string.Format(Zenmevio.Client.Resource.StringTable.Conversation.MsgConversationInvite, maxCount),
+                maxCount, true, false, SelectedContacts(contactUris), null, false, true, false, false))
+            {
+                form.Text = Zenmevio.Client.Resource.StringTable.Conversation.MsgSelectContacts;
+                form.SelectType = Zenmevio.Client.SelectContactsType.MultiConversation;
+                if (form.ShowDialog(owner) != DialogResult.OK || form.SelectedContacts.Count == 0)
+                {
+                    return null;
+                }
+                List<string> uris = new List<string>();
+                foreach (Contact c in form.SelectedContacts)
+                {
+                    uris.Add(c.Uri.Raw);
+                }
+                return uris.ToArray();
+            }
         }
 
         public void StartStrangerConversation(IWin32Window owner, string uri)
