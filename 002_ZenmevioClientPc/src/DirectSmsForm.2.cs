@@ -215,9 +215,9 @@ namespace Zenmevio.Client.Pc
                 {
                     this.tsAddBuddy.Enabled = false;
                 }
-                // Any provision state other than Unknown is taken to mean the number already uses
+                // Any provision state other than unknown (-1) is taken to mean the number already uses
                 // the service, so no invitation is offered for it.
-                bool hasProvision = ((ContactInfo)sender).Owner.PersonalInfo.Provision != ProvisionState.Unknown;
+                bool hasProvision = ((ContactInfo)sender).Owner.PersonalInfo.Provision != -1;
                 if (hasProvision)
                 {
                     this._subZenmevioEnable.Add(false);
@@ -775,7 +775,7 @@ namespace Zenmevio.Client.Pc
         {
             Contact contact = (Contact) sender;
             contact.FinalPremissionChanged -= new EventHandler(this.contact_FinalPremissionChanged);
-            if ((((contact != null) && (contact.Type == ContactType.FetionUserContact)) && contact.RelationStatusIsAgree) && (contact.Permissions.PermissionPointIdentity.FinalValue == PermissionState.Allow))
+            if ((((contact != null) && (contact.Type == ContactType.FetionUserContact)) && contact.RelationStatusIsAgree) && (contact.Permissions.PermissionPointIdentity.FinalValue == (int)Zenmevio.Common.Permission.PermissionValue.Allow))
             {
                 this.InitTooltipInfo();
             }

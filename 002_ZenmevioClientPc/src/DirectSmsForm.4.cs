@@ -518,7 +518,7 @@ namespace Zenmevio.Client.Pc
                 {
                     info = StringTable.DirectSms.MyStatusIsDisconnected;                 
                 }
-                else if (CurrentUser.Configuration.UserSetting.DirectSMSRecSetting.Value == (int)DirectSMSSetting.RejectAll)
+                else if (CurrentUser.Configuration.UserSetting.DirectSMSRecSetting.Value == (int)RecDirectSmsMode.Reject)
                 {
                     info = StringTable.DirectSms.ChangeDirectSMSSetting;
                 }
@@ -584,7 +584,7 @@ namespace Zenmevio.Client.Pc
             }
             if (_ico != null && _ico.Type == ContactType.Buddy
                 && _ico.RelationStatusIsAgree
-                && _ico.Permissions.PermissionPointIdentity.FinalValue != (int)IdentityPermissionPointEnum.Hide)
+                && _ico.Permissions.PermissionPointIdentity.FinalValue != (int)Zenmevio.Common.Permission.PermissionValue.Deny)
                 return true;
 
             return false;

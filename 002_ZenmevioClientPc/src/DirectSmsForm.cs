@@ -265,7 +265,7 @@ namespace Zenmevio.Client.Pc
         private void ResetControlsEnableWhenSettingChanged()
         {
             // if user has loginned and setting directsms-rec is not blocked, then can send direct SMS.
-            var isEnabled = CurrentUser.Status == UserAccountStatus.Online && UserSetting.DirectSMSRecSetting.Value != DirectSMSRecSetting.Block;
+            var isEnabled = CurrentUser.Status == UserAccountStatus.Online && UserSetting.DirectSMSRecSetting.Value != (int)RecDirectSmsMode.Reject;
             rtfInput.Enabled = isEnabled;
             btnSend.Enabled = isEnabled;
             chkSign.Enabled = isEnabled;
@@ -281,7 +281,7 @@ namespace Zenmevio.Client.Pc
                 // When the user rejects direct SMS, a notice and a settings link are written into
                 // the history. Input, send and sign are then disabled, even though this runs
                 // before InitControlVisible in OnLoad.
-                if (UserSetting.DirectSMSRecSetting == DirectSMSRecSetting.Reject)
+                if (UserSetting.DirectSMSRecSetting == (int)RecDirectSmsMode.Reject)
                 {
                     OleKey olekey = OleKeyManager.NewKey();
                     _historyChatManager.AddRichTextString("由于您设置了“拒绝接收”任何来自飞信的直接短信，因不能发起直接短信，", new System.Drawing.Font("宋体", 10.5F, System.Drawing.FontStyle.Regular), System.Drawing.Color.DimGray);
@@ -702,7 +702,7 @@ namespace Zenmevio.Client.Pc
                         {
                             speakerName += msg.Sender.Name + "<" + (msg.Sender.InternalID.StartsWith(playerType) ? msg.Sender.InternalID.Substring(playerType.Length) : msg.Sender.InternalID) + ">";
                         }
-                        if (msg.Type == (InstantMessageType)MessageType.DIRECT_SMS)
+                        if (msg.Type == MessageType.DirectNoteSMS)
                         {
                             speakerName += "的直接短信";
                         }
