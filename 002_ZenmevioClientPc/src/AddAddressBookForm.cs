@@ -69,6 +69,7 @@ namespace Zenmevio.Client.Pc
             this.btnOK.Text = "确定";
             this.btnOK.Click += new EventHandler(this.btnOK_Click);
             this.btnCancel.DialogResult = DialogResult.Cancel;
+            this.btnCancel.Click += delegate { this.Close(); };
             this.btnCancel.Location = new Point(169, 104);
             this.btnCancel.Size = new Size(75, 23);
             this.btnCancel.Text = "取消";

@@ -69,6 +69,7 @@ namespace Zenmevio.Client.Pc
             btnCancel.SetBounds(270, 222, 76, 24);
             btnCancel.Text = CustomEmotionAdd.Cancel;
             btnCancel.DialogResult = DialogResult.Cancel;
+            btnCancel.Click += delegate { this.Close(); };
             this.Controls.AddRange(new Control[] { lblSteps, pbImage, btnBrowse, txtShortCut, txtName, btnOK, btnCancel });
             this.AcceptButton = btnOK;
             this.CancelButton = btnCancel;
