@@ -10,7 +10,7 @@ namespace Zenmevio.Client.Pc
 {
     /// <summary>
     /// The address book tab of the main window: the user's address book entries in a tree,
-    /// narrowed to the names and numbers holding the search text. A double click opens the entry
+    /// narrowed to the entries matching the search text (as the contact search matches them). A double click opens the entry
     /// for editing. The tree is filled on first show (FillTree) and again when the address book
     /// changes.
     /// </summary>
@@ -18,12 +18,14 @@ namespace Zenmevio.Client.Pc
     {
         private readonly IFrameworkWindow _framework;
         private readonly AddressBook_Tree _tree;
+        private readonly AddressContactMatchHelper _matcher;
         private string _filter = string.Empty;
         private bool _filled;
 
         public AddressBookListControl(IFrameworkWindow framework)
         {
             _framework = framework;
+            _matcher = new AddressContactMatchHelper(framework.AccountManager.CurrentUser);
             _tree = new AddressBook_Tree();
             _tree.iframework_wnd = framework;
             _tree.Dock = DockStyle.Fill;
@@ -38,7 +40,7 @@ namespace Zenmevio.Client.Pc
             get { return _framework.AccountManager.CurrentUser.AddressBookList; }
         }
 
-        /// <summary>The search text; only entries whose name or number hold it are listed.</summary>
+        /// <summary>The search text; only the entries it matches are listed.</summary>
         public string Filter
         {
             get { return _filter; }
@@ -67,12 +69,10 @@ namespace Zenmevio.Client.Pc
             {
                 _filled = true;
                 _tree.remove_allitems(false);
-                foreach (AddressBookContact contact in new List<AddressBookContact>(AddressBookList.Contacts))
+                ICollection<AddressBookContact> contacts = _filter.Length == 0 ? AddressBookList.Contacts : _matcher.GetMatchContacts(_filter);
+                foreach (AddressBookContact contact in new List<AddressBookContact>(contacts))
                 {
-                    if (Matches(contact))
-                    {
-                        _tree.add_buddy_sorted(contact, false);
-                    }
+                    _tree.add_buddy_sorted(contact, false);
                 }
                 _tree.Invalidate();
             }
@@ -82,23 +82,14 @@ namespace Zenmevio.Client.Pc
             }
         }
 
-        private bool Matches(AddressBookContact contact)
-        {
-            if (_filter.Length == 0)
-            {
-                return true;
-            }
-            string name = contact.DisplayName ?? string.Empty;
-            string mobileNo = contact.MobileNo ?? string.Empty;
-            return name.IndexOf(_filter, StringComparison.OrdinalIgnoreCase) >= 0 || mobileNo.Contains(_filter);
-        }
-
         private void AddressBookList_ContactsChanged(object sender, ContactsChangedEventArgs e)
         {
             if (IsDisposed || !_filled)
             {
                 return;
             }
+            // The matcher narrows its last result; a changed address book needs a fresh search.
+            _matcher.Clear();
             FillTree();
         }
 
