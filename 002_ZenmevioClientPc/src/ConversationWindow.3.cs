@@ -1102,8 +1102,9 @@ _curConversation = null;
         #region 会话、联系人和输入信息
 
         /// <summary>
-        /// Hooks the dialog's message, participant, nudge, background and show events, and lists
-        /// the participants it already has. RemoveDialogEvent unhooks the same handlers.
+        /// Hooks the dialog's message, participant, nudge, background and show events (and a
+        /// stranger chat's verification, error and detail events), and lists the participants it
+        /// already has. RemoveDialogEvent unhooks the same handlers.
         /// </summary>
         private void InitCurrentDialog(Dialog dialog)
         {
@@ -1115,6 +1116,15 @@ _curConversation = null;
             dialog.ShareBackgroundAction += new EventHandler<ShareBackgroundEventArgs>(dialog_ShareBackgroundAction);
             dialog.FetionShowCommandReceived += new EventHandler<FetionShowCommandEventArgs>(DialogFetionShowCommandReceived);
             dialog.IsMultiConversationChanged += new EventHandler(ConversationWindow_DialogInfoChanged);
+            DialogXeno xeno = dialog as DialogXeno;
+            if (xeno != null)
+            {
+                // A chat with a stranger may ask for a verification code, report an error that
+                // ends it, or change its details.
+                xeno.VerificationEvent += new EventHandler(ConversationWindow_VerificationEvent);
+                xeno.ErrorEvent += new EventHandler<ZenmevioErrorEventArgs>(ConversationWindow_ErrorEvent);
+                xeno.DialogInfoChanged += new EventHandler(ConversationWindow_DialogInfoChanged);
+            }
             foreach (ConversationParticipant participant in dialog.Participants)
             {
                 if (participant.Contact != null)
@@ -1134,6 +1144,13 @@ _curConversation = null;
             dialog.ShareBackgroundAction -= new EventHandler<ShareBackgroundEventArgs>(dialog_ShareBackgroundAction);
             dialog.FetionShowCommandReceived -= new EventHandler<FetionShowCommandEventArgs>(DialogFetionShowCommandReceived);
             dialog.IsMultiConversationChanged -= new EventHandler(ConversationWindow_DialogInfoChanged);
+            DialogXeno xeno = dialog as DialogXeno;
+            if (xeno != null)
+            {
+                xeno.VerificationEvent -= new EventHandler(ConversationWindow_VerificationEvent);
+                xeno.ErrorEvent -= new EventHandler<ZenmevioErrorEventArgs>(ConversationWindow_ErrorEvent);
+                xeno.DialogInfoChanged -= new EventHandler(ConversationWindow_DialogInfoChanged);
+            }
         }
 
         /// <summary>
