@@ -16,6 +16,7 @@ namespace Zenmevio.Client.Pc
 	using System.Data;
     using Zenmevio.Client.Resource;
     using System.Collections.Generic;
+    using System.IO;
     using WelreTia.CustomEmotion;
     using Zenmevio.Common;
 
@@ -1116,6 +1117,7 @@ _curConversation = null;
             dialog.ShareBackgroundAction += new EventHandler<ShareBackgroundEventArgs>(dialog_ShareBackgroundAction);
             dialog.FetionShowCommandReceived += new EventHandler<FetionShowCommandEventArgs>(DialogFetionShowCommandReceived);
             dialog.IsMultiConversationChanged += new EventHandler(ConversationWindow_DialogInfoChanged);
+            dialog.AddShareContent += new EventHandler<ShareContentEventArgs>(dialog_AddShareContent);
             DialogXeno xeno = dialog as DialogXeno;
             if (xeno != null)
             {
@@ -1144,6 +1146,7 @@ _curConversation = null;
             dialog.ShareBackgroundAction -= new EventHandler<ShareBackgroundEventArgs>(dialog_ShareBackgroundAction);
             dialog.FetionShowCommandReceived -= new EventHandler<FetionShowCommandEventArgs>(DialogFetionShowCommandReceived);
             dialog.IsMultiConversationChanged -= new EventHandler(ConversationWindow_DialogInfoChanged);
+            dialog.AddShareContent -= new EventHandler<ShareContentEventArgs>(dialog_AddShareContent);
             DialogXeno xeno = dialog as DialogXeno;
             if (xeno != null)
             {
@@ -1375,6 +1378,19 @@ _curConversation = null;
                 {
                     return 1;
                 }
+                // Links that answer a shared background or resend a failed picture carry their
+                // own object.
+                if (e.Key != null && _mapLinkButton2ShareBackground.ContainsKey(e.Key))
+                {
+                    OnShareBackgroundLinkClick(e.Key, e.Command);
+                    return 1;
+                }
+                ShareContent sc;
+                if (e.Key != null && _dicLinkButtonShareContent.TryGetValue(e.Key, out sc))
+                {
+                    OnShareContentLinkClick(sc, e.Command);
+                    return 1;
+                }
                 switch (e.Command)
                 {
                     case "SETHISTORY":
@@ -1515,6 +1531,145 @@ _curConversation = null;
                 _dicLinkButtonShareContent.Remove(key);
             }
         }
+
+        #region 文件传输
+
+        /// <summary>
+        /// A file offered in the chat: an incoming one gets accept, save-as and refuse links, an
+        /// outgoing one a cancel link. Pictures sent in the text travel on their own.
+        /// </summary>
+        private void dialog_AddShareContent(object sender, ShareContentEventArgs e)
+        {
+            ShareContent sc = e.ShareContent;
+            if (IsDisposed || sc == null || sc.FileType == ShareContentFileType.DirectSendImage)
+            {
+                return;
+            }
+            try
+            {
+                sc.ShareContentComplete += new EventHandler(sc_ShareContentComplete);
+                sc.ShareContentCancel += new EventHandler(sc_ShareContentCancel);
+                sc.ShareContentFailed += new EventHandler<ShareContentFailedEventArgs>(sc_ShareContentFailed);
+                using (new Scroll2End(this._historyChatManager, this.historyVScrollBar))
+                {
+                    DownLoadShareContent download = sc as DownLoadShareContent;
+                    if (download != null)
+                    {
+                        string from = download.From == null ? string.Empty : download.From.DisplayName;
+                        AppendInfo(string.Format(StringTable.Conversation.MsgReceiveShareContent, from, sc.FileName)
+                            + string.Format(" ({0})", Zenmevio.Utils.StringHelper.GetFileSize(sc.FileSize)), true, false, false);
+                        InsertShareContentLinkButton("Accept", "接收", Keys.None, sc);
+                        InsertShareContentLinkButton("SaveAs", "另存为", Keys.None, sc);
+                        InsertShareContentLinkButton("Refuse", "拒绝", Keys.None, sc);
+                    }
+                    else
+                    {
+                        AppendInfo(string.Format(StringTable.Conversation.MsgSendShareContent, sc.FileName), true, false, false);
+                        InsertShareContentLinkButton("Cancel", "取消", Keys.None, sc);
+                    }
+                    _historyChatManager.AppendCRLF();
+                }
+            }
+            catch (Exception ex)
+            {
+                HandleException(ex);
+            }
+        }
+
+        /// <summary>
+        /// Accept saves into the default folder for received files, SaveAs where the user says;
+        /// Refuse and Cancel end the transfer. The links of the file stop working either way.
+        /// </summary>
+        private void OnShareContentLinkClick(ShareContent sc, string command)
+        {
+            switch (command)
+            {
+                case "ReSend":
+                    ReSendImage(sc);
+                    return;
+                case "Accept":
+                case "SaveAs":
+                    DownLoadShareContent download = sc as DownLoadShareContent;
+                    if (download == null)
+                    {
+                        return;
+                    }
+                    string folder = UserConversationSetting.DefaultShareContentSavePath;
+                    string path = Path.Combine(string.IsNullOrEmpty(folder) ? Environment.GetFolderPath(Environment.SpecialFolder.Personal) : folder, Path.GetFileName(sc.FileName));
+                    if (command == "SaveAs")
+                    {
+                        using (SaveFileDialog dlg = new SaveFileDialog())
+                        {
+                            dlg.FileName = Path.GetFileName(sc.FileName);
+                            dlg.InitialDirectory = Path.GetDirectoryName(path);
+                            if (dlg.ShowDialog(this) != DialogResult.OK)
+                            {
+                                return;
+                            }
+                            path = dlg.FileName;
+                        }
+                    }
+                    Directory.CreateDirectory(Path.GetDirectoryName(path));
+                    FindShareContentLinkAndCancel(sc);
+                    download.FilePath = path;
+                    download.DownloadFile();
+                    AppendInfo(string.Format(StringTable.Conversation.MsgAcceptShareContent, sc.FileName));
+                    return;
+                case "Refuse":
+                case "Cancel":
+                    FindShareContentLinkAndCancel(sc);
+                    sc.CancelShareContent();
+                    return;
+            }
+        }
+
+        private void sc_ShareContentComplete(object sender, EventArgs e)
+        {
+            ShareContent sc = sender as ShareContent;
+            if (IsDisposed || sc == null)
+            {
+                return;
+            }
+            FindShareContentLinkAndCancel(sc);
+            using (new Scroll2End(this._historyChatManager, this.historyVScrollBar))
+            {
+                AppendInfo(string.Format(StringTable.Conversation.MsgShareContentComplete, sc.FileName));
+                if (sc is DownLoadShareContent && !string.IsNullOrEmpty(sc.FilePath))
+                {
+                    OleKey keyPath = OleKeyManager.NewKey();
+                    // The link's tag holds an explorer command that opens the folder with the file
+                    // selected, as the received-file messages do.
+                    keyPath.Tag = "explorer arg:/select,\"" + sc.FilePath + "\"";
+                    _historyChatManager.AppentString("  ");
+                    _historyChatManager.InsertLink(_historyChatManager.Length - 1, keyPath, "打开文件所在目录", "SYSTEM");
+                    _historyChatManager.AppendCRLF();
+                }
+            }
+        }
+
+        private void sc_ShareContentCancel(object sender, EventArgs e)
+        {
+            ShareContent sc = sender as ShareContent;
+            if (IsDisposed || sc == null)
+            {
+                return;
+            }
+            FindShareContentLinkAndCancel(sc);
+            AppendInfo(string.Format(StringTable.Conversation.MsgShareContentCancel, sc.FileName));
+        }
+
+        private void sc_ShareContentFailed(object sender, ShareContentFailedEventArgs e)
+        {
+            ShareContent sc = sender as ShareContent;
+            if (IsDisposed || sc == null)
+            {
+                return;
+            }
+            FindShareContentLinkAndCancel(sc);
+            AppendInfo(string.Format(StringTable.Conversation.MsgShareContentFailed, string.Format("《{0}》", sc.FileName), string.Empty));
+        }
+
+        #endregion
 
         #endregion
 	}
