@@ -105,5 +105,24 @@ namespace Zenmevio.Tests
             }
         }
         #endregion
+        #region contact card
+        [Fact]
+        public void Contact_card_reports_clicks_on_the_portrait_only()
+        {
+            using (ContactInfoControl card = new ContactInfoControl())
+            {
+                card.Size = new System.Drawing.Size(135, 184);
+                int clicks = 0;
+                card.PictureMouseClick += (s, e) => clicks++;
+                MethodInfo onMouseUp = typeof(ContactInfoControl).GetMethod("OnMouseUp", BindingFlags.Instance | BindingFlags.NonPublic);
+
+                onMouseUp.Invoke(card, new object[] { new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 1, 60, 60, 0) });
+                Assert.Equal(1, clicks);
+                onMouseUp.Invoke(card, new object[] { new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 1, 60, 170, 0) });
+                onMouseUp.Invoke(card, new object[] { new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Right, 1, 60, 60, 0) });
+                Assert.Equal(1, clicks);
+            }
+        }
+        #endregion
     }
 }
