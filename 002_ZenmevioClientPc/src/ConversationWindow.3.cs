@@ -538,10 +538,10 @@ _curConversation = null;
                         return false;
                     }
                     // A temporary contact can be typed to only while an invitation from us is
-                    // pending.
-                    if (c != null && c.Uri.Type == UriType.Temporary)
+                    // pending (relation status 0, waiting).
+                    if (c != null && c.Type == ContactType.Temporary)
                     {
-                        if (c.RelationStatus.Value != RelationState.PendingInvitationSent)
+                        if (c.RelationStatus.Value != 0)
                         {
                             return false;
                         }
@@ -566,7 +566,7 @@ _curConversation = null;
                         {
                             return false;
                         }
-                        if (c.Uri.Type == UriType.Temporary)
+                        if (c.Type == ContactType.Temporary)
                         {
                             return false;
                         }
