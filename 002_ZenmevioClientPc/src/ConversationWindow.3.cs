@@ -1491,7 +1491,7 @@ _curConversation = null;
             }
         }
 
-        private void ExecuteFile(string fileName)
+        internal void ExecuteFile(string fileName)
         {
             ConversationManagerImp.ExecuteFile(this, fileName);
         }

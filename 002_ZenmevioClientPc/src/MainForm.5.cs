@@ -150,7 +150,7 @@ namespace Zenmevio.Client.Pc
                 _regist_mail_button.Visible = true;
                 return;
             }
-            if (this._main_form.AccountManager.CurrentUser.MobileMailInfo.Binding_Status == (int)MobileMailBindingStatus.Joined)
+            if (this._main_form.AccountManager.CurrentUser.MobileMailInfo.Binding_Status == (int)PubDef.MobileMailBindingStatus.Joined)
             {
                 _regist_mail_button.Visible = false;
                 _mail_button.Visible = true;

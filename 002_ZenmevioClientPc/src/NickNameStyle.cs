@@ -1,5 +1,6 @@
 using System.Drawing;
 using System.Xml;
+using Zenmevio.Client.Utils;
 
 namespace Zenmevio.Client.Pc
 {

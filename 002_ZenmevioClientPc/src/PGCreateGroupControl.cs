@@ -5,6 +5,7 @@ using WelreTia;
 using Zenmevio.Client.Pc.Controls;
 using Zenmevio.Client.Resource;
 using Zenmevio.Client.Utils;
+using Zenmevio.Client.Pc.Utils;
 
 namespace Zenmevio.Client.Pc
 {

@@ -82,7 +82,7 @@ namespace Zenmevio.Client.Pc
             // The default portrait is an embedded resource looked up by full name in the assembly
             // that holds TabControlEx. Renaming it or moving it to another assembly affects every
             // contact without a linked Contact.
-            Assembly asm = System.Reflection.Assembly.GetAssembly(typeof(Zenmevio.Client.Pc.Controls.TabControlEx));
+            Assembly asm = System.Reflection.Assembly.GetAssembly(typeof(Zenmevio.Client.Pc.TabControlEx));
             _defaultPortrait = Zenmevio.Client.Utils.ResourceHelper.GetResImage(asm, "Zenmevio.Client.Pc.Resource.addressBookDefaultIcon1.png");
         }
 

@@ -8,6 +8,7 @@ using WelreTia.CustomEmotion;
 using Zenmevio.Client.Pc.Controls;
 using Zenmevio.Client.Resource;
 using Zenmevio.Client.Utils;
+using Zenmevio.Client.Pc.Utils;
 using Zenmevio.Client.Utils.Win32;
 using Zenmevio.Client.Base;
 using Zenmevio.Client.Pc.BizControls;
