@@ -417,11 +417,13 @@ namespace Zenmevio.Client.Pc
 
         /// <summary>
         /// This client has no MMS editor: the start of an MMS is refused, as under the V3
-        /// protocol.
+        /// protocol, with a word to the user (a channel page starts it from inside the browser,
+        /// where an exception would not be caught).
         /// </summary>
         public void StartMms(IWin32Window owner, bool fromTab, string urlParameters, params string[] contactUris)
         {
-            throw new NotSupportedException("Not support MmsChat now");
+            ClientLogger.WriteGeneral("StartMms: not supported in this client");
+            _frameworkWnd.UnifiedMessageBox.ShowInfo(owner, "暂不支持发送彩信。");
         }
 
         #endregion
