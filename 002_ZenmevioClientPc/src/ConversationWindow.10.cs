@@ -15,7 +15,6 @@ using Zenmevio.Common;
 
 #region
 
-using WelreTia.DirectSendImageModule;
 
 #endregion
 

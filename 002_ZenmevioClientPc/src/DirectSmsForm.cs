@@ -41,7 +41,7 @@ namespace Zenmevio.Client.Pc
         bool reCheckAddBuddy = true;
         bool reCheckSubZenmevio = true;
         private bool isScroll2EndBeforeSplitterMoving;
-        private SendDirectSmsAction _SendDirectSmsAction;
+        private AsyncBizOperation _SendDirectSmsAction;
         private bool isScroll2EndBeforeWindowStateChanged;
         private bool isShowedVScrollBarBeforeWindowStateChanged;
         private BizControls.listbox_widget_t<BizControls.buddylistbox_item<ItemContactWithNo>> _lstContacts;

@@ -28,6 +28,14 @@ namespace Zenmevio.Client.Pc.WndlessControls
             /// 朝下
             /// </summary>
             Down = 0x0002,
+            /// <summary>
+            /// The chat window's layout bits kept with the folder's state (its WindowState
+            /// setting): the tool strip hidden, the right panel shown, the panels' alignment.
+            /// </summary>
+            NavigatorTool = 0x0004,
+            ChatPanel = 0x0008,
+            HAlignLeft = 0x0010,
+            VAlignTop = 0x0020,
         }
 
         /// <summary>
@@ -43,6 +51,10 @@ namespace Zenmevio.Client.Pc.WndlessControls
             /// 点的是下边
             /// </summary>
             Bottom = 0x0002,
+            /// <summary>
+            /// The folder's symbol itself
+            /// </summary>
+            Symbol = 0x0004,
         }
 
         #region Fields

@@ -96,7 +96,7 @@ namespace Zenmevio.Client.Pc.BizControls.NotifyWindows.Templates
             }
             catch (Exception x)
             {
-                Utils.ClientLogger.WriteException(x);
+                Zenmevio.Client.Utils.ClientLogger.WriteException(x);
             }
         }
 
