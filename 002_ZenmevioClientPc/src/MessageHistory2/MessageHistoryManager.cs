@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Threading;
 using System.Windows.Forms;
 using WelreTia;
@@ -10,15 +9,12 @@ using Zenmevio.Client.Utils;
 namespace Zenmevio.Client.Pc.MessageHistory2
 {
     /// <summary>
-    /// The framework window's message history: it opens the signed-in user's history file
-    /// (history.dat in the user's folder, the file that erasing an account deletes) as
-    /// User.HistoryManager, saves and loads messages through it, deletes history and shows the
-    /// history manager form (one at a time).
+    /// The framework window's message history over the signed-in user's store
+    /// (User.HistoryManager): it saves and loads messages through it, deletes history and shows
+    /// the history manager form (one at a time).
     /// </summary>
     public class MessageHistoryManager : IMessageHistoryManager
     {
-        internal const string HistoryFileName = "history.dat";
-
         private readonly IFrameworkWindow _framework;
         private HistoryManageForm _form;
 
@@ -35,28 +31,14 @@ namespace Zenmevio.Client.Pc.MessageHistory2
         }
 
         /// <summary>
-        /// The signed-in user's history store, opened on first use; null before the user's folder
-        /// is known.
+        /// The signed-in user's history store; null before the user's folders are known.
         /// </summary>
         private IHistoryManager History
         {
             get
             {
                 User user = CurrentUser;
-                string dir = _framework.PersistentManager.BaseDirForZenmevio;
-                if (user == null || string.IsNullOrEmpty(dir))
-                {
-                    return null;
-                }
-                string file = Path.Combine(dir, HistoryFileName);
-                IHistoryManager history = user.HistoryManager;
-                if (history == null || !string.Equals(history.DataSourceString, file, StringComparison.OrdinalIgnoreCase))
-                {
-                    Directory.CreateDirectory(dir);
-                    history = new HistoryManager(user, file, null);
-                    user.HistoryManager = history;
-                }
-                return history;
+                return user == null ? null : user.HistoryManager;
             }
         }
 

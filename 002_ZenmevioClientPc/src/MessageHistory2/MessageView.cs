@@ -588,7 +588,7 @@ namespace Zenmevio.Client.Pc.MessageHistory2
 
         private string BodyParse(String strBody)
         {
-            List<Object> liImgList = EmoticonParser.ParseString(null, strBody);
+            List<Object> liImgList = WelreTia.EmoticonParser.ParseString(null, strBody);
             String strReturn = string.Empty;
             foreach (Object str in liImgList)
             {

@@ -82,6 +82,11 @@ namespace Zenmevio.Client.Pc.MessageHistory2
         ExportForm = 5,
 
         /// <summary>
+        /// 导出设置的最后阶段（目录选择页）：导出开始之前，参数还可以改变
+        /// </summary>
+        PrintPageSetting = ExportSelectFolder,
+
+        /// <summary>
         /// 导入选择文件
         /// </summary>
         ImportSelectFile = 10,

@@ -427,7 +427,7 @@ namespace Zenmevio.Client.Pc.UIContactList
                 #endregion
 
                 //province city
-                CodeTraslator trans = new Core.CodeTraslator();
+                CodeTraslator trans = new CodeTraslator();
                 // This fills the region object from its code, so it must run before the
                 // nationality, province and city are read from it.
                 trans.CodeToUserRegionInfo(_contact.PersonalInfo.UserRegion.Value);
