@@ -394,7 +394,7 @@ namespace Zenmevio.Client.Pc.Options
         {
             try
             {
-                UserSetting.MainWindowSettingSet mainWindowSetting = ActiveUser.Configuration.UserSetting.MainWindowSetting;
+                MainWindowSetting mainWindowSetting = ActiveUser.Configuration.UserSetting.MainWindowSetting;
                 if (update)
                 {
                     if (!CheckUserInput())

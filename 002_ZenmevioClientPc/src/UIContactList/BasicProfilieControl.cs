@@ -279,7 +279,7 @@ namespace Zenmevio.Client.Pc.UIContactList
 
                 // The checkbox can only be edited when the user's global setting is AskMe. Always
                 // and Never fix its value.
-                if (this._iFrameworkWindow.AccountManager.CurrentUser.Configuration.UserSetting.OnlineNotify == OnlineNotifys.AskMe)
+                if (this._iFrameworkWindow.AccountManager.CurrentUser.Configuration.UserSetting.OnlineNotify == (int)OnlineNotifyType.Special)
                 {
                     this.chkOnlineNotify.Enabled = true;
                 }
@@ -461,11 +461,11 @@ namespace Zenmevio.Client.Pc.UIContactList
                 // The contact's own setting is shown first, then overridden by the global setting
                 // when that is Always (checked) or Never (unchecked).
                 this.chkOnlineNotify.Checked = _contact.OnlineNotify.Value;
-                if (this._iFrameworkWindow.AccountManager.CurrentUser.Configuration.UserSetting.OnlineNotify == OnlineNotifys.Always)
+                if (this._iFrameworkWindow.AccountManager.CurrentUser.Configuration.UserSetting.OnlineNotify == (int)OnlineNotifyType.All)
                 {
                     this.chkOnlineNotify.Checked = true;
                 }
-                else if (this._iFrameworkWindow.AccountManager.CurrentUser.Configuration.UserSetting.OnlineNotify == OnlineNotifys.Never)
+                else if (this._iFrameworkWindow.AccountManager.CurrentUser.Configuration.UserSetting.OnlineNotify == (int)OnlineNotifyType.Nothing)
                 {
                     this.chkOnlineNotify.Checked = false;
                 }
@@ -563,7 +563,7 @@ namespace Zenmevio.Client.Pc.UIContactList
         {
             // This uses the same rule as the write-back path: editable only when the global
             // online-alert setting is AskMe.
-            this.chkOnlineNotify.Enabled = this._iFrameworkWindow.AccountManager.CurrentUser.Configuration.UserSetting.OnlineNotify == OnlineNotifys.AskMe;
+            this.chkOnlineNotify.Enabled = this._iFrameworkWindow.AccountManager.CurrentUser.Configuration.UserSetting.OnlineNotify == (int)OnlineNotifyType.Special;
             if (!_contact.EnableEditUserSetProfile)
             {
                 xTextBoxBackName.Enabled = false;
