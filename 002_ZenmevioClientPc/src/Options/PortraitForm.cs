@@ -109,7 +109,7 @@ namespace Zenmevio.Client.Pc.Options
         void lbPortrait_SelectedIndexChanging(object sender, BizControls.listbox_widget.cancel_select_event_args args)
         {
             // Cancels the change whenever selected_item is null when the event fires.
-            if (lbPortrait.selected_item == null)
+            if (lbPortrait.get_selected_item() == null)
             {
                 args.Cancel = true;
             }
@@ -117,7 +117,7 @@ namespace Zenmevio.Client.Pc.Options
 
         void lbPortrait_SelectedIndexChanged(object sender, EventArgs e)
         {
-            headicon item = lbPortrait.selected_item;
+            headicon item = lbPortrait.get_selected_item();
 
             if (null == item)
             {
@@ -127,7 +127,7 @@ namespace Zenmevio.Client.Pc.Options
                 return;
             }
 
-            int index = lbPortrait.selected_index;
+            int index = lbPortrait.get_selected_index();
 
             // The separator itself and everything above it cannot be deleted.
             if (index <= m_index_of_customicon)
@@ -355,7 +355,7 @@ namespace Zenmevio.Client.Pc.Options
 				{
 					return;
 				}
-                headicon item = lbPortrait.selected_item;
+                headicon item = lbPortrait.get_selected_item();
 
                 if (null == item)
                 {
@@ -364,7 +364,7 @@ namespace Zenmevio.Client.Pc.Options
 
                 _delPortrait.Add(item);
 
-                int index = lbPortrait.selected_index;
+                int index = lbPortrait.get_selected_index();
 
                 // Keeps the boundary pointing at the separator when an item before it is removed.
                 if (index < m_index_of_customicon)
@@ -468,7 +468,7 @@ namespace Zenmevio.Client.Pc.Options
                         add.iconpath = path;
                     }
                 }
-                headicon sel = lbPortrait.selected_item;
+                headicon sel = lbPortrait.get_selected_item();
 
                 XIMDialog vipDlg = null;
                 bool isShowVipDlg = false;
