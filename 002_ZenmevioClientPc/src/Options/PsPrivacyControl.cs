@@ -99,10 +99,10 @@ namespace Zenmevio.Client.Pc.Options
 		private void initPermission()
 		{
 			ValueNameDescList<int> lstPersonalInfoPermission = new ValueNameDescList<int>(2);
-			lstPersonalInfoPermission.Add((int)WelreTia.PermissionDef.PermissionPoint.NotPass,
+			lstPersonalInfoPermission.Add((int)Zenmevio.Common.Permission.PermissionValue.Deny,
 				Zenmevio.Client.Resource.StringTable.Permission.Keep_Secret);
 
-			lstPersonalInfoPermission.Add((int)WelreTia.PermissionDef.PermissionPoint.Pass,
+			lstPersonalInfoPermission.Add((int)Zenmevio.Common.Permission.PermissionValue.Allow,
 				Zenmevio.Client.Resource.StringTable.Permission.Open_Everyone);
 
 			InnerSetListControlDataSource(xcbPerBiz, lstPersonalInfoPermission);

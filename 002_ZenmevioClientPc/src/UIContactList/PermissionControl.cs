@@ -78,7 +78,7 @@ namespace Zenmevio.Client.Pc.UIContactList
 
         private void PermissionControl_Load(object sender, EventArgs e)
         {
-            if (_user.ContactList.Contacts[_contact.Uri] == null || _contact.Type == UIContactType.Unknown)
+            if (_user.ContactList.Contacts[_contact.Uri] == null || _contact.Type == Zenmevio.Common.ContactType.Stranger)
             {
                 groupBox1.Enabled = false;
                 groupBox2.Enabled = false;
@@ -155,7 +155,7 @@ namespace Zenmevio.Client.Pc.UIContactList
                     // Reads the identity point's final value, while saving writes the MobileNo
                     // point.
                     cbShareInfo.Checked = _contact.Permissions.PermissionPointIdentity.FinalValue == 1;
-                    if (_contact.Type == UIContactType.Unknown)
+                    if (_contact.Type == Zenmevio.Common.ContactType.Stranger)
                     {
                         // Unknown contacts always show name sharing as checked.
                         cbShareInfo.Checked = true;
@@ -218,7 +218,7 @@ namespace Zenmevio.Client.Pc.UIContactList
         private void checkBoxBlock_CheckedChanged(object sender, EventArgs e)
         {
             // Unknown contacts are skipped so the disabling from Load stays in place.
-            if (_contact.Type != UIContactType.Unknown)
+            if (_contact.Type != Zenmevio.Common.ContactType.Stranger)
             {
                 groupBox1.Enabled = !(checkBoxBlock.Checked);
                 // Without the IVR capability, the voice-chat group stays disabled whatever the
