@@ -36,7 +36,8 @@ namespace Zenmevio.Client.Pc.Utils
 
         public static void ShowBallon(Control ctrl, string text, string title, ToolTipIcon icon, Point offset, int duration)
         {
-            if (ctrl == null || ctrl.IsDisposed)
+            // A control that is not on screen has nothing for a balloon to point at.
+            if (ctrl == null || ctrl.IsDisposed || !ctrl.IsHandleCreated || !ctrl.Visible)
             {
                 return;
             }
