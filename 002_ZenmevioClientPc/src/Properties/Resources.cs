@@ -80,6 +80,14 @@ namespace Zenmevio.Client.Pc.Properties
         internal static Bitmap 默认 { get { return Get("默认"); } }
         internal static Bitmap 提示_16 { get { return Get("提示_16"); } }
 
+        internal static Bitmap 横向分割线_触摸状态 { get { return Get("横向分割线_触摸状态"); } }
+        internal static Bitmap 横向分割线_默认状态 { get { return Get("横向分割线_默认状态"); } }
+        internal static Bitmap 箭头_向上 { get { return Get("箭头_向上"); } }
+        internal static Bitmap 箭头_向下 { get { return Get("箭头_向下"); } }
+        internal static Bitmap 箭头_向右 { get { return Get("箭头_向右"); } }
+        internal static Bitmap 箭头_向左 { get { return Get("箭头_向左"); } }
+        internal static Bitmap 纵向分割线_触摸状态 { get { return Get("纵向分割线_触摸状态"); } }
+
         // The history view (MessageHistory2) names its message-type and paging pictures by file
         // name, under the MessageTypeImg folder beside the program.
         internal static string MI { get { return "MI.png"; } }
