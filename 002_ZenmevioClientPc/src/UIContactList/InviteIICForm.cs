@@ -145,7 +145,7 @@ namespace Zenmevio.Client.Pc.UIContactList
             if (!Zenmevio.Utils.ZenmevioHelper.IsSelmelinMobileNo(Convert.ToInt64(textBoxMobileNo.Text)))
             {
                 Pc.Utils.BalloonHelper.ShowBallon(this.textBoxMobileNo,
-                    Client.Resource.StringTable.Contact.InvalidSelmelinMobileNo
+                    Client.Resource.StringTable.Contact.InvalidCmccMobileNo
                     , "错误！", ToolTipIcon.Error, 2000);
                 return;
             }
