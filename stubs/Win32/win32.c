@@ -1,0 +1,346 @@
+/*
+ * Win32 stand-in for Mono: the Windows DLL entry points the program P/Invokes (user32,
+ * kernel32, gdi32, shell32, imm32, ole32, netapi32), answered as Windows answers on a machine
+ * with nothing else to do. Mono has no such DLLs; Zenmevio.exe.config maps each DLL name to
+ * this library (libzenwin32.so, built by Win32.targets into the program's folder).
+ *
+ * Mono's Windows Forms draws and manages its own windows; this library owns none of them. So:
+ * calls that change a window (show, move, style, redraw) succeed and leave it to Mono; queries
+ * of a window's geometry or DC fail as for a window Windows doesn't know, and the
+ * callers take their no-window branch; the desktop window, the screen, the cursor, memory and
+ * disk space are this machine's. Window messages registered by name get distinct ids from
+ * 0xC000 up, as Windows gives them. Nothing here catches the program's own errors.
+ *
+ * Strings: functions Windows exports as ...A/...W are exported so, and Mono picks the one
+ * that matches the import's CharSet (A: UTF-8 on Mono, W: UTF-16).
+ */
+#include <dlfcn.h>
+#include <stdint.h>
+#include <stdlib.h>
+#include <string.h>
+#include <sys/statvfs.h>
+#include <sys/sysinfo.h>
+#include <unistd.h>
+
+typedef int BOOL;
+typedef void *HANDLE;
+typedef uint16_t WCHAR;
+typedef struct { int left, top, right, bottom; } RECT;
+typedef struct { int x, y; } POINT;
+
+#define EXPORT __attribute__((visibility("default")))
+#define TRUE 1
+#define FALSE 0
+
+/* ---- this machine: the X screen and pointer, through libX11 loaded on first use ---- */
+
+static int screen_w = 1024, screen_h = 768, screen_known;
+static void *x_display;
+static void *(*x_open)(const char *);
+static int (*x_default_screen)(void *);
+static int (*x_display_width)(void *, int);
+static int (*x_display_height)(void *, int);
+static unsigned long (*x_root_window)(void *, int);
+static int (*x_query_pointer)(void *, unsigned long, unsigned long *, unsigned long *, int *, int *, int *, int *, unsigned int *);
+
+static void *display(void)
+{
+    static int tried;
+    if (!tried) {
+        tried = 1;
+        void *x11 = dlopen("libX11.so.6", RTLD_LAZY);
+        if (x11) {
+            x_open = dlsym(x11, "XOpenDisplay");
+            x_default_screen = dlsym(x11, "XDefaultScreen");
+            x_display_width = dlsym(x11, "XDisplayWidth");
+            x_display_height = dlsym(x11, "XDisplayHeight");
+            x_root_window = dlsym(x11, "XRootWindow");
+            x_query_pointer = dlsym(x11, "XQueryPointer");
+            if (x_open && x_default_screen && x_display_width && x_display_height && x_root_window && x_query_pointer)
+                x_display = x_open(NULL);
+        }
+    }
+    return x_display;
+}
+
+static void screen_size(void)
+{
+    if (screen_known)
+        return;
+    void *d = display();
+    if (d) {
+        int s = x_default_screen(d);
+        screen_w = x_display_width(d, s);
+        screen_h = x_display_height(d, s);
+    }
+    screen_known = 1;
+}
+
+/* ---- user32: the desktop, the screen, input ---- */
+
+#define DESKTOP_WINDOW ((HANDLE)0x10010)
+
+EXPORT HANDLE GetDesktopWindow(void) { return DESKTOP_WINDOW; }
+EXPORT HANDLE GetForegroundWindow(void) { return NULL; }  /* no window is in the foreground */
+EXPORT HANDLE GetActiveWindow(void) { return NULL; }
+EXPORT HANDLE GetParent(HANDLE hwnd) { return NULL; }
+EXPORT HANDLE GetAncestor(HANDLE hwnd, unsigned int flags) { return NULL; }
+
+EXPORT BOOL GetWindowRect(HANDLE hwnd, RECT *rect)
+{
+    memset(rect, 0, sizeof *rect);
+    if (hwnd != DESKTOP_WINDOW)
+        return FALSE;
+    screen_size();
+    rect->right = screen_w;
+    rect->bottom = screen_h;
+    return TRUE;
+}
+
+EXPORT BOOL GetClientRect(HANDLE hwnd, RECT *rect) { return GetWindowRect(hwnd, rect); }
+
+EXPORT BOOL ScreenToClient(HANDLE hwnd, POINT *pt) { return hwnd == DESKTOP_WINDOW; }
+
+typedef struct { unsigned int length, flags, showCmd; POINT ptMin, ptMax; RECT rcNormal; } WINDOWPLACEMENT;
+EXPORT BOOL GetWindowPlacement(HANDLE hwnd, WINDOWPLACEMENT *wp) { return FALSE; }
+
+EXPORT BOOL IsWindowVisible(HANDLE hwnd) { return FALSE; }
+
+#define SM_CXSCREEN 0
+#define SM_CYSCREEN 1
+#define SM_CXVSCROLL 2
+#define SM_CYHSCROLL 3
+#define SM_CXHTHUMB 10
+#define SM_CYVSCROLL 20
+#define SM_CXHSCROLL 21
+
+EXPORT int GetSystemMetrics(int index)
+{
+    switch (index) {
+    case SM_CXSCREEN: screen_size(); return screen_w;
+    case SM_CYSCREEN: screen_size(); return screen_h;
+    case SM_CXVSCROLL: case SM_CYHSCROLL: case SM_CXHTHUMB: case SM_CYVSCROLL: case SM_CXHSCROLL:
+        return 17;
+    default:
+        return 0;
+    }
+}
+
+#define SPI_GETWORKAREA 0x0030
+#define SPI_GETSCREENSAVERRUNNING 0x0072
+
+/* One export serves both the IntPtr and the ref uint forms: both pass a pointer. */
+EXPORT BOOL SystemParametersInfo(unsigned int action, unsigned int param, void *pv, unsigned int winIni)
+{
+    switch (action) {
+    case SPI_GETWORKAREA:  /* the whole screen: no task bar */
+        screen_size();
+        ((RECT *)pv)->left = 0;
+        ((RECT *)pv)->top = 0;
+        ((RECT *)pv)->right = screen_w;
+        ((RECT *)pv)->bottom = screen_h;
+        return TRUE;
+    case SPI_GETSCREENSAVERRUNNING:
+        *(BOOL *)pv = FALSE;
+        return TRUE;
+    default:
+        return FALSE;
+    }
+}
+
+EXPORT BOOL GetCursorPos(POINT *pt)
+{
+    void *d = display();
+    unsigned long root, child;
+    int wx, wy;
+    unsigned int mask;
+    pt->x = pt->y = 0;
+    if (d)
+        x_query_pointer(d, x_root_window(d, x_default_screen(d)), &root, &child, &pt->x, &pt->y, &wx, &wy, &mask);
+    return TRUE;
+}
+
+EXPORT short GetKeyState(int virtKey) { return 0; }  /* no key is down, no toggle is on */
+
+/* Hot keys: no other program holds any, so each registration succeeds. */
+EXPORT BOOL RegisterHotKey(HANDLE hwnd, int id, unsigned int modifiers, unsigned int vk) { return TRUE; }
+EXPORT BOOL UnregisterHotKey(HANDLE hwnd, int id) { return TRUE; }
+
+/* ---- user32: messages ---- */
+
+#define MAX_REGISTERED 256
+static WCHAR *registered[MAX_REGISTERED];
+static int registered_count;
+
+static int wcs_equal_nocase(const WCHAR *a, const WCHAR *b)
+{
+    for (; *a && *b; a++, b++) {
+        WCHAR ca = *a >= 'a' && *a <= 'z' ? *a - 32 : *a, cb = *b >= 'a' && *b <= 'z' ? *b - 32 : *b;
+        if (ca != cb)
+            return 0;
+    }
+    return *a == *b;
+}
+
+/* The same name (case aside) gives the same id, each new name the next id from 0xC000. */
+EXPORT unsigned int RegisterWindowMessageW(const WCHAR *name)
+{
+    int i;
+    size_t n = 0;
+    if (!name || !*name)
+        return 0;
+    for (i = 0; i < registered_count; i++)
+        if (wcs_equal_nocase(registered[i], name))
+            return 0xC000 + i;
+    if (registered_count == MAX_REGISTERED)
+        return 0;
+    while (name[n])
+        n++;
+    registered[registered_count] = malloc((n + 1) * sizeof(WCHAR));
+    memcpy(registered[registered_count], name, (n + 1) * sizeof(WCHAR));
+    return 0xC000 + registered_count++;
+}
+
+/* Mono delivers its windows' messages itself; the queue this library keeps stays empty. */
+EXPORT intptr_t SendMessage(HANDLE hwnd, int msg, intptr_t wParam, intptr_t lParam) { return 0; }
+EXPORT BOOL PostMessage(HANDLE hwnd, int msg, intptr_t wParam, intptr_t lParam) { return TRUE; }
+EXPORT BOOL PeekMessage(void *msg, HANDLE hwnd, unsigned int min, unsigned int max, unsigned int remove) { return FALSE; }
+/* Reached only after PeekMessage has found a message, which never happens: answers WM_QUIT. */
+EXPORT BOOL GetMessage(void *msg, HANDLE hwnd, unsigned int min, unsigned int max) { return FALSE; }
+EXPORT BOOL TranslateMessage(const void *msg) { return FALSE; }
+EXPORT intptr_t DispatchMessage(const void *msg) { return 0; }
+EXPORT intptr_t DefWindowProc(HANDLE hwnd, int msg, intptr_t wParam, intptr_t lParam) { return 0; }
+EXPORT intptr_t CallWindowProc(void *prev, HANDLE hwnd, int msg, intptr_t wParam, intptr_t lParam) { return 0; }
+
+/* Thread windows: Mono's are not Win32 windows, so there are none to enumerate. */
+typedef BOOL (*EnumThreadProc)(HANDLE, intptr_t);
+EXPORT BOOL EnumThreadWindows(int threadId, EnumThreadProc proc, intptr_t lParam) { return TRUE; }
+EXPORT unsigned int GetClassNameA(HANDLE hwnd, char *name, int max) { if (max > 0) name[0] = 0; return 0; }
+
+/* ---- user32: changes to a window, left to Mono ---- */
+
+EXPORT BOOL ShowWindow(HANDLE hwnd, int cmd) { return FALSE; }  /* "was not visible before" */
+EXPORT BOOL MoveWindow(HANDLE hwnd, int x, int y, int w, int h, BOOL repaint) { return TRUE; }
+EXPORT BOOL SetWindowPos(HANDLE hwnd, HANDLE after, int x, int y, int cx, int cy, unsigned int flags) { return TRUE; }
+EXPORT BOOL UpdateWindow(HANDLE hwnd) { return TRUE; }
+EXPORT int LockWindowUpdate(HANDLE hwnd) { return TRUE; }
+EXPORT BOOL FlashWindow(int hwnd, int invert) { return FALSE; }  /* "was not active" */
+EXPORT BOOL DestroyWindow(HANDLE hwnd) { return TRUE; }
+EXPORT BOOL DestroyIcon(HANDLE icon) { return TRUE; }
+/* Styles and window procedures: the previous value is 0, the new one is not kept. */
+EXPORT intptr_t GetWindowLong(HANDLE hwnd, int index) { return 0; }
+EXPORT intptr_t SetWindowLong(HANDLE hwnd, int index, intptr_t value) { return 0; }
+
+/* Scroll bars: Mono's controls draw their own; their native bar has no range. */
+typedef struct { unsigned int cbSize, fMask; int nMin, nMax; unsigned int nPage; int nPos, nTrackPos; } SCROLLINFO;
+EXPORT BOOL GetScrollInfo(HANDLE hwnd, int bar, SCROLLINFO *si) { return FALSE; }
+EXPORT int SetScrollInfo(HANDLE hwnd, int bar, SCROLLINFO *si, BOOL redraw) { return 0; }
+EXPORT int SetScrollPos(HANDLE hwnd, int bar, int pos, BOOL redraw) { return 0; }
+EXPORT BOOL ShowScrollBar(HANDLE hwnd, int bar, BOOL show) { return TRUE; }
+EXPORT BOOL GetComboBoxInfo(HANDLE hwnd, void *info) { return FALSE; }
+
+/* DCs of a window Windows doesn't know: none. */
+EXPORT HANDLE GetWindowDC(HANDLE hwnd) { return NULL; }
+EXPORT int ReleaseDC(HANDLE hwnd, HANDLE dc) { return 0; }
+
+/* ---- gdi32 ---- */
+
+EXPORT BOOL BitBlt(HANDLE dst, int x, int y, int w, int h, HANDLE src, int sx, int sy, int rop) { return FALSE; }
+
+/* ---- imm32: no input method is active ---- */
+
+EXPORT HANDLE ImmGetContext(HANDLE hwnd) { return NULL; }
+EXPORT int ImmGetCompositionStringA(HANDLE imc, int index, char *buf, int len) { return 0; }
+EXPORT BOOL ImmReleaseContext(HANDLE hwnd, HANDLE imc) { return TRUE; }
+
+/* ---- kernel32 ---- */
+
+typedef struct { uint32_t dwLength, dwMemoryLoad, dwTotalPhys, dwAvailPhys, dwTotalPageFile, dwAvailPageFile, dwTotalVirtual, dwAvailVirtual; } MEMORYSTATUS;
+
+static uint32_t cap32(unsigned long long v) { return v > 0xFFFFFFFFull ? 0xFFFFFFFFu : (uint32_t)v; }
+
+/* This machine's memory; as on Windows, sizes past 4 GB read as 4 GB - 1. */
+EXPORT void GlobalMemoryStatus(MEMORYSTATUS *ms)
+{
+    struct sysinfo si;
+    if (sysinfo(&si) != 0)
+        return;
+    unsigned long long unit = si.mem_unit ? si.mem_unit : 1, total = si.totalram * unit, avail = si.freeram * unit;
+    ms->dwLength = sizeof *ms;
+    ms->dwMemoryLoad = total ? (uint32_t)(100 - avail * 100 / total) : 0;
+    ms->dwTotalPhys = cap32(total);
+    ms->dwAvailPhys = cap32(avail);
+    ms->dwTotalPageFile = cap32(total + si.totalswap * unit);
+    ms->dwAvailPageFile = cap32(avail + si.freeswap * unit);
+    ms->dwTotalVirtual = 0x7FFE0000u;
+    ms->dwAvailVirtual = 0x7FFE0000u;
+}
+
+/* The disk holding the directory (the current one for NULL); FALSE where there is none. */
+EXPORT BOOL GetDiskFreeSpaceExA(const char *dir, uint64_t *freeToCaller, uint64_t *total, uint64_t *totalFree)
+{
+    struct statvfs st;
+    if (statvfs(dir && *dir ? dir : ".", &st) != 0)
+        return FALSE;
+    if (freeToCaller) *freeToCaller = (uint64_t)st.f_bavail * st.f_frsize;
+    if (total) *total = (uint64_t)st.f_blocks * st.f_frsize;
+    if (totalFree) *totalFree = (uint64_t)st.f_bfree * st.f_frsize;
+    return TRUE;
+}
+
+EXPORT BOOL GetDiskFreeSpaceExW(const WCHAR *dir, uint64_t *freeToCaller, uint64_t *total, uint64_t *totalFree)
+{
+    char path[4096];
+    size_t i = 0;
+    /* UTF-16 to UTF-8, enough for a path */
+    for (; dir && *dir && i < sizeof path - 4; dir++) {
+        unsigned int c = *dir;
+        if (c < 0x80) path[i++] = (char)c;
+        else if (c < 0x800) { path[i++] = (char)(0xC0 | c >> 6); path[i++] = (char)(0x80 | (c & 0x3F)); }
+        else { path[i++] = (char)(0xE0 | c >> 12); path[i++] = (char)(0x80 | (c >> 6 & 0x3F)); path[i++] = (char)(0x80 | (c & 0x3F)); }
+    }
+    path[i] = 0;
+    return GetDiskFreeSpaceExA(path, freeToCaller, total, totalFree);
+}
+
+/* No program is registered to open anything: the "cannot run" answers. */
+EXPORT unsigned int WinExec(const char *cmdLine, unsigned int show) { return 2; /* ERROR_FILE_NOT_FOUND */ }
+
+/* ---- shell32 ---- */
+
+EXPORT intptr_t ShellExecuteW(HANDLE hwnd, const WCHAR *op, const WCHAR *file, const WCHAR *params, const WCHAR *dir, int show)
+{
+    return 31; /* SE_ERR_NOASSOC */
+}
+
+/* No shell icons or type names: the call fails and fills nothing. */
+EXPORT intptr_t SHGetFileInfoA(const char *path, unsigned int attributes, void *info, unsigned int size, unsigned int flags)
+{
+    memset(info, 0, size);
+    return 0;
+}
+
+/* ---- ole32: no OLE storage or objects ---- */
+
+#define E_NOTIMPL ((int)0x80004001)
+EXPORT int CreateILockBytesOnHGlobal(HANDLE hGlobal, BOOL deleteOnRelease, void **lockBytes) { *lockBytes = NULL; return E_NOTIMPL; }
+EXPORT int StgCreateDocfileOnILockBytes(void *lockBytes, unsigned int mode, unsigned int reserved, void **storage) { *storage = NULL; return E_NOTIMPL; }
+EXPORT int OleCreateStaticFromData(void *data, const void *riid, int render, void *format, void *site, void *storage, void **obj) { *obj = NULL; return E_NOTIMPL; }
+EXPORT int OleSetContainedObject(void *unknown, BOOL contained) { return E_NOTIMPL; }
+
+/* ---- netapi32: a machine with no NetBIOS adapters ---- */
+
+#define NCBENUM 0x37
+#define NRC_GOODRET 0x00
+#define NRC_BRIDGE 0x23
+typedef struct { unsigned char command, retcode, lsn, num; unsigned char *buffer; unsigned short length; } NCB_HEAD;
+
+EXPORT unsigned char Netbios(NCB_HEAD *ncb)
+{
+    if (ncb->command == NCBENUM) {
+        if (ncb->buffer && ncb->length > 0)
+            ncb->buffer[0] = 0; /* LANA_ENUM.length: no adapters */
+        return ncb->retcode = NRC_GOODRET;
+    }
+    return ncb->retcode = NRC_BRIDGE; /* no such adapter */
+}
