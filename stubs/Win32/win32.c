@@ -1,6 +1,6 @@
 /*
  * Win32 stand-in for Mono: the Windows DLL entry points the program P/Invokes (user32,
- * kernel32, gdi32, shell32, imm32, ole32, netapi32), answered as Windows answers on a machine
+ * kernel32, gdi32, shell32, imm32, ole32, netapi32, wtsapi32), answered as Windows answers on a machine
  * with nothing else to do. Mono has no such DLLs; Zenmevio.exe.config maps each DLL name to
  * this library (libzenwin32.so, built by Win32.targets into the program's folder).
  *
@@ -327,6 +327,11 @@ EXPORT int CreateILockBytesOnHGlobal(HANDLE hGlobal, BOOL deleteOnRelease, void 
 EXPORT int StgCreateDocfileOnILockBytes(void *lockBytes, unsigned int mode, unsigned int reserved, void **storage) { *storage = NULL; return E_NOTIMPL; }
 EXPORT int OleCreateStaticFromData(void *data, const void *riid, int render, void *format, void *site, void *storage, void **obj) { *obj = NULL; return E_NOTIMPL; }
 EXPORT int OleSetContainedObject(void *unknown, BOOL contained) { return E_NOTIMPL; }
+
+/* ---- wtsapi32: session-change notices (lock, log off) never come here, but may be asked for ---- */
+
+EXPORT BOOL WTSRegisterSessionNotification(HANDLE hwnd, unsigned int flags) { return TRUE; }
+EXPORT BOOL WTSUnRegisterSessionNotification(HANDLE hwnd) { return TRUE; }
 
 /* ---- netapi32: a machine with no NetBIOS adapters ---- */
 
