@@ -436,6 +436,7 @@ namespace Zenmevio.Client.Pc
 				InitMainUIForm(this);
 				DoLocalization();
 				RearrangeUiElements();
+				TryLoadDefaultSkin();
 				
 				TryLoadWindowsSetting(this);
                 if (!CurrentUser.Configuration.UserSetting.MainWindowSetting.AutoPopup)

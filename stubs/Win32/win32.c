@@ -1,7 +1,7 @@
 /*
  * Win32 stand-in for Mono: the Windows DLL entry points the program P/Invokes (user32,
  * kernel32, gdi32, shell32, imm32, ole32, netapi32, wtsapi32), answered as Windows answers on a machine
- * with nothing else to do. Mono has no such DLLs; Zenmevio.exe.config maps each DLL name to
+ * with nothing else to do. Mono has no such DLLs; Zenmevio.exe.config (from App.config) maps each DLL name to
  * this library (libzenwin32.so, built by Win32.targets into the program's folder).
  *
  * Mono's Windows Forms draws and manages its own windows; this library owns none of them. So:
