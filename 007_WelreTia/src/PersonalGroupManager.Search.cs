@@ -73,7 +73,7 @@ namespace WelreTia
             PersonalGroupSearchResult result;
             try
             {
-                result = ParseSearchGroupResult(response.Message.Body);
+                result = ParseSearchGroupResult(Owner, response.Message.Body);
             }
             catch (Exception ex)
             {
@@ -87,10 +87,10 @@ namespace WelreTia
 
         /// <summary>
         /// The body of a PGSearchGroup reply as a page of groups. The groups are new objects that
-        /// belong to no list of this user (they are not the user's groups), filled with the
+        /// belong to no list of the owner (they are not the user's groups), filled with the
         /// attributes the search dialog and the apply form show. An empty body is no result.
         /// </summary>
-        public PersonalGroupSearchResult ParseSearchGroupResult(string body)
+        public static PersonalGroupSearchResult ParseSearchGroupResult(User owner, string body)
         {
             PersonalGroupSearchResult result = new PersonalGroupSearchResult();
             result.Result = new List<PersonalGroup>();
@@ -113,7 +113,7 @@ namespace WelreTia
                 {
                     continue;
                 }
-                PersonalGroup group = new PersonalGroup(Owner, uri.Value);
+                PersonalGroup group = new PersonalGroup(owner, uri.Value);
                 PersonalGroupInfo info = group.GroupInfo;
                 foreach (XmlAttribute attr in node.Attributes)
                 {

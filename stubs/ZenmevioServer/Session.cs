@@ -489,6 +489,9 @@ namespace ZenmevioServer
                 case "PGGetGroupMembers":
                     GroupMembers(req, doc);
                     break;
+                case "PGSearchGroup":
+                    SearchGroups(req, doc);
+                    break;
                 case "PGSetPresence":
                 case "PGKeepAlive":
                     Reply(req, 200, "OK", null);
@@ -725,6 +728,33 @@ namespace ZenmevioServer
                     sb.AppendFormat("<group uri=\"{0}\" status-code=\"200\" name=\"{1}\" attributes-version=\"{2}\" member-count=\"{3}\" creator=\"{4}\"/>",
                         g.Uri(Domain), Esc(g.Name), g.Version, g.Members.Count, g.Members[0].Uri(Domain));
                 }
+            }
+            Reply(req, 200, "OK", sb.Append("</groups></results>").ToString());
+        }
+
+        /// <summary>
+        /// S PGSearchGroup: &lt;search group-id=".."/&gt; finds that group, else &lt;search keyword=".."/&gt;
+        /// the groups whose name holds the keyword (no categories here); page-no/page-size cut
+        /// the page, total-count counts all found.
+        /// </summary>
+        private void SearchGroups(SipcRequest req, XmlDocument doc)
+        {
+            XmlNode s = doc.SelectSingleNode("//search");
+            string id = Attr(s, "group-id");
+            string keyword = Attr(s, "keyword") ?? string.Empty;
+            int pageNo, pageSize;
+            if (!int.TryParse(Attr(s, "page-no"), out pageNo) || pageNo < 0) pageNo = 0;
+            if (!int.TryParse(Attr(s, "page-size"), out pageSize) || pageSize <= 0) pageSize = 20;
+            List<PersonalGroup> found = Store.Groups.FindAll(g => !string.IsNullOrEmpty(id)
+                ? g.Id == id
+                : (g.Name ?? string.Empty).IndexOf(keyword, StringComparison.OrdinalIgnoreCase) >= 0);
+            StringBuilder sb = new StringBuilder();
+            sb.AppendFormat("<results><groups total-count=\"{0}\" page-size=\"{1}\">", found.Count, pageSize);
+            for (int i = pageNo * pageSize; i < found.Count && i < (pageNo + 1) * pageSize; i++)
+            {
+                PersonalGroup g = found[i];
+                // valid-type 3: joining needs the owner's approval
+                sb.AppendFormat("<group uri=\"{0}\" name=\"{1}\" member-count=\"{2}\" valid-type=\"3\"/>", g.Uri(Domain), Esc(g.Name), g.Members.Count);
             }
             Reply(req, 200, "OK", sb.Append("</groups></results>").ToString());
         }
