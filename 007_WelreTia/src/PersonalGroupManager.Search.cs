@@ -33,6 +33,20 @@ namespace WelreTia
 
             request.Context = op;
 
+            request.Message.Body = SearchGroupRequestBody(groupId, keyword, category, pageNo, pageSize);
+
+            request.FinalResponseReceived += new EventHandler<SipResponseReceivedEventArgs>(finalResponseReceived_AsyncSearchGroup);
+
+            ErrorHelper.HandleSendRequestErrorAndTimeout(request);
+
+            Owner.SendSipMessage(request);
+        }
+
+        /// <summary>
+        /// The body of S PGSearchGroup: group-id alone, or keyword and category.
+        /// </summary>
+        public static string SearchGroupRequestBody(string groupId, string keyword, string category, int pageNo, int pageSize)
+        {
             StringWriter swriter = new StringWriter();
             XmlHelper.CreateXmlWriterForSipRequest(swriter, null, delegate(XmlWriter writer, object context)
             {
@@ -50,14 +64,9 @@ namespace WelreTia
                 writer.WriteAttributeString("page-size", pageSize.ToString());
                 writer.WriteEndElement();
             });
-            request.Message.Body = swriter.ToString();
+            string body = swriter.ToString();
             swriter.Dispose();
-
-            request.FinalResponseReceived += new EventHandler<SipResponseReceivedEventArgs>(finalResponseReceived_AsyncSearchGroup);
-
-            ErrorHelper.HandleSendRequestErrorAndTimeout(request);
-
-            Owner.SendSipMessage(request);
+            return body;
         }
 
         private void finalResponseReceived_AsyncSearchGroup(object sender, SipResponseReceivedEventArgs e)
