@@ -124,6 +124,11 @@ namespace WelreTia
                 }
                 PersonalGroup group = new PersonalGroup(owner, uri.Value);
                 PersonalGroupInfo info = group.GroupInfo;
+                // The dialog and the apply form read these; a reply may leave them out.
+                info.Name = new ProposedData<string>(string.Empty);
+                info.Category = new ProposedData<string>(string.Empty);
+                info.Introduce = new ProposedData<string>(string.Empty);
+                info.ValidateType = new ProposedData<PersonalGroupValidateType>(PersonalGroupValidateType.NeedValidate);
                 foreach (XmlAttribute attr in node.Attributes)
                 {
                     switch (attr.Name)

@@ -60,6 +60,10 @@ namespace Zenmevio.Tests
 
             PersonalGroupSearchResult one = WelreTia.PersonalGroupManager.ParseSearchGroupResult(Owner(), "<results><groups><group uri=\"sip:PG800001@im.example\" name=\"Tea Club\"/></groups></results>");
             Assert.Equal(1, one.TotalCount);
+            // what the reply leaves out reads as empty, and joining as needing approval
+            Assert.Equal(string.Empty, one.Result[0].GroupInfo.Introduce.Value);
+            Assert.Equal(string.Empty, one.Result[0].GroupInfo.Category.Value);
+            Assert.Equal(PersonalGroupValidateType.NeedValidate, one.Result[0].GroupInfo.ValidateType.Value);
         }
 
         [Theory]
