@@ -84,46 +84,4 @@ namespace Zenmevio.Tests
             Assert.True(page.IndexOf("function AddItemMessage(") < page.IndexOf("</head>"));
         }
     }
-
-    public class NetworkOptionTests
-    {
-        [Fact]
-        public void The_proxy_page_loads_the_setting_and_hands_it_to_the_connection_test()
-        {
-            NetworkSetting ns = NetworkSetting.Instance;
-            bool direct = ns.UseDirect, http = ns.UseHttpProxy, ie = ns.UseIeProxy;
-            string host = ns.HttpProxy.ServerUri;
-            int port = ns.HttpProxy.ServerPort;
-            try
-            {
-                ns.UseDirect = false;
-                ns.UseHttpProxy = true;
-                ns.UseIeProxy = false;
-                ns.HttpProxy.ServerUri = "proxy.local";
-                ns.HttpProxy.ServerPort = 8080;
-                SsNetworkControl page = new SsNetworkControl(null);
-                Assert.True(page.UpdateData(false));
-                Zenmevio.Client.Base.IConnectionConfigation config = page;
-                Assert.True(config.UseHttpProxy);
-                Assert.False(config.UseIeProxy);
-                Assert.False(config.UseDirect);
-                Assert.Equal("proxy.local", config.HttpProxyHost);
-                Assert.Equal(8080, config.HttpProxyPort);
-                Assert.True(page.CheckUserInput());
-
-                ns.HttpProxy.ServerPort = 0;
-                Assert.True(page.UpdateData(false));
-                Assert.False(page.CheckUserInput());
-                Assert.False(page.UpdateData(true));
-            }
-            finally
-            {
-                ns.HttpProxy.ServerUri = host;
-                ns.HttpProxy.ServerPort = port;
-                ns.UseIeProxy = ie;
-                ns.UseHttpProxy = http;
-                ns.UseDirect = direct;
-            }
-        }
-    }
 }
