@@ -115,13 +115,13 @@ namespace Zenmevio.Client.Pc.Controls
             {
                 Assembly assembly = Assembly.GetCallingAssembly();
                 this._btnContectList.Image = ListControlToolbarStyle.Instance.TrackerMenuImage ??
-                                          Utils.ResourceHelper.GetResImage(assembly, "Zenmevio.Client.Pc.Resource.ContactBtn-Normal.png");
+                                          Zenmevio.Client.Utils.ResourceHelper.GetResImage(assembly, "Zenmevio.Client.Pc.Resource.ContactBtn-Normal.png");
 
                 this._btnSearch.Image = ListControlToolbarStyle.Instance.GroupSearchImage ??
-                                      Utils.ResourceHelper.GetResImage(assembly,
+                                      Zenmevio.Client.Utils.ResourceHelper.GetResImage(assembly,
                                                                               "Zenmevio.Client.Pc.Resource.GroupListToolbar_Search.png");
                 this._btnCreate.Image = ListControlToolbarStyle.Instance.GroupCreateImage ??
-                                      Utils.ResourceHelper.GetResImage(assembly,
+                                      Zenmevio.Client.Utils.ResourceHelper.GetResImage(assembly,
                                                                               "Zenmevio.Client.Pc.Resource.GroupListToolbar_Create.png");
                 this._btnCreate.ForeColor = ListControlToolbarStyle.Instance.GroupButtonTextColor;
                 this._btnSearch.ForeColor = ListControlToolbarStyle.Instance.GroupButtonTextColor;
@@ -235,7 +235,7 @@ namespace Zenmevio.Client.Pc.Controls
                             {
                                 using (Graphics g = Graphics.FromImage(bmp))
                                 {
-                                    Utils.DrawHelper.DrawImage(g, this.ClientRectangle, this.BackgroundImage, ImageLayout.Tile);
+                                    Zenmevio.Client.Utils.DrawHelper.DrawImage(g, this.ClientRectangle, this.BackgroundImage, ImageLayout.Tile);
                                     grfx.DrawImage(bmp, this.ClientRectangle, 0, 0, this.ClientRectangle.Width, this.ClientRectangle.Height, GraphicsUnit.Pixel, ia);
                                 }
                             }
@@ -243,7 +243,7 @@ namespace Zenmevio.Client.Pc.Controls
                     }
                     else
                     {
-                        Utils.DrawHelper.DrawImage(grfx, this.ClientRectangle, this.BackgroundImage, ImageLayout.Tile);
+                        Zenmevio.Client.Utils.DrawHelper.DrawImage(grfx, this.ClientRectangle, this.BackgroundImage, ImageLayout.Tile);
                     }
                 
                 }
@@ -260,7 +260,7 @@ namespace Zenmevio.Client.Pc.Controls
             }
             catch (Exception ex)
             {
-                Utils.ClientLogger.WriteException(ex);
+                Zenmevio.Client.Utils.ClientLogger.WriteException(ex);
             }
         }
 

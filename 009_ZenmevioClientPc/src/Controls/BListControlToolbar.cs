@@ -425,17 +425,17 @@ namespace Zenmevio.Client.Pc.Controls
                 this.BackgroundImage = null;
                 if (ListControlToolbarStyle.Instance.ContactTrackerImage == null)
                 {
-                    Utils.ResourceHelper.GetResImage(assembly, "Zenmevio.Client.Pc.Resource.Tracker_Contact.png");
+                    Zenmevio.Client.Utils.ResourceHelper.GetResImage(assembly, "Zenmevio.Client.Pc.Resource.Tracker_Contact.png");
                 }
 
                 this._pbMagnifier.Image = ListControlToolbarStyle.Instance.MagnifierImage ??
-                                          Utils.ResourceHelper.GetResImage(assembly, "Zenmevio.Client.Pc.Resource.Magnifier.png");
+                                          Zenmevio.Client.Utils.ResourceHelper.GetResImage(assembly, "Zenmevio.Client.Pc.Resource.Magnifier.png");
                 this._pbClear.Image = ListControlToolbarStyle.Instance.ClearImage ??
-                                      Utils.ResourceHelper.GetResImage(assembly, "Zenmevio.Client.Pc.Resource.Clear.png");
+                                      Zenmevio.Client.Utils.ResourceHelper.GetResImage(assembly, "Zenmevio.Client.Pc.Resource.Clear.png");
                 this._pbMenu.Image = ListControlToolbarStyle.Instance.MenuImage ??
-                                      Utils.ResourceHelper.GetResImage(assembly, "Zenmevio.Client.Pc.Resource.ListControlToolbar_Menu.png");
+                                      Zenmevio.Client.Utils.ResourceHelper.GetResImage(assembly, "Zenmevio.Client.Pc.Resource.ListControlToolbar_Menu.png");
                 this._pbContectList.Image = ListControlToolbarStyle.Instance.TrackerMenuImage ??
-                                      Utils.ResourceHelper.GetResImage(assembly, "Zenmevio.Client.Pc.Resource.ContactBtn-Normal.png");
+                                      Zenmevio.Client.Utils.ResourceHelper.GetResImage(assembly, "Zenmevio.Client.Pc.Resource.ContactBtn-Normal.png");
 
                 LoadDefaultResource();
             }
@@ -668,7 +668,7 @@ namespace Zenmevio.Client.Pc.Controls
                             {
                                 using (Graphics g = Graphics.FromImage(bmp))
                                 {
-                                    Utils.DrawHelper.DrawImage(g, this.ClientRectangle, image, ImageLayout.Tile);
+                                    Zenmevio.Client.Utils.DrawHelper.DrawImage(g, this.ClientRectangle, image, ImageLayout.Tile);
                                     grfx.DrawImage(bmp, this.ClientRectangle, 0, 0, this.ClientRectangle.Width, this.ClientRectangle.Height, GraphicsUnit.Pixel, ia);
                                 }
                             }
@@ -676,7 +676,7 @@ namespace Zenmevio.Client.Pc.Controls
                     }
                     else
                     {
-                        Utils.DrawHelper.DrawImage(grfx, this.ClientRectangle, image, ImageLayout.Tile);
+                        Zenmevio.Client.Utils.DrawHelper.DrawImage(grfx, this.ClientRectangle, image, ImageLayout.Tile);
                     }
                 }
                 else
@@ -712,7 +712,7 @@ namespace Zenmevio.Client.Pc.Controls
             }
             catch (Exception ex)
             {
-                Utils.ClientLogger.WriteException(ex);
+                Zenmevio.Client.Utils.ClientLogger.WriteException(ex);
             }
         }
 
