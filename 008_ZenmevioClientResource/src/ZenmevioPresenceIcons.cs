@@ -74,6 +74,7 @@ namespace Zenmevio.Client.Resource
 
             im = ZenmevioResources.GetImage(_ourNamespace + "user_invisible.png");
             _userPresenceIcons.Add(MainPresence.Invisible, im);
+            _userPresenceIcons.Add(MainPresence.Hidden, im);
             _userPresenceIcons.Add(MainPresence.Offline, im);
             _userPresenceIcons.Add(MainPresence.SMS, im);
             _userPresenceIcons.Add(MainPresence.Unchecked, im);
