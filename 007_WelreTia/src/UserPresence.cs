@@ -190,7 +190,10 @@ namespace WelreTia
                 IPresenceSensor fired = null;
                 foreach (IPresenceSensor sensor in _sensors)
                 {
-                    if (sensor.Poll())
+                    // A sensor with nothing to report polls true with Offline (its reset value),
+                    // or Online once its cause is over.
+                    if (sensor.Poll() && sensor.PresenseValue != MainPresence.Offline
+                        && sensor.PresenseValue != MainPresence.Online)
                     {
                         fired = sensor;
                         break;
