@@ -65,7 +65,8 @@ namespace WelreTia
 
         public static implicit operator T(ProposedData<T> value)
         {
-            return value.Value;
+            // A property the user's data has not set yet reads as T's default.
+            return (object)value == null ? default(T) : value.Value;
         }
 
         public override bool Equals(object other)
