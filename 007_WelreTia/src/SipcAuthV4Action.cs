@@ -374,7 +374,9 @@ namespace WelreTia
             {
                 writer.WriteStartElement("contact-list");
                 writer.WriteAttributeString("version", User.ContactList.LoadLocalContactListVersion());//后台通讯录版本号
-                writer.WriteAttributeString("  buddy-attributes", "v4default");
+                // The old writer let the name's two leading spaces through as whitespace between the
+                // attributes; XmlWriter refuses them, so the name goes without.
+                writer.WriteAttributeString("buddy-attributes", "v4default");
                 writer.WriteEndElement();
             }
 
