@@ -57,7 +57,7 @@ namespace WelreTia
         {
             if (!_dic.ContainsKey("Version"))
             {
-                Version ver = Assembly.GetEntryAssembly().GetName().Version;
+                Version ver = (Assembly.GetEntryAssembly() ?? typeof(FixedClientSetting).Assembly).GetName().Version;
                 string verStr = "{0}.{1}.{2}";
                 // The build number is padded to four digits. For example, version 2.5.312 becomes
                 // "2.5.0312"; the revision is dropped.
@@ -66,7 +66,7 @@ namespace WelreTia
                 _dic.Add("Version", verStr);
             }
 
-            object[] assemblyAts = Assembly.GetEntryAssembly().GetCustomAttributes(typeof(AssemblyConfigurationAttribute), false);
+            object[] assemblyAts = (Assembly.GetEntryAssembly() ?? typeof(FixedClientSetting).Assembly).GetCustomAttributes(typeof(AssemblyConfigurationAttribute), false);
             foreach (object objTemp in assemblyAts)
             {
                 string value = ((AssemblyConfigurationAttribute)objTemp).Configuration;
