@@ -119,6 +119,8 @@ namespace Zenmevio.Client.Pc
             ret.Click += btn_Click;
 
             this.Controls.Add(ret);
+            // The message panel is added first and covers the lower band the buttons sit in.
+            ret.BringToFront();
 
             return ret;
         }
@@ -342,6 +344,11 @@ namespace Zenmevio.Client.Pc
 
             lbMessage.Location = new Point(messageLeft, messageTop);
             pnlContainer.Size = minPnlSize;
+            // The box grows to hold the message panel.
+            if (ClientSize.Width < pnlContainer.Right + Padding.Right)
+            {
+                ClientSize = new Size(pnlContainer.Right + Padding.Right, ClientSize.Height);
+            }
         }
 
         /// <summary>
