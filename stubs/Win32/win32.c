@@ -349,3 +349,8 @@ EXPORT unsigned char Netbios(NCB_HEAD *ncb)
     }
     return ncb->retcode = NRC_BRIDGE; /* no such adapter */
 }
+
+/* Idle detection (MouseKeyboardSensor): no input clock here; the call fails and the sensor reads
+   no idle time, as its own fallback does. */
+typedef struct { unsigned int cbSize, dwTime; } LASTINPUTINFO;
+EXPORT BOOL GetLastInputInfo(LASTINPUTINFO *info) { return FALSE; }
