@@ -280,6 +280,8 @@ namespace Zenmevio.Client.Pc
 			_frmOptions = null;
 		}
 
+		private bool _loaded;
+
 		public bool HadLogined
 		{
 			get
@@ -629,6 +631,13 @@ namespace Zenmevio.Client.Pc
 
 		protected override void OnLoad(System.EventArgs e)
 		{			
+			// Mono raises Load again when a property change (ShowInTaskbar at the first sign-in)
+			// recreates the handle; the window loads once, as on Windows
+			if (_loaded)
+			{
+				return;
+			}
+			_loaded = true;
 			// The finally block makes sure the tray icon and window become visible even if loading
 			// or the import prompt throws. Exceptions inside are swallowed, and DoAfterLoaded
 			// still runs.

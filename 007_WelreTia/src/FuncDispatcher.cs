@@ -73,8 +73,19 @@ namespace WelreTia
             if (ctrl2 != null && ctrl2.IsHandleCreated)
             {
                 // BeginInvoke queues the call and returns at once. Exceptions from the method
-                // surface on the UI thread, not to this caller.
-                ctrl2.BeginInvoke(method, args);
+                // surface on the UI thread, not to this caller: Mono drops them, so they are handed
+                // to Application.ThreadException as Windows does.
+                ctrl2.BeginInvoke(new MethodInvoker(delegate
+                {
+                    try
+                    {
+                        method.DynamicInvoke(args);
+                    }
+                    catch (System.Reflection.TargetInvocationException ex)
+                    {
+                        Application.OnThreadException(ex.InnerException ?? ex);
+                    }
+                }));
                 return;
             }
 

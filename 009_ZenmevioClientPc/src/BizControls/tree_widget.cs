@@ -692,7 +692,9 @@ namespace Zenmevio.Client.Pc.BizControls
             if (m_content_height != y)
             {
                 m_content_height = y;
-                this.AutoScrollMinSize = new Size(0, y);
+                // a width of one: Mono's ScrollableControl sets the hidden horizontal bar's Maximum to the
+                // width less one, and a Maximum of -1 makes its Value = 0 throw at the next resize
+                this.AutoScrollMinSize = new Size(1, y);
             }
         }
 
