@@ -13,7 +13,7 @@ using Zenmevio.Base.Sipc;
 
 namespace ZenmevioServer
 {
-    public class Session
+    public partial class Session
     {
         private readonly Server _server;
         private readonly TcpClient _client;
