@@ -26,6 +26,9 @@ namespace ZenmevioServer
         public string Password;
         public string Nickname;
         public string Impresa;
+        /// <summary>The other attributes of the user's personal info (global-permission,
+        /// sms-online-status, gender, ...), as accounts.xml gives them and the client sets them.</summary>
+        public SortedDictionary<string, string> Personal = new SortedDictionary<string, string>();
         public int PersonalVersion = 1;
         public int ContactsVersion = 1;
         public SortedDictionary<int, string> BuddyLists = new SortedDictionary<int, string>();
@@ -125,6 +128,13 @@ namespace ZenmevioServer
                 a.Password = u.GetAttribute("password");
                 a.Nickname = u.GetAttribute("nickname");
                 a.Impresa = u.GetAttribute("impresa");
+                foreach (XmlAttribute attr in u.Attributes)
+                {
+                    if (Array.IndexOf(new string[] { "sid", "user-id", "mobile-no", "password", "nickname", "impresa" }, attr.Name) < 0)
+                    {
+                        a.Personal[attr.Name] = attr.Value;
+                    }
+                }
                 foreach (XmlElement l in u.SelectNodes("buddy-list"))
                 {
                     a.BuddyLists[int.Parse(l.GetAttribute("id"), CultureInfo.InvariantCulture)] = l.GetAttribute("name");

@@ -294,9 +294,14 @@ namespace ZenmevioServer
             {
                 return "<personal version=\"" + version + "\"/>";
             }
+            StringBuilder more = new StringBuilder();
+            foreach (KeyValuePair<string, string> kv in a.Personal)
+            {
+                more.Append(' ').Append(kv.Key).Append("=\"").Append(Esc(kv.Value)).Append('"');
+            }
             return string.Format(
-                "<personal version=\"{0}\" user-id=\"{1}\" sid=\"{2}\" mobile-no=\"{3}\" nickname=\"{4}\" impresa=\"{5}\"/>",
-                version, a.UserId, a.Sid, a.MobileNo, Esc(a.Nickname), Esc(a.Impresa));
+                "<personal version=\"{0}\" user-id=\"{1}\" sid=\"{2}\" mobile-no=\"{3}\" nickname=\"{4}\" impresa=\"{5}\"{6}/>",
+                version, a.UserId, a.Sid, a.MobileNo, Esc(a.Nickname), Esc(a.Impresa), more);
         }
 
         /// <summary>
@@ -684,10 +689,22 @@ namespace ZenmevioServer
                 XmlNode p = doc.SelectSingleNode("//personal");
                 string nickname = Attr(p, "nickname");
                 string impresa = Attr(p, "impresa");
-                if (nickname != null || impresa != null)
+                bool changed = nickname != null || impresa != null;
+                Account.Nickname = nickname ?? Account.Nickname;
+                Account.Impresa = impresa ?? Account.Impresa;
+                // the other attributes (global-permission, sms-online-status, gender, ...) are kept
+                // as the client sends them
+                for (int i = 0; p != null && i < p.Attributes.Count; i++)
                 {
-                    Account.Nickname = nickname ?? Account.Nickname;
-                    Account.Impresa = impresa ?? Account.Impresa;
+                    XmlAttribute attr = p.Attributes[i];
+                    if (Array.IndexOf(new string[] { "nickname", "impresa", "version", "user-id", "sid", "mobile-no" }, attr.Name) < 0)
+                    {
+                        Account.Personal[attr.Name] = attr.Value;
+                        changed = true;
+                    }
+                }
+                if (changed)
+                {
                     Account.PersonalVersion++;
                 }
             }

@@ -17,6 +17,13 @@ namespace Zenmevio.Client.Pc.BizControls.NotifyWindows
     {
         private static NotifyWindowStyle _instance;
 
+        // Registered under its theme.xml element, as the other styles are, so the theme gives it
+        // its images and sizes.
+        private NotifyWindowStyle()
+        {
+            ThemeManager.RegisterThemeName("NotifyWindow", this);
+        }
+
         /// <summary>
         /// 飞客客户端宽度
         /// </summary>
