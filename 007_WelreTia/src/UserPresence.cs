@@ -66,11 +66,12 @@ namespace WelreTia
         }
 
         /// <summary>
-        /// True when messages go on to the phone by SMS after the user signs out.
+        /// True when messages go on to the phone by SMS after the user signs out: the SMS status
+        /// is the pause (miNotBySms sends its hours, miBySms a zero span), none means no pause.
         /// </summary>
         public bool TransmitBySmsAfterSingout
         {
-            get { return SmsStatus != null && SmsStatus.OriginalValue > TimeSpan.Zero; }
+            get { return SmsStatus != null && SmsStatus.OriginalValue <= TimeSpan.Zero; }
         }
 
         /// <summary>

@@ -290,6 +290,13 @@ namespace ZenmevioServer
                 list.Add(message);
             }
             Log("kept for " + to.Sid + " (offline)");
+            // a signed-out user who has not paused it gets the message on the phone by SMS
+            string pause;
+            TimeSpan span;
+            if (to.Personal.TryGetValue("sms-online-status", out pause) && TimeSpan.TryParse(pause, out span) && span <= TimeSpan.Zero)
+            {
+                RecordSms(new SmsRecord { FromSid = message.From, To = to.MobileNo, Event = "after-sign-out", Text = message.Body });
+            }
         }
 
         internal bool HasOffline(Account account)
