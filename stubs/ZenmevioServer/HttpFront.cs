@@ -87,7 +87,7 @@ namespace ZenmevioServer
             {
                 answer = new HttpAnswer(404, "Not Found", string.Empty);
             }
-            Log("HTTP " + start[0] + " " + path + " -> " + answer.Code);
+            Log("HTTP " + start[0] + " " + target + " -> " + answer.Code);
             byte[] bodyBytes = Encoding.UTF8.GetBytes(answer.Body);
             StringBuilder sb = new StringBuilder();
             sb.Append("HTTP/1.1 ").Append(answer.Code).Append(' ').Append(answer.Reason).Append("\r\n");
