@@ -106,7 +106,9 @@ namespace Zenmevio.Client.Base.Comm
             }
             _executingEvent.Set();
 
-            SyncEvent.WaitOne(1000, true);
+            // Without leaving a synchronization context (there is none here): on Mono, exiting one
+            // from the finalizer thread (a connection closed by its finalizer) throws and ends the process.
+            SyncEvent.WaitOne(1000);
         }
 
         public static void RaiseSent(SipMessageBase msg)
