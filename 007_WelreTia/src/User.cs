@@ -902,12 +902,26 @@ namespace WelreTia
                 if (_sipConnection != null)
                 {
                     _sipConnection.RequestReceived -= SipConnection_RequestReceived;
+                    _sipConnection.StateChanged -= SipConnection_StateChanged;
                 }
                 _sipConnection = value;
                 if (_sipConnection != null)
                 {
                     _sipConnection.RequestReceived += SipConnection_RequestReceived;
+                    _sipConnection.StateChanged += SipConnection_StateChanged;
                 }
+            }
+        }
+
+        /// <summary>
+        /// The connection of a signed-in user dropped (not closed by a sign-out, which lets go of it
+        /// first): WaitForLosting starts the sign-in screen's reconnect countdown.
+        /// </summary>
+        private void SipConnection_StateChanged(object sender, StateChangedEventArgs e)
+        {
+            if (sender == _sipConnection && e.NewState == ConnectionState.Disconnected && IsLogonStatus(Status))
+            {
+                Status = UserAccountStatus.WaitForLosting;
             }
         }
 
