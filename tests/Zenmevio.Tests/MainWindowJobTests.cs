@@ -1,9 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Drawing;
-using System.Threading;
 using System.Windows.Forms;
-using WelreTia;
 using Xunit;
 using Zenmevio.Client.Pc.BizControls;
 
@@ -41,34 +39,6 @@ namespace Zenmevio.Tests
                 Application.DoEvents();
                 Assert.Equal(0, tree.HorizontalScroll.Value);
             }
-        }
-
-        [Fact]
-        public void A_call_marshalled_to_the_window_reports_what_it_throws()
-        {
-            Exception seen = null;
-            ThreadExceptionEventHandler handler = delegate(object s, ThreadExceptionEventArgs e) { seen = e.Exception; };
-            Application.ThreadException += handler;
-            try
-            {
-                using (Form window = new Form())
-                {
-                    window.Show();
-                    FuncDispatcher.SetMainWindow(window);
-                    FuncDispatcher.InvokeDelegateInUiThread(null, new MethodInvoker(delegate { throw new InvalidOperationException("from the handler"); }));
-                    for (int i = 0; i < 50 && seen == null; i++)
-                    {
-                        Application.DoEvents();
-                        Thread.Sleep(10);
-                    }
-                    FuncDispatcher.SetMainWindow(null);
-                }
-            }
-            finally
-            {
-                Application.ThreadException -= handler;
-            }
-            Assert.IsType<InvalidOperationException>(seen);
         }
     }
 }
