@@ -79,6 +79,10 @@ namespace ZenmevioServer
             {
                 answer = SwitchPassword(query);
             }
+            else if (path.StartsWith("/liveupdate/", StringComparison.OrdinalIgnoreCase) || path.StartsWith("/weather/", StringComparison.OrdinalIgnoreCase))
+            {
+                answer = Tools(path, query);
+            }
             else if (path.Equals("/tc.aspx", StringComparison.OrdinalIgnoreCase))
             {
                 answer = new HttpAnswer(200, "OK", "ok");
@@ -88,7 +92,7 @@ namespace ZenmevioServer
                 answer = new HttpAnswer(404, "Not Found", string.Empty);
             }
             Log("HTTP " + start[0] + " " + path + " -> " + answer.Code);
-            byte[] bodyBytes = Encoding.UTF8.GetBytes(answer.Body);
+            byte[] bodyBytes = answer.Data ?? Encoding.UTF8.GetBytes(answer.Body);
             StringBuilder sb = new StringBuilder();
             sb.Append("HTTP/1.1 ").Append(answer.Code).Append(' ').Append(answer.Reason).Append("\r\n");
             sb.Append("Date: ").Append(DateTime.UtcNow.ToString("r", CultureInfo.InvariantCulture)).Append("\r\n");
@@ -111,6 +115,8 @@ namespace ZenmevioServer
             public string Reason;
             public string Body;
             public string SetCookie;
+            /// <summary>A binary body (a download), sent instead of Body.</summary>
+            public byte[] Data;
 
             public HttpAnswer(int code, string reason, string body)
             {
@@ -149,8 +155,9 @@ namespace ZenmevioServer
             sb.Append("<http-tunnel>").Append(http).Append("/ht/s.aspx</http-tunnel>");
             sb.Append("<ssi-app-sign-in-v2>").Append(http).Append("/ssi/signin</ssi-app-sign-in-v2>");
             sb.Append("</servers>");
-            sb.Append("<http-applications version=\"1\"><get-portrait>").Append(http).Append("/hds/getportrait.aspx</get-portrait></http-applications>");
-            sb.Append("<client-config version=\"1\"><item key=\"switch-pwd-cache-url\" value=\"").Append(http).Append("/ssi/switchpwd\"/></client-config>");
+            sb.Append("<http-applications version=\"1\"><get-portrait>").Append(http).Append("/hds/getportrait.aspx</get-portrait>").Append(ToolsHttpApplications(http)).Append("</http-applications>");
+            sb.Append("<client-config version=\"1\"><item key=\"switch-pwd-cache-url\" value=\"").Append(http).Append("/ssi/switchpwd\"/>").Append(ToolsClientConfig(http)).Append("</client-config>");
+            sb.Append(ToolsClient(http));
             sb.Append("<ClientVersion>").Append(SecurityElement.Escape(version)).Append("</ClientVersion>");
             sb.Append("</config>");
             return new HttpAnswer(200, "OK", sb.ToString());

@@ -1,0 +1,107 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Reflection;
+using System.Security.Cryptography;
+using System.Text;
+using System.Xml;
+using WelreTia;
+using Xunit;
+using Zenmevio.Client.Base;
+using Zenmevio.Client.CommLayer;
+using ZenmevioServer;
+
+namespace Zenmevio.Tests
+{
+    /// <summary>
+    /// The tools, web services and account services jobs (I1–I11, A5–A9), each through the
+    /// program's own code as the program joins it, against the stand-in server where they ask it.
+    /// </summary>
+    public class ToolsJobTests : IDisposable
+    {
+        readonly Server _server;
+        readonly string _updates;
+
+        public ToolsJobTests()
+        {
+            string dir = Path.GetDirectoryName(typeof(Server).Assembly.Location);
+            _server = new Server(AccountStore.Load(Path.Combine(dir, "accounts.xml")), File.ReadAllText(Path.Combine(dir, "server-key.xml")), 0);
+            _server.LogWriter = null;
+            _updates = Path.Combine(Path.GetTempPath(), "i26-updates-" + Guid.NewGuid().ToString("N"));
+            _server.UpdatesDir = _updates;
+            _server.WeatherFile = Path.Combine(dir, "weather.xml");
+            _server.Start();
+        }
+
+        public void Dispose()
+        {
+            _server.Dispose();
+            ConnectionFactory.RegisterConnectionManager(null);
+            if (Directory.Exists(_updates)) Directory.Delete(_updates, true);
+        }
+
+        string Http { get { return "http://127.0.0.1:" + _server.Port; } }
+
+        XmlDocument Navigator()
+        {
+            WebClient wc = new WebClient();
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml(wc.UploadString(Http + "/nav/getsystemconfig.aspx", "<config><client type=\"PC\" version=\"0.0.0000\"/></config>"));
+            return doc;
+        }
+
+        static object NewUpdateInfo(Stream s)
+        {
+            Type t = typeof(Zenmevio.Client.Pc.MainForm).Assembly.GetType("Zenmevio.Client.Pc.UpdateInfo");
+            return Activator.CreateInstance(t, BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { s }, null);
+        }
+
+        static string Prop(object o, string name)
+        {
+            return Convert.ToString(o.GetType().GetProperty(name).GetValue(o, null));
+        }
+
+        [Fact]
+        public void I8_online_upgrade_finds_no_newer_version_then_downloads_the_newer_package()
+        {
+            // the address LiveUpdate reads from the navigator, and its request (GetUpdateInfo)
+            string live = Navigator().SelectSingleNode("config/client/pc-live-update").Attributes["value"].Value;
+            string ask = live + "UpdateInfo.ashx?Version=0.0.0000&Switch=&Branch=Default&MobileNum=13900000001";
+            object none;
+            using (Stream s = new WebClient().OpenRead(ask)) none = NewUpdateInfo(s);
+            Assert.Equal("0.0.0000", Prop(none, "TargetVersion"));
+            Assert.Equal(string.Empty, Prop(none, "DownloadURL"));
+
+            Directory.CreateDirectory(_updates);
+            File.WriteAllBytes(Path.Combine(_updates, "3.9.0.0.exe"), new byte[] { 1 });
+            File.WriteAllBytes(Path.Combine(_updates, "4.0.0.0.exe"), new byte[] { 77, 90, 0, 200, 255 });
+            File.WriteAllLines(Path.Combine(_updates, "4.0.0.0.txt"), new[] { "New look", "Faster sign-in" });
+            object newer;
+            using (Stream s = new WebClient().OpenRead(ask)) newer = NewUpdateInfo(s);
+            Assert.Equal("4.0.0.0", Prop(newer, "TargetVersion"));
+            Assert.Equal(new[] { "New look", "Faster sign-in" }, (string[])newer.GetType().GetProperty("Details").GetValue(newer, null));
+            // LiveUpdate.Download resolves the package against the update address; CheckHashValid
+            byte[] package = new WebClient().DownloadData(new Uri(new Uri(live), Prop(newer, "DownloadURL")));
+            Assert.Equal(5, package.Length);
+            Assert.Equal(Prop(newer, "HashCode"), BitConverter.ToString(MD5.Create().ComputeHash(package)).Replace("-", "").ToLowerInvariant());
+        }
+
+        [Fact]
+        public void I4_weather_of_the_chosen_city_comes_from_the_server_and_an_unknown_city_is_not_found()
+        {
+            User user = new User(null);
+            ConnectionFactory.RegisterConnectionManager(new ConnectionManagerImp(user));
+            user.Configuration.LoadSysSetting(Navigator().SelectSingleNode("config"));
+            user.Configuration.UserSetting.CustomWeatherSetting = new ProposedData<int>(1);
+            user.Configuration.UserSetting.WeatherRegionSetting = new ProposedData<string>("CN.sh.20.");
+            user.WeatherReportManager.HttpGetWeatherReport();
+            Assert.Equal("小雨", user.WeatherReportManager.TodayWeatherInfo.Description);
+            Assert.Equal("阴", user.WeatherReportManager.TomorrowWeatherInfo.Description);
+            Assert.Equal("8℃/15℃", user.WeatherReportManager.AftertomorrowWeatherInfo.Temperature);
+
+            HttpWebRequest req = ConnectionFactory.CreateHttpWebRequest(user.Configuration.SystemSetting.UriGetWeatherReport + "GetWeatherInfo.aspx?Region=CN.xx.99.", user, false, true);
+            WebException ex = Assert.Throws<WebException>(() => req.GetResponse());
+            Assert.Equal(HttpStatusCode.NotFound, ((HttpWebResponse)ex.Response).StatusCode);
+        }
+    }
+}
