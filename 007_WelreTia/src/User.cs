@@ -799,6 +799,7 @@ namespace WelreTia
             CloseConnection();
             Status = UserAccountStatus.Offline;
             ZenmevioErrorEventArgs e = new ZenmevioErrorEventArgs(lEx.PlainText ?? lEx.Message, lEx.Message, lEx);
+            e.ErrorCode = lEx.ErrorCode;
             if (AutoLogin && AutoLoginFailed != null)
             {
                 FuncDispatcher.InvokeEventHandlerInUiThread(this, AutoLoginFailed, e);

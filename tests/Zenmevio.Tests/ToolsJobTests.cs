@@ -103,5 +103,24 @@ namespace Zenmevio.Tests
             WebException ex = Assert.Throws<WebException>(() => req.GetResponse());
             Assert.Equal(HttpStatusCode.NotFound, ((HttpWebResponse)ex.Response).StatusCode);
         }
+        [Fact]
+        public void A7_a_sign_in_that_cannot_connect_offers_the_network_check_whose_stages_report_once()
+        {
+            // User.DoLoginFailed hands the code on: MainForm.CurrentUser_ZenmevioError opens
+            // LoginFailedForm (then NetworkDetectForm) for codes outside its UserError list
+            User user = new User(null);
+            ZenmevioErrorEventArgs seen = null;
+            user.ZenmevioError += (s, e) => seen = e;
+            LoginException failed = new LoginException("nav", new WebException("refused", WebExceptionStatus.ConnectFailure));
+            typeof(User).GetMethod("DoLoginFailed", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(user, new object[] { failed });
+            Assert.Equal(1602, seen.ErrorCode);
+
+            Zenmevio.Client.CommLayer.NetworkDetect.OfflineDetecAction offline = new Zenmevio.Client.CommLayer.NetworkDetect.OfflineDetecAction();
+            int finished = 0;
+            offline.OnDetectFinished += (s, e) => System.Threading.Interlocked.Increment(ref finished);
+            offline.BeginDetectAction();
+            System.Threading.Thread.Sleep(1000);
+            Assert.Equal(1, finished);
+        }
     }
 }

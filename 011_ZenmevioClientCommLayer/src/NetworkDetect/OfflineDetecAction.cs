@@ -49,10 +49,8 @@ namespace Zenmevio.Client.CommLayer.NetworkDetect
         {
             Thread.CurrentThread.Name = "Zenmevio.Client.Pc.NetworkDetect.OfflineDetecAction";
             List<DetectResult> details = new List<DetectResult>();
-            // IsOfflineSetting already fires the finished event on every path, so this second call
-            // fires it again, always reporting true.
+            // IsOfflineSetting fires the finished event on every path.
             IsOfflineSetting(details);
-            FireDetecFinsihedEvent(this,new DetectEventArgs(true, details));
         }
         /// <summary>
         /// 分析脱机项
