@@ -46,12 +46,14 @@ namespace ZenmevioServer
         }
 
         /// <summary>
-        /// The navigator's client-config items read before sign-in (MainForm.GetUrlBeforeLoginInThread).
+        /// The navigator's client-config items: the web pages before sign-in (MainForm.GetUrlBeforeLoginInThread)
+        /// and the redirect page of the web functions (FunctionHelper.RedirectUrl).
         /// </summary>
         private static string ToolsClientConfig(string http)
         {
             return "<item key=\"get-pwd-url\" value=\"" + http + "/web/getpassword\"/>"
-                + "<item key=\"lite-user-register-url\" value=\"" + http + "/web/register\"/>";
+                + "<item key=\"lite-user-register-url\" value=\"" + http + "/web/register\"/>"
+                + "<item key=\"info-redirect-url\" value=\"" + http + "/web/redirect.aspx?key=\"/>";
         }
 
         private HttpAnswer Tools(string path, NameValueCollection query)

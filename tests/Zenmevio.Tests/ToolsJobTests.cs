@@ -122,5 +122,34 @@ namespace Zenmevio.Tests
             System.Threading.Thread.Sleep(1000);
             Assert.Equal(1, finished);
         }
+        [Fact]
+        public void I9_help_forum_and_feedback_go_through_the_redirect_page_the_navigator_names()
+        {
+            User user = new User(null);
+            user.Configuration.LoadSysSetting(Navigator().SelectSingleNode("config"));
+            Zenmevio.Client.Utils.FunctionHelper.CurrentUser = user;
+            try
+            {
+                Assert.Equal(Http + "/web/redirect.aspx?key=1001&k=120", Zenmevio.Client.Utils.FunctionHelper.RedirectUrl(Zenmevio.Client.Utils.WebFunction.Help, "k=120"));
+                Assert.Equal(Http + "/web/redirect.aspx?key=1004", Zenmevio.Client.Utils.FunctionHelper.RedirectUrl(Zenmevio.Client.Utils.WebFunction.Forum, string.Empty));
+            }
+            finally
+            {
+                Zenmevio.Client.Utils.FunctionHelper.CurrentUser = null;
+            }
+        }
+
+        [Fact]
+        public void I11_a_signed_chat_link_is_taken_and_a_tampered_one_refused()
+        {
+            // the link's scheme and check as CallMe.ParseCallMeParams reads them
+            Assembly pc = typeof(Zenmevio.Client.Pc.MainForm).Assembly;
+            string scheme = (string)pc.GetType("Zenmevio.Client.Pc.CallMeKeyword+Protocol").GetFields()[0].GetValue(null);
+            string link = scheme + ":chat?From=700001&To=700002&FromUri=sip:900001@im.example&ToUri=sip:900002@im.example&Source=web&Nickname=Bob";
+            string check = char.ToUpper(scheme[0]) + scheme.Substring(1) + "Cmd(" + link + ")";
+            string v = Convert.ToBase64String(MD5.Create().ComputeHash(Encoding.Default.GetBytes(check)));
+            Assert.Equal(2, Zenmevio.Client.Pc.CallMe.ParseCallMeParams(link + "&v=" + v.Substring(1)));
+            Assert.Equal(0, Zenmevio.Client.Pc.CallMe.ParseCallMeParams(link + "&v=" + v));
+        }
     }
 }
