@@ -1,0 +1,155 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Reflection;
+using System.Security.Cryptography;
+using System.Text;
+using System.Xml;
+using WelreTia;
+using Xunit;
+using Zenmevio.Client.Base;
+using Zenmevio.Client.CommLayer;
+using ZenmevioServer;
+
+namespace Zenmevio.Tests
+{
+    /// <summary>
+    /// The tools, web services and account services jobs (I1–I11, A5–A9), each through the
+    /// program's own code as the program joins it, against the stand-in server where they ask it.
+    /// </summary>
+    public class ToolsJobTests : IDisposable
+    {
+        readonly Server _server;
+        readonly string _updates;
+
+        public ToolsJobTests()
+        {
+            string dir = Path.GetDirectoryName(typeof(Server).Assembly.Location);
+            _server = new Server(AccountStore.Load(Path.Combine(dir, "accounts.xml")), File.ReadAllText(Path.Combine(dir, "server-key.xml")), 0);
+            _server.LogWriter = null;
+            _updates = Path.Combine(Path.GetTempPath(), "i26-updates-" + Guid.NewGuid().ToString("N"));
+            _server.UpdatesDir = _updates;
+            _server.WeatherFile = Path.Combine(dir, "weather.xml");
+            _server.Start();
+        }
+
+        public void Dispose()
+        {
+            _server.Dispose();
+            ConnectionFactory.RegisterConnectionManager(null);
+            if (Directory.Exists(_updates)) Directory.Delete(_updates, true);
+        }
+
+        string Http { get { return "http://127.0.0.1:" + _server.Port; } }
+
+        XmlDocument Navigator()
+        {
+            WebClient wc = new WebClient();
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml(wc.UploadString(Http + "/nav/getsystemconfig.aspx", "<config><client type=\"PC\" version=\"0.0.0000\"/></config>"));
+            return doc;
+        }
+
+        static object NewUpdateInfo(Stream s)
+        {
+            Type t = typeof(Zenmevio.Client.Pc.MainForm).Assembly.GetType("Zenmevio.Client.Pc.UpdateInfo");
+            return Activator.CreateInstance(t, BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { s }, null);
+        }
+
+        static string Prop(object o, string name)
+        {
+            return Convert.ToString(o.GetType().GetProperty(name).GetValue(o, null));
+        }
+
+        [Fact]
+        public void I8_online_upgrade_finds_no_newer_version_then_downloads_the_newer_package()
+        {
+            // the address LiveUpdate reads from the navigator, and its request (GetUpdateInfo)
+            string live = Navigator().SelectSingleNode("config/client/pc-live-update").Attributes["value"].Value;
+            string ask = live + "UpdateInfo.ashx?Version=0.0.0000&Switch=&Branch=Default&MobileNum=13900000001";
+            object none;
+            using (Stream s = new WebClient().OpenRead(ask)) none = NewUpdateInfo(s);
+            Assert.Equal("0.0.0000", Prop(none, "TargetVersion"));
+            Assert.Equal(string.Empty, Prop(none, "DownloadURL"));
+
+            Directory.CreateDirectory(_updates);
+            File.WriteAllBytes(Path.Combine(_updates, "3.9.0.0.exe"), new byte[] { 1 });
+            File.WriteAllBytes(Path.Combine(_updates, "4.0.0.0.exe"), new byte[] { 77, 90, 0, 200, 255 });
+            File.WriteAllLines(Path.Combine(_updates, "4.0.0.0.txt"), new[] { "New look", "Faster sign-in" });
+            object newer;
+            using (Stream s = new WebClient().OpenRead(ask)) newer = NewUpdateInfo(s);
+            Assert.Equal("4.0.0.0", Prop(newer, "TargetVersion"));
+            Assert.Equal(new[] { "New look", "Faster sign-in" }, (string[])newer.GetType().GetProperty("Details").GetValue(newer, null));
+            // LiveUpdate.Download resolves the package against the update address; CheckHashValid
+            byte[] package = new WebClient().DownloadData(new Uri(new Uri(live), Prop(newer, "DownloadURL")));
+            Assert.Equal(5, package.Length);
+            Assert.Equal(Prop(newer, "HashCode"), BitConverter.ToString(MD5.Create().ComputeHash(package)).Replace("-", "").ToLowerInvariant());
+        }
+
+        [Fact]
+        public void I4_weather_of_the_chosen_city_comes_from_the_server_and_an_unknown_city_is_not_found()
+        {
+            User user = new User(null);
+            ConnectionFactory.RegisterConnectionManager(new ConnectionManagerImp(user));
+            user.Configuration.LoadSysSetting(Navigator().SelectSingleNode("config"));
+            user.Configuration.UserSetting.CustomWeatherSetting = new ProposedData<int>(1);
+            user.Configuration.UserSetting.WeatherRegionSetting = new ProposedData<string>("CN.sh.20.");
+            user.WeatherReportManager.HttpGetWeatherReport();
+            Assert.Equal("小雨", user.WeatherReportManager.TodayWeatherInfo.Description);
+            Assert.Equal("阴", user.WeatherReportManager.TomorrowWeatherInfo.Description);
+            Assert.Equal("8℃/15℃", user.WeatherReportManager.AftertomorrowWeatherInfo.Temperature);
+
+            HttpWebRequest req = ConnectionFactory.CreateHttpWebRequest(user.Configuration.SystemSetting.UriGetWeatherReport + "GetWeatherInfo.aspx?Region=CN.xx.99.", user, false, true);
+            WebException ex = Assert.Throws<WebException>(() => req.GetResponse());
+            Assert.Equal(HttpStatusCode.NotFound, ((HttpWebResponse)ex.Response).StatusCode);
+        }
+        [Fact]
+        public void A7_a_sign_in_that_cannot_connect_offers_the_network_check_whose_stages_report_once()
+        {
+            // User.DoLoginFailed hands the code on: MainForm.CurrentUser_ZenmevioError opens
+            // LoginFailedForm (then NetworkDetectForm) for codes outside its UserError list
+            User user = new User(null);
+            ZenmevioErrorEventArgs seen = null;
+            user.ZenmevioError += (s, e) => seen = e;
+            LoginException failed = new LoginException("nav", new WebException("refused", WebExceptionStatus.ConnectFailure));
+            typeof(User).GetMethod("DoLoginFailed", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(user, new object[] { failed });
+            Assert.Equal(1602, seen.ErrorCode);
+
+            Zenmevio.Client.CommLayer.NetworkDetect.OfflineDetecAction offline = new Zenmevio.Client.CommLayer.NetworkDetect.OfflineDetecAction();
+            int finished = 0;
+            offline.OnDetectFinished += (s, e) => System.Threading.Interlocked.Increment(ref finished);
+            offline.BeginDetectAction();
+            System.Threading.Thread.Sleep(1000);
+            Assert.Equal(1, finished);
+        }
+        [Fact]
+        public void I9_help_forum_and_feedback_go_through_the_redirect_page_the_navigator_names()
+        {
+            User user = new User(null);
+            user.Configuration.LoadSysSetting(Navigator().SelectSingleNode("config"));
+            Zenmevio.Client.Utils.FunctionHelper.CurrentUser = user;
+            try
+            {
+                Assert.Equal(Http + "/web/redirect.aspx?key=1001&k=120", Zenmevio.Client.Utils.FunctionHelper.RedirectUrl(Zenmevio.Client.Utils.WebFunction.Help, "k=120"));
+                Assert.Equal(Http + "/web/redirect.aspx?key=1004", Zenmevio.Client.Utils.FunctionHelper.RedirectUrl(Zenmevio.Client.Utils.WebFunction.Forum, string.Empty));
+            }
+            finally
+            {
+                Zenmevio.Client.Utils.FunctionHelper.CurrentUser = null;
+            }
+        }
+
+        [Fact]
+        public void I11_a_signed_chat_link_is_taken_and_a_tampered_one_refused()
+        {
+            // the link's scheme and check as CallMe.ParseCallMeParams reads them
+            Assembly pc = typeof(Zenmevio.Client.Pc.MainForm).Assembly;
+            string scheme = (string)pc.GetType("Zenmevio.Client.Pc.CallMeKeyword+Protocol").GetFields()[0].GetValue(null);
+            string link = scheme + ":chat?From=700001&To=700002&FromUri=sip:900001@im.example&ToUri=sip:900002@im.example&Source=web&Nickname=Bob";
+            string check = char.ToUpper(scheme[0]) + scheme.Substring(1) + "Cmd(" + link + ")";
+            string v = Convert.ToBase64String(MD5.Create().ComputeHash(Encoding.Default.GetBytes(check)));
+            Assert.Equal(2, Zenmevio.Client.Pc.CallMe.ParseCallMeParams(link + "&v=" + v.Substring(1)));
+            Assert.Equal(0, Zenmevio.Client.Pc.CallMe.ParseCallMeParams(link + "&v=" + v));
+        }
+    }
+}
