@@ -1,7 +1,7 @@
 // ZenmevioServer, a local stand-in for the navigator, sign-in and SIPC servers, for tests and tries.
 // The HTTP side of the tools: the online upgrade (update description and package, from the
-// update folder) and the weather report (from weather.xml), plus the navigator addresses the
-// client reads for them and for the web pages before sign-in.
+// update folder), the weather report (from weather.xml) and the mobile mailbox binding, plus the
+// navigator addresses the client reads for them and for the web pages.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -42,7 +42,7 @@ namespace ZenmevioServer
         /// </summary>
         private static string ToolsHttpApplications(string http)
         {
-            return "<weather-info-url>" + http + "/weather/</weather-info-url>";
+            return "<weather-info-url>" + http + "/weather/</weather-info-url><email-adapter>" + http + "/mail/</email-adapter>";
         }
 
         /// <summary>
@@ -56,8 +56,17 @@ namespace ZenmevioServer
                 + "<item key=\"info-redirect-url\" value=\"" + http + "/web/redirect.aspx?key=\"/>";
         }
 
-        private HttpAnswer Tools(string path, NameValueCollection query)
+        /// <summary>
+        /// The mobile mailbox each account has bound (MobileMailCommandHelper), by the SSI cookie.
+        /// </summary>
+        private readonly HashSet<Account> _mailBound = new HashSet<Account>();
+
+        private HttpAnswer Tools(string path, NameValueCollection query, string cookie)
         {
+            if (path.StartsWith("/mail/pc/", StringComparison.OrdinalIgnoreCase))
+            {
+                return MailBox(path.Substring("/mail/pc/".Length), cookie);
+            }
             if (path.Equals("/liveupdate/UpdateInfo.ashx", StringComparison.OrdinalIgnoreCase))
             {
                 return UpdateInfo(query["Version"] ?? string.Empty);
@@ -78,6 +87,40 @@ namespace ZenmevioServer
                 return Weather(query["Region"], query["CityCode"]);
             }
             return new HttpAnswer(404, "Not Found", string.Empty);
+        }
+
+        /// <summary>
+        /// The bind state (binding_status 1 bound, 0 not), binding and unbinding of the signed-in
+        /// user's mobile mailbox.
+        /// </summary>
+        private HttpAnswer MailBox(string page, string cookie)
+        {
+            Account account;
+            lock (_ssicTokens)
+            {
+                _ssicTokens.TryGetValue(cookie ?? string.Empty, out account);
+            }
+            if (account == null)
+            {
+                return Results(401, "Unauthorized");
+            }
+            lock (_mailBound)
+            {
+                if (page.Equals("SendBingRequest.aspx", StringComparison.OrdinalIgnoreCase))
+                {
+                    _mailBound.Add(account);
+                }
+                else if (page.Equals("SendCancelBingRequest.aspx", StringComparison.OrdinalIgnoreCase))
+                {
+                    _mailBound.Remove(account);
+                }
+                else if (!page.Equals("MobileMailBoxBindInfo.aspx", StringComparison.OrdinalIgnoreCase))
+                {
+                    return new HttpAnswer(404, "Not Found", string.Empty);
+                }
+                Log("mailbox of " + account.Sid + ": " + (_mailBound.Contains(account) ? "bound" : "not bound"));
+                return new HttpAnswer(200, "OK", "<results><result binding_status=\"" + (_mailBound.Contains(account) ? 1 : 0) + "\"/></results>");
+            }
         }
 
         /// <summary>

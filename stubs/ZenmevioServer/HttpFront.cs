@@ -79,9 +79,9 @@ namespace ZenmevioServer
             {
                 answer = SwitchPassword(query);
             }
-            else if (path.StartsWith("/liveupdate/", StringComparison.OrdinalIgnoreCase) || path.StartsWith("/weather/", StringComparison.OrdinalIgnoreCase))
+            else if (path.StartsWith("/liveupdate/", StringComparison.OrdinalIgnoreCase) || path.StartsWith("/weather/", StringComparison.OrdinalIgnoreCase) || path.StartsWith("/mail/", StringComparison.OrdinalIgnoreCase))
             {
-                answer = Tools(path, query);
+                answer = Tools(path, query, cookie);
             }
             else if (path.Equals("/tc.aspx", StringComparison.OrdinalIgnoreCase))
             {

@@ -151,5 +151,29 @@ namespace Zenmevio.Tests
             Assert.Equal(2, Zenmevio.Client.Pc.CallMe.ParseCallMeParams(link + "&v=" + v.Substring(1)));
             Assert.Equal(0, Zenmevio.Client.Pc.CallMe.ParseCallMeParams(link + "&v=" + v));
         }
+        [Fact]
+        public void I7_the_mobile_mailbox_is_bound_for_the_signed_in_user_and_reads_back_bound()
+        {
+            User user = new User(null);
+            ConnectionFactory.RegisterConnectionManager(new ConnectionManagerImp(user));
+            user.Configuration.LoadSysSetting(Navigator().SelectSingleNode("config"));
+            string digest = BitConverter.ToString(SHA1.Create().ComputeHash(Encoding.UTF8.GetBytes("alice-pw"))).Replace("-", "");
+            HttpWebRequest signIn = (HttpWebRequest)WebRequest.Create(Http + "/ssi/signin?mobileno=13900000001&v4digest-type=1&v4digest=" + digest);
+            signIn.CookieContainer = new CookieContainer();
+            using (HttpWebResponse rsp = (HttpWebResponse)signIn.GetResponse()) user.SsiCredential = rsp.Cookies["ssic"].Value;
+
+            Assert.True(MobileMailCommandHelper.GetMobileMailBoxBindInfo(user));
+            Assert.Equal(0, user.MobileMailInfo.Binding_Status);
+            using (System.Threading.ManualResetEvent done = new System.Threading.ManualResetEvent(false))
+            {
+                MobileEmailOperateEventArgs result = null;
+                user.MobileMailInfo.OperateReturn += (s, e) => { result = e; done.Set(); };
+                MobileMailCommandHelper.SendBindRequestAsync(user);
+                Assert.True(done.WaitOne(5000));
+                Assert.True(result.Result);
+            }
+            Assert.True(MobileMailCommandHelper.GetMobileMailBoxBindInfo(user));
+            Assert.Equal(1, user.MobileMailInfo.Binding_Status);
+        }
     }
 }
