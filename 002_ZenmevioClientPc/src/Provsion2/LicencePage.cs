@@ -69,6 +69,21 @@ namespace Zenmevio.Client.Pc.Provsion2
             Provisioning.OnCertPicRecived += _certPicHandler;
             Provisioning.OnSmsCertCodeRequestSended += _smsHandler;
             Disposed += delegate { DetachEventHandler(); };
+            // The agreement and picture addresses come with the system configuration.
+            if (hm.ProvsionData.Flag.SysCfgInited)
+            {
+                LoadAgreementAndPicture(this, null);
+            }
+            else
+            {
+                hm.OnSysCfgAvaild += LoadAgreementAndPicture;
+                hm.LoadSysCfg();
+            }
+        }
+
+        private void LoadAgreementAndPicture(object sender, SysCfgEventArgs e)
+        {
+            hm.OnSysCfgAvaild -= LoadAgreementAndPicture;
             Provisioning.GetAgreement(hm.ProvsionData);
             RequestCertPic();
         }
