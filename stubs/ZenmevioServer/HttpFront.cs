@@ -69,7 +69,7 @@ namespace ZenmevioServer
             HttpAnswer answer;
             if (path.StartsWith("/nav/", StringComparison.OrdinalIgnoreCase))
             {
-                answer = Navigator(Encoding.UTF8.GetString(body.ToArray()));
+                answer = Navigator(Encoding.UTF8.GetString(body.ToArray()).TrimStart('\uFEFF'));
             }
             else if (path.Equals("/ssi/signin", StringComparison.OrdinalIgnoreCase))
             {
@@ -82,6 +82,10 @@ namespace ZenmevioServer
             else if (path.StartsWith("/liveupdate/", StringComparison.OrdinalIgnoreCase) || path.StartsWith("/weather/", StringComparison.OrdinalIgnoreCase) || path.StartsWith("/mail/", StringComparison.OrdinalIgnoreCase))
             {
                 answer = Tools(path, query, cookie);
+            }
+            else if (path.StartsWith("/reg/", StringComparison.OrdinalIgnoreCase))
+            {
+                answer = Register(path, query, Encoding.UTF8.GetString(body.ToArray()));
             }
             else if (path.Equals("/tc.aspx", StringComparison.OrdinalIgnoreCase))
             {
@@ -155,7 +159,7 @@ namespace ZenmevioServer
             sb.Append("<http-tunnel>").Append(http).Append("/ht/s.aspx</http-tunnel>");
             sb.Append("<ssi-app-sign-in-v2>").Append(http).Append("/ssi/signin</ssi-app-sign-in-v2>");
             sb.Append("</servers>");
-            sb.Append("<http-applications version=\"1\"><get-portrait>").Append(http).Append("/hds/getportrait.aspx</get-portrait>").Append(ToolsHttpApplications(http)).Append("</http-applications>");
+            sb.Append("<http-applications version=\"1\"><get-portrait>").Append(http).Append("/hds/getportrait.aspx</get-portrait>").Append(ToolsHttpApplications(http)).Append(RegisterHttpApplications(http)).Append("</http-applications>");
             sb.Append("<client-config version=\"1\"><item key=\"switch-pwd-cache-url\" value=\"").Append(http).Append("/ssi/switchpwd\"/>").Append(ToolsClientConfig(http)).Append("</client-config>");
             sb.Append(ToolsClient(http));
             sb.Append("<ClientVersion>").Append(SecurityElement.Escape(version)).Append("</ClientVersion>");

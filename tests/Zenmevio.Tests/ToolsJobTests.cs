@@ -175,5 +175,53 @@ namespace Zenmevio.Tests
             Assert.True(MobileMailCommandHelper.GetMobileMailBoxBindInfo(user));
             Assert.Equal(1, user.MobileMailInfo.Binding_Status);
         }
+        static T Await<T>(Action<EventHandler<T>> add, Action<EventHandler<T>> remove, Action start) where T : EventArgs
+        {
+            T got = null;
+            using (System.Threading.ManualResetEvent done = new System.Threading.ManualResetEvent(false))
+            {
+                EventHandler<T> h = (s, e) => { got = e; done.Set(); };
+                add(h);
+                try { start(); Assert.True(done.WaitOne(5000)); }
+                finally { remove(h); }
+            }
+            return got;
+        }
+
+        [Fact]
+        public void A5_the_sign_up_wizard_requests_create_an_account_that_signs_in()
+        {
+            ProvsionData data = new ProvsionData();
+            data.CurrentUser = new User(null);
+            ConnectionFactory.RegisterConnectionManager(new ConnectionManagerImp(data.CurrentUser));
+            data.ProvsionUrl.UriGetSysCfg = Http + "/nav/getsystemconfig.aspx";
+            SysCfgEventArgs cfg = Await<SysCfgEventArgs>(h => Provisioning.OnSysCfgRecived += h, h => Provisioning.OnSysCfgRecived -= h, () => Provisioning.GetSysCfg(data));
+            data.CurrentUser.Configuration.InitSysSetting(cfg.ResponseBody);
+            ServerUriSetting uris = data.CurrentUser.Configuration.SystemSetting.ServerUriSetting;
+            data.ProvsionUrl.UriGetPic = uris.UriGetPicCode;    // as ProvisionWizard.InitSvrUrl
+            data.ProvsionUrl.UriGetSms = uris.UriApplySubSvc;
+            data.ProvsionUrl.UriSubSvc = uris.UriSubSvc;
+
+            CertPicEventArgs pic = Await<CertPicEventArgs>(h => Provisioning.OnCertPicRecived += h, h => Provisioning.OnCertPicRecived -= h, () => Provisioning.GetCertPic(data));
+            Assert.NotNull(pic.CertPic);
+            data.MobileNo = "13900000009";
+            data.PicCertSessionId = pic.SessionID;
+            data.CertPicCode = "wrong";
+            CertSmsEventArgs sms = Await<CertSmsEventArgs>(h => Provisioning.OnSmsCertCodeRequestSended += h, h => Provisioning.OnSmsCertCodeRequestSended -= h, () => Provisioning.GetSmsCertCode(data));
+            Assert.Equal(400, sms.HttpStautsCode);
+
+            pic = Await<CertPicEventArgs>(h => Provisioning.OnCertPicRecived += h, h => Provisioning.OnCertPicRecived -= h, () => Provisioning.GetCertPic(data));
+            data.PicCertSessionId = pic.SessionID;
+            // the characters the picture shows, as the server keeps them
+            data.CertPicCode = ((System.Collections.Generic.Dictionary<string, string>)typeof(Server).GetField("_picCodes", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(_server))[pic.SessionID];
+            sms = Await<CertSmsEventArgs>(h => Provisioning.OnSmsCertCodeRequestSended += h, h => Provisioning.OnSmsCertCodeRequestSended -= h, () => Provisioning.GetSmsCertCode(data));
+            Assert.True(string.IsNullOrEmpty(sms.ErrorMessage), sms.ErrorMessage);
+
+            data.Password = "new-pw1";
+            data.SmsValiCode = _server.SentSms[_server.SentSms.Count - 1].Text;
+            SubscribeEventArgs sub = Await<SubscribeEventArgs>(h => Provisioning.OnSubscribe += h, h => Provisioning.OnSubscribe -= h, () => Provisioning.Subscribe(data));
+            Assert.Equal("900004", sub.Sid);
+            Assert.True(_server.Store.ByMobile("13900000009").Matches(BitConverter.ToString(SHA1.Create().ComputeHash(Encoding.UTF8.GetBytes("new-pw1"))).Replace("-", "")));
+        }
     }
 }
