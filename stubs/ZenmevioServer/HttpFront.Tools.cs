@@ -53,7 +53,9 @@ namespace ZenmevioServer
         {
             return "<item key=\"get-pwd-url\" value=\"" + http + "/web/getpassword\"/>"
                 + "<item key=\"lite-user-register-url\" value=\"" + http + "/web/register\"/>"
-                + "<item key=\"info-redirect-url\" value=\"" + http + "/web/redirect.aspx?key=\"/>";
+                + "<item key=\"info-redirect-url\" value=\"" + http + "/web/redirect.aspx?key=\"/>"
+                + "<item key=\"enable-minipage\" value=\"1\"/><item key=\"minipage-autoopen-time\" value=\"3\"/>"
+                + "<item key=\"minipage-url\" value=\"" + http + "/web/minipage.aspx?from=pc\"/>";
         }
 
         /// <summary>
@@ -63,6 +65,10 @@ namespace ZenmevioServer
 
         private HttpAnswer Tools(string path, NameValueCollection query, string cookie)
         {
+            if (path.Equals("/web/minipage.aspx", StringComparison.OrdinalIgnoreCase))
+            {
+                return MiniPage(cookie);
+            }
             if (path.StartsWith("/mail/pc/", StringComparison.OrdinalIgnoreCase))
             {
                 return MailBox(path.Substring("/mail/pc/".Length), cookie);
@@ -87,6 +93,30 @@ namespace ZenmevioServer
                 return Weather(query["Region"], query["CityCode"]);
             }
             return new HttpAnswer(404, "Not Found", string.Empty);
+        }
+
+        /// <summary>
+        /// The mini home page of the signed-in user: nickname, mood phrase and buddies.
+        /// </summary>
+        private HttpAnswer MiniPage(string cookie)
+        {
+            Account account;
+            lock (_ssicTokens)
+            {
+                _ssicTokens.TryGetValue(cookie ?? string.Empty, out account);
+            }
+            if (account == null)
+            {
+                return new HttpAnswer(401, "Unauthorized", "<html><body>Please sign in.</body></html>");
+            }
+            StringBuilder sb = new StringBuilder("<html><body><h3>");
+            sb.Append(SecurityElement.Escape(account.Nickname)).Append("</h3><p>").Append(SecurityElement.Escape(account.Impresa)).Append("</p><ul>");
+            foreach (Buddy b in account.Buddies)
+            {
+                sb.Append("<li>").Append(SecurityElement.Escape(b.Peer.Nickname)).Append("</li>");
+            }
+            sb.Append("</ul></body></html>");
+            return new HttpAnswer(200, "OK", sb.ToString());
         }
 
         /// <summary>

@@ -79,7 +79,7 @@ namespace ZenmevioServer
             {
                 answer = SwitchPassword(query);
             }
-            else if (path.StartsWith("/liveupdate/", StringComparison.OrdinalIgnoreCase) || path.StartsWith("/weather/", StringComparison.OrdinalIgnoreCase) || path.StartsWith("/mail/", StringComparison.OrdinalIgnoreCase))
+            else if (path.StartsWith("/liveupdate/", StringComparison.OrdinalIgnoreCase) || path.StartsWith("/weather/", StringComparison.OrdinalIgnoreCase) || path.StartsWith("/mail/", StringComparison.OrdinalIgnoreCase) || path.StartsWith("/web/", StringComparison.OrdinalIgnoreCase))
             {
                 answer = Tools(path, query, cookie);
             }

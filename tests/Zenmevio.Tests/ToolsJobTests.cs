@@ -223,5 +223,27 @@ namespace Zenmevio.Tests
             Assert.Equal("900004", sub.Sid);
             Assert.True(_server.Store.ByMobile("13900000009").Matches(BitConverter.ToString(SHA1.Create().ComputeHash(Encoding.UTF8.GetBytes("new-pw1"))).Replace("-", "")));
         }
+        [Fact]
+        public void I6_the_mini_home_page_the_navigator_names_shows_the_signed_in_user()
+        {
+            User user = new User(null);
+            ConnectionFactory.RegisterConnectionManager(new ConnectionManagerImp(user));
+            user.Configuration.LoadSysSetting(Navigator().SelectSingleNode("config"));
+            Assert.True(int.Parse(user.Configuration.SystemSetting.SysClientSetting.NN_MiniPageEnable) > 0);
+            string digest = BitConverter.ToString(SHA1.Create().ComputeHash(Encoding.UTF8.GetBytes("alice-pw"))).Replace("-", "");
+            HttpWebRequest signIn = (HttpWebRequest)WebRequest.Create(Http + "/ssi/signin?mobileno=13900000001&v4digest-type=1&v4digest=" + digest);
+            signIn.CookieContainer = new CookieContainer();
+            using (HttpWebResponse rsp = (HttpWebResponse)signIn.GetResponse()) user.SsiCredential = rsp.Cookies["ssic"].Value;
+            // MiniPageManager.navigate: the address with the client version
+            string url = user.Configuration.SystemSetting.SysClientSetting.NN_MiniPageUrl + "&v=0.0.0000";
+            HttpWebRequest page = ConnectionFactory.CreateHttpWebRequest(url, user, false, true);
+            using (HttpWebResponse rsp = (HttpWebResponse)page.GetResponse())
+            using (StreamReader r = new StreamReader(rsp.GetResponseStream()))
+            {
+                string html = r.ReadToEnd();
+                Assert.Contains("Alice", html);
+                Assert.Contains("Bob", html);
+            }
+        }
     }
 }
