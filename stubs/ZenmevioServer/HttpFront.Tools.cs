@@ -38,6 +38,15 @@ namespace ZenmevioServer
         }
 
         /// <summary>
+        /// The navigator's parameters: the score each level starts at (score-config), which the
+        /// profile page's level bar spans.
+        /// </summary>
+        private static string ToolsParameters()
+        {
+            return "<parameters version=\"1\"><score-config>0,10,30,60,100,150,210,280,360,450</score-config></parameters>";
+        }
+
+        /// <summary>
         /// The navigator's http-applications of the tools (SystemSetting reads each by its name).
         /// </summary>
         private static string ToolsHttpApplications(string http)
