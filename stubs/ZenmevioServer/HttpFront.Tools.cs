@@ -47,11 +47,14 @@ namespace ZenmevioServer
         }
 
         /// <summary>
-        /// The navigator's http-applications of the tools (SystemSetting reads each by its name).
+        /// The navigator's http-applications of the tools and account pages (SystemSetting reads
+        /// each by its name).
         /// </summary>
         private static string ToolsHttpApplications(string http)
         {
-            return "<weather-info-url>" + http + "/weather/</weather-info-url><email-adapter>" + http + "/mail/</email-adapter>";
+            return "<weather-info-url>" + http + "/weather/</weather-info-url><email-adapter>" + http + "/mail/</email-adapter>"
+                + "<update-pwd-url>" + http + "/web/updatepwd.aspx</update-pwd-url><set-pwd-question-url>" + http + "/web/setpwdquestion.aspx</set-pwd-question-url>"
+                + "<query-pwd-question-url>" + http + "/web/querypwdquestion.aspx</query-pwd-question-url><web-cm-service-url>" + http + "/web/service.aspx</web-cm-service-url>";
         }
 
         /// <summary>

@@ -245,5 +245,14 @@ namespace Zenmevio.Tests
                 Assert.Contains("Bob", html);
             }
         }
+        [Fact]
+        public void A6_A8_the_password_and_service_pages_are_the_server_addresses_the_navigator_gives()
+        {
+            User user = new User(null);
+            user.Configuration.LoadSysSetting(Navigator().SelectSingleNode("config"));
+            ServerUriSetting uris = user.Configuration.SystemSetting.ServerUriSetting;
+            Assert.Equal(Http + "/web/updatepwd.aspx", uris.UrlUpdatePwd);    // PsPassControl's change-password link
+            Assert.Equal(Http + "/web/service.aspx", uris.UrlWebCMService);   // ExServiceMananger's subscribe page
+        }
     }
 }
