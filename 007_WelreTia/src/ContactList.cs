@@ -3102,6 +3102,14 @@ namespace WelreTia
                     notify_EventPresence(req);
                     break;
 
+                // the server's changes to the list (a buddy who answered a request, ...)
+                case "SyncUserInfoV4":
+                    XmlDocument sync = new XmlDocument();
+                    sync.XmlResolver = null;
+                    sync.LoadXml(req.Message.Body);
+                    ((ContactListV4)this).ParseContactListChanged(sync.SelectSingleNode("events/event/user-info/contact-list"));
+                    break;
+
                 default:
                     break;
             }

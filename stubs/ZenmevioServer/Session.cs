@@ -549,6 +549,11 @@ namespace ZenmevioServer
                     b = new Buddy { Peer = peer, Relation = peer.FindBuddy(Account) != null ? 1 : 0 };
                     Account.Buddies.Add(b);
                 }
+                else if (b.Relation != 1)
+                {
+                    // asked again after a refusal: waiting once more
+                    b.Relation = 0;
+                }
                 b.Lists = Attr(node, "buddy-lists") ?? b.Lists;
                 b.LocalName = Attr(node, "local-name") ?? b.LocalName;
                 Account.ContactsVersion++;
@@ -580,14 +585,16 @@ namespace ZenmevioServer
                 return;
             }
             Buddy mine = null;
+            // the asker's entry: 1 agreed, 2 refused; a signed-in asker hears of it at once
+            Buddy theirs = asker.FindBuddy(Account);
+            if (theirs != null)
+            {
+                theirs.Relation = Attr(node, "result") == "1" ? 1 : 2;
+                asker.ContactsVersion++;
+                SyncBuddy(asker, theirs, "update");
+            }
             if (Attr(node, "result") == "1")
             {
-                Buddy theirs = asker.FindBuddy(Account);
-                if (theirs != null)
-                {
-                    theirs.Relation = 1;
-                    asker.ContactsVersion++;
-                }
                 mine = Account.FindBuddy(asker);
                 if (mine == null)
                 {
