@@ -95,7 +95,6 @@ namespace Zenmevio.Client.Pc.BizControls.NotifyWindows
                 if (_instance == null)
                 {
                     _instance = new NotifyWindowStyle();
-                    ThemeManager.RegisterThemeName("NotifyWindow", _instance);
                 }
 
                 return _instance;
@@ -116,27 +115,6 @@ namespace Zenmevio.Client.Pc.BizControls.NotifyWindows
         /// theme lacking an image therefore clears it rather than keeping the old one. Missing or
         /// unparsable numbers become 0. The base LoadStyle runs only after every field here is set.
         /// </summary>
-        /// <summary>
-        /// A skin without a NotifyWindow element: blank images in the sizes the templates lay out
-        /// (the close image is three states side by side).
-        /// </summary>
-        protected override void SetDefaultValue()
-        {
-            BackgroundImage = new Bitmap(250, 150);
-            IconImage = new Bitmap(16, 16);
-            CloseImage = new Bitmap(48, 16);
-            CaptionImage = new Bitmap(16, 16);
-            TransParentColor = Color.Magenta;
-            CloseX = 4;
-            CloseY = 4;
-            CaptionX = 6;
-            CaptionY = 4;
-            ClientX = 6;
-            ClientY = 24;
-            ClientWidth = 238;
-            ClientHeight = 120;
-        }
-
         protected override void LoadStyle(XmlElement elem)
         {
 
