@@ -33,6 +33,8 @@ namespace ZenmevioServer
         public int ContactsVersion = 1;
         public SortedDictionary<int, string> BuddyLists = new SortedDictionary<int, string>();
         public List<Buddy> Buddies = new List<Buddy>();
+        public List<Account> Blacklist = new List<Account>();
+        public AddressBook AddressBook = new AddressBook();
         /// <summary>400 = online, 0 = offline (the presence values of the client).</summary>
         public int Presence;
         public string PresenceDesc = string.Empty;

@@ -1,5 +1,8 @@
 // ZenmevioServer: the contacts area's requests and notifications (buddy list, blacklist, address book).
+using System.Collections.Generic;
 using System.Globalization;
+using System.Text;
+using System.Xml;
 using Zenmevio.Base.Sipc;
 
 namespace ZenmevioServer
@@ -25,5 +28,146 @@ namespace ZenmevioServer
                 owner.ContactsVersion.ToString(CultureInfo.InvariantCulture), action, b.Peer.UserId, b.Peer.Uri(Domain), Esc(b.Lists), b.Relation);
             s.Send(new SipcRequestData { Method = "BN", Event = "SyncUserInfoV4", Body = body }.Build(_server, owner));
         }
+
+        /// <summary>
+        /// The blacklist in the short form of the sign-in's contact list (ContactList.ParseContactListXml).
+        /// </summary>
+        private string BlacklistXml(Account a)
+        {
+            StringBuilder sb = new StringBuilder("<blacklist>");
+            foreach (Account k in a.Blacklist)
+            {
+                sb.AppendFormat("<k i=\"{0}\" u=\"{1}\" n=\"{2}\"/>", k.UserId, k.Uri(Domain), Esc(BlockedName(a, k)));
+            }
+            return sb.Append("</blacklist>").ToString();
+        }
+
+        private static string BlockedName(Account owner, Account blocked)
+        {
+            Buddy b = owner.FindBuddy(blocked);
+            return b != null && !string.IsNullOrEmpty(b.LocalName) ? b.LocalName : blocked.Nickname;
+        }
+
+        /// <summary>
+        /// S AddToBlacklist: &lt;blacklist&gt;&lt;blocked uri=".."/&gt; (a sip or tel uri); the reply
+        /// gives each with its user-id under the new contact-list version. An unknown user is 404.
+        /// </summary>
+        private void AddToBlacklist(SipcRequest req, XmlDocument doc)
+        {
+            StringBuilder sb = new StringBuilder();
+            foreach (XmlNode node in doc.SelectNodes("//blocked"))
+            {
+                Account a = Store.ByUri(Attr(node, "uri"));
+                if (a == null || a == Account)
+                {
+                    Reply(req, 404, "Not Found", null);
+                    return;
+                }
+                if (!Account.Blacklist.Contains(a))
+                {
+                    Account.Blacklist.Add(a);
+                }
+                sb.AppendFormat("<blocked uri=\"{0}\" user-id=\"{1}\" local-name=\"{2}\"/>", a.Uri(Domain), a.UserId, Esc(BlockedName(Account, a)));
+            }
+            Account.ContactsVersion++;
+            Reply(req, 200, "OK", "<results><contacts version=\"" + Account.ContactsVersion + "\"><blacklist>" + sb + "</blacklist></contacts></results>");
+        }
+
+        /// <summary>
+        /// S RemoveFromBlacklistV4: &lt;blocked user-id=".."/&gt;; the reply names the ones taken off.
+        /// </summary>
+        private void RemoveFromBlacklist(SipcRequest req, XmlDocument doc)
+        {
+            StringBuilder sb = new StringBuilder();
+            foreach (XmlNode node in doc.SelectNodes("//blocked"))
+            {
+                string userId = Attr(node, "user-id");
+                if (Account.Blacklist.RemoveAll(k => k.UserId == userId) > 0)
+                {
+                    sb.AppendFormat("<blocked user-id=\"{0}\"/>", Esc(userId));
+                }
+            }
+            Account.ContactsVersion++;
+            Reply(req, 200, "OK", "<results><contacts version=\"" + Account.ContactsVersion + "\"><blacklist>" + sb + "</blacklist></contacts></results>");
+        }
+
+        /// <summary>
+        /// S GetAddressListV4: the whole address book when the client's version differs, else only
+        /// the version (AddressBookList.ParseGetAddressBookXml reads contacts/contact).
+        /// </summary>
+        private void GetAddressList(SipcRequest req, XmlDocument doc)
+        {
+            AddressBook book = Account.AddressBook;
+            string version = book.Version.ToString(CultureInfo.InvariantCulture);
+            StringBuilder sb = new StringBuilder("<results><contacts version=\"" + version + "\">");
+            if (Attr(doc.SelectSingleNode("//contacts"), "version") != version)
+            {
+                foreach (XmlElement e in book.Entries)
+                {
+                    sb.Append(e.OuterXml);
+                }
+            }
+            Reply(req, 200, "OK", sb.Append("</contacts></results>").ToString());
+        }
+
+        /// <summary>
+        /// S SetAddressListV4: contacts@action 1 adds (the server gives the id), 2 updates and 3
+        /// deletes by id; each contact gets a status-code in request order, 404 for an unknown id
+        /// and 400 for an entry without a name.
+        /// </summary>
+        private void SetAddressList(SipcRequest req, XmlDocument doc)
+        {
+            AddressBook book = Account.AddressBook;
+            string action = Attr(doc.SelectSingleNode("//contacts"), "action");
+            StringBuilder sb = new StringBuilder();
+            lock (book)
+            {
+                foreach (XmlElement c in doc.SelectNodes("//contacts/contact"))
+                {
+                    string id = c.GetAttribute("id");
+                    XmlElement old = book.Entries.Find(e => e.GetAttribute("id") == id);
+                    int code = 200;
+                    if (action == "1")
+                    {
+                        if (c.GetAttribute("name").Length == 0)
+                        {
+                            code = 400;
+                        }
+                        else
+                        {
+                            id = (++book.LastId).ToString(CultureInfo.InvariantCulture);
+                            XmlElement e = (XmlElement)book.Doc.ImportNode(c, false);
+                            e.SetAttribute("id", id);
+                            book.Entries.Add(e);
+                        }
+                    }
+                    else if (old == null)
+                    {
+                        code = 404;
+                    }
+                    else if (action == "3")
+                    {
+                        book.Entries.Remove(old);
+                    }
+                    else
+                    {
+                        XmlElement e = (XmlElement)book.Doc.ImportNode(c, false);
+                        book.Entries[book.Entries.IndexOf(old)] = e;
+                    }
+                    sb.AppendFormat("<contact id=\"{0}\" status-code=\"{1}\"/>", Esc(id), code);
+                }
+                book.Version++;
+            }
+            Reply(req, 200, "OK", "<results><contacts version=\"" + book.Version + "\">" + sb + "</contacts></results>");
+        }
+    }
+
+    /// <summary>A user's address book: its entries as the client sends them, with their ids.</summary>
+    public class AddressBook
+    {
+        public int Version = 1;
+        public int LastId;
+        public readonly XmlDocument Doc = new XmlDocument();
+        public readonly List<XmlElement> Entries = new List<XmlElement>();
     }
 }

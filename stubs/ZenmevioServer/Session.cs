@@ -327,7 +327,7 @@ namespace ZenmevioServer
                 sb.AppendFormat("<b i=\"{0}\" u=\"{1}\" n=\"{2}\" l=\"{3}\" r=\"{4}\" o=\"1\" f=\"0\"/>",
                     b.Peer.UserId, b.Peer.Uri(Domain), Esc(b.LocalName), Esc(b.Lists), b.Relation);
             }
-            sb.Append("</buddies><chat-friends/><blacklist/></contact-list>");
+            sb.Append("</buddies><chat-friends/>").Append(BlacklistXml(a)).Append("</contact-list>");
             return sb.ToString();
         }
 
@@ -452,8 +452,10 @@ namespace ZenmevioServer
                     ContactInfo(req, doc);
                     break;
                 case "GetAddressListV4":
-                    string v = Attr(doc.SelectSingleNode("//contacts"), "version") ?? "0";
-                    Reply(req, 200, "OK", "<results><contacts version=\"" + Esc(v) + "\"/></results>");
+                    GetAddressList(req, doc);
+                    break;
+                case "SetAddressListV4":
+                    SetAddressList(req, doc);
                     break;
                 case "GetOfflineMessages":
                     Reply(req, 200, "OK", null);
@@ -477,6 +479,12 @@ namespace ZenmevioServer
                 case "DeleteBuddyList":
                 case "SetBuddyListInfo":
                     BuddyList(req, doc, ev);
+                    break;
+                case "AddToBlacklist":
+                    AddToBlacklist(req, doc);
+                    break;
+                case "RemoveFromBlacklistV4":
+                    RemoveFromBlacklist(req, doc);
                     break;
                 case "SetContactInfoV4":
                     SetContactInfo(req, doc);

@@ -1,0 +1,281 @@
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Security.Cryptography;
+using System.Text;
+using System.Threading;
+using System.Xml;
+using WelreTia;
+using Xunit;
+using Zenmevio.Base.Sipc;
+using Zenmevio.Client.Base;
+using Zenmevio.Common;
+using ZenmevioServer;
+
+namespace Zenmevio.Tests
+{
+    /// <summary>
+    /// The contacts jobs (B1–B10) against the stand-in server: the requests the client's contact
+    /// code sends, and the replies and notifications read back by that code (User, ContactList).
+    /// </summary>
+    public class ContactJobTests : IDisposable
+    {
+        readonly Server _server;
+
+        public ContactJobTests()
+        {
+            string dir = Path.GetDirectoryName(typeof(Server).Assembly.Location);
+            _server = new Server(AccountStore.Load(Path.Combine(dir, "accounts.xml")), File.ReadAllText(Path.Combine(dir, "server-key.xml")), 0);
+            _server.LogWriter = null;
+            _server.Start();
+        }
+
+        public void Dispose()
+        {
+            _server.Dispose();
+        }
+
+        Sipc SignIn(string sid, string password)
+        {
+            Sipc c = new Sipc(_server.Port);
+            c.SignIn(sid, password);
+            return c;
+        }
+
+        /// <summary>The signed-in user as the registration reply leaves it (profile, list, blacklist).</summary>
+        static User UserFrom(string reg2Body)
+        {
+            User user = new User(new MZMemoryPersistentManager());
+            // the sign-in's SSI step gives the uri (the list leaves the user out of the blacklist)
+            user.Uri = new IicUri("sip:900001@im.example");
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml(reg2Body);
+            user.Reg2ResultV4.LoadReg2ResultV4(doc.FirstChild);
+            typeof(User).GetMethod("ParseUserInfoNode", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(user, new object[] { true });
+            return user;
+        }
+
+        [Fact]
+        public void B1_sign_in_list_shows_buddies_in_their_lists()
+        {
+            using (Sipc alice = SignIn("900001", "alice-pw"))
+            {
+                User user = UserFrom(alice.Reg2Body);
+                Contact bob = user.ContactList.FindContact("sip:900002@im.example");
+                Assert.Equal("Bob", bob.DisplayName);
+                Assert.Equal("Friends", user.ContactList.Groups[1].Name);
+                Assert.Equal("Work", user.ContactList.Groups[2].Name);
+                Assert.NotNull(user.ContactList.FindContact("sip:900003@im.example"));
+            }
+        }
+
+        [Fact]
+        public void B2_search_finds_a_buddy_by_name()
+        {
+            using (Sipc alice = SignIn("900001", "alice-pw"))
+            {
+                User user = UserFrom(alice.Reg2Body);
+                ContactCollection hits = new ContactMatchHelper(user).GetMatchContacts("bo");
+                Assert.Single(hits);
+                Assert.Equal("sip:900002@im.example", hits[0].Uri.Raw);
+            }
+        }
+
+        [Fact]
+        public void B3_refused_then_accepted_request_reaches_the_askers_list()
+        {
+            using (Sipc carol = SignIn("900003", "carol-pw"))
+            using (Sipc bob = SignIn("900002", "bob-pw"))
+            {
+                string add = "<args><contacts><buddies><buddy uri=\"tel:13900000002\" buddy-lists=\"1\" desc=\"Carol\"/></buddies></contacts></args>";
+                Assert.Equal(200, carol.Service("AddBuddyV4", add).StatusCode);
+                Assert.Contains("AddBuddyApplication", bob.Next("BN").Body);
+                using (Sipc carolAgain = SignIn("900003", "carol-pw"))
+                {
+                    User user = UserFrom(carolAgain.Reg2Body);
+                    Assert.Equal(0, user.ContactList.FindContactByInternalID("700002").RelationStatus);
+                    bob.Service("HandleContactRequestV4", "<args><contacts><buddies><buddy user-id=\"700003\" result=\"2\"/></buddies></contacts></args>");
+                    SipcRequest refused = carolAgain.Next("BN");
+                    Assert.Equal("SyncUserInfoV4", refused.Event.Value);
+                    Notify(user, refused);
+                    Assert.Equal(2, user.ContactList.FindContactByInternalID("700002").RelationStatus);
+                    carolAgain.Service("AddBuddyV4", add);
+                    bob.Service("HandleContactRequestV4", "<args><contacts><buddies><buddy user-id=\"700003\" result=\"1\"/></buddies></contacts></args>");
+                    Notify(user, carolAgain.Next("BN"));
+                    Assert.Equal(1, user.ContactList.FindContactByInternalID("700002").RelationStatus);
+                }
+            }
+        }
+
+        static void Notify(User user, SipcRequest bn)
+        {
+            typeof(User).GetMethod("RaiseSipNotifyReceived", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(user, new object[] { new SipRequestReceivedEventArgs(new SipRequest(bn)) });
+        }
+
+        [Fact]
+        public void B6_local_name_is_kept_for_the_next_sign_in()
+        {
+            using (Sipc alice = SignIn("900001", "alice-pw"))
+            {
+                Assert.Equal(200, alice.Service("SetContactInfoV4", "<args><contacts><contact user-id=\"700003\" local-name=\"Caro\"/></contacts></args>").StatusCode);
+            }
+            using (Sipc again = SignIn("900001", "alice-pw"))
+            {
+                Assert.Equal("Caro", UserFrom(again.Reg2Body).ContactList.FindContact("sip:900003@im.example").DisplayName);
+            }
+        }
+
+        [Fact]
+        public void B7_B9_deleted_and_blocked_buddy_is_on_the_blacklist_only()
+        {
+            using (Sipc alice = SignIn("900001", "alice-pw"))
+            {
+                Assert.Equal(200, alice.Service("DeleteBuddyV4", "<args><contacts><buddies><buddy user-id=\"700003\"/></buddies></contacts></args>").StatusCode);
+                SipcResponse blocked = alice.Service("AddToBlacklist", "<args><contacts><blacklist><blocked uri=\"tel:13900000003\"/></blacklist></contacts></args>");
+                Assert.Contains("user-id=\"700003\"", blocked.Body);
+                Assert.Equal(404, alice.Service("AddToBlacklist", "<args><contacts><blacklist><blocked uri=\"tel:123\"/></blacklist></contacts></args>").StatusCode);
+                alice.Service("AddToBlacklist", "<args><contacts><blacklist><blocked uri=\"sip:900002@im.example\"/></blacklist></contacts></args>");
+                Assert.Contains("700002", alice.Service("RemoveFromBlacklistV4", "<args><contacts><blacklist><blocked user-id=\"700002\"/></blacklist></contacts></args>").Body);
+            }
+            using (Sipc again = SignIn("900001", "alice-pw"))
+            {
+                User user = UserFrom(again.Reg2Body);
+                Assert.Null(user.ContactList.FindContact("sip:900003@im.example"));
+                Assert.True(user.BlackList.Contains(new IicUri("sip:900003@im.example")));
+                Assert.False(user.BlackList.Contains(new IicUri("sip:900002@im.example")));
+            }
+        }
+
+        [Fact]
+        public void B8_created_renamed_and_deleted_buddy_lists()
+        {
+            using (Sipc alice = SignIn("900001", "alice-pw"))
+            {
+                Assert.Contains("id=\"3\"", alice.Service("CreateBuddyList", "<args><contacts><buddy-lists><buddy-list name=\"Family\"/></buddy-lists></contacts></args>").Body);
+                alice.Service("CreateBuddyList", "<args><contacts><buddy-lists><buddy-list name=\"Club\"/></buddy-lists></contacts></args>");
+                alice.Service("SetBuddyListInfo", "<args><contacts><buddy-lists><buddy-list id=\"3\" name=\"Home\"/></buddy-lists></contacts></args>");
+                alice.Service("DeleteBuddyList", "<args><contacts><buddy-lists><buddy-list id=\"4\"/></buddy-lists></contacts></args>");
+            }
+            using (Sipc again = SignIn("900001", "alice-pw"))
+            {
+                User user = UserFrom(again.Reg2Body);
+                Assert.Equal("Home", user.ContactList.Groups[3].Name);
+                Assert.Null(user.ContactList.Groups[4]);
+            }
+        }
+
+        [Fact]
+        public void B10_address_book_entries_are_added_edited_deleted_and_listed()
+        {
+            using (Sipc alice = SignIn("900001", "alice-pw"))
+            {
+                SipcResponse added = alice.Service("SetAddressListV4", "<args><contacts action=\"1\">"
+                    + "<contact type=\"1\" user-id=\"\" name=\"Dave\" mobile1=\"13900000009\"/><contact type=\"1\" user-id=\"\" name=\"\"/>"
+                    + "<contact type=\"1\" user-id=\"\" name=\"Eve\" mobile1=\"13900000008\"/></contacts></args>");
+                Assert.Contains("<contact id=\"1\" status-code=\"200\"/><contact id=\"\" status-code=\"400\"/><contact id=\"2\" status-code=\"200\"/>", added.Body);
+                alice.Service("SetAddressListV4", "<args><contacts action=\"2\"><contact type=\"1\" id=\"1\" user-id=\"\" name=\"Dave\" company=\"Acme\"/></contacts></args>");
+                alice.Service("SetAddressListV4", "<args><contacts action=\"3\"><contact type=\"1\" id=\"2\"/></contacts></args>");
+                XmlDocument list = new XmlDocument();
+                list.LoadXml(alice.Service("GetAddressListV4", "<args><contacts version=\"0\"/></args>").Body);
+                XmlNodeList entries = list.SelectNodes("results/contacts/contact");
+                Assert.Equal(1, entries.Count);
+                Assert.Equal("Acme", ((XmlElement)entries[0]).GetAttribute("company"));
+            }
+        }
+
+        /// <summary>A raw SIPC connection that signs in as the login actions do.</summary>
+        class Sipc : IDisposable
+        {
+            readonly TcpClient _tcp = new TcpClient();
+            readonly SipcParser _parser = new SipcParser();
+            readonly BlockingCollection<SipcResponse> _responses = new BlockingCollection<SipcResponse>();
+            readonly BlockingCollection<SipcRequest> _requests = new BlockingCollection<SipcRequest>();
+            string _sid;
+            int _callId = 1;
+            public string Reg2Body;
+
+            public Sipc(int port)
+            {
+                _tcp.Connect(IPAddress.Loopback, port);
+                _parser.ResponseReceived += (s, r) => _responses.Add(r);
+                _parser.RequestReceived += (s, r) => _requests.Add(r);
+                new Thread(() =>
+                {
+                    byte[] buf = new byte[8192];
+                    try
+                    {
+                        int n;
+                        while ((n = _tcp.GetStream().Read(buf, 0, buf.Length)) > 0) _parser.Parse(buf, 0, n);
+                    }
+                    catch (Exception) { }
+                }) { IsBackground = true }.Start();
+            }
+
+            SipcResponse Send(SipcRequest req)
+            {
+                byte[] data = req.ToBinary();
+                _tcp.GetStream().Write(data, 0, data.Length);
+                SipcResponse rsp;
+                while (_responses.TryTake(out rsp, 10000))
+                {
+                    if (rsp.CallId.CallId == req.CallId.CallId && rsp.CSeq.Value == req.CSeq.Value) return rsp;
+                }
+                throw new TimeoutException("no response to " + req.Method);
+            }
+
+            SipcRequest Request(string method, int cseq)
+            {
+                SipcRequest req = new SipcRequest(method, "im.example");
+                req.AddHeader(new SipcFromHeader(_sid));
+                req.AddHeader(new SipcCallIdHeader(method == "R" ? 1 : Interlocked.Increment(ref _callId)));
+                req.AddHeader(new SipcCSeqHeader(cseq, method));
+                return req;
+            }
+
+            public void SignIn(string sid, string password)
+            {
+                _sid = sid;
+                SipcRequest reg1 = Request("R", 1);
+                reg1.AddHeader(new SipcCNHeader(ComputeAuthResponseV4.GenNonce()));
+                SipcWWWAuthenticateHeader w = Send(reg1).WWWAuthenticate;
+                string hash;
+                using (SHA1 sha = SHA1.Create())
+                    hash = ComputeAuthResponseV4.BinaryToHex(sha.ComputeHash(Encoding.UTF8.GetBytes(password)));
+                SipcRequest reg2 = Request("R", 2);
+                reg2.AddHeader(new SipcAuthorizationHeader("Digest", "SHA1-sess-v4", ComputeAuthResponseV4.ComputeResponse(w.Key, hash, w.Nonce, ComputeAuthResponseV4.GenerateKey())));
+                reg2.Body = "<args><user-info><personal version=\"0\"/><contact-list version=\"0\"/></user-info><presence><basic value=\"400\"/></presence></args>";
+                SipcResponse ok = Send(reg2);
+                Assert.Equal(200, ok.StatusCode);
+                Reg2Body = ok.Body;
+            }
+
+            public SipcResponse Service(string ev, string body)
+            {
+                SipcRequest req = Request("S", 1);
+                req.AddHeader(new SipcEventHeader(ev));
+                req.Body = body;
+                return Send(req);
+            }
+
+            /// <summary>The next request the server sends of this method.</summary>
+            public SipcRequest Next(string method)
+            {
+                SipcRequest req;
+                while (_requests.TryTake(out req, 10000))
+                {
+                    if (req.Method == method) return req;
+                }
+                throw new TimeoutException("no " + method);
+            }
+
+            public void Dispose()
+            {
+                _tcp.Close();
+            }
+        }
+    }
+}
