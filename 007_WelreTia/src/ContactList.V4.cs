@@ -1160,6 +1160,7 @@ namespace WelreTia
                         Owner.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs((String)StringTable.BlackList.Msg_RemoveFromFailed), op);
                         break;
                 }
+                return;
             }
 
 
@@ -1205,7 +1206,7 @@ namespace WelreTia
                                     var stranger = Owner.ContactList.Strangers.FindContactByUserId(userID) as Stranger;
                                     if (stranger != null)
                                     {
-                                        stranger.InnerOnContactIsBlockChanged(new BlockEventArgs(true));
+                                        stranger.InnerOnContactIsBlockChanged(new BlockEventArgs(false));
                                     }
                                 }
 
