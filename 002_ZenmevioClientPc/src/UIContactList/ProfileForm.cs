@@ -32,19 +32,19 @@ namespace Zenmevio.Client.Pc.UIContactList
             _manager = new ProfileManager(framework, contact);
             FormBorderStyle = FormBorderStyle.FixedDialog;
             MaximizeBox = false;
-            ClientSize = new Size(560, 420);
+            ClientSize = new Size(560, 485);
 
             lstPages = new ListBox();
-            lstPages.Location = new Point(10, 10);
-            lstPages.Size = new Size(110, 360);
+            lstPages.Location = new Point(10, 38);
+            lstPages.Size = new Size(110, 410);
             lstPages.DisplayMember = "Text";
             lstPages.SelectedIndexChanged += delegate { ShowSelectedPage(); };
             pnlPage = new Panel();
-            pnlPage.Location = new Point(130, 10);
-            pnlPage.Size = new Size(420, 360);
+            pnlPage.Location = new Point(130, 38);
+            pnlPage.Size = new Size(420, 410);
             Button btnOk = new Button();
             btnOk.Text = "确定";
-            btnOk.Location = new Point(310, 385);
+            btnOk.Location = new Point(310, 455);
             btnOk.Click += delegate
             {
                 if (Save())
@@ -54,11 +54,11 @@ namespace Zenmevio.Client.Pc.UIContactList
             };
             Button btnCancel = new Button();
             btnCancel.Text = "取消";
-            btnCancel.Location = new Point(392, 385);
+            btnCancel.Location = new Point(392, 455);
             btnCancel.Click += delegate { Close(); };
             btnApply = new Button();
             btnApply.Text = "应用";
-            btnApply.Location = new Point(474, 385);
+            btnApply.Location = new Point(474, 455);
             btnApply.Enabled = false;
             btnApply.Click += delegate { Save(); };
             Controls.AddRange(new Control[] { lstPages, pnlPage, btnOk, btnCancel, btnApply });
