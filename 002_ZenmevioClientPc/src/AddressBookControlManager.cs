@@ -85,12 +85,12 @@ namespace Zenmevio.Client.Pc
         }
 
         /// <summary>
-        /// The entry's details in a dialog (a new entry when contact is null); OK checks and saves
-        /// them.
+        /// The entry's details in a dialog, the control in its entry mode (a new entry when contact
+        /// is null, else the address book entry); OK checks and saves them.
         /// </summary>
         public void ShowEditAddressBookContact(Contact contact, IWin32Window form)
         {
-            AddressBookInfoControl info = new AddressBookInfoControl(_framework, contact);
+            AddressBookInfoControl info = new AddressBookInfoControl(_framework, contact, true);
             using (XIMDialog dialog = new XIMDialog())
             {
                 XButton btnOK = new XButton();
@@ -112,9 +112,7 @@ namespace Zenmevio.Client.Pc
                 btnCancel.SetBounds(dialog.ClientSize.Width - 93, dialog.ClientSize.Height - 34, 75, 23);
                 dialog.Controls.AddRange(new Control[] { info, btnOK, btnCancel });
                 dialog.CancelButton = btnCancel;
-                info.ControlLoad();
                 dialog.ShowDialogCenterOnParent(form);
-                info.ControlUnload();
             }
         }
 

@@ -993,11 +993,8 @@ namespace WelreTia
             req.Message.Body = sw.ToString();
             ErrorHelper.HandleSendRequestErrorAndTimeout(req);
 
-            SendSipMessage(req);
-
-            // The handler is attached after SendSipMessage. A response that is dispatched before
-            // this line runs would not reach the handler.
             req.FinalResponseReceived += finalResponseReceived_AsyncSetAddressList;
+            SendSipMessage(req);
 
         }
 
