@@ -327,7 +327,7 @@ namespace ZenmevioServer
                 sb.AppendFormat("<b i=\"{0}\" u=\"{1}\" n=\"{2}\" l=\"{3}\" r=\"{4}\" o=\"1\" f=\"0\"/>",
                     b.Peer.UserId, b.Peer.Uri(Domain), Esc(b.LocalName), Esc(b.Lists), b.Relation);
             }
-            sb.Append("</buddies><chat-friends/><blacklist/></contact-list>");
+            sb.Append("</buddies><chat-friends/>").Append(BlacklistXml(a)).Append("</contact-list>");
             return sb.ToString();
         }
 
@@ -452,8 +452,10 @@ namespace ZenmevioServer
                     ContactInfo(req, doc);
                     break;
                 case "GetAddressListV4":
-                    string v = Attr(doc.SelectSingleNode("//contacts"), "version") ?? "0";
-                    Reply(req, 200, "OK", "<results><contacts version=\"" + Esc(v) + "\"/></results>");
+                    GetAddressList(req, doc);
+                    break;
+                case "SetAddressListV4":
+                    SetAddressList(req, doc);
                     break;
                 case "GetOfflineMessages":
                     Reply(req, 200, "OK", null);
@@ -477,6 +479,12 @@ namespace ZenmevioServer
                 case "DeleteBuddyList":
                 case "SetBuddyListInfo":
                     BuddyList(req, doc, ev);
+                    break;
+                case "AddToBlacklist":
+                    AddToBlacklist(req, doc);
+                    break;
+                case "RemoveFromBlacklistV4":
+                    RemoveFromBlacklist(req, doc);
                     break;
                 case "SetContactInfoV4":
                     SetContactInfo(req, doc);
@@ -554,6 +562,11 @@ namespace ZenmevioServer
                     b = new Buddy { Peer = peer, Relation = peer.FindBuddy(Account) != null ? 1 : 0 };
                     Account.Buddies.Add(b);
                 }
+                else if (b.Relation != 1)
+                {
+                    // asked again after a refusal: waiting once more
+                    b.Relation = 0;
+                }
                 b.Lists = Attr(node, "buddy-lists") ?? b.Lists;
                 b.LocalName = Attr(node, "local-name") ?? b.LocalName;
                 Account.ContactsVersion++;
@@ -585,14 +598,16 @@ namespace ZenmevioServer
                 return;
             }
             Buddy mine = null;
+            // the asker's entry: 1 agreed, 2 refused; a signed-in asker hears of it at once
+            Buddy theirs = asker.FindBuddy(Account);
+            if (theirs != null)
+            {
+                theirs.Relation = Attr(node, "result") == "1" ? 1 : 2;
+                asker.ContactsVersion++;
+                SyncBuddy(asker, theirs, "update");
+            }
             if (Attr(node, "result") == "1")
             {
-                Buddy theirs = asker.FindBuddy(Account);
-                if (theirs != null)
-                {
-                    theirs.Relation = 1;
-                    asker.ContactsVersion++;
-                }
                 mine = Account.FindBuddy(asker);
                 if (mine == null)
                 {
