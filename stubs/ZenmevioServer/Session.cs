@@ -276,6 +276,7 @@ namespace ZenmevioServer
             sb.Append("<results><user-info has-offline-message=\"").Append(_server.HasOffline(account) ? "1" : "0").Append("\">");
             sb.Append(PersonalXml(account, personalVersion));
             sb.Append(ContactListXml(account, contactsVersion));
+            sb.Append(CapabilityListXml());
             sb.Append("</user-info></results>");
             Registered = true;
             _server.SetOnline(account, this);
@@ -392,8 +393,7 @@ namespace ZenmevioServer
             string to = req.To != null ? req.To.Value : null;
             if (ev.EndsWith("SMS", StringComparison.Ordinal))
             {
-                _server.RecordSms(new SmsRecord { FromSid = Account.Sid, To = to, Event = ev, Text = req.Body });
-                Reply(req, 200, "OK", "<results><quota-frequency><frequency name=\"send-sms\" day-count=\"0\" month-count=\"0\"/></quota-frequency></results>");
+                SendSms(req, ev, to);
                 return;
             }
             PersonalGroup group = Store.GroupByUri(to);
@@ -458,6 +458,14 @@ namespace ZenmevioServer
                     XmlNode msg = doc.SelectSingleNode("//msg");
                     _server.RecordSms(new SmsRecord { FromSid = Account.Sid, To = Account.MobileNo, Event = ev, Text = msg != null ? msg.InnerText : string.Empty });
                     Reply(req, 200, "OK", null);
+                    break;
+                case "SSGetScheduleSmsList":
+                case "SSGetScheduleSms":
+                case "SSSetScheduleSms":
+                case "SSSetScheduleCatSms":
+                case "SSDeleteScheduleSms":
+                case "SSQueryScheduleSmsQuota":
+                    ScheduleSms(req, doc, ev);
                     break;
                 case "AddBuddyV4":
                     AddBuddy(req, doc);
