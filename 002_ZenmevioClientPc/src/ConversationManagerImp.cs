@@ -28,6 +28,7 @@ namespace Zenmevio.Client.Pc
         private readonly List<SendFileToSelfForm> _sendFileForms = new List<SendFileToSelfForm>();
         private CustomEmotionManagerForm _customEmotionManagerForm;
         private WizardForm _scheduleSmsWizard;
+        private ScheduleSmsListForm _scheduleSmsListForm;
         private User _subscribedUser;
 
         public ConversationManagerImp(IFrameworkWindow framework)
@@ -225,7 +226,9 @@ namespace Zenmevio.Client.Pc
         #region 开始会话
 
         /// <summary>
-        /// Without contacts (as from the main menu) the user picks them first.
+        /// Without contacts (as from the main menu) the user picks them first. An SMS to the
+        /// user's own uri (Tools › send SMS to my phone) goes to the batch SMS window with "myself"
+        /// picked.
         /// </summary>
         public void StartConversation(IWin32Window owner, ConversationOperation operation, params string[] contactUris)
         {
@@ -234,7 +237,8 @@ namespace Zenmevio.Client.Pc
 
         public void StartConversation(IWin32Window owner, ConversationOperation operation, bool showSelectContactsForm, params string[] contactUris)
         {
-            if (showSelectContactsForm)
+            bool toSelf = contactUris != null && contactUris.Length == 1 && contactUris[0] == CurrentUser.Uri.Raw;
+            if (showSelectContactsForm || (toSelf && operation == ConversationOperation.MultiSMS))
             {
                 if (operation == ConversationOperation.MultiSMS)
                 {
@@ -258,7 +262,8 @@ namespace Zenmevio.Client.Pc
             {
                 foreach (string uri in contactUris)
                 {
-                    Contact c = CurrentUser.ContactList.FindContact(uri);
+                    // the user's own contact is made as the pickers make it (InviteControl's "myself")
+                    Contact c = uri == CurrentUser.Uri.Raw ? CurrentUser.ContactList.FindOrCreateContact(uri, new AsyncBizOperation()) : CurrentUser.ContactList.FindContact(uri);
                     if (c != null)
                     {
                         contacts.Add(c);
@@ -416,14 +421,13 @@ namespace Zenmevio.Client.Pc
         }
 
         /// <summary>
-        /// This client has no MMS editor: the start of an MMS is refused, as under the V3
-        /// protocol, with a word to the user (a channel page starts it from inside the browser,
-        /// where an exception would not be caught).
+        /// This client has no MMS editor: an MMS is written on the web MMS page (WebFunction.Mms),
+        /// opened with the channel page's parameters (picture and music); the page takes no
+        /// receivers from the client.
         /// </summary>
         public void StartMms(IWin32Window owner, bool fromTab, string urlParameters, params string[] contactUris)
         {
-            ClientLogger.WriteGeneral("StartMms: not supported in this client");
-            _frameworkWnd.UnifiedMessageBox.ShowInfo(owner, "暂不支持发送彩信。");
+            FunctionHelper.StartFunc(WebFunction.Mms, urlParameters);
         }
 
         #endregion
@@ -496,11 +500,18 @@ namespace Zenmevio.Client.Pc
         }
 
         /// <summary>
-        /// The list of scheduled SMS is not part of this client; the request is only logged.
+        /// The list of scheduled SMS (ScheduleSmsListForm), one at a time.
         /// </summary>
         public void ShowScheduleSmsForm(IWin32Window owner)
         {
-            ClientLogger.WriteGeneral("ShowScheduleSmsForm: no schedule SMS list in this client");
+            if (_scheduleSmsListForm != null && !_scheduleSmsListForm.IsDisposed)
+            {
+                NativeMethods.ShowWindow(_scheduleSmsListForm.Handle, SW_RESTORE);
+                _scheduleSmsListForm.Activate();
+                return;
+            }
+            _scheduleSmsListForm = new ScheduleSmsListForm(_frameworkWnd);
+            ControlHelper.ShowFormCenterOnParent(_scheduleSmsListForm, owner as Form);
         }
 
         public void ShowScheduleSmsWizard(IWin32Window owner)
