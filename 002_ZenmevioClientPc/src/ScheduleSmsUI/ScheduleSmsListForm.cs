@@ -10,7 +10,7 @@ namespace Zenmevio.Client.Pc.ScheduleSmsUI
     /// <summary>
     /// The scheduled SMS not yet sent: send time, receivers and text, from the list kept for the
     /// user (scheduleSms.dat), refreshed from the server when the form opens and on "Refresh".
-    /// "New" opens the schedule-SMS wizard.
+    /// "New" opens the schedule-SMS wizard; "Cancel SMS" takes the selected ones off the server.
     /// </summary>
     public class ScheduleSmsListForm : XIMDialog
     {
@@ -45,6 +45,10 @@ namespace Zenmevio.Client.Pc.ScheduleSmsUI
                 new WizardForm(_framework).Show(_framework.MainWindow);
                 Close();
             };
+            Button btnDelete = new Button();
+            btnDelete.Text = "取消短信";
+            btnDelete.Location = new Point(228, 320);
+            btnDelete.Click += delegate { DeleteSelected(); };
             btnRefresh = new Button();
             btnRefresh.Text = "刷新";
             btnRefresh.Location = new Point(392, 320);
@@ -53,7 +57,7 @@ namespace Zenmevio.Client.Pc.ScheduleSmsUI
             btnClose.Text = "关闭";
             btnClose.Location = new Point(474, 320);
             btnClose.Click += delegate { Close(); };
-            Controls.AddRange(new Control[] { lvSms, lblCount, btnNew, btnRefresh, btnClose });
+            Controls.AddRange(new Control[] { lvSms, lblCount, btnDelete, btnNew, btnRefresh, btnClose });
             CancelButton = btnClose;
         }
 
@@ -111,6 +115,27 @@ namespace Zenmevio.Client.Pc.ScheduleSmsUI
                 ClientLogger.WriteException(ex);
                 Done();
             }
+        }
+
+        /// <summary>
+        /// Cancels the selected messages; the list is shown again when the server has answered.
+        /// </summary>
+        private void DeleteSelected()
+        {
+            if (lvSms.SelectedItems.Count == 0)
+            {
+                return;
+            }
+            string[] ids = new string[lvSms.SelectedItems.Count];
+            for (int i = 0; i < ids.Length; i++)
+            {
+                ids[i] = ((ScheduleSms)lvSms.SelectedItems[i].Tag).Id;
+            }
+            btnRefresh.Enabled = false;
+            AsyncBizOperation op = new AsyncBizOperation();
+            op.Successed += delegate { Done(); };
+            op.ZenmevioError += delegate { Done(); };
+            CurrentUser.ScheduleSmsMgr.AsyncDeleteScheduleSms(ids, op);
         }
 
         private void Done()
