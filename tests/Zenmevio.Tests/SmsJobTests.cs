@@ -1,0 +1,236 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
+using System.Security.Cryptography;
+using System.Text;
+using System.Threading;
+using WelreTia;
+using Xunit;
+using Zenmevio.Base.Sipc;
+using Zenmevio.Client;
+using Zenmevio.Client.Base;
+using Zenmevio.Client.CommLayer;
+using Zenmevio.Client.Utils;
+using Zenmevio.Common;
+using ZenmevioServer;
+
+namespace Zenmevio.Tests
+{
+    /// <summary>
+    /// The SMS jobs (D1–D6) through the program's own managers (SMSManager, ConversationManager,
+    /// ScheduleSmsManager, ConversationManagerImp) on a User whose SIPC connection is the comm
+    /// layer's TcpSipConnection, signed in to the stand-in server.
+    /// </summary>
+    public class SmsJobTests : IDisposable
+    {
+        readonly Server _server;
+        readonly List<ISipConnection> _conns = new List<ISipConnection>();
+
+        public SmsJobTests()
+        {
+            string dir = Path.GetDirectoryName(typeof(Server).Assembly.Location);
+            _server = new Server(AccountStore.Load(Path.Combine(dir, "accounts.xml")), File.ReadAllText(Path.Combine(dir, "server-key.xml")), 0);
+            _server.LogWriter = null;
+            _server.Start();
+        }
+
+        public void Dispose()
+        {
+            foreach (ISipConnection c in _conns) c.Close();
+            _server.Dispose();
+        }
+
+        /// <summary>
+        /// A User on a registered TcpSipConnection; the requests the server sends it go to incoming.
+        /// </summary>
+        User SignIn(string sid, string password, BlockingCollection<SipRequest> incoming = null)
+        {
+            var asm = typeof(ConnectionManagerImp).Assembly;
+            object option = Activator.CreateInstance(asm.GetType("Zenmevio.Client.CommLayer.TcpSipConnection.TcpSipConnectionOption"));
+            ISipConnection conn = (ISipConnection)Activator.CreateInstance(asm.GetType("Zenmevio.Client.CommLayer.TcpSipConnection.TcpSipConnection"), new object[] { null, option });
+            _conns.Add(conn);
+            var opened = new ManualResetEvent(false);
+            conn.StateChanged += (s, e) => { if (e.NewState == ConnectionState.Opened || e.NewState == ConnectionState.Connected) opened.Set(); };
+            if (incoming != null) conn.RequestReceived += (s, e) => incoming.Add(e.Request);
+            conn.Connect("127.0.0.1", _server.Port);
+            Assert.True(opened.WaitOne(5000), "the connection did not open");
+            long callId = conn.NextCallId();
+            SipRequest reg1 = Request(sid, "R", callId, 1);
+            reg1.Message.AddHeader(new SipcCNHeader(ComputeAuthResponseV4.GenNonce()));
+            SipcWWWAuthenticateHeader w = Wait(conn, reg1).Message.WWWAuthenticate;
+            string hash;
+            using (SHA1 sha = SHA1.Create()) hash = ComputeAuthResponseV4.BinaryToHex(sha.ComputeHash(Encoding.UTF8.GetBytes(password)));
+            SipRequest reg2 = Request(sid, "R", callId, 2);
+            reg2.Message.AddHeader(new SipcAuthorizationHeader("Digest", "SHA1-sess-v4", ComputeAuthResponseV4.ComputeResponse(w.Key, hash, w.Nonce, ComputeAuthResponseV4.GenerateKey())));
+            reg2.Message.Body = "<args><presence><basic value=\"400\"/></presence></args>";
+            Assert.Equal(200, Wait(conn, reg2).Message.StatusCode);
+            User user = new User(null);
+            user.Uri = new IicUri("sip:" + sid + "@im.example");
+            user.SipConnection = conn;
+            return user;
+        }
+
+        static SipRequest Request(string sid, string method, long callId, int cseq)
+        {
+            SipRequest req = new SipRequest(method, "im.example");
+            req.Message.AddHeader(new SipcFromHeader(sid));
+            req.Message.AddHeader(new SipcCallIdHeader(callId));
+            req.Message.AddHeader(new SipcCSeqHeader(cseq, method));
+            return req;
+        }
+
+        static SipResponse Wait(ISipConnection conn, SipRequest req)
+        {
+            var done = new ManualResetEvent(false);
+            SipResponse final = null;
+            req.FinalResponseReceived += (s, e) => { final = e.Response; done.Set(); };
+            conn.Send(req);
+            Assert.True(done.WaitOne(10000), "no final reply to " + req.Message.Method);
+            return final;
+        }
+
+        /// <summary>Runs a manager call and waits for its operation: null on success, else the error.</summary>
+        static ZenmevioErrorEventArgs Run(Action<AsyncBizOperation> call)
+        {
+            var op = new AsyncBizOperation();
+            var done = new ManualResetEvent(false);
+            ZenmevioErrorEventArgs error = null;
+            op.Successed += (s, e) => done.Set();
+            op.ZenmevioError += (s, e) => { error = e ?? new ZenmevioErrorEventArgs("failed"); done.Set(); };
+            call(op);
+            Assert.True(done.WaitOne(10000), "the operation did not end");
+            return error;
+        }
+
+        List<SmsRecord> Sms(string text)
+        {
+            lock (_server.SentSms) return _server.SentSms.FindAll(s => s.Text == text);
+        }
+
+        [Fact]
+        public void D1_sms_to_a_buddy_is_recorded_counted_and_reaches_the_signed_in_buddy()
+        {
+            var bobGets = new BlockingCollection<SipRequest>();
+            SignIn("900002", "bob-pw", bobGets);
+            User alice = SignIn("900001", "alice-pw");
+
+            Assert.Null(Run(op => SMSManager.AsyncSendSMS(alice, "sip:900002@im.example", "tea at 5 & cake", op)));
+
+            Assert.Equal("13900000002", Assert.Single(Sms("tea at 5 & cake")).To);
+            Assert.Equal(1, alice.ValueAddedService.Frequencyquota.dayCount);
+            SipRequest m;
+            while (bobGets.TryTake(out m, 10000) && m.Message.Method != "M") { }
+            Assert.Equal("sip:900001@im.example", m.Message.From.Value);
+            Assert.Equal("tea at 5 & cake", m.Message.Body);
+        }
+
+        [Fact]
+        public void D2_group_sms_goes_to_each_buddy_and_a_timed_one_waits_on_the_server()
+        {
+            User alice = SignIn("900001", "alice-pw");
+            foreach (string uri in new[] { "sip:900002@im.example", "sip:900003@im.example" })
+            {
+                SMSManager.smsType = "group";
+                Assert.Null(Run(op => SMSManager.AsyncSendSMS(alice, uri, "meeting moved", op)));
+            }
+            Assert.Equal(new[] { "13900000002", "13900000003" }, Sms("meeting moved").ConvertAll(s => s.To).ToArray());
+
+            IicUri[] both = { new IicUri("sip:900002@im.example"), new IicUri("sip:900003@im.example") };
+            Assert.Null(Run(op => alice.ScheduleSmsMgr.AsyncSetScheduleSms(DateTime.Now.AddHours(2), "later", false, both, op)));
+            Assert.Equal(2, Assert.Single(alice.ScheduleSmsMgr.ScheduleSmsList.ScheduleSmses).ReceiverUris.Length);
+            Assert.Empty(Sms("later"));
+        }
+
+        [Fact]
+        public void D3_direct_sms_with_signature_to_several_numbers_and_a_malformed_number_fails()
+        {
+            User alice = SignIn("900001", "alice-pw");
+            var numbers = new List<IicUri> { new IicUri("tel:13900000003"), new IicUri("tel:13812345678") };
+
+            Assert.Null(Run(op => alice.ConversationManager.AsyncMultiReceiverDirectSMS(numbers, "hello", "Alice", op, null)));
+            Assert.Equal(new[] { "13900000003", "13812345678" }, Sms("Alice:hello").ConvertAll(s => s.To).ToArray());
+
+            ZenmevioErrorEventArgs bad = Run(op => alice.ConversationManager.AsyncSendDirectSMS("tel:1390000", "hello", null, op, null));
+            Assert.Equal(404, bad.ErrorCode);
+        }
+
+        [Fact]
+        public void D4_sms_to_my_own_phone_is_recorded_for_my_number_only()
+        {
+            var aliceGets = new BlockingCollection<SipRequest>();
+            User alice = SignIn("900001", "alice-pw", aliceGets);
+
+            Assert.Null(Run(op => SMSManager.AsyncSendSMS(alice, alice.Uri.Raw, "buy milk", op)));
+
+            Assert.Equal("13900000001", Assert.Single(Sms("buy milk")).To);
+            SipRequest m;
+            Assert.False(aliceGets.TryTake(out m, 500) && m.Message.Method == "M");
+        }
+
+        [Fact]
+        public void D5_scheduled_sms_quota_create_list_cancel_and_a_past_time_is_refused()
+        {
+            User alice = SignIn("900001", "alice-pw");
+            ScheduleSmsManager mgr = alice.ScheduleSmsMgr;
+            IicUri[] bob = { new IicUri("sip:900002@im.example") };
+
+            Assert.Null(Run(op => mgr.AsyncQueryScheduleSmsQuota(op)));
+            Assert.Null(Run(op => mgr.AsyncSetScheduleSms(DateTime.Now.AddDays(1), "happy birthday", false, bob, op)));
+            Assert.Null(Run(op => mgr.AsyncSetScheduleSms(DateTime.Now.AddDays(2), "see you", false, bob, op)));
+            ZenmevioErrorEventArgs past = Run(op => mgr.AsyncSetScheduleSms(DateTime.Now.AddHours(-1), "too late", false, bob, op));
+            Assert.Equal(Zenmevio.Client.Resource.StringTable.SchduleSms.SetSms.Err_sms_send_time, past.Summary);
+
+            // the list form's refresh: the list, then the details of each
+            mgr.ScheduleSmsList.Clear();
+            Assert.Null(Run(op => mgr.AsyncGetScheduleSmsList(mgr.ScheduleSmsList.Version, null, op)));
+            Assert.Null(Run(op => mgr.AsyncGetScheduleSmsBatch(op)));
+            Assert.Equal(2, mgr.ScheduleSmsList.ScheduleSmses.Count);
+            ScheduleSms first = null;
+            foreach (ScheduleSms s in mgr.ScheduleSmsList.ScheduleSmses) if (s.Message == "happy birthday") first = s;
+            Assert.Equal("sip:900002@im.example", first.ReceiverUris[0].Raw);
+
+            Assert.Null(Run(op => mgr.AsyncDeleteScheduleSms(new[] { first.Id }, op)));
+            Assert.Equal("see you", Assert.Single(mgr.ScheduleSmsList.ScheduleSmses).Message);
+            Assert.Single(_server.ScheduledSms[_server.Store.BySid("900001")]);
+        }
+
+        [Fact]
+        public void D6_mms_hands_the_web_mms_page_to_the_shell()
+        {
+            // no browser here: the shell refuses the address and ShellHelper logs it
+            IZenmevioLogger old = ClientLogger.Logger;
+            var lines = new List<string>();
+            ClientLogger.Logger = new Recorder(lines);
+            try
+            {
+                var mgr = (Zenmevio.Client.Pc.ConversationManagerImp)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(Zenmevio.Client.Pc.ConversationManagerImp));
+                mgr.StartMms(null, true, "&picurl=p.jpg", "sip:900002@im.example");
+            }
+            finally
+            {
+                ClientLogger.Logger = old;
+            }
+            Assert.Contains(lines, l => l.StartsWith("StartUrl https://uid.portal.example/SSIPortal/Redirect.aspx?key=" + (int)WebFunction.Mms + "&picurl=p.jpg"));
+        }
+
+        class Recorder : IZenmevioLogger
+        {
+            readonly List<string> _lines;
+            public Recorder(List<string> lines) { _lines = lines; }
+            public string LogFolder { get; set; }
+            public int MaxLogNo { get; set; }
+            public LogType LogType { get; set; }
+            public int ThresholdLevel { get; set; }
+            public bool IsLogException { get; set; }
+            public bool IsLogInstall { get; set; }
+            public bool IsLogLiveUpdate { get; set; }
+            public bool IsLogLogin { get; set; }
+            public bool IsLogGeneral { get; set; }
+            public bool IsLogSipc { get; set; }
+            public bool IsLogConnection { get; set; }
+            public bool IsLogBiz { get; set; }
+            public void WriteLine(string category, int infoLevel, string summary, string detail, string ext) { _lines.Add(summary); }
+        }
+    }
+}
