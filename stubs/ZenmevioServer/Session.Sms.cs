@@ -138,11 +138,14 @@ namespace ZenmevioServer
         /// <summary>
         /// The REG2 reply's capability-list (User.LoadCapabilityNode): the SMS services every
         /// account has here. Basic: PC client 0x1, receive SMS 0x20, schedule SMS 0x80, batch SMS
-        /// 0x2000, batch MMS 0x4000, batch group SMS 0x8000; extended: direct SMS 0x2.
+        /// 0x2000, batch MMS 0x4000, batch group SMS 0x8000; contact (what may be done to a
+        /// buddy; Contact.EnableSMS needs IM too): route SMS 0x1, force SMS 0x2, schedule SMS 0x4,
+        /// add buddy 0x8, add mobile buddy 0x10, MMS 0x40, IM 0x1000, group SMS 0x100000;
+        /// extended: direct SMS 0x2.
         /// </summary>
         private static string CapabilityListXml()
         {
-            return "<capability-list basic-caps=\"e0a1\" extended-caps=\"2\"/>";
+            return "<capability-list basic-caps=\"e0a1\" contact-caps=\"10105f\" extended-caps=\"2\"/>";
         }
 
         /// <summary>A mobile number: 11 digits starting with 1.</summary>
