@@ -135,17 +135,25 @@ namespace ZenmevioServer
             }
         }
 
+        private const int SmsDayLimit = 100;
+        private const int SmsMonthLimit = 3000;
+
         /// <summary>
-        /// The REG2 reply's capability-list (User.LoadCapabilityNode): the SMS services every
-        /// account has here. Basic: PC client 0x1, receive SMS 0x20, schedule SMS 0x80, batch SMS
-        /// 0x2000, batch MMS 0x4000, batch group SMS 0x8000; contact (what may be done to a
-        /// buddy; Contact.EnableSMS needs IM too): route SMS 0x1, force SMS 0x2, schedule SMS 0x4,
-        /// add buddy 0x8, add mobile buddy 0x10, MMS 0x40, IM 0x1000, group SMS 0x100000;
-        /// extended: direct SMS 0x2.
+        /// What the REG2 reply's user-info says of SMS. The capability-list (User.LoadCapabilityNode):
+        /// the SMS services every account has here. Basic: PC client 0x1, receive SMS 0x20, schedule
+        /// SMS 0x80, batch SMS 0x2000, batch MMS 0x4000, batch group SMS 0x8000; contact (what may
+        /// be done to a buddy; Contact.EnableSMS needs IM too): route SMS 0x1, force SMS 0x2,
+        /// schedule SMS 0x4, add buddy 0x8, add mobile buddy 0x10, MMS 0x40, IM 0x1000, group SMS
+        /// 0x100000; extended: direct SMS 0x2. The quotas (ValueAddedService.LoadQuotaXmlNodeV4):
+        /// the SMS sent today and this month and their limits, which the chat window reckons the
+        /// free SMS left from.
         /// </summary>
-        private static string CapabilityListXml()
+        private string SmsUserInfoXml(Account a)
         {
-            return "<capability-list basic-caps=\"e0a1\" contact-caps=\"10105f\" extended-caps=\"2\"/>";
+            DateTime now = DateTime.Now;
+            return "<capability-list basic-caps=\"e0a1\" contact-caps=\"10105f\" extended-caps=\"2\"/>"
+                + string.Format("<quotas><quota-frequency><frequency name=\"send-sms\" day-count=\"{0}\" day-limit=\"{1}\" month-count=\"{2}\" month-limit=\"{3}\"/></quota-frequency></quotas>",
+                    _server.SmsCount(a, now.Date), SmsDayLimit, _server.SmsCount(a, new DateTime(now.Year, now.Month, 1)), SmsMonthLimit);
         }
 
         /// <summary>A mobile number: 11 digits starting with 1.</summary>

@@ -276,7 +276,7 @@ namespace ZenmevioServer
             sb.Append("<results><user-info has-offline-message=\"").Append(_server.HasOffline(account) ? "1" : "0").Append("\">");
             sb.Append(PersonalXml(account, personalVersion));
             sb.Append(ContactListXml(account, contactsVersion));
-            sb.Append(CapabilityListXml());
+            sb.Append(SmsUserInfoXml(account));
             sb.Append("</user-info></results>");
             Registered = true;
             _server.SetOnline(account, this);
@@ -348,7 +348,7 @@ namespace ZenmevioServer
                 string carrier, carrierStatus;
                 a.Personal.TryGetValue("carrier", out carrier);
                 a.Personal.TryGetValue("carrier-status", out carrierStatus);
-                sb.AppendFormat("<c id=\"{0}\"><p v=\"{1}\" n=\"{2}\" i=\"{3}\" m=\"{4}\" sid=\"{5}\" su=\"{6}\" c=\"{7}\" cs=\"{8}\"/>",
+                sb.AppendFormat("<c id=\"{0}\"><p v=\"{1}\" n=\"{2}\" i=\"{3}\" m=\"{4}\" sid=\"{5}\" su=\"{6}\" c=\"{7}\" cs=\"{8}\" s=\"1\"/>",
                     a.UserId, a.PersonalVersion, Esc(a.Nickname), Esc(a.Impresa), a.MobileNo, a.Sid, a.Uri(Domain), Esc(carrier), Esc(carrierStatus ?? "0"));
                 sb.AppendFormat("<pr b=\"{0}\" d=\"{1}\" dt=\"PC\" dc=\"1FF\" di=\"\"/></c>", a.Presence, Esc(a.PresenceDesc));
             }

@@ -138,7 +138,9 @@ namespace Zenmevio.Tests
 
             IicUri[] both = { new IicUri("sip:900002@im.example"), new IicUri("sip:900003@im.example") };
             Assert.Null(Run(op => alice.ScheduleSmsMgr.AsyncSetScheduleSms(DateTime.Now.AddHours(2), "later", false, both, op)));
-            Assert.Equal(2, Assert.Single(alice.ScheduleSmsMgr.ScheduleSmsList.ScheduleSmses).ReceiverUris.Length);
+            ScheduleSms timed = Assert.Single(alice.ScheduleSmsMgr.ScheduleSmsList.ScheduleSmses);
+            Assert.Equal(2, timed.ReceiverUris.Length);
+            Assert.Equal(2, timed.DisplayReceviersName.Split(';').Length);
             Assert.Empty(Sms("later"));
         }
 
