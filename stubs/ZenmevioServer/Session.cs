@@ -276,6 +276,7 @@ namespace ZenmevioServer
             sb.Append("<results><user-info has-offline-message=\"").Append(_server.HasOffline(account) ? "1" : "0").Append("\">");
             sb.Append(PersonalXml(account, personalVersion));
             sb.Append(ContactListXml(account, contactsVersion));
+            sb.Append(SmsUserInfoXml(account));
             sb.Append("</user-info></results>");
             Registered = true;
             _server.SetOnline(account, this);
@@ -344,8 +345,11 @@ namespace ZenmevioServer
             sb.Append("<events><event type=\"PresenceChanged\"><contacts>");
             foreach (Account a in accounts)
             {
-                sb.AppendFormat("<c id=\"{0}\"><p v=\"{1}\" n=\"{2}\" i=\"{3}\" m=\"{4}\" sid=\"{5}\" su=\"{6}\"/>",
-                    a.UserId, a.PersonalVersion, Esc(a.Nickname), Esc(a.Impresa), a.MobileNo, a.Sid, a.Uri(Domain));
+                string carrier, carrierStatus;
+                a.Personal.TryGetValue("carrier", out carrier);
+                a.Personal.TryGetValue("carrier-status", out carrierStatus);
+                sb.AppendFormat("<c id=\"{0}\"><p v=\"{1}\" n=\"{2}\" i=\"{3}\" m=\"{4}\" sid=\"{5}\" su=\"{6}\" c=\"{7}\" cs=\"{8}\" s=\"1\"/>",
+                    a.UserId, a.PersonalVersion, Esc(a.Nickname), Esc(a.Impresa), a.MobileNo, a.Sid, a.Uri(Domain), Esc(carrier), Esc(carrierStatus ?? "0"));
                 sb.AppendFormat("<pr b=\"{0}\" d=\"{1}\" dt=\"PC\" dc=\"1FF\" di=\"\"/></c>", a.Presence, Esc(a.PresenceDesc));
             }
             sb.Append("</contacts></event></events>");
@@ -397,8 +401,7 @@ namespace ZenmevioServer
             string to = req.To != null ? req.To.Value : null;
             if (ev.EndsWith("SMS", StringComparison.Ordinal))
             {
-                _server.RecordSms(new SmsRecord { FromSid = Account.Sid, To = to, Event = ev, Text = req.Body });
-                Reply(req, 200, "OK", "<results><quota-frequency><frequency name=\"send-sms\" day-count=\"0\" month-count=\"0\"/></quota-frequency></results>");
+                SendSms(req, ev, to);
                 return;
             }
             PersonalGroup group = Store.GroupByUri(to);
@@ -465,6 +468,14 @@ namespace ZenmevioServer
                     XmlNode msg = doc.SelectSingleNode("//msg");
                     _server.RecordSms(new SmsRecord { FromSid = Account.Sid, To = Account.MobileNo, Event = ev, Text = msg != null ? msg.InnerText : string.Empty });
                     Reply(req, 200, "OK", null);
+                    break;
+                case "SSGetScheduleSmsList":
+                case "SSGetScheduleSms":
+                case "SSSetScheduleSms":
+                case "SSSetScheduleCatSms":
+                case "SSDeleteScheduleSms":
+                case "SSQueryScheduleSmsQuota":
+                    ScheduleSms(req, doc, ev);
                     break;
                 case "AddBuddyV4":
                     AddBuddy(req, doc);
