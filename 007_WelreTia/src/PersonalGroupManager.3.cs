@@ -364,7 +364,7 @@ namespace WelreTia
             AsyncBizOperation op = ((AsyncBizOperation)(response.Request.Context));
 
             PersonalGroupMember member = op.ContextForBiz as PersonalGroupMember;
-            PersonalGroup group = new PersonalGroup(this.Owner, member.OwnerGroup.Uri.Raw);
+            PersonalGroup group = member.OwnerGroup;
             if (!response.IsOK)
             {
                 LogHelper.LogReceivedSipMessage(response);

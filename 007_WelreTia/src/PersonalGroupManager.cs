@@ -471,7 +471,7 @@ namespace WelreTia
 			var group = op.ContextForBiz as PersonalGroup;
 			var doc = new XmlDocument();
 			doc.LoadXml(response.Message.Body.Trim());
-			var node = doc.SelectSingleNode("applications").SelectSingleNode("application");
+			var node = doc.SelectSingleNode("//applications").SelectSingleNode("application");
 			// Defaults to 200 when the application carries no status code, treating the
 			// cancellation as accepted.
 			int statusCode1 = 200;

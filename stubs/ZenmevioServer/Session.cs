@@ -492,6 +492,43 @@ namespace ZenmevioServer
                 case "PGSearchGroup":
                     SearchGroups(req, doc);
                     break;
+                case "PGCreateGroup":
+                    CreateGroup(req, doc);
+                    break;
+                case "PGApplyGroup":
+                    ApplyGroup(req, doc);
+                    break;
+                case "PGCancelApplication":
+                    CancelApplication(req, doc);
+                    break;
+                case "PGHandleApplication":
+                    HandleApplication(req, doc);
+                    break;
+                case "PGInviteJoinGroup":
+                    InviteJoinGroup(req, doc);
+                    break;
+                case "PGHandleInviteJoinGroup":
+                    HandleInviteJoinGroup(req, doc);
+                    break;
+                case "PGUpdateGroupInfo":
+                    UpdateGroupInfo(req, doc);
+                    break;
+                case "PGGetPersonalInfo":
+                case "PGUpdatePersonalInfo":
+                    GroupPersonalInfo(req, doc, ev == "PGUpdatePersonalInfo");
+                    break;
+                case "PGSetMemberPermission":
+                    SetMemberPermission(req, doc);
+                    break;
+                case "PGDeleteGroupMember":
+                    DeleteGroupMember(req, doc);
+                    break;
+                case "PGQuitGroup":
+                    QuitGroup(req, doc);
+                    break;
+                case "PGDeleteGroup":
+                    DeleteGroup(req, doc);
+                    break;
                 case "PGSetPresence":
                 case "PGKeepAlive":
                     Reply(req, 200, "OK", null);
@@ -707,11 +744,11 @@ namespace ZenmevioServer
             StringBuilder sb = new StringBuilder("<results><group-list version=\"1\">");
             foreach (PersonalGroup g in Store.Groups)
             {
-                int i = g.Members.IndexOf(Account);
-                if (i >= 0)
+                int i = Identity(g, Account);
+                if (i > 0)
                 {
-                    // identity: 1 = the group's owner, 3 = a member
-                    sb.AppendFormat("<group uri=\"{0}\" identity=\"{1}\" name=\"{2}\"/>", g.Uri(Domain), i == 0 ? 1 : 3, Esc(g.Name));
+                    // identity: 1 = the group's owner, 2 = a manager, 3 = a member, 4 = applied
+                    sb.AppendFormat("<group uri=\"{0}\" identity=\"{1}\" name=\"{2}\"/>", g.Uri(Domain), i, Esc(g.Name));
                 }
             }
             Reply(req, 200, "OK", sb.Append("</group-list></results>").ToString());
@@ -725,8 +762,7 @@ namespace ZenmevioServer
                 PersonalGroup g = Store.GroupByUri(Attr(node, "uri"));
                 if (g != null && g.Members.Contains(Account))
                 {
-                    sb.AppendFormat("<group uri=\"{0}\" status-code=\"200\" name=\"{1}\" attributes-version=\"{2}\" member-count=\"{3}\" creator=\"{4}\"/>",
-                        g.Uri(Domain), Esc(g.Name), g.Version, g.Members.Count, g.Members[0].Uri(Domain));
+                    sb.AppendFormat("<group {0} status-code=\"200\" creator=\"{1}\"/>", GroupAttributes(g), g.Members[0].Uri(Domain));
                 }
             }
             Reply(req, 200, "OK", sb.Append("</groups></results>").ToString());
@@ -753,8 +789,8 @@ namespace ZenmevioServer
             for (int i = pageNo * pageSize; i < found.Count && i < (pageNo + 1) * pageSize; i++)
             {
                 PersonalGroup g = found[i];
-                // valid-type 3: joining needs the owner's approval
-                sb.AppendFormat("<group uri=\"{0}\" name=\"{1}\" member-count=\"{2}\" valid-type=\"3\"/>", g.Uri(Domain), Esc(g.Name), g.Members.Count);
+                // valid-type: 1 = anyone joins, 2 = nobody, 3 = the owner approves
+                sb.AppendFormat("<group uri=\"{0}\" name=\"{1}\" member-count=\"{2}\" valid-type=\"{3}\"/>", g.Uri(Domain), Esc(g.Name), g.Members.Count, Data(g).ValidType);
             }
             Reply(req, 200, "OK", sb.Append("</groups></results>").ToString());
         }
@@ -774,7 +810,7 @@ namespace ZenmevioServer
                 for (int i = 0; i < g.Members.Count; i++)
                 {
                     Account m = g.Members[i];
-                    sb.AppendFormat("<member uri=\"{0}\" user-id=\"{1}\" iicnickname=\"{2}\" identity=\"{3}\"/>", m.Uri(Domain), m.UserId, Esc(m.Nickname), i == 0 ? 1 : 3);
+                    sb.AppendFormat("<member uri=\"{0}\" user-id=\"{1}\" iicnickname=\"{2}\" identity=\"{3}\"/>", m.Uri(Domain), m.UserId, Esc(m.Nickname), Identity(g, m));
                 }
                 sb.Append("</group>");
             }
