@@ -121,7 +121,7 @@ namespace Zenmevio.Client.Pc
             {
                 _tree.add_member_sorted(group, member, false);
             }
-            _tree.Invalidate();
+            _tree.relayout();
         }
 
         protected override void Dispose(bool disposing)

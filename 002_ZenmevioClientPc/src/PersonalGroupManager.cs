@@ -89,7 +89,7 @@ namespace Zenmevio.Client.Pc
                 if (_toolbarControl == null || _toolbarControl.IsDisposed)
                 {
                     _toolbarControl = new BGroupListControlToolbar();
-                    _toolbarControl.Dock = DockStyle.Fill;
+                    _toolbarControl.Dock = DockStyle.Top;
                     _toolbarControl.CreateGroupButton.Click += delegate { CreatePersonalGroup(_framework.MainWindow); };
                     _toolbarControl.SearchGroupButton.Click += delegate { SearchGroup(_framework.MainWindow); };
                 }
