@@ -63,7 +63,7 @@ namespace Zenmevio.Client.Pc
         private void Manager_ApplyJoinGroup(object sender, ApplyJoinGroupEventArgs e)
         {
             UiErrorHelper.HandEventSafely(_framework, delegate {
-                Contact applicant = CurrentUser.ContactList.FindOrCreateStranger(e.MemberUri);
+                Contact applicant = CurrentUser.ContactList.FindOrCreateContact(e.MemberUri, new AsyncBizOperation());
                 ApplyJoinGroupForm form = new ApplyJoinGroupForm(_framework, applicant, e.Name, e.Group, e.Description);
                 ControlHelper.ShowFormCenterOnParent(form, _framework.MainWindow);
             });

@@ -79,6 +79,10 @@ namespace ZenmevioServer
             {
                 answer = SwitchPassword(query);
             }
+            else if (path.StartsWith("/pg/", StringComparison.OrdinalIgnoreCase))
+            {
+                answer = PersonalGroups(path);
+            }
             else if (path.Equals("/tc.aspx", StringComparison.OrdinalIgnoreCase))
             {
                 answer = new HttpAnswer(200, "OK", "ok");
@@ -148,9 +152,10 @@ namespace ZenmevioServer
             sb.Append("<sipc-proxy>127.0.0.1:").Append(Port).Append("</sipc-proxy>");
             sb.Append("<http-tunnel>").Append(http).Append("/ht/s.aspx</http-tunnel>");
             sb.Append("<ssi-app-sign-in-v2>").Append(http).Append("/ssi/signin</ssi-app-sign-in-v2>");
+            sb.Append("<group-category>").Append(http).Append("/pg/category.aspx</group-category>");
             sb.Append("</servers>");
             sb.Append("<http-applications version=\"1\"><get-portrait>").Append(http).Append("/hds/getportrait.aspx</get-portrait></http-applications>");
-            sb.Append("<client-config version=\"1\"><item key=\"switch-pwd-cache-url\" value=\"").Append(http).Append("/ssi/switchpwd\"/></client-config>");
+            sb.Append("<client-config version=\"1\"><item key=\"switch-pwd-cache-url\" value=\"").Append(http).Append("/ssi/switchpwd\"/><item key=\"no-responsibility-declaration-url\" value=\"").Append(http).Append("/pg/declaration.aspx\"/></client-config>");
             sb.Append("<ClientVersion>").Append(SecurityElement.Escape(version)).Append("</ClientVersion>");
             sb.Append("</config>");
             return new HttpAnswer(200, "OK", sb.ToString());

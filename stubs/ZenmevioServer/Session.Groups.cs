@@ -262,6 +262,7 @@ namespace ZenmevioServer
                 Esc(Attr(node, "group-uri")), Esc(Attr(node, "apply-user-uri")), code));
             if (code != 200)
             {
+                _server.Log("not handled (" + code + "): " + node.OuterXml);
                 return;
             }
             bool agree = Attr(node, "approve-advice") == "1";

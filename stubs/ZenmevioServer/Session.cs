@@ -789,8 +789,7 @@ namespace ZenmevioServer
             for (int i = pageNo * pageSize; i < found.Count && i < (pageNo + 1) * pageSize; i++)
             {
                 PersonalGroup g = found[i];
-                // valid-type: 1 = anyone joins, 2 = nobody, 3 = the owner approves
-                sb.AppendFormat("<group uri=\"{0}\" name=\"{1}\" member-count=\"{2}\" valid-type=\"{3}\"/>", g.Uri(Domain), Esc(g.Name), g.Members.Count, Data(g).ValidType);
+                sb.Append("<group ").Append(GroupAttributes(g)).Append("/>");
             }
             Reply(req, 200, "OK", sb.Append("</groups></results>").ToString());
         }

@@ -113,6 +113,9 @@ namespace Zenmevio.Common
             if (user.StartsWith("PG", StringComparison.OrdinalIgnoreCase))
             {
                 _type = IicUriType.PGroup;
+                // a group's number is what follows "PG"
+                _id = user.Substring(2);
+                long.TryParse(_id, out _sid);
             }
             else if (user.StartsWith("TG", StringComparison.OrdinalIgnoreCase))
             {
@@ -235,7 +238,7 @@ namespace Zenmevio.Common
         }
 
         /// <summary>
-        /// The user part: the sid, the mobile number or the group id.
+        /// The user part: the sid or the mobile number; for a personal group, its number (without "PG").
         /// </summary>
         public string Id
         {
