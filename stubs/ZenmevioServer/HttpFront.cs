@@ -79,7 +79,7 @@ namespace ZenmevioServer
             {
                 answer = SwitchPassword(query);
             }
-            else if (path.Equals("/tc.aspx", StringComparison.OrdinalIgnoreCase))
+            else if (path.Equals("/tc.aspx", StringComparison.OrdinalIgnoreCase) || IsTestPage(path))
             {
                 answer = new HttpAnswer(200, "OK", "ok");
             }
@@ -130,7 +130,7 @@ namespace ZenmevioServer
             try
             {
                 XmlDocument doc = new XmlDocument();
-                doc.LoadXml(request);
+                doc.LoadXml(request.TrimStart('\uFEFF'));
                 XmlElement client = doc.DocumentElement.SelectSingleNode("client") as XmlElement;
                 if (client != null)
                 {
