@@ -1,0 +1,254 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using WelreTia;
+using Xunit;
+using Zenmevio.Client.Base;
+using Zenmevio.Client.Pc;
+using Zenmevio.Client.Pc.BizControls;
+using Zenmevio.Client.Pc.Options;
+using Zenmevio.Client.Resource;
+using ZenmevioServer;
+
+namespace Zenmevio.Tests
+{
+    /// <summary>
+    /// The options jobs (group G) through the program's own start: Program.Main on an STA thread,
+    /// then the job on the UI thread once the sign-in screen shows, then the program closes.
+    /// </summary>
+    public class OptionsJobTests
+    {
+        const BindingFlags Any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+
+        static T Field<T>(object o, string name)
+        {
+            return (T)o.GetType().GetField(name, Any).GetValue(o);
+        }
+
+        static Control Find(Control parent, Func<Control, bool> match)
+        {
+            foreach (Control child in parent.Controls)
+            {
+                if (match(child))
+                    return child;
+                Control found = Find(child, match);
+                if (found != null)
+                    return found;
+            }
+            return null;
+        }
+
+        static T OpenForm<T>() where T : Form
+        {
+            foreach (Form form in Application.OpenForms)
+                if (form is T && form.Visible)
+                    return (T)form;
+            return null;
+        }
+
+        static Form FindOptionsForm()
+        {
+            foreach (Form form in Application.OpenForms)
+                if (form.GetType().Name == "OptionsForm" && form.Visible)
+                    return form;
+            return null;
+        }
+
+        static void OnSignInScreen(Action<MainForm, Control> job)
+        {
+            Exception failure = null;
+            Thread ui = new Thread(() =>
+            {
+                try
+                {
+                    MainForm main = null;
+                    System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
+                    timer.Interval = 100;
+                    timer.Tick += (s, e) =>
+                    {
+                        main = main ?? OpenForm<MainForm>();
+                        Control entryPoint = main == null ? null : Find(main, c => c.GetType().Name == "EntryPointControl");
+                        if (entryPoint == null)
+                            return;
+                        foreach (Form form in new ArrayList(Application.OpenForms))
+                            if (form.Modal)
+                            {
+                                form.Close(); // the start's notices
+                                return;
+                            }
+                        if (!ConnectionFactory.HasRegisteredConnectionManager())
+                            return;
+                        timer.Stop();
+                        try
+                        {
+                            job(main, entryPoint);
+                        }
+                        catch (Exception ex)
+                        {
+                            failure = ex;
+                        }
+                        foreach (Form form in new ArrayList(Application.OpenForms))
+                            if (form != main)
+                                form.Close();
+                        main.Close();
+                    };
+                    timer.Start();
+                    typeof(MainForm).Assembly.EntryPoint.Invoke(null, new object[] { new string[0] });
+                }
+                catch (Exception ex)
+                {
+                    failure = failure ?? ex;
+                }
+            });
+            ui.SetApartmentState(ApartmentState.STA);
+            ui.IsBackground = true;
+            ui.Start();
+            Assert.True(ui.Join(TimeSpan.FromSeconds(120)), "the program did not close");
+            if (failure != null)
+                throw new Exception("the job failed", failure);
+        }
+
+        // lets the UI thread run what other threads hand it (Invoke) until done or five seconds
+        static void Pump(Func<bool> done)
+        {
+            for (int i = 0; i < 50 && !done(); i++)
+            {
+                Application.DoEvents();
+                Thread.Sleep(100);
+            }
+        }
+
+        static void OkOptions()
+        {
+            Field<Button>(FindOptionsForm(), "btnOk").PerformClick();
+        }
+
+        // the tray menu's "system settings" (UserAccountManager.BuildTrayIconMenu, item 0)
+        static void TraySystemSettings(MainForm main)
+        {
+            UserAccountManager accounts = Field<UserAccountManager>(main, "_mgrAccount");
+            accounts.TrayIconMenu.Items[0].PerformClick();
+        }
+
+        // the page of that name in the dialog's list, as a click on it selects it
+        static T SelectPage<T>(string text) where T : Control
+        {
+            Form options = FindOptionsForm();
+            object list = Field<object>(options, "m_default_options");
+            IList items = (IList)list.GetType().GetProperty("Items").GetValue(list);
+            for (int i = 0; i < items.Count; i++)
+                if (((headicon)items[i]).text == text)
+                    list.GetType().GetProperty("SelectedIndex").SetValue(list, i);
+            return (T)Find(options, c => c is T && c.Visible);
+        }
+
+        [Fact]
+        public void G6_the_sign_in_screens_network_link_tests_the_connection_against_the_server_and_a_closed_port()
+        {
+            string dir = Path.GetDirectoryName(typeof(Server).Assembly.Location);
+            Server server = new Server(AccountStore.Load(Path.Combine(dir, "accounts.xml")), File.ReadAllText(Path.Combine(dir, "server-key.xml")), 0);
+            server.LogWriter = null;
+            server.Start();
+            string http = "http://127.0.0.1:" + server.Port;
+            // the program's addresses as Client.config gives them
+            Field<System.Collections.Generic.Dictionary<string, string>>(FixedClientSetting.Instance, "_dic")["Navigator"] = http + "/nav/getsystemconfig.aspx";
+            typeof(Zenmevio.Client.CommLayer.ConnectionManagerImp).GetField("_testConnectionUrl", Any).SetValue(null, http + "/tc.aspx");
+            string[] logs = new string[2];
+            try
+            {
+                OnSignInScreen((main, entryPoint) =>
+                {
+                    Field<object>(entryPoint, "llNetSetting").GetType().GetMethod("PerformClick").Invoke(Field<object>(entryPoint, "llNetSetting"), null);
+                    SsNetworkControl page = (SsNetworkControl)Find(FindOptionsForm(), c => c is SsNetworkControl && c.Visible);
+                    Field<RadioButton>(page, "rbDirect").Checked = true;
+                    for (int i = 0; i < 2; i++)
+                    {
+                        if (i == 1)
+                            server.Dispose(); // its port is closed now
+                        Field<Button>(page, "btnTest").PerformClick();
+                        TestConnect log = OpenForm<TestConnect>();
+                        RichTextBox text = Field<RichTextBox>(log, "ctlMessage");
+                        Pump(() => text.Text.Contains(StringTable.NetworkSettingOption.TestConnectionAllSuccessed) || text.Text.Contains(StringTable.NetworkSettingOption.QueryNatigatorFailed));
+                        logs[i] = text.Text;
+                        log.Close();
+                    }
+                });
+            }
+            finally
+            {
+                server.Dispose();
+            }
+            Assert.Contains(StringTable.NetworkSettingOption.TestConnectionAllSuccessed, logs[0]);
+            Assert.Contains(StringTable.NetworkSettingOption.QueryNatigatorFailed, logs[1]);
+        }
+
+        [Fact]
+        public void G1_general_settings_from_the_tray_are_kept_after_a_restart()
+        {
+            bool[] before = new bool[4], after = new bool[4];
+            Func<SsGeneralControl, CheckBox[]> boxes = page => new CheckBox[] {
+                Field<CheckBox>(page, "chkAutoStart"), Field<CheckBox>(page, "chkAutoPopup"),
+                Field<CheckBox>(page, "chkTopMost"), Field<CheckBox>(page, "chkWindowsAnchor") };
+            OnSignInScreen((main, entryPoint) =>
+            {
+                TraySystemSettings(main);
+                CheckBox[] cb = boxes(SelectPage<SsGeneralControl>(StringTable.Options.SsGeneral));
+                for (int i = 0; i < 4; i++)
+                {
+                    before[i] = cb[i].Checked;
+                    cb[i].Checked = !cb[i].Checked;
+                }
+                OkOptions();
+            });
+            OnSignInScreen((main, entryPoint) =>
+            {
+                TraySystemSettings(main);
+                CheckBox[] cb = boxes(SelectPage<SsGeneralControl>(StringTable.Options.SsGeneral));
+                for (int i = 0; i < 4; i++)
+                {
+                    after[i] = cb[i].Checked;
+                    cb[i].Checked = before[i];
+                }
+                OkOptions();
+            });
+            for (int i = 0; i < 4; i++)
+                Assert.NotEqual(before[i], after[i]);
+        }
+
+        [Fact]
+        public void G5_hot_keys_take_a_combination_with_ctrl_or_alt_and_are_kept()
+        {
+            uint[] kept = new uint[3];
+            uint[] old = new uint[3];
+            OnSignInScreen((main, entryPoint) =>
+            {
+                MainWindowSetting mws = main.AccountManager.CurrentUser.Configuration.UserSetting.MainWindowSetting;
+                old = new uint[] { mws.HotKeyShowMainwindow, mws.HotKeyHideMainwindow, mws.HotKeyCaptureScreen };
+                TraySystemSettings(main);
+                SsHotKeyControl page = SelectPage<SsHotKeyControl>(StringTable.Options.SsHotkey);
+                MethodInfo keyDown = typeof(Control).GetMethod("OnKeyDown", Any);
+                string[] boxes = { "txtShow", "txtHide", "txtCapture" };
+                Keys[] keys = { Keys.Control | Keys.Alt | Keys.Z, Keys.Control | Keys.Alt | Keys.B, Keys.Control | Keys.Shift | Keys.A };
+                for (int i = 0; i < 3; i++)
+                {
+                    keyDown.Invoke(Field<TextBox>(page, boxes[i]), new object[] { new KeyEventArgs(keys[i]) });
+                    // a key without Ctrl or Alt is not taken
+                    keyDown.Invoke(Field<TextBox>(page, boxes[i]), new object[] { new KeyEventArgs(Keys.Shift | Keys.X) });
+                }
+                Assert.Equal("Ctrl+Alt+Z", Field<TextBox>(page, "txtShow").Text);
+                OkOptions();
+                mws.HotKeyShowMainwindow = mws.HotKeyHideMainwindow = mws.HotKeyCaptureScreen = 0;
+                main.AccountManager.CurrentUser.Configuration.LoadWndUserCfg();
+                kept = new uint[] { mws.HotKeyShowMainwindow, mws.HotKeyHideMainwindow, mws.HotKeyCaptureScreen };
+                mws.HotKeyShowMainwindow = old[0];
+                mws.HotKeyHideMainwindow = old[1];
+                mws.HotKeyCaptureScreen = old[2];
+                main.AccountManager.CurrentUser.Configuration.SaveWndUserCfg();
+            });
+            Assert.Equal(new uint[] { 0x5A0003, 0x420003, 0x410006 }, kept);
+        }
+    }
+}
