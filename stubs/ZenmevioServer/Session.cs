@@ -460,7 +460,11 @@ namespace ZenmevioServer
                     Reply(req, 200, "OK", null);
                     break;
                 case "AddBuddyV4":
+                    if (doc.SelectNodes("//buddies/buddy").Count > 1) { BatchAddBuddy(req, doc); break; }
                     AddBuddy(req, doc);
+                    break;
+                case "SetAddressListV4":
+                    SetAddressList(req, doc);
                     break;
                 case "HandleContactRequestV4":
                     HandleContactRequest(req, doc);
