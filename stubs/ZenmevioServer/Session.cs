@@ -478,7 +478,11 @@ namespace ZenmevioServer
                     ScheduleSms(req, doc, ev);
                     break;
                 case "AddBuddyV4":
+                    if (doc.SelectNodes("//buddies/buddy").Count > 1) { BatchAddBuddy(req, doc); break; }
                     AddBuddy(req, doc);
+                    break;
+                case "SetAddressListV4":
+                    SetAddressList(req, doc);
                     break;
                 case "HandleContactRequestV4":
                     HandleContactRequest(req, doc);
