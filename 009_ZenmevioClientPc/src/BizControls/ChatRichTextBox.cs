@@ -238,6 +238,31 @@ namespace Zenmevio.Client.Pc.BizControls
             }
         }
 
+        /// <summary>
+        /// The OLE interface of a rich edit that has none (Mono's RichTextBox): it holds no objects
+        /// and takes none (E_NOTIMPL), so pictures are not embedded there.
+        /// </summary>
+        private class NoOleObjects : IRichEditOle
+        {
+            private const int E_NOTIMPL = unchecked((int)0x80004001);
+            public int GetClientSite(out IntPtr site) { site = IntPtr.Zero; return E_NOTIMPL; }
+            public int GetObjectCount() { return 0; }
+            public int GetLinkCount() { return 0; }
+            public int GetObject(int iob, REOBJECT obj, GETOBJECTOPTIONS flags) { return E_NOTIMPL; }
+            public int InsertObject(REOBJECT obj) { return E_NOTIMPL; }
+            public int ConvertObject(int iob, ref Guid clsid, string userType) { return E_NOTIMPL; }
+            public int ActivateAs(ref Guid clsid, ref Guid clsidAs) { return E_NOTIMPL; }
+            public int SetHostNames(string app, string obj) { return E_NOTIMPL; }
+            public int SetLinkAvailable(int iob, int available) { return E_NOTIMPL; }
+            public int SetDvaspect(int iob, uint dvaspect) { return E_NOTIMPL; }
+            public int HandsOffStorage(int iob) { return E_NOTIMPL; }
+            public int SaveCompleted(int iob, IntPtr stg) { return E_NOTIMPL; }
+            public int InPlaceDeactivate() { return E_NOTIMPL; }
+            public int ContextSensitiveHelp(int enterMode) { return E_NOTIMPL; }
+            public int GetClipboardData(ref CHARRANGE chrg, uint reco, out IntPtr dataObject) { dataObject = IntPtr.Zero; return E_NOTIMPL; }
+            public int ImportDataObject(IntPtr dataObject, int cf, IntPtr metaPict) { return E_NOTIMPL; }
+        }
+
         /// <summary>What is needed to draw an embedded object again.</summary>
         private class EmbeddedImage
         {
@@ -381,6 +406,10 @@ namespace Zenmevio.Client.Pc.BizControls
                 {
                     _richEditOle = (IRichEditOle)Marshal.GetTypedObjectForIUnknown(pointer, typeof(IRichEditOle));
                     Marshal.Release(pointer);
+                }
+                else
+                {
+                    _richEditOle = new NoOleObjects();
                 }
             }
             return _richEditOle;
