@@ -120,7 +120,7 @@ namespace Zenmevio.Client.Pc.WndlessControls
         public BorderStyle BorderStyle
         {
             get { return _borderStyle; }
-            set { _borderStyle = value; Invalidate(); }
+            set { if (_borderStyle != value) { _borderStyle = value; Invalidate(); } }
         }
 
         /// <summary>
