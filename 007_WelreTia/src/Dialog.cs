@@ -559,10 +559,10 @@ namespace WelreTia
             // Must run before the body is set. Subclasses may add headers depending on the dialog
             // state.
             DoNoneInviteMessage(req);
-            if (this.ContentType == MessageContentType.HtmlFragment)
+            if (this.ContentType == MessageContentType.TextPlain)
             {
-                // With HTML fragments negotiated, the content goes through TagParser; otherwise it
-                // is sent as its raw string.
+                // As plain text the content goes through TagParser (its text without the tags);
+                // with HTML fragments negotiated it is sent as its raw string.
                 req.Message.Body = TagParser.Create(msg.Content, true).Text;
             }
             else
