@@ -276,6 +276,7 @@ namespace ZenmevioServer
             sb.Append("<results><user-info has-offline-message=\"").Append(_server.HasOffline(account) ? "1" : "0").Append("\">");
             sb.Append(PersonalXml(account, personalVersion));
             sb.Append(ContactListXml(account, contactsVersion));
+            sb.Append(CapabilityListXml());
             sb.Append("</user-info></results>");
             Registered = true;
             _server.SetOnline(account, this);
@@ -439,9 +440,7 @@ namespace ZenmevioServer
                     SetPresence(req);
                     break;
                 case "StartChat":
-                    // No conversation server here: the client then sends its messages on this
-                    // connection (DialogTcpV3's StartChatFailed path).
-                    Reply(req, 503, "Service Unavailable", null);
+                    StartChat(req);
                     break;
                 case "GetContactInfoV4":
                     ContactInfo(req, doc);
