@@ -21,11 +21,11 @@ namespace ZenmevioServer
         /// receive SMS 0x20, schedule SMS 0x80, batch SMS 0x2000, batch MMS 0x4000, batch group SMS
         /// 0x8000. Contact: route/force SMS 0x3, add buddy 0x8, voice chat 0x20, IM 0x1000,
         /// multi-person IM 0x2000, files and pictures to PC and phone, one-to-one and in
-        /// multi-person chats 0xFC000. Extended: direct SMS 0x2, the animated show 0x800.
+        /// multi-person chats 0xFC000 (0xFF02B in all). Extended: direct SMS 0x2, the animated show 0x800.
         /// </summary>
         private static string CapabilityListXml()
         {
-            return "<capability-list basic-caps=\"e0a1\" contact-caps=\"fc02b\" extended-caps=\"802\"/>";
+            return "<capability-list basic-caps=\"e0a1\" contact-caps=\"ff02b\" extended-caps=\"802\"/>";
         }
 
         /// <summary>

@@ -538,9 +538,9 @@ namespace Zenmevio.Client.Pc.BizControls
         /// </summary>
 		protected virtual void draw_arrow_button(Graphics g, Rectangle rcArrow, draw_tools.arrow_type button, DrawItemState state)
 		{
-			// Only the four arrow directions from bottom through right are accepted. This relies
+			// Only the four arrow directions from left through bottom are accepted. This relies
 			// on their order in the enum.
-			if(draw_tools.arrow_type.bottom > button || draw_tools.arrow_type.right < button)
+			if(draw_tools.arrow_type.left > button || draw_tools.arrow_type.bottom < button)
 				throw new ArgumentOutOfRangeException();
 
 			Color clr;
