@@ -28,6 +28,13 @@ namespace ZenmevioServer
             return "<capability-list basic-caps=\"e0a1\" contact-caps=\"ff02b\" extended-caps=\"802\"/>";
         }
 
+        /// <summary>A buddy's carrier and carrier status for the presence push (ContactListV4 reads c, cs).</summary>
+        private static string PersonalValue(Account a, string name)
+        {
+            string value;
+            return a.Personal.TryGetValue(name, out value) ? value : string.Empty;
+        }
+
         /// <summary>
         /// S StartChat: a new conversation with this user in it; the A header tells the client
         /// where the conversation server listens and the credential to register there with.
