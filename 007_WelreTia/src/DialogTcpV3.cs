@@ -388,7 +388,8 @@ namespace WelreTia
             };
 
             // Registration starts only once the connection reaches Connected. Losing an
-            // established connection counts as a start failure.
+            // established connection counts as a start failure, unless the dialog closed it
+            // (Dispose), when there is nothing left to fail.
             _sipConnection.StateChanged += delegate(object sender, StateChangedEventArgs e)
             {
                 if (e.NewState == ConnectionState.Connected)
@@ -396,7 +397,7 @@ namespace WelreTia
                     InitSipConnection();
                     RegisterToCsServer();
                 }
-                else if (e.OldState == ConnectionState.Connected)
+                else if (e.OldState == ConnectionState.Connected && !_disposed)
                 {
                     _sipConnection = null;
                     ClientLogger.WriteGeneral("CS-->tcp connection disconnect");
