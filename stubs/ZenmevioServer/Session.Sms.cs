@@ -151,7 +151,7 @@ namespace ZenmevioServer
         private string SmsUserInfoXml(Account a)
         {
             DateTime now = DateTime.Now;
-            return "<capability-list basic-caps=\"e0a1\" contact-caps=\"10105f\" extended-caps=\"2\"/>"
+            return CapabilityListXml()
                 + string.Format("<quotas><quota-frequency><frequency name=\"send-sms\" day-count=\"{0}\" day-limit=\"{1}\" month-count=\"{2}\" month-limit=\"{3}\"/></quota-frequency></quotas>",
                     _server.SmsCount(a, now.Date), SmsDayLimit, _server.SmsCount(a, new DateTime(now.Year, now.Month, 1)), SmsMonthLimit);
         }

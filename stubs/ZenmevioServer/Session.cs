@@ -345,11 +345,8 @@ namespace ZenmevioServer
             sb.Append("<events><event type=\"PresenceChanged\"><contacts>");
             foreach (Account a in accounts)
             {
-                string carrier, carrierStatus;
-                a.Personal.TryGetValue("carrier", out carrier);
-                a.Personal.TryGetValue("carrier-status", out carrierStatus);
                 sb.AppendFormat("<c id=\"{0}\"><p v=\"{1}\" n=\"{2}\" i=\"{3}\" m=\"{4}\" sid=\"{5}\" su=\"{6}\" c=\"{7}\" cs=\"{8}\" s=\"1\"/>",
-                    a.UserId, a.PersonalVersion, Esc(a.Nickname), Esc(a.Impresa), a.MobileNo, a.Sid, a.Uri(Domain), Esc(carrier), Esc(carrierStatus ?? "0"));
+                    a.UserId, a.PersonalVersion, Esc(a.Nickname), Esc(a.Impresa), a.MobileNo, a.Sid, a.Uri(Domain), Esc(PersonalValue(a, "carrier")), Esc(PersonalValue(a, "carrier-status") == string.Empty ? "0" : PersonalValue(a, "carrier-status")));
                 sb.AppendFormat("<pr b=\"{0}\" d=\"{1}\" dt=\"PC\" dc=\"1FF\" di=\"\"/></c>", a.Presence, Esc(a.PresenceDesc));
             }
             sb.Append("</contacts></event></events>");
@@ -447,9 +444,7 @@ namespace ZenmevioServer
                     SetPresence(req);
                     break;
                 case "StartChat":
-                    // No conversation server here: the client then sends its messages on this
-                    // connection (DialogTcpV3's StartChatFailed path).
-                    Reply(req, 503, "Service Unavailable", null);
+                    StartChat(req);
                     break;
                 case "GetContactInfoV4":
                     ContactInfo(req, doc);
