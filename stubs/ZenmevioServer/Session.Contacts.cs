@@ -154,6 +154,7 @@ namespace ZenmevioServer
                         XmlElement e = (XmlElement)book.Doc.ImportNode(c, false);
                         book.Entries[book.Entries.IndexOf(old)] = e;
                     }
+                    _server.Log(string.Format("address book of {0}: action {1}, entry {2} \"{3}\" {4} -> {5}", Account.Sid, action, id, c.GetAttribute("name"), c.GetAttribute("mobile1"), code));
                     sb.AppendFormat("<contact id=\"{0}\" status-code=\"{1}\"/>", Esc(id), code);
                 }
                 book.Version++;

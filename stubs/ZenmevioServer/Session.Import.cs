@@ -1,6 +1,6 @@
 // ZenmevioServer: the requests of the import jobs. A batch add-buddy request (the buddy import
 // sends every chosen person in one AddBuddyV4) and the address book's SetAddressListV4 (the
-// address-book import adds its entries twenty at a time).
+// address-book import adds its entries twenty at a time), which Session.Contacts.cs serves.
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -11,16 +11,6 @@ namespace ZenmevioServer
 {
     public partial class Session
     {
-        /// <summary>Each account's address book: its version and its entries by id.</summary>
-        private class AddressBook
-        {
-            public int Version = 1;
-            public int NextId = 1;
-            public SortedDictionary<int, XmlElement> Entries = new SortedDictionary<int, XmlElement>();
-        }
-
-        private static readonly Dictionary<Account, AddressBook> AddressBooks = new Dictionary<Account, AddressBook>();
-
         /// <summary>
         /// Adds each buddy of the request as AddBuddy adds one (relation 0 until the peer accepts,
         /// the peer asked) and answers one result per buddy, in the request's order: 404 for a
@@ -73,54 +63,6 @@ namespace ZenmevioServer
                         Account.Uri(Domain), Account.UserId, Esc(desc ?? Account.Nickname), DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"))
                 });
             }
-        }
-
-        /// <summary>
-        /// SetAddressListV4: action 1 adds, 2 updates, 3 deletes the entries of the account's
-        /// address book. The answer has one contact per entry sent, in order, with its id and a
-        /// status (404 for an id the book does not hold), and the book's new version.
-        /// </summary>
-        private void SetAddressList(SipcRequest req, XmlDocument doc)
-        {
-            XmlElement contacts = doc.SelectSingleNode("//contacts") as XmlElement;
-            string action = Attr(contacts, "action");
-            StringBuilder sb = new StringBuilder();
-            AddressBook book;
-            lock (AddressBooks)
-            {
-                if (!AddressBooks.TryGetValue(Account, out book))
-                {
-                    book = new AddressBook();
-                    AddressBooks[Account] = book;
-                }
-                foreach (XmlElement c in contacts.SelectNodes("contact"))
-                {
-                    int id;
-                    if (action == "1")
-                    {
-                        id = book.NextId++;
-                        book.Entries[id] = c;
-                    }
-                    else if (!int.TryParse(c.GetAttribute("id"), out id) || !book.Entries.ContainsKey(id))
-                    {
-                        sb.AppendFormat("<contact id=\"{0}\" status-code=\"404\"/>", Esc(c.GetAttribute("id")));
-                        continue;
-                    }
-                    else if (action == "3")
-                    {
-                        book.Entries.Remove(id);
-                    }
-                    else
-                    {
-                        book.Entries[id] = c;
-                    }
-                    c.SetAttribute("id", id.ToString());
-                    _server.Log(string.Format("address book of {0}: action {1}, entry {2} \"{3}\" {4}", Account.Sid, action, id, c.GetAttribute("name"), c.GetAttribute("mobile1")));
-                    sb.AppendFormat("<contact id=\"{0}\" status-code=\"200\"/>", id);
-                }
-                book.Version++;
-            }
-            Reply(req, 200, "OK", "<results><contacts version=\"" + book.Version + "\">" + sb + "</contacts></results>");
         }
     }
 }

@@ -476,9 +476,6 @@ namespace ZenmevioServer
                     if (doc.SelectNodes("//buddies/buddy").Count > 1) { BatchAddBuddy(req, doc); break; }
                     AddBuddy(req, doc);
                     break;
-                case "SetAddressListV4":
-                    SetAddressList(req, doc);
-                    break;
                 case "HandleContactRequestV4":
                     HandleContactRequest(req, doc);
                     break;
