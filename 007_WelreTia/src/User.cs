@@ -712,6 +712,8 @@ namespace WelreTia
 
         #region Login and logout
 
+        private long _lastLoginId;
+
         /// <summary>
         /// Sets the account that the next login uses; the number is a mobile number or a sid.
         /// </summary>
@@ -732,6 +734,12 @@ namespace WelreTia
             }
             _internalId = UserAccounts.GetMappedInternalID(id.ToString());
             if (string.IsNullOrEmpty(_internalId)) _internalId = null;
+            if (id != _lastLoginId)
+            {
+                // the last SSI credential is the previous account's: another account signs in anew
+                LastSsiCredential = string.Empty;
+                _lastLoginId = id;
+            }
             Password = password;
             TempPassword = tempPassword;
             PasswordType = passwordType;
