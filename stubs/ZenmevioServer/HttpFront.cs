@@ -87,7 +87,11 @@ namespace ZenmevioServer
             {
                 answer = Register(path, query, Encoding.UTF8.GetString(body.ToArray()));
             }
-            else if (path.Equals("/tc.aspx", StringComparison.OrdinalIgnoreCase))
+            else if (path.StartsWith("/pg/", StringComparison.OrdinalIgnoreCase))
+            {
+                answer = PersonalGroups(path);
+            }
+            else if (path.Equals("/tc.aspx", StringComparison.OrdinalIgnoreCase) || IsTestPage(path))
             {
                 answer = new HttpAnswer(200, "OK", "ok");
             }
@@ -140,7 +144,7 @@ namespace ZenmevioServer
             try
             {
                 XmlDocument doc = new XmlDocument();
-                doc.LoadXml(request);
+                doc.LoadXml(request.TrimStart('\uFEFF'));
                 XmlElement client = doc.DocumentElement.SelectSingleNode("client") as XmlElement;
                 if (client != null)
                 {
@@ -154,14 +158,17 @@ namespace ZenmevioServer
             string http = "http://127.0.0.1:" + Port;
             StringBuilder sb = new StringBuilder();
             sb.Append("<config>");
+            sb.Append(SmsParameters());
             sb.Append("<servers version=\"1\">");
             sb.Append("<sipc-proxy>127.0.0.1:").Append(Port).Append("</sipc-proxy>");
             sb.Append("<http-tunnel>").Append(http).Append("/ht/s.aspx</http-tunnel>");
             sb.Append("<ssi-app-sign-in-v2>").Append(http).Append("/ssi/signin</ssi-app-sign-in-v2>");
+            sb.Append("<group-category>").Append(http).Append("/pg/category.aspx</group-category>");
             sb.Append("</servers>");
-            sb.Append(ToolsParameters());
+            // the score each level starts at (SystemSetting.InitParameters, the profile page's level bar)
+            sb.Append("<parameters version=\"1\"><score-config>0,5,15,30,50,75,105,140,180,225,275</score-config></parameters>");
             sb.Append("<http-applications version=\"1\"><get-portrait>").Append(http).Append("/hds/getportrait.aspx</get-portrait>").Append(ToolsHttpApplications(http)).Append(RegisterHttpApplications(http)).Append("</http-applications>");
-            sb.Append("<client-config version=\"1\"><item key=\"switch-pwd-cache-url\" value=\"").Append(http).Append("/ssi/switchpwd\"/>").Append(ToolsClientConfig(http)).Append("</client-config>");
+            sb.Append("<client-config version=\"1\"><item key=\"switch-pwd-cache-url\" value=\"").Append(http).Append("/ssi/switchpwd\"/><item key=\"no-responsibility-declaration-url\" value=\"").Append(http).Append("/pg/declaration.aspx\"/>").Append(ToolsClientConfig(http)).Append("</client-config>");
             sb.Append(ToolsClient(http));
             sb.Append("<ClientVersion>").Append(SecurityElement.Escape(version)).Append("</ClientVersion>");
             sb.Append("</config>");
