@@ -328,9 +328,10 @@ namespace Zenmevio.Client.Pc
         }
 
         /// <summary>
-        /// The path must contain a backslash, end in .csv or .fcl in any case, not name an existing
-        /// directory, and have an existing parent folder. For example, "C:\Exports\list.csv" passes
-        /// when C:\Exports exists, while "list.csv" fails for lack of a backslash.
+        /// The path must contain a folder separator (a backslash, or this system's own), end in .csv
+        /// or .fcl in any case, not name an existing directory, and have an existing parent folder.
+        /// For example, "C:\Exports\list.csv" passes when C:\Exports exists, while "list.csv" fails
+        /// for lack of a separator.
         /// </summary>
         private bool CanExport()
         {
@@ -339,7 +340,8 @@ namespace Zenmevio.Client.Pc
             {
                 return false;
             }
-            if (filePath.IndexOf("\\") == -1)
+            int separator = filePath.LastIndexOfAny(new char[] { '\\', Path.DirectorySeparatorChar });
+            if (separator == -1)
             {
                 return false;
             }
@@ -352,7 +354,7 @@ namespace Zenmevio.Client.Pc
                 return false;
             }
 
-            if (Directory.Exists(filePath.Substring(0, filePath.LastIndexOf("\\"))))
+            if (Directory.Exists(filePath.Substring(0, separator)))
             {
                 return true;
             }

@@ -157,9 +157,9 @@ namespace Zenmevio.Client.Pc.ImportExport.ImportAddressBook
                 string path = this.txtPath.Text;
                 if (path == "")
                     return false;
-                // A path with no backslash, such as a bare file name, is refused even if that file
-                // exists in the current directory.
-                if (path.IndexOf("\\") == -1)
+                // A path with no folder separator (a backslash, or this system's own), such as a
+                // bare file name, is refused even if that file exists in the current directory.
+                if (path.IndexOfAny(new char[] { '\\', Path.DirectorySeparatorChar }) == -1)
                     return false;
                 if (File.Exists(path))
                     return true;
