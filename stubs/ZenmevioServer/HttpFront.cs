@@ -150,6 +150,7 @@ namespace ZenmevioServer
             sb.Append("<ssi-app-sign-in-v2>").Append(http).Append("/ssi/signin</ssi-app-sign-in-v2>");
             sb.Append("</servers>");
             sb.Append("<http-applications version=\"1\"><get-portrait>").Append(http).Append("/hds/getportrait.aspx</get-portrait></http-applications>");
+            sb.Append("<parameters version=\"1\"><max-emotion-pic-size>51200</max-emotion-pic-size><max-emotion-pic-rect>120*120</max-emotion-pic-rect></parameters>");
             sb.Append("<client-config version=\"1\"><item key=\"switch-pwd-cache-url\" value=\"").Append(http).Append("/ssi/switchpwd\"/></client-config>");
             sb.Append("<ClientVersion>").Append(SecurityElement.Escape(version)).Append("</ClientVersion>");
             sb.Append("</config>");
