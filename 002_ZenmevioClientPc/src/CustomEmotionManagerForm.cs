@@ -33,8 +33,9 @@ namespace Zenmevio.Client.Pc
         /// </summary>
         private int _curEnd = 0;
 
-        //自定义表情列表
-        private IList<CustomEmotion> _curPageCustomEmotionList;
+        //自定义表情列表 (empty until the first page loads: Mono's grid scrolls while the designer
+        // code sizes it, before Load)
+        private IList<CustomEmotion> _curPageCustomEmotionList = new List<CustomEmotion>();
         //自定义表情管理对象
         private ICustomEmotionManager _iceManager;
 
