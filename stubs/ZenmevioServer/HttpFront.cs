@@ -79,7 +79,15 @@ namespace ZenmevioServer
             {
                 answer = SwitchPassword(query);
             }
-            else if (path.Equals("/tc.aspx", StringComparison.OrdinalIgnoreCase))
+            else if (path.StartsWith("/liveupdate/", StringComparison.OrdinalIgnoreCase) || path.StartsWith("/weather/", StringComparison.OrdinalIgnoreCase))
+            {
+                answer = Tools(path, query);
+            }
+            else if (path.StartsWith("/pg/", StringComparison.OrdinalIgnoreCase))
+            {
+                answer = PersonalGroups(path);
+            }
+            else if (path.Equals("/tc.aspx", StringComparison.OrdinalIgnoreCase) || IsTestPage(path))
             {
                 answer = new HttpAnswer(200, "OK", "ok");
             }
@@ -87,8 +95,8 @@ namespace ZenmevioServer
             {
                 answer = new HttpAnswer(404, "Not Found", string.Empty);
             }
-            Log("HTTP " + start[0] + " " + path + " -> " + answer.Code);
-            byte[] bodyBytes = Encoding.UTF8.GetBytes(answer.Body);
+            Log("HTTP " + start[0] + " " + target + " -> " + answer.Code);
+            byte[] bodyBytes = answer.Data ?? Encoding.UTF8.GetBytes(answer.Body);
             StringBuilder sb = new StringBuilder();
             sb.Append("HTTP/1.1 ").Append(answer.Code).Append(' ').Append(answer.Reason).Append("\r\n");
             sb.Append("Date: ").Append(DateTime.UtcNow.ToString("r", CultureInfo.InvariantCulture)).Append("\r\n");
@@ -111,6 +119,8 @@ namespace ZenmevioServer
             public string Reason;
             public string Body;
             public string SetCookie;
+            /// <summary>A binary body (a download), sent instead of Body.</summary>
+            public byte[] Data;
 
             public HttpAnswer(int code, string reason, string body)
             {
@@ -130,7 +140,7 @@ namespace ZenmevioServer
             try
             {
                 XmlDocument doc = new XmlDocument();
-                doc.LoadXml(request);
+                doc.LoadXml(request.TrimStart('\uFEFF'));
                 XmlElement client = doc.DocumentElement.SelectSingleNode("client") as XmlElement;
                 if (client != null)
                 {
@@ -144,14 +154,18 @@ namespace ZenmevioServer
             string http = "http://127.0.0.1:" + Port;
             StringBuilder sb = new StringBuilder();
             sb.Append("<config>");
+            sb.Append(SmsParameters());
             sb.Append("<servers version=\"1\">");
             sb.Append("<sipc-proxy>127.0.0.1:").Append(Port).Append("</sipc-proxy>");
             sb.Append("<http-tunnel>").Append(http).Append("/ht/s.aspx</http-tunnel>");
             sb.Append("<ssi-app-sign-in-v2>").Append(http).Append("/ssi/signin</ssi-app-sign-in-v2>");
+            sb.Append("<group-category>").Append(http).Append("/pg/category.aspx</group-category>");
             sb.Append("</servers>");
-            sb.Append("<http-applications version=\"1\"><get-portrait>").Append(http).Append("/hds/getportrait.aspx</get-portrait></http-applications>");
-            sb.Append("<parameters version=\"1\"><max-emotion-pic-size>51200</max-emotion-pic-size><max-emotion-pic-rect>120*120</max-emotion-pic-rect></parameters>");
-            sb.Append("<client-config version=\"1\"><item key=\"switch-pwd-cache-url\" value=\"").Append(http).Append("/ssi/switchpwd\"/></client-config>");
+            // the score each level starts at (SystemSetting.InitParameters, the profile page's level bar)
+            sb.Append("<parameters version=\"1\"><score-config>0,5,15,30,50,75,105,140,180,225,275</score-config><max-emotion-pic-size>51200</max-emotion-pic-size><max-emotion-pic-rect>120*120</max-emotion-pic-rect></parameters>");
+            sb.Append("<http-applications version=\"1\"><get-portrait>").Append(http).Append("/hds/getportrait.aspx</get-portrait>").Append(ToolsHttpApplications(http)).Append("</http-applications>");
+            sb.Append("<client-config version=\"1\"><item key=\"switch-pwd-cache-url\" value=\"").Append(http).Append("/ssi/switchpwd\"/><item key=\"no-responsibility-declaration-url\" value=\"").Append(http).Append("/pg/declaration.aspx\"/>").Append(ToolsClientConfig(http)).Append("</client-config>");
+            sb.Append(ToolsClient(http));
             sb.Append("<ClientVersion>").Append(SecurityElement.Escape(version)).Append("</ClientVersion>");
             sb.Append("</config>");
             return new HttpAnswer(200, "OK", sb.ToString());
