@@ -332,8 +332,9 @@ namespace WelreTia.CustomEmotion
             }
 
             // The trailing separator is kept because later code joins paths with Path.Combine.
-            // Received images get their own subfolder.
-            _customEmotionSavePath = savePath + "CustomEmotion\\";
+            // Received images get their own subfolder. The folder is this system's path: native
+            // GDI+ (the thumbnails, the pictures) does not see Mono's mapping of backslashes.
+            _customEmotionSavePath = (savePath + "CustomEmotion\\").Replace('\\', Path.DirectorySeparatorChar);
             _customEmotionRecivedPath = Path.Combine(_customEmotionSavePath, "Received");
             _customEmotionConfigPath = Path.Combine(_customEmotionSavePath, "map.dat");
             _recentlyUsedEmotionConfigPath = Path.Combine(_customEmotionSavePath, "recentlyusedemoticons.dat");
