@@ -20,6 +20,7 @@
 #include <string.h>
 #include <sys/statvfs.h>
 #include <sys/sysinfo.h>
+#include <time.h>
 #include <unistd.h>
 
 typedef int BOOL;
@@ -350,7 +351,34 @@ EXPORT unsigned char Netbios(NCB_HEAD *ncb)
     return ncb->retcode = NRC_BRIDGE; /* no such adapter */
 }
 
-/* Idle detection (MouseKeyboardSensor): no input clock here; the call fails and the sensor reads
-   no idle time, as its own fallback does. */
+/* Idle detection (MouseKeyboardSensor): the time of the last input is the X server's idle time
+   (MIT-SCREEN-SAVER, libXss loaded on first use) taken back from the tick count the caller
+   compares it with (Mono's Environment.TickCount: monotonic milliseconds). Without the extension
+   the call fails and the sensor reads no idle time, as its own fallback does. */
 typedef struct { unsigned int cbSize, dwTime; } LASTINPUTINFO;
-EXPORT BOOL GetLastInputInfo(LASTINPUTINFO *info) { return FALSE; }
+typedef struct { unsigned long window; int state, kind; unsigned long til_or_since, idle, event_mask; } XSS_INFO;
+EXPORT BOOL GetLastInputInfo(LASTINPUTINFO *info)
+{
+    static int tried;
+    static XSS_INFO *(*xss_alloc)(void);
+    static int (*xss_query)(void *, unsigned long, XSS_INFO *);
+    void *d = display();
+    if (!tried) {
+        tried = 1;
+        void *xss = dlopen("libXss.so.1", RTLD_LAZY);
+        if (xss) {
+            xss_alloc = dlsym(xss, "XScreenSaverAllocInfo");
+            xss_query = dlsym(xss, "XScreenSaverQueryInfo");
+        }
+    }
+    if (!d || !xss_alloc || !xss_query)
+        return FALSE;
+    XSS_INFO *xi = xss_alloc();
+    if (!xi || !xss_query(d, x_root_window(d, x_default_screen(d)), xi))
+        return FALSE;
+    struct timespec now;
+    clock_gettime(CLOCK_MONOTONIC, &now);
+    info->dwTime = (unsigned int)(now.tv_sec * 1000 + now.tv_nsec / 1000000 - xi->idle);
+    free(xi);
+    return TRUE;
+}

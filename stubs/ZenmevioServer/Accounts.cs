@@ -29,6 +29,11 @@ namespace ZenmevioServer
         /// <summary>The other attributes of the user's personal info (global-permission,
         /// sms-online-status, gender, ...), as accounts.xml gives them and the client sets them.</summary>
         public SortedDictionary<string, string> Personal = new SortedDictionary<string, string>();
+        /// <summary>The user's settings as the client last sent them: the configs element and the
+        /// compressed custom-config text with its version.</summary>
+        public string Configs = string.Empty;
+        public string CustomConfig = string.Empty;
+        public int CustomConfigVersion;
         public int PersonalVersion = 1;
         public int ContactsVersion = 1;
         public SortedDictionary<int, string> BuddyLists = new SortedDictionary<int, string>();

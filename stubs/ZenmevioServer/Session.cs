@@ -271,12 +271,14 @@ namespace ZenmevioServer
             account.Presence = presence != null ? int.Parse(presence, CultureInfo.InvariantCulture) : 400;
             string personalVersion = args != null ? Attr(args.SelectSingleNode("user-info/personal"), "version") : null;
             string contactsVersion = args != null ? Attr(args.SelectSingleNode("user-info/contact-list"), "version") : null;
+            string customVersion = args != null ? Attr(args.SelectSingleNode("user-info/custom-config"), "version") : null;
 
             StringBuilder sb = new StringBuilder();
             sb.Append("<results><user-info has-offline-message=\"").Append(_server.HasOffline(account) ? "1" : "0").Append("\">");
             sb.Append(PersonalXml(account, personalVersion));
             sb.Append(ContactListXml(account, contactsVersion));
             sb.Append(SmsUserInfoXml(account));
+            sb.Append(SettingsXml(account, customVersion));
             sb.Append("</user-info></results>");
             Registered = true;
             _server.SetOnline(account, this);
@@ -286,6 +288,17 @@ namespace ZenmevioServer
             Send(rsp);
             _server.Log(account.Sid + " signed in");
             _server.PushPresenceToWatchers(account);
+        }
+
+        /// <summary>The user's settings: configs, and custom-config when the client's version differs.</summary>
+        private static string SettingsXml(Account a, string localVersion)
+        {
+            string version = a.CustomConfigVersion.ToString(CultureInfo.InvariantCulture);
+            if (a.CustomConfigVersion == 0 || localVersion == version)
+            {
+                return a.Configs;
+            }
+            return a.Configs + "<custom-config version=\"" + version + "\" type=\"PC\">" + Esc(a.CustomConfig) + "</custom-config>";
         }
 
         private string PersonalXml(Account a, string localVersion)
@@ -768,7 +781,27 @@ namespace ZenmevioServer
                     Account.PersonalVersion++;
                 }
             }
-            Reply(req, 200, "OK", "<results><userinfo>" + PersonalXml(Account, null) + "</userinfo></results>");
+            if (set)
+            {
+                // the settings the client sends are dropped on its side once sent; they come back
+                // in the answer (UserInfo.parseUserInfodoc) and at the next sign-in
+                XmlNode configs = doc.SelectSingleNode("//userinfo/configs");
+                XmlNode custom = doc.SelectSingleNode("//userinfo/custom-config");
+                if (configs != null)
+                {
+                    Account.Configs = configs.OuterXml;
+                }
+                int sent;
+                // a custom-config made from the version the server holds replaces it; one made from
+                // an older version (a second commit that follows the first) is stale and left out
+                if (custom != null && int.TryParse(Attr(custom, "version"), out sent)
+                    && (Account.CustomConfigVersion == 0 || sent == Account.CustomConfigVersion))
+                {
+                    Account.CustomConfig = custom.InnerText;
+                    Account.CustomConfigVersion = sent + 1;
+                }
+            }
+            Reply(req, 200, "OK", "<results><userinfo>" + PersonalXml(Account, null) + SettingsXml(Account, null) + "</userinfo></results>");
             if (set)
             {
                 _server.PushPresenceToWatchers(Account);
