@@ -116,11 +116,12 @@ namespace Zenmevio.Client.Pc.WndlessControls
 
         /// <summary>
         /// Border drawn on Bounds after the content: FixedSingle in BorderColor (black when empty).
+        /// Only a change repaints, as a control's BorderStyle does (painting code sets it too).
         /// </summary>
         public BorderStyle BorderStyle
         {
             get { return _borderStyle; }
-            set { _borderStyle = value; Invalidate(); }
+            set { if (_borderStyle != value) { _borderStyle = value; Invalidate(); } }
         }
 
         /// <summary>
