@@ -14,8 +14,10 @@ namespace ZenmevioServer
         public Account Peer;
         public string Lists;
         public string LocalName;
-        /// <summary>1 = friend, 0 = asked and not yet answered.</summary>
+        /// <summary>1 = friend, 0 = asked and not yet answered, 2 = refused.</summary>
         public int Relation = 1;
+        /// <summary>What the user shows this buddy (permission values, empty = the user's defaults).</summary>
+        public string Permission = string.Empty;
     }
 
     public class Account

@@ -160,6 +160,35 @@ namespace ZenmevioServer
             }
             Reply(req, 200, "OK", "<results><contacts version=\"" + book.Version + "\">" + sb + "</contacts></results>");
         }
+
+        /// <summary>
+        /// S InviteUserV4: &lt;contacts invite-desc=".."&gt;&lt;contact uri="tel:.."/&gt; or email; a
+        /// number that already has an account is 460, any other gets the invitation by SMS (kept
+        /// in the server's SMS record) and 200, an e-mail 200.
+        /// </summary>
+        private void InviteUser(SipcRequest req, XmlDocument doc)
+        {
+            XmlElement contacts = doc.SelectSingleNode("//contacts") as XmlElement;
+            StringBuilder sb = new StringBuilder("<results><contacts>");
+            foreach (XmlElement c in doc.SelectNodes("//contacts/contact"))
+            {
+                string uri = c.GetAttribute("uri");
+                int code = 200;
+                if (uri.StartsWith("tel:", System.StringComparison.OrdinalIgnoreCase))
+                {
+                    if (Store.ByUri(uri) != null)
+                    {
+                        code = 460;
+                    }
+                    else
+                    {
+                        _server.RecordSms(new SmsRecord { FromSid = Account.Sid, To = uri.Substring(4), Event = "InviteUserV4", Text = contacts.GetAttribute("invite-desc") });
+                    }
+                }
+                sb.AppendFormat("<contact uri=\"{0}\" email=\"{1}\" status-code=\"{2}\"/>", Esc(uri), Esc(c.GetAttribute("email")), code);
+            }
+            Reply(req, 200, "OK", sb.Append("</contacts></results>").ToString());
+        }
     }
 
     /// <summary>A user's address book: its entries as the client sends them, with their ids.</summary>

@@ -324,8 +324,8 @@ namespace ZenmevioServer
             sb.Append("</buddy-lists><buddies>");
             foreach (Buddy b in a.Buddies)
             {
-                sb.AppendFormat("<b i=\"{0}\" u=\"{1}\" n=\"{2}\" l=\"{3}\" r=\"{4}\" o=\"1\" f=\"0\"/>",
-                    b.Peer.UserId, b.Peer.Uri(Domain), Esc(b.LocalName), Esc(b.Lists), b.Relation);
+                sb.AppendFormat("<b i=\"{0}\" u=\"{1}\" n=\"{2}\" l=\"{3}\" r=\"{4}\" o=\"1\" f=\"0\" p=\"{5}\"/>",
+                    b.Peer.UserId, b.Peer.Uri(Domain), Esc(b.LocalName), Esc(b.Lists), b.Relation, Esc(b.Permission));
             }
             sb.Append("</buddies><chat-friends/>").Append(BlacklistXml(a)).Append("</contact-list>");
             return sb.ToString();
@@ -453,6 +453,9 @@ namespace ZenmevioServer
                     break;
                 case "GetAddressListV4":
                     GetAddressList(req, doc);
+                    break;
+                case "InviteUserV4":
+                    InviteUser(req, doc);
                     break;
                 case "SetAddressListV4":
                     SetAddressList(req, doc);
@@ -688,9 +691,11 @@ namespace ZenmevioServer
             }
             b.LocalName = Attr(node, "local-name") ?? b.LocalName;
             b.Lists = Attr(node, "buddy-lists") ?? b.Lists;
+            b.Permission = Attr(node, "permission") ?? b.Permission;
             Account.ContactsVersion++;
-            Reply(req, 200, "OK", "<results><contacts version=\"" + Account.ContactsVersion + "\"><contact user-id=\"" + peer.UserId
-                + "\" local-name=\"" + Esc(b.LocalName) + "\" buddy-lists=\"" + Esc(b.Lists) + "\"/></contacts></results>");
+            // ContactInfo's reply handler reads contact-list-version
+            Reply(req, 200, "OK", "<results><contacts version=\"" + Account.ContactsVersion + "\" contact-list-version=\"" + Account.ContactsVersion + "\"><contact user-id=\"" + peer.UserId
+                + "\" local-name=\"" + Esc(b.LocalName) + "\" buddy-lists=\"" + Esc(b.Lists) + "\" permission=\"" + Esc(b.Permission) + "\"/></contacts></results>");
         }
 
         /// <summary>

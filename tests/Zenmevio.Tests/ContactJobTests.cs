@@ -36,6 +36,8 @@ namespace Zenmevio.Tests
         public void Dispose()
         {
             _server.Dispose();
+            // a User made here is the process's current user: later tests expect none
+            User.CurrentUser = null;
         }
 
         Sipc SignIn(string sid, string password)
@@ -117,14 +119,29 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
+        public void B5_invitation_goes_by_SMS_to_a_number_without_an_account()
+        {
+            using (Sipc alice = SignIn("900001", "alice-pw"))
+            {
+                string body = alice.Service("InviteUserV4", "<args><contacts invite-desc=\"Alice\"><contact uri=\"tel:13900000007\"/><contact uri=\"tel:13900000002\"/></contacts></args>").Body;
+                Assert.Contains("uri=\"tel:13900000007\" email=\"\" status-code=\"200\"", body);
+                Assert.Contains("uri=\"tel:13900000002\" email=\"\" status-code=\"460\"", body);
+                SmsRecord sms = Assert.Single(_server.SentSms);
+                Assert.Equal("13900000007", sms.To);
+            }
+        }
+
+        [Fact]
         public void B6_local_name_is_kept_for_the_next_sign_in()
         {
             using (Sipc alice = SignIn("900001", "alice-pw"))
             {
-                Assert.Equal(200, alice.Service("SetContactInfoV4", "<args><contacts><contact user-id=\"700003\" local-name=\"Caro\"/></contacts></args>").StatusCode);
+                SipcResponse set = alice.Service("SetContactInfoV4", "<args><contacts><contact user-id=\"700003\" local-name=\"Caro\" permission=\"identity=0\"/></contacts></args>");
+                Assert.Contains("contact-list-version=\"2\"", set.Body);
             }
             using (Sipc again = SignIn("900001", "alice-pw"))
             {
+                Assert.Contains("p=\"identity=0\"", again.Reg2Body);
                 Assert.Equal("Caro", UserFrom(again.Reg2Body).ContactList.FindContact("sip:900003@im.example").DisplayName);
             }
         }
