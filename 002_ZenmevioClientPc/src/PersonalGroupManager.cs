@@ -63,7 +63,7 @@ namespace Zenmevio.Client.Pc
         private void Manager_ApplyJoinGroup(object sender, ApplyJoinGroupEventArgs e)
         {
             UiErrorHelper.HandEventSafely(_framework, delegate {
-                Contact applicant = CurrentUser.ContactList.FindOrCreateStranger(e.MemberUri);
+                Contact applicant = CurrentUser.ContactList.FindOrCreateContact(e.MemberUri, new AsyncBizOperation());
                 ApplyJoinGroupForm form = new ApplyJoinGroupForm(_framework, applicant, e.Name, e.Group, e.Description);
                 ControlHelper.ShowFormCenterOnParent(form, _framework.MainWindow);
             });
@@ -89,7 +89,7 @@ namespace Zenmevio.Client.Pc
                 if (_toolbarControl == null || _toolbarControl.IsDisposed)
                 {
                     _toolbarControl = new BGroupListControlToolbar();
-                    _toolbarControl.Dock = DockStyle.Fill;
+                    _toolbarControl.Dock = DockStyle.Top;
                     _toolbarControl.CreateGroupButton.Click += delegate { CreatePersonalGroup(_framework.MainWindow); };
                     _toolbarControl.SearchGroupButton.Click += delegate { SearchGroup(_framework.MainWindow); };
                 }

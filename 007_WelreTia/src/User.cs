@@ -712,6 +712,8 @@ namespace WelreTia
 
         #region Login and logout
 
+        private long _lastLoginId;
+
         /// <summary>
         /// Sets the account that the next login uses; the number is a mobile number or a sid.
         /// </summary>
@@ -732,6 +734,12 @@ namespace WelreTia
             }
             _internalId = UserAccounts.GetMappedInternalID(id.ToString());
             if (string.IsNullOrEmpty(_internalId)) _internalId = null;
+            if (id != _lastLoginId)
+            {
+                // the last SSI credential is the previous account's: another account signs in anew
+                LastSsiCredential = string.Empty;
+                _lastLoginId = id;
+            }
             Password = password;
             TempPassword = tempPassword;
             PasswordType = passwordType;
@@ -799,6 +807,7 @@ namespace WelreTia
             CloseConnection();
             Status = UserAccountStatus.Offline;
             ZenmevioErrorEventArgs e = new ZenmevioErrorEventArgs(lEx.PlainText ?? lEx.Message, lEx.Message, lEx);
+            e.ErrorCode = lEx.ErrorCode;
             if (AutoLogin && AutoLoginFailed != null)
             {
                 FuncDispatcher.InvokeEventHandlerInUiThread(this, AutoLoginFailed, e);
@@ -902,12 +911,26 @@ namespace WelreTia
                 if (_sipConnection != null)
                 {
                     _sipConnection.RequestReceived -= SipConnection_RequestReceived;
+                    _sipConnection.StateChanged -= SipConnection_StateChanged;
                 }
                 _sipConnection = value;
                 if (_sipConnection != null)
                 {
                     _sipConnection.RequestReceived += SipConnection_RequestReceived;
+                    _sipConnection.StateChanged += SipConnection_StateChanged;
                 }
+            }
+        }
+
+        /// <summary>
+        /// The connection of a signed-in user dropped (not closed by a sign-out, which lets go of it
+        /// first): WaitForLosting starts the sign-in screen's reconnect countdown.
+        /// </summary>
+        private void SipConnection_StateChanged(object sender, StateChangedEventArgs e)
+        {
+            if (sender == _sipConnection && e.NewState == ConnectionState.Disconnected && IsLogonStatus(Status))
+            {
+                Status = UserAccountStatus.WaitForLosting;
             }
         }
 
