@@ -1023,6 +1023,8 @@ namespace Zenmevio.Client.Pc.UIContactList
                             m_buddytree_widget.update_contact_info(contact, Core.ContactEventType.MouseHover, false, true);
                             break;
 
+                        // a move or copy between buddy lists puts the contact's nodes where it now belongs
+                        case ContactEventType.Groups:
                         case ContactEventType.Updated:
                             contactNodes_Update(contact);
                             m_buddytree_widget.sort_allitems(true);
