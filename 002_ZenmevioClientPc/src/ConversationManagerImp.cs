@@ -88,12 +88,19 @@ namespace Zenmevio.Client.Pc
         /// <summary>
         /// Runs on the UI thread for a conversation that needs its window. A new window opens
         /// minimized without taking the focus, unless the conversation asked for none; the
-        /// receiving thread is released in every case.
+        /// receiving thread is released in every case. A personal group's conversation opens in the
+        /// group's own window.
         /// </summary>
         private void ConversationManager_FindConversationForm(object sender, FindConversationFormEventArgs e)
         {
             try
             {
+                PersonalGroupDialog groupDialog = e.Conversation == null ? null : e.Conversation.CurrentDialog as PersonalGroupDialog;
+                if (groupDialog != null)
+                {
+                    _frameworkWnd.PersonalGroupManager.StartGroupConversation(null, groupDialog.Group, ConversationOperation.ImChat);
+                    return;
+                }
                 ConversationWindow wnd = FindConversationWindow(e.Contact, e.Conversation);
                 if (wnd != null)
                 {

@@ -60,6 +60,8 @@ namespace Zenmevio.Client.Pc
                 return;
             }
             _dialog = _group.GroupConversation.CurrentDialog;
+            // the dialog hands its received messages only to a conversation that has its window
+            _group.GroupConversation.OwnerFormCreated = true;
             _dialog.MessageRecieved += new EventHandler<MessageEventArgs>(Dialog_MessageRecieved);
             _dialog.SendMessageFailed += new EventHandler<MessageSendFailedEventArgs>(Dialog_SendMessageFailed);
         }

@@ -113,7 +113,14 @@ namespace Zenmevio.Client.Pc
             {
                 window = new PGConversationWindow(_framework, group);
                 string key = group.Uri.Raw;
-                window.FormClosed += delegate { _groupWindows.Remove(key); };
+                window.FormClosed += delegate
+                {
+                    _groupWindows.Remove(key);
+                    if (group.GroupConversation != null)
+                    {
+                        group.GroupConversation.OwnerFormCreated = false;
+                    }
+                };
                 _groupWindows[key] = window;
             }
             window.AttachDialog();

@@ -969,6 +969,8 @@ namespace WelreTia
 				return;
 			}
 			AsyncGetAllGroupInfo(new AsyncBizOperation());
+			// this user's card in each group: nickname, message and SMS policy
+			AsyncGetAllPersonalInfo();
 			List<PersonalGroup> groups = new List<PersonalGroup>();
 			lock (Owner.PersonalGroups.SyncRoot)
 			{

@@ -36,6 +36,24 @@ namespace ZenmevioServer
     {
         private static readonly ConditionalWeakTable<PersonalGroup, GroupData> _groupData = new ConditionalWeakTable<PersonalGroup, GroupData>();
 
+        /// <summary>The CSeq of the last message sent on each group's conversation.</summary>
+        private readonly Dictionary<PersonalGroup, int> _groupCSeqs = new Dictionary<PersonalGroup, int>();
+
+        /// <summary>
+        /// The next CSeq on this member's conversation with the group: the client's dialog drops
+        /// a message whose CSeq is not above the last one's.
+        /// </summary>
+        internal int NextGroupCSeq(PersonalGroup g)
+        {
+            lock (_groupCSeqs)
+            {
+                int cseq;
+                _groupCSeqs.TryGetValue(g, out cseq);
+                _groupCSeqs[g] = ++cseq;
+                return cseq;
+            }
+        }
+
         private static GroupData Data(PersonalGroup g)
         {
             return _groupData.GetOrCreateValue(g);
@@ -433,12 +451,18 @@ namespace ZenmevioServer
             StringBuilder sb = new StringBuilder();
             sb.AppendFormat("<personal-property group-uri=\"{0}\" status-code=\"200\" identity=\"{1}\"", g.Uri(Domain), identity);
             Dictionary<string, string> card;
-            if (Data(g).Cards.TryGetValue(Account, out card))
+            if (!Data(g).Cards.TryGetValue(Account, out card))
             {
-                foreach (KeyValuePair<string, string> p in card)
-                {
-                    sb.AppendFormat(" {0}=\"{1}\"", p.Key, Esc(p.Value));
-                }
+                card = new Dictionary<string, string>();
+            }
+            if (!card.ContainsKey("msg-recv-policy"))
+            {
+                // a new member's messages are shown (PersonalGroupReceiveMessagePolicy.Accept)
+                sb.Append(" msg-recv-policy=\"1\"");
+            }
+            foreach (KeyValuePair<string, string> p in card)
+            {
+                sb.AppendFormat(" {0}=\"{1}\"", p.Key, Esc(p.Value));
             }
             return sb.Append("/>").ToString();
         }

@@ -897,6 +897,7 @@ namespace ZenmevioServer
                 {
                     From = group.Uri(Domain),
                     CallId = callId,
+                    CSeq = s.NextGroupCSeq(group),
                     Source = Account.Uri(Domain),
                     ContentType = req.ContentType != null ? req.ContentType.Value : "text/plain",
                     Nickname = Account.Nickname,

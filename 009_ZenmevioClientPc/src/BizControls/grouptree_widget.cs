@@ -892,6 +892,18 @@ namespace Zenmevio.Client.Pc.BizControls
             }
         }
 
+        /// <summary>
+        /// A double-click (or F6) on a group row is raised as on_group_doubleclick.
+        /// </summary>
+        protected override void OnItemDoubleClick(object sender, item_type item)
+        {
+            base.OnItemDoubleClick(sender, item);
+            if (item is grouptree_group && on_group_doubleclick != null)
+            {
+                on_group_doubleclick(this, (grouptree_group)item);
+            }
+        }
+
         protected override bool ProcessCmdKey(ref System.Windows.Forms.Message msg, Keys keyData)
         {
             // While the inline editor is visible, keys go to the base handler, so F6 does not open
