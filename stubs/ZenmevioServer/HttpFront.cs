@@ -153,6 +153,7 @@ namespace ZenmevioServer
             sb.Append("<http-tunnel>").Append(http).Append("/ht/s.aspx</http-tunnel>");
             sb.Append("<ssi-app-sign-in-v2>").Append(http).Append("/ssi/signin</ssi-app-sign-in-v2>");
             sb.Append("<group-category>").Append(http).Append("/pg/category.aspx</group-category>");
+            sb.Append("<group-website>").Append(http).Append("/pg/space.aspx?group={0}</group-website>");
             sb.Append("</servers>");
             sb.Append("<http-applications version=\"1\"><get-portrait>").Append(http).Append("/hds/getportrait.aspx</get-portrait></http-applications>");
             sb.Append("<client-config version=\"1\"><item key=\"switch-pwd-cache-url\" value=\"").Append(http).Append("/ssi/switchpwd\"/><item key=\"no-responsibility-declaration-url\" value=\"").Append(http).Append("/pg/declaration.aspx\"/></client-config>");
