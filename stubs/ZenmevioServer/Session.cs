@@ -276,6 +276,7 @@ namespace ZenmevioServer
             sb.Append("<results><user-info has-offline-message=\"").Append(_server.HasOffline(account) ? "1" : "0").Append("\">");
             sb.Append(PersonalXml(account, personalVersion));
             sb.Append(ContactListXml(account, contactsVersion));
+            sb.Append(SmsUserInfoXml(account));
             sb.Append("</user-info></results>");
             Registered = true;
             _server.SetOnline(account, this);
@@ -327,7 +328,7 @@ namespace ZenmevioServer
                 sb.AppendFormat("<b i=\"{0}\" u=\"{1}\" n=\"{2}\" l=\"{3}\" r=\"{4}\" o=\"1\" f=\"0\"/>",
                     b.Peer.UserId, b.Peer.Uri(Domain), Esc(b.LocalName), Esc(b.Lists), b.Relation);
             }
-            sb.Append("</buddies><chat-friends/><blacklist/></contact-list>");
+            sb.Append("</buddies><chat-friends/>").Append(BlacklistXml(a)).Append("</contact-list>");
             return sb.ToString();
         }
 
@@ -344,9 +345,10 @@ namespace ZenmevioServer
             sb.Append("<events><event type=\"PresenceChanged\"><contacts>");
             foreach (Account a in accounts)
             {
-                sb.AppendFormat("<c id=\"{0}\"><p v=\"{1}\" n=\"{2}\" i=\"{3}\" m=\"{4}\" sid=\"{5}\" su=\"{6}\"/>",
-                    a.UserId, a.PersonalVersion, Esc(a.Nickname), Esc(a.Impresa), a.MobileNo, a.Sid, a.Uri(Domain));
-                sb.AppendFormat("<pr b=\"{0}\" d=\"{1}\" dt=\"PC\" dc=\"1FF\" di=\"\"/></c>", a.Presence, Esc(a.PresenceDesc));
+                sb.AppendFormat("<c id=\"{0}\"><p v=\"{1}\" n=\"{2}\" i=\"{3}\" m=\"{4}\" sid=\"{5}\" su=\"{6}\" c=\"{7}\" cs=\"{8}\" s=\"1\"/>",
+                    a.UserId, a.PersonalVersion, Esc(a.Nickname), Esc(a.Impresa), a.MobileNo, a.Sid, a.Uri(Domain), Esc(PersonalValue(a, "carrier")), Esc(PersonalValue(a, "carrier-status") == string.Empty ? "0" : PersonalValue(a, "carrier-status")));
+                // an invisible (hidden, 899) user shows as offline to the others
+                sb.AppendFormat("<pr b=\"{0}\" d=\"{1}\" dt=\"PC\" dc=\"1FF\" di=\"\"/></c>", a != Account && a.Presence == 899 ? 0 : a.Presence, Esc(a.PresenceDesc));
             }
             sb.Append("</contacts></event></events>");
             Send(new SipcRequestData { Method = "BN", Event = "PresenceV4", Body = sb.ToString() }.Build(_server, Account));
@@ -397,8 +399,7 @@ namespace ZenmevioServer
             string to = req.To != null ? req.To.Value : null;
             if (ev.EndsWith("SMS", StringComparison.Ordinal))
             {
-                _server.RecordSms(new SmsRecord { FromSid = Account.Sid, To = to, Event = ev, Text = req.Body });
-                Reply(req, 200, "OK", "<results><quota-frequency><frequency name=\"send-sms\" day-count=\"0\" month-count=\"0\"/></quota-frequency></results>");
+                SendSms(req, ev, to);
                 return;
             }
             PersonalGroup group = Store.GroupByUri(to);
@@ -444,16 +445,16 @@ namespace ZenmevioServer
                     SetPresence(req);
                     break;
                 case "StartChat":
-                    // No conversation server here: the client then sends its messages on this
-                    // connection (DialogTcpV3's StartChatFailed path).
-                    Reply(req, 503, "Service Unavailable", null);
+                    StartChat(req);
                     break;
                 case "GetContactInfoV4":
                     ContactInfo(req, doc);
                     break;
                 case "GetAddressListV4":
-                    string v = Attr(doc.SelectSingleNode("//contacts"), "version") ?? "0";
-                    Reply(req, 200, "OK", "<results><contacts version=\"" + Esc(v) + "\"/></results>");
+                    GetAddressList(req, doc);
+                    break;
+                case "SetAddressListV4":
+                    SetAddressList(req, doc);
                     break;
                 case "GetOfflineMessages":
                     Reply(req, 200, "OK", null);
@@ -464,7 +465,16 @@ namespace ZenmevioServer
                     _server.RecordSms(new SmsRecord { FromSid = Account.Sid, To = Account.MobileNo, Event = ev, Text = msg != null ? msg.InnerText : string.Empty });
                     Reply(req, 200, "OK", null);
                     break;
+                case "SSGetScheduleSmsList":
+                case "SSGetScheduleSms":
+                case "SSSetScheduleSms":
+                case "SSSetScheduleCatSms":
+                case "SSDeleteScheduleSms":
+                case "SSQueryScheduleSmsQuota":
+                    ScheduleSms(req, doc, ev);
+                    break;
                 case "AddBuddyV4":
+                    if (doc.SelectNodes("//buddies/buddy").Count > 1) { BatchAddBuddy(req, doc); break; }
                     AddBuddy(req, doc);
                     break;
                 case "HandleContactRequestV4":
@@ -477,6 +487,12 @@ namespace ZenmevioServer
                 case "DeleteBuddyList":
                 case "SetBuddyListInfo":
                     BuddyList(req, doc, ev);
+                    break;
+                case "AddToBlacklist":
+                    AddToBlacklist(req, doc);
+                    break;
+                case "RemoveFromBlacklistV4":
+                    RemoveFromBlacklist(req, doc);
                     break;
                 case "SetContactInfoV4":
                     SetContactInfo(req, doc);
@@ -591,6 +607,11 @@ namespace ZenmevioServer
                     b = new Buddy { Peer = peer, Relation = peer.FindBuddy(Account) != null ? 1 : 0 };
                     Account.Buddies.Add(b);
                 }
+                else if (b.Relation != 1)
+                {
+                    // asked again after a refusal: waiting once more
+                    b.Relation = 0;
+                }
                 b.Lists = Attr(node, "buddy-lists") ?? b.Lists;
                 b.LocalName = Attr(node, "local-name") ?? b.LocalName;
                 Account.ContactsVersion++;
@@ -622,14 +643,16 @@ namespace ZenmevioServer
                 return;
             }
             Buddy mine = null;
+            // the asker's entry: 1 agreed, 2 refused; a signed-in asker hears of it at once
+            Buddy theirs = asker.FindBuddy(Account);
+            if (theirs != null)
+            {
+                theirs.Relation = Attr(node, "result") == "1" ? 1 : 2;
+                asker.ContactsVersion++;
+                SyncBuddy(asker, theirs, "update");
+            }
             if (Attr(node, "result") == "1")
             {
-                Buddy theirs = asker.FindBuddy(Account);
-                if (theirs != null)
-                {
-                    theirs.Relation = 1;
-                    asker.ContactsVersion++;
-                }
                 mine = Account.FindBuddy(asker);
                 if (mine == null)
                 {
