@@ -21,11 +21,11 @@ namespace ZenmevioServer
         /// receive SMS 0x20, schedule SMS 0x80, batch SMS 0x2000, batch MMS 0x4000, batch group SMS
         /// 0x8000. Contact: route/force SMS 0x3, add buddy 0x8, voice chat 0x20, IM 0x1000,
         /// multi-person IM 0x2000, files and pictures to PC and phone, one-to-one and in
-        /// multi-person chats 0xFC000, and the SMS ones Session.Sms.cs names (0x1FF07F in all). Extended: direct SMS 0x2, the animated show 0x800.
+        /// multi-person chats 0xFC000, the SMS ones Session.Sms.cs names, and inviting into a personal group 0x800000 (0x9FF07F in all). Extended: direct SMS 0x2, the animated show 0x800.
         /// </summary>
         private static string CapabilityListXml()
         {
-            return "<capability-list basic-caps=\"e0a1\" contact-caps=\"1ff07f\" extended-caps=\"802\"/>";
+            return "<capability-list basic-caps=\"e0a1\" contact-caps=\"9ff07f\" extended-caps=\"802\"/>";
         }
 
         /// <summary>A buddy's carrier and carrier status for the presence push (ContactListV4 reads c, cs).</summary>

@@ -32,7 +32,8 @@ namespace Zenmevio.Common
         System = 11 << 8,
         MobileContact = 12 << 8,
         LocalIdentity = 13 << 8,
-        ZenmevioBuddy = 14 << 8,
+        // the service's own buddy is the buddy of the contact list
+        ZenmevioBuddy = Buddy,
         Vodafone = 15 << 8,
         Subscribe = 16 << 8,
         Sinamsn = 17 << 8,
