@@ -1,0 +1,392 @@
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Security.Cryptography;
+using System.Text;
+using System.Threading;
+using System.Xml;
+using WelreTia;
+using Xunit;
+using Zenmevio.Base.Sipc;
+using Zenmevio.Common;
+using ZenmevioServer;
+
+namespace Zenmevio.Tests
+{
+    /// <summary>
+    /// The personal-group jobs (E1–E8) against the stand-in server: each request carries the body
+    /// PersonalGroupManager writes, and the reply and the events the other members get are read
+    /// where the client reads them.
+    /// </summary>
+    public class GroupJobTests : IDisposable
+    {
+        const string Tea = "sip:PG800001@im.example";
+        const string Alice = "sip:900001@im.example", Bob = "sip:900002@im.example", Carol = "sip:900003@im.example";
+        readonly Server _server;
+
+        public GroupJobTests()
+        {
+            string dir = Path.GetDirectoryName(typeof(Server).Assembly.Location);
+            _server = new Server(AccountStore.Load(Path.Combine(dir, "accounts.xml")), File.ReadAllText(Path.Combine(dir, "server-key.xml")), 0);
+            _server.LogWriter = null;
+            _server.Start();
+        }
+
+        public void Dispose()
+        {
+            _server.Dispose();
+        }
+
+        Client SignIn(string sid, string password)
+        {
+            Client c = new Client(_server.Port);
+            c.SignIn(sid, password);
+            return c;
+        }
+
+        static string Create(Client owner, string name, int validType)
+        {
+            XmlDocument reply = owner.Ok("PGCreateGroup", "<args><group name=\"" + name + "\" category=\"11\" introduce=\"Weekly games\" bulletin=\"\" valid-type=\"" + validType + "\" enable-member-invited=\"1\" enable-searched=\"1\"/></args>");
+            return reply.SelectSingleNode("//group").Attributes["uri"].Value;
+        }
+
+        [Fact]
+        public void E1_my_groups_and_their_members_with_roles()
+        {
+            using (Client alice = SignIn("900001", "alice-pw"))
+            {
+                XmlNode group = alice.Ok("PGGetGroupList", "<args><group-list attributes=\"name;identity\"/></args>").SelectSingleNode("//group");
+                Assert.Equal(Tea, group.Attributes["uri"].Value);
+                Assert.Equal("1", group.Attributes["identity"].Value);
+                XmlNodeList members = alice.Ok("PGGetGroupMembers", "<args><groups attributes=\"member-uri;member-nickname;member-iicnickname;member-identity;member-t6svcid\"><group uri=\"" + Tea + "\"/></groups></args>").SelectNodes("//member");
+                Assert.Equal(3, members.Count);
+                Assert.Equal("Bob", members[1].Attributes["iicnickname"].Value);
+                Assert.Equal("3", members[1].Attributes["identity"].Value);
+                // the group's number as the tab and the dialogs show it
+                Assert.Equal("800001", new IicUri(Tea).Id);
+                Assert.Equal(800001L, new IicUri(Tea).Sid);
+            }
+        }
+
+        [Fact]
+        public void E2_a_new_group_needs_a_name_and_is_listed_as_its_creators()
+        {
+            using (Client alice = SignIn("900001", "alice-pw"))
+            {
+                Assert.Equal(400, alice.Send("PGCreateGroup", "<args><group name=\" \" category=\"\" introduce=\"\" bulletin=\"\" valid-type=\"3\" enable-member-invited=\"1\" enable-searched=\"1\"/></args>").StatusCode);
+                string uri = Create(alice, "Chess Club", 3);
+                Assert.Equal("sip:PG800002@im.example", uri);
+                XmlNode listed = alice.Ok("PGGetGroupList", "<args><group-list attributes=\"name;identity\"/></args>").SelectSingleNode("//group[@uri='" + uri + "']");
+                Assert.Equal("Chess Club", listed.Attributes["name"].Value);
+                Assert.Equal("1", listed.Attributes["identity"].Value);
+            }
+        }
+
+        [Fact]
+        public void E3_an_application_waits_for_the_owner_and_can_be_withdrawn()
+        {
+            using (Client alice = SignIn("900001", "alice-pw"))
+            using (Client bob = SignIn("900002", "bob-pw"))
+            {
+                string chess = Create(alice, "Chess Club", 3);
+                XmlDocument applied = bob.Ok("PGApplyGroup", "<args><group uri=\"" + chess + "\" nickname=\"Bob\" desc=\"I play chess\"/></args>");
+                // read as finalResponseReceived_AsyncApplyJoinGroup reads it: 3 = waiting
+                Assert.Equal("3", applied.DocumentElement.SelectSingleNode("status-code").Attributes["value"].Value);
+                XmlNode user = alice.Event("PGApplyJoinGroup").SelectSingleNode("//group/user");
+                Assert.Equal(Bob, user.Attributes["uri"].Value);
+                Assert.Equal("I play chess", user.Attributes["note"].Value);
+
+                XmlDocument undone = bob.Ok("PGCancelApplication", "<args><applications><application group-uri=\"" + chess + "\"/></applications></args>");
+                Assert.Equal("200", undone.SelectSingleNode("//applications").SelectSingleNode("application").Attributes["status-code"].Value);
+                Assert.Equal(461, bob.Send("PGApplyGroup", "<args><group uri=\"" + Tea + "\" nickname=\"Bob\" desc=\"\"/></args>").StatusCode);
+            }
+        }
+
+        [Fact]
+        public void E4_the_owner_lets_one_applicant_in_and_turns_one_away_and_an_invitee_accepts()
+        {
+            using (Client alice = SignIn("900001", "alice-pw"))
+            using (Client bob = SignIn("900002", "bob-pw"))
+            using (Client carol = SignIn("900003", "carol-pw"))
+            {
+                string chess = Create(alice, "Chess Club", 3);
+                bob.Ok("PGApplyGroup", "<args><group uri=\"" + chess + "\" nickname=\"Bob\" desc=\"\"/></args>");
+                carol.Ok("PGApplyGroup", "<args><group uri=\"" + chess + "\" nickname=\"Carol\" desc=\"\"/></args>");
+                Assert.Equal("200", alice.Ok("PGHandleApplication", Authorize(chess, Bob, "1")).SelectSingleNode("//authorize").Attributes["status-code"].Value);
+                Assert.Equal("200", alice.Ok("PGHandleApplication", Authorize(chess, Carol, "2")).SelectSingleNode("//authorize").Attributes["status-code"].Value);
+                Assert.Equal("1", bob.Event("PGJoinGroupResult").SelectSingleNode("//authorize").Attributes["approve-result"].Value);
+                Assert.Equal("2", carol.Event("PGJoinGroupResult").SelectSingleNode("//authorize").Attributes["approve-result"].Value);
+                Assert.Equal(2, alice.Ok("PGGetGroupMembers", "<args><groups><group uri=\"" + chess + "\"/></groups></args>").SelectNodes("//member").Count);
+
+                // an answer to no invitation is refused; after the invitation it is taken
+                Assert.Equal(438, carol.Send("PGHandleInviteJoinGroup", Handle(chess, "1")).StatusCode);
+                alice.Ok("PGInviteJoinGroup", "<args><group uri=\"" + chess + "\" inviter-nickname=\"Alice\"><user uri=\"" + Carol + "\" nickname=\"Carol\"/></group></args>");
+                Assert.Equal(200, carol.Send("PGHandleInviteJoinGroup", Handle(chess, "1")).StatusCode);
+                Assert.Equal(Carol, alice.Event("PGInviteJoinResult").SelectSingleNode("//group").Attributes["invitee-uri"].Value);
+                Assert.Equal(3, alice.Ok("PGGetGroupMembers", "<args><groups><group uri=\"" + chess + "\"/></groups></args>").SelectNodes("//member").Count);
+            }
+        }
+
+        static string Authorize(string group, string user, string advice)
+        {
+            return "<args><authorizes><authorize group-uri=\"" + group + "\" apply-user-uri=\"" + user + "\" approve-advice=\"" + advice + "\" note=\"\"/></authorizes></args>";
+        }
+
+        static string Handle(string group, string action)
+        {
+            return "<args><handle group-uri=\"" + group + "\" invitee-nickname=\"Carol\" inviter-uri=\"" + Alice + "\" inviter-nickname=\"Alice\" action=\"" + action + "\"/></args>";
+        }
+
+        [Fact]
+        public void E5_an_invitation_reaches_the_buddy_and_a_member_is_not_invited_again()
+        {
+            using (Client alice = SignIn("900001", "alice-pw"))
+            using (Client bob = SignIn("900002", "bob-pw"))
+            {
+                string chess = Create(alice, "Chess Club", 3);
+                XmlDocument sent = alice.Ok("PGInviteJoinGroup", "<args><group uri=\"" + chess + "\" inviter-nickname=\"Alice\"><user uri=\"" + Bob + "\" nickname=\"Bob\"/><user uri=\"" + Alice + "\" nickname=\"Alice\"/></group></args>");
+                XmlNodeList users = sent.DocumentElement.SelectSingleNode("group").ChildNodes;
+                Assert.Equal("200", users[0].Attributes["status-code"].Value);
+                Assert.Equal("434", users[1].Attributes["status-code"].Value);
+                // as DoReceiveInviteJoinGroup reads it: the event's first child
+                XmlNode invite = bob.Event("PGInviteJoinGroup").DocumentElement.ChildNodes[0].FirstChild;
+                Assert.Equal(chess, invite.Attributes["group-uri"].Value);
+                Assert.Equal(Alice, invite.Attributes["inviter-uri"].Value);
+                Assert.Equal("Chess Club", invite.Attributes["group-name"].Value);
+            }
+        }
+
+        [Fact]
+        public void E6_a_group_message_reaches_the_other_signed_in_members_in_order()
+        {
+            using (Client alice = SignIn("900001", "alice-pw"))
+            using (Client bob = SignIn("900002", "bob-pw"))
+            {
+                bob.Subscribe(Tea, 77);
+                alice.Message(Tea, "Tea at five?");
+                alice.Message(Tea, "Or six");
+                SipcRequest first = bob.Next("M"), second = bob.Next("M");
+                Assert.Equal(Tea, first.From.Value);
+                Assert.Equal(77L, (long)first.CallId.CallId);
+                Assert.Equal(Alice, first.SourceHeader.Value);
+                Assert.Equal("Tea at five?", first.Body);
+                // the group dialog takes only rising CSeqs
+                Assert.True(second.CSeq.Number > first.CSeq.Number);
+            }
+        }
+
+        [Fact]
+        public void E7_settings_and_my_group_card_are_kept_and_only_managers_change_the_group()
+        {
+            using (Client alice = SignIn("900001", "alice-pw"))
+            using (Client bob = SignIn("900002", "bob-pw"))
+            {
+                Assert.Equal(400, alice.Send("PGUpdateGroupInfo", "<args><group uri=\"" + Tea + "\" name=\"\" enable-searched=\"1\" valid-type=\"3\" enable-member-invited=\"1\"/></args>").StatusCode);
+                XmlDocument changed = alice.Ok("PGUpdateGroupInfo", "<args><group uri=\"" + Tea + "\" name=\"Tea Masters\" category=\"12\" bulletin=\"Green only\" enable-searched=\"1\" valid-type=\"1\" enable-member-invited=\"2\"/></args>");
+                // finalResponseReceived_AsyncUpdateGroupInfo loads the root's first child
+                XmlNode group = changed.DocumentElement.ChildNodes[0];
+                Assert.Equal("Tea Masters", group.Attributes["name"].Value);
+                Assert.Equal("12", group.Attributes["category"].Value);
+                Assert.Equal("Tea Masters", bob.Event("PGGetGroupInfo").SelectSingleNode("//groups/group").Attributes["name"].Value);
+                Assert.Equal(461, bob.Send("PGUpdateGroupInfo", "<args><group uri=\"" + Tea + "\" name=\"Bob's\" enable-searched=\"1\" valid-type=\"3\" enable-member-invited=\"1\"/></args>").StatusCode);
+
+                bob.Ok("PGUpdatePersonalInfo", "<args><personal-properties><personal-property group-uri=\"" + Tea + "\" group-nickname=\"Bobby\" msg-recv-policy=\"2\"/></personal-properties></args>");
+                XmlNode card = bob.Ok("PGGetPersonalInfo", "<args><personal-properties attributes=\"all\"><personal-property group-uri=\"" + Tea + "\"/></personal-properties></args>").SelectSingleNode("//personal-properties").ChildNodes[0];
+                Assert.Equal("Bobby", card.Attributes["group-nickname"].Value);
+                Assert.Equal("2", card.Attributes["msg-recv-policy"].Value);
+            }
+        }
+
+        [Fact]
+        public void E8_managers_removal_leaving_and_deleting()
+        {
+            using (Client alice = SignIn("900001", "alice-pw"))
+            using (Client bob = SignIn("900002", "bob-pw"))
+            using (Client carol = SignIn("900003", "carol-pw"))
+            {
+                alice.Ok("PGSetMemberPermission", Member(Bob, "permission=\"2\""));
+                Assert.Equal("2", bob.Event("PGMemberIdentityChanged").SelectSingleNode("//member[@uri='" + Bob + "']").Attributes["identity"].Value);
+                Assert.Equal(461, bob.Send("PGSetMemberPermission", Member(Carol, "permission=\"2\"")).StatusCode);
+                alice.Ok("PGSetMemberPermission", Member(Bob, "permission=\"3\""));
+
+                Assert.Equal("200", alice.Ok("PGDeleteGroupMember", Member(Carol, "")).SelectSingleNode("//member").Attributes["status-code"].Value);
+                Assert.Equal(Carol, carol.Event("PGMemberDeleted").SelectSingleNode("//member").Attributes["uri"].Value);
+                Assert.Equal(403, alice.Send("PGQuitGroup", "<args><group uri=\"" + Tea + "\"/></args>").StatusCode);
+                bob.Ok("PGQuitGroup", "<args><group uri=\"" + Tea + "\"/></args>");
+                Assert.Equal(1, alice.Ok("PGGetGroupMembers", "<args><groups><group uri=\"" + Tea + "\"/></groups></args>").SelectNodes("//member").Count);
+                alice.Ok("PGDeleteGroup", "<args><group uri=\"" + Tea + "\"/></args>");
+                Assert.Null(alice.Ok("PGGetGroupList", "<args><group-list attributes=\"name;identity\"/></args>").SelectSingleNode("//group"));
+            }
+        }
+
+        static string Member(string uri, string attributes)
+        {
+            return "<args><group uri=\"" + Tea + "\"><member uri=\"" + uri + "\" " + attributes + "/></group></args>";
+        }
+
+        class Tree : Zenmevio.Client.Pc.BizControls.grouptree_widget
+        {
+            public void DoubleClick(item_type item)
+            {
+                OnItemDoubleClick(this, item);
+            }
+        }
+
+        [Fact]
+        public void A_double_click_on_a_group_row_is_the_groups_double_click()
+        {
+            WelreTia.PersonalGroup group = (WelreTia.PersonalGroup)Activator.CreateInstance(typeof(WelreTia.PersonalGroup),
+                System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic, null,
+                new object[] { new User(null), Tea }, null);
+            Zenmevio.Client.Pc.BizControls.grouptree_group row = new Zenmevio.Client.Pc.BizControls.grouptree_group(group);
+            object seen = null;
+            using (Tree tree = new Tree())
+            {
+                tree.on_group_doubleclick += (s, g) => seen = g;
+                tree.DoubleClick(row);
+            }
+            Assert.Same(row, seen);
+        }
+
+        [Fact]
+        public void The_services_own_buddy_is_a_buddy()
+        {
+            // Contact.EnableInviteJoinGroup asks for ZenmevioBuddy; a buddy's Type is Buddy
+            Assert.Equal(ContactType.Buddy, ContactType.ZenmevioBuddy);
+        }
+
+        /// <summary>
+        /// A raw SIPC connection signed in as the login actions do; the server's requests (BN, M)
+        /// are kept for Event and Next.
+        /// </summary>
+        class Client : IDisposable
+        {
+            readonly TcpClient _tcp = new TcpClient();
+            readonly SipcParser _parser = new SipcParser();
+            readonly BlockingCollection<SipcResponse> _responses = new BlockingCollection<SipcResponse>();
+            readonly BlockingCollection<SipcRequest> _requests = new BlockingCollection<SipcRequest>();
+            string _sid;
+            int _callId = 1;
+
+            public Client(int port)
+            {
+                _tcp.Connect(IPAddress.Loopback, port);
+                _parser.ResponseReceived += (s, r) => _responses.Add(r);
+                _parser.RequestReceived += (s, r) => _requests.Add(r);
+                new Thread(() =>
+                {
+                    byte[] buf = new byte[8192];
+                    try
+                    {
+                        int n;
+                        while ((n = _tcp.GetStream().Read(buf, 0, buf.Length)) > 0) _parser.Parse(buf, 0, n);
+                    }
+                    catch (Exception) { }
+                }) { IsBackground = true }.Start();
+            }
+
+            SipcRequest Request(string method)
+            {
+                SipcRequest req = new SipcRequest(method, "im.example");
+                req.AddHeader(new SipcFromHeader(_sid));
+                req.AddHeader(new SipcCallIdHeader(method == "R" ? 1 : Interlocked.Increment(ref _callId)));
+                req.AddHeader(new SipcCSeqHeader(method == "R" ? _callId : 1, method));
+                return req;
+            }
+
+            SipcResponse Send(SipcRequest req)
+            {
+                byte[] data = req.ToBinary();
+                _tcp.GetStream().Write(data, 0, data.Length);
+                SipcResponse rsp;
+                while (_responses.TryTake(out rsp, 10000))
+                {
+                    if (rsp.CallId.CallId == req.CallId.CallId && rsp.CSeq.Value == req.CSeq.Value) return rsp;
+                }
+                throw new TimeoutException("no response to " + req.Method);
+            }
+
+            public void SignIn(string sid, string password)
+            {
+                _sid = sid;
+                SipcRequest reg1 = Request("R");
+                reg1.AddHeader(new SipcCNHeader(ComputeAuthResponseV4.GenNonce()));
+                SipcWWWAuthenticateHeader w = Send(reg1).WWWAuthenticate;
+                string hash;
+                using (SHA1 sha = SHA1.Create())
+                    hash = ComputeAuthResponseV4.BinaryToHex(sha.ComputeHash(Encoding.UTF8.GetBytes(password)));
+                _callId = 2;
+                SipcRequest reg2 = Request("R");
+                reg2.AddHeader(new SipcAuthorizationHeader("Digest", "SHA1-sess-v4", ComputeAuthResponseV4.ComputeResponse(w.Key, hash, w.Nonce, ComputeAuthResponseV4.GenerateKey())));
+                reg2.Body = "<args><user-info><personal version=\"0\"/><contact-list version=\"0\"/></user-info><presence><basic value=\"400\" desc=\"\"/></presence></args>";
+                Assert.Equal(200, Send(reg2).StatusCode);
+            }
+
+            public SipcResponse Send(string ev, string body)
+            {
+                SipcRequest req = Request("S");
+                req.AddHeader(new SipcEventHeader(ev));
+                req.Body = body;
+                return Send(req);
+            }
+
+            public XmlDocument Ok(string ev, string body)
+            {
+                SipcResponse rsp = Send(ev, body);
+                Assert.Equal(200, rsp.StatusCode);
+                XmlDocument doc = new XmlDocument();
+                doc.LoadXml(rsp.Body.Trim());
+                return doc;
+            }
+
+            /// <summary>SUB PGPresence with the group conversation's Call-ID (V3 form).</summary>
+            public void Subscribe(string group, long callId)
+            {
+                SipcRequest req = Request("SUB");
+                req.AddHeader(new SipcEventHeader("PGPresence"));
+                req.Body = "<args><subscription status=\"400\" client-type=\"PC\"><groups><group uri=\"" + group + "\" type=\"1\" call-id=\"" + callId + "\"/></groups></subscription></args>";
+                Assert.Equal(200, Send(req).StatusCode);
+            }
+
+            public void Message(string to, string text)
+            {
+                SipcRequest req = Request("M");
+                req.AddHeader(new SipcToHeader(to));
+                req.AddHeader(new SipcContentTypeHeader("text/plain"));
+                req.Body = text;
+                Assert.Equal(200, Send(req).StatusCode);
+            }
+
+            public SipcRequest Next(string method)
+            {
+                SipcRequest req;
+                while (_requests.TryTake(out req, 10000))
+                {
+                    if (req.Method == method) return req;
+                }
+                throw new TimeoutException("no " + method);
+            }
+
+            /// <summary>The body of the next BN PGGroup event of this type.</summary>
+            public XmlDocument Event(string type)
+            {
+                SipcRequest req;
+                while (_requests.TryTake(out req, 10000))
+                {
+                    if (req.Method != "BN" || req.Event == null || req.Event.Value != "PGGroup") continue;
+                    XmlDocument doc = new XmlDocument();
+                    doc.LoadXml(req.Body);
+                    if (doc.DocumentElement.ChildNodes[0].Attributes["type"].Value == type) return doc;
+                }
+                throw new TimeoutException("no " + type);
+            }
+
+            public void Dispose()
+            {
+                _tcp.Close();
+            }
+        }
+    }
+}
