@@ -69,7 +69,7 @@ namespace ZenmevioServer
             HttpAnswer answer;
             if (path.StartsWith("/nav/", StringComparison.OrdinalIgnoreCase))
             {
-                answer = Navigator(Encoding.UTF8.GetString(body.ToArray()));
+                answer = Navigator(Encoding.UTF8.GetString(body.ToArray()).TrimStart('\uFEFF'));
             }
             else if (path.Equals("/ssi/signin", StringComparison.OrdinalIgnoreCase))
             {
@@ -79,9 +79,13 @@ namespace ZenmevioServer
             {
                 answer = SwitchPassword(query);
             }
-            else if (path.StartsWith("/liveupdate/", StringComparison.OrdinalIgnoreCase) || path.StartsWith("/weather/", StringComparison.OrdinalIgnoreCase))
+            else if (path.StartsWith("/liveupdate/", StringComparison.OrdinalIgnoreCase) || path.StartsWith("/weather/", StringComparison.OrdinalIgnoreCase) || path.StartsWith("/mail/", StringComparison.OrdinalIgnoreCase) || path.StartsWith("/web/", StringComparison.OrdinalIgnoreCase))
             {
-                answer = Tools(path, query);
+                answer = Tools(path, query, cookie);
+            }
+            else if (path.StartsWith("/reg/", StringComparison.OrdinalIgnoreCase))
+            {
+                answer = Register(path, query, Encoding.UTF8.GetString(body.ToArray()));
             }
             else if (path.StartsWith("/pg/", StringComparison.OrdinalIgnoreCase))
             {
@@ -162,9 +166,9 @@ namespace ZenmevioServer
             sb.Append("<group-category>").Append(http).Append("/pg/category.aspx</group-category>");
             sb.Append("<group-website>").Append(http).Append("/pg/space.aspx?group={0}</group-website>");
             sb.Append("</servers>");
-            // the score each level starts at (SystemSetting.InitParameters, the profile page's level bar)
-            sb.Append("<parameters version=\"1\"><score-config>0,5,15,30,50,75,105,140,180,225,275</score-config></parameters>");
-            sb.Append("<http-applications version=\"1\"><get-portrait>").Append(http).Append("/hds/getportrait.aspx</get-portrait>").Append(ToolsHttpApplications(http)).Append("</http-applications>");
+            // the score each level starts at (SystemSetting.InitParameters, the profile page's level bar) and the custom emoticons' limits
+            sb.Append("<parameters version=\"1\"><score-config>0,5,15,30,50,75,105,140,180,225,275</score-config><max-emotion-pic-size>51200</max-emotion-pic-size><max-emotion-pic-rect>120*120</max-emotion-pic-rect></parameters>");
+            sb.Append("<http-applications version=\"1\"><get-portrait>").Append(http).Append("/hds/getportrait.aspx</get-portrait>").Append(ToolsHttpApplications(http)).Append(RegisterHttpApplications(http)).Append("</http-applications>");
             sb.Append("<client-config version=\"1\"><item key=\"switch-pwd-cache-url\" value=\"").Append(http).Append("/ssi/switchpwd\"/><item key=\"no-responsibility-declaration-url\" value=\"").Append(http).Append("/pg/declaration.aspx\"/>").Append(ToolsClientConfig(http)).Append("</client-config>");
             sb.Append(ToolsClient(http));
             sb.Append("<ClientVersion>").Append(SecurityElement.Escape(version)).Append("</ClientVersion>");
