@@ -173,10 +173,21 @@ namespace WelreTia
             }
         }
 
+        /// <summary>
+        /// A new internal id (the sign-in's personal info) moves the account's folders to it, so
+        /// its files (history, contacts, settings) are kept from the first sign-in on.
+        /// </summary>
         public string InternalId
         {
             get { return _internalId ?? string.Empty; }
-            set { _internalId = value; }
+            set
+            {
+                if (_internalId != value && _persistentManager != null)
+                {
+                    _persistentManager.TransferToInternalID(Sid, value);
+                }
+                _internalId = value;
+            }
         }
 
         /// <summary>
