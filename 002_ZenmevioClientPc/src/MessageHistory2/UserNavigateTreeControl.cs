@@ -711,9 +711,9 @@ namespace Zenmevio.Client.Pc.MessageHistory2
             {
                 playerNavigation.Nodes.Insert(3, mDictionary[CStrTreeNodeDirectNoteNodeKey]);
             }
-            // When the direct-SMS node is skipped, only three nodes exist.
-            // TreeNodeCollection.Insert clamps index 4 to the end, so System still goes last.
-            playerNavigation.Nodes.Insert(4, mDictionary[CStrTreeNodeSystemKey]);
+            // System goes last, after three nodes when the direct-SMS node is skipped (Mono's
+            // Insert does not clamp an index past the end).
+            playerNavigation.Nodes.Add(mDictionary[CStrTreeNodeSystemKey]);
         }
 
         public void InitHide()
