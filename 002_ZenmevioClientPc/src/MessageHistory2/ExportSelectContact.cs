@@ -438,7 +438,9 @@ namespace Zenmevio.Client.Pc.MessageHistory2
                 playerList.Sort(ContactComparer.Instance);
                 foreach (Contact item in playerList)
                 {
-                    Player player = new Player(item.InternalId, item.DisplayName, PlayerType.User);
+                    // A buddy is a Contact, as the history stores it: the text export skips a User
+                    // (Self) player that is not the signed-in user.
+                    Player player = new Player(item.InternalId, item.DisplayName, PlayerType.Contact);
                     if (_chatFriendCollection.Contains(player))
                     {
                         _chatFriendCollection.Remove(player);

@@ -253,7 +253,8 @@ namespace Zenmevio.Client.Pc.MessageHistory2
                         // Percent is taken before this player's work, so the last report is below
                         // 100, e.g. 3 of 4 steps done gives 75.
                         var percent = 100.00 * count / totalNum;
-                        var messages = dbManager.LoadMessages<MessageView>(player, MessageType.INVALID);
+                        // Every kind of message with the player (the INVALID mask, 0, matched none).
+                        var messages = dbManager.LoadMessages<MessageView>(player, MessageType.All);
                         // A player with no messages still gets an empty file, so every selected
                         // player shows up in the output folder.
                         if (messages == null || messages.Count <= 0)
