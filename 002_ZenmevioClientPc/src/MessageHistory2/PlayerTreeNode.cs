@@ -199,7 +199,7 @@ namespace Zenmevio.Client.Pc.MessageHistory2
                 playerList.Sort(ContactComparer.Instance);
                 foreach (Contact onePlayer in playerList)
                 {
-                    Player cp = new Player(onePlayer.InternalId, onePlayer.DisplayName, PlayerType.UnDefine);
+                    Player cp = new Player(onePlayer.InternalId, onePlayer.DisplayName, PlayerType.Contact);
                     TreeNode tn = new TreeNode(onePlayer.DisplayName);
                     tn.Tag = cp;
                     parent.Nodes.Add(tn);//加入树状结构
@@ -265,7 +265,7 @@ namespace Zenmevio.Client.Pc.MessageHistory2
                         List<Contact> mContacts = parent.Tag as List<Contact>;
                         foreach (Contact onePlayer in mContacts)
                         {
-                            Player cp = new Player(onePlayer.InternalId, onePlayer.DisplayName, PlayerType.UnDefine);
+                            Player cp = new Player(onePlayer.InternalId, onePlayer.DisplayName, PlayerType.Contact);
                             TreeNode tn = new TreeNode(onePlayer.DisplayName);
                             tn.Tag = cp;
                             parent.Nodes.Add(tn);//加入树状结构
