@@ -276,6 +276,7 @@ namespace ZenmevioServer
             sb.Append("<results><user-info has-offline-message=\"").Append(_server.HasOffline(account) ? "1" : "0").Append("\">");
             sb.Append(PersonalXml(account, personalVersion));
             sb.Append(ContactListXml(account, contactsVersion));
+            sb.Append(SmsUserInfoXml(account));
             sb.Append("</user-info></results>");
             Registered = true;
             _server.SetOnline(account, this);
@@ -294,9 +295,14 @@ namespace ZenmevioServer
             {
                 return "<personal version=\"" + version + "\"/>";
             }
+            StringBuilder more = new StringBuilder();
+            foreach (KeyValuePair<string, string> kv in a.Personal)
+            {
+                more.Append(' ').Append(kv.Key).Append("=\"").Append(Esc(kv.Value)).Append('"');
+            }
             return string.Format(
-                "<personal version=\"{0}\" user-id=\"{1}\" sid=\"{2}\" mobile-no=\"{3}\" nickname=\"{4}\" impresa=\"{5}\"/>",
-                version, a.UserId, a.Sid, a.MobileNo, Esc(a.Nickname), Esc(a.Impresa));
+                "<personal version=\"{0}\" user-id=\"{1}\" sid=\"{2}\" mobile-no=\"{3}\" nickname=\"{4}\" impresa=\"{5}\"{6}/>",
+                version, a.UserId, a.Sid, a.MobileNo, Esc(a.Nickname), Esc(a.Impresa), more);
         }
 
         /// <summary>
@@ -322,7 +328,7 @@ namespace ZenmevioServer
                 sb.AppendFormat("<b i=\"{0}\" u=\"{1}\" n=\"{2}\" l=\"{3}\" r=\"{4}\" o=\"1\" f=\"0\"/>",
                     b.Peer.UserId, b.Peer.Uri(Domain), Esc(b.LocalName), Esc(b.Lists), b.Relation);
             }
-            sb.Append("</buddies><chat-friends/><blacklist/></contact-list>");
+            sb.Append("</buddies><chat-friends/>").Append(BlacklistXml(a)).Append("</contact-list>");
             return sb.ToString();
         }
 
@@ -339,8 +345,8 @@ namespace ZenmevioServer
             sb.Append("<events><event type=\"PresenceChanged\"><contacts>");
             foreach (Account a in accounts)
             {
-                sb.AppendFormat("<c id=\"{0}\"><p v=\"{1}\" n=\"{2}\" i=\"{3}\" m=\"{4}\" sid=\"{5}\" su=\"{6}\"/>",
-                    a.UserId, a.PersonalVersion, Esc(a.Nickname), Esc(a.Impresa), a.MobileNo, a.Sid, a.Uri(Domain));
+                sb.AppendFormat("<c id=\"{0}\"><p v=\"{1}\" n=\"{2}\" i=\"{3}\" m=\"{4}\" sid=\"{5}\" su=\"{6}\" c=\"{7}\" cs=\"{8}\" s=\"1\"/>",
+                    a.UserId, a.PersonalVersion, Esc(a.Nickname), Esc(a.Impresa), a.MobileNo, a.Sid, a.Uri(Domain), Esc(PersonalValue(a, "carrier")), Esc(PersonalValue(a, "carrier-status") == string.Empty ? "0" : PersonalValue(a, "carrier-status")));
                 sb.AppendFormat("<pr b=\"{0}\" d=\"{1}\" dt=\"PC\" dc=\"1FF\" di=\"\"/></c>", a.Presence, Esc(a.PresenceDesc));
             }
             sb.Append("</contacts></event></events>");
@@ -392,8 +398,7 @@ namespace ZenmevioServer
             string to = req.To != null ? req.To.Value : null;
             if (ev.EndsWith("SMS", StringComparison.Ordinal))
             {
-                _server.RecordSms(new SmsRecord { FromSid = Account.Sid, To = to, Event = ev, Text = req.Body });
-                Reply(req, 200, "OK", "<results><quota-frequency><frequency name=\"send-sms\" day-count=\"0\" month-count=\"0\"/></quota-frequency></results>");
+                SendSms(req, ev, to);
                 return;
             }
             PersonalGroup group = Store.GroupByUri(to);
@@ -439,16 +444,16 @@ namespace ZenmevioServer
                     SetPresence(req);
                     break;
                 case "StartChat":
-                    // No conversation server here: the client then sends its messages on this
-                    // connection (DialogTcpV3's StartChatFailed path).
-                    Reply(req, 503, "Service Unavailable", null);
+                    StartChat(req);
                     break;
                 case "GetContactInfoV4":
                     ContactInfo(req, doc);
                     break;
                 case "GetAddressListV4":
-                    string v = Attr(doc.SelectSingleNode("//contacts"), "version") ?? "0";
-                    Reply(req, 200, "OK", "<results><contacts version=\"" + Esc(v) + "\"/></results>");
+                    GetAddressList(req, doc);
+                    break;
+                case "SetAddressListV4":
+                    SetAddressList(req, doc);
                     break;
                 case "GetOfflineMessages":
                     Reply(req, 200, "OK", null);
@@ -459,7 +464,16 @@ namespace ZenmevioServer
                     _server.RecordSms(new SmsRecord { FromSid = Account.Sid, To = Account.MobileNo, Event = ev, Text = msg != null ? msg.InnerText : string.Empty });
                     Reply(req, 200, "OK", null);
                     break;
+                case "SSGetScheduleSmsList":
+                case "SSGetScheduleSms":
+                case "SSSetScheduleSms":
+                case "SSSetScheduleCatSms":
+                case "SSDeleteScheduleSms":
+                case "SSQueryScheduleSmsQuota":
+                    ScheduleSms(req, doc, ev);
+                    break;
                 case "AddBuddyV4":
+                    if (doc.SelectNodes("//buddies/buddy").Count > 1) { BatchAddBuddy(req, doc); break; }
                     AddBuddy(req, doc);
                     break;
                 case "HandleContactRequestV4":
@@ -472,6 +486,12 @@ namespace ZenmevioServer
                 case "DeleteBuddyList":
                 case "SetBuddyListInfo":
                     BuddyList(req, doc, ev);
+                    break;
+                case "AddToBlacklist":
+                    AddToBlacklist(req, doc);
+                    break;
+                case "RemoveFromBlacklistV4":
+                    RemoveFromBlacklist(req, doc);
                     break;
                 case "SetContactInfoV4":
                     SetContactInfo(req, doc);
@@ -491,6 +511,43 @@ namespace ZenmevioServer
                     break;
                 case "PGSearchGroup":
                     SearchGroups(req, doc);
+                    break;
+                case "PGCreateGroup":
+                    CreateGroup(req, doc);
+                    break;
+                case "PGApplyGroup":
+                    ApplyGroup(req, doc);
+                    break;
+                case "PGCancelApplication":
+                    CancelApplication(req, doc);
+                    break;
+                case "PGHandleApplication":
+                    HandleApplication(req, doc);
+                    break;
+                case "PGInviteJoinGroup":
+                    InviteJoinGroup(req, doc);
+                    break;
+                case "PGHandleInviteJoinGroup":
+                    HandleInviteJoinGroup(req, doc);
+                    break;
+                case "PGUpdateGroupInfo":
+                    UpdateGroupInfo(req, doc);
+                    break;
+                case "PGGetPersonalInfo":
+                case "PGUpdatePersonalInfo":
+                    GroupPersonalInfo(req, doc, ev == "PGUpdatePersonalInfo");
+                    break;
+                case "PGSetMemberPermission":
+                    SetMemberPermission(req, doc);
+                    break;
+                case "PGDeleteGroupMember":
+                    DeleteGroupMember(req, doc);
+                    break;
+                case "PGQuitGroup":
+                    QuitGroup(req, doc);
+                    break;
+                case "PGDeleteGroup":
+                    DeleteGroup(req, doc);
                     break;
                 case "PGSetPresence":
                 case "PGKeepAlive":
@@ -549,6 +606,11 @@ namespace ZenmevioServer
                     b = new Buddy { Peer = peer, Relation = peer.FindBuddy(Account) != null ? 1 : 0 };
                     Account.Buddies.Add(b);
                 }
+                else if (b.Relation != 1)
+                {
+                    // asked again after a refusal: waiting once more
+                    b.Relation = 0;
+                }
                 b.Lists = Attr(node, "buddy-lists") ?? b.Lists;
                 b.LocalName = Attr(node, "local-name") ?? b.LocalName;
                 Account.ContactsVersion++;
@@ -580,14 +642,16 @@ namespace ZenmevioServer
                 return;
             }
             Buddy mine = null;
+            // the asker's entry: 1 agreed, 2 refused; a signed-in asker hears of it at once
+            Buddy theirs = asker.FindBuddy(Account);
+            if (theirs != null)
+            {
+                theirs.Relation = Attr(node, "result") == "1" ? 1 : 2;
+                asker.ContactsVersion++;
+                SyncBuddy(asker, theirs, "update");
+            }
             if (Attr(node, "result") == "1")
             {
-                Buddy theirs = asker.FindBuddy(Account);
-                if (theirs != null)
-                {
-                    theirs.Relation = 1;
-                    asker.ContactsVersion++;
-                }
                 mine = Account.FindBuddy(asker);
                 if (mine == null)
                 {
@@ -684,10 +748,22 @@ namespace ZenmevioServer
                 XmlNode p = doc.SelectSingleNode("//personal");
                 string nickname = Attr(p, "nickname");
                 string impresa = Attr(p, "impresa");
-                if (nickname != null || impresa != null)
+                bool changed = nickname != null || impresa != null;
+                Account.Nickname = nickname ?? Account.Nickname;
+                Account.Impresa = impresa ?? Account.Impresa;
+                // the other attributes (global-permission, sms-online-status, gender, ...) are kept
+                // as the client sends them
+                for (int i = 0; p != null && i < p.Attributes.Count; i++)
                 {
-                    Account.Nickname = nickname ?? Account.Nickname;
-                    Account.Impresa = impresa ?? Account.Impresa;
+                    XmlAttribute attr = p.Attributes[i];
+                    if (Array.IndexOf(new string[] { "nickname", "impresa", "version", "user-id", "sid", "mobile-no" }, attr.Name) < 0)
+                    {
+                        Account.Personal[attr.Name] = attr.Value;
+                        changed = true;
+                    }
+                }
+                if (changed)
+                {
                     Account.PersonalVersion++;
                 }
             }
@@ -707,11 +783,11 @@ namespace ZenmevioServer
             StringBuilder sb = new StringBuilder("<results><group-list version=\"1\">");
             foreach (PersonalGroup g in Store.Groups)
             {
-                int i = g.Members.IndexOf(Account);
-                if (i >= 0)
+                int i = Identity(g, Account);
+                if (i > 0)
                 {
-                    // identity: 1 = the group's owner, 3 = a member
-                    sb.AppendFormat("<group uri=\"{0}\" identity=\"{1}\" name=\"{2}\"/>", g.Uri(Domain), i == 0 ? 1 : 3, Esc(g.Name));
+                    // identity: 1 = the group's owner, 2 = a manager, 3 = a member, 4 = applied
+                    sb.AppendFormat("<group uri=\"{0}\" identity=\"{1}\" name=\"{2}\"/>", g.Uri(Domain), i, Esc(g.Name));
                 }
             }
             Reply(req, 200, "OK", sb.Append("</group-list></results>").ToString());
@@ -725,8 +801,7 @@ namespace ZenmevioServer
                 PersonalGroup g = Store.GroupByUri(Attr(node, "uri"));
                 if (g != null && g.Members.Contains(Account))
                 {
-                    sb.AppendFormat("<group uri=\"{0}\" status-code=\"200\" name=\"{1}\" attributes-version=\"{2}\" member-count=\"{3}\" creator=\"{4}\"/>",
-                        g.Uri(Domain), Esc(g.Name), g.Version, g.Members.Count, g.Members[0].Uri(Domain));
+                    sb.AppendFormat("<group {0} status-code=\"200\" creator=\"{1}\"/>", GroupAttributes(g), g.Members[0].Uri(Domain));
                 }
             }
             Reply(req, 200, "OK", sb.Append("</groups></results>").ToString());
@@ -753,8 +828,7 @@ namespace ZenmevioServer
             for (int i = pageNo * pageSize; i < found.Count && i < (pageNo + 1) * pageSize; i++)
             {
                 PersonalGroup g = found[i];
-                // valid-type 3: joining needs the owner's approval
-                sb.AppendFormat("<group uri=\"{0}\" name=\"{1}\" member-count=\"{2}\" valid-type=\"3\"/>", g.Uri(Domain), Esc(g.Name), g.Members.Count);
+                sb.Append("<group ").Append(GroupAttributes(g)).Append("/>");
             }
             Reply(req, 200, "OK", sb.Append("</groups></results>").ToString());
         }
@@ -774,7 +848,7 @@ namespace ZenmevioServer
                 for (int i = 0; i < g.Members.Count; i++)
                 {
                     Account m = g.Members[i];
-                    sb.AppendFormat("<member uri=\"{0}\" user-id=\"{1}\" iicnickname=\"{2}\" identity=\"{3}\"/>", m.Uri(Domain), m.UserId, Esc(m.Nickname), i == 0 ? 1 : 3);
+                    sb.AppendFormat("<member uri=\"{0}\" user-id=\"{1}\" iicnickname=\"{2}\" identity=\"{3}\"/>", m.Uri(Domain), m.UserId, Esc(m.Nickname), Identity(g, m));
                 }
                 sb.Append("</group>");
             }
