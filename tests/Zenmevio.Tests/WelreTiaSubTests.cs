@@ -470,7 +470,7 @@ namespace Zenmevio.Tests
                     Assert.Equal("bob", selected.InternalID);
                     Assert.Equal(2, page);
 
-                    Assert.Equal(new[] { "hello 43", "hello 44" }, history.LoadRecentMessages<InstantMessage>(bob, 2).Select(m => m.Body));
+                    Assert.Equal(new[] { "hello 44", "hello 43" }, history.LoadRecentMessages<InstantMessage>(bob, 2).Select(m => m.Body));
                 }
             }
             finally

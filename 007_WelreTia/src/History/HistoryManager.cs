@@ -239,13 +239,18 @@ namespace WelreTia.History
                 new object[] { (int)type, (int)status });
         }
 
-        /// <summary>The newest count messages with the player, oldest first.</summary>
+        /// <summary>
+        /// The newest count messages with the player, newest first (the chat windows print them
+        /// from the last item back).
+        /// </summary>
         public IList<TMessage> LoadRecentMessages<TMessage>(Player player, int count)
             where TMessage : IMessage
         {
             object[] values;
             string where = PlayerCondition(player, MessageType.All, out values);
-            return LoadIds<TMessage>(where, values, count, 0);
+            List<TMessage> recent = new List<TMessage>(LoadIds<TMessage>(where, values, count, 0));
+            recent.Reverse();
+            return recent;
         }
 
         public int LoadMessagesCount(Player player)
