@@ -204,6 +204,8 @@ namespace Zenmevio.Tests
             IZenmevioLogger old = ClientLogger.Logger;
             var lines = new List<string>();
             ClientLogger.Logger = new Recorder(lines);
+            // no signed-in user left by an earlier test: the address starts with the default portal
+            Zenmevio.Client.Utils.FunctionHelper.CurrentUser = null;
             try
             {
                 var mgr = (Zenmevio.Client.Pc.ConversationManagerImp)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(Zenmevio.Client.Pc.ConversationManagerImp));
