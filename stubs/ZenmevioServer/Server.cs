@@ -39,7 +39,9 @@ namespace ZenmevioServer
         private readonly Dictionary<Account, Session> _online = new Dictionary<Account, Session>();
         private readonly Dictionary<Account, List<SipcRequestData>> _offline = new Dictionary<Account, List<SipcRequestData>>();
         private int _callId = 100000;
-        private int _messageId;
+        // message ids go on from the clock, so a restarted server repeats none the clients keep
+        // (their history stores a message id once)
+        private long _messageId = DateTime.UtcNow.Ticks;
 
         /// <summary>
         /// keyXml: the RSA private key (RSAKeyValue XML) whose public half is the client's PublicKey.
