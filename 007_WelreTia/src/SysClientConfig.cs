@@ -13,6 +13,25 @@ namespace WelreTia
             _systemSetting = systemSetting;
         }
 
+        /// <summary>The keys of the items the navigator gave (SystemSetting.InitSysClientConfig).</summary>
+        internal readonly System.Collections.Generic.List<string> Keys = new System.Collections.Generic.List<string>();
+
+        /// <summary>
+        /// The items as the navigator gives them, for the local copy of the system configuration
+        /// (SystemSetting.ToString), which Configuration.LoadSysSetting reads back.
+        /// </summary>
+        public override string ToString()
+        {
+            System.Text.StringBuilder sb = new System.Text.StringBuilder();
+            sb.AppendFormat("<client-config version=\"{0}\">", _systemSetting.GetPropertyValue<int>("client-config-version"));
+            foreach (string key in Keys)
+            {
+                sb.AppendFormat("<item key=\"{0}\" value=\"{1}\"/>", System.Security.SecurityElement.Escape(key),
+                    System.Security.SecurityElement.Escape(_systemSetting.GetPropertyValue<string>(key, string.Empty)));
+            }
+            return sb.Append("</client-config>").ToString();
+        }
+
         [ConfigCategory(ConfigCategory.System)]
         public string NN_FreeChargeDescUrl
         {

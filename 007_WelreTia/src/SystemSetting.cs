@@ -422,6 +422,10 @@ namespace WelreTia
                 XmlAttribute valueAttr = item.Attributes["value"];
                 if (keyAttr != null && valueAttr != null)
                 {
+                    if (!_sysClientSetting.Keys.Contains(keyAttr.Value))
+                    {
+                        _sysClientSetting.Keys.Add(keyAttr.Value);
+                    }
                     InnerSetPropertyValue<string>(keyAttr.Value, valueAttr.Value);
                 }
             }
