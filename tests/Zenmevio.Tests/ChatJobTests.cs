@@ -1,0 +1,137 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Windows.Forms;
+using WelreTia;
+using Xunit;
+using Zenmevio.Base.Sipc;
+using Zenmevio.Common;
+using Zenmevio.Client.Base;
+using Zenmevio.Client.Pc.BizControls;
+using Zenmevio.Client.Pc.WndlessControls;
+
+namespace Zenmevio.Tests
+{
+    /// <summary>
+    /// Conversations (jobs C1-C12): what the chat window and its dialog do with a message, a
+    /// conversation notify and the chat window's own controls.
+    /// </summary>
+    public class ChatJobTests
+    {
+        /// <summary>The user's main connection: keeps what is sent, hands in what the server sends.</summary>
+        private class Connection : ISipConnection
+        {
+            public readonly List<SipMessageBase> Sent = new List<SipMessageBase>();
+            private long _callId;
+            public object Context { get { return null; } }
+            public long CurrentAdapterSpeed { get { return 0; } }
+            public System.Net.IPEndPoint LocalEndPoint { get { return null; } }
+            public System.Net.IPEndPoint RemoteEndPoint { get { return null; } }
+            public ConnectionState State { get { return ConnectionState.Connected; } }
+            public void ReConnect() { }
+            public void Connect(string host, int port) { }
+            public void Close() { }
+            public void Dispose() { }
+            public void Send(SipMessageBase msg) { lock (Sent) Sent.Add(msg); }
+            public long NextCallId() { return ++_callId; }
+            public event EventHandler<SipRequestReceivedEventArgs> RequestReceived;
+            public event EventHandler<SipValidateEventArgs> Validate { add { } remove { } }
+            public event EventHandler<SendFailedEventArgs> SendFailed { add { } remove { } }
+            public event EventHandler<FailedEventArgs> ConnectFailed { add { } remove { } }
+            public event EventHandler<StateChangedEventArgs> StateChanged { add { } remove { } }
+            public Zenmevio.Client.SipConnectionType ConnectionType { get { return Zenmevio.Client.SipConnectionType.Tcp; } }
+            public bool IsForConversationConnection { get; set; }
+            public void Receive(SipcRequest r) { RequestReceived(this, new SipRequestReceivedEventArgs(new SipRequest(r))); }
+            public SipRequest Last(string method)
+            {
+                lock (Sent) return (SipRequest)Sent.FindLast(m => m is SipRequest && ((SipRequest)m).Message.Method == method);
+            }
+        }
+
+        private static User SignedIn(Connection conn)
+        {
+            User user = new User(null);
+            user.Sid = 900001;
+            user.Uri = new IicUri("sip:900001@im.example");
+            user.SipConnection = conn;
+            return user;
+        }
+
+        [Fact]
+        public void C1_a_message_outside_a_conversation_server_goes_as_plain_text_without_the_font_tags()
+        {
+            Connection conn = new Connection();
+            User alice = SignedIn(conn);
+            Contact bob = alice.ContactList.FindOrCreateContact("sip:900002@im.example", new AsyncBizOperation());
+            Conversation conv = alice.ConversationManager.OpenConversation("sip:900002@im.example", bob);
+
+            conv.CurrentDialog.AsyncSendIm("<Font Face='DejaVu Sans' Color='-16777216' Size='8.25'>hello bob</Font>");
+
+            SipRequest m = conn.Last("M");
+            Assert.Equal("sip:900002@im.example", m.Message.To.Value);
+            Assert.Equal("text/plain", m.Message.ContentType.Value);
+            Assert.Equal("hello bob", m.Message.Body);
+        }
+
+        [Fact]
+        public void C2_the_conversation_notify_of_who_entered_makes_the_chat_multi_person()
+        {
+            Connection conn = new Connection();
+            User alice = SignedIn(conn);
+            Contact bob = alice.ContactList.FindOrCreateContact("sip:900002@im.example", new AsyncBizOperation());
+            Conversation conv = alice.ConversationManager.OpenConversation("sip:900002@im.example", bob);
+            Dialog dlg = conv.CurrentDialog;
+
+            SipcRequest bn = new SipcRequest("BN", "900001");
+            bn.AddHeader(new SipcCallIdHeader(dlg.CallId));
+            bn.AddHeader(new SipcCSeqHeader(1, "BN"));
+            bn.AddHeader(new SipcEventHeader("conversation"));
+            bn.Body = "<events><event type=\"UserEntered\"><member uri=\"sip:900002@im.example\"/><member uri=\"sip:900003@im.example\"/></event></events>";
+            conn.Receive(bn);
+
+            Assert.Equal(2, dlg.Participants.Count);
+            Assert.True(dlg.IsMultiConversation);
+            Assert.Equal(DialogStatus.Invited, dlg.Status);
+        }
+
+        [Fact]
+        public void C1_the_history_scroll_bar_draws_its_arrows()
+        {
+            using (vscroll_widget2 bar = new vscroll_widget2())
+            using (Bitmap bmp = new Bitmap(20, 200))
+            {
+                bar.Size = new Size(20, 200);
+                bar.DrawToBitmap(bmp, new Rectangle(0, 0, 20, 200));
+            }
+        }
+
+        [Fact]
+        public void C1_a_windowless_control_repaints_only_when_its_border_changes()
+        {
+            using (Control host = new Control())
+            {
+                host.CreateControl();
+                WndlessControl c = new WndlessControl();
+                new WndlessControlCollection(host).Add(c);
+                int invalidated = 0;
+                host.Invalidated += delegate { invalidated++; };
+                c.BorderStyle = BorderStyle.None;
+                Assert.Equal(0, invalidated);
+                c.BorderStyle = BorderStyle.FixedSingle;
+                Assert.Equal(1, invalidated);
+            }
+        }
+
+        [Fact]
+        public void C6_the_image_timer_of_a_chat_box_without_pictures_does_nothing()
+        {
+            using (ChatRichTextBox box = new ChatRichTextBox())
+            {
+                box.CreateControl();
+                ChatEditCtrlManager manager = new ChatEditCtrlManager(box, true);
+                manager.UpdateImage();
+                Assert.Empty(box.GetOleObjects());
+            }
+        }
+    }
+}
