@@ -799,6 +799,7 @@ namespace WelreTia
             CloseConnection();
             Status = UserAccountStatus.Offline;
             ZenmevioErrorEventArgs e = new ZenmevioErrorEventArgs(lEx.PlainText ?? lEx.Message, lEx.Message, lEx);
+            e.ErrorCode = lEx.ErrorCode;
             if (AutoLogin && AutoLoginFailed != null)
             {
                 FuncDispatcher.InvokeEventHandlerInUiThread(this, AutoLoginFailed, e);
@@ -902,12 +903,26 @@ namespace WelreTia
                 if (_sipConnection != null)
                 {
                     _sipConnection.RequestReceived -= SipConnection_RequestReceived;
+                    _sipConnection.StateChanged -= SipConnection_StateChanged;
                 }
                 _sipConnection = value;
                 if (_sipConnection != null)
                 {
                     _sipConnection.RequestReceived += SipConnection_RequestReceived;
+                    _sipConnection.StateChanged += SipConnection_StateChanged;
                 }
+            }
+        }
+
+        /// <summary>
+        /// The connection of a signed-in user dropped (not closed by a sign-out, which lets go of it
+        /// first): WaitForLosting starts the sign-in screen's reconnect countdown.
+        /// </summary>
+        private void SipConnection_StateChanged(object sender, StateChangedEventArgs e)
+        {
+            if (sender == _sipConnection && e.NewState == ConnectionState.Disconnected && IsLogonStatus(Status))
+            {
+                Status = UserAccountStatus.WaitForLosting;
             }
         }
 
