@@ -49,6 +49,32 @@ namespace ZenmevioServer
         }
 
         /// <summary>
+        /// S AddChatFriend: the one chatted with outside the buddy list becomes this user's chat
+        /// friend (kept while the server runs); the reply names it with the new contacts version.
+        /// </summary>
+        private void AddChatFriend(SipcRequest req, XmlDocument doc)
+        {
+            XmlElement node = doc.SelectSingleNode("//chat-friend") as XmlElement;
+            Account peer = node != null ? Store.ByUri(node.GetAttribute("uri")) : null;
+            if (peer == null || peer == Account)
+            {
+                Reply(req, 400, "Bad Request", null);
+                return;
+            }
+            lock (Account)
+            {
+                if (!_server.ChatFriends(Account).Contains(peer))
+                {
+                    _server.ChatFriends(Account).Add(peer);
+                    Account.ContactsVersion++;
+                }
+            }
+            Reply(req, 200, "OK", string.Format(
+                "<results><contacts version=\"{0}\"><chat-friends><chat-friend uri=\"{1}\" user-id=\"{2}\"/></chat-friends></contacts></results>",
+                Account.ContactsVersion, peer.Uri(Domain), peer.UserId));
+        }
+
+        /// <summary>
         /// The invitation to a conversation, on this (the invitee's) main connection: from the
         /// inviter, with the conversation server's address, and a=user lines naming everyone in it.
         /// </summary>
@@ -73,6 +99,21 @@ namespace ZenmevioServer
     public partial class Server
     {
         private ChatServer _chats;
+        private readonly Dictionary<Account, List<Account>> _chatFriends = new Dictionary<Account, List<Account>>();
+
+        /// <summary>Whom the user chatted with outside the buddy list (S AddChatFriend).</summary>
+        internal List<Account> ChatFriends(Account account)
+        {
+            lock (_chatFriends)
+            {
+                List<Account> list;
+                if (!_chatFriends.TryGetValue(account, out list))
+                {
+                    _chatFriends[account] = list = new List<Account>();
+                }
+                return list;
+            }
+        }
 
         /// <summary>The conversation server, listening from the first StartChat on.</summary>
         internal ChatServer Chats

@@ -446,6 +446,9 @@ namespace ZenmevioServer
                 case "StartChat":
                     StartChat(req);
                     break;
+                case "AddChatFriend":
+                    AddChatFriend(req, doc);
+                    break;
                 case "GetContactInfoV4":
                     ContactInfo(req, doc);
                     break;
