@@ -1976,6 +1976,10 @@ namespace Zenmevio.Client.Pc.BizControls
         public void AppendCRLF()
         {
             _firedByFunction = true ;
+            // The caret goes to the end with the new line, as AppendText leaves it on Windows;
+            // Mono's RichTextBox keeps a selection made before (a link's) and then fails in
+            // SelectionFont.
+            this._richTextBox.SelectionLength = 0;
             this._richTextBox.AppendText("\n");
             _firedByFunction = false;
         }
