@@ -123,6 +123,22 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
+        public void C3_after_the_stranger_notice_and_its_link_the_history_still_takes_a_message()
+        {
+            using (ChatRichTextBox box = new ChatRichTextBox())
+            {
+                box.CreateControl();
+                ChatEditCtrlManager history = new ChatEditCtrlManager(box, true);
+                box.AppendText("do not trust money requests. ");
+                history.InsertLink(box.TextLength, OleKeyManager.NewKey(), "block this person", "BLOCKSTRANGERS", null, Keys.None, new Font("SimSun", 9f));
+                history.AppendCRLF();
+                // what InsertString reads first where the message goes
+                box.SelectionStart = box.TextLength;
+                Assert.NotNull(box.SelectionFont);
+            }
+        }
+
+        [Fact]
         public void C6_the_image_timer_of_a_chat_box_without_pictures_does_nothing()
         {
             using (ChatRichTextBox box = new ChatRichTextBox())
