@@ -75,6 +75,27 @@ namespace ZenmevioServer
         }
 
         /// <summary>
+        /// S StartVoiceChat: the server dials the caller and each user who accepted (users/user
+        /// sid) on their mobile numbers; this stand-in places no call and logs whom it would ring.
+        /// </summary>
+        private void StartVoiceChat(SipcRequest req, XmlDocument doc)
+        {
+            List<string> numbers = new List<string> { Account.MobileNo };
+            foreach (XmlElement u in doc.SelectNodes("//users/user"))
+            {
+                Account a = Store.BySid(u.GetAttribute("sid"));
+                if (a == null)
+                {
+                    Reply(req, 404, "Not Found", null);
+                    return;
+                }
+                numbers.Add(a.MobileNo);
+            }
+            Reply(req, 200, "OK", null);
+            _server.Log("voice chat of " + Account.Sid + ": dialling " + string.Join(", ", numbers.ToArray()));
+        }
+
+        /// <summary>
         /// The invitation to a conversation, on this (the invitee's) main connection: from the
         /// inviter, with the conversation server's address, and a=user lines naming everyone in it.
         /// </summary>

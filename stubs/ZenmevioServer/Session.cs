@@ -449,6 +449,9 @@ namespace ZenmevioServer
                 case "AddChatFriend":
                     AddChatFriend(req, doc);
                     break;
+                case "StartVoiceChat":
+                    StartVoiceChat(req, doc);
+                    break;
                 case "GetContactInfoV4":
                     ContactInfo(req, doc);
                     break;
