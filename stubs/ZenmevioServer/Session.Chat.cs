@@ -96,6 +96,35 @@ namespace ZenmevioServer
         }
 
         /// <summary>
+        /// S ReportToService: a report of a user (report@uri, types, the last messages and the
+        /// supplement) or of a link (url-report/url); the server keeps it and logs it.
+        /// </summary>
+        private void ReportToService(SipcRequest req, XmlDocument doc)
+        {
+            XmlElement report = doc.SelectSingleNode("//report") as XmlElement;
+            XmlNode url = doc.SelectSingleNode("//url-report/url");
+            if (report != null && Store.ByUri(report.GetAttribute("uri")) == null)
+            {
+                Reply(req, 404, "Not Found", null);
+                return;
+            }
+            if (report == null && (url == null || url.InnerText.Length == 0))
+            {
+                Reply(req, 400, "Bad Request", null);
+                return;
+            }
+            string text = report != null
+                ? report.GetAttribute("uri") + " (" + report.GetAttribute("types") + "): " + report.InnerText
+                : "link " + url.InnerText;
+            lock (_server.Reports)
+            {
+                _server.Reports.Add(Account.Sid + " reports " + text);
+            }
+            Reply(req, 200, "OK", null);
+            _server.Log("report from " + Account.Sid + ": " + text);
+        }
+
+        /// <summary>
         /// The invitation to a conversation, on this (the invitee's) main connection: from the
         /// inviter, with the conversation server's address, and a=user lines naming everyone in it.
         /// </summary>
@@ -120,6 +149,8 @@ namespace ZenmevioServer
     public partial class Server
     {
         private ChatServer _chats;
+        /// <summary>The reports of users and links the server took (S ReportToService).</summary>
+        internal readonly List<string> Reports = new List<string>();
         private readonly Dictionary<Account, List<Account>> _chatFriends = new Dictionary<Account, List<Account>>();
 
         /// <summary>Whom the user chatted with outside the buddy list (S AddChatFriend).</summary>

@@ -452,6 +452,9 @@ namespace ZenmevioServer
                 case "StartVoiceChat":
                     StartVoiceChat(req, doc);
                     break;
+                case "ReportToService":
+                    ReportToService(req, doc);
+                    break;
                 case "GetContactInfoV4":
                     ContactInfo(req, doc);
                     break;
