@@ -1,7 +1,7 @@
 // ZenmevioServer, a local stand-in for the navigator, sign-in and SIPC servers, for tests and tries.
 // The HTTP side of the tools: the online upgrade (update description and package, from the
-// update folder) and the weather report (from weather.xml), plus the navigator addresses the
-// client reads for them and for the web pages before sign-in.
+// update folder), the weather report (from weather.xml) and the mobile mailbox binding, plus the
+// navigator addresses the client reads for them and for the web pages.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -38,11 +38,14 @@ namespace ZenmevioServer
         }
 
         /// <summary>
-        /// The navigator's http-applications of the tools (SystemSetting reads each by its name).
+        /// The navigator's http-applications of the tools and account pages (SystemSetting reads
+        /// each by its name).
         /// </summary>
         private static string ToolsHttpApplications(string http)
         {
-            return "<weather-info-url>" + http + "/weather/</weather-info-url>";
+            return "<weather-info-url>" + http + "/weather/</weather-info-url><email-adapter>" + http + "/mail/</email-adapter>"
+                + "<update-pwd-url>" + http + "/web/updatepwd.aspx</update-pwd-url><set-pwd-question-url>" + http + "/web/setpwdquestion.aspx</set-pwd-question-url>"
+                + "<query-pwd-question-url>" + http + "/web/querypwdquestion.aspx</query-pwd-question-url><web-cm-service-url>" + http + "/web/service.aspx</web-cm-service-url>";
         }
 
         /// <summary>
@@ -53,11 +56,26 @@ namespace ZenmevioServer
         {
             return "<item key=\"get-pwd-url\" value=\"" + http + "/web/getpassword\"/>"
                 + "<item key=\"lite-user-register-url\" value=\"" + http + "/web/register\"/>"
-                + "<item key=\"info-redirect-url\" value=\"" + http + "/web/redirect.aspx?key=\"/>";
+                + "<item key=\"info-redirect-url\" value=\"" + http + "/web/redirect.aspx?key=\"/>"
+                + "<item key=\"enable-minipage\" value=\"1\"/><item key=\"minipage-autoopen-time\" value=\"3\"/>"
+                + "<item key=\"minipage-url\" value=\"" + http + "/web/minipage.aspx?from=pc\"/>";
         }
 
-        private HttpAnswer Tools(string path, NameValueCollection query)
+        /// <summary>
+        /// The mobile mailbox each account has bound (MobileMailCommandHelper), by the SSI cookie.
+        /// </summary>
+        private readonly HashSet<Account> _mailBound = new HashSet<Account>();
+
+        private HttpAnswer Tools(string path, NameValueCollection query, string cookie)
         {
+            if (path.Equals("/web/minipage.aspx", StringComparison.OrdinalIgnoreCase))
+            {
+                return MiniPage(cookie);
+            }
+            if (path.StartsWith("/mail/pc/", StringComparison.OrdinalIgnoreCase))
+            {
+                return MailBox(path.Substring("/mail/pc/".Length), cookie);
+            }
             if (path.Equals("/liveupdate/UpdateInfo.ashx", StringComparison.OrdinalIgnoreCase))
             {
                 return UpdateInfo(query["Version"] ?? string.Empty);
@@ -78,6 +96,64 @@ namespace ZenmevioServer
                 return Weather(query["Region"], query["CityCode"]);
             }
             return new HttpAnswer(404, "Not Found", string.Empty);
+        }
+
+        /// <summary>
+        /// The mini home page of the signed-in user: nickname, mood phrase and buddies.
+        /// </summary>
+        private HttpAnswer MiniPage(string cookie)
+        {
+            Account account;
+            lock (_ssicTokens)
+            {
+                _ssicTokens.TryGetValue(cookie ?? string.Empty, out account);
+            }
+            if (account == null)
+            {
+                return new HttpAnswer(401, "Unauthorized", "<html><body>Please sign in.</body></html>");
+            }
+            StringBuilder sb = new StringBuilder("<html><body><h3>");
+            sb.Append(SecurityElement.Escape(account.Nickname)).Append("</h3><p>").Append(SecurityElement.Escape(account.Impresa)).Append("</p><ul>");
+            foreach (Buddy b in account.Buddies)
+            {
+                sb.Append("<li>").Append(SecurityElement.Escape(b.Peer.Nickname)).Append("</li>");
+            }
+            sb.Append("</ul></body></html>");
+            return new HttpAnswer(200, "OK", sb.ToString());
+        }
+
+        /// <summary>
+        /// The bind state (binding_status 1 bound, 0 not), binding and unbinding of the signed-in
+        /// user's mobile mailbox.
+        /// </summary>
+        private HttpAnswer MailBox(string page, string cookie)
+        {
+            Account account;
+            lock (_ssicTokens)
+            {
+                _ssicTokens.TryGetValue(cookie ?? string.Empty, out account);
+            }
+            if (account == null)
+            {
+                return Results(401, "Unauthorized");
+            }
+            lock (_mailBound)
+            {
+                if (page.Equals("SendBingRequest.aspx", StringComparison.OrdinalIgnoreCase))
+                {
+                    _mailBound.Add(account);
+                }
+                else if (page.Equals("SendCancelBingRequest.aspx", StringComparison.OrdinalIgnoreCase))
+                {
+                    _mailBound.Remove(account);
+                }
+                else if (!page.Equals("MobileMailBoxBindInfo.aspx", StringComparison.OrdinalIgnoreCase))
+                {
+                    return new HttpAnswer(404, "Not Found", string.Empty);
+                }
+                Log("mailbox of " + account.Sid + ": " + (_mailBound.Contains(account) ? "bound" : "not bound"));
+                return new HttpAnswer(200, "OK", "<results><result binding_status=\"" + (_mailBound.Contains(account) ? 1 : 0) + "\"/></results>");
+            }
         }
 
         /// <summary>

@@ -151,5 +151,108 @@ namespace Zenmevio.Tests
             Assert.Equal(2, Zenmevio.Client.Pc.CallMe.ParseCallMeParams(link + "&v=" + v.Substring(1)));
             Assert.Equal(0, Zenmevio.Client.Pc.CallMe.ParseCallMeParams(link + "&v=" + v));
         }
+        [Fact]
+        public void I7_the_mobile_mailbox_is_bound_for_the_signed_in_user_and_reads_back_bound()
+        {
+            User user = new User(null);
+            ConnectionFactory.RegisterConnectionManager(new ConnectionManagerImp(user));
+            user.Configuration.LoadSysSetting(Navigator().SelectSingleNode("config"));
+            string digest = BitConverter.ToString(SHA1.Create().ComputeHash(Encoding.UTF8.GetBytes("alice-pw"))).Replace("-", "");
+            HttpWebRequest signIn = (HttpWebRequest)WebRequest.Create(Http + "/ssi/signin?mobileno=13900000001&v4digest-type=1&v4digest=" + digest);
+            signIn.CookieContainer = new CookieContainer();
+            using (HttpWebResponse rsp = (HttpWebResponse)signIn.GetResponse()) user.SsiCredential = rsp.Cookies["ssic"].Value;
+
+            Assert.True(MobileMailCommandHelper.GetMobileMailBoxBindInfo(user));
+            Assert.Equal(0, user.MobileMailInfo.Binding_Status);
+            using (System.Threading.ManualResetEvent done = new System.Threading.ManualResetEvent(false))
+            {
+                MobileEmailOperateEventArgs result = null;
+                user.MobileMailInfo.OperateReturn += (s, e) => { result = e; done.Set(); };
+                MobileMailCommandHelper.SendBindRequestAsync(user);
+                Assert.True(done.WaitOne(5000));
+                Assert.True(result.Result);
+            }
+            Assert.True(MobileMailCommandHelper.GetMobileMailBoxBindInfo(user));
+            Assert.Equal(1, user.MobileMailInfo.Binding_Status);
+        }
+        static T Await<T>(Action<EventHandler<T>> add, Action<EventHandler<T>> remove, Action start) where T : EventArgs
+        {
+            T got = null;
+            using (System.Threading.ManualResetEvent done = new System.Threading.ManualResetEvent(false))
+            {
+                EventHandler<T> h = (s, e) => { got = e; done.Set(); };
+                add(h);
+                try { start(); Assert.True(done.WaitOne(5000)); }
+                finally { remove(h); }
+            }
+            return got;
+        }
+
+        [Fact]
+        public void A5_the_sign_up_wizard_requests_create_an_account_that_signs_in()
+        {
+            ProvsionData data = new ProvsionData();
+            data.CurrentUser = new User(null);
+            ConnectionFactory.RegisterConnectionManager(new ConnectionManagerImp(data.CurrentUser));
+            data.ProvsionUrl.UriGetSysCfg = Http + "/nav/getsystemconfig.aspx";
+            SysCfgEventArgs cfg = Await<SysCfgEventArgs>(h => Provisioning.OnSysCfgRecived += h, h => Provisioning.OnSysCfgRecived -= h, () => Provisioning.GetSysCfg(data));
+            data.CurrentUser.Configuration.InitSysSetting(cfg.ResponseBody);
+            ServerUriSetting uris = data.CurrentUser.Configuration.SystemSetting.ServerUriSetting;
+            data.ProvsionUrl.UriGetPic = uris.UriGetPicCode;    // as ProvisionWizard.InitSvrUrl
+            data.ProvsionUrl.UriGetSms = uris.UriApplySubSvc;
+            data.ProvsionUrl.UriSubSvc = uris.UriSubSvc;
+
+            CertPicEventArgs pic = Await<CertPicEventArgs>(h => Provisioning.OnCertPicRecived += h, h => Provisioning.OnCertPicRecived -= h, () => Provisioning.GetCertPic(data));
+            Assert.NotNull(pic.CertPic);
+            data.MobileNo = "13900000009";
+            data.PicCertSessionId = pic.SessionID;
+            data.CertPicCode = "wrong";
+            CertSmsEventArgs sms = Await<CertSmsEventArgs>(h => Provisioning.OnSmsCertCodeRequestSended += h, h => Provisioning.OnSmsCertCodeRequestSended -= h, () => Provisioning.GetSmsCertCode(data));
+            Assert.Equal(400, sms.HttpStautsCode);
+
+            pic = Await<CertPicEventArgs>(h => Provisioning.OnCertPicRecived += h, h => Provisioning.OnCertPicRecived -= h, () => Provisioning.GetCertPic(data));
+            data.PicCertSessionId = pic.SessionID;
+            // the characters the picture shows, as the server keeps them
+            data.CertPicCode = ((System.Collections.Generic.Dictionary<string, string>)typeof(Server).GetField("_picCodes", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(_server))[pic.SessionID];
+            sms = Await<CertSmsEventArgs>(h => Provisioning.OnSmsCertCodeRequestSended += h, h => Provisioning.OnSmsCertCodeRequestSended -= h, () => Provisioning.GetSmsCertCode(data));
+            Assert.True(string.IsNullOrEmpty(sms.ErrorMessage), sms.ErrorMessage);
+
+            data.Password = "new-pw1";
+            data.SmsValiCode = _server.SentSms[_server.SentSms.Count - 1].Text;
+            SubscribeEventArgs sub = Await<SubscribeEventArgs>(h => Provisioning.OnSubscribe += h, h => Provisioning.OnSubscribe -= h, () => Provisioning.Subscribe(data));
+            Assert.Equal("900004", sub.Sid);
+            Assert.True(_server.Store.ByMobile("13900000009").Matches(BitConverter.ToString(SHA1.Create().ComputeHash(Encoding.UTF8.GetBytes("new-pw1"))).Replace("-", "")));
+        }
+        [Fact]
+        public void I6_the_mini_home_page_the_navigator_names_shows_the_signed_in_user()
+        {
+            User user = new User(null);
+            ConnectionFactory.RegisterConnectionManager(new ConnectionManagerImp(user));
+            user.Configuration.LoadSysSetting(Navigator().SelectSingleNode("config"));
+            Assert.True(int.Parse(user.Configuration.SystemSetting.SysClientSetting.NN_MiniPageEnable) > 0);
+            string digest = BitConverter.ToString(SHA1.Create().ComputeHash(Encoding.UTF8.GetBytes("alice-pw"))).Replace("-", "");
+            HttpWebRequest signIn = (HttpWebRequest)WebRequest.Create(Http + "/ssi/signin?mobileno=13900000001&v4digest-type=1&v4digest=" + digest);
+            signIn.CookieContainer = new CookieContainer();
+            using (HttpWebResponse rsp = (HttpWebResponse)signIn.GetResponse()) user.SsiCredential = rsp.Cookies["ssic"].Value;
+            // MiniPageManager.navigate: the address with the client version
+            string url = user.Configuration.SystemSetting.SysClientSetting.NN_MiniPageUrl + "&v=0.0.0000";
+            HttpWebRequest page = ConnectionFactory.CreateHttpWebRequest(url, user, false, true);
+            using (HttpWebResponse rsp = (HttpWebResponse)page.GetResponse())
+            using (StreamReader r = new StreamReader(rsp.GetResponseStream()))
+            {
+                string html = r.ReadToEnd();
+                Assert.Contains("Alice", html);
+                Assert.Contains("Bob", html);
+            }
+        }
+        [Fact]
+        public void A6_A8_the_password_and_service_pages_are_the_server_addresses_the_navigator_gives()
+        {
+            User user = new User(null);
+            user.Configuration.LoadSysSetting(Navigator().SelectSingleNode("config"));
+            ServerUriSetting uris = user.Configuration.SystemSetting.ServerUriSetting;
+            Assert.Equal(Http + "/web/updatepwd.aspx", uris.UrlUpdatePwd);    // PsPassControl's change-password link
+            Assert.Equal(Http + "/web/service.aspx", uris.UrlWebCMService);   // ExServiceMananger's subscribe page
+        }
     }
 }
