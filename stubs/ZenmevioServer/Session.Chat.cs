@@ -49,6 +49,82 @@ namespace ZenmevioServer
         }
 
         /// <summary>
+        /// S AddChatFriend: the one chatted with outside the buddy list becomes this user's chat
+        /// friend (kept while the server runs); the reply names it with the new contacts version.
+        /// </summary>
+        private void AddChatFriend(SipcRequest req, XmlDocument doc)
+        {
+            XmlElement node = doc.SelectSingleNode("//chat-friend") as XmlElement;
+            Account peer = node != null ? Store.ByUri(node.GetAttribute("uri")) : null;
+            if (peer == null || peer == Account)
+            {
+                Reply(req, 400, "Bad Request", null);
+                return;
+            }
+            lock (Account)
+            {
+                if (!_server.ChatFriends(Account).Contains(peer))
+                {
+                    _server.ChatFriends(Account).Add(peer);
+                    Account.ContactsVersion++;
+                }
+            }
+            Reply(req, 200, "OK", string.Format(
+                "<results><contacts version=\"{0}\"><chat-friends><chat-friend uri=\"{1}\" user-id=\"{2}\"/></chat-friends></contacts></results>",
+                Account.ContactsVersion, peer.Uri(Domain), peer.UserId));
+        }
+
+        /// <summary>
+        /// S StartVoiceChat: the server dials the caller and each user who accepted (users/user
+        /// sid) on their mobile numbers; this stand-in places no call and logs whom it would ring.
+        /// </summary>
+        private void StartVoiceChat(SipcRequest req, XmlDocument doc)
+        {
+            List<string> numbers = new List<string> { Account.MobileNo };
+            foreach (XmlElement u in doc.SelectNodes("//users/user"))
+            {
+                Account a = Store.BySid(u.GetAttribute("sid"));
+                if (a == null)
+                {
+                    Reply(req, 404, "Not Found", null);
+                    return;
+                }
+                numbers.Add(a.MobileNo);
+            }
+            Reply(req, 200, "OK", null);
+            _server.Log("voice chat of " + Account.Sid + ": dialling " + string.Join(", ", numbers.ToArray()));
+        }
+
+        /// <summary>
+        /// S ReportToService: a report of a user (report@uri, types, the last messages and the
+        /// supplement) or of a link (url-report/url); the server keeps it and logs it.
+        /// </summary>
+        private void ReportToService(SipcRequest req, XmlDocument doc)
+        {
+            XmlElement report = doc.SelectSingleNode("//report") as XmlElement;
+            XmlNode url = doc.SelectSingleNode("//url-report/url");
+            if (report != null && Store.ByUri(report.GetAttribute("uri")) == null)
+            {
+                Reply(req, 404, "Not Found", null);
+                return;
+            }
+            if (report == null && (url == null || url.InnerText.Length == 0))
+            {
+                Reply(req, 400, "Bad Request", null);
+                return;
+            }
+            string text = report != null
+                ? report.GetAttribute("uri") + " (" + report.GetAttribute("types") + "): " + report.InnerText
+                : "link " + url.InnerText;
+            lock (_server.Reports)
+            {
+                _server.Reports.Add(Account.Sid + " reports " + text);
+            }
+            Reply(req, 200, "OK", null);
+            _server.Log("report from " + Account.Sid + ": " + text);
+        }
+
+        /// <summary>
         /// The invitation to a conversation, on this (the invitee's) main connection: from the
         /// inviter, with the conversation server's address, and a=user lines naming everyone in it.
         /// </summary>
@@ -73,6 +149,23 @@ namespace ZenmevioServer
     public partial class Server
     {
         private ChatServer _chats;
+        /// <summary>The reports of users and links the server took (S ReportToService).</summary>
+        internal readonly List<string> Reports = new List<string>();
+        private readonly Dictionary<Account, List<Account>> _chatFriends = new Dictionary<Account, List<Account>>();
+
+        /// <summary>Whom the user chatted with outside the buddy list (S AddChatFriend).</summary>
+        internal List<Account> ChatFriends(Account account)
+        {
+            lock (_chatFriends)
+            {
+                List<Account> list;
+                if (!_chatFriends.TryGetValue(account, out list))
+                {
+                    _chatFriends[account] = list = new List<Account>();
+                }
+                return list;
+            }
+        }
 
         /// <summary>The conversation server, listening from the first StartChat on.</summary>
         internal ChatServer Chats

@@ -460,6 +460,15 @@ namespace ZenmevioServer
                 case "StartChat":
                     StartChat(req);
                     break;
+                case "AddChatFriend":
+                    AddChatFriend(req, doc);
+                    break;
+                case "StartVoiceChat":
+                    StartVoiceChat(req, doc);
+                    break;
+                case "ReportToService":
+                    ReportToService(req, doc);
+                    break;
                 case "GetContactInfoV4":
                     ContactInfo(req, doc);
                     break;
