@@ -490,7 +490,10 @@ namespace Zenmevio.Client.Pc
                 }
                 filePath = dlg.FileName;
             }
-            Conversation conversation = CurrentUser.ConversationManager.OpenConversation(CurrentUser.Uri.Raw, (Contact)null);
+            // the user's own contact, made as the pickers make it: a dialog with no contact breaks
+            // every later lookup of a conversation by uri (DialogV3.To)
+            Contact self = CurrentUser.ContactList.FindOrCreateContact(CurrentUser.Uri.Raw, new AsyncBizOperation());
+            Conversation conversation = CurrentUser.ConversationManager.OpenConversation(CurrentUser.Uri.Raw, self);
             UploadShareContent sc = new UploadShareContent(filePath, conversation.CurrentDialog, true);
             SendFileToSelfForm form = new SendFileToSelfForm(sc, _frameworkWnd);
             _sendFileForms.Add(form);
