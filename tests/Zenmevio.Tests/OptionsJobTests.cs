@@ -107,6 +107,8 @@ namespace Zenmevio.Tests
             ui.IsBackground = true;
             ui.Start();
             Assert.True(ui.Join(TimeSpan.FromSeconds(120)), "the program did not close");
+            // the program leaves its user in FunctionHelper when it closes: the tests after get none
+            Zenmevio.Client.Utils.FunctionHelper.CurrentUser = null;
             if (failure != null)
                 throw new Exception("the job failed", failure);
         }
@@ -154,8 +156,11 @@ namespace Zenmevio.Tests
             server.Start();
             string http = "http://127.0.0.1:" + server.Port;
             // the program's addresses as Client.config gives them
-            Field<System.Collections.Generic.Dictionary<string, string>>(FixedClientSetting.Instance, "_dic")["Navigator"] = http + "/nav/getsystemconfig.aspx";
-            typeof(Zenmevio.Client.CommLayer.ConnectionManagerImp).GetField("_testConnectionUrl", Any).SetValue(null, http + "/tc.aspx");
+            var settings = Field<System.Collections.Generic.Dictionary<string, string>>(FixedClientSetting.Instance, "_dic");
+            FieldInfo testUrl = typeof(Zenmevio.Client.CommLayer.ConnectionManagerImp).GetField("_testConnectionUrl", Any);
+            object oldTestUrl = testUrl.GetValue(null);
+            settings["Navigator"] = http + "/nav/getsystemconfig.aspx";
+            testUrl.SetValue(null, http + "/tc.aspx");
             string[] logs = new string[2];
             try
             {
@@ -180,6 +185,8 @@ namespace Zenmevio.Tests
             finally
             {
                 server.Dispose();
+                settings.Remove("Navigator");
+                testUrl.SetValue(null, oldTestUrl);
             }
             Assert.Contains(StringTable.NetworkSettingOption.TestConnectionAllSuccessed, logs[0]);
             Assert.Contains(StringTable.NetworkSettingOption.QueryNatigatorFailed, logs[1]);
