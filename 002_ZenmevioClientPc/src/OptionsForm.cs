@@ -69,21 +69,18 @@ namespace Zenmevio.Client.Pc
             m_system_options.Name = "m_system_options";
             m_system_options.Size = new System.Drawing.Size(1, 1);
             m_system_options.TabIndex = 0;
-            m_system_options.drawer = m_headicon_list_drawer;
             m_system_options.BorderStyle = System.Windows.Forms.BorderStyle.None;
             m_system_options.Visible = false;
             m_personal_options.Location = new System.Drawing.Point(0, 0);
             m_personal_options.Name = "m_personal_options";
             m_personal_options.Size = new System.Drawing.Size(1, 1);
             m_personal_options.TabIndex = 0;
-            m_personal_options.drawer = m_headicon_list_drawer;
             m_personal_options.BorderStyle = System.Windows.Forms.BorderStyle.None;
             m_personal_options.Visible = false;
             m_default_options.Location = new System.Drawing.Point(0, 0);
             m_default_options.Name = "m_default_options";
             m_default_options.Size = new System.Drawing.Size(1, 1);
             m_default_options.TabIndex = 0;
-            m_default_options.drawer = m_headicon_list_drawer;
             m_default_options.BorderStyle = System.Windows.Forms.BorderStyle.None;
             m_default_options.Visible = false;
 
@@ -96,6 +93,12 @@ namespace Zenmevio.Client.Pc
             this.pNavigation.Controls.Add(m_personal_options);
             this.pNavigation.Controls.Add(m_default_options);
             this.pNavigation.Controls.Add(m_slider_pane);
+            // The drawer makes each list's handle: the panel has its own first, so the lists are made in it (Mono
+            // leaves a handle made with no parent out of sight, and the personal list never showed).
+            IntPtr navigation = this.pNavigation.Handle;
+            m_system_options.drawer = m_headicon_list_drawer;
+            m_personal_options.drawer = m_headicon_list_drawer;
+            m_default_options.drawer = m_headicon_list_drawer;
     
             // These two objects are committed on every Apply or OK, after the pages update.
             _commitableItems = new List<ICommittable>();
