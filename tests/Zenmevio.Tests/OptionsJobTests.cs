@@ -257,5 +257,30 @@ namespace Zenmevio.Tests
             });
             Assert.Equal(new uint[] { 0x5A0003, 0x420003, 0x410006 }, kept);
         }
+
+        [Fact]
+        public void G4_a_sound_switched_off_on_its_page_is_kept()
+        {
+            bool kept = true;
+            OnSignInScreen((main, entryPoint) =>
+            {
+                // the page as the options manager makes it (the dialog lists it once signed in)
+                IOptionsManager manager = (IOptionsManager)typeof(MainForm).GetProperty("InnerOptionsManager", Any).GetValue(main);
+                SsSoundControl page = (SsSoundControl)new OptionsItem(manager, "SsSound", StringTable.Options.SsSound, typeof(SsSoundControl)).OptionsControl;
+                ListView rows = Field<ListView>(page, "lvSound");
+                UserSetting setting = main.AccountManager.CurrentUser.Configuration.UserSetting;
+                bool old = setting.SoundSetting.MsgEnabled.Value;
+                rows.Items[1].Checked = false;
+                Assert.True(page.UpdateData(true));
+                setting.HasProposedProperty(); // the commit's check saves the settings
+                setting.SoundSetting.MsgEnabled.ProposedValue = true;
+                main.AccountManager.CurrentUser.Configuration.LoadWndUserCfg();
+                kept = setting.SoundSetting.MsgEnabled.Value;
+                rows.Items[1].Checked = old;
+                page.UpdateData(true);
+                setting.HasProposedProperty();
+            });
+            Assert.False(kept);
+        }
     }
 }
