@@ -1171,6 +1171,7 @@ namespace Zenmevio.Client.Pc
                 {
                     case UserAccountStatus.Online:
                         this.SwitchMainWindow(true);
+                        this.InnerChannelManager.GetChannelsFromServer();
                         if (!this._hadLogined)
                         {
                             this.HadLogined = true;
