@@ -46,6 +46,8 @@ namespace Zenmevio.Client.Pc
             // Saves the bound table itself. PanelItemManage edits State and row order on these
             // same row objects, so the table holds the user's toggles and moves.
             Save(_dataTable);
+            // The settings are written to the account's configuration at once, so they are kept after a restart.
+            ((MainForm)_FrameworkWindow).CurrentUser.Configuration.SaveUserCfg();
         }
 
         /// <summary>
