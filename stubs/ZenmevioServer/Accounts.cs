@@ -14,8 +14,10 @@ namespace ZenmevioServer
         public Account Peer;
         public string Lists;
         public string LocalName;
-        /// <summary>1 = friend, 0 = asked and not yet answered.</summary>
+        /// <summary>1 = friend, 0 = asked and not yet answered, 2 = refused.</summary>
         public int Relation = 1;
+        /// <summary>What the user shows this buddy (permission values, empty = the user's defaults).</summary>
+        public string Permission = string.Empty;
     }
 
     public class Account
@@ -29,6 +31,11 @@ namespace ZenmevioServer
         /// <summary>The other attributes of the user's personal info (global-permission,
         /// sms-online-status, gender, ...), as accounts.xml gives them and the client sets them.</summary>
         public SortedDictionary<string, string> Personal = new SortedDictionary<string, string>();
+        /// <summary>The user's settings as the client last sent them: the configs element and the
+        /// compressed custom-config text with its version.</summary>
+        public string Configs = string.Empty;
+        public string CustomConfig = string.Empty;
+        public int CustomConfigVersion;
         public int PersonalVersion = 1;
         public int ContactsVersion = 1;
         public SortedDictionary<int, string> BuddyLists = new SortedDictionary<int, string>();

@@ -271,12 +271,14 @@ namespace ZenmevioServer
             account.Presence = presence != null ? int.Parse(presence, CultureInfo.InvariantCulture) : 400;
             string personalVersion = args != null ? Attr(args.SelectSingleNode("user-info/personal"), "version") : null;
             string contactsVersion = args != null ? Attr(args.SelectSingleNode("user-info/contact-list"), "version") : null;
+            string customVersion = args != null ? Attr(args.SelectSingleNode("user-info/custom-config"), "version") : null;
 
             StringBuilder sb = new StringBuilder();
             sb.Append("<results><user-info has-offline-message=\"").Append(_server.HasOffline(account) ? "1" : "0").Append("\">");
             sb.Append(PersonalXml(account, personalVersion));
             sb.Append(ContactListXml(account, contactsVersion));
             sb.Append(SmsUserInfoXml(account));
+            sb.Append(SettingsXml(account, customVersion));
             sb.Append("</user-info></results>");
             Registered = true;
             _server.SetOnline(account, this);
@@ -286,6 +288,17 @@ namespace ZenmevioServer
             Send(rsp);
             _server.Log(account.Sid + " signed in");
             _server.PushPresenceToWatchers(account);
+        }
+
+        /// <summary>The user's settings: configs, and custom-config when the client's version differs.</summary>
+        private static string SettingsXml(Account a, string localVersion)
+        {
+            string version = a.CustomConfigVersion.ToString(CultureInfo.InvariantCulture);
+            if (a.CustomConfigVersion == 0 || localVersion == version)
+            {
+                return a.Configs;
+            }
+            return a.Configs + "<custom-config version=\"" + version + "\" type=\"PC\">" + Esc(a.CustomConfig) + "</custom-config>";
         }
 
         private string PersonalXml(Account a, string localVersion)
@@ -325,8 +338,8 @@ namespace ZenmevioServer
             sb.Append("</buddy-lists><buddies>");
             foreach (Buddy b in a.Buddies)
             {
-                sb.AppendFormat("<b i=\"{0}\" u=\"{1}\" n=\"{2}\" l=\"{3}\" r=\"{4}\" o=\"1\" f=\"0\"/>",
-                    b.Peer.UserId, b.Peer.Uri(Domain), Esc(b.LocalName), Esc(b.Lists), b.Relation);
+                sb.AppendFormat("<b i=\"{0}\" u=\"{1}\" n=\"{2}\" l=\"{3}\" r=\"{4}\" o=\"1\" f=\"0\" p=\"{5}\"/>",
+                    b.Peer.UserId, b.Peer.Uri(Domain), Esc(b.LocalName), Esc(b.Lists), b.Relation, Esc(b.Permission));
             }
             sb.Append("</buddies><chat-friends/>").Append(BlacklistXml(a)).Append("</contact-list>");
             return sb.ToString();
@@ -452,6 +465,9 @@ namespace ZenmevioServer
                     break;
                 case "GetAddressListV4":
                     GetAddressList(req, doc);
+                    break;
+                case "InviteUserV4":
+                    InviteUser(req, doc);
                     break;
                 case "SetAddressListV4":
                     SetAddressList(req, doc);
@@ -733,9 +749,11 @@ namespace ZenmevioServer
             }
             b.LocalName = Attr(node, "local-name") ?? b.LocalName;
             b.Lists = Attr(node, "buddy-lists") ?? b.Lists;
+            b.Permission = Attr(node, "permission") ?? b.Permission;
             Account.ContactsVersion++;
-            Reply(req, 200, "OK", "<results><contacts version=\"" + Account.ContactsVersion + "\"><contact user-id=\"" + peer.UserId
-                + "\" local-name=\"" + Esc(b.LocalName) + "\" buddy-lists=\"" + Esc(b.Lists) + "\"/></contacts></results>");
+            // ContactInfo's reply handler reads contact-list-version
+            Reply(req, 200, "OK", "<results><contacts version=\"" + Account.ContactsVersion + "\" contact-list-version=\"" + Account.ContactsVersion + "\"><contact user-id=\"" + peer.UserId
+                + "\" local-name=\"" + Esc(b.LocalName) + "\" buddy-lists=\"" + Esc(b.Lists) + "\" permission=\"" + Esc(b.Permission) + "\"/></contacts></results>");
         }
 
         /// <summary>
@@ -768,7 +786,27 @@ namespace ZenmevioServer
                     Account.PersonalVersion++;
                 }
             }
-            Reply(req, 200, "OK", "<results><userinfo>" + PersonalXml(Account, null) + "</userinfo></results>");
+            if (set)
+            {
+                // the settings the client sends are dropped on its side once sent; they come back
+                // in the answer (UserInfo.parseUserInfodoc) and at the next sign-in
+                XmlNode configs = doc.SelectSingleNode("//userinfo/configs");
+                XmlNode custom = doc.SelectSingleNode("//userinfo/custom-config");
+                if (configs != null)
+                {
+                    Account.Configs = configs.OuterXml;
+                }
+                int sent;
+                // a custom-config made from the version the server holds replaces it; one made from
+                // an older version (a second commit that follows the first) is stale and left out
+                if (custom != null && int.TryParse(Attr(custom, "version"), out sent)
+                    && (Account.CustomConfigVersion == 0 || sent == Account.CustomConfigVersion))
+                {
+                    Account.CustomConfig = custom.InnerText;
+                    Account.CustomConfigVersion = sent + 1;
+                }
+            }
+            Reply(req, 200, "OK", "<results><userinfo>" + PersonalXml(Account, null) + SettingsXml(Account, null) + "</userinfo></results>");
             if (set)
             {
                 _server.PushPresenceToWatchers(Account);
@@ -920,6 +958,7 @@ namespace ZenmevioServer
                 {
                     From = group.Uri(Domain),
                     CallId = callId,
+                    CSeq = s.NextGroupCSeq(group),
                     Source = Account.Uri(Domain),
                     ContentType = req.ContentType != null ? req.ContentType.Value : "text/plain",
                     Nickname = Account.Nickname,

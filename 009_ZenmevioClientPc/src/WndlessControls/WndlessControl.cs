@@ -116,6 +116,7 @@ namespace Zenmevio.Client.Pc.WndlessControls
 
         /// <summary>
         /// Border drawn on Bounds after the content: FixedSingle in BorderColor (black when empty).
+        /// Only a change repaints, as a control's BorderStyle does (painting code sets it too).
         /// </summary>
         public BorderStyle BorderStyle
         {
