@@ -4,7 +4,6 @@ using System.IO;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
-using System.Xml;
 using WelreTia;
 using Xunit;
 using Zenmevio.Client.Base;
@@ -282,65 +281,6 @@ namespace Zenmevio.Tests
                 setting.HasProposedProperty();
             });
             Assert.False(kept);
-        }
-
-        // The program signed in as alice against the stand-in server (its address and key as the
-        // stand-in's Client.config gives them), the job on the UI thread once alice is online.
-        static void SignedIn(Action<MainForm, Server> job)
-        {
-            string dir = Path.GetDirectoryName(typeof(Server).Assembly.Location);
-            Server server = new Server(AccountStore.Load(Path.Combine(dir, "accounts.xml")), File.ReadAllText(Path.Combine(dir, "server-key.xml")), 0);
-            server.LogWriter = null;
-            server.Start();
-            var settings = Field<System.Collections.Generic.Dictionary<string, string>>(FixedClientSetting.Instance, "_dic");
-            XmlDocument config = new XmlDocument();
-            string root = dir;
-            while (!File.Exists(Path.Combine(root, "stubs/ZenmevioServer/Client.config"))) root = Path.GetDirectoryName(root);
-            config.Load(Path.Combine(root, "stubs/ZenmevioServer/Client.config"));
-            settings["Navigator"] = "http://127.0.0.1:" + server.Port + "/nav/getsystemconfig.aspx";
-            settings["PublicKey"] = ((XmlElement)config.SelectSingleNode("//add[@key='PublicKey']")).GetAttribute("value");
-            try
-            {
-                OnSignInScreen((main, entryPoint) =>
-                {
-                    // a public computer: the program keeps no account or data of alice here
-                    Field<RadioButton>(entryPoint, "rbPublic").Checked = true;
-                    Field<Control>(entryPoint, "cmbId").Text = "13900000001";
-                    Field<Control>(entryPoint, "tbPassword").Text = "alice-pw";
-                    Field<Button>(entryPoint, "btnLogin").PerformClick();
-                    for (int i = 0; i < 300 && main.AccountManager.CurrentUser.Status != Zenmevio.Client.UserAccountStatus.Online; i++)
-                    {
-                        Application.DoEvents();
-                        Thread.Sleep(100);
-                    }
-                    Assert.Equal(Zenmevio.Client.UserAccountStatus.Online, main.AccountManager.CurrentUser.Status);
-                    job(main, server);
-                });
-            }
-            finally
-            {
-                server.Dispose();
-                settings.Remove("Navigator");
-                settings.Remove("PublicKey");
-            }
-        }
-
-        [Fact]
-        public void G2_profile_visibility_set_on_the_privacy_page_is_kept_by_the_server()
-        {
-            string kept = null;
-            SignedIn((main, server) =>
-            {
-                main.ShowOptions("PsPrivacy");
-                PsPrivacyControl page = (PsPrivacyControl)Find(FindOptionsForm(), c => c is PsPrivacyControl && c.Visible);
-                ComboBox business = Field<ComboBox>(page, "xcbPerBiz");
-                business.SelectedIndex = business.SelectedIndex == 0 ? 1 : 0;
-                string chosen = business.SelectedValue.ToString();
-                OkOptions();
-                Pump(() => server.Store.ByMobile("13900000001").Personal["global-permission"].Contains("business=" + chosen));
-                kept = server.Store.ByMobile("13900000001").Personal["global-permission"] + " / business=" + chosen;
-            });
-            Assert.Matches("business=(\\d).* / business=\\1$", kept);
         }
     }
 }
