@@ -107,6 +107,8 @@ namespace Zenmevio.Tests
             ui.IsBackground = true;
             ui.Start();
             Assert.True(ui.Join(TimeSpan.FromSeconds(120)), "the program did not close");
+            // the program leaves its user in FunctionHelper when it closes: the tests after get none
+            Zenmevio.Client.Utils.FunctionHelper.CurrentUser = null;
             if (failure != null)
                 throw new Exception("the job failed", failure);
         }
@@ -154,8 +156,11 @@ namespace Zenmevio.Tests
             server.Start();
             string http = "http://127.0.0.1:" + server.Port;
             // the program's addresses as Client.config gives them
-            Field<System.Collections.Generic.Dictionary<string, string>>(FixedClientSetting.Instance, "_dic")["Navigator"] = http + "/nav/getsystemconfig.aspx";
-            typeof(Zenmevio.Client.CommLayer.ConnectionManagerImp).GetField("_testConnectionUrl", Any).SetValue(null, http + "/tc.aspx");
+            var settings = Field<System.Collections.Generic.Dictionary<string, string>>(FixedClientSetting.Instance, "_dic");
+            FieldInfo testUrl = typeof(Zenmevio.Client.CommLayer.ConnectionManagerImp).GetField("_testConnectionUrl", Any);
+            object oldTestUrl = testUrl.GetValue(null);
+            settings["Navigator"] = http + "/nav/getsystemconfig.aspx";
+            testUrl.SetValue(null, http + "/tc.aspx");
             string[] logs = new string[2];
             try
             {
@@ -180,6 +185,8 @@ namespace Zenmevio.Tests
             finally
             {
                 server.Dispose();
+                settings.Remove("Navigator");
+                testUrl.SetValue(null, oldTestUrl);
             }
             Assert.Contains(StringTable.NetworkSettingOption.TestConnectionAllSuccessed, logs[0]);
             Assert.Contains(StringTable.NetworkSettingOption.QueryNatigatorFailed, logs[1]);
@@ -249,6 +256,31 @@ namespace Zenmevio.Tests
                 main.AccountManager.CurrentUser.Configuration.SaveWndUserCfg();
             });
             Assert.Equal(new uint[] { 0x5A0003, 0x420003, 0x410006 }, kept);
+        }
+
+        [Fact]
+        public void G4_a_sound_switched_off_on_its_page_is_kept()
+        {
+            bool kept = true;
+            OnSignInScreen((main, entryPoint) =>
+            {
+                // the page as the options manager makes it (the dialog lists it once signed in)
+                IOptionsManager manager = (IOptionsManager)typeof(MainForm).GetProperty("InnerOptionsManager", Any).GetValue(main);
+                SsSoundControl page = (SsSoundControl)new OptionsItem(manager, "SsSound", StringTable.Options.SsSound, typeof(SsSoundControl)).OptionsControl;
+                ListView rows = Field<ListView>(page, "lvSound");
+                UserSetting setting = main.AccountManager.CurrentUser.Configuration.UserSetting;
+                bool old = setting.SoundSetting.MsgEnabled.Value;
+                rows.Items[1].Checked = false;
+                Assert.True(page.UpdateData(true));
+                setting.HasProposedProperty(); // the commit's check saves the settings
+                setting.SoundSetting.MsgEnabled.ProposedValue = true;
+                main.AccountManager.CurrentUser.Configuration.LoadWndUserCfg();
+                kept = setting.SoundSetting.MsgEnabled.Value;
+                rows.Items[1].Checked = old;
+                page.UpdateData(true);
+                setting.HasProposedProperty();
+            });
+            Assert.False(kept);
         }
     }
 }
