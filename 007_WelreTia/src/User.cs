@@ -1197,6 +1197,13 @@ namespace WelreTia
                         if (!string.IsNullOrEmpty(domain))
                         {
                             _credentials[domain] = XmlHelper.ReadXmlAttributeString(node, "c");
+                            // a sign-in from the local cache skips the SSI step (SSIAuthAction's
+                            // PostLoginExecute does nothing): the credential given here stands in
+                            // for its cookie
+                            if (string.IsNullOrEmpty(SsiCredential))
+                            {
+                                SsiCredential = _credentials[domain];
+                            }
                         }
                     }
                 }

@@ -213,11 +213,7 @@ namespace ZenmevioServer
                     return Results(401, "Unauthorized");
                 }
             }
-            string token = Account.Hex(Guid.NewGuid().ToByteArray());
-            lock (_ssicTokens)
-            {
-                _ssicTokens[token] = account;
-            }
+            string token = IssueSsic(account);
             string body = string.Format(
                 "<results status-code=\"200\"><user uri=\"{0}\" mobile-no=\"{1}\" user-id=\"{2}\"><credentials>"
                 + "<credential domain=\"im.example\" c=\"{3}\"/><credential domain=\"mail.example\" c=\"{3}\"/>"
@@ -239,6 +235,17 @@ namespace ZenmevioServer
                 return Results(401, "Unauthorized");
             }
             return new HttpAnswer(200, "OK", "<results status-code=\"200\"><password hash=\"" + account.Digest(false) + "\"/></results>");
+        }
+
+        /// <summary>A new SSI credential (the ssic cookie the HTTP services take) for the account.</summary>
+        internal string IssueSsic(Account account)
+        {
+            string token = Account.Hex(Guid.NewGuid().ToByteArray());
+            lock (_ssicTokens)
+            {
+                _ssicTokens[token] = account;
+            }
+            return token;
         }
 
         private static HttpAnswer Results(int code, string reason)

@@ -279,7 +279,17 @@ namespace ZenmevioServer
             sb.Append(ContactListXml(account, contactsVersion));
             sb.Append(SmsUserInfoXml(account));
             sb.Append(SettingsXml(account, customVersion));
-            sb.Append("</user-info></results>");
+            sb.Append("</user-info>");
+            // the credentials of the domains the client asks for, and of this server's own address
+            // (its HTTP services), which a sign-in from the local cache has from here alone
+            string ssic = _server.IssueSsic(account);
+            sb.Append("<credentials>");
+            XmlNode wanted = args != null ? args.SelectSingleNode("credentials") : null;
+            foreach (string domain in ((Attr(wanted, "domains") ?? string.Empty) + ";127.0.0.1").Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                sb.Append("<credential domain=\"").Append(Esc(domain)).Append("\" c=\"").Append(ssic).Append("\"/>");
+            }
+            sb.Append("</credentials></results>");
             Registered = true;
             _server.SetOnline(account, this);
             SipcResponse rsp = new SipcResponse(200, "OK", req);
