@@ -9,7 +9,7 @@ using Zenmevio.Client.Pc.Controls;
 namespace Zenmevio.Client.Pc
 {
     /// <summary>
-    /// Picks the receivers of a direct SMS from the contacts, starting from the ones already
+    /// Picks the receivers of a direct SMS from the address book or typed mobile numbers, starting from the ones already
     /// chosen, up to the batch limit of the system's SMS settings. Sendees is the choice on OK.
     /// </summary>
     public class AddDirectSMSSendee : XIMDialog
@@ -44,7 +44,7 @@ namespace Zenmevio.Client.Pc
 
         private void InitializeComponent(List<Contact> sendees)
         {
-            this.inviteControl = new InviteControl(_framework, sendees, null, Zenmevio.Client.SelectContactsType.SelectContactsSms);
+            this.inviteControl = new InviteControl(_framework, sendees, null, Zenmevio.Client.SelectContactsType.SelectMobileBookContact);
             this.btnOK = new XButton();
             this.btnCancel = new XButton();
             this.SuspendLayout();

@@ -1171,6 +1171,8 @@ namespace Zenmevio.Client.Pc
                 {
                     case UserAccountStatus.Online:
                         this.SwitchMainWindow(true);
+                        // The Tools items hang on capabilities that come with sign-in (direct SMS).
+                        this.ReBuildOperationMenus();
                         this.InnerChannelManager.GetChannelsFromServer();
                         if (!this._hadLogined)
                         {

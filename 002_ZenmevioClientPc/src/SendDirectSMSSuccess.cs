@@ -26,7 +26,9 @@ namespace Zenmevio.Client.Pc
         public SendDirectSMSSuccess(IFrameworkWindow frameworkWnd, List<Contact> enableAddBuddy, bool showAddBuddyMenuItem)
         {
             InitializeComponent();
-            lblAddBuddy.Visible = showAddBuddyMenuItem && enableAddBuddy != null && enableAddBuddy.Count > 0;
+            // The link follows the window's own check that some receiver is no buddy yet: the list of
+            // addable receivers fills only from contact-info replies the window never asks for.
+            lblAddBuddy.Visible = showAddBuddyMenuItem;
         }
 
         /// <summary>

@@ -14,5 +14,15 @@ namespace ZenmevioServer
         {
             return "<parameters version=\"1\"><max-sms-length>180</max-sms-length></parameters>";
         }
+
+        /// <summary>
+        /// The navigator's value-added services (SystemSetting.InitServicesConfig,
+        /// ExServicesSetting.ProcessValueAddedService): service 5 is direct SMS, whose fee the
+        /// direct SMS window's charge line names (DirectSmsForm.OnLoad reads Services["5"].Fee).
+        /// </summary>
+        private static string SmsServices()
+        {
+            return "<services version=\"1\"><service id=\"5\" name=\"direct-sms\" fullname=\"Direct SMS\" fee=\"资费0.1元/条\" desc=\"SMS to any mobile number\"/></services>";
+        }
     }
 }

@@ -163,6 +163,7 @@ namespace ZenmevioServer
             StringBuilder sb = new StringBuilder();
             sb.Append("<config>");
             sb.Append(SmsParameters());
+            sb.Append(SmsServices());
             sb.Append("<servers version=\"1\">");
             sb.Append("<sipc-proxy>127.0.0.1:").Append(Port).Append("</sipc-proxy>");
             sb.Append("<http-tunnel>").Append(http).Append("/ht/s.aspx</http-tunnel>");

@@ -1,0 +1,66 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Reflection;
+using System.Windows.Forms;
+using System.Xml;
+using WelreTia;
+using Xunit;
+using Zenmevio.Client.Pc;
+using ZenmevioServer;
+
+namespace Zenmevio.Tests
+{
+    /// <summary>
+    /// The SMS and chat jobs run again from the main window (D3 direct SMS, C4 send keys): what
+    /// their windows read, through the program's own code.
+    /// </summary>
+    public class SmsChatRound2Tests : IDisposable
+    {
+        readonly Server _server;
+
+        public SmsChatRound2Tests()
+        {
+            string dir = Path.GetDirectoryName(typeof(Server).Assembly.Location);
+            _server = new Server(AccountStore.Load(Path.Combine(dir, "accounts.xml")), File.ReadAllText(Path.Combine(dir, "server-key.xml")), 0);
+            _server.LogWriter = null;
+            _server.Start();
+        }
+
+        public void Dispose()
+        {
+            _server.Dispose();
+        }
+
+        /// <summary>
+        /// The direct SMS window's OnLoad names the fee of value-added service 5 from the
+        /// navigator's config; without it the window threw KeyNotFoundException on opening.
+        /// </summary>
+        [Fact]
+        public void D3_direct_sms_window_finds_the_fee_of_service_5_in_the_navigator_config()
+        {
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml(new WebClient().UploadString("http://127.0.0.1:" + _server.Port + "/nav/getsystemconfig.aspx", "<config><client type=\"PC\" version=\"0.0.0000\"/></config>"));
+            User user = new User(null);
+            user.Configuration.LoadSysSetting(doc.SelectSingleNode("config"));
+            Assert.Contains("0.1", user.Configuration.SystemSetting.ExServicesSetting.ValueAddedService.Services["5"].Fee);
+        }
+
+        /// <summary>
+        /// After a direct SMS to a number that is no buddy, the success notice offers to add the
+        /// receiver as a buddy, though no contact-info reply filled the addable list.
+        /// </summary>
+        [Fact]
+        public void D3_success_notice_offers_adding_a_receiver_who_is_no_buddy()
+        {
+            using (SendDirectSMSSuccess box = new SendDirectSMSSuccess(null, new List<Contact>(), true))
+            {
+                box.Show();
+                Control link = (Control)typeof(SendDirectSMSSuccess).GetField("lblAddBuddy", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(box);
+                Assert.True(link.Visible);
+                box.Close();
+            }
+        }
+    }
+}
