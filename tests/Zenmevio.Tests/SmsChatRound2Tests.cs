@@ -8,6 +8,7 @@ using System.Xml;
 using WelreTia;
 using Xunit;
 using Zenmevio.Client.Pc;
+using Zenmevio.Client.Pc.BizControls;
 using ZenmevioServer;
 
 namespace Zenmevio.Tests
@@ -60,6 +61,25 @@ namespace Zenmevio.Tests
                 Control link = (Control)typeof(SendDirectSMSSuccess).GetField("lblAddBuddy", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(box);
                 Assert.True(link.Visible);
                 box.Close();
+            }
+        }
+
+        /// <summary>
+        /// A line break in the chat input (Enter in Ctrl+Enter send mode) no longer sets the text
+        /// again from each TextChanged without end, so the window still sends both lines.
+        /// </summary>
+        [Fact]
+        public void C4_a_two_line_input_settles_and_gives_both_lines_to_send()
+        {
+            using (ChatRichTextBox box = new ChatRichTextBox())
+            {
+                box.CreateControl();
+                ChatEditCtrlManager input = new ChatEditCtrlManager(box, false);
+                int changes = 0;
+                box.TextChanged += (s, e) => { if (++changes > 10) throw new InvalidOperationException("TextChanged without end"); };
+                box.AppendText("first line\nsecond line");
+                Assert.True(changes <= 10);
+                Assert.Contains("second line", input.HTML);
             }
         }
     }

@@ -365,7 +365,11 @@ namespace Zenmevio.Client.Pc.BizControls
             set
             {
                 _images.Clear();
-                Text = value ?? string.Empty;
+                // The chat manager hands the text back with "\r\n" line breaks where the box holds
+                // "\n"; setting it again would raise TextChanged, whose handler sets it again, without end.
+                string text = value ?? string.Empty;
+                if (text.Replace("\r\n", "\n") != Text)
+                    Text = text;
             }
         }
 
