@@ -63,7 +63,7 @@ namespace Zenmevio.Client.Pc
             this.btnCancel = new XButton();
             this.SuspendLayout();
             this.pnlButtons.Dock = DockStyle.Bottom;
-            this.pnlButtons.Height = 36;
+            this.pnlButtons.Size = new Size(472, 36);
             this.btnOK.SetBounds(304, 7, 75, 23);
             this.btnOK.Anchor = AnchorStyles.Top | AnchorStyles.Right;
             this.btnOK.Text = "确定";

@@ -82,5 +82,19 @@ namespace Zenmevio.Tests
                 Assert.Contains("second line", input.HTML);
             }
         }
+
+        /// <summary>
+        /// The contact picker of the toolbar Chat button and Tools › Multi-person chat shows its
+        /// OK and Cancel buttons inside the window (they were laid out past its right edge).
+        /// </summary>
+        [Fact]
+        public void C1_C2_contact_picker_buttons_lie_inside_the_window()
+        {
+            using (InviteForm form = new InviteForm(null, "pick", 3, true, false, new List<Contact>(), null, false, true, false, false))
+            {
+                Control ok = (Control)typeof(InviteForm).GetField("btnCancel", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+                Assert.True(ok.Right <= form.ClientSize.Width, "the Cancel button ends at " + ok.Right);
+            }
+        }
     }
 }
