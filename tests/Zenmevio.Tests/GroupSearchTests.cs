@@ -80,10 +80,8 @@ namespace Zenmevio.Tests
         [Fact]
         public void Stand_in_server_answers_the_search_by_number_and_by_keyword()
         {
-            string dir = Path.GetDirectoryName(typeof(Server).Assembly.Location);
-            using (Server server = new Server(AccountStore.Load(Path.Combine(dir, "accounts.xml")), File.ReadAllText(Path.Combine(dir, "server-key.xml")), 0))
+            using (Server server = StandIn.NewServer())
             {
-                server.LogWriter = null;
                 server.Start();
                 using (Client alice = new Client(server.Port))
                 {

@@ -150,9 +150,7 @@ namespace Zenmevio.Tests
         [Fact]
         public void G6_the_sign_in_screens_network_link_tests_the_connection_against_the_server_and_a_closed_port()
         {
-            string dir = Path.GetDirectoryName(typeof(Server).Assembly.Location);
-            Server server = new Server(AccountStore.Load(Path.Combine(dir, "accounts.xml")), File.ReadAllText(Path.Combine(dir, "server-key.xml")), 0);
-            server.LogWriter = null;
+            Server server = StandIn.NewServer();
             server.Start();
             string http = "http://127.0.0.1:" + server.Port;
             // the program's addresses as Client.config gives them

@@ -32,8 +32,7 @@ namespace Zenmevio.Tests
         public ServerTests()
         {
             _dir = Path.GetDirectoryName(typeof(Server).Assembly.Location);
-            _server = new Server(AccountStore.Load(Path.Combine(_dir, "accounts.xml")), File.ReadAllText(Path.Combine(_dir, "server-key.xml")), 0);
-            _server.LogWriter = null;
+            _server = StandIn.NewServer();
             _server.Start();
         }
 

@@ -29,9 +29,7 @@ namespace Zenmevio.Tests
 
         public SmsJobTests()
         {
-            string dir = Path.GetDirectoryName(typeof(Server).Assembly.Location);
-            _server = new Server(AccountStore.Load(Path.Combine(dir, "accounts.xml")), File.ReadAllText(Path.Combine(dir, "server-key.xml")), 0);
-            _server.LogWriter = null;
+            _server = StandIn.NewServer();
             _server.Start();
         }
 
@@ -41,53 +39,9 @@ namespace Zenmevio.Tests
             _server.Dispose();
         }
 
-        /// <summary>
-        /// A User on a registered TcpSipConnection; the requests the server sends it go to incoming.
-        /// </summary>
         User SignIn(string sid, string password, BlockingCollection<SipRequest> incoming = null)
         {
-            var asm = typeof(ConnectionManagerImp).Assembly;
-            object option = Activator.CreateInstance(asm.GetType("Zenmevio.Client.CommLayer.TcpSipConnection.TcpSipConnectionOption"));
-            ISipConnection conn = (ISipConnection)Activator.CreateInstance(asm.GetType("Zenmevio.Client.CommLayer.TcpSipConnection.TcpSipConnection"), new object[] { null, option });
-            _conns.Add(conn);
-            var opened = new ManualResetEvent(false);
-            conn.StateChanged += (s, e) => { if (e.NewState == ConnectionState.Opened || e.NewState == ConnectionState.Connected) opened.Set(); };
-            if (incoming != null) conn.RequestReceived += (s, e) => incoming.Add(e.Request);
-            conn.Connect("127.0.0.1", _server.Port);
-            Assert.True(opened.WaitOne(5000), "the connection did not open");
-            long callId = conn.NextCallId();
-            SipRequest reg1 = Request(sid, "R", callId, 1);
-            reg1.Message.AddHeader(new SipcCNHeader(ComputeAuthResponseV4.GenNonce()));
-            SipcWWWAuthenticateHeader w = Wait(conn, reg1).Message.WWWAuthenticate;
-            string hash;
-            using (SHA1 sha = SHA1.Create()) hash = ComputeAuthResponseV4.BinaryToHex(sha.ComputeHash(Encoding.UTF8.GetBytes(password)));
-            SipRequest reg2 = Request(sid, "R", callId, 2);
-            reg2.Message.AddHeader(new SipcAuthorizationHeader("Digest", "SHA1-sess-v4", ComputeAuthResponseV4.ComputeResponse(w.Key, hash, w.Nonce, ComputeAuthResponseV4.GenerateKey())));
-            reg2.Message.Body = "<args><presence><basic value=\"400\"/></presence></args>";
-            Assert.Equal(200, Wait(conn, reg2).Message.StatusCode);
-            User user = new User(null);
-            user.Uri = new IicUri("sip:" + sid + "@im.example");
-            user.SipConnection = conn;
-            return user;
-        }
-
-        static SipRequest Request(string sid, string method, long callId, int cseq)
-        {
-            SipRequest req = new SipRequest(method, "im.example");
-            req.Message.AddHeader(new SipcFromHeader(sid));
-            req.Message.AddHeader(new SipcCallIdHeader(callId));
-            req.Message.AddHeader(new SipcCSeqHeader(cseq, method));
-            return req;
-        }
-
-        static SipResponse Wait(ISipConnection conn, SipRequest req)
-        {
-            var done = new ManualResetEvent(false);
-            SipResponse final = null;
-            req.FinalResponseReceived += (s, e) => { final = e.Response; done.Set(); };
-            conn.Send(req);
-            Assert.True(done.WaitOne(10000), "no final reply to " + req.Message.Method);
-            return final;
+            return StandIn.SignIn(_server, _conns, sid, password, incoming);
         }
 
         /// <summary>Runs a manager call and waits for its operation: null on success, else the error.</summary>

@@ -25,8 +25,7 @@ namespace Zenmevio.Tests
         public ToolsJobTests()
         {
             string dir = Path.GetDirectoryName(typeof(Server).Assembly.Location);
-            _server = new Server(AccountStore.Load(Path.Combine(dir, "accounts.xml")), File.ReadAllText(Path.Combine(dir, "server-key.xml")), 0);
-            _server.LogWriter = null;
+            _server = StandIn.NewServer();
             _updates = Path.Combine(Path.GetTempPath(), "i26-updates-" + Guid.NewGuid().ToString("N"));
             _server.UpdatesDir = _updates;
             _server.WeatherFile = Path.Combine(dir, "weather.xml");
