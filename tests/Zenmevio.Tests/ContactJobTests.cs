@@ -1,12 +1,6 @@
 using System;
-using System.Collections.Concurrent;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
-using System.Security.Cryptography;
-using System.Text;
-using System.Threading;
 using System.Xml;
 using WelreTia;
 using Xunit;
@@ -38,9 +32,9 @@ namespace Zenmevio.Tests
             User.CurrentUser = null;
         }
 
-        Sipc SignIn(string sid, string password)
+        RawSipc SignIn(string sid, string password)
         {
-            Sipc c = new Sipc(_server.Port);
+            RawSipc c = new RawSipc(_server.Port);
             c.SignIn(sid, password);
             return c;
         }
@@ -61,7 +55,7 @@ namespace Zenmevio.Tests
         [Fact]
         public void B1_sign_in_list_shows_buddies_in_their_lists()
         {
-            using (Sipc alice = SignIn("900001", "alice-pw"))
+            using (RawSipc alice = SignIn("900001", "alice-pw"))
             {
                 User user = UserFrom(alice.Reg2Body);
                 Contact bob = user.ContactList.FindContact("sip:900002@im.example");
@@ -75,7 +69,7 @@ namespace Zenmevio.Tests
         [Fact]
         public void B2_search_finds_a_buddy_by_name()
         {
-            using (Sipc alice = SignIn("900001", "alice-pw"))
+            using (RawSipc alice = SignIn("900001", "alice-pw"))
             {
                 User user = UserFrom(alice.Reg2Body);
                 ContactCollection hits = new ContactMatchHelper(user).GetMatchContacts("bo");
@@ -87,13 +81,13 @@ namespace Zenmevio.Tests
         [Fact]
         public void B3_refused_then_accepted_request_reaches_the_askers_list()
         {
-            using (Sipc carol = SignIn("900003", "carol-pw"))
-            using (Sipc bob = SignIn("900002", "bob-pw"))
+            using (RawSipc carol = SignIn("900003", "carol-pw"))
+            using (RawSipc bob = SignIn("900002", "bob-pw"))
             {
                 string add = "<args><contacts><buddies><buddy uri=\"tel:13900000002\" buddy-lists=\"1\" desc=\"Carol\"/></buddies></contacts></args>";
                 Assert.Equal(200, carol.Service("AddBuddyV4", add).StatusCode);
                 Assert.Contains("AddBuddyApplication", bob.Next("BN").Body);
-                using (Sipc carolAgain = SignIn("900003", "carol-pw"))
+                using (RawSipc carolAgain = SignIn("900003", "carol-pw"))
                 {
                     User user = UserFrom(carolAgain.Reg2Body);
                     Assert.Equal(0, user.ContactList.FindContactByInternalID("700002").RelationStatus);
@@ -119,7 +113,7 @@ namespace Zenmevio.Tests
         [Fact]
         public void B5_invitation_goes_by_SMS_to_a_number_without_an_account()
         {
-            using (Sipc alice = SignIn("900001", "alice-pw"))
+            using (RawSipc alice = SignIn("900001", "alice-pw"))
             {
                 string body = alice.Service("InviteUserV4", "<args><contacts invite-desc=\"Alice\"><contact uri=\"tel:13900000007\"/><contact uri=\"tel:13900000002\"/></contacts></args>").Body;
                 Assert.Contains("uri=\"tel:13900000007\" email=\"\" status-code=\"200\"", body);
@@ -132,12 +126,12 @@ namespace Zenmevio.Tests
         [Fact]
         public void B6_local_name_is_kept_for_the_next_sign_in()
         {
-            using (Sipc alice = SignIn("900001", "alice-pw"))
+            using (RawSipc alice = SignIn("900001", "alice-pw"))
             {
                 SipcResponse set = alice.Service("SetContactInfoV4", "<args><contacts><contact user-id=\"700003\" local-name=\"Caro\" permission=\"identity=0\"/></contacts></args>");
                 Assert.Contains("contact-list-version=\"2\"", set.Body);
             }
-            using (Sipc again = SignIn("900001", "alice-pw"))
+            using (RawSipc again = SignIn("900001", "alice-pw"))
             {
                 Assert.Contains("p=\"identity=0\"", again.Reg2Body);
                 Assert.Equal("Caro", UserFrom(again.Reg2Body).ContactList.FindContact("sip:900003@im.example").DisplayName);
@@ -147,7 +141,7 @@ namespace Zenmevio.Tests
         [Fact]
         public void B7_B9_deleted_and_blocked_buddy_is_on_the_blacklist_only()
         {
-            using (Sipc alice = SignIn("900001", "alice-pw"))
+            using (RawSipc alice = SignIn("900001", "alice-pw"))
             {
                 Assert.Equal(200, alice.Service("DeleteBuddyV4", "<args><contacts><buddies><buddy user-id=\"700003\"/></buddies></contacts></args>").StatusCode);
                 SipcResponse blocked = alice.Service("AddToBlacklist", "<args><contacts><blacklist><blocked uri=\"tel:13900000003\"/></blacklist></contacts></args>");
@@ -156,7 +150,7 @@ namespace Zenmevio.Tests
                 alice.Service("AddToBlacklist", "<args><contacts><blacklist><blocked uri=\"sip:900002@im.example\"/></blacklist></contacts></args>");
                 Assert.Contains("700002", alice.Service("RemoveFromBlacklistV4", "<args><contacts><blacklist><blocked user-id=\"700002\"/></blacklist></contacts></args>").Body);
             }
-            using (Sipc again = SignIn("900001", "alice-pw"))
+            using (RawSipc again = SignIn("900001", "alice-pw"))
             {
                 User user = UserFrom(again.Reg2Body);
                 Assert.Null(user.ContactList.FindContact("sip:900003@im.example"));
@@ -168,14 +162,14 @@ namespace Zenmevio.Tests
         [Fact]
         public void B8_created_renamed_and_deleted_buddy_lists()
         {
-            using (Sipc alice = SignIn("900001", "alice-pw"))
+            using (RawSipc alice = SignIn("900001", "alice-pw"))
             {
                 Assert.Contains("id=\"3\"", alice.Service("CreateBuddyList", "<args><contacts><buddy-lists><buddy-list name=\"Family\"/></buddy-lists></contacts></args>").Body);
                 alice.Service("CreateBuddyList", "<args><contacts><buddy-lists><buddy-list name=\"Club\"/></buddy-lists></contacts></args>");
                 alice.Service("SetBuddyListInfo", "<args><contacts><buddy-lists><buddy-list id=\"3\" name=\"Home\"/></buddy-lists></contacts></args>");
                 alice.Service("DeleteBuddyList", "<args><contacts><buddy-lists><buddy-list id=\"4\"/></buddy-lists></contacts></args>");
             }
-            using (Sipc again = SignIn("900001", "alice-pw"))
+            using (RawSipc again = SignIn("900001", "alice-pw"))
             {
                 User user = UserFrom(again.Reg2Body);
                 Assert.Equal("Home", user.ContactList.Groups[3].Name);
@@ -186,7 +180,7 @@ namespace Zenmevio.Tests
         [Fact]
         public void B10_address_book_entries_are_added_edited_deleted_and_listed()
         {
-            using (Sipc alice = SignIn("900001", "alice-pw"))
+            using (RawSipc alice = SignIn("900001", "alice-pw"))
             {
                 SipcResponse added = alice.Service("SetAddressListV4", "<args><contacts action=\"1\">"
                     + "<contact type=\"1\" user-id=\"\" name=\"Dave\" mobile1=\"13900000009\"/><contact type=\"1\" user-id=\"\" name=\"\"/>"
@@ -199,97 +193,6 @@ namespace Zenmevio.Tests
                 XmlNodeList entries = list.SelectNodes("results/contacts/contact");
                 Assert.Equal(1, entries.Count);
                 Assert.Equal("Acme", ((XmlElement)entries[0]).GetAttribute("company"));
-            }
-        }
-
-        /// <summary>A raw SIPC connection that signs in as the login actions do.</summary>
-        class Sipc : IDisposable
-        {
-            readonly TcpClient _tcp = new TcpClient();
-            readonly SipcParser _parser = new SipcParser();
-            readonly BlockingCollection<SipcResponse> _responses = new BlockingCollection<SipcResponse>();
-            readonly BlockingCollection<SipcRequest> _requests = new BlockingCollection<SipcRequest>();
-            string _sid;
-            int _callId = 1;
-            public string Reg2Body;
-
-            public Sipc(int port)
-            {
-                _tcp.Connect(IPAddress.Loopback, port);
-                _parser.ResponseReceived += (s, r) => _responses.Add(r);
-                _parser.RequestReceived += (s, r) => _requests.Add(r);
-                new Thread(() =>
-                {
-                    byte[] buf = new byte[8192];
-                    try
-                    {
-                        int n;
-                        while ((n = _tcp.GetStream().Read(buf, 0, buf.Length)) > 0) _parser.Parse(buf, 0, n);
-                    }
-                    catch (Exception) { }
-                }) { IsBackground = true }.Start();
-            }
-
-            SipcResponse Send(SipcRequest req)
-            {
-                byte[] data = req.ToBinary();
-                _tcp.GetStream().Write(data, 0, data.Length);
-                SipcResponse rsp;
-                while (_responses.TryTake(out rsp, 10000))
-                {
-                    if (rsp.CallId.CallId == req.CallId.CallId && rsp.CSeq.Value == req.CSeq.Value) return rsp;
-                }
-                throw new TimeoutException("no response to " + req.Method);
-            }
-
-            SipcRequest Request(string method, int cseq)
-            {
-                SipcRequest req = new SipcRequest(method, "im.example");
-                req.AddHeader(new SipcFromHeader(_sid));
-                req.AddHeader(new SipcCallIdHeader(method == "R" ? 1 : Interlocked.Increment(ref _callId)));
-                req.AddHeader(new SipcCSeqHeader(cseq, method));
-                return req;
-            }
-
-            public void SignIn(string sid, string password)
-            {
-                _sid = sid;
-                SipcRequest reg1 = Request("R", 1);
-                reg1.AddHeader(new SipcCNHeader(ComputeAuthResponseV4.GenNonce()));
-                SipcWWWAuthenticateHeader w = Send(reg1).WWWAuthenticate;
-                string hash;
-                using (SHA1 sha = SHA1.Create())
-                    hash = ComputeAuthResponseV4.BinaryToHex(sha.ComputeHash(Encoding.UTF8.GetBytes(password)));
-                SipcRequest reg2 = Request("R", 2);
-                reg2.AddHeader(new SipcAuthorizationHeader("Digest", "SHA1-sess-v4", ComputeAuthResponseV4.ComputeResponse(w.Key, hash, w.Nonce, ComputeAuthResponseV4.GenerateKey())));
-                reg2.Body = "<args><user-info><personal version=\"0\"/><contact-list version=\"0\"/></user-info><presence><basic value=\"400\"/></presence></args>";
-                SipcResponse ok = Send(reg2);
-                Assert.Equal(200, ok.StatusCode);
-                Reg2Body = ok.Body;
-            }
-
-            public SipcResponse Service(string ev, string body)
-            {
-                SipcRequest req = Request("S", 1);
-                req.AddHeader(new SipcEventHeader(ev));
-                req.Body = body;
-                return Send(req);
-            }
-
-            /// <summary>The next request the server sends of this method.</summary>
-            public SipcRequest Next(string method)
-            {
-                SipcRequest req;
-                while (_requests.TryTake(out req, 10000))
-                {
-                    if (req.Method == method) return req;
-                }
-                throw new TimeoutException("no " + method);
-            }
-
-            public void Dispose()
-            {
-                _tcp.Close();
             }
         }
     }

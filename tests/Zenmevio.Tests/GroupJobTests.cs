@@ -1,11 +1,5 @@
 using System;
-using System.Collections.Concurrent;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.Security.Cryptography;
-using System.Text;
-using System.Threading;
 using System.Xml;
 using WelreTia;
 using Xunit;
@@ -73,7 +67,7 @@ namespace Zenmevio.Tests
         {
             using (Client alice = SignIn("900001", "alice-pw"))
             {
-                Assert.Equal(400, alice.Send("PGCreateGroup", "<args><group name=\" \" category=\"\" introduce=\"\" bulletin=\"\" valid-type=\"3\" enable-member-invited=\"1\" enable-searched=\"1\"/></args>").StatusCode);
+                Assert.Equal(400, alice.Service("PGCreateGroup", "<args><group name=\" \" category=\"\" introduce=\"\" bulletin=\"\" valid-type=\"3\" enable-member-invited=\"1\" enable-searched=\"1\"/></args>").StatusCode);
                 string uri = Create(alice, "Chess Club", 3);
                 Assert.Equal("sip:PG800002@im.example", uri);
                 XmlNode listed = alice.Ok("PGGetGroupList", "<args><group-list attributes=\"name;identity\"/></args>").SelectSingleNode("//group[@uri='" + uri + "']");
@@ -98,7 +92,7 @@ namespace Zenmevio.Tests
 
                 XmlDocument undone = bob.Ok("PGCancelApplication", "<args><applications><application group-uri=\"" + chess + "\"/></applications></args>");
                 Assert.Equal("200", undone.SelectSingleNode("//applications").SelectSingleNode("application").Attributes["status-code"].Value);
-                Assert.Equal(461, bob.Send("PGApplyGroup", "<args><group uri=\"" + Tea + "\" nickname=\"Bob\" desc=\"\"/></args>").StatusCode);
+                Assert.Equal(461, bob.Service("PGApplyGroup", "<args><group uri=\"" + Tea + "\" nickname=\"Bob\" desc=\"\"/></args>").StatusCode);
             }
         }
 
@@ -119,9 +113,9 @@ namespace Zenmevio.Tests
                 Assert.Equal(2, alice.Ok("PGGetGroupMembers", "<args><groups><group uri=\"" + chess + "\"/></groups></args>").SelectNodes("//member").Count);
 
                 // an answer to no invitation is refused; after the invitation it is taken
-                Assert.Equal(438, carol.Send("PGHandleInviteJoinGroup", Handle(chess, "1")).StatusCode);
+                Assert.Equal(438, carol.Service("PGHandleInviteJoinGroup", Handle(chess, "1")).StatusCode);
                 alice.Ok("PGInviteJoinGroup", "<args><group uri=\"" + chess + "\" inviter-nickname=\"Alice\"><user uri=\"" + Carol + "\" nickname=\"Carol\"/></group></args>");
-                Assert.Equal(200, carol.Send("PGHandleInviteJoinGroup", Handle(chess, "1")).StatusCode);
+                Assert.Equal(200, carol.Service("PGHandleInviteJoinGroup", Handle(chess, "1")).StatusCode);
                 Assert.Equal(Carol, alice.Event("PGInviteJoinResult").SelectSingleNode("//group").Attributes["invitee-uri"].Value);
                 Assert.Equal(3, alice.Ok("PGGetGroupMembers", "<args><groups><group uri=\"" + chess + "\"/></groups></args>").SelectNodes("//member").Count);
             }
@@ -181,14 +175,14 @@ namespace Zenmevio.Tests
             using (Client alice = SignIn("900001", "alice-pw"))
             using (Client bob = SignIn("900002", "bob-pw"))
             {
-                Assert.Equal(400, alice.Send("PGUpdateGroupInfo", "<args><group uri=\"" + Tea + "\" name=\"\" enable-searched=\"1\" valid-type=\"3\" enable-member-invited=\"1\"/></args>").StatusCode);
+                Assert.Equal(400, alice.Service("PGUpdateGroupInfo", "<args><group uri=\"" + Tea + "\" name=\"\" enable-searched=\"1\" valid-type=\"3\" enable-member-invited=\"1\"/></args>").StatusCode);
                 XmlDocument changed = alice.Ok("PGUpdateGroupInfo", "<args><group uri=\"" + Tea + "\" name=\"Tea Masters\" category=\"12\" bulletin=\"Green only\" enable-searched=\"1\" valid-type=\"1\" enable-member-invited=\"2\"/></args>");
                 // finalResponseReceived_AsyncUpdateGroupInfo loads the root's first child
                 XmlNode group = changed.DocumentElement.ChildNodes[0];
                 Assert.Equal("Tea Masters", group.Attributes["name"].Value);
                 Assert.Equal("12", group.Attributes["category"].Value);
                 Assert.Equal("Tea Masters", bob.Event("PGGetGroupInfo").SelectSingleNode("//groups/group").Attributes["name"].Value);
-                Assert.Equal(461, bob.Send("PGUpdateGroupInfo", "<args><group uri=\"" + Tea + "\" name=\"Bob's\" enable-searched=\"1\" valid-type=\"3\" enable-member-invited=\"1\"/></args>").StatusCode);
+                Assert.Equal(461, bob.Service("PGUpdateGroupInfo", "<args><group uri=\"" + Tea + "\" name=\"Bob's\" enable-searched=\"1\" valid-type=\"3\" enable-member-invited=\"1\"/></args>").StatusCode);
 
                 bob.Ok("PGUpdatePersonalInfo", "<args><personal-properties><personal-property group-uri=\"" + Tea + "\" group-nickname=\"Bobby\" msg-recv-policy=\"2\"/></personal-properties></args>");
                 XmlNode card = bob.Ok("PGGetPersonalInfo", "<args><personal-properties attributes=\"all\"><personal-property group-uri=\"" + Tea + "\"/></personal-properties></args>").SelectSingleNode("//personal-properties").ChildNodes[0];
@@ -206,12 +200,12 @@ namespace Zenmevio.Tests
             {
                 alice.Ok("PGSetMemberPermission", Member(Bob, "permission=\"2\""));
                 Assert.Equal("2", bob.Event("PGMemberIdentityChanged").SelectSingleNode("//member[@uri='" + Bob + "']").Attributes["identity"].Value);
-                Assert.Equal(461, bob.Send("PGSetMemberPermission", Member(Carol, "permission=\"2\"")).StatusCode);
+                Assert.Equal(461, bob.Service("PGSetMemberPermission", Member(Carol, "permission=\"2\"")).StatusCode);
                 alice.Ok("PGSetMemberPermission", Member(Bob, "permission=\"3\""));
 
                 Assert.Equal("200", alice.Ok("PGDeleteGroupMember", Member(Carol, "")).SelectSingleNode("//member").Attributes["status-code"].Value);
                 Assert.Equal(Carol, carol.Event("PGMemberDeleted").SelectSingleNode("//member").Attributes["uri"].Value);
-                Assert.Equal(403, alice.Send("PGQuitGroup", "<args><group uri=\"" + Tea + "\"/></args>").StatusCode);
+                Assert.Equal(403, alice.Service("PGQuitGroup", "<args><group uri=\"" + Tea + "\"/></args>").StatusCode);
                 bob.Ok("PGQuitGroup", "<args><group uri=\"" + Tea + "\"/></args>");
                 Assert.Equal(1, alice.Ok("PGGetGroupMembers", "<args><groups><group uri=\"" + Tea + "\"/></groups></args>").SelectNodes("//member").Count);
                 alice.Ok("PGDeleteGroup", "<args><group uri=\"" + Tea + "\"/></args>");
@@ -255,84 +249,16 @@ namespace Zenmevio.Tests
             Assert.Equal(ContactType.Buddy, ContactType.ZenmevioBuddy);
         }
 
-        /// <summary>
-        /// A raw SIPC connection signed in as the login actions do; the server's requests (BN, M)
-        /// are kept for Event and Next.
-        /// </summary>
-        class Client : IDisposable
+        /// <summary>A raw SIPC connection with the group requests; BN PGGroup events are read by Event.</summary>
+        class Client : RawSipc
         {
-            readonly TcpClient _tcp = new TcpClient();
-            readonly SipcParser _parser = new SipcParser();
-            readonly BlockingCollection<SipcResponse> _responses = new BlockingCollection<SipcResponse>();
-            readonly BlockingCollection<SipcRequest> _requests = new BlockingCollection<SipcRequest>();
-            string _sid;
-            int _callId = 1;
-
-            public Client(int port)
+            public Client(int port) : base(port)
             {
-                _tcp.Connect(IPAddress.Loopback, port);
-                _parser.ResponseReceived += (s, r) => _responses.Add(r);
-                _parser.RequestReceived += (s, r) => _requests.Add(r);
-                new Thread(() =>
-                {
-                    byte[] buf = new byte[8192];
-                    try
-                    {
-                        int n;
-                        while ((n = _tcp.GetStream().Read(buf, 0, buf.Length)) > 0) _parser.Parse(buf, 0, n);
-                    }
-                    catch (Exception) { }
-                }) { IsBackground = true }.Start();
-            }
-
-            SipcRequest Request(string method)
-            {
-                SipcRequest req = new SipcRequest(method, "im.example");
-                req.AddHeader(new SipcFromHeader(_sid));
-                req.AddHeader(new SipcCallIdHeader(method == "R" ? 1 : Interlocked.Increment(ref _callId)));
-                req.AddHeader(new SipcCSeqHeader(method == "R" ? _callId : 1, method));
-                return req;
-            }
-
-            SipcResponse Send(SipcRequest req)
-            {
-                byte[] data = req.ToBinary();
-                _tcp.GetStream().Write(data, 0, data.Length);
-                SipcResponse rsp;
-                while (_responses.TryTake(out rsp, 10000))
-                {
-                    if (rsp.CallId.CallId == req.CallId.CallId && rsp.CSeq.Value == req.CSeq.Value) return rsp;
-                }
-                throw new TimeoutException("no response to " + req.Method);
-            }
-
-            public void SignIn(string sid, string password)
-            {
-                _sid = sid;
-                SipcRequest reg1 = Request("R");
-                reg1.AddHeader(new SipcCNHeader(ComputeAuthResponseV4.GenNonce()));
-                SipcWWWAuthenticateHeader w = Send(reg1).WWWAuthenticate;
-                string hash;
-                using (SHA1 sha = SHA1.Create())
-                    hash = ComputeAuthResponseV4.BinaryToHex(sha.ComputeHash(Encoding.UTF8.GetBytes(password)));
-                _callId = 2;
-                SipcRequest reg2 = Request("R");
-                reg2.AddHeader(new SipcAuthorizationHeader("Digest", "SHA1-sess-v4", ComputeAuthResponseV4.ComputeResponse(w.Key, hash, w.Nonce, ComputeAuthResponseV4.GenerateKey())));
-                reg2.Body = "<args><user-info><personal version=\"0\"/><contact-list version=\"0\"/></user-info><presence><basic value=\"400\" desc=\"\"/></presence></args>";
-                Assert.Equal(200, Send(reg2).StatusCode);
-            }
-
-            public SipcResponse Send(string ev, string body)
-            {
-                SipcRequest req = Request("S");
-                req.AddHeader(new SipcEventHeader(ev));
-                req.Body = body;
-                return Send(req);
             }
 
             public XmlDocument Ok(string ev, string body)
             {
-                SipcResponse rsp = Send(ev, body);
+                SipcResponse rsp = Service(ev, body);
                 Assert.Equal(200, rsp.StatusCode);
                 XmlDocument doc = new XmlDocument();
                 doc.LoadXml(rsp.Body.Trim());
@@ -342,7 +268,7 @@ namespace Zenmevio.Tests
             /// <summary>SUB PGPresence with the group conversation's Call-ID (V3 form).</summary>
             public void Subscribe(string group, long callId)
             {
-                SipcRequest req = Request("SUB");
+                SipcRequest req = Request("SUB", 1);
                 req.AddHeader(new SipcEventHeader("PGPresence"));
                 req.Body = "<args><subscription status=\"400\" client-type=\"PC\"><groups><group uri=\"" + group + "\" type=\"1\" call-id=\"" + callId + "\"/></groups></subscription></args>";
                 Assert.Equal(200, Send(req).StatusCode);
@@ -350,21 +276,11 @@ namespace Zenmevio.Tests
 
             public void Message(string to, string text)
             {
-                SipcRequest req = Request("M");
+                SipcRequest req = Request("M", 1);
                 req.AddHeader(new SipcToHeader(to));
                 req.AddHeader(new SipcContentTypeHeader("text/plain"));
                 req.Body = text;
                 Assert.Equal(200, Send(req).StatusCode);
-            }
-
-            public SipcRequest Next(string method)
-            {
-                SipcRequest req;
-                while (_requests.TryTake(out req, 10000))
-                {
-                    if (req.Method == method) return req;
-                }
-                throw new TimeoutException("no " + method);
             }
 
             /// <summary>The body of the next BN PGGroup event of this type.</summary>
@@ -379,11 +295,6 @@ namespace Zenmevio.Tests
                     if (doc.DocumentElement.ChildNodes[0].Attributes["type"].Value == type) return doc;
                 }
                 throw new TimeoutException("no " + type);
-            }
-
-            public void Dispose()
-            {
-                _tcp.Close();
             }
         }
     }

@@ -1,12 +1,6 @@
 using System;
-using System.Collections.Concurrent;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Runtime.Serialization;
-using System.Security.Cryptography;
-using System.Text;
-using System.Threading;
 using WelreTia;
 using Xunit;
 using Zenmevio.Base.Sipc;
@@ -102,83 +96,18 @@ namespace Zenmevio.Tests
             }
         }
 
-        /// <summary>
-        /// A raw SIPC connection, signed in as the login actions do; Search sends S PGSearchGroup.
-        /// </summary>
-        class Client : IDisposable
+        /// <summary>A raw SIPC connection; Search sends S PGSearchGroup.</summary>
+        class Client : RawSipc
         {
-            readonly TcpClient _tcp = new TcpClient();
-            readonly SipcParser _parser = new SipcParser();
-            readonly BlockingCollection<SipcResponse> _responses = new BlockingCollection<SipcResponse>();
-            string _sid;
-            int _callId = 1;
-
-            public Client(int port)
+            public Client(int port) : base(port)
             {
-                _tcp.Connect(IPAddress.Loopback, port);
-                _parser.ResponseReceived += (s, r) => _responses.Add(r);
-                new Thread(() =>
-                {
-                    byte[] buf = new byte[8192];
-                    try
-                    {
-                        int n;
-                        while ((n = _tcp.GetStream().Read(buf, 0, buf.Length)) > 0) _parser.Parse(buf, 0, n);
-                    }
-                    catch (Exception) { }
-                }) { IsBackground = true }.Start();
-            }
-
-            SipcRequest Request(string method, int cseq)
-            {
-                SipcRequest req = new SipcRequest(method, "im.example");
-                req.AddHeader(new SipcFromHeader(_sid));
-                req.AddHeader(new SipcCallIdHeader(method == "R" ? 1 : Interlocked.Increment(ref _callId)));
-                req.AddHeader(new SipcCSeqHeader(cseq, method));
-                return req;
-            }
-
-            SipcResponse Send(SipcRequest req)
-            {
-                byte[] data = req.ToBinary();
-                _tcp.GetStream().Write(data, 0, data.Length);
-                SipcResponse rsp;
-                while (_responses.TryTake(out rsp, 10000))
-                {
-                    if (rsp.CallId.CallId == req.CallId.CallId && rsp.CSeq.Value == req.CSeq.Value) return rsp;
-                }
-                throw new TimeoutException("no response to " + req.Method);
-            }
-
-            public void SignIn(string sid, string password)
-            {
-                _sid = sid;
-                SipcRequest reg1 = Request("R", 1);
-                reg1.AddHeader(new SipcCNHeader(ComputeAuthResponseV4.GenNonce()));
-                SipcWWWAuthenticateHeader w = Send(reg1).WWWAuthenticate;
-                string hash;
-                using (SHA1 sha = SHA1.Create())
-                    hash = ComputeAuthResponseV4.BinaryToHex(sha.ComputeHash(Encoding.UTF8.GetBytes(password)));
-                SipcRequest reg2 = Request("R", 2);
-                reg2.AddHeader(new SipcAuthorizationHeader("Digest", "SHA1-sess-v4", ComputeAuthResponseV4.ComputeResponse(w.Key, hash, w.Nonce, ComputeAuthResponseV4.GenerateKey())));
-                reg2.Body = "<args><device machine-code=\"X\"/><caps value=\"1FF\"/><events value=\"7f\"/><user-info><personal version=\"0\" attributes=\"v4default\"/>"
-                    + "<custom-config version=\"0\"/><contact-list version=\"0\"  buddy-attributes=\"v4default\"/></user-info><presence><basic value=\"400\" desc=\"\"/></presence></args>";
-                Assert.Equal(200, Send(reg2).StatusCode);
             }
 
             public PersonalGroupSearchResult Search(string body)
             {
-                SipcRequest req = Request("S", 1);
-                req.AddHeader(new SipcEventHeader("PGSearchGroup"));
-                req.Body = body;
-                SipcResponse rsp = Send(req);
+                SipcResponse rsp = Service("PGSearchGroup", body);
                 Assert.Equal(200, rsp.StatusCode);
                 return WelreTia.PersonalGroupManager.ParseSearchGroupResult(Owner(), rsp.Body);
-            }
-
-            public void Dispose()
-            {
-                _tcp.Close();
             }
         }
     }
