@@ -360,25 +360,20 @@ typedef struct { unsigned long window; int state, kind; unsigned long til_or_sin
 EXPORT BOOL GetLastInputInfo(LASTINPUTINFO *info)
 {
     static int tried;
-    static XSS_INFO *(*xss_alloc)(void);
+    static XSS_INFO *xi; /* one reply buffer for every call */
     static int (*xss_query)(void *, unsigned long, XSS_INFO *);
     void *d = display();
     if (!tried) {
         tried = 1;
         void *xss = dlopen("libXss.so.1", RTLD_LAZY);
-        if (xss) {
-            xss_alloc = dlsym(xss, "XScreenSaverAllocInfo");
-            xss_query = dlsym(xss, "XScreenSaverQueryInfo");
-        }
+        XSS_INFO *(*xss_alloc)(void) = xss ? dlsym(xss, "XScreenSaverAllocInfo") : NULL;
+        xss_query = xss ? dlsym(xss, "XScreenSaverQueryInfo") : NULL;
+        xi = xss_alloc ? xss_alloc() : NULL;
     }
-    if (!d || !xss_alloc || !xss_query)
-        return FALSE;
-    XSS_INFO *xi = xss_alloc();
-    if (!xi || !xss_query(d, x_root_window(d, x_default_screen(d)), xi))
+    if (!d || !xi || !xss_query || !xss_query(d, x_root_window(d, x_default_screen(d)), xi))
         return FALSE;
     struct timespec now;
     clock_gettime(CLOCK_MONOTONIC, &now);
     info->dwTime = (unsigned int)(now.tv_sec * 1000 + now.tv_nsec / 1000000 - xi->idle);
-    free(xi);
     return TRUE;
 }
