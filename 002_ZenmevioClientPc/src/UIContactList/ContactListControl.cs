@@ -101,6 +101,33 @@ namespace Zenmevio.Client.Pc.UIContactList
             t_Separator.Enabled = false;
             this.mw_DisplayMenu.Items.AddRange(new System.Windows.Forms.ToolStripItem[] { this.mr_d_Group, this.mr_d_Terminal, this.mr_d_Presence, this.mr_d_Frequency, t_Separator, this.mr_d_DetailMouseOver });
             _toolbar.DropDownMenu = this.mw_DisplayMenu;
+            // 好友/组右键菜单
+            this.m_buddytree_widget.ContextMenuStrip = new BizControls.menu_widget(components);
+            this.m_buddytree_widget.ContextMenuStrip.Opening += new CancelEventHandler(this.BuddyTreeMenu_Opening);
+        }
+        /// <summary>
+        /// Filled for the row under the pointer: a buddy can be deleted or have its frequency
+        /// cleared, a user group renamed or deleted; elsewhere the menu does not open.
+        /// </summary>
+        private void BuddyTreeMenu_Opening(object sender, CancelEventArgs e)
+        {
+            ContextMenuStrip menu = (ContextMenuStrip)sender;
+            menu.Items.Clear();
+            IContactManager manager = _iFrameworkWnd.ContactManager;
+            std.tree<tree_widget.item_type>.iterator it = m_buddytree_widget.item_at(m_buddytree_widget.PointToClient(Cursor.Position));
+            if (!it.is_end && it.data is tree_widget_buddy)
+            {
+                Contact contact = ((tree_widget_buddy)it.data).contact;
+                menu.Items.Add(StringTable.MI_CL_DelContact, null, delegate { manager.ShowContactDeleteWindow(contact.Uri); });
+                menu.Items.Add("联系频率清零", null, delegate { manager.ClearContactFrequency(contact); });
+            }
+            else if (!it.is_end && it.data.context is ContactGroup)
+            {
+                int groupId = ((ContactGroup)it.data.context).Id;
+                menu.Items.Add(StringTable.ContactGroup.TitleText_Rename, null, delegate { manager.ShowGroupEditWindow(groupId); });
+                menu.Items.Add(StringTable.MI_CL_DelGroup, null, delegate { manager.ShowGroupDeleteWindow(groupId); });
+            }
+            e.Cancel = menu.Items.Count == 0;
         }
         /// <summary>
         /// Toggles from the tree's current tip setting rather than from m_fTreeShowDetailTip.
