@@ -484,10 +484,42 @@ namespace Zenmevio.Client.Pc
         {
         }
 
+        /// <summary>
+        /// Shows the named tab as a click on its button would: the buddy list, a channel the server
+        /// lists, or the built-in buddy-match channel, loaded with args.
+        /// </summary>
         public bool NavigateToTab(string tabName, string args)
         {
             try
             {
+                if (tabName == ConstTable.TabName.ContactList)
+                {
+                    this.ActiveFriendTab();
+                    return true;
+                }
+                ChannelItem ci = this.InnerChannelManager.Items.IndexOf(tabName);
+                if ((ci == null) && (tabName == ConstTable.TabName.BuddyMatch))
+                {
+                    ci = new ChannelItem(this.InnerChannelManager, tabName, typeof(Zenmevio.Client.Pc.Channel.BuddyMatchChannel), StringTable.Services.ServiceName_FriendMatching);
+                }
+                if (ci == null)
+                {
+                    return false;
+                }
+                ci.Args = args;
+                this.Chanel_ButtonDown(null, EventArgs.Empty);
+                this._group_push_button.Visible = false;
+                this._contact_push_button.Visible = false;
+                this._addressBook_push_button.Visible = false;
+                this._chanel_tab_name.Visible = true;
+                if (ci.Channel == null)
+                {
+                    ci.CreateChannel();
+                }
+                this.PanelControl = ci.Channel.ChannelControl;
+                ci.Channel.Load(ci.StrUri, ci.Args);
+                this._chanel_tab_name.Text = ci.Text;
+                this.Invalidate(this._chanel_tab_name.Rectangle);
                 return true;
             }
             catch (Exception exception)
