@@ -170,6 +170,8 @@ namespace ZenmevioServer
             sb.Append("<ssi-app-sign-in-v2>").Append(http).Append("/ssi/signin</ssi-app-sign-in-v2>");
             sb.Append("<group-category>").Append(http).Append("/pg/category.aspx</group-category>");
             sb.Append("<group-website>").Append(http).Append("/pg/space.aspx?group={0}</group-website>");
+            // the buddy-match channel's page (the empty list's link opens it; its page is not served)
+            sb.Append("<matching-portal>").Append(http).Append("/match/portal.aspx</matching-portal>");
             sb.Append("</servers>");
             // the score each level starts at (SystemSetting.InitParameters, the profile page's level bar) and the custom emoticons' limits
             sb.Append("<parameters version=\"1\"><score-config>0,5,15,30,50,75,105,140,180,225,275</score-config><max-emotion-pic-size>51200</max-emotion-pic-size><max-emotion-pic-rect>120*120</max-emotion-pic-rect></parameters>");
