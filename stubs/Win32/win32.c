@@ -5,7 +5,9 @@
  * this library (libzenwin32.so, built by Win32.targets into the program's folder).
  *
  * Mono's Windows Forms draws and manages its own windows; this library owns none of them. So:
- * calls that change a window (show, move, style, redraw) succeed and leave it to Mono; queries
+ * showing, moving and placing a window are done on its Control (Control.FromHandle) through
+ * Mono's embedding API, the runtime being this same process; other calls that change a window
+ * (style, redraw) succeed and leave it to Mono; queries
  * of a window's geometry or DC fail as for a window Windows doesn't know, and the
  * callers take their no-window branch; the desktop window, the screen, the cursor, memory and
  * disk space are this machine's. Window messages registered by name get distinct ids from
@@ -82,7 +84,6 @@ static void screen_size(void)
 #define DESKTOP_WINDOW ((HANDLE)0x10010)
 
 EXPORT HANDLE GetDesktopWindow(void) { return DESKTOP_WINDOW; }
-EXPORT HANDLE GetForegroundWindow(void) { return NULL; }  /* no window is in the foreground */
 EXPORT HANDLE GetActiveWindow(void) { return NULL; }
 EXPORT HANDLE GetParent(HANDLE hwnd) { return NULL; }
 EXPORT HANDLE GetAncestor(HANDLE hwnd, unsigned int flags) { return NULL; }
@@ -218,11 +219,163 @@ typedef BOOL (*EnumThreadProc)(HANDLE, intptr_t);
 EXPORT BOOL EnumThreadWindows(int threadId, EnumThreadProc proc, intptr_t lParam) { return TRUE; }
 EXPORT unsigned int GetClassNameA(HANDLE hwnd, char *name, int max) { if (max > 0) name[0] = 0; return 0; }
 
-/* ---- user32: changes to a window, left to Mono ---- */
+/* ---- user32: show, move and place a window: done on its Control, in Mono ---- */
 
-EXPORT BOOL ShowWindow(HANDLE hwnd, int cmd) { return FALSE; }  /* "was not visible before" */
-EXPORT BOOL MoveWindow(HANDLE hwnd, int x, int y, int w, int h, BOOL repaint) { return TRUE; }
-EXPORT BOOL SetWindowPos(HANDLE hwnd, HANDLE after, int x, int y, int cx, int cy, unsigned int flags) { return TRUE; }
+/* Mono's embedding API, found in this process on first use; its objects and classes as plain
+   pointers. Calls run in the caller's application domain, which holds its Windows Forms state. */
+static void *(*mono_current_domain)(void), *(*mono_attach_coop)(void *, void **), *(*mono_loaded_image)(const char *);
+static void (*mono_detach_coop)(void *, void **);
+static void *(*mono_class_named)(void *, const char *, const char *), *(*mono_method_named)(void *, const char *, int);
+static void *(*mono_invoke)(void *, void *, void **, void **), *(*mono_class_of)(void *), *(*mono_unbox)(void *);
+static int (*mono_subclass)(void *, void *, int);
+static void *control_class, *form_class, *xplatui_class;
+
+static int winforms(void)
+{
+    static int tried;
+    if (!tried) {
+        tried = 1;
+        mono_current_domain = dlsym(RTLD_DEFAULT, "mono_domain_get");
+        mono_attach_coop = dlsym(RTLD_DEFAULT, "mono_threads_attach_coop");
+        mono_detach_coop = dlsym(RTLD_DEFAULT, "mono_threads_detach_coop");
+        mono_loaded_image = dlsym(RTLD_DEFAULT, "mono_image_loaded");
+        mono_class_named = dlsym(RTLD_DEFAULT, "mono_class_from_name");
+        mono_method_named = dlsym(RTLD_DEFAULT, "mono_class_get_method_from_name");
+        mono_invoke = dlsym(RTLD_DEFAULT, "mono_runtime_invoke");
+        mono_class_of = dlsym(RTLD_DEFAULT, "mono_object_get_class");
+        mono_subclass = dlsym(RTLD_DEFAULT, "mono_class_is_subclass_of");
+        mono_unbox = dlsym(RTLD_DEFAULT, "mono_object_unbox");
+        void *image = mono_current_domain && mono_attach_coop && mono_detach_coop && mono_loaded_image && mono_class_named
+            && mono_method_named && mono_invoke && mono_class_of && mono_subclass && mono_unbox
+            ? mono_loaded_image("System.Windows.Forms") : NULL;
+        if (image) {
+            form_class = mono_class_named(image, "System.Windows.Forms", "Form");
+            xplatui_class = mono_class_named(image, "System.Windows.Forms", "XplatUI");
+            control_class = mono_class_named(image, "System.Windows.Forms", "Control");
+        }
+    }
+    return control_class && form_class && xplatui_class;
+}
+
+/* Calls a method of Control or Form (obj NULL: a static one); an exception it throws is dropped, as
+   Windows would not raise it into the caller. Returns the boxed result, NULL for none. */
+static void *call(void *klass, void *obj, const char *name, int argc, void **args)
+{
+    void *exc = NULL, *method = mono_method_named(klass, name, argc);
+    void *result = method ? mono_invoke(method, obj, args, &exc) : NULL;
+    return exc ? NULL : result;
+}
+
+static void *control_of(HANDLE hwnd) { return call(control_class, NULL, "FromHandle", 1, (void *[]){ &hwnd }); }
+
+static HANDLE handle_of(void *boxed) { return boxed ? *(HANDLE *)mono_unbox(boxed) : NULL; }
+
+static int is_form(void *control) { return mono_subclass(mono_class_of(control), form_class, 0); }
+
+static void set_flag(void *control, void *klass, const char *setter, int value)
+{
+    uint8_t b = value != 0;
+    call(klass, control, setter, 1, (void *[]){ &b });
+}
+
+/* The top-level window holding Mono's keyboard focus: without a window manager Mono knows no
+   other active window. A field read (XplatUI.GetFocus), so any thread may ask, as the presence
+   sensors do from their timer. */
+EXPORT HANDLE GetForegroundWindow(void)
+{
+    void *dummy, *cookie, *focused, *top;
+    HANDLE hwnd;
+    if (!winforms())
+        return NULL;
+    cookie = mono_attach_coop(mono_current_domain(), &dummy);
+    focused = control_of(handle_of(call(xplatui_class, NULL, "GetFocus", 0, NULL)));
+    top = focused ? call(control_class, focused, "get_TopLevelControl", 0, NULL) : NULL;
+    hwnd = top ? handle_of(call(control_class, top, "get_Handle", 0, NULL)) : NULL;
+    mono_detach_coop(cookie, &dummy);
+    return hwnd;
+}
+
+#define SW_HIDE 0
+#define SW_SHOWNORMAL 1
+#define SW_SHOWMINIMIZED 2
+#define SW_SHOWMAXIMIZED 3
+#define SW_SHOW 5
+#define SW_MINIMIZE 6
+#define SW_SHOWMINNOACTIVE 7
+#define SW_RESTORE 9
+
+/* Returns whether the window was visible before, as Windows does. */
+EXPORT BOOL ShowWindow(HANDLE hwnd, int cmd)
+{
+    void *dummy, *cookie, *control;
+    BOOL was = FALSE;
+    if (!winforms())
+        return FALSE;
+    cookie = mono_attach_coop(mono_current_domain(), &dummy);
+    control = control_of(hwnd);
+    if (control) {
+        void *visible = call(control_class, control, "get_Visible", 0, NULL);
+        was = visible && *(uint8_t *)mono_unbox(visible);
+        if (is_form(control)) {
+            /* FormWindowState: Normal 0, Minimized 1, Maximized 2 */
+            int state = cmd == SW_SHOWMINIMIZED || cmd == SW_MINIMIZE || cmd == SW_SHOWMINNOACTIVE ? 1
+                      : cmd == SW_SHOWMAXIMIZED ? 2 : cmd == SW_SHOWNORMAL || cmd == SW_RESTORE ? 0 : -1;
+            if (state >= 0)
+                call(form_class, control, "set_WindowState", 1, (void *[]){ &state });
+        }
+        set_flag(control, control_class, "set_Visible", cmd != SW_HIDE);
+        if (is_form(control) && (cmd == SW_SHOWNORMAL || cmd == SW_SHOWMAXIMIZED || cmd == SW_SHOW || cmd == SW_RESTORE))
+            call(form_class, control, "Activate", 0, NULL);
+    }
+    mono_detach_coop(cookie, &dummy);
+    return was;
+}
+
+#define SWP_NOSIZE 0x0001
+#define SWP_NOMOVE 0x0002
+#define SWP_NOZORDER 0x0004
+#define SWP_SHOWWINDOW 0x0040
+#define SWP_HIDEWINDOW 0x0080
+#define HWND_TOP 0
+#define HWND_BOTTOM 1
+#define HWND_TOPMOST -1
+#define HWND_NOTOPMOST -2
+
+/* Control.SetBounds with BoundsSpecified (X 1, Y 2, Width 4, Height 8); FALSE for an unknown window. */
+EXPORT BOOL SetWindowPos(HANDLE hwnd, HANDLE after, int x, int y, int cx, int cy, unsigned int flags)
+{
+    void *dummy, *cookie, *control;
+    int specified = (flags & SWP_NOMOVE ? 0 : 1 | 2) | (flags & SWP_NOSIZE ? 0 : 4 | 8);
+    int insert_after = (int)(intptr_t)after;  /* the callers pass it as a 32-bit int or an IntPtr */
+    if (!winforms())
+        return FALSE;
+    cookie = mono_attach_coop(mono_current_domain(), &dummy);
+    control = control_of(hwnd);
+    if (control) {
+        if (specified)
+            call(control_class, control, "SetBounds", 5, (void *[]){ &x, &y, &cx, &cy, &specified });
+        if (!(flags & SWP_NOZORDER)) {
+            if ((insert_after == HWND_TOPMOST || insert_after == HWND_NOTOPMOST) && is_form(control))
+                set_flag(control, form_class, "set_TopMost", insert_after == HWND_TOPMOST);
+            else if (insert_after == HWND_TOP)
+                call(control_class, control, "BringToFront", 0, NULL);
+            else if (insert_after == HWND_BOTTOM)
+                call(control_class, control, "SendToBack", 0, NULL);
+        }
+        if (flags & (SWP_SHOWWINDOW | SWP_HIDEWINDOW))
+            set_flag(control, control_class, "set_Visible", flags & SWP_SHOWWINDOW);
+    }
+    mono_detach_coop(cookie, &dummy);
+    return control != NULL;
+}
+
+EXPORT BOOL MoveWindow(HANDLE hwnd, int x, int y, int w, int h, BOOL repaint)
+{
+    return SetWindowPos(hwnd, NULL, x, y, w, h, SWP_NOZORDER);
+}
+
+/* ---- user32: other changes to a window, left to Mono ---- */
+
 EXPORT BOOL UpdateWindow(HANDLE hwnd) { return TRUE; }
 EXPORT int LockWindowUpdate(HANDLE hwnd) { return TRUE; }
 EXPORT BOOL FlashWindow(int hwnd, int invert) { return FALSE; }  /* "was not active" */

@@ -3,6 +3,7 @@ using System.Drawing;
 using std;
 using Xunit;
 using Zenmevio.Client.Pc.BizControls;
+using Zenmevio.Client.Pc.BizControls.NotifyWindows;
 
 namespace Zenmevio.Tests
 {
@@ -169,6 +170,22 @@ namespace Zenmevio.Tests
             Assert.Equal(new Point(70, 0), tiles[1].data.bounds.Location);
             Assert.Equal(new Point(0, 50), tiles[2].data.bounds.Location);
             Assert.Equal(new Point(70, 50), tiles[3].data.bounds.Location);
+        }
+
+        /// <summary>C11: a notice is shown, starting at the bottom-right corner of the working area.</summary>
+        [Fact]
+        public void ANoticeIsShownAtTheBottomRightOfTheWorkingArea()
+        {
+            NotifyWindowContent content = new NotifyWindowContent();
+            content.BackgroundImage = new Bitmap(200, 100);
+            using (NotifyWindow notice = new NotifyWindow(content))
+            {
+                NotifyWindowManager.Add(notice);
+
+                Rectangle area = System.Windows.Forms.Screen.PrimaryScreen.WorkingArea;
+                Assert.True(notice.Visible);
+                Assert.Equal(new Point(area.Right - notice.RealWidth - 1, area.Bottom), notice.Location);
+            }
         }
 
         private class Tile : tree_widget.item_type

@@ -83,9 +83,6 @@ namespace Zenmevio.Client.Pc.Controls
             NativeMethods.SetWindowPos(this.Handle, -1, x, y, this.Width, this.Height,
                                     (uint)(WindowPos.SWP_NOACTIVATE));
             this.ShowWindow(true);
-            // Where the native calls place and show nothing (Mono, its Win32 stand-in), the form
-            // places and shows itself.
-            if (!this.Visible && !BossKey.Hidden) { this.Location = new System.Drawing.Point(x, y); this.TopMost = true; this.Show(); }
             //不能以此作为弹出窗口的判断条件。因为创建窗口的时候就初始化了Opacity属性
             if (Theme.ThemeManager.UsedOpacity != this.Opacity)
                 this.Opacity = Theme.ThemeManager.UsedOpacity;
@@ -96,9 +93,6 @@ namespace Zenmevio.Client.Pc.Controls
             NativeMethods.SetWindowPos(this.Handle, -1, x, y, this.Width, this.Height,
                                     (uint)(WindowPos.SWP_NOACTIVATE));
             this.ShowWindow(false);
-            // Where the native calls place and show nothing (Mono, its Win32 stand-in), the form
-            // places and shows itself.
-            if (!this.Visible && !BossKey.Hidden) { this.Location = new System.Drawing.Point(x, y); this.TopMost = true; this.Show(); }
             //不能以此作为弹出窗口的判断条件。因为创建窗口的时候就初始化了Opacity属性
             if (Theme.ThemeManager.UsedOpacity != this.Opacity)
                 this.Opacity = Theme.ThemeManager.UsedOpacity;
