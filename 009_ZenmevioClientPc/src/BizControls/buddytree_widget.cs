@@ -5,7 +5,10 @@ using System.Windows.Forms;
 using std;
 using WelreTia;
 using Zenmevio.Client.Pc.BizControls.Common;
+using Zenmevio.Client.Utils;
+using Zenmevio.Client.Utils.Win32;
 using Zenmevio.Common;
+using Zenmevio.Utils;
 
 namespace Zenmevio.Client.Pc.BizControls
 {
@@ -56,6 +59,7 @@ namespace Zenmevio.Client.Pc.BizControls
         public buddytree_widget()
         {
             this.indent = 17;
+            OnHoverItemChanged += on_hover_item_changed;
         }
 
         #region Properties
@@ -462,6 +466,77 @@ namespace Zenmevio.Client.Pc.BizControls
                 return null;
             ContactGroupBase source = group.data.context as ContactGroupBase;
             return source == null ? (int?)null : source.Id;
+        }
+
+        #endregion
+
+        #region Hover card
+
+        /// <summary>A buddy the pointer moved to while the card showed another.</summary>
+        private tree_widget_buddy m_tip_timer_arg;
+
+        /// <summary>
+        /// As in the group and address-book trees: each hover change schedules one tick of the
+        /// shared GlobalTimer, and the tick decides whether the card shows, moves or hides.
+        /// </summary>
+        private void on_hover_item_changed(object sender)
+        {
+            if (!show_detailtip || iframework_wnd == null)
+                return;
+            try
+            {
+                Tip_Form tipForm = Tip_Builder.Instance(iframework_wnd).TipForm;
+                tree_widget_buddy buddy = hover_item.is_end ? null : hover_item.data as tree_widget_buddy;
+                if (buddy == null)
+                {
+                    if (!tipForm.Bounds.Contains(Cursor.Position) && !tipForm.IsPlaying)
+                        GlobalTimer.Register(on_tip_timer_tick, 5);
+                    return;
+                }
+                if (tipForm.Visible)
+                {
+                    GlobalTimer.Unregister(on_tip_timer_tick);
+                    if (Tip_Builder.Instance(iframework_wnd).Contact != buddy.contact && !tipForm.IsPlaying)
+                    {
+                        m_tip_timer_arg = buddy;
+                        GlobalTimer.Register(on_tip_timer_tick, 5);
+                    }
+                }
+                else
+                {
+                    GlobalTimer.Register(on_tip_timer_tick, 5);
+                }
+            }
+            catch (Exception e)
+            {
+                ClientLogger.WriteException(e);
+            }
+        }
+
+        /// <summary>
+        /// One-shot. A new card shows only while the main window is the foreground window.
+        /// </summary>
+        private void on_tip_timer_tick(object sender, EventArgs e)
+        {
+            GlobalTimer.Unregister(on_tip_timer_tick);
+            if (!IsHandleCreated || IsDisposed || is_editing_item || !show_detailtip)
+                return;
+            Tip_Form tipForm = Tip_Builder.Instance(iframework_wnd).TipForm;
+            tree_widget_buddy buddy = hover_item.is_end ? null : hover_item.data as tree_widget_buddy;
+            tree_widget_buddy moved_to = m_tip_timer_arg;
+            m_tip_timer_arg = null;
+            if (tipForm.Visible)
+            {
+                if (moved_to != null && buddy == moved_to)
+                    Tip_Builder.Instance(iframework_wnd).ShowTipForm(this, buddy.bounds, buddy.contact);
+                else if (!tipForm.Bounds.Contains(Cursor.Position))
+                    tipForm.TryHideObject(this);
+                return;
+            }
+            if (buddy == null || iframework_wnd.MainWindow.Handle != NativeMethods.GetForegroundWindow())
+                return;
+            tipForm.Font = Font;
+            Tip_Builder.Instance(iframework_wnd).ShowTipForm(this, buddy.bounds, buddy.contact);
         }
 
         #endregion
