@@ -257,7 +257,7 @@ static int winforms(void)
     return control_class && form_class && xplatui_class;
 }
 
-/* Calls a method of Control or Form (obj NULL: a static one); an exception it throws is dropped, as
+/* Calls a method of a Windows Forms class (obj NULL: a static one); an exception it throws is dropped, as
    Windows would not raise it into the caller. Returns the boxed result, NULL for none. */
 static void *call(void *klass, void *obj, const char *name, int argc, void **args)
 {
