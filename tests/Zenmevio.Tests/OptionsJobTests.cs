@@ -280,5 +280,16 @@ namespace Zenmevio.Tests
             });
             Assert.False(kept);
         }
+
+        [Fact]
+        public void A3_the_sign_in_screen_shows_its_erase_link_inside_its_width()
+        {
+            // the link shows only where it ends MarginX (24) inside the sign-in screen
+            OnSignInScreen((main, entryPoint) =>
+            {
+                var erase = Field<Zenmevio.Client.Pc.WndlessControls.WndlessLinkLabel>(entryPoint, "llEraseInfo");
+                Assert.True(erase.Visible && erase.Right < entryPoint.Width - 24);
+            });
+        }
     }
 }
