@@ -342,6 +342,15 @@ namespace Zenmevio.Client.Pc
             // have added them when the handle was created.
             n &= ~(NativeMethods.WS_CAPTION | NativeMethods.WS_BORDER); // no titlebar, no border
             NativeMethods.SetWindowLong(Handle, WindowLongIndex.GWL_STYLE, (IntPtr)n);
+            if (!_captionRemoved)
+            {
+                // Windows keeps the window's outer size when its style changes; Mono sizes the
+                // window by the frame CreateParams names, so it is sized once more for none.
+                _captionRemoved = true;
+                Size size = Size;
+                Height = size.Height + 1;
+                Size = size;
+            }
         }
 
         /// <summary>
@@ -358,19 +367,23 @@ namespace Zenmevio.Client.Pc
         }
 
         bool _inPosChanged = false;
+        // Mono keeps no window style that SetWindowLong could change: it reads CreateParams at
+        // every move, resize and show, so after RemoveCaption they leave the frame out as well.
+        bool _captionRemoved;
         private bool _useStickerEffect;
         protected override CreateParams CreateParams
         {
             get
             {
-                if (_inPosChanged)
+                if (_inPosChanged || _captionRemoved)
                 {
                     CreateParams cp = base.CreateParams;
 
                     // The mask 0x00CC0000 clears WS_CAPTION (0x00C00000), WS_THICKFRAME
-                    // (0x00040000) and WS_SYSMENU (0x00080000). These styles are stripped only
+                    // (0x00040000) and WS_SYSMENU (0x00080000). These styles are stripped
                     // while WM_WINDOWPOSCHANGED is being handled, which stops WinForms from
-                    // putting the frame back when it syncs styles during that message.
+                    // putting the frame back when it syncs styles during that message, and
+                    // once RemoveCaption has taken the frame off.
                     cp.Style = cp.Style & ~0x00CC0000; // no caption, sizing frame or system menu
                     cp.ExStyle = cp.ExStyle & ~0x00000100; // no raised window edge
 
@@ -439,7 +452,13 @@ namespace Zenmevio.Client.Pc
             }
             if (m.Msg == NativeMethods.WM_NCPAINT)
             {
-                // Skip border and titlebar painting.
+                // Skip border and titlebar painting. Once RemoveCaption has taken them off there
+                // are none to paint, and the default handling runs: Mono clears its pending
+                // non-client expose there, and queues no repaint of the client area until then.
+                if (_captionRemoved)
+                {
+                    DefWndProc(ref m);
+                }
                 return;
             }
 

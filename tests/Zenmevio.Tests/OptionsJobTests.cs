@@ -291,5 +291,15 @@ namespace Zenmevio.Tests
                 Assert.True(erase.Visible && erase.Right < entryPoint.Width - 24);
             });
         }
+
+        [Fact]
+        public void I12_the_skinned_main_window_names_no_frame_for_mono_to_size_and_place_it_by()
+        {
+            OnSignInScreen((main, entryPoint) =>
+            {
+                CreateParams cp = (CreateParams)typeof(Control).GetProperty("CreateParams", Any).GetValue(main);
+                Assert.Equal(0, cp.Style & 0x00CC0000); // caption, sizing frame, system menu
+            });
+        }
     }
 }
