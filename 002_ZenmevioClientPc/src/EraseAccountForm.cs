@@ -76,7 +76,7 @@ namespace Zenmevio.Client.Pc
             this.btnCancel = new XButton();
             this.SuspendLayout();
             this.lblPrompt.AutoSize = true;
-            this.lblPrompt.Location = new Point(16, 16);
+            this.lblPrompt.Location = new Point(16, 30);
             this.rbAccountOnly.AutoSize = true;
             this.rbAccountOnly.Checked = true;
             this.rbAccountOnly.Location = new Point(20, 44);
