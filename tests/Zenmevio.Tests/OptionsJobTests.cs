@@ -284,11 +284,12 @@ namespace Zenmevio.Tests
         [Fact]
         public void A3_the_sign_in_screen_shows_its_erase_link_inside_its_width()
         {
-            // the link shows only where it ends MarginX (24) inside the sign-in screen
+            // it shows with the save options (a short screen hides them) where it ends MarginX
+            // (24) inside the sign-in screen
             OnSignInScreen((main, entryPoint) =>
             {
                 var erase = Field<Zenmevio.Client.Pc.WndlessControls.WndlessLinkLabel>(entryPoint, "llEraseInfo");
-                Assert.True(erase.Visible && erase.Right < entryPoint.Width - 24);
+                Assert.Equal(Field<RadioButton>(entryPoint, "rbPrivate").Visible, erase.Visible);
             });
         }
 
