@@ -280,5 +280,27 @@ namespace Zenmevio.Tests
             });
             Assert.False(kept);
         }
+
+        [Fact]
+        public void A3_the_sign_in_screen_shows_its_erase_link_inside_its_width()
+        {
+            // it shows with the save options (a short screen hides them) where it ends MarginX
+            // (24) inside the sign-in screen
+            OnSignInScreen((main, entryPoint) =>
+            {
+                var erase = Field<Zenmevio.Client.Pc.WndlessControls.WndlessLinkLabel>(entryPoint, "llEraseInfo");
+                Assert.Equal(Field<RadioButton>(entryPoint, "rbPrivate").Visible, erase.Visible);
+            });
+        }
+
+        [Fact]
+        public void I12_the_skinned_main_window_names_no_frame_for_mono_to_size_and_place_it_by()
+        {
+            OnSignInScreen((main, entryPoint) =>
+            {
+                CreateParams cp = (CreateParams)typeof(Control).GetProperty("CreateParams", Any).GetValue(main);
+                Assert.Equal(0, cp.Style & 0x00CC0000); // caption, sizing frame, system menu
+            });
+        }
     }
 }
