@@ -57,6 +57,51 @@ namespace ZenmevioServer
         }
 
         /// <summary>
+        /// One point of the user's global permission ("name=value;..." in Personal), or null.
+        /// </summary>
+        public string PermissionPoint(string name)
+        {
+            string kept;
+            Personal.TryGetValue("global-permission", out kept);
+            foreach (string item in (kept ?? string.Empty).Split(';'))
+            {
+                string[] pair = item.Split('=');
+                if (pair.Length == 2 && pair[0].Trim() == name)
+                {
+                    return pair[1].Trim();
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// The client sends only the global-permission points it changed: each replaces its kept
+        /// value, a new one is added at the end and the others stay.
+        /// </summary>
+        public void MergePermission(string sent)
+        {
+            string kept;
+            Personal.TryGetValue("global-permission", out kept);
+            List<string> names = new List<string>();
+            Dictionary<string, string> values = new Dictionary<string, string>();
+            foreach (string item in ((kept ?? string.Empty) + ";" + sent).Split(';'))
+            {
+                string[] pair = item.Split('=');
+                if (pair.Length != 2)
+                {
+                    continue;
+                }
+                string name = pair[0].Trim();
+                if (!values.ContainsKey(name))
+                {
+                    names.Add(name);
+                }
+                values[name] = pair[1].Trim();
+            }
+            Personal["global-permission"] = string.Join(";", names.ConvertAll(n => n + "=" + values[n]).ToArray());
+        }
+
+        /// <summary>
         /// The password digest the client sends (User.HashPasswordV4): SHA-1 of the UTF-8
         /// password, then, when the user id is known, SHA-1 of the UTF-8 user id followed by that
         /// digest; upper-case hex. User is not in the build yet, so its steps are followed here.

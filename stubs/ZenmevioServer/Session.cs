@@ -649,9 +649,30 @@ namespace ZenmevioServer
                 }
                 b.Lists = Attr(node, "buddy-lists") ?? b.Lists;
                 b.LocalName = Attr(node, "local-name") ?? b.LocalName;
+                // the peer's buddy verification (security page): 0 refuses every request, 1
+                // agrees to every one, 2 (or none kept) has the peer asked
+                string verify = peer.PermissionPoint("LetMeAddYou_Because_Buddy");
+                if (b.Relation == 0 && (verify == "0" || verify == "1"))
+                {
+                    b.Relation = verify == "1" ? 1 : 2;
+                    _server.Log(Account.Sid + " adds " + peer.Sid + ": " + (verify == "1" ? "agreed" : "refused") + " by " + peer.Sid + "'s verification setting");
+                }
                 Account.ContactsVersion++;
             }
             Reply(req, 200, "OK", "<results><contacts version=\"" + Account.ContactsVersion + "\"><buddies>" + BuddyXml(b) + "</buddies></contacts></results>");
+            if (b.Relation == 1 && peer.FindBuddy(Account) == null)
+            {
+                Buddy mine = new Buddy { Peer = Account, Lists = peer.BuddyLists.Count > 0 ? new List<int>(peer.BuddyLists.Keys)[0].ToString(CultureInfo.InvariantCulture) : string.Empty };
+                peer.Buddies.Add(mine);
+                peer.ContactsVersion++;
+                SyncBuddy(peer, mine, "add");
+                SendPresence(new Account[] { peer });
+                Session s = _server.OnlineSession(peer);
+                if (s != null)
+                {
+                    s.SendPresence(new Account[] { Account });
+                }
+            }
             if (b.Relation == 0)
             {
                 _server.Deliver(peer, new SipcRequestData
@@ -789,12 +810,18 @@ namespace ZenmevioServer
                 bool changed = nickname != null || impresa != null;
                 Account.Nickname = nickname ?? Account.Nickname;
                 Account.Impresa = impresa ?? Account.Impresa;
-                // the other attributes (global-permission, sms-online-status, gender, ...) are kept
-                // as the client sends them
+                // the other attributes (sms-online-status, gender, ...) are kept as the client
+                // sends them; the global permission point by point
                 for (int i = 0; p != null && i < p.Attributes.Count; i++)
                 {
                     XmlAttribute attr = p.Attributes[i];
-                    if (Array.IndexOf(new string[] { "nickname", "impresa", "version", "user-id", "sid", "mobile-no" }, attr.Name) < 0)
+                    if (attr.Name == "global-permission")
+                    {
+                        Account.MergePermission(attr.Value);
+                        _server.Log(Account.Sid + " sets global permission " + attr.Value);
+                        changed = true;
+                    }
+                    else if (Array.IndexOf(new string[] { "nickname", "impresa", "version", "user-id", "sid", "mobile-no" }, attr.Name) < 0)
                     {
                         Account.Personal[attr.Name] = attr.Value;
                         changed = true;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Threading;
+using System.Xml;
 using WelreTia;
 using Xunit;
 using Zenmevio.Base.Sipc;
@@ -8,12 +9,13 @@ using Zenmevio.Client;
 using Zenmevio.Client.Base;
 using Zenmevio.Client.CommLayer;
 using Zenmevio.Common;
+using Zenmevio.Common.Permission;
 using ZenmevioServer;
 
 namespace Zenmevio.Tests
 {
     /// <summary>
-    /// Sign-in and account jobs (A1, A3) on a User whose connection is the comm layer's
+    /// Sign-in and account jobs (A1, A3) and the security options (G2) on a User whose connection is the comm layer's
     /// TcpSipConnection, registered with the stand-in server.
     /// </summary>
     public class AccountJobTests : IDisposable
@@ -42,6 +44,35 @@ namespace Zenmevio.Tests
             alice.RealtimeStatusChanged += (s, e) => { if (e.NewStatus == UserAccountStatus.WaitForLosting) lost.Set(); };
             _server.Dispose();
             Assert.True(lost.WaitOne(10000), "the lost connection was not noticed");
+        }
+
+        [Fact]
+        public void G2_buddy_verification_from_the_security_page_is_kept_and_refuses_an_add_request()
+        {
+            User carol = StandIn.SignIn(_server, _conns, "900003", "carol-pw", null, new MZMemoryPersistentManager());
+            carol.GlobalPermission.Parse("LetMeAddYou_Because_Buddy=2", carol.PermissionManager);
+            carol.GlobalPermission[PermissionPointName.LetMeAddYou_Because_Buddy].Value.ProposedValue = (int)PermissionValueOnlyBuddy.RejectWhenBuddyToMe;
+            var answered = new ManualResetEvent(false);
+            carol.PermissionManager.UserGlobalPermissionChanged += (s, e) => answered.Set();
+            carol.PersonalInfo.CommitChanges(new AsyncBizOperation());
+            Assert.True(answered.WaitOne(10000), "the server did not answer with the permissions");
+
+            using (RawSipc bob = new RawSipc(_server.Port))
+            {
+                bob.SignIn("900002", "bob-pw");
+                string added = bob.Service("AddBuddyV4", "<args><contacts><buddies><buddy uri=\"sip:900003@im.example\" buddy-lists=\"1\"/></buddies></contacts></args>").Body;
+                Assert.Contains("relation-status=\"2\"", added);
+            }
+            using (RawSipc again = new RawSipc(_server.Port))
+            {
+                again.SignIn("900003", "carol-pw");
+                XmlDocument doc = new XmlDocument();
+                doc.LoadXml(again.Reg2Body);
+                PermissionDict kept = new PermissionDict();
+                kept.Parse(doc.SelectSingleNode("//personal/@global-permission").Value, carol.PermissionManager);
+                Assert.Equal(0, kept[PermissionPointName.LetMeAddYou_Because_Buddy].Value.Value);
+                Assert.Equal(1, kept[PermissionPointName.Identity].Value.Value);
+            }
         }
 
         [Fact]

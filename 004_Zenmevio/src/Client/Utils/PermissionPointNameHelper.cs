@@ -19,6 +19,9 @@ namespace Zenmevio.Client.Utils
         const string IVR = "ivr";
         const string LOCATION = "location";
         const string PRESENCE = "presence";
+        // The add-buddy verification points of the security page go by their own names.
+        const string LET_ME_ADD_YOU_BECAUSE_BUDDY = "LetMeAddYou_Because_Buddy";
+        const string LET_ME_ADD_YOU_BECAUSE_STRANGER = "LetMeAddYou_Because_Stranger";
 
         public static string PermissionPointName2Str(PermissionPointName obj)
         {
@@ -44,6 +47,10 @@ namespace Zenmevio.Client.Utils
                     return LOCATION;
                 case PermissionPointName.presence:
                     return PRESENCE;
+                case PermissionPointName.LetMeAddYou_Because_Buddy:
+                    return LET_ME_ADD_YOU_BECAUSE_BUDDY;
+                case PermissionPointName.LetMeAddYou_Because_Stranger:
+                    return LET_ME_ADD_YOU_BECAUSE_STRANGER;
                 default:
                     // Values not listed, including unknown, map to an empty string. Converting
                     // that back gives unknown.
@@ -76,6 +83,10 @@ namespace Zenmevio.Client.Utils
                     return PermissionPointName.location;
                 case PRESENCE:
                     return PermissionPointName.presence;
+                case LET_ME_ADD_YOU_BECAUSE_BUDDY:
+                    return PermissionPointName.LetMeAddYou_Because_Buddy;
+                case LET_ME_ADD_YOU_BECAUSE_STRANGER:
+                    return PermissionPointName.LetMeAddYou_Because_Stranger;
                 default:
                     return PermissionPointName.unknown;
             }

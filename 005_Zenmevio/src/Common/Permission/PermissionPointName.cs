@@ -1,8 +1,8 @@
 namespace Zenmevio.Common.Permission
 {
     /// <summary>
-    /// A permission point of a contact. The lower-case names are the ones that have a wire string
-    /// (PermissionPointNameHelper); the capitalized names are the same points as the contact's
+    /// A permission point of a contact. The lower-case names and the two LetMeAddYou_Because_ points
+    /// are the ones that have a wire string (PermissionPointNameHelper); the capitalized names are the same points as the contact's
     /// permission dictionary and the option pages name them. Values are kept in wire order, since
     /// PermissionDict sorts and searches by them.
     /// </summary>
