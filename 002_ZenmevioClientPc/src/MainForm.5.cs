@@ -711,7 +711,19 @@ namespace Zenmevio.Client.Pc
                         data.exist = true;
                     }
                 }
-                return itemList;
+                // The saved order comes first (the panel manager and the move items store it);
+                // channels the setting does not name yet follow in the server's order.
+                List<ChanelItemSetData> orderedList = new List<ChanelItemSetData>();
+                foreach (ChanelItemSetData oldData in oldItemList)
+                {
+                    ChanelItemSetData data = itemList.Find(delegate(ChanelItemSetData obj) { return obj.id == oldData.id; });
+                    if (data != null && !orderedList.Contains(data))
+                    {
+                        orderedList.Add(data);
+                    }
+                }
+                orderedList.AddRange(itemList.FindAll(delegate(ChanelItemSetData obj) { return !orderedList.Contains(obj); }));
+                return orderedList;
             }
             catch (Exception e)
             {

@@ -320,6 +320,8 @@ namespace Zenmevio.Client.Pc
             this.tableLayoutPanel1.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 27F));
             this.tableLayoutPanel1.Controls.Add(this.labName, 1, 1);
             this.tableLayoutPanel1.Controls.Add(this.dataGridView1, 1, 3);
+            this.tableLayoutPanel1.Controls.Add(this.btnMoveUp, 4, 3);
+            this.tableLayoutPanel1.Controls.Add(this.btnMoveDown, 4, 4);
             this.tableLayoutPanel1.Dock = DockStyle.Fill;
             this.tableLayoutPanel1.Location = new Point(0, 0);
             this.tableLayoutPanel1.Name = "tableLayoutPanel1";
@@ -358,7 +360,7 @@ namespace Zenmevio.Client.Pc
             dataGridViewCellStyle1.WrapMode = DataGridViewTriState.True;
             this.dataGridView1.ColumnHeadersDefaultCellStyle = dataGridViewCellStyle1;
             this.dataGridView1.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.AutoSize;
-            this.tableLayoutPanel1.SetColumnSpan(this.dataGridView1, 4);
+            this.tableLayoutPanel1.SetColumnSpan(this.dataGridView1, 2);
             this.dataGridView1.Dock = DockStyle.Fill;
             this.dataGridView1.Location = new Point(8, 43);
             this.dataGridView1.Name = "dataGridView1";
