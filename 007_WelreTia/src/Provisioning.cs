@@ -68,7 +68,7 @@ namespace WelreTia
             // The thread-pool thread is named so the operation can be found in a debugger. A pool
             // thread can be named only once, so a reused thread throws here if it was named
             // before.
-            Thread.CurrentThread.Name = "[Provsion]--[GetSysCfg]";
+            if (string.IsNullOrEmpty(Thread.CurrentThread.Name)) Thread.CurrentThread.Name = "[Provsion]--[GetSysCfg]";
             ProvsionData data = args as ProvsionData;
             SysCfgEventArgs sysCfgArgs = new SysCfgEventArgs();
             // An empty config URL skips the request but still raises OnSysCfgRecived with status 0
@@ -183,7 +183,7 @@ namespace WelreTia
 
         internal static void InnerSubscribe(object data)
         {
-            Thread.CurrentThread.Name = "[Provsion]--[Subscribe]";
+            if (string.IsNullOrEmpty(Thread.CurrentThread.Name)) Thread.CurrentThread.Name = "[Provsion]--[Subscribe]";
             ProvsionData args = data as ProvsionData;
             SubscribeEventArgs subScribeArg = new SubscribeEventArgs();
             if (args != null)
@@ -377,7 +377,7 @@ namespace WelreTia
 
         internal static void InnerGetCertPic(object args)
         {
-            Thread.CurrentThread.Name = "[Provsion]--[GetCertPic]";
+            if (string.IsNullOrEmpty(Thread.CurrentThread.Name)) Thread.CurrentThread.Name = "[Provsion]--[GetCertPic]";
             ProvsionData data = args as ProvsionData;
             CertPicEventArgs certPicArgs = new CertPicEventArgs();
             if ((data != null) && (data.ProvsionUrl.UriGetPic.Length > 0))
@@ -501,7 +501,7 @@ namespace WelreTia
 
         internal static void InnerGetSmsCertCode(object args)
         {
-            Thread.CurrentThread.Name = "[Provsion]--[Get SMS]";
+            if (string.IsNullOrEmpty(Thread.CurrentThread.Name)) Thread.CurrentThread.Name = "[Provsion]--[Get SMS]";
             ProvsionData data = args as ProvsionData;
             CertSmsEventArgs certSmsArgs = new CertSmsEventArgs();
             if ((data != null) && (data.ProvsionUrl.UriGetSms.Length > 0))
@@ -629,7 +629,7 @@ namespace WelreTia
 
         internal static void InnerSetProfile(object args)
         {
-            Thread.CurrentThread.Name = "[Provsion]--[SetProfile]";
+            if (string.IsNullOrEmpty(Thread.CurrentThread.Name)) Thread.CurrentThread.Name = "[Provsion]--[SetProfile]";
             ProvsionData data = args as ProvsionData;
             HttpAppEventArgs profileUpdateArg = new HttpAppEventArgs();
             if (data != null && data.ProvsionUrl.UriSetProfile.Length>0)
@@ -753,7 +753,7 @@ namespace WelreTia
 
         internal static void InnerGetFeeInformation(object args)
         {
-            Thread.CurrentThread.Name = "[Provsion]--[GetFeeInformation]";
+            if (string.IsNullOrEmpty(Thread.CurrentThread.Name)) Thread.CurrentThread.Name = "[Provsion]--[GetFeeInformation]";
             ProvsionData data = args as ProvsionData;
             FeeInfoEventArgs feeInfo = new FeeInfoEventArgs();
             if (data != null && data.ProvsionUrl.UriGetGeneralInfo.Length > 0)
@@ -881,7 +881,7 @@ namespace WelreTia
 
         internal static void InnerGetAgreement(object args)
         {
-            Thread.CurrentThread.Name = "[Provsion]--[GetAgreement]";
+            if (string.IsNullOrEmpty(Thread.CurrentThread.Name)) Thread.CurrentThread.Name = "[Provsion]--[GetAgreement]";
             ProvsionData data = args as ProvsionData;
             AgreementEventArgs agreementArgs = new AgreementEventArgs();
             if (data != null && data.ProvsionUrl.UriGetGeneralInfo.Length > 0)

@@ -54,9 +54,7 @@ namespace WelreTia.Password
         /// </summary>
         internal static void InnerGetSysCfg(object args)
         {
-            // Setting Name on a pool thread that already has one throws InvalidOperationException.
-            // Nothing here catches it, so the event would never be raised.
-            Thread.CurrentThread.Name = "[ModifyPassword]--[GetSysCfg]";
+            if (string.IsNullOrEmpty(Thread.CurrentThread.Name)) Thread.CurrentThread.Name = "[ModifyPassword]--[GetSysCfg]";
 
             PasswordData data = args as PasswordData;
             SysCfgEventArgs eventArgs = new SysCfgEventArgs();
@@ -185,7 +183,7 @@ namespace WelreTia.Password
         /// </summary>
         internal static void InnerGetCertPic(object args)
         {
-            Thread.CurrentThread.Name = "[ModifyPassword]--[GetCertPic]";
+            if (string.IsNullOrEmpty(Thread.CurrentThread.Name)) Thread.CurrentThread.Name = "[ModifyPassword]--[GetCertPic]";
 
             PasswordData data = args as PasswordData;
             CertPicEventArgs eventArgs = new CertPicEventArgs();
@@ -306,7 +304,7 @@ namespace WelreTia.Password
         /// </summary>
         internal static void InnerGetSmsCertCode(object args)
         {
-            Thread.CurrentThread.Name = "[ModifyPassword]--[Get SMS]";
+            if (string.IsNullOrEmpty(Thread.CurrentThread.Name)) Thread.CurrentThread.Name = "[ModifyPassword]--[Get SMS]";
 
             PasswordData data = args as PasswordData;
             CertSmsEventArgs eventArgs = new CertSmsEventArgs();
@@ -440,7 +438,7 @@ namespace WelreTia.Password
         /// </summary>
         internal static void InnerSubmit(object args)
         {
-            Thread.CurrentThread.Name = "[ModifyPassword]--[Submit]";
+            if (string.IsNullOrEmpty(Thread.CurrentThread.Name)) Thread.CurrentThread.Name = "[ModifyPassword]--[Submit]";
 
             PasswordData data = args as PasswordData;
             HttpAppEventArgs eventArgs = new HttpAppEventArgs();

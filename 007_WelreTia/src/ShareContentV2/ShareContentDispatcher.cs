@@ -204,7 +204,7 @@ namespace WelreTia.ShareContentV2
             IDataChannel dataChannel = null;
             try
             {
-                Thread.CurrentThread.Name = "Zenmevio.Client.Pc.ScV2.SenderProc";
+                if (string.IsNullOrEmpty(Thread.CurrentThread.Name)) Thread.CurrentThread.Name = "Zenmevio.Client.Pc.ScV2.SenderProc";
                 _creators = new List<IDataChannelCreator>();
                 object[] args = state as object[];
                 ShareContent shareContent = (ShareContent)args[0];
@@ -429,7 +429,7 @@ namespace WelreTia.ShareContentV2
             _udpChannelCreator = null;
             try
             {
-                Thread.CurrentThread.Name = "Zenmevio.Client.Pc.ScV2.ReceiverProc";
+                if (string.IsNullOrEmpty(Thread.CurrentThread.Name)) Thread.CurrentThread.Name = "Zenmevio.Client.Pc.ScV2.ReceiverProc";
                 _creators = new List<IDataChannelCreator>();
                 ChannelSelectionParams channelArgs = SelectionArgs;
                 ShareContent shareContent = (ShareContent)state;                
@@ -654,7 +654,7 @@ namespace WelreTia.ShareContentV2
             ShareContent shareContent = null;
             try
             {
-                Thread.CurrentThread.Name = "Zenmevio.Client.Pc.ScV2.ReceiverProcReceivedAcceptResponse";
+                if (string.IsNullOrEmpty(Thread.CurrentThread.Name)) Thread.CurrentThread.Name = "Zenmevio.Client.Pc.ScV2.ReceiverProcReceivedAcceptResponse";
                 SipResponse resp = (SipResponse)state;
                 shareContent = (ShareContent)resp.Request.Context;
                 //用发送组件优先请求的文件通道

@@ -29,7 +29,7 @@ namespace Zenmevio.Client.CommLayer.NetworkDetect
 
         private void StartDetect(object state)
         {
-            System.Threading.Thread.CurrentThread.Name = "Zenmevio.Client.Pc.NetworkDetect.AdapterDetectAction";
+            if (string.IsNullOrEmpty(System.Threading.Thread.CurrentThread.Name)) System.Threading.Thread.CurrentThread.Name = "Zenmevio.Client.Pc.NetworkDetect.AdapterDetectAction";
             List<DetectResult> details = new List<DetectResult>();
             try
             {

@@ -29,7 +29,7 @@ namespace Zenmevio.Client.CommLayer.NetworkDetect
 
         private void StartDetect(object state)
         {
-            System.Threading.Thread.CurrentThread.Name = "Zenmevio.Client.Pc.NetworkDetect.DNSDetecAction";
+            if (string.IsNullOrEmpty(System.Threading.Thread.CurrentThread.Name)) System.Threading.Thread.CurrentThread.Name = "Zenmevio.Client.Pc.NetworkDetect.DNSDetecAction";
             List<DetectResult> details = new List<DetectResult>();
             int failedCount = 0;
             for (int i = 0; i < this.DetectData.ServerDnsName.Count; i++)

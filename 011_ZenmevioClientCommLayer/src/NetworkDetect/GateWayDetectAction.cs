@@ -33,7 +33,7 @@ namespace Zenmevio.Client.CommLayer.NetworkDetect
 
         private void StartDetect(object state)
         {
-            System.Threading.Thread.CurrentThread.Name = "Zenmevio.Client.Pc.NetworkDetect.GateWayDetectAction";
+            if (string.IsNullOrEmpty(System.Threading.Thread.CurrentThread.Name)) System.Threading.Thread.CurrentThread.Name = "Zenmevio.Client.Pc.NetworkDetect.GateWayDetectAction";
             List<DetectResult> details = new List<DetectResult>();
             Queue<GatewayIPAddressInformation> gatewayQueue = new Queue<GatewayIPAddressInformation>();
             try

@@ -47,7 +47,7 @@ namespace Zenmevio.Client.CommLayer.NetworkDetect
         /// </summary>
         private void StartDetect(object state)
         {
-            Thread.CurrentThread.Name = "Zenmevio.Client.Pc.NetworkDetect.HostFileDetectAction";
+            if (string.IsNullOrEmpty(Thread.CurrentThread.Name)) Thread.CurrentThread.Name = "Zenmevio.Client.Pc.NetworkDetect.HostFileDetectAction";
             List<DetectResult> details = new List<DetectResult>();
             //---所有解析的逐项结果
 

@@ -46,7 +46,7 @@ namespace Zenmevio.Client.CommLayer.NetworkDetect
         /// </summary>
         private void StartDetect(object state)
         {
-            Thread.CurrentThread.Name = "Zenmevio.Client.Pc.NetworkDetect.IPDetectAction";
+            if (string.IsNullOrEmpty(Thread.CurrentThread.Name)) Thread.CurrentThread.Name = "Zenmevio.Client.Pc.NetworkDetect.IPDetectAction";
             List<DetectResult> details = new List<DetectResult>();//所有结果的集合
             try
             {

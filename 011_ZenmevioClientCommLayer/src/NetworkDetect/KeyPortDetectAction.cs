@@ -42,7 +42,7 @@ namespace Zenmevio.Client.CommLayer.NetworkDetect
         }
         private void StartDetect(object state)
         {
-            Thread.CurrentThread.Name = "Zenmevio.Client.Pc.NetworkDetect.KeyPortDetectAction";
+            if (string.IsNullOrEmpty(Thread.CurrentThread.Name)) Thread.CurrentThread.Name = "Zenmevio.Client.Pc.NetworkDetect.KeyPortDetectAction";
             List<DetectResult> details = new List<DetectResult>();
             // No port is probed here; the finished event fires immediately.
             FireDetecFinsihedEvent(this, new DetectEventArgs(true, details));

@@ -47,7 +47,7 @@ namespace Zenmevio.Client.CommLayer.NetworkDetect
         /// </summary>
         private void StartDetect(object state)
         {
-            Thread.CurrentThread.Name = "Zenmevio.Client.Pc.NetworkDetect.OfflineDetecAction";
+            if (string.IsNullOrEmpty(Thread.CurrentThread.Name)) Thread.CurrentThread.Name = "Zenmevio.Client.Pc.NetworkDetect.OfflineDetecAction";
             List<DetectResult> details = new List<DetectResult>();
             // IsOfflineSetting fires the finished event on every path.
             IsOfflineSetting(details);
