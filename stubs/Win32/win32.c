@@ -6,7 +6,8 @@
  *
  * Mono's Windows Forms draws and manages its own windows; this library owns none of them. So:
  * showing, moving and placing a window are done on its Control (Control.FromHandle) through
- * Mono's embedding API, the runtime being this same process; other calls that change a window
+ * Mono's embedding API, the runtime being this same process, and a hot key is grabbed on the X
+ * root window and posted to its window as WM_HOTKEY through Mono; other calls that change a window
  * (style, redraw) succeed and leave it to Mono; queries
  * of a window's geometry or DC fail as for a window Windows doesn't know, and the
  * callers take their no-window branch; the desktop window, the screen, the cursor, memory and
@@ -17,6 +18,8 @@
  * that matches the import's CharSet (A: UTF-8 on Mono, W: UTF-16).
  */
 #include <dlfcn.h>
+#include <poll.h>
+#include <pthread.h>
 #include <stdint.h>
 #include <stdlib.h>
 #include <string.h>
@@ -163,10 +166,6 @@ EXPORT BOOL GetCursorPos(POINT *pt)
 }
 
 EXPORT short GetKeyState(int virtKey) { return 0; }  /* no key is down, no toggle is on */
-
-/* Hot keys: no other program holds any, so each registration succeeds. */
-EXPORT BOOL RegisterHotKey(HANDLE hwnd, int id, unsigned int modifiers, unsigned int vk) { return TRUE; }
-EXPORT BOOL UnregisterHotKey(HANDLE hwnd, int id) { return TRUE; }
 
 /* ---- user32: messages ---- */
 
@@ -372,6 +371,215 @@ EXPORT BOOL SetWindowPos(HANDLE hwnd, HANDLE after, int x, int y, int cx, int cy
 EXPORT BOOL MoveWindow(HANDLE hwnd, int x, int y, int w, int h, BOOL repaint)
 {
     return SetWindowPos(hwnd, NULL, x, y, w, h, SWP_NOZORDER);
+}
+
+/* ---- user32: hot keys, grabbed on the X root window ---- */
+
+/* Each key is grabbed on a connection of its own, also with Caps Lock and Num Lock (Mod2) on; a
+   thread takes the grabbed presses and posts WM_HOTKEY (wParam the id, lParam the modifiers and
+   the key code << 16, as Windows sends it) to the registering window as the X client message by
+   which Mono's X11 driver posts messages (_SWF_PostMessageAtom: window, message, wParam, lParam):
+   the thread never enters Mono, and Mono's own loop takes the message on the window's thread.
+   A key another program holds, or one already registered here, fails as on Windows; a destroyed
+   window's keys are freed, as Windows frees them. */
+#define WM_HOTKEY 0x0312
+#define MAX_HOTKEYS 32
+typedef struct { HANDLE hwnd; int id; unsigned int modifiers, vk, keycode, mask; } HOTKEY;
+static HOTKEY hotkeys[MAX_HOTKEYS];
+static int hotkey_count, grab_failed;
+static pthread_mutex_t hotkey_lock = PTHREAD_MUTEX_INITIALIZER;
+static void *hotkey_display;
+static unsigned long hotkey_root, post_atom;
+static int (*x_grab_key)(void *, int, unsigned int, unsigned long, int, int, int);
+static int (*x_ungrab_key)(void *, int, unsigned int, unsigned long);
+static unsigned char (*x_keysym_to_keycode)(void *, unsigned long);
+static int (*x_next_event)(void *, void *), (*x_pending)(void *), (*x_connection_number)(void *), (*x_send_event)(void *, unsigned long, int, long, void *);
+static unsigned long (*x_intern_atom)(void *, const char *, int);
+static int (*x_sync)(void *, int), (*x_flush)(void *);
+static int (*x_previous_error)(void *, void *);
+static int (*(*x_set_error_handler)(int (*)(void *, void *)))(void *, void *);
+
+typedef struct { int type; unsigned long serial; int send_event; void *display; unsigned long window, root, subwindow, time;
+                 int x, y, x_root, y_root; unsigned int state, keycode; int same_screen; } XKEYEVENT;
+typedef struct { int type; unsigned long serial; int send_event; void *display; unsigned long window, message_type;
+                 int format; long l[5]; } XCLIENTEVENT;
+typedef union { int type; XKEYEVENT key; XCLIENTEVENT client; long pad[24]; } XEVENT;
+#define KeyPress 2
+#define ClientMessage 33
+#define ShiftMask 1
+#define LockMask 2
+#define ControlMask 4
+#define Mod1Mask 8
+#define Mod2Mask 16
+#define Mod4Mask 64
+static const unsigned int lock_variants[] = { 0, LockMask, Mod2Mask, LockMask | Mod2Mask };
+
+/* The keysym of a Windows virtual-key code, 0 for one with none. */
+static unsigned long keysym_of(unsigned int vk)
+{
+    static const struct { unsigned char vk; unsigned short keysym; } named[] = {
+        { 0x08, 0xFF08 }, { 0x09, 0xFF09 }, { 0x0D, 0xFF0D }, { 0x13, 0xFF13 }, { 0x1B, 0xFF1B }, { 0x20, 0x20 },
+        { 0x21, 0xFF55 }, { 0x22, 0xFF56 }, { 0x23, 0xFF57 }, { 0x24, 0xFF50 }, { 0x25, 0xFF51 }, { 0x26, 0xFF52 },
+        { 0x27, 0xFF53 }, { 0x28, 0xFF54 }, { 0x2C, 0xFF61 }, { 0x2D, 0xFF63 }, { 0x2E, 0xFFFF },
+        { 0xBA, ';' }, { 0xBB, '=' }, { 0xBC, ',' }, { 0xBD, '-' }, { 0xBE, '.' }, { 0xBF, '/' }, { 0xC0, '`' },
+        { 0xDB, '[' }, { 0xDC, '\\' }, { 0xDD, ']' }, { 0xDE, '\'' } };
+    size_t i;
+    if ((vk >= '0' && vk <= '9') || (vk >= 'A' && vk <= 'Z'))
+        return vk >= 'A' ? vk + 32 : vk;       /* XK_0..XK_9, XK_a..XK_z */
+    if (vk >= 0x60 && vk <= 0x6F)
+        return (vk < 0x6A ? 0xFFB0 : 0xFFA0) + vk - 0x60;  /* XK_KP_0..XK_KP_9, XK_KP_Multiply..XK_KP_Divide */
+    if (vk >= 0x70 && vk <= 0x87)
+        return 0xFFBE + vk - 0x70;             /* XK_F1..XK_F24 */
+    for (i = 0; i < sizeof named / sizeof *named; i++)
+        if (named[i].vk == vk)
+            return named[i].keysym;
+    return 0;
+}
+
+static int grab_error(void *d, void *error)
+{
+    if (d == hotkey_display) {
+        grab_failed = 1;
+        return 0;
+    }
+    return x_previous_error ? x_previous_error(d, error) : 0;
+}
+
+/* Waits for the grabbed presses and posts each to its window. The connection is read under the
+   table's lock, so a registration's grab errors reach its own error handler. */
+static void *hotkey_thread(void *unused)
+{
+    struct pollfd fd = { x_connection_number(hotkey_display), POLLIN, 0 };
+    XEVENT ev;
+    int i;
+    for (;;) {
+        poll(&fd, 1, -1);
+        pthread_mutex_lock(&hotkey_lock);
+        while (x_pending(hotkey_display)) {
+            x_next_event(hotkey_display, &ev);
+            unsigned int mask = ev.key.state & (ShiftMask | ControlMask | Mod1Mask | Mod4Mask);
+            XEVENT post = { .client = { ClientMessage, 0, TRUE, hotkey_display, 0, post_atom, 32, { 0, WM_HOTKEY } } };
+            for (i = 0; ev.type == KeyPress && i < hotkey_count; i++)
+                if (hotkeys[i].keycode == ev.key.keycode && hotkeys[i].mask == mask) {
+                    post.client.window = post.client.l[0] = (intptr_t)hotkeys[i].hwnd;  /* Mono's handle: its X window */
+                    post.client.l[2] = hotkeys[i].id;
+                    post.client.l[3] = hotkeys[i].modifiers | hotkeys[i].vk << 16;
+                }
+            if (post.client.window) {
+                x_send_event(hotkey_display, post.client.window, FALSE, 0, &post);
+                x_flush(hotkey_display);
+            }
+        }
+        pthread_mutex_unlock(&hotkey_lock);
+    }
+    return NULL;
+}
+
+/* The hot-key connection and its thread, on first use. */
+static int hotkey_x(void)
+{
+    static int tried;
+    if (!tried) {
+        tried = 1;
+        void *x11 = display() ? dlopen("libX11.so.6", RTLD_LAZY) : NULL;
+        pthread_t thread;
+        if (x11) {
+            x_grab_key = dlsym(x11, "XGrabKey");
+            x_ungrab_key = dlsym(x11, "XUngrabKey");
+            x_keysym_to_keycode = dlsym(x11, "XKeysymToKeycode");
+            x_next_event = dlsym(x11, "XNextEvent");
+            x_sync = dlsym(x11, "XSync");
+            x_flush = dlsym(x11, "XFlush");
+            x_set_error_handler = dlsym(x11, "XSetErrorHandler");
+            x_send_event = dlsym(x11, "XSendEvent");
+            x_pending = dlsym(x11, "XPending");
+            x_connection_number = dlsym(x11, "XConnectionNumber");
+            x_intern_atom = dlsym(x11, "XInternAtom");
+            if (x_grab_key && x_ungrab_key && x_keysym_to_keycode && x_next_event && x_sync && x_flush && x_set_error_handler
+                && x_send_event && x_intern_atom && x_pending && x_connection_number)
+                hotkey_display = x_open(NULL);
+        }
+        if (hotkey_display) {
+            hotkey_root = x_root_window(hotkey_display, x_default_screen(hotkey_display));
+            post_atom = x_intern_atom(hotkey_display, "_SWF_PostMessageAtom", FALSE);
+            if (pthread_create(&thread, NULL, hotkey_thread, NULL) == 0)
+                pthread_detach(thread);
+            else
+                hotkey_display = NULL;
+        }
+    }
+    return hotkey_display != NULL;
+}
+
+static void ungrab(const HOTKEY *key)
+{
+    size_t i;
+    for (i = 0; i < sizeof lock_variants / sizeof *lock_variants; i++)
+        x_ungrab_key(hotkey_display, key->keycode, key->mask | lock_variants[i], hotkey_root);
+    x_flush(hotkey_display);
+}
+
+/* Drops entry i (the table's lock held). */
+static void drop_hotkey(int i)
+{
+    ungrab(&hotkeys[i]);
+    hotkeys[i] = hotkeys[--hotkey_count];
+}
+
+EXPORT BOOL RegisterHotKey(HANDLE hwnd, int id, unsigned int modifiers, unsigned int vk)
+{
+    HOTKEY key = { hwnd, id, modifiers, vk, 0, 0 };
+    void *dummy, *cookie;
+    size_t v;
+    int i;
+    BOOL ok;
+    if (!winforms() || !hotkey_x() || !keysym_of(vk))
+        return FALSE;
+    key.keycode = x_keysym_to_keycode(hotkey_display, keysym_of(vk));
+    key.mask = (modifiers & 1 ? Mod1Mask : 0) | (modifiers & 2 ? ControlMask : 0) | (modifiers & 4 ? ShiftMask : 0) | (modifiers & 8 ? Mod4Mask : 0);
+    if (!key.keycode)
+        return FALSE;
+    pthread_mutex_lock(&hotkey_lock);
+    cookie = mono_attach_coop(mono_current_domain(), &dummy);
+    for (i = hotkey_count - 1; i >= 0; i--)
+        if (!control_of(hotkeys[i].hwnd))
+            drop_hotkey(i);
+    mono_detach_coop(cookie, &dummy);
+    ok = hotkey_count < MAX_HOTKEYS;
+    for (i = 0; i < hotkey_count; i++)
+        if (hotkeys[i].keycode == key.keycode && hotkeys[i].mask == key.mask)
+            ok = FALSE;
+    if (ok) {
+        x_previous_error = x_set_error_handler(grab_error);
+        grab_failed = 0;
+        for (v = 0; v < sizeof lock_variants / sizeof *lock_variants; v++)
+            x_grab_key(hotkey_display, key.keycode, key.mask | lock_variants[v], hotkey_root, FALSE, 1, 1);  /* GrabModeAsync */
+        x_sync(hotkey_display, FALSE);
+        x_set_error_handler(x_previous_error);
+        ok = !grab_failed;
+        if (ok)
+            hotkeys[hotkey_count++] = key;
+        else
+            ungrab(&key);  /* the variants it did get */
+    }
+    pthread_mutex_unlock(&hotkey_lock);
+    return ok;
+}
+
+EXPORT BOOL UnregisterHotKey(HANDLE hwnd, int id)
+{
+    int i;
+    BOOL found = FALSE;
+    if (!hotkey_display)
+        return FALSE;
+    pthread_mutex_lock(&hotkey_lock);
+    for (i = 0; i < hotkey_count && !found; i++)
+        if (hotkeys[i].hwnd == hwnd && hotkeys[i].id == id) {
+            drop_hotkey(i);
+            found = TRUE;
+        }
+    pthread_mutex_unlock(&hotkey_lock);
+    return found;
 }
 
 /* ---- user32: other changes to a window, left to Mono ---- */
