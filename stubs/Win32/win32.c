@@ -607,7 +607,59 @@ EXPORT int ReleaseDC(HANDLE hwnd, HANDLE dc) { return 0; }
 
 /* ---- gdi32 ---- */
 
-EXPORT BOOL BitBlt(HANDLE dst, int x, int y, int w, int h, HANDLE src, int sx, int sy, int rop) { return FALSE; }
+/* Mono's DCs are its GDI+ graphics: Graphics.GetHdc hands out libgdiplus's own, held busy until
+   ReleaseHdc. The one DC the program copies from is the screen's (Graphics.FromHwnd(IntPtr.Zero),
+   CaptureForm), so BitBlt reads the area from the X screen and draws it into the destination
+   graphics, the rop being a plain copy; FALSE where it can't. */
+typedef struct { int width, height, xoffset, format; char *data; int byte_order, bitmap_unit, bitmap_bit_order, bitmap_pad,
+                 depth, bytes_per_line, bits_per_pixel; } XIMAGE;  /* the leading fields of Xlib's XImage */
+EXPORT BOOL BitBlt(HANDLE dst, int x, int y, int w, int h, HANDLE src, int sx, int sy, int rop)
+{
+    static int tried;
+    static int (*get_dc)(HANDLE, HANDLE *), (*release_dc)(HANDLE, HANDLE), (*from_scan0)(int, int, int, int, void *, void **);
+    static int (*draw)(HANDLE, void *, int, int, int, int), (*dispose)(void *), (*x_destroy_image)(XIMAGE *);
+    static XIMAGE *(*x_get_image)(void *, unsigned long, int, int, unsigned int, unsigned int, unsigned long, int);
+    void *d = display(), *bitmap;
+    HANDLE held;
+    XIMAGE *image;
+    BOOL ok = FALSE;
+    int i, j;
+    if (!tried) {
+        tried = 1;
+        void *gdip = dlopen("libgdiplus.so.0", RTLD_LAZY), *x11 = d ? dlopen("libX11.so.6", RTLD_LAZY) : NULL;
+        if (gdip && x11) {
+            get_dc = dlsym(gdip, "GdipGetDC");
+            release_dc = dlsym(gdip, "GdipReleaseDC");
+            from_scan0 = dlsym(gdip, "GdipCreateBitmapFromScan0");
+            draw = dlsym(gdip, "GdipDrawImageRectI");
+            dispose = dlsym(gdip, "GdipDisposeImage");
+            x_get_image = dlsym(x11, "XGetImage");
+            x_destroy_image = dlsym(x11, "XDestroyImage");
+        }
+    }
+    screen_size();
+    if (w > screen_w - sx)  /* X answers only within the screen */
+        w = screen_w - sx;
+    if (h > screen_h - sy)
+        h = screen_h - sy;
+    if (!dst || !get_dc || !release_dc || !from_scan0 || !draw || !dispose || !x_get_image || !x_destroy_image || sx < 0 || sy < 0 || w <= 0 || h <= 0)
+        return FALSE;
+    image = x_get_image(d, x_root_window(d, x_default_screen(d)), sx, sy, w, h, ~0UL /* AllPlanes */, 2 /* ZPixmap */);
+    if (!image)
+        return FALSE;
+    /* 32 bits a pixel are B, G, R and an unused byte, made opaque alpha: GDI+'s PixelFormat32bppARGB */
+    for (i = 0; image->bits_per_pixel == 32 && i < h; i++)
+        for (j = 0; j < w; j++)
+            image->data[i * image->bytes_per_line + j * 4 + 3] = (char)0xFF;
+    if (image->bits_per_pixel == 32 && from_scan0(w, h, image->bytes_per_line, 0x26200A, image->data, &bitmap) == 0) {
+        release_dc(dst, dst);  /* GDI+ draws only into a graphics whose DC is not out */
+        ok = draw(dst, bitmap, x, y, w, h) == 0;
+        get_dc(dst, &held);    /* out again, for the caller's ReleaseHdc */
+        dispose(bitmap);
+    }
+    x_destroy_image(image);
+    return ok;
+}
 
 /* ---- imm32: no input method is active ---- */
 
