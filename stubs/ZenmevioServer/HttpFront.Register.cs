@@ -147,6 +147,12 @@ namespace ZenmevioServer
                 account.Nickname = string.Empty;
                 account.Impresa = string.Empty;
                 account.BuddyLists[1] = "Friends";
+                // a new user's defaults, as accounts.xml gives its users: everything shown, buddies
+                // asked before they add him, strangers allowed to ask
+                account.Personal["global-permission"] = "identity=1;phone=1;email=1;birthday=1;business=1;contact=1;buddy=1;ivr=1;location=1;presence=1;LetMeAddYou_Because_Buddy=2;LetMeAddYou_Because_Stranger=1";
+                account.Personal["sms-online-status"] = "0.00:00:00";
+                account.Personal["carrier"] = "CARRIER";
+                account.Personal["carrier-status"] = "0";
                 Store.Accounts.Add(account);
             }
             lock (_smsCodes)
