@@ -70,6 +70,8 @@ namespace Zenmevio.Client.Pc
             pnlTop.Paint += new PaintEventHandler(pnlTop_Paint);
 
             picContact.Framwork = _frameworkWnd;
+            // the portrait's menu (save or use the contact's portrait, ...), as the show's
+            picContact.DropDown = menuContctOperate;
             myToolTip.Tag = CurrentUser.Nickname;
         }
 

@@ -67,7 +67,9 @@ namespace WelreTia
         }
 
         /// <summary>
-        /// The portrait: the one held here, else the cached or default one of the portrait helper.
+        /// The portrait: a copy of the one held here, else the cached or default one of the
+        /// portrait helper. Each caller gets an image of its own (the buddy tree, the history
+        /// pages and the notices dispose it once drawn).
         /// </summary>
         public Image Portrait
         {
@@ -76,7 +78,7 @@ namespace WelreTia
                 Image img = _portrait;
                 if (img != null)
                 {
-                    return img;
+                    return (Image)img.Clone();
                 }
                 User user = OwnerUser;
                 if (user == null)
@@ -114,7 +116,7 @@ namespace WelreTia
         {
             _portrait = portrait;
             _localPortraitCrc = crc ?? string.Empty;
-            InnerSetPropertyValue("portrait", portrait, false, true);
+            InnerSetPropertyValue("Portrait", portrait, false, true);
         }
 
         public bool BlogOpened
@@ -184,7 +186,10 @@ namespace WelreTia
             {
                 return source;
             }
-            return new Bitmap(source, new Size(size, size));
+            Bitmap scaled = new Bitmap(source, new Size(size, size));
+            // the source is the copy Portrait handed out
+            source.Dispose();
+            return scaled;
         }
     }
 }

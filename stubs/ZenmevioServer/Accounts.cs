@@ -45,6 +45,9 @@ namespace ZenmevioServer
         /// <summary>400 = online, 0 = offline (the presence values of the client).</summary>
         public int Presence;
         public string PresenceDesc = string.Empty;
+        /// <summary>The picture the user set (the image as uploaded), null = none; its CRC is
+        /// Personal["portrait-crc"].</summary>
+        public byte[] Portrait;
 
         public string Uri(string domain)
         {

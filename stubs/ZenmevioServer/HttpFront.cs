@@ -1,6 +1,7 @@
 // ZenmevioServer, a local stand-in for the navigator, sign-in and SIPC servers, for tests and tries.
 // The HTTP side: the navigator's system configuration, the SSI sign-in, the password-cache switch
-// and the connection test. Plain HTTP/1.1 on the same port as SIPC, one request a connection.
+// and the connection test (the portraits: HttpFront.Portraits.cs). Plain HTTP/1.1 on the same
+// port as SIPC, one request a connection.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -91,6 +92,10 @@ namespace ZenmevioServer
             {
                 answer = PersonalGroups(path);
             }
+            else if (path.StartsWith("/hds/", StringComparison.OrdinalIgnoreCase))
+            {
+                answer = Portraits(path, query, cookie, body.ToArray());
+            }
             else if (path.Equals("/tabs/gettabinfo.aspx", StringComparison.OrdinalIgnoreCase))
             {
                 answer = Tabs(query["ClientType"]);
@@ -173,7 +178,7 @@ namespace ZenmevioServer
             sb.Append("</servers>");
             // the score each level starts at (SystemSetting.InitParameters, the profile page's level bar) and the custom emoticons' limits
             sb.Append("<parameters version=\"1\"><score-config>0,5,15,30,50,75,105,140,180,225,275</score-config><max-emotion-pic-size>51200</max-emotion-pic-size><max-emotion-pic-rect>120*120</max-emotion-pic-rect></parameters>");
-            sb.Append("<http-applications version=\"1\"><get-portrait>").Append(http).Append("/hds/getportrait.aspx</get-portrait>").Append(ToolsHttpApplications(http)).Append(RegisterHttpApplications(http)).Append(OptionsHttpApplications(http)).Append("</http-applications>");
+            sb.Append("<http-applications version=\"1\">").Append(PortraitHttpApplications(http)).Append(ToolsHttpApplications(http)).Append(RegisterHttpApplications(http)).Append(OptionsHttpApplications(http)).Append("</http-applications>");
             sb.Append("<client-config version=\"1\"><item key=\"switch-pwd-cache-url\" value=\"").Append(http).Append("/ssi/switchpwd\"/><item key=\"no-responsibility-declaration-url\" value=\"").Append(http).Append("/pg/declaration.aspx\"/>").Append(ToolsClientConfig(http)).Append("</client-config>");
             sb.Append(ToolsClient(http));
             sb.Append("<ClientVersion>").Append(SecurityElement.Escape(version)).Append("</ClientVersion>");

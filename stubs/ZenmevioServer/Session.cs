@@ -368,8 +368,8 @@ namespace ZenmevioServer
             sb.Append("<events><event type=\"PresenceChanged\"><contacts>");
             foreach (Account a in accounts)
             {
-                sb.AppendFormat("<c id=\"{0}\"><p v=\"{1}\" n=\"{2}\" i=\"{3}\" m=\"{4}\" sid=\"{5}\" su=\"{6}\" c=\"{7}\" cs=\"{8}\" s=\"1\"/>",
-                    a.UserId, a.PersonalVersion, Esc(a.Nickname), Esc(a.Impresa), a.MobileNo, a.Sid, a.Uri(Domain), Esc(PersonalValue(a, "carrier")), Esc(PersonalValue(a, "carrier-status") == string.Empty ? "0" : PersonalValue(a, "carrier-status")));
+                sb.AppendFormat("<c id=\"{0}\"><p v=\"{1}\" n=\"{2}\" i=\"{3}\" m=\"{4}\" sid=\"{5}\" su=\"{6}\" c=\"{7}\" cs=\"{8}\" s=\"1\" p=\"{9}\"/>",
+                    a.UserId, a.PersonalVersion, Esc(a.Nickname), Esc(a.Impresa), a.MobileNo, a.Sid, a.Uri(Domain), Esc(PersonalValue(a, "carrier")), Esc(PersonalValue(a, "carrier-status") == string.Empty ? "0" : PersonalValue(a, "carrier-status")), Esc(PersonalValue(a, "portrait-crc")));
                 // an invisible (hidden, 899) user shows as offline to the others
                 sb.AppendFormat("<pr b=\"{0}\" d=\"{1}\" dt=\"PC\" dc=\"1FF\" di=\"\"/></c>", a != Account && a.Presence == 899 ? 0 : a.Presence, Esc(a.PresenceDesc));
             }
@@ -607,8 +607,8 @@ namespace ZenmevioServer
                 return;
             }
             Reply(req, 200, "OK", string.Format(
-                "<results><contact user-id=\"{0}\" uri=\"{1}\" sid=\"{2}\" mobile-no=\"{3}\" nickname=\"{4}\" impresa=\"{5}\" version=\"{6}\"/></results>",
-                a.UserId, a.Uri(Domain), a.Sid, a.MobileNo, Esc(a.Nickname), Esc(a.Impresa), a.PersonalVersion));
+                "<results><contact user-id=\"{0}\" uri=\"{1}\" sid=\"{2}\" mobile-no=\"{3}\" nickname=\"{4}\" impresa=\"{5}\" version=\"{6}\" portrait-crc=\"{7}\"/></results>",
+                a.UserId, a.Uri(Domain), a.Sid, a.MobileNo, Esc(a.Nickname), Esc(a.Impresa), a.PersonalVersion, Esc(PersonalValue(a, "portrait-crc"))));
         }
 
         private string BuddyXml(Buddy b)
