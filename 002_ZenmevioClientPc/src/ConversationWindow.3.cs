@@ -1202,6 +1202,13 @@ _curConversation = null;
             {
                 return;
             }
+            // A second participant turns the chat multi-person: the first one, shown as the
+            // single contact until then, goes into the participant list too.
+            ConversationParticipant first = CurrentConversation.CurrentDialog.Participants[0];
+            if (first != null && first.Contact != e.Participant.Contact && CurrentConversation.CurrentDialog.Participants.Count > 1 && !HasContactAddToMultiConversation(first.Contact))
+            {
+                AddParticipant(first.Contact);
+            }
             AddParticipant(e.Participant.Contact);
         }
 
