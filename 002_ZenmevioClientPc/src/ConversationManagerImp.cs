@@ -180,11 +180,13 @@ namespace Zenmevio.Client.Pc
         }
 
         /// <summary>
-        /// A new chat window for conversation, kept until it closes.
+        /// A new chat window for conversation with the user's saved chat settings (send key,
+        /// font, unified font, size and place), kept until it closes.
         /// </summary>
         protected ConversationWindow CreateConversationWindow(Conversation conversation)
         {
             ConversationWindow wnd = new ConversationWindow(_frameworkWnd, conversation);
+            wnd.LoadWindowSetting();
             _conversationWindows.Add(wnd);
             wnd.FormClosed += delegate(object sender, FormClosedEventArgs e)
             {

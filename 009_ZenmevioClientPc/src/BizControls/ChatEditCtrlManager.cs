@@ -1482,9 +1482,13 @@ namespace Zenmevio.Client.Pc.BizControls
         }
         public Font SelectionFont
         {
+            // a copy, as Windows' rich edit hands out: Mono's is the box's own font (the default
+            // font of every control while none is set), and the windows keep what they read here
+            // after this manager disposes the font it was set to
             get
             {
-                return this._richTextBox.SelectionFont;
+                Font font = this._richTextBox.SelectionFont;
+                return font == null ? null : (Font)font.Clone();
             }
             // The font change is marked as coming from code so TextChanged does not reformat the
             // text.
@@ -1784,8 +1788,7 @@ namespace Zenmevio.Client.Pc.BizControls
             DataObject dataObject = System.Windows.Forms.Clipboard.GetDataObject() as DataObject;
             bool processConvertString = true;
             object data = null;
-            // GetDataObject is used here before its null check.
-            if (dataObject.GetFormats().Length == 0)
+            if (dataObject != null && dataObject.GetFormats().Length == 0)
             {
                 return null;
             }

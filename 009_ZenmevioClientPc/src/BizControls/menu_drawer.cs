@@ -213,8 +213,10 @@ namespace Zenmevio.Client.Pc.BizControls
                             g.FillRectangle(backer,
                                             0, 0, bitmap.Width, bitmap.Height);
 
-                            // Draw the rect.
-                            if (menu.OwnerItem != null)
+                            // Draw the rect. An owner item that stands in no strip (the chat
+                            // window's Edit item, whose menu is the input's context menu) frames
+                            // the menu as one of its own.
+                            if (menu.OwnerItem != null && menu.OwnerItem.Owner != null)
                             {
                                 // This MenuStrip is sub-menu of other menu.
                                 if (this.drop_to_down)
