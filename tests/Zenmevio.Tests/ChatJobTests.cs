@@ -139,6 +139,74 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
+        public void C12_a_portrait_set_through_the_portrait_service_comes_back_with_its_crc()
+        {
+            ZenmevioServer.Server server = StandIn.NewServer();
+            server.Start();
+            try
+            {
+                User alice = new User(new MZMemoryPersistentManager());
+                alice.Uri = new IicUri("sip:900001@im.example");
+                ConnectionFactory.RegisterConnectionManager(new Zenmevio.Client.CommLayer.ConnectionManagerImp(alice));
+                string http = "http://127.0.0.1:" + server.Port;
+                System.Xml.XmlDocument nav = new System.Xml.XmlDocument();
+                nav.LoadXml(new System.Net.WebClient().UploadString(http + "/nav/getsystemconfig.aspx", "<config><client type=\"PC\" version=\"0.0.0000\"/></config>"));
+                alice.Configuration.LoadSysSetting(nav.SelectSingleNode("config"));
+                System.Net.HttpWebRequest signIn = (System.Net.HttpWebRequest)System.Net.WebRequest.Create(http + "/ssi/signin?mobileno=13900000001&v4digest=alice-pw");
+                signIn.CookieContainer = new System.Net.CookieContainer();
+                using (System.Net.HttpWebResponse rsp = (System.Net.HttpWebResponse)signIn.GetResponse()) alice.SsiCredential = rsp.Cookies["ssic"].Value;
+                var shown = new System.Threading.ManualResetEvent(false);
+                alice.PersonalInfo.PropertiesChanged += (s, e) => { if (e.ContainsProperty("Portrait")) shown.Set(); };
+
+                using (Bitmap picture = new Bitmap(120, 120))
+                {
+                    alice.PortraitDownloader.AsyncUploadPortrait(picture, new AsyncBizOperation());
+                    // the upload's crc, then the picture the service gives back for the uri
+                    Assert.True(shown.WaitOne(10000));
+                }
+                Assert.Equal(server.Store.BySid("900001").Personal["portrait-crc"], alice.PersonalInfo.PortraitCrc);
+                // each caller gets a picture of its own to dispose, as the buddy tree does
+                alice.PersonalInfo.Portrait.Dispose();
+                Assert.Equal(120, alice.PersonalInfo.Portrait.Width);
+            }
+            finally
+            {
+                ConnectionFactory.RegisterConnectionManager(null);
+                server.Dispose();
+            }
+        }
+
+        [Fact]
+        public void C4_the_font_the_window_keeps_from_its_input_outlives_the_input_and_an_empty_clipboard_pastes_nothing()
+        {
+            using (ChatRichTextBox box = new ChatRichTextBox())
+            {
+                box.CreateControl();
+                ChatEditCtrlManager input = new ChatEditCtrlManager(box, false);
+                input.SelectionFont = new Font("DejaVu Serif", 10.5f);
+                Font kept = input.SelectionFont;   // as SaveWindowSetting keeps it
+                bool canPaste = input.CanPaste;   // threw on an empty clipboard
+                Assert.Equal(!string.IsNullOrEmpty(Clipboard.GetText()), canPaste);
+                input.Dispose();
+                Assert.True(kept.GetHeight() > 0);
+            }
+        }
+
+        [Fact]
+        public void C4_the_input_menu_of_an_edit_item_in_no_strip_draws()
+        {
+            using (menu_widget menu = new menu_widget(null))
+            using (Bitmap bmp = new Bitmap(150, 60))
+            using (Graphics g = Graphics.FromImage(bmp))
+            {
+                new ToolStripMenuItem("Edit").DropDown = menu;
+                menu.Items.Add("Select all");
+                menu.Size = new Size(150, 60);
+                menu_drawer.instance.draw(menu, new PaintEventArgs(g, new Rectangle(0, 0, 150, 60)));
+            }
+        }
+
+        [Fact]
         public void C6_the_image_timer_of_a_chat_box_without_pictures_does_nothing()
         {
             using (ChatRichTextBox box = new ChatRichTextBox())
