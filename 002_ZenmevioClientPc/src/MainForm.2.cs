@@ -1180,6 +1180,9 @@ namespace Zenmevio.Client.Pc
                             this.RegCaptureScreenHotKey();
                         }
                         break;
+                    case UserAccountStatus.OfflineWithLogin:
+                        this.SwitchMainWindow(true);
+                        break;
                     case UserAccountStatus.Offline:
                     case UserAccountStatus.Failed:
                     case UserAccountStatus.LostEnded:

@@ -886,8 +886,9 @@ namespace Zenmevio.Client.Pc
                     SetTrayIconOnPending();
                     SetTrayIconText(AppDictionary.CurrentClientName + "-" + StringTable.User.MsgLogouting);
                     break;
-                // A transferred account shows the offline icon but keeps the signed-in tooltip
-                // text.
+                // A transferred account, or one signed in from the local cache, shows the offline
+                // icon but keeps the signed-in tooltip text.
+                case UserAccountStatus.OfflineWithLogin:
                 case UserAccountStatus.Transferred:
                     trayIcon.Icon = ZenmevioTrayIcons.OffLine;
                     SetTrayIconTextAfterLogon();

@@ -58,7 +58,6 @@ namespace Zenmevio.Client
         Hidden,
         Invisible,
         Visible,
-        Busy,
         Leave,
         Closing,
         Closed,
@@ -93,7 +92,9 @@ namespace Zenmevio.Client
         WaitingForReconnect = WaitReconnect,
         Reconnecting = WaitReconnect,
         Sleep = StandBy,
+        // Signed in from the local cache: the buddy list reads it as Busy (no chat, no renaming).
         OfflineWithLogin = OfflineLogon,
+        Busy = OfflineLogon,
         Unknown = None
     }
 }

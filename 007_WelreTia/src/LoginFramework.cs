@@ -154,8 +154,8 @@ namespace WelreTia
 
             ClientLogger.WriteGeneral("脱机登录获取个人配置信息。");
             _user.DoLoadZenmevioUserConfiguration();
-            _user.Status = UserAccountStatus.Offline;
             _user.Presence.RealValue = (int)MainPresence.Offline;
+            _user.Status = UserAccountStatus.OfflineWithLogin;
             UserAccounts.TrySaveLastestAccount(true);
         }
         #endregion

@@ -76,7 +76,6 @@ namespace Zenmevio.Client.Resource
             _userPresenceIcons.Add(MainPresence.Invisible, im);
             _userPresenceIcons.Add(MainPresence.Hidden, im);
             _userPresenceIcons.Add(MainPresence.Offline, im);
-            _userPresenceIcons.Add(MainPresence.MainPresenceOfflineLogin, im);
             _userPresenceIcons.Add(MainPresence.SMS, im);
             _userPresenceIcons.Add(MainPresence.Unchecked, im);
 

@@ -55,5 +55,33 @@ namespace Zenmevio.Tests
             user.Initialize(13900000003, "carol-pw", null, PasswordTypeEnum.Plain);
             Assert.Equal(string.Empty, user.LastSsiCredential);
         }
+
+        [Fact]
+        public void A2_the_offline_item_signs_in_from_the_local_cache()
+        {
+            CachePm pm = new CachePm();
+            pm.Docs["SaveContacts"] = new System.Xml.XmlDocument();
+            pm.Docs["SaveContacts"].LoadXml("<section><contact-list version=\"3\"><buddy-lists><buddy-list id=\"1\" name=\"Friends\"/></buddy-lists>"
+                + "<buddies><b i=\"88\" u=\"sip:888@im.example\" n=\"Bob\" l=\"1\" p=\"\" r=\"1\" o=\"1\" f=\"0\"/></buddies></contact-list></section>");
+            User user = new User(pm);
+            user.CurrentAccount = new UserAccounts.AccountData("900001");
+            var done = new ManualResetEvent(false);
+            user.RealtimeStatusChanged += (s, e) => { if (e.NewStatus == UserAccountStatus.OfflineWithLogin) done.Set(); };
+            user.AsyncLogin(MainPresence.MainPresenceOfflineLogin, false);
+            Assert.True(done.WaitOne(10000), "no sign-in from the local cache");
+            Assert.NotNull(user.ContactList.FindContact("sip:888@im.example"));
+            Assert.Equal(MainPresence.Offline, user.Presence.MainPresence);
+        }
+
+        /// <summary>The cached profile as the program stores it: the personal node under the user's uri.</summary>
+        class CachePm : MZMemoryPersistentManager, IPersistentManager
+        {
+            public new void LoadUserInfo(PersistentDelegate load)
+            {
+                var doc = new System.Xml.XmlDocument();
+                doc.LoadXml("<UserInfo uri=\"sip:900001@im.example\"><personal version=\"1\" nickname=\"Alice\"/></UserInfo>");
+                load(doc.DocumentElement.FirstChild);
+            }
+        }
     }
 }

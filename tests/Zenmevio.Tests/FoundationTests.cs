@@ -27,7 +27,7 @@ namespace Zenmevio.Tests
             Assert.Null(icons.GetVIPImage(MainPresence.Offline, ClientTypeCategory.PC));
 
             Assert.True(ZenmevioPresenceIcons.Instance.ContainsKey(new CompositePresence(MainPresence.Offline, null)));
-            Assert.Equal(15, ZenmevioPresenceIcons.UserPresenceIcons.Count);
+            Assert.Equal(14, ZenmevioPresenceIcons.UserPresenceIcons.Count);
         }
 
         [Fact]

@@ -5,12 +5,13 @@ namespace Zenmevio.Common
     /// online, 899 is hidden (sent to groups as 0), and any value from Away up to 999 counts as
     /// online. Values the server never sends (SMS-online, black list, the local states) lie below
     /// Away, so they read as not online. Several names stand for one value where the callers name
-    /// one state in different ways; names that share a switch keep values of their own.
+    /// one state in different ways; names that share a switch keep values of their own. The
+    /// sign-in screen's offline item (read there as Invalid) is Offline, for which LoginFramework
+    /// signs in from the local cache.
     /// </summary>
     public enum MainPresence
     {
         InValid = -1,
-        Invalid = InValid,
         Unknown = -2,
         Unset = -3,
         Unchecked = -4,
@@ -18,6 +19,8 @@ namespace Zenmevio.Common
         Offline = 0,
         PresenceOffline = Offline,
         PRESENCESTATUS_OFFLINE = Offline,
+        MainPresenceOfflineLogin = Offline,
+        Invalid = Offline,
 
         SmsOnline = 1,
         MO = SmsOnline,
@@ -28,7 +31,6 @@ namespace Zenmevio.Common
         ZENMEVIO_CommOnlineMobOnline = SmsOnline,
 
         InBlackList = 2,
-        MainPresenceOfflineLogin = 3,
         Sleep = 4,
 
         Away = 100,
