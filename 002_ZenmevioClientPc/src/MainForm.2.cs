@@ -1212,6 +1212,9 @@ namespace Zenmevio.Client.Pc
                             this.RegCaptureScreenHotKey();
                         }
                         break;
+                    case UserAccountStatus.OfflineWithLogin:
+                        this.SwitchMainWindow(true);
+                        break;
                     case UserAccountStatus.Offline:
                     case UserAccountStatus.Failed:
                     case UserAccountStatus.LostEnded:
