@@ -304,6 +304,7 @@ namespace WelreTia
                 xmlContent = sw.ToString();
             }//end using
             req.Message.Body = xmlContent;
+            req.Context = op;
             ErrorHelper.HandleSendRequestErrorAndTimeout(req);
             req.FinalResponseReceived += new EventHandler<SipResponseReceivedEventArgs>(finalResponse_AsyncUpdate);
             SendSipMessage(req);
@@ -359,6 +360,11 @@ namespace WelreTia
             Owner.ContactList.Groups.ForceSort();
             InnerOnInfoChanged();
             Owner.ContactList.SaveContactListXml();
+            AsyncBizOperation op = e.Response.Request.Context as AsyncBizOperation;
+            if (op != null)
+            {
+                op.FireSuccessedInUiThread(EventArgs.Empty);
+            }
         }
 
 
