@@ -18,6 +18,20 @@ namespace ZenmevioServer
         public int Relation = 1;
         /// <summary>What the user shows this buddy (permission values, empty = the user's defaults).</summary>
         public string Permission = string.Empty;
+        /// <summary>The code of the ring-back tone the user set for this buddy (empty = the user's
+        /// default tone, Personal's ring-back-tone).</summary>
+        public string Tone = string.Empty;
+    }
+
+    /// <summary>A ring-back tone of the tone service (accounts.xml's tone elements).</summary>
+    public class Tone
+    {
+        public string Code;
+        public string Name;
+        public string Singer;
+        public string ServiceProvider;
+        public string Region;
+        public string Price;
     }
 
     public class Account
@@ -54,6 +68,14 @@ namespace ZenmevioServer
         public Buddy FindBuddy(Account peer)
         {
             return Buddies.Find(b => b.Peer == peer);
+        }
+
+        /// <summary>The codes of the ring-back tones the user owns (Personal's ring-back-tones).</summary>
+        public List<string> OwnedTones()
+        {
+            string kept;
+            Personal.TryGetValue("ring-back-tones", out kept);
+            return new List<string>((kept ?? string.Empty).Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries));
         }
 
         /// <summary>
@@ -162,6 +184,7 @@ namespace ZenmevioServer
         public string Domain = "im.example";
         public List<Account> Accounts = new List<Account>();
         public List<PersonalGroup> Groups = new List<PersonalGroup>();
+        public List<Tone> Tones = new List<Tone>();
 
         public static AccountStore Load(string path)
         {
@@ -203,9 +226,17 @@ namespace ZenmevioServer
                     Account peer = store.BySid(b.GetAttribute("sid"));
                     if (peer != null)
                     {
-                        a.Buddies.Add(new Buddy { Peer = peer, Lists = b.GetAttribute("lists"), LocalName = b.GetAttribute("local-name") });
+                        a.Buddies.Add(new Buddy { Peer = peer, Lists = b.GetAttribute("lists"), LocalName = b.GetAttribute("local-name"), Tone = b.GetAttribute("ring-back-tone") });
                     }
                 }
+            }
+            foreach (XmlElement t in root.SelectNodes("tone"))
+            {
+                store.Tones.Add(new Tone
+                {
+                    Code = t.GetAttribute("code"), Name = t.GetAttribute("name"), Singer = t.GetAttribute("singer"),
+                    ServiceProvider = t.GetAttribute("sp-name"), Region = t.GetAttribute("region"), Price = t.GetAttribute("price")
+                });
             }
             foreach (XmlElement g in root.SelectNodes("group"))
             {
@@ -221,6 +252,23 @@ namespace ZenmevioServer
                 store.Groups.Add(pg);
             }
             return store;
+        }
+
+        public Tone ToneByCode(string code)
+        {
+            return Tones.Find(t => t.Code == code);
+        }
+
+        /// <summary>The tone the watcher hears when calling a: the one a set for him, else a's default.</summary>
+        public Tone ToneFor(Account a, Account watcher)
+        {
+            Buddy b = a.FindBuddy(watcher);
+            string code;
+            if (b == null || string.IsNullOrEmpty(code = b.Tone))
+            {
+                a.Personal.TryGetValue("ring-back-tone", out code);
+            }
+            return ToneByCode(code);
         }
 
         public Account BySid(string sid)

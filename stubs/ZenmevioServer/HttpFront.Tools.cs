@@ -72,6 +72,10 @@ namespace ZenmevioServer
             {
                 return MiniPage(cookie);
             }
+            if (path.Equals("/web/redirect.aspx", StringComparison.OrdinalIgnoreCase) && query["key"] == "3331")
+            {
+                return ToneLibrary(query, cookie);
+            }
             if (path.StartsWith("/mail/pc/", StringComparison.OrdinalIgnoreCase))
             {
                 return MailBox(path.Substring("/mail/pc/".Length), cookie);

@@ -360,7 +360,7 @@ namespace ZenmevioServer
         #region presence
 
         /// <summary>
-        /// BN PresenceV4 with the profile and presence of the given accounts.
+        /// BN PresenceV4 with the profile, ring-back tone and presence of the given accounts.
         /// </summary>
         internal void SendPresence(IEnumerable<Account> accounts)
         {
@@ -370,6 +370,7 @@ namespace ZenmevioServer
             {
                 sb.AppendFormat("<c id=\"{0}\"><p v=\"{1}\" n=\"{2}\" i=\"{3}\" m=\"{4}\" sid=\"{5}\" su=\"{6}\" c=\"{7}\" cs=\"{8}\" s=\"1\"/>",
                     a.UserId, a.PersonalVersion, Esc(a.Nickname), Esc(a.Impresa), a.MobileNo, a.Sid, a.Uri(Domain), Esc(PersonalValue(a, "carrier")), Esc(PersonalValue(a, "carrier-status") == string.Empty ? "0" : PersonalValue(a, "carrier-status")));
+                sb.Append(RingBackToneXml(a));
                 // an invisible (hidden, 899) user shows as offline to the others
                 sb.AppendFormat("<pr b=\"{0}\" d=\"{1}\" dt=\"PC\" dc=\"1FF\" di=\"\"/></c>", a != Account && a.Presence == 899 ? 0 : a.Presence, Esc(a.PresenceDesc));
             }
@@ -584,6 +585,12 @@ namespace ZenmevioServer
                     break;
                 case "PGDeleteGroup":
                     DeleteGroup(req, doc);
+                    break;
+                case "DownloadCrbt":
+                    DownloadCrbt(req, doc);
+                    break;
+                case "SetCrbtToBuddy":
+                    SetCrbtToBuddy(req, doc);
                     break;
                 case "PGSetPresence":
                 case "PGKeepAlive":
