@@ -2,10 +2,12 @@
 // ActiveX control, which cannot be had here. It is a plain control that plays no sound: it keeps
 // the URL, playlist, play state, position (by the clock while "playing"), volume and mute, raises
 // PlayStateChange on each change, and reports a missing local file through MediaError/ErrorEvent
-// and the Error queue, so the music player and the ringback-tone page run as they would.
+// and the Error queue, so the music player and the ringback-tone page run as they would. Shown, it
+// draws its play/pause and stop buttons and the state, which answer clicks.
 using System;
 using System.ComponentModel;
 using System.Diagnostics;
+using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 using WMPLib;
@@ -66,7 +68,15 @@ namespace AxWMPLib
 
         public void BeginInit() { }
 
-        public void EndInit() { }
+        /// <summary>
+        /// As AxHost's, a player already placed in a created parent is created now, visible or
+        /// not (the ring-back tone page waits for IsHandleCreated).
+        /// </summary>
+        public void EndInit()
+        {
+            if (Parent != null && Parent.IsHandleCreated && !IsHandleCreated)
+                CreateHandle();
+        }
 
         /// <summary>
         /// Setting a URL makes it the current media and plays it, as the real control does.
@@ -117,8 +127,45 @@ namespace AxWMPLib
             if (_playState == state)
                 return;
             _playState = state;
+            Invalidate();
             if (PlayStateChange != null)
                 PlayStateChange(this, new _WMPOCXEvents_PlayStateChangeEvent((int)state));
+        }
+
+        /// <summary>
+        /// The player's own controls, as the real one shows them when visible: a play/pause
+        /// button, a stop button, then the state and the current media's title.
+        /// </summary>
+        protected override void OnPaint(PaintEventArgs e)
+        {
+            base.OnPaint(e);
+            int h = ClientSize.Height;
+            bool playing = _playState == WMPPlayState.wmppsPlaying;
+            e.Graphics.DrawRectangle(SystemPens.ControlDark, 2, 2, h - 5, h - 5);
+            e.Graphics.DrawRectangle(SystemPens.ControlDark, h + 1, 2, h - 5, h - 5);
+            TextRenderer.DrawText(e.Graphics, playing ? "||" : ">", Font, new Rectangle(2, 2, h - 4, h - 4), ForeColor);
+            TextRenderer.DrawText(e.Graphics, "[]", Font, new Rectangle(h + 1, 2, h - 4, h - 4), ForeColor);
+            IWMPMedia media = _currentMedia ?? (_playlist.count > 0 ? _playlist.get_Item(0) : null);
+            string text = _playState.ToString().Substring(5) + (media != null ? "  " + media.name : string.Empty);
+            TextRenderer.DrawText(e.Graphics, text, Font, new Rectangle(2 * h + 2, 0, Math.Max(0, ClientSize.Width - 2 * h - 2), h), ForeColor, TextFormatFlags.VerticalCenter);
+        }
+
+        /// <summary>The first button plays or pauses, the second stops.</summary>
+        protected override void OnMouseClick(MouseEventArgs e)
+        {
+            base.OnMouseClick(e);
+            int h = ClientSize.Height;
+            if (e.X < h)
+            {
+                if (_playState == WMPPlayState.wmppsPlaying)
+                    _controls.pause();
+                else
+                    _controls.play();
+            }
+            else if (e.X < 2 * h)
+            {
+                _controls.stop();
+            }
         }
 
         /// <summary>
@@ -165,7 +212,8 @@ namespace AxWMPLib
 
             public void play()
             {
-                if (_owner._currentMedia == null && _owner._playlist.count > 0)
+                // a playlist refilled since (the ring-back page's next buddy) plays its own first item
+                if (_owner._playlist.count > 0 && !InPlaylist(_owner._currentMedia))
                     _owner._currentMedia = _owner._playlist.get_Item(0);
                 if (_owner._currentMedia == null || _owner._playState == WMPPlayState.wmppsPlaying)
                     return;
@@ -177,6 +225,16 @@ namespace AxWMPLib
                 }
                 _clock.Start();
                 _owner.SetState(WMPPlayState.wmppsPlaying);
+            }
+
+            private bool InPlaylist(IWMPMedia media)
+            {
+                for (int i = 0; i < _owner._playlist.count; i++)
+                {
+                    if (_owner._playlist.get_Item(i) == media)
+                        return true;
+                }
+                return false;
             }
 
             public void pause()
