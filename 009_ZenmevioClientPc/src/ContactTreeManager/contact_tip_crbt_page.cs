@@ -548,10 +548,15 @@ namespace Zenmevio.Client.Pc.ContactTreeManager
                                     rcFinishOrder.Top,
                                     rcFinishOrder.Right - m_emotion_size.Width,
                                     rcFinishOrder.Bottom);
+                                // The buy link is where OnMouseMove and OnMouseUp look for it,
+                                // underlined while hovered and grey while a purchase runs.
+                                m_rcOrderButton = rcOrderInfo;
+                                using (Font orderFont = new Font(owner.Font, m_link_buy_mousehover ? FontStyle.Underline : FontStyle.Regular))
+                                {
+                                    g.DrawString(strorderText, orderFont, m_link_buy ? orderinfobrush : tb, rcOrderInfo, sf);
+                                }
 
-                                // This uses m_rcOrderButton as it stands at this point. It was
-                                // reset to empty at the top of paint, so here it adds nothing to
-                                // the subtraction.
+                                // The price text stops short of the buy link.
                                 rcFinishOrder.Width -= (m_rcOrderButton.Width + 4 + m_emotion_size.Width);
                                 // Only a CrbtToBuddy carries a price; any other tone shows an
                                 // empty string. The custom format puts negative amounts in
@@ -663,9 +668,11 @@ namespace Zenmevio.Client.Pc.ContactTreeManager
                 if (null != m_player && m_player.IsHandleCreated && !m_player.IsDisposed)
                 {
                     // A player that arrives while the page has no contact or is hidden is created
-                    // hidden. paint makes it visible later.
+                    // hidden. paint makes it visible later. One that arrives after the card was
+                    // filled gets the tone Update could not hand it then.
                     if (IsValid() && visible)
                     {
+                        Update(false);
                         owner.Invalidate();
                     }
                     else
