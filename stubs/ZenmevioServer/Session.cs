@@ -148,6 +148,9 @@ namespace ZenmevioServer
                         break;
                     case "A":
                         break;
+                    case "IN":
+                        Info(req);
+                        break;
                     default:
                         Reply(req, 200, "OK", null);
                         break;

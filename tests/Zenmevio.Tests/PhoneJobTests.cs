@@ -1,0 +1,83 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Security.Cryptography;
+using System.Text;
+using System.Threading;
+using System.Xml;
+using WelreTia;
+using Xunit;
+using Zenmevio.Client.Base;
+using Zenmevio.Client.CommLayer;
+using Zenmevio.Common;
+using ZenmevioServer;
+
+namespace Zenmevio.Tests
+{
+    /// <summary>
+    /// A file to my own phone (D4) through the program's UploadShareContent, against the stand-in
+    /// server's relay.
+    /// </summary>
+    public class PhoneJobTests : IDisposable
+    {
+        readonly Server _server;
+        readonly List<ISipConnection> _conns = new List<ISipConnection>();
+        readonly string _dir = Path.Combine(Path.GetTempPath(), "phone-" + Guid.NewGuid().ToString("N"));
+
+        public PhoneJobTests()
+        {
+            _server = StandIn.NewServer();
+            _server.RelayDir = Path.Combine(_dir, "relay");
+            _server.Start();
+        }
+
+        public void Dispose()
+        {
+            foreach (ISipConnection c in _conns) c.Close();
+            _server.Dispose();
+            ConnectionFactory.RegisterConnectionManager(null);
+            if (Directory.Exists(_dir)) Directory.Delete(_dir, true);
+        }
+
+        [Fact]
+        public void D4_a_file_to_my_own_phone_is_accepted_uploaded_to_the_relay_and_pushed_to_my_number()
+        {
+            string http = "http://127.0.0.1:" + _server.Port;
+            User alice = StandIn.SignIn(_server, _conns, "900001", "alice-pw");
+            alice.Sid = 900001;
+            ConnectionFactory.RegisterConnectionManager(new ConnectionManagerImp(alice));
+            XmlDocument nav = new XmlDocument();
+            nav.LoadXml(new WebClient().UploadString(http + "/nav/getsystemconfig.aspx", "<config><client type=\"PC\" version=\"0.0.0000\"/></config>"));
+            alice.Configuration.LoadSysSetting(nav.SelectSingleNode("config"));
+            string digest = BitConverter.ToString(SHA1.Create().ComputeHash(Encoding.UTF8.GetBytes("alice-pw"))).Replace("-", "");
+            HttpWebRequest signIn = (HttpWebRequest)WebRequest.Create(http + "/ssi/signin?mobileno=13900000001&v4digest-type=1&v4digest=" + digest);
+            signIn.CookieContainer = new CookieContainer();
+            using (HttpWebResponse rsp = (HttpWebResponse)signIn.GetResponse()) alice.SsiCredential = rsp.Cookies["ssic"].Value;
+            Directory.CreateDirectory(_dir);
+            string path = Path.Combine(_dir, "photo.bin");
+            byte[] data = new byte[70000];
+            new Random(4).NextBytes(data);
+            File.WriteAllBytes(path, data);
+
+            // as ConversationManagerImp.SendFileToSelf starts it: a conversation with oneself
+            Contact self = alice.ContactList.FindOrCreateContact(alice.Uri.Raw, new AsyncBizOperation());
+            Conversation conv = alice.ConversationManager.OpenConversation(alice.Uri.Raw, self);
+            UploadShareContent sc = new UploadShareContent(path, conv.CurrentDialog, true);
+            conv.CurrentDialog.ShareContents.Add(sc, true);
+            sc.SendFile();
+
+            SmsRecord push = null;
+            for (int i = 0; i < 100 && push == null; i++)
+            {
+                Thread.Sleep(100);
+                lock (_server.SentSms) push = _server.SentSms.Find(s => s.Event == "WapPush");
+            }
+            Assert.NotNull(push);
+            Assert.True(sc.IsCompleted);
+            Assert.Equal("13900000001", push.To);
+            Assert.StartsWith("photo.bin (70000 bytes) " + http + "/relay/", push.Text);
+            Assert.Equal(data, File.ReadAllBytes(Assert.Single(Directory.GetFiles(_server.RelayDir))));
+        }
+    }
+}
