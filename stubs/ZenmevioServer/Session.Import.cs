@@ -20,6 +20,7 @@ namespace ZenmevioServer
         {
             StringBuilder sb = new StringBuilder();
             List<Account> asked = new List<Account>();
+            List<Account> friends = new List<Account>();
             lock (Account)
             {
                 foreach (XmlNode node in doc.SelectNodes("//buddies/buddy"))
@@ -44,6 +45,10 @@ namespace ZenmevioServer
                     {
                         asked.Add(peer);
                     }
+                    else if (b.Relation == 1)
+                    {
+                        friends.Add(peer);
+                    }
                     _server.Log(string.Format("add-buddy {0} -> {1} ({2}, local-name \"{3}\", desc \"{4}\"): 200, relation {5}",
                         Account.Sid, uri, peer.Sid, b.LocalName, Attr(node, "desc"), b.Relation));
                     sb.Append(BuddyXml(b));
@@ -51,6 +56,11 @@ namespace ZenmevioServer
                 Account.ContactsVersion++;
             }
             Reply(req, 200, "OK", "<results><contacts version=\"" + Account.ContactsVersion + "\"><buddies>" + sb + "</buddies></contacts></results>");
+            if (friends.Count > 0)
+            {
+                // buddies already (the peer kept this user): their presence shows at once
+                SendPresence(friends);
+            }
             string desc = Attr(doc.SelectSingleNode("//buddies/buddy"), "desc");
             foreach (Account peer in asked)
             {

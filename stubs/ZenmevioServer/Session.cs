@@ -676,6 +676,11 @@ namespace ZenmevioServer
                     s.SendPresence(new Account[] { Account });
                 }
             }
+            else if (b.Relation == 1)
+            {
+                // the peer kept this user as a buddy: his presence shows at once
+                SendPresence(new Account[] { peer });
+            }
             if (b.Relation == 0)
             {
                 _server.Deliver(peer, new SipcRequestData

@@ -8,6 +8,7 @@ using System.Threading;
 using System.Xml;
 using WelreTia;
 using Xunit;
+using Zenmevio.Base.Sipc;
 using Zenmevio.Client.Base;
 using Zenmevio.Client.CommLayer;
 using Zenmevio.Common;
@@ -17,7 +18,7 @@ namespace Zenmevio.Tests
 {
     /// <summary>
     /// A file to my own phone (D4) through the program's UploadShareContent, against the stand-in
-    /// server's relay.
+    /// server's relay; the buddy import's batch request (H2) to people who are no buddies.
     /// </summary>
     public class PhoneJobTests : IDisposable
     {
@@ -78,6 +79,30 @@ namespace Zenmevio.Tests
             Assert.Equal("13900000001", push.To);
             Assert.StartsWith("photo.bin (70000 bytes) " + http + "/relay/", push.Text);
             Assert.Equal(data, File.ReadAllBytes(Assert.Single(Directory.GetFiles(_server.RelayDir))));
+        }
+
+        [Fact]
+        public void H2_an_imported_stranger_is_asked_and_a_buddy_who_kept_me_shows_his_presence_at_once()
+        {
+            using (RawSipc alice = new RawSipc(_server.Port))
+            using (RawSipc carol = new RawSipc(_server.Port))
+            {
+                // carol first: her sign-in tells a signed-in alice her presence
+                carol.SignIn("900003", "carol-pw");
+                alice.SignIn("900001", "alice-pw");
+                string import = "<args><contacts><buddies><buddy uri=\"tel:13900000002\" local-name=\"Bob\" desc=\"hi\"/><buddy uri=\"tel:13900000003\" local-name=\"Carol\" desc=\"hi\"/></buddies></contacts></args>";
+                alice.Service("DeleteBuddyV4", "<args><contacts><buddies><buddy user-id=\"700003\"/></buddies></contacts></args>");
+                Assert.Contains("relation-status=\"1\"", alice.Service("AddBuddyV4", import).Body);
+                Assert.Contains("sid=\"900003\"", alice.Next("BN").Body);
+
+                alice.Service("DeleteBuddyV4", "<args><contacts><buddies><buddy user-id=\"700003\"/></buddies></contacts></args>");
+                carol.Service("DeleteBuddyV4", "<args><contacts><buddies><buddy user-id=\"700001\"/></buddies></contacts></args>");
+                alice.Service("AddBuddyV4", import);
+                // (alice's presence came first, at her sign-in)
+                SipcRequest asked;
+                do asked = carol.Next("BN"); while (!asked.Body.Contains("AddBuddyApplication"));
+                Assert.Contains("desc=\"hi\"", asked.Body);
+            }
         }
     }
 }
