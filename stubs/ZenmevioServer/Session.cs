@@ -148,6 +148,9 @@ namespace ZenmevioServer
                         break;
                     case "A":
                         break;
+                    case "IN":
+                        Info(req);
+                        break;
                     default:
                         Reply(req, 200, "OK", null);
                         break;
@@ -679,6 +682,11 @@ namespace ZenmevioServer
                 {
                     s.SendPresence(new Account[] { Account });
                 }
+            }
+            else if (b.Relation == 1)
+            {
+                // the peer kept this user as a buddy: his presence shows at once
+                SendPresence(new Account[] { peer });
             }
             if (b.Relation == 0)
             {
