@@ -672,9 +672,10 @@ namespace WelreTia
 
         /// <summary>
         /// The credential for a URL or a URI (sip:sid@domain): that of the longest credential domain
-        /// its host ends with, else the SSI cookie, unless exactOnly asks for a domain match only.
+        /// its host ends with, else the SSI cookie. With signIn and no credential held, the current
+        /// account signs in to SSI first (the sign-up wizard asks so for the account it has made).
         /// </summary>
-        public string GetCredential(string url, bool exactOnly)
+        public string GetCredential(string url, bool signIn)
         {
             string host = url ?? string.Empty;
             System.Uri parsed;
@@ -701,7 +702,11 @@ namespace WelreTia
                 }
             }
             if (best != null) return best;
-            return exactOnly ? string.Empty : (SsiCredential ?? string.Empty);
+            if (signIn && string.IsNullOrEmpty(SsiCredential) && new SSIAuthAction(this, null).Execute())
+            {
+                return GetCredential(url, false);
+            }
+            return SsiCredential ?? string.Empty;
         }
 
         internal void ClearSsiCredential()

@@ -221,6 +221,10 @@ namespace Zenmevio.Tests
             SubscribeEventArgs sub = Await<SubscribeEventArgs>(h => Provisioning.OnSubscribe += h, h => Provisioning.OnSubscribe -= h, () => Provisioning.Subscribe(data));
             Assert.Equal("900004", sub.Sid);
             Assert.True(_server.Store.ByMobile("13900000009").Matches(BitConverter.ToString(SHA1.Create().ComputeHash(Encoding.UTF8.GetBytes("new-pw1"))).Replace("-", "")));
+            // PasswordPage: the new account signs in to SSI for its credential, which the finish page uses
+            data.CurrentUser.CurrentAccount = new UserAccounts.AccountData(data.CurrentUser.MobileNo, data.CurrentUser.Password, true);
+            Assert.NotEmpty(data.CurrentUser.GetCredential(sub.Uri, true));
+            Assert.Equal(900004, data.CurrentUser.Sid);
         }
         [Fact]
         public void I6_the_mini_home_page_the_navigator_names_shows_the_signed_in_user()

@@ -186,7 +186,7 @@ namespace Zenmevio.Tests
             user.SsiCredential = "SSIC";
             Assert.Equal("IM", user.GetCredential("sip:123@im.example", true));
             Assert.Equal("PORTAL", user.GetCredential("http://www.portal.im.example/page"));
-            Assert.Equal(string.Empty, user.GetCredential("http://other.example/", true));
+            Assert.Equal("SSIC", user.GetCredential("http://other.example/", true));    // held: no new SSI sign-in
             Assert.Equal("SSIC", user.GetCredential("http://other.example/"));
         }
 
