@@ -19,7 +19,7 @@ namespace WelreTia
         GetSmsPwd = Password,
         SetProfileAndPwd = CompactProfile,
         SaveProperties = Registered,
-        FinishPage = Registered,
+        FinishPage = ChangeSID,
         SelectNext = -1
     }
 }
