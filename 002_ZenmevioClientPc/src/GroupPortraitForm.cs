@@ -251,7 +251,10 @@ namespace Zenmevio.Client.Pc
                     string path = this.OpenFileDialogPic.FileName;
 
                     // 从文件名获取一个群形象的名称
-                    string portraitname = path.Substring(path.LastIndexOf("\\") + 1, path.LastIndexOf(".") - path.LastIndexOf("\\") - 1);
+                    // (after the last folder separator: a backslash, or this system's own, as the
+                    // dialog gives it on Mono)
+                    int separator = path.LastIndexOfAny(new char[] { '\\', Path.DirectorySeparatorChar });
+                    string portraitname = path.Substring(separator + 1, path.LastIndexOf(".") - separator - 1);
 
                     // 这里要重新判断文件是否满足条件，并且缩放图片至小尺寸
                     // 如果失败了则提示用户选择其他文件

@@ -235,7 +235,9 @@ namespace Zenmevio.Client.Pc
             _dirMyContactPortrait = _dirZenmevio + "Portraits\\";
             _dirMyUsedPortrait = _dirZenmevio + "MyPortraits\\";
             _pathPlugins = _dirZenmevio + "Plugins\\";
-            _dirMyUsedGroupPortrait = _dirZenmevio + "GroupPortraits\\";
+            // This system's path: the group portraits added in GroupPortraitForm are written by
+            // native GDI+, which does not see Mono's mapping of backslashes.
+            _dirMyUsedGroupPortrait = (_dirZenmevio + "GroupPortraits\\").Replace('\\', Path.DirectorySeparatorChar);
 
             _pathCfgZenmevio = _dirZenmevio + "configuration.dat";
             _pathUserInfo = _dirZenmevio + "userinfo.dat";
