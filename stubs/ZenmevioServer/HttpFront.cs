@@ -89,7 +89,7 @@ namespace ZenmevioServer
             }
             else if (path.StartsWith("/pg/", StringComparison.OrdinalIgnoreCase))
             {
-                answer = PersonalGroups(path);
+                answer = PersonalGroups(path, query, cookie, body.ToArray());
             }
             else if (path.Equals("/tabs/gettabinfo.aspx", StringComparison.OrdinalIgnoreCase))
             {
@@ -174,7 +174,7 @@ namespace ZenmevioServer
             // the score each level starts at (SystemSetting.InitParameters, the profile page's level bar) and the custom emoticons' limits
             sb.Append("<parameters version=\"1\"><score-config>0,5,15,30,50,75,105,140,180,225,275</score-config><max-emotion-pic-size>51200</max-emotion-pic-size><max-emotion-pic-rect>120*120</max-emotion-pic-rect></parameters>");
             sb.Append("<http-applications version=\"1\"><get-portrait>").Append(http).Append("/hds/getportrait.aspx</get-portrait>").Append(ToolsHttpApplications(http)).Append(RegisterHttpApplications(http)).Append(OptionsHttpApplications(http)).Append("</http-applications>");
-            sb.Append("<client-config version=\"1\"><item key=\"switch-pwd-cache-url\" value=\"").Append(http).Append("/ssi/switchpwd\"/><item key=\"no-responsibility-declaration-url\" value=\"").Append(http).Append("/pg/declaration.aspx\"/>").Append(ToolsClientConfig(http)).Append("</client-config>");
+            sb.Append("<client-config version=\"1\"><item key=\"switch-pwd-cache-url\" value=\"").Append(http).Append("/ssi/switchpwd\"/><item key=\"no-responsibility-declaration-url\" value=\"").Append(http).Append("/pg/declaration.aspx\"/><item key=\"group-score-rule-url\" value=\"").Append(http).Append("/pg/score-rule.aspx\"/>").Append(ToolsClientConfig(http)).Append("</client-config>");
             sb.Append(ToolsClient(http));
             sb.Append("<ClientVersion>").Append(SecurityElement.Escape(version)).Append("</ClientVersion>");
             sb.Append("</config>");

@@ -1,7 +1,8 @@
 // ZenmevioServer, a local stand-in for the navigator, sign-in and SIPC servers, for tests and tries.
 // Personal groups: create, apply and undo, approve, invite and answer, settings, my group card,
 // roles, removal, leaving and deleting. The group's members and their roles, its settings, the
-// pending applications and invitations are kept in memory; the members who must know are told
+// pending applications and invitations, its portrait and the times of its messages (its heat)
+// are kept in memory; the members who must know are told
 // with BN PGGroup events as PersonalGroupManager.4.cs reads them.
 using System;
 using System.Collections.Generic;
@@ -30,6 +31,11 @@ namespace ZenmevioServer
         public readonly Dictionary<Account, string> Applications = new Dictionary<Account, string>();
         public readonly Dictionary<Account, Account> Invitations = new Dictionary<Account, Account>();
         public readonly Dictionary<Account, Dictionary<string, string>> Cards = new Dictionary<Account, Dictionary<string, string>>();
+        /// <summary>The group's portrait as its owner or a manager uploaded it, and its CRC (empty before any).</summary>
+        public byte[] Portrait;
+        public string PortraitCrc = string.Empty;
+        /// <summary>When each message to the group was sent: the last week's make its heat.</summary>
+        public readonly List<DateTime> MessageTimes = new List<DateTime>();
     }
 
     public partial class Session
@@ -54,7 +60,7 @@ namespace ZenmevioServer
             }
         }
 
-        private static GroupData Data(PersonalGroup g)
+        internal static GroupData Data(PersonalGroup g)
         {
             return _groupData.GetOrCreateValue(g);
         }
@@ -79,14 +85,71 @@ namespace ZenmevioServer
         }
 
         /// <summary>
-        /// The group's attributes as LoadGroupInfoFromXmlNode reads them.
+        /// The messages to the group over the last week that reach each heat level (rank 1 to
+        /// max-rank); a group with none has rank 0.
+        /// </summary>
+        internal static readonly int[] HeatLevels = { 1, 5, 15, 30, 50, 75, 105, 140, 180, 225 };
+
+        /// <summary>
+        /// The group's heat: the level its last week's messages reach (GroupAttributes gives that
+        /// level's share of the highest as its hot-percent).
+        /// </summary>
+        internal static int Rank(GroupData d)
+        {
+            int count;
+            lock (d.MessageTimes)
+            {
+                d.MessageTimes.RemoveAll(t => t < DateTime.UtcNow.AddDays(-7));
+                count = d.MessageTimes.Count;
+            }
+            int rank = 0;
+            while (rank < HeatLevels.Length && count >= HeatLevels[rank])
+            {
+                rank++;
+            }
+            return rank;
+        }
+
+        /// <summary>
+        /// The group's attributes as LoadGroupInfoFromXmlNode reads them, with the addresses its
+        /// portrait is fetched from and uploaded to (HttpFront.Groups.cs).
         /// </summary>
         internal string GroupAttributes(PersonalGroup g)
         {
             GroupData d = Data(g);
+            int rank = Rank(d);
+            string pg = "http://127.0.0.1:" + _server.Port + "/pg/";
             return string.Format(CultureInfo.InvariantCulture,
-                "uri=\"{0}\" name=\"{1}\" category=\"{2}\" introduce=\"{3}\" bulletin=\"{4}\" valid-type=\"{5}\" enable-member-invited=\"{6}\" enable-searched=\"{7}\" member-count=\"{8}\" limit-member-count=\"100\" attributes-version=\"{9}\"",
-                g.Uri(Domain), Esc(g.Name), Esc(d.Category), Esc(d.Introduce), Esc(d.Bulletin), d.ValidType, d.EnableMemberInvited, d.EnableSearched ? 1 : 2, g.Members.Count, g.Version);
+                "uri=\"{0}\" name=\"{1}\" category=\"{2}\" introduce=\"{3}\" bulletin=\"{4}\" valid-type=\"{5}\" enable-member-invited=\"{6}\" enable-searched=\"{7}\" member-count=\"{8}\" limit-member-count=\"100\" attributes-version=\"{9}\""
+                + " portrait-crc=\"{10}\" get-group-portrait-hds=\"{11}getportrait.aspx\" set-group-portrait-hds=\"{11}setportrait.aspx\" rank=\"{12}\" max-rank=\"{13}\" hot-percent=\"{14}\"",
+                g.Uri(Domain), Esc(g.Name), Esc(d.Category), Esc(d.Introduce), Esc(d.Bulletin), d.ValidType, d.EnableMemberInvited, d.EnableSearched ? 1 : 2, g.Members.Count, g.Version,
+                d.PortraitCrc, pg, rank, HeatLevels.Length, rank * 100 / HeatLevels.Length);
+        }
+
+        /// <summary>
+        /// A new portrait of the group, uploaded over HTTP by this session's user: the owner or a
+        /// manager only (403). The other members get the new info, and with its CRC the portrait.
+        /// </summary>
+        internal int SetGroupPortrait(PersonalGroup g, byte[] jpeg, out string crc)
+        {
+            crc = null;
+            if (!IsManager(Identity(g, Account)))
+            {
+                return 403;
+            }
+            GroupData d = Data(g);
+            lock (g)
+            {
+                d.Portrait = jpeg;
+                using (System.Security.Cryptography.MD5 md5 = System.Security.Cryptography.MD5.Create())
+                {
+                    d.PortraitCrc = crc = Account.Hex(md5.ComputeHash(jpeg));
+                }
+                g.Version++;
+            }
+            _server.Log(Account.Sid + " set the portrait of group " + g.Id + " (" + jpeg.Length + " bytes)");
+            NotifyMembers(g, Account, "PGGetGroupInfo", "<groups><group " + GroupAttributes(g) + "/></groups>");
+            return 200;
         }
 
         private void Notify(Account to, string type, string inner)

@@ -951,7 +951,8 @@ namespace ZenmevioServer
 
         /// <summary>
         /// A message to a group goes to its other signed-in members, from the group's uri, on
-        /// their group conversation's Call-ID, with the sender in the source header.
+        /// their group conversation's Call-ID, with the sender in the source header; it counts
+        /// toward the group's heat (Session.Groups.cs Rank).
         /// </summary>
         private void GroupMessage(SipcRequest req, PersonalGroup group)
         {
@@ -961,6 +962,11 @@ namespace ZenmevioServer
                 return;
             }
             Reply(req, 200, "OK", null);
+            GroupData d = Data(group);
+            lock (d.MessageTimes)
+            {
+                d.MessageTimes.Add(DateTime.UtcNow);
+            }
             foreach (Account m in group.Members)
             {
                 Session s = m == Account ? null : _server.OnlineSession(m);
