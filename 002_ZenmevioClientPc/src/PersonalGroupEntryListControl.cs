@@ -25,6 +25,7 @@ namespace Zenmevio.Client.Pc
             _tree.Dock = DockStyle.Fill;
             _tree.on_group_doubleclick += new grouptree_widget.group_doubleclick_handler(Tree_on_group_doubleclick);
             _tree.on_group_expand_changed += new grouptree_widget.group_expand_changed_handler(Tree_on_group_expand_changed);
+            _tree.on_group_click_socrerank += new grouptree_widget.group_click_socrerank_handler(Tree_on_group_click_socrerank);
             _tree.MouseUp += new MouseEventHandler(Tree_MouseUp);
             this.Controls.Add(_tree);
 
@@ -126,6 +127,19 @@ namespace Zenmevio.Client.Pc
             if (group != null)
             {
                 InUiThread(delegate { FillMembers(group); });
+            }
+        }
+
+        /// <summary>
+        /// A click on a group's rank opens the page of the group heat rules, as the heat bars of
+        /// the group's chat, card and settings do.
+        /// </summary>
+        private void Tree_on_group_click_socrerank(object sender, grouptree_group group)
+        {
+            string url = CurrentUser.Configuration.SystemSetting.SysClientSetting.NN_GroupScoreRuleUrl;
+            if (!string.IsNullOrEmpty(url))
+            {
+                ShellHelper.StartUrl(url, null);
             }
         }
 
