@@ -40,7 +40,7 @@ namespace Zenmevio.Tests
         }
 
         /// <summary>The signed-in user as the registration reply leaves it (profile, list, blacklist).</summary>
-        static User UserFrom(string reg2Body)
+        internal static User UserFrom(string reg2Body)
         {
             User user = new User(new MZMemoryPersistentManager());
             // the sign-in's SSI step gives the uri (the list leaves the user out of the blacklist)

@@ -29,6 +29,7 @@ namespace Zenmevio.Tests
         public void Dispose()
         {
             _server.Dispose();
+            Zenmevio.Client.Base.ConnectionFactory.RegisterConnectionManager(null);
         }
 
         Client SignIn(string sid, string password)
@@ -210,6 +211,66 @@ namespace Zenmevio.Tests
                 Assert.Equal(1, alice.Ok("PGGetGroupMembers", "<args><groups><group uri=\"" + Tea + "\"/></groups></args>").SelectNodes("//member").Count);
                 alice.Ok("PGDeleteGroup", "<args><group uri=\"" + Tea + "\"/></args>");
                 Assert.Null(alice.Ok("PGGetGroupList", "<args><group-list attributes=\"name;identity\"/></args>").SelectSingleNode("//group"));
+            }
+        }
+
+        /// <summary>Tea as alice's client knows it from the group info the server gives now.</summary>
+        static WelreTia.PersonalGroup TeaOf(User user, Client alice)
+        {
+            WelreTia.PersonalGroup tea = (WelreTia.PersonalGroup)Activator.CreateInstance(typeof(WelreTia.PersonalGroup), Any, null, new object[] { user, Tea }, null);
+            XmlNode info = alice.Ok("PGGetGroupInfo", "<args><groups attributes=\"all\"><group uri=\"" + Tea + "\"/></groups></args>").SelectSingleNode("//group");
+            typeof(WelreTia.PersonalGroupManager).GetMethod("LoadGroupInfoFromXmlNode", Any).Invoke(user.PersonalGroupManager, new object[] { tea, info });
+            return tea;
+        }
+
+        const System.Reflection.BindingFlags Any = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+
+        [Fact]
+        public void E1_a_groups_rank_is_the_heat_of_its_last_weeks_messages()
+        {
+            using (Client alice = SignIn("900001", "alice-pw"))
+            {
+                User user = ContactJobTests.UserFrom(alice.Reg2Body);
+                Assert.Equal(0, TeaOf(user, alice).GroupInfo.GroupRank);
+                for (int i = 0; i < 5; i++) alice.Message(Tea, "cup " + i);
+                WelreTia.PersonalGroup tea = TeaOf(user, alice);
+                Assert.Equal(2, tea.GroupInfo.GroupRank);
+                Assert.Equal(20, tea.GroupInfo.GetHotPercent.Value);
+            }
+        }
+
+        [Fact]
+        public void E7_a_managers_new_portrait_is_uploaded_fetched_and_told_to_the_members()
+        {
+            using (Client alice = SignIn("900001", "alice-pw"))
+            using (Client bob = SignIn("900002", "bob-pw"))
+            {
+                User user = ContactJobTests.UserFrom(alice.Reg2Body);
+                Zenmevio.Client.Base.ConnectionFactory.RegisterConnectionManager(new Zenmevio.Client.CommLayer.ConnectionManagerImp(user));
+                WelreTia.PersonalGroup tea = TeaOf(user, alice);
+                System.Drawing.Image before = tea.GroupInfo.Portrait.Value, sent = new System.Drawing.Bitmap(48, 48);
+                tea.GroupInfo.Portrait.ProposedValue = sent;
+                user.PersonalGroupManager.AsyncUploadGroupPortrait(tea, new AsyncBizOperation());
+                string crc = bob.Event("PGGetGroupInfo").SelectSingleNode("//group").Attributes["portrait-crc"].Value;
+                Assert.NotEqual(string.Empty, crc);
+                // the answer's CRC is kept and the portrait (sent as a 120-pixel JPEG) fetched again
+                for (int i = 0; i < 200 && (tea.GroupInfo.Portrait.Value == before || tea.GroupInfo.Portrait.Value == sent); i++) System.Threading.Thread.Sleep(100);
+                Assert.Equal(120, tea.GroupInfo.Portrait.Value.Width);
+                Assert.Equal(crc, typeof(WelreTia.PersonalGroupInfo).GetProperty("PortraitCrc", Any).GetValue(tea.GroupInfo));
+
+                // a member who is no manager may not change it
+                User bobUser = ContactJobTests.UserFrom(bob.Reg2Body);
+                Zenmevio.Client.Base.ConnectionFactory.RegisterConnectionManager(new Zenmevio.Client.CommLayer.ConnectionManagerImp(bobUser));
+                WelreTia.PersonalGroup bobsTea = TeaOf(bobUser, bob);
+                bobsTea.GroupInfo.Portrait.ProposedValue = new System.Drawing.Bitmap(48, 48);
+                AsyncBizOperation refused = new AsyncBizOperation();
+                using (System.Threading.ManualResetEvent done = new System.Threading.ManualResetEvent(false))
+                {
+                    refused.ZenmevioError += (s, e) => done.Set();
+                    bobUser.PersonalGroupManager.AsyncUploadGroupPortrait(bobsTea, refused);
+                    Assert.True(done.WaitOne(5000));
+                }
+                Assert.Equal(crc, alice.Ok("PGGetGroupInfo", "<args><groups attributes=\"all\"><group uri=\"" + Tea + "\"/></groups></args>").SelectSingleNode("//group").Attributes["portrait-crc"].Value);
             }
         }
 
