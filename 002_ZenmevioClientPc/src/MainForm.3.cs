@@ -756,9 +756,10 @@ namespace Zenmevio.Client.Pc
         public void ChangeColor(string color)
         {
             // The setting is written before SkinColor is applied, so the next time the colour menu
-            // opens it marks this colour.
+            // opens it marks this colour; it is saved at once, as nothing commits it later.
             CurrentUser.Configuration.UserSetting.ColorSetting = color;
             SkinColor = color;
+            CurrentUser.Configuration.SaveUserCfg();
         }
 
         //背景色菜单点击

@@ -606,6 +606,7 @@ namespace Zenmevio.Client.Pc
         {
             CurrentUser.Configuration.UserSetting.OpacitySetting = e.m_Opacity;
             ThemeManager.UsedOpacity = CurrentUser.Configuration.UserSetting.OpacitySetting;
+            CurrentUser.Configuration.SaveUserCfg();
         }
 
         /// <summary>

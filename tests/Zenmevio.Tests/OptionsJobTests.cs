@@ -282,6 +282,27 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
+        public void G3_a_colour_from_the_colour_box_is_kept()
+        {
+            string kept = null;
+            OnSignInScreen((main, entryPoint) =>
+            {
+                User user = main.AccountManager.CurrentUser;
+                UserSetting setting = user.Configuration.UserSetting;
+                bool save = setting.SaveMyInfo;
+                user.PersistentManager.LoadById("700009"); // as a sign-in does
+                setting.SaveMyInfo = true;
+                main.ChangeColor("103.00,1.00,0.00"); // what the colour box's hue slider hands on
+                setting.ColorSetting = string.Empty;
+                user.Configuration.LoadZenmevioUserCfg();
+                kept = setting.ColorSetting;
+                main.ChangeColor(string.Empty);
+                setting.SaveMyInfo = save;
+            });
+            Assert.Equal("103.00,1.00,0.00", kept);
+        }
+
+        [Fact]
         public void A3_the_sign_in_screen_shows_its_erase_link_inside_its_width()
         {
             // it shows with the save options (a short screen hides them) where it ends MarginX
