@@ -309,6 +309,9 @@ namespace Zenmevio.Client.Pc
                 ElementMgr.OnPaint(e);
             }
             PaintDeactive(g);
+            // Mono copies its double buffer to the window as soon as the paint returns, before drawing
+            // queued on this Graphics has landed; without the flush the window shows none of it.
+            g.Flush();
         }
 
         /// <summary>
