@@ -254,7 +254,7 @@ namespace Zenmevio.Tests
                 string crc = bob.Event("PGGetGroupInfo").SelectSingleNode("//group").Attributes["portrait-crc"].Value;
                 Assert.NotEqual(string.Empty, crc);
                 // the answer's CRC is kept and the portrait (sent as a 120-pixel JPEG) fetched again
-                for (int i = 0; i < 200 && (tea.GroupInfo.Portrait.Value == before || tea.GroupInfo.Portrait.Value == sent); i++) System.Threading.Thread.Sleep(100);
+                for (int i = 0; i < 200 && (tea.GroupInfo.Portrait.Value == before || tea.GroupInfo.Portrait.Value == sent || tea.GroupInfo.Portrait.Value.Width != 120); i++) System.Threading.Thread.Sleep(100);
                 Assert.Equal(120, tea.GroupInfo.Portrait.Value.Width);
                 Assert.Equal(crc, typeof(WelreTia.PersonalGroupInfo).GetProperty("PortraitCrc", Any).GetValue(tea.GroupInfo));
 
