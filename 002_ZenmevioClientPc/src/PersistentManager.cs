@@ -233,10 +233,10 @@ namespace Zenmevio.Client.Pc
             _dirZenmevio = _dirWin + userId + "\\";
             _dirHistory = _dirZenmevio + "History\\";
             _dirMyContactPortrait = _dirZenmevio + "Portraits\\";
-            _dirMyUsedPortrait = _dirZenmevio + "MyPortraits\\";
             _pathPlugins = _dirZenmevio + "Plugins\\";
-            // This system's path: the group portraits added in GroupPortraitForm are written by
-            // native GDI+, which does not see Mono's mapping of backslashes.
+            // This system's path: the portraits added in PortraitForm and GroupPortraitForm are
+            // written by native GDI+, which does not see Mono's mapping of backslashes.
+            _dirMyUsedPortrait = (_dirZenmevio + "MyPortraits\\").Replace('\\', Path.DirectorySeparatorChar);
             _dirMyUsedGroupPortrait = (_dirZenmevio + "GroupPortraits\\").Replace('\\', Path.DirectorySeparatorChar);
 
             _pathCfgZenmevio = _dirZenmevio + "configuration.dat";

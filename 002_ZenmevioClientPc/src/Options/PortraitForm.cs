@@ -298,9 +298,11 @@ namespace Zenmevio.Client.Pc.Options
                         return;
                     }
                     string filePath = fileName;
-                    // Takes the text between the last backslash and the last dot.
+                    // Takes the text between the last folder separator (a backslash, or this
+                    // system's own, as the dialog gives it on Mono) and the last dot.
                     // "C:\pics\cat.png" gives "cat".
-                    string itemName = filePath.Substring(filePath.LastIndexOf("\\") + 1, filePath.LastIndexOf(".") - filePath.LastIndexOf("\\") - 1);
+                    int separator = filePath.LastIndexOfAny(new char[] { '\\', Path.DirectorySeparatorChar });
+                    string itemName = filePath.Substring(separator + 1, filePath.LastIndexOf(".") - separator - 1);
                     
                     Image img = ImageHelper.TryGetSquareThumbnailImage(filePath,120);
                     if (img == null)
