@@ -227,6 +227,30 @@ namespace Zenmevio.Tests
             Assert.Equal(900004, data.CurrentUser.Sid);
         }
         [Fact]
+        public void A2_a_first_sign_in_keeps_the_remembered_password_for_the_offline_sign_in()
+        {
+            User user = new User(null);
+            ConnectionFactory.RegisterConnectionManager(new ConnectionManagerImp(user));
+            user.Configuration.LoadSysSetting(Navigator().SelectSingleNode("config"));
+            byte[] typed = Encoding.UTF8.GetBytes("alice-pw");
+            // EntryPointControl.CheckInput for an account with no internal id kept yet
+            user.Initialize(13900000001, user.HashPasswordV4(string.Empty, typed), null, Zenmevio.Client.PasswordTypeEnum.PlainNotPreserved);
+            user.CurrentAccount = new UserAccounts.AccountData("13900000001", user.Password, true);
+            UserAccounts.LastestAccount = new UserAccounts.AccountData("13900000001", string.Empty, true);
+            user.Configuration.UserSetting.SaveMyPassword = true;
+            try
+            {
+                Assert.True(new SSIAuthAction(user, null).Execute());
+                // what the password box gives once the id is known, as the offline sign-in compares it
+                Assert.Equal(user.HashPasswordV4("700001", typed), UserAccounts.LastestAccount.Password);
+            }
+            finally
+            {
+                UserAccounts.LastestAccount = null;
+            }
+        }
+
+        [Fact]
         public void I6_the_mini_home_page_the_navigator_names_shows_the_signed_in_user()
         {
             User user = new User(null);
