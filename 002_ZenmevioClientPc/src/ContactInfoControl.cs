@@ -22,7 +22,7 @@ namespace Zenmevio.Client.Pc
         private Image _vipImage;
         private Color _borderColor = Color.Gray;
         private string _mobileNo = string.Empty;
-        private string _fetionNo = string.Empty;
+        private string _number = string.Empty;
         private string _toolTipText = string.Empty;
         private ContextMenuStrip _dropDown;
         private IFrameworkWindow _framework;
@@ -79,8 +79,8 @@ namespace Zenmevio.Client.Pc
 
         public string FetionNo
         {
-            get { return _fetionNo; }
-            set { _fetionNo = value ?? string.Empty; Invalidate(); }
+            get { return _number; }
+            set { _number = value ?? string.Empty; Invalidate(); }
         }
 
         public string ToolTipText
@@ -128,7 +128,7 @@ namespace Zenmevio.Client.Pc
             }
             int y = rect.Bottom + 6;
             TextRenderer.DrawText(e.Graphics, _mobileNo, Font, new Rectangle(0, y, Width, Font.Height + 2), ForeColor, TextFormatFlags.HorizontalCenter | TextFormatFlags.EndEllipsis);
-            TextRenderer.DrawText(e.Graphics, _fetionNo, Font, new Rectangle(0, y + Font.Height + 4, Width, Font.Height + 2), ForeColor, TextFormatFlags.HorizontalCenter | TextFormatFlags.EndEllipsis);
+            TextRenderer.DrawText(e.Graphics, _number, Font, new Rectangle(0, y + Font.Height + 4, Width, Font.Height + 2), ForeColor, TextFormatFlags.HorizontalCenter | TextFormatFlags.EndEllipsis);
         }
 
         protected override void OnMouseUp(MouseEventArgs e)

@@ -162,7 +162,7 @@ namespace Zenmevio.Client.Pc.MessageHistory2
 					// Paths shorter than three characters leave the Next state as it was.
 					if(temPath.Length >= 3)
 					{
-						// "C:\Users\me\fetion history" gives "C:\" ("/" on Unix), the root passed
+						// "C:\Users\me\history" gives "C:\" ("/" on Unix), the root passed
 						// to GetDiskFreeSpaceEx.
 						string drive = Path.GetPathRoot(temPath);
 						long freeBytesAvailable;

@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using WelreTia;
 using Zenmevio.Client.Pc.BizControls;
+using Zenmevio.Client.Resource;
 using Zenmevio.Client.Utils;
 using Zenmevio.Common;
 
@@ -44,7 +45,7 @@ namespace Zenmevio.Client.Pc.UIContactList.AddBuddy
             rbMobile.AutoSize = true;
             rbMobile.Checked = true;
             rbSid = new RadioButton();
-            rbSid.Text = "按飞信号添加";
+            rbSid.Text = "按帐号添加";
             rbSid.Location = new Point(180, 15);
             rbSid.AutoSize = true;
             txtId = NewField("号码：", 45, 20);
@@ -210,12 +211,12 @@ namespace Zenmevio.Client.Pc.UIContactList.AddBuddy
             string id = txtId.Text.Trim();
             if (id.Length == 0)
             {
-                Zenmevio.Client.Pc.Utils.BalloonHelper.ShowInputErrorBallon(txtId, rbMobile.Checked ? "请输入手机号码。" : "请输入飞信号。");
+                Zenmevio.Client.Pc.Utils.BalloonHelper.ShowInputErrorBallon(txtId, rbMobile.Checked ? StringTable.Contact.AddBuddy_MobileNoEmpty : StringTable.Contact.PlsInputSID);
                 return;
             }
             if (rbSid.Checked && Sid == null)
             {
-                Zenmevio.Client.Pc.Utils.BalloonHelper.ShowInputErrorBallon(txtId, "飞信号只能是数字。");
+                Zenmevio.Client.Pc.Utils.BalloonHelper.ShowInputErrorBallon(txtId, StringTable.Contact.InvalidSID);
                 return;
             }
             int? groupId = cmbGroup.SelectedItem == null ? null : ((ValueNameDesc<int?>)cmbGroup.SelectedItem).Value;

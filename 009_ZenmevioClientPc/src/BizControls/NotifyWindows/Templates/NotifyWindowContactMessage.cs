@@ -32,7 +32,7 @@ namespace Zenmevio.Client.Pc.BizControls.NotifyWindows.Templates
         /// <summary>The message shown in the notice.</summary>
         protected abstract string ContentText { get; }
 
-        /// <summary>The buddy's name as shown: display name, else the fetion number.</summary>
+        /// <summary>The buddy's name as shown: display name, else the number.</summary>
         protected string ContactName
         {
             get
