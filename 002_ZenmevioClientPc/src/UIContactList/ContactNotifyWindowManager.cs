@@ -398,9 +398,11 @@ namespace Zenmevio.Client.Pc.UIContactList
                     newSt = prop.NewValue;
 
                     // This goes on only when the old state was not online, the state really
-                    // changed, and the new state is known.
+                    // changed, and the new state is known and online: the queue is drained a tick
+                    // later, so a step to SMS-online queued with the step to online is not a second
+                    // notice.
                     if (MainPresenceHelper.IsOnline((MainPresence)oldSt)//offline -> online 
-                        || newSt == oldSt || newSt == (int)MainPresence.Unknown)
+                        || newSt == oldSt || newSt == (int)MainPresence.Unknown || !MainPresenceHelper.IsOnline((MainPresence)newSt))
                         return;
 
                     if (AllowPresenceChangedNotifyWindow(c))
