@@ -6,6 +6,7 @@ using WelreTia;
 using Xunit;
 using Zenmevio.Base.Sipc;
 using Zenmevio.Client.Base;
+using Zenmevio.Client.Pc.BizControls.NotifyWindows;
 using Zenmevio.Common;
 using ZenmevioServer;
 
@@ -101,6 +102,32 @@ namespace Zenmevio.Tests
                     Notify(user, carolAgain.Next("BN"));
                     Assert.Equal(1, user.ContactList.FindContactByInternalID("700002").RelationStatus);
                 }
+            }
+        }
+
+        [Fact]
+        public void B3_buddy_added_in_the_session_comes_online_with_one_notice()
+        {
+            using (RawSipc alice = SignIn("900001", "alice-pw"))
+            {
+                User user = UserFrom(alice.Reg2Body);
+                Contact carol = user.ContactList.FindContact("sip:900003@im.example");
+                typeof(Presence).GetProperty("RealValue").GetSetMethod(true).Invoke(user.Presence, new object[] { (int)MainPresence.Online });
+                // as for a buddy added in the session (ContactList.SyncUserInfoToAdd)
+                typeof(ContactPresence).GetProperty("IsLogonPresence").GetSetMethod(true).Invoke(carol.Presence, new object[] { false });
+                var steps = new System.Collections.Generic.List<PropertiesChangedEventArgs>();
+                carol.Presence.PropertiesChanged += (s, e) => { if (e.ContainsProperty("value")) steps.Add(e); };
+                using (RawSipc carolSignsIn = SignIn("900003", "carol-pw"))
+                    Notify(user, alice.Next("BN"));
+                // the notice's skin images, which a test run has not loaded
+                foreach (string image in new[] { "BackgroundImage", "CaptionImage", "CloseImage", "IconImage" })
+                    typeof(NotifyWindowStyle).GetProperty(image, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(NotifyWindowStyle.Instance, new System.Drawing.Bitmap(30, 30));
+                var notices = new Zenmevio.Client.Pc.UIContactList.ContactNotifyWindowManager(user, null);
+                foreach (PropertiesChangedEventArgs e in steps) notices.ContactPresenceChanged_NotifyWnd(carol, e);
+                var shown = (System.Collections.IList)typeof(NotifyWindowManager)
+                    .GetField("_windows", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+                Assert.Equal(1, shown.Count);
+                NotifyWindowManager.Clear();
             }
         }
 
