@@ -156,8 +156,8 @@ namespace Zenmevio.Tests
         {
             // no browser here: the shell refuses the address and ShellHelper logs it
             IZenmevioLogger old = ClientLogger.Logger;
-            var lines = new List<string>();
-            ClientLogger.Logger = new Recorder(lines);
+            var logger = new ClientLoggerTests.RecordingLogger();
+            ClientLogger.Logger = logger;
             // no signed-in user left by an earlier test: the address starts with the default portal
             Zenmevio.Client.Utils.FunctionHelper.CurrentUser = null;
             try
@@ -170,26 +170,7 @@ namespace Zenmevio.Tests
                 ClientLogger.Logger = old;
             }
             // the redirect page is the navigator's when a test before has read one, else the default
-            Assert.Contains(lines, l => l.StartsWith("StartUrl ") && l.Contains((int)WebFunction.Mms + "&picurl=p.jpg"));
-        }
-
-        class Recorder : IZenmevioLogger
-        {
-            readonly List<string> _lines;
-            public Recorder(List<string> lines) { _lines = lines; }
-            public string LogFolder { get; set; }
-            public int MaxLogNo { get; set; }
-            public LogType LogType { get; set; }
-            public int ThresholdLevel { get; set; }
-            public bool IsLogException { get; set; }
-            public bool IsLogInstall { get; set; }
-            public bool IsLogLiveUpdate { get; set; }
-            public bool IsLogLogin { get; set; }
-            public bool IsLogGeneral { get; set; }
-            public bool IsLogSipc { get; set; }
-            public bool IsLogConnection { get; set; }
-            public bool IsLogBiz { get; set; }
-            public void WriteLine(string category, int infoLevel, string summary, string detail, string ext) { _lines.Add(summary); }
+            Assert.Contains(logger.Lines.ConvertAll(l => l.Split('|')[2]), l => l.StartsWith("StartUrl ") && l.Contains((int)WebFunction.Mms + "&picurl=p.jpg"));
         }
     }
 }

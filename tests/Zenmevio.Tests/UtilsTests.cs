@@ -225,7 +225,8 @@ namespace Zenmevio.Tests
 
     public class ClientLoggerTests
     {
-        private class RecordingLogger : IZenmevioLogger
+        /// <summary>Keeps each record as "category|level|summary|detail|ext".</summary>
+        internal class RecordingLogger : IZenmevioLogger
         {
             public readonly List<string> Lines = new List<string>();
             public string LogFolder { get; set; }
