@@ -18,22 +18,8 @@ namespace Zenmevio.Tests
     /// Sign-in and account jobs (A1, A3) and the security options (G2) on a User whose connection is the comm layer's
     /// TcpSipConnection, registered with the stand-in server.
     /// </summary>
-    public class AccountJobTests : IDisposable
+    public class AccountJobTests : StandInTests
     {
-        readonly Server _server;
-        readonly List<ISipConnection> _conns = new List<ISipConnection>();
-
-        public AccountJobTests()
-        {
-            _server = StandIn.NewServer();
-            _server.Start();
-        }
-
-        public void Dispose()
-        {
-            foreach (ISipConnection c in _conns) c.Close();
-            _server.Dispose();
-        }
 
         [Fact]
         public void A1_a_connection_the_server_drops_starts_the_reconnect()

@@ -20,23 +20,18 @@ namespace Zenmevio.Tests
     /// A file to my own phone (D4) through the program's UploadShareContent, against the stand-in
     /// server's relay; the buddy import's batch request (H2) to people who are no buddies.
     /// </summary>
-    public class PhoneJobTests : IDisposable
+    public class PhoneJobTests : StandInTests
     {
-        readonly Server _server;
-        readonly List<ISipConnection> _conns = new List<ISipConnection>();
         readonly string _dir = Path.Combine(Path.GetTempPath(), "phone-" + Guid.NewGuid().ToString("N"));
 
         public PhoneJobTests()
         {
-            _server = StandIn.NewServer();
             _server.RelayDir = Path.Combine(_dir, "relay");
-            _server.Start();
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
-            foreach (ISipConnection c in _conns) c.Close();
-            _server.Dispose();
+            base.Dispose();
             ConnectionFactory.RegisterConnectionManager(null);
             if (Directory.Exists(_dir)) Directory.Delete(_dir, true);
         }

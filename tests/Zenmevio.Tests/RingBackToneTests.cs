@@ -15,21 +15,12 @@ namespace Zenmevio.Tests
     /// The ring-back tone job (I5): a buddy's tone in his presence, bought and set as the user's
     /// own through UserPresence, against the stand-in server.
     /// </summary>
-    public class RingBackToneTests : IDisposable
+    public class RingBackToneTests : StandInTests
     {
-        readonly Server _server;
-        readonly List<ISipConnection> _conns = new List<ISipConnection>();
 
-        public RingBackToneTests()
+        public override void Dispose()
         {
-            _server = StandIn.NewServer();
-            _server.Start();
-        }
-
-        public void Dispose()
-        {
-            foreach (ISipConnection c in _conns) c.Close();
-            _server.Dispose();
+            base.Dispose();
             User.CurrentUser = null;
         }
 

@@ -22,22 +22,8 @@ namespace Zenmevio.Tests
     /// ScheduleSmsManager, ConversationManagerImp) on a User whose SIPC connection is the comm
     /// layer's TcpSipConnection, signed in to the stand-in server.
     /// </summary>
-    public class SmsJobTests : IDisposable
+    public class SmsJobTests : StandInTests
     {
-        readonly Server _server;
-        readonly List<ISipConnection> _conns = new List<ISipConnection>();
-
-        public SmsJobTests()
-        {
-            _server = StandIn.NewServer();
-            _server.Start();
-        }
-
-        public void Dispose()
-        {
-            foreach (ISipConnection c in _conns) c.Close();
-            _server.Dispose();
-        }
 
         User SignIn(string sid, string password, BlockingCollection<SipRequest> incoming = null)
         {
