@@ -7,6 +7,7 @@ using Zenmevio.Client.Pc.BizControls.NotifyWindows;
 
 namespace Zenmevio.Tests
 {
+    [Collection("Theme")]
     public class BizControlsTests
     {
         private class Item : tree_widget.item_type

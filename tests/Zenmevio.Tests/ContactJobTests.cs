@@ -16,6 +16,7 @@ namespace Zenmevio.Tests
     /// The contacts jobs (B1–B10) against the stand-in server: the requests the client's contact
     /// code sends, and the replies and notifications read back by that code (User, ContactList).
     /// </summary>
+    [Collection("Theme")]
     public class ContactJobTests : IDisposable
     {
         readonly Server _server;

@@ -12,8 +12,18 @@ using Zenmevio.Client.Pc.XControlStyle;
 
 namespace Zenmevio.Tests
 {
-    public class PcControlsTests
+    [Collection("Theme")]
+    public class PcControlsTests : IDisposable
     {
+        readonly string _themes = ThemeManager.ThemesDirectory;
+
+        // the theme is shared by the program's styles: the real one is back after each test
+        public void Dispose()
+        {
+            ThemeManager.ThemesDirectory = _themes;
+            ThemeManager.ApplyTheme(ThemeManager.DefaultThemeName);
+        }
+
         #region theme
         private static string MakeThemes(string themeXml)
         {

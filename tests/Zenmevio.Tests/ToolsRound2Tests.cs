@@ -17,6 +17,7 @@ namespace Zenmevio.Tests
     /// The tools jobs of the second round (I4, I6, I7), through the program's own code against
     /// the stand-in server.
     /// </summary>
+    [Collection("Theme")]
     public class ToolsRound2Tests : IDisposable
     {
         readonly Server _server;
