@@ -864,7 +864,16 @@ namespace WelreTia
                 finally
                 {
                     CloseConnection();
-                    Status = mode == SignoutMode.Normal ? UserAccountStatus.Offline : UserAccountStatus.Logout;
+                    // the status handlers run on this pool thread once the main window is gone
+                    // (the program closing): what they throw is logged, not left to end the process
+                    try
+                    {
+                        Status = mode == SignoutMode.Normal ? UserAccountStatus.Offline : UserAccountStatus.Logout;
+                    }
+                    catch (Exception ex)
+                    {
+                        ClientLogger.WriteException(ex);
+                    }
                     if (done != null) done.Set();
                 }
             });

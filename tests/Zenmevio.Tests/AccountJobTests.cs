@@ -33,6 +33,17 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
+        public void A4_sign_out_ends_when_a_status_handler_throws_as_the_closed_main_window_does()
+        {
+            User alice = StandIn.SignIn(_server, _conns, "900001", "alice-pw");
+            alice.StatusChanged += (s, e) => { throw new ObjectDisposedException("MainForm"); };
+            var done = new ManualResetEvent(false);
+            alice.AsyncLogout(SignoutMode.Normal, done);
+            Assert.True(done.WaitOne(10000), "the sign-out did not end");
+            Assert.Equal(UserAccountStatus.Offline, alice.Status);
+        }
+
+        [Fact]
         public void G2_buddy_verification_from_the_security_page_is_kept_and_refuses_an_add_request()
         {
             User carol = StandIn.SignIn(_server, _conns, "900003", "carol-pw", null, new MZMemoryPersistentManager());
