@@ -62,6 +62,8 @@ namespace ZenmevioServer
         /// <summary>The picture the user set (the image as uploaded), null = none; its CRC is
         /// Personal["portrait-crc"].</summary>
         public byte[] Portrait;
+        /// <summary>The ids of the services the user subscribed (Session.Services).</summary>
+        public HashSet<string> Services = new HashSet<string>();
 
         public string Uri(string domain)
         {

@@ -281,6 +281,7 @@ namespace ZenmevioServer
             sb.Append(PersonalXml(account, personalVersion));
             sb.Append(ContactListXml(account, contactsVersion));
             sb.Append(SmsUserInfoXml(account));
+            sb.Append(ServicesXml(account));
             sb.Append(SettingsXml(account, customVersion));
             sb.Append("</user-info>");
             // the credentials of the domains the client asks for, and of this server's own address
@@ -594,6 +595,10 @@ namespace ZenmevioServer
                     break;
                 case "SetCrbtToBuddy":
                     SetCrbtToBuddy(req, doc);
+                    break;
+                case "SubscribeService":
+                case "UnsubscribeService":
+                    SubscribeService(req, doc, ev == "SubscribeService");
                     break;
                 case "PGSetPresence":
                 case "PGKeepAlive":

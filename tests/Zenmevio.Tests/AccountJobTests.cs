@@ -33,6 +33,20 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
+        public void A8_the_inter_carrier_service_is_subscribed_then_unsubscribed_on_the_server()
+        {
+            User alice = StandIn.SignIn(_server, _conns, "900001", "alice-pw");
+            alice.SubscribedServices["VodafoneFederation"] = new ZenmevioService("VodafoneFederation", "Inter-carrier", "", false);
+            Zenmevio.Client.Pc.ExServiceMananger.TagService service = Zenmevio.Client.Pc.ExServiceMananger.GetTagService(alice, "VodafoneFederation");
+            service.SendServiceRequest(null, true);
+            Assert.True(SpinWait.SpinUntil(() => alice.SubscribedServices["VodafoneFederation"].Subscribed, 5000), "not subscribed");
+            Assert.True(alice.ValueAddedService.Services.ContainsKey("VodafoneFederation"));
+            service.SendServiceRequest(null, false);
+            Assert.True(SpinWait.SpinUntil(() => !alice.SubscribedServices["VodafoneFederation"].Subscribed, 5000), "not unsubscribed");
+            Assert.False(alice.ValueAddedService.Services.ContainsKey("VodafoneFederation"));
+        }
+
+        [Fact]
         public void G2_buddy_verification_from_the_security_page_is_kept_and_refuses_an_add_request()
         {
             User carol = StandIn.SignIn(_server, _conns, "900003", "carol-pw", null, new MZMemoryPersistentManager());
