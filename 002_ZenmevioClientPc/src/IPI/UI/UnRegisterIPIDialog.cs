@@ -77,8 +77,9 @@ namespace Zenmevio.Client.Pc.IPI.UI
                 e.Cancel = true;
                 return;
             }
-            // The comparison is exact and case-sensitive against the stored password.
-            if (User.Password != passWord)
+            // The stored password is the V4 digest the sign-in sends (SSIAuthAction), not the
+            // text: the entry is hashed the same way before the exact comparison.
+            if (User.Password != User.HashPasswordV4(User.InternalId, System.Text.Encoding.UTF8.GetBytes(passWord)))
             {
                 BalloonHelper.ShowBallon(txtPassword, StringTable.UnRegister.Msg_UnRegister_WrongPassword,
                                          StringTable.Common.Error,
