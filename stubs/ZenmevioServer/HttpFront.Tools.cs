@@ -45,7 +45,7 @@ namespace ZenmevioServer
         {
             return "<weather-info-url>" + http + "/weather/</weather-info-url><email-adapter>" + http + "/mail/</email-adapter>"
                 + "<update-pwd-url>" + http + "/web/updatepwd.aspx</update-pwd-url><set-pwd-question-url>" + http + "/web/setpwdquestion.aspx</set-pwd-question-url>"
-                + "<query-pwd-question-url>" + http + "/web/querypwdquestion.aspx</query-pwd-question-url><web-cm-service-url>" + http + "/web/service.aspx</web-cm-service-url>";
+                + "<query-pwd-question-url>" + http + "/web/querypwdquestion.aspx</query-pwd-question-url><web-cm-service-url>" + http + "/web/service.aspx</web-cm-service-url><bind-mobile-url>" + http + "/web/bindmobile.aspx</bind-mobile-url>";
         }
 
         /// <summary>
