@@ -34,15 +34,15 @@ namespace Zenmevio.Client.Pc.UserAccount
             MaximizeBox = false;
             MinimizeBox = false;
             ShowInTaskbar = false;
-            ClientSize = new Size(340, 150);
+            ClientSize = new Size(340, 200);
 
             Label lblSummary = new Label();
-            lblSummary.Location = new Point(20, 18);
-            lblSummary.Size = new Size(300, 40);
+            lblSummary.Location = new Point(20, 40);
+            lblSummary.Size = new Size(300, 64);
             lblSummary.Font = new Font(Font, FontStyle.Bold);
             lblSummary.Text = summary;
             Label lblDetail = new Label();
-            lblDetail.Location = new Point(20, 60);
+            lblDetail.Location = new Point(20, 110);
             lblDetail.Size = new Size(300, 40);
             lblDetail.Text = string.IsNullOrEmpty(detail)
                 ? "如果您的网络连接有问题，可以使用网络检测查找原因。"
@@ -51,12 +51,12 @@ namespace Zenmevio.Client.Pc.UserAccount
             Button btnDetect = new Button();
             btnDetect.Text = "网络检测";
             btnDetect.DialogResult = DialogResult.OK;
-            btnDetect.Location = new Point(160, 112);
+            btnDetect.Location = new Point(160, 160);
             btnDetect.Size = new Size(80, 25);
             Button btnClose = new Button();
             btnClose.Text = "关闭";
             btnClose.DialogResult = DialogResult.Cancel;
-            btnClose.Location = new Point(248, 112);
+            btnClose.Location = new Point(248, 160);
             btnClose.Size = new Size(75, 25);
             Controls.AddRange(new Control[] { lblSummary, lblDetail, btnDetect, btnClose });
             AcceptButton = btnClose;
