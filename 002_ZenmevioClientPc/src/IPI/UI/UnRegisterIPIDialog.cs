@@ -77,9 +77,11 @@ namespace Zenmevio.Client.Pc.IPI.UI
                 e.Cancel = true;
                 return;
             }
-            // The stored password is the V4 digest the sign-in sends (SSIAuthAction), not the
-            // text: the entry is hashed the same way before the exact comparison.
-            if (User.Password != User.HashPasswordV4(User.InternalId, System.Text.Encoding.UTF8.GetBytes(passWord)))
+            // The stored password is the digest the sign-in sends (SSIAuthAction), not the text:
+            // with the user id (V4) or without it (a temporary password, or the hash the password
+            // cache switch hands back). The entry is hashed both ways before the exact comparison.
+            byte[] typed = System.Text.Encoding.UTF8.GetBytes(passWord);
+            if (User.Password != User.HashPasswordV4(User.InternalId, typed) && User.Password != User.HashPasswordV4(string.Empty, typed))
             {
                 BalloonHelper.ShowBallon(txtPassword, StringTable.UnRegister.Msg_UnRegister_WrongPassword,
                                          StringTable.Common.Error,
