@@ -393,7 +393,8 @@ namespace Zenmevio.Client.Pc
             }
             CurrentUser.Configuration.UserSetting.ChanelItemSetting.ChanelItemSettingString.ProposedValue = ChanelItemSetData.ToStrings(listCs);
             UpdateDisplayChanel(listCs);
-
+            // Saved at once, as the panel manager saves it: nothing commits the proposed value later.
+            CurrentUser.Configuration.SaveUserCfg();
         }
         private void switchItem_Click(object sender, EventArgs e)
         {

@@ -303,6 +303,34 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
+        public void G7_a_channel_hidden_from_its_right_click_menu_is_kept()
+        {
+            string kept = null;
+            OnSignInScreen((main, entryPoint) =>
+            {
+                User user = main.AccountManager.CurrentUser;
+                UserSetting setting = user.Configuration.UserSetting;
+                bool save = setting.SaveMyInfo;
+                user.PersistentManager.LoadById("700009"); // as a sign-in does
+                setting.SaveMyInfo = true;
+                var channels = (IChannelManager)typeof(MainForm).GetProperty("InnerChannelManager", Any).GetValue(main);
+                foreach (string id in new[] { "news", "music" })
+                    channels.Items.Add(new ChannelItem(channels, id) { ID = id });
+                setting.ChanelItemSetting.ChanelItemSettingString.ProposedValue = "news:True;music:True;"; // as the channel list's arrival stores it
+                // the menu the channel's button shows on a right click, told its button as the click tells it
+                var menu = (menu_widget)typeof(MainForm).GetMethod("BuildChannelMenu", Any).Invoke(main, new object[] { true, true });
+                menu.OwnerObject = new ElementPushButton { NameID = "music" };
+                menu.Items[2].PerformClick(); // 隐藏
+                setting.ChanelItemSetting.ChanelItemSettingString.RemoveProposedValue();
+                user.Configuration.LoadZenmevioUserCfg();
+                kept = setting.ChanelItemSetting.ChanelItemSettingString;
+                channels.Items.Clear();
+                setting.SaveMyInfo = save;
+            });
+            Assert.Equal("news:True;music:False;", kept);
+        }
+
+        [Fact]
         public void A3_the_sign_in_screen_shows_its_erase_link_inside_its_width()
         {
             // it shows with the save options (a short screen hides them) where it ends MarginX
