@@ -46,18 +46,18 @@ namespace Zenmevio.Tests
             XmlDocument nav = new XmlDocument();
             nav.LoadXml(new WebClient().UploadString("http://127.0.0.1:" + _server.Port + "/nav/getsystemconfig.aspx", "<config><client type=\"PC\" version=\"0.0.0000\"/></config>"));
             user.Configuration.LoadSysSetting(nav.SelectSingleNode("config"));
-            // what PsExtendControl stores for Guangdong / Guangzhou
+            // what PsExtendControl stores for Beijing, whose day is sunny
             user.Configuration.UserSetting.CustomWeatherSetting = new ProposedData<int>(1);
-            user.Configuration.UserSetting.WeatherRegionSetting = new ProposedData<string>(new UserRegionInfo("CN", "gd", "50").ToString());
+            user.Configuration.UserSetting.WeatherRegionSetting = new ProposedData<string>(new UserRegionInfo("CN", "bj", "10").ToString());
             user.WeatherReportManager.HttpGetWeatherReport();
-            Assert.Equal("14℃/22℃", user.WeatherReportManager.TodayWeatherInfo.Temperature);
+            Assert.Equal("-3℃/8℃", user.WeatherReportManager.TodayWeatherInfo.Temperature);
 
             // the main window shows its weather button only with today's image (UpdateWeatherImage)
             ThemeManager.ThemesDirectory = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Themes");
             ThemeManager.ApplyTheme(ThemeManager.DefaultThemeName);
             WeatherUIInfo today = WeatherHelper.GetTodayUIInfo(user.WeatherReportManager.TodayWeatherInfo, user.WeatherReportManager.Date, false);
             Assert.NotNull(today.DisplayDescFirstImg);
-            Assert.Equal("多云", today.DisplayDesc);
+            Assert.Equal("晴", today.DisplayDesc);
         }
     }
 }
