@@ -171,7 +171,8 @@ namespace ZenmevioServer
             {
                 return new HttpAnswer(400, "Bad Request", string.Empty);
             }
-            Version best = current;
+            // the client sends major.minor.build (no revision): a package of the same three parts is not newer
+            Version best = new Version(current.Major, current.Minor, Math.Max(current.Build, 0), 0);
             string bestFile = null;
             if (Directory.Exists(UpdatesDir))
             {

@@ -78,6 +78,9 @@ namespace Zenmevio.Tests
             object newer;
             using (Stream s = new WebClient().OpenRead(ask)) newer = NewUpdateInfo(s);
             Assert.Equal("4.0.0.0", Prop(newer, "TargetVersion"));
+            // a client at that version (major.minor.build, as FixedClientSetting sends it) has it already
+            using (Stream s = new WebClient().OpenRead(ask.Replace("0.0.0000", "4.0.0000"))) none = NewUpdateInfo(s);
+            Assert.Equal(string.Empty, Prop(none, "DownloadURL"));
             Assert.Equal(new[] { "New look", "Faster sign-in" }, (string[])newer.GetType().GetProperty("Details").GetValue(newer, null));
             // LiveUpdate.Download resolves the package against the update address; CheckHashValid
             byte[] package = new WebClient().DownloadData(new Uri(new Uri(live), Prop(newer, "DownloadURL")));
