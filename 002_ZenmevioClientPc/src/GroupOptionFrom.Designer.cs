@@ -94,7 +94,6 @@ namespace Zenmevio.Client.Pc
             this.btnApply.BackgroundImageDown = null;
             this.btnApply.BackgroundImageHover = null;
             this.btnApply.ChangeSkin = true;
-            this.btnApply.DialogResult = System.Windows.Forms.DialogResult.Cancel;
             this.btnApply.Location = new System.Drawing.Point(355, 348);
             this.btnApply.Name = "btnApply";
             this.btnApply.Size = new System.Drawing.Size(75, 25);

@@ -93,7 +93,7 @@ namespace Zenmevio.Client.Pc
 
         private void Manager_GroupInfoChanged(object sender, PersonalGroupEventArgs e)
         {
-            InUiThread(delegate { _tree.update_group(e.PersonalGroup, true, true); });
+            InUiThread(delegate { _tree.update_group(e.PersonalGroup, false, true); });
         }
 
         private void Manager_MemberChanged(object sender, PersonalGroupMemberEventArgs e)
@@ -244,7 +244,9 @@ namespace Zenmevio.Client.Pc
                 return;
             }
             PersonalGroup group = groupNode.group;
-            if (group.Members.Count > 0)
+            // A list never loaded may hold only the members who joined since (a new group, or one
+            // just joined), so it is fetched whole.
+            if (group.Members.Count > 0 && group.MemberLoadStatus != PersonalGroupLoadStatus.None)
             {
                 FillMembers(group);
                 return;
