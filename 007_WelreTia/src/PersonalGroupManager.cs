@@ -1018,6 +1018,9 @@ namespace WelreTia
 			{
 				_memberListLoading = false;
 			}
+			// The subscription's reply carries the members' presence, which finds its members
+			// only once the list is in (the sign-in subscription comes before the lists).
+			AsyncSubscribeGroup(group, new AsyncBizOperation(), false);
 			LoadNextMemberList();
 		}
 

@@ -343,6 +343,32 @@ namespace ZenmevioServer
                     kv.Value.SendPresence(new Account[] { account });
                 }
             }
+            PushGroupPresence(account, online);
+        }
+
+        /// <summary>
+        /// The account's new presence goes to the other signed-in members of each of its personal
+        /// groups as a PGMemberPresenceChanged notice (LoadGroupsPresenceChangedXmlNode reads it).
+        /// </summary>
+        private void PushGroupPresence(Account account, List<KeyValuePair<Account, Session>> online)
+        {
+            List<PersonalGroup> groups;
+            lock (Store.Groups)
+            {
+                groups = Store.Groups.FindAll(g => g.Members.Contains(account));
+            }
+            foreach (PersonalGroup g in groups)
+            {
+                string body = string.Format("<events><event type=\"PGMemberPresenceChanged\"><group uri=\"{0}\"><member uri=\"{1}\" state=\"{2}\"/></group></event></events>",
+                    g.Uri(Store.Domain), account.Uri(Store.Domain), account.Presence);
+                foreach (KeyValuePair<Account, Session> kv in online)
+                {
+                    if (kv.Key != account && g.Members.Contains(kv.Key))
+                    {
+                        Deliver(kv.Key, new SipcRequestData { Method = "BN", Event = "PGGroup", Body = body });
+                    }
+                }
+            }
         }
 
         internal void RecordSms(SmsRecord sms)
