@@ -1717,6 +1717,8 @@ namespace WelreTia
 					Owner.PersonalGroups.Version = node.Attributes["group-list-version"].Value;
 				}
 				Owner.PersonalGroups.Add(group);
+				// the creator is its first member: the list is loaded, so later joiners add to it
+				GetGroupMemberList(group, new AsyncBizOperation());
 				AsyncStartGroupConversation(group);
 				AsyncSubscribeGroup(group, new AsyncBizOperation(), false);
 				AsyncSetPresence(group, new AsyncBizOperation());

@@ -90,7 +90,7 @@ namespace Zenmevio.Client.Pc.BizControls
                 right = m_rcRank.Left - InnerSpace;
             }
             string caption = m_group.GroupInfo == null ? text
-                : string.Format("{0} ({1})", text, m_group.Members.Count > 0 ? m_group.Members.Count : m_group.GroupInfo.MembersCount);
+                : string.Format("{0} ({1})", text, m_group.MemberLoadStatus == PersonalGroupLoadStatus.Loaded ? m_group.Members.Count : m_group.GroupInfo.MembersCount);
             TextRenderer.DrawText(g, caption, host.Font, Rectangle.FromLTRB(left, rc.Top, right, rc.Bottom), ForeColor,
                 TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis | TextFormatFlags.NoPrefix);
         }
