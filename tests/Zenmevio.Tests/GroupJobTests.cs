@@ -274,6 +274,32 @@ namespace Zenmevio.Tests
             }
         }
 
+        [Fact]
+        public void E2_a_new_groups_member_list_is_loaded_and_holds_its_creator()
+        {
+            var conns = new System.Collections.Generic.List<Zenmevio.Client.Base.ISipConnection>();
+            try
+            {
+                User user = StandIn.SignIn(_server, conns, "900001", "alice-pw");
+                PersonalGroupInfo info = new PersonalGroupInfo(null);
+                typeof(PersonalGroupInfo).GetProperty("Name").SetValue(info, new ProposedData<string>("Chess Club"));
+                user.PersonalGroupManager.AsyncCreatePersonalGroup(new AsyncBizOperation(), info);
+                // a later joiner is added to this list, so it must hold the creator and count as loaded
+                WelreTia.PersonalGroup chess = null;
+                for (int i = 0; i < 100 && (chess == null || chess.MemberLoadStatus != PersonalGroupLoadStatus.Loaded); i++)
+                {
+                    System.Threading.Thread.Sleep(100);
+                    chess = user.PersonalGroups["sip:PG800002@im.example"];
+                }
+                Assert.Equal(PersonalGroupLoadStatus.Loaded, chess.MemberLoadStatus);
+                Assert.NotNull(chess.Members[Alice]);
+            }
+            finally
+            {
+                foreach (Zenmevio.Client.Base.ISipConnection c in conns) c.Close();
+            }
+        }
+
         static string Member(string uri, string attributes)
         {
             return "<args><group uri=\"" + Tea + "\"><member uri=\"" + uri + "\" " + attributes + "/></group></args>";
