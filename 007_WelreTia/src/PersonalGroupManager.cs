@@ -1018,6 +1018,9 @@ namespace WelreTia
 			{
 				_memberListLoading = false;
 			}
+			// The subscription's reply carries the members' presence, which finds its members
+			// only once the list is in (the sign-in subscription comes before the lists).
+			AsyncSubscribeGroup(group, new AsyncBizOperation(), false);
 			LoadNextMemberList();
 		}
 
@@ -1714,6 +1717,8 @@ namespace WelreTia
 					Owner.PersonalGroups.Version = node.Attributes["group-list-version"].Value;
 				}
 				Owner.PersonalGroups.Add(group);
+				// the creator is its first member: the list is loaded, so later joiners add to it
+				GetGroupMemberList(group, new AsyncBizOperation());
 				AsyncStartGroupConversation(group);
 				AsyncSubscribeGroup(group, new AsyncBizOperation(), false);
 				AsyncSetPresence(group, new AsyncBizOperation());
