@@ -177,18 +177,19 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void C4_the_font_the_window_keeps_from_its_input_outlives_the_input_and_an_empty_clipboard_pastes_nothing()
+        public void C4_the_fonts_given_to_and_kept_from_the_input_outlive_it_and_an_empty_clipboard_pastes_nothing()
         {
             using (ChatRichTextBox box = new ChatRichTextBox())
             {
                 box.CreateControl();
                 ChatEditCtrlManager input = new ChatEditCtrlManager(box, false);
-                input.SelectionFont = new Font("DejaVu Serif", 10.5f);
+                Font given = new Font("DejaVu Serif", 10.5f);   // the user's chat font, which every window is handed
+                input.SelectionFont = given;
                 Font kept = input.SelectionFont;   // as SaveWindowSetting keeps it
                 bool canPaste = input.CanPaste;   // threw on an empty clipboard
                 Assert.Equal(!string.IsNullOrEmpty(Clipboard.GetText()), canPaste);
                 input.Dispose();
-                Assert.True(kept.GetHeight() > 0);
+                Assert.True(kept.GetHeight() > 0 && given.GetHeight() > 0);
             }
         }
 

@@ -1043,9 +1043,10 @@ namespace Zenmevio.Client.Pc.BizControls
                 }
                 return _textFont;
             }
+            // a copy, as Dispose disposes it: the windows hand in the user's one chat font
             set
             {
-                _textFont = value;
+                _textFont = value == null ? null : (Font)value.Clone();
             }
         }
 
@@ -1517,7 +1518,7 @@ namespace Zenmevio.Client.Pc.BizControls
                     ClientLogger.WriteException(e);
                 }
                 _firedByFunction = false;
-                _textFont = value;
+                _textFont = value == null ? null : (Font)value.Clone();
             }
         }
 
