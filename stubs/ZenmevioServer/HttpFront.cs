@@ -100,6 +100,10 @@ namespace ZenmevioServer
             {
                 answer = Portraits(path, query, cookie, body.ToArray());
             }
+            else if (path.Equals("/admin/sysmsg", StringComparison.OrdinalIgnoreCase))
+            {
+                answer = SendSystemMessage(query);
+            }
             else if (path.Equals("/tabs/gettabinfo.aspx", StringComparison.OrdinalIgnoreCase))
             {
                 answer = Tabs(query["ClientType"]);
