@@ -44,6 +44,7 @@ namespace ZenmevioServer
             _client = client;
             _stream = client.GetStream();
             _parser.RequestReceived += (s, req) => Handle(req);
+            _parser.ResponseReceived += (s, rsp) => VoiceAnswer(rsp);
             _parser.MessageParsingFailed += (s, e) => { _server.Log("not SIPC, closing: " + _parser.GetUnderlyContent()); Close(); };
         }
 
@@ -138,6 +139,11 @@ namespace ZenmevioServer
                         Message(req, ev);
                         break;
                     case "I":
+                        if (req.Body != null && req.Body.IndexOf("s=VoiceChat") >= 0)
+                        {
+                            VoiceInvite(req);
+                            break;
+                        }
                         // the peer's features: all that the inviter offers
                         SipcResponse ok = new SipcResponse(200, "OK", req);
                         foreach (SipcHeader k in req.GetHeaders(SipcHeaderNames.Supported))
@@ -152,7 +158,10 @@ namespace ZenmevioServer
                         Info(req);
                         break;
                     default:
-                        Reply(req, 200, "OK", null);
+                        if (req.Method != "C" || !VoiceCancel(req))
+                        {
+                            Reply(req, 200, "OK", null);
+                        }
                         break;
                 }
             }
