@@ -74,6 +74,24 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
+        public void C9_a_voice_chat_invitation_from_one_who_may_call_is_answered_200()
+        {
+            Connection conn = new Connection();
+            User alice = SignedIn(conn);
+            alice.GlobalPermission.Parse("ivr=1", alice.PermissionManager);
+            new IVRManager(alice);
+            SipcRequest inv = new SipcRequest("I", "900001");
+            inv.AddHeader(new SipcFromHeader("sip:900002@im.example"));
+            inv.AddHeader(new SipcCallIdHeader(77));
+            inv.AddHeader(new SipcCSeqHeader(1, "I"));
+            inv.Body = "v=0\r\ns=VoiceChat\r\n";
+            conn.Receive(inv);   // the invitation's permission point was found in no table, so this threw
+
+            SipResponse answer = (SipResponse)conn.Sent.FindLast(m => m is SipResponse);
+            Assert.Equal(200, answer.Message.StatusCode);
+        }
+
+        [Fact]
         public void C2_the_conversation_notify_of_who_entered_makes_the_chat_multi_person()
         {
             Connection conn = new Connection();

@@ -24,7 +24,6 @@ namespace Zenmevio.Common.Permission
         LetMeAddYou_Because_Stranger,
         GLOBAL_BLOCK_STRANGER,
         CHAT_ROOM_ANONYMOUSE_ALLOWED,
-        CanBeInvitedBySingleVoiceChat,
 
         Identity = identity,
         MobileNo = identity,
@@ -36,6 +35,7 @@ namespace Zenmevio.Common.Permission
         Contact = contact,
         Buddy = buddy,
         Ivr = ivr,
+        CanBeInvitedBySingleVoiceChat = ivr,
         Location = location,
         Presence = presence,
     }
