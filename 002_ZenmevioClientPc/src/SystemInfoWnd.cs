@@ -157,14 +157,17 @@ namespace Zenmevio.Client.Pc
             this.btnNext = new XButton();
             this.btnClose = new XButton();
             this.SuspendLayout();
+            // the skin's title bar and hemline first: the anchored controls keep their places
+            // from this area, which FormEx would otherwise set only once shown (and move them up)
+            this.SetPadding();
             this.lblTime.AutoSize = true;
-            this.lblTime.Location = new Point(12, 12);
+            this.lblTime.Location = new Point(12, 34);
             this.txtContent.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
-            this.txtContent.Location = new Point(12, 34);
+            this.txtContent.Location = new Point(12, 56);
             this.txtContent.Multiline = true;
             this.txtContent.ReadOnly = true;
             this.txtContent.ScrollBars = ScrollBars.Vertical;
-            this.txtContent.Size = new Size(336, 150);
+            this.txtContent.Size = new Size(336, 128);
             this.lnkDetail.Anchor = AnchorStyles.Bottom | AnchorStyles.Left;
             this.lnkDetail.AutoSize = true;
             this.lnkDetail.Location = new Point(12, 194);
