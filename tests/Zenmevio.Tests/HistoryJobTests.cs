@@ -150,7 +150,11 @@ namespace Zenmevio.Tests
         {
             Type type = typeof(MessageHistoryManager).Assembly.GetType("Zenmevio.Client.Pc.MessageHistory2." + className);
             object job = Activator.CreateInstance(type, _user);
+            // the job runs on a pool thread: it ends (Completed) before the test closes the history
+            ManualResetEvent completed = new ManualResetEvent(false);
+            type.GetEvent("Completed").AddEventHandler(job, new EventHandler((s, e) => completed.Set()));
             type.GetMethod("Execute").Invoke(job, new[] { param });
+            completed.WaitOne(10000);
             for (int i = 0; i < 100 && !done(); i++)
             {
                 Thread.Sleep(100);
