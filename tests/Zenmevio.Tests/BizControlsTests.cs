@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Drawing;
+using System.Windows.Forms;
 using std;
 using Xunit;
 using Zenmevio.Client.Pc.BizControls;
@@ -109,6 +110,36 @@ namespace Zenmevio.Tests
             Assert.True(last.is_equal(second));
             second++;
             Assert.True(second.is_end);
+        }
+
+        private class PaintedTree : tree_widget
+        {
+            public void PaintOnce()
+            {
+                using (Bitmap bmp = new Bitmap(200, 400))
+                using (Graphics g = Graphics.FromImage(bmp))
+                    OnPaint(new PaintEventArgs(g, new Rectangle(0, 0, 200, 400)));
+            }
+        }
+
+        /// <summary>
+        /// The buddy list moves a buddy into another group (clear frequency) by adding and sorting
+        /// without a repaint: the next paint shows him.
+        /// </summary>
+        [Fact]
+        public void AnItemAddedAndSortedWithoutRepaintIsLaidOutAtTheNextPaint()
+        {
+            PaintedTree tree = new PaintedTree();
+            tree.Size = new Size(200, 400);
+            tree.insert(new Item("frequent"), false);
+            tree<tree_widget.item_type>.iterator rare = tree.insert(new Item("rare"), false);
+            tree.relayout();
+
+            tree<tree_widget.item_type>.iterator bob = tree.insert(new Item("bob"), rare, false);
+            tree.sort_children(rare, new ByFirstLetter(), false);
+            tree.PaintOnce();
+
+            Assert.True(tree_widget.is_equal(tree.item_at(new Point(5, 45)), bob));
         }
 
         [Fact]

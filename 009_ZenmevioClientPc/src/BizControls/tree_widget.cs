@@ -443,6 +443,8 @@ namespace Zenmevio.Client.Pc.BizControls
             tree<item_type>.iterator it = m_items.append_child(parent, item);
             if (fRepaint)
                 relayout();
+            else
+                m_visible_items.Clear();
             return it;
         }
 
@@ -512,6 +514,8 @@ namespace Zenmevio.Client.Pc.BizControls
             m_items.sort_children(it, cmp);
             if (fRepaint)
                 relayout();
+            else
+                m_visible_items.Clear();
         }
 
         /// <summary>Repaints one item.</summary>
