@@ -52,7 +52,7 @@ namespace Zenmevio.Client.Pc
                 if (_toolbar == null || _toolbar.IsDisposed)
                 {
                     _toolbar = new AddressBook_ToolBar();
-                    _toolbar.Dock = DockStyle.Fill;
+                    _toolbar.Dock = DockStyle.Top;
                     _toolbar.SearchTextBox.TextChanged += delegate
                     {
                         ((AddressBookListControl)AddressBookListControl).Filter = _toolbar.SearchTextBox.Text;

@@ -1,9 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using WelreTia;
 using Zenmevio.Client.Pc.AddressBook;
+using Zenmevio.Client.Pc.BizControls;
+using Zenmevio.Client.Resource;
 using Zenmevio.Client.Utils;
 
 namespace Zenmevio.Client.Pc
@@ -11,7 +14,7 @@ namespace Zenmevio.Client.Pc
     /// <summary>
     /// The address book tab of the main window: the user's address book entries in a tree,
     /// narrowed to the entries matching the search text (as the contact search matches them). A double click opens the entry
-    /// for editing. The tree is filled on first show (FillTree) and again when the address book
+    /// for editing, the right-click menu edits or deletes it. The tree is filled on first show (FillTree) and again when the address book
     /// changes.
     /// </summary>
     public class AddressBookListControl : UserControl
@@ -30,6 +33,9 @@ namespace Zenmevio.Client.Pc
             _tree.iframework_wnd = framework;
             _tree.Dock = DockStyle.Fill;
             _tree.DoubleClickedBuddy += new AddressBook_Tree.ClickContact(tree_DoubleClickedBuddy);
+            // 通讯录联系人右键菜单
+            _tree.ContextMenuStrip = new menu_widget(new Container());
+            _tree.ContextMenuStrip.Opening += new CancelEventHandler(TreeMenu_Opening);
             this.Controls.Add(_tree);
             this.BackColor = Color.White;
             AddressBookList.ContactsChanged += new EventHandler<ContactsChangedEventArgs>(AddressBookList_ContactsChanged);
@@ -96,6 +102,44 @@ namespace Zenmevio.Client.Pc
         private void tree_DoubleClickedBuddy(AddressBookContact contact)
         {
             _framework.AddressBookManager.ShowEditAddressBookContact(contact, this.FindForm());
+        }
+
+        /// <summary>
+        /// Filled for the entry under the pointer: view or edit it, or delete it (with the other
+        /// selected entries when it is one of them) after a confirmation; elsewhere it does not open.
+        /// </summary>
+        private void TreeMenu_Opening(object sender, CancelEventArgs e)
+        {
+            ContextMenuStrip menu = (ContextMenuStrip)sender;
+            menu.Items.Clear();
+            std.tree<tree_widget.item_type>.iterator it = _tree.item_at(_tree.PointToClient(Cursor.Position));
+            AddressBook_Tree.Member member = it.is_end ? null : it.data as AddressBook_Tree.Member;
+            if (member != null)
+            {
+                List<AddressBookContact> entries = new List<AddressBookContact>();
+                foreach (std.tree<tree_widget.item_type>.iterator s in _tree.is_selected(it) ? _tree.selected_items : new List<std.tree<tree_widget.item_type>.iterator>())
+                {
+                    if (s.data is AddressBook_Tree.Member)
+                        entries.Add(((AddressBook_Tree.Member)s.data).contact);
+                }
+                if (entries.Count == 0)
+                    entries.Add(member.contact);
+                menu.Items.Add(StringTable.AdrsBook.ViewAddress, null, delegate { tree_DoubleClickedBuddy(member.contact); });
+                menu.Items.Add(StringTable.AdrsBook.DelAddress, null, delegate { DeleteEntries(entries); });
+            }
+            e.Cancel = menu.Items.Count == 0;
+        }
+
+        private void DeleteEntries(List<AddressBookContact> entries)
+        {
+            string question = entries.Count == 1 ? string.Format(StringTable.AdrsBook.MsgWarnWhenDel, entries[0].DisplayName)
+                : string.Format(StringTable.AdrsBook.MsgWarnWhenMulDel, entries.Count);
+            if (_framework.UnifiedMessageBox.Show(question, string.Empty, MessageBoxButtons.OKCancel, MessageBoxIcon.Question) != DialogResult.OK)
+                return;
+            if (entries.Count == 1)
+                _framework.AddressBookManager.DelAddressContact(new AsyncBizOperation(), entries[0]);
+            else
+                _framework.AddressBookManager.DelAddressContacts(new AsyncBizOperation(), entries);
         }
 
         protected override void Dispose(bool disposing)
