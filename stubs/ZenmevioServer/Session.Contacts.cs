@@ -67,10 +67,23 @@ namespace ZenmevioServer
                 {
                     Account.Blacklist.Add(a);
                 }
+                ShowPresenceTo(a);
                 sb.AppendFormat("<blocked uri=\"{0}\" user-id=\"{1}\" local-name=\"{2}\"/>", a.Uri(Domain), a.UserId, Esc(BlockedName(Account, a)));
             }
             Account.ContactsVersion++;
             Reply(req, 200, "OK", "<results><contacts version=\"" + Account.ContactsVersion + "\"><blacklist>" + sb + "</blacklist></contacts></results>");
+        }
+
+        /// <summary>
+        /// The user's presence anew to a signed-in peer who keeps him as a buddy (offline while blocked).
+        /// </summary>
+        private void ShowPresenceTo(Account peer)
+        {
+            Session s = peer != null && peer.FindBuddy(Account) != null ? _server.OnlineSession(peer) : null;
+            if (s != null)
+            {
+                s.SendPresence(new Account[] { Account });
+            }
         }
 
         /// <summary>
@@ -85,6 +98,7 @@ namespace ZenmevioServer
                 if (Account.Blacklist.RemoveAll(k => k.UserId == userId) > 0)
                 {
                     sb.AppendFormat("<blocked user-id=\"{0}\"/>", Esc(userId));
+                    ShowPresenceTo(Store.ByUserId(userId));
                 }
             }
             Account.ContactsVersion++;
