@@ -104,7 +104,7 @@ namespace WelreTia
                         return false;
                     }
 
-                    if (this.tryTimes > 0)
+                    if (--this.tryTimes > 0)
                     {
                         return DoExecute();
                     }
