@@ -90,6 +90,25 @@ namespace Zenmevio.Tests
             Assert.Equal(MainPresence.Offline, user.Presence.MainPresence);
         }
 
+        /// <summary>
+        /// The sign-in's cached-password switch that cannot reach the server fails after its
+        /// retries (it recursed until a stack overflow).
+        /// </summary>
+        [Fact]
+        public void A2_an_unreachable_password_switch_fails_after_its_retries()
+        {
+            User user = new User(null);
+            ConnectionFactory.RegisterConnectionManager(new ConnectionManagerImp(user));
+            XmlDocument config = new XmlDocument();
+            config.LoadXml("<config><client-config version=\"1\"><item key=\"switch-pwd-cache-url\" value=\"http://127.0.0.1:1/ssi/switchpwd\"/></client-config></config>");
+            user.Configuration.LoadSysSetting(config.DocumentElement);
+            user.CurrentAccount = new UserAccounts.AccountData("900001");
+            user.Password = "alice-pw";
+            user.PasswordType = PasswordTypeEnum.Plain;
+
+            Assert.False(new SwitchPwdCacheAction(user, null).Execute());
+        }
+
         /// <summary>The cached profile as the program stores it: the personal node under the user's uri.</summary>
         class CachePm : MZMemoryPersistentManager, IPersistentManager
         {
