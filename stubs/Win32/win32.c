@@ -6,8 +6,9 @@
  *
  * Mono's Windows Forms draws and manages its own windows; this library owns none of them. So:
  * showing, moving and placing a window are done on its Control (Control.FromHandle) through
- * Mono's embedding API, the runtime being this same process, and a hot key is grabbed on the X
- * root window and posted to its window as WM_HOTKEY through Mono; other calls that change a window
+ * Mono's embedding API, the runtime being this same process, a hot key is grabbed on the X
+ * root window and posted to its window as WM_HOTKEY through Mono, and a press on a form's caption
+ * or border moves or sizes it as Windows does after WM_NCHITTEST; other calls that change a window
  * (style, redraw) succeed and leave it to Mono; queries
  * of a window's geometry or DC fail as for a window Windows doesn't know, and the
  * callers take their no-window branch; the desktop window, the screen, the cursor, memory and
@@ -229,11 +230,13 @@ static void *(*mono_invoke)(void *, void *, void **, void **), *(*mono_class_of)
 static int (*mono_subclass)(void *, void *, int);
 static void *control_class, *form_class, *xplatui_class;
 
+/* Looked up until Windows Forms is loaded, by whichever thread asks first (the caption-drag
+   thread asks too). */
 static int winforms(void)
 {
-    static int tried;
-    if (!tried) {
-        tried = 1;
+    static pthread_mutex_t lock = PTHREAD_MUTEX_INITIALIZER;
+    pthread_mutex_lock(&lock);
+    if (!control_class) {
         mono_current_domain = dlsym(RTLD_DEFAULT, "mono_domain_get");
         mono_attach_coop = dlsym(RTLD_DEFAULT, "mono_threads_attach_coop");
         mono_detach_coop = dlsym(RTLD_DEFAULT, "mono_threads_detach_coop");
@@ -253,6 +256,7 @@ static int winforms(void)
             control_class = mono_class_named(image, "System.Windows.Forms", "Control");
         }
     }
+    pthread_mutex_unlock(&lock);
     return control_class && form_class && xplatui_class;
 }
 
@@ -403,7 +407,8 @@ typedef struct { int type; unsigned long serial; int send_event; void *display; 
                  int x, y, x_root, y_root; unsigned int state, keycode; int same_screen; } XKEYEVENT;
 typedef struct { int type; unsigned long serial; int send_event; void *display; unsigned long window, message_type;
                  int format; long l[5]; } XCLIENTEVENT;
-typedef union { int type; XKEYEVENT key; XCLIENTEVENT client; long pad[24]; } XEVENT;
+typedef struct { int type; unsigned long serial; int send_event; void *display; unsigned long event, window; int override_redirect; } XMAPEVENT;
+typedef union { int type; XKEYEVENT key; XCLIENTEVENT client; XMAPEVENT map; long pad[24]; } XEVENT;
 #define KeyPress 2
 #define ClientMessage 33
 #define ShiftMask 1
@@ -580,6 +585,264 @@ EXPORT BOOL UnregisterHotKey(HANDLE hwnd, int id)
         }
     pthread_mutex_unlock(&hotkey_lock);
     return found;
+}
+
+/* ---- user32: the non-client area: hit test and caption drag, as Windows does them ---- */
+
+/* Windows asks a window what a button press hits (WM_NCHITTEST) and, for its caption or a border,
+   moves or sizes the window itself until the button is released; Mono's X11 driver sends no
+   WM_NCHITTEST for a press inside a window, so a skinned borderless form (EForm) could not be
+   dragged. Here, as a window manager would: a thread with an X connection of its own holds a
+   synchronous button-1 grab on each of this program's forms (found as they are mapped on the root
+   window). A press on the form itself (not on a child control) is frozen and the form asked
+   WM_NCHITTEST with the screen point, through Control.Invoke, which runs it on the form's thread
+   and waits (Mono's cross-thread SendMessage does not wait for the answer); for HTCAPTION or a
+   border code the thread follows the pointer, moving or sizing the form's X window (Mono takes the
+   new bounds from its ConfigureNotify) until the release, within the form's minimum and maximum
+   size; any other answer replays the press to Mono as if nothing had held it. */
+#define HTCAPTION 2
+#define HTLEFT 10
+#define HTBOTTOMRIGHT 17
+#define WM_NCHITTEST 0x0084
+#define ButtonPress 4
+#define ButtonRelease 5
+#define MotionNotify 6
+#define MapNotify 19
+#define ButtonPressMask (1L << 2)
+#define ButtonReleaseMask (1L << 3)
+#define PointerMotionMask (1L << 6)
+#define SubstructureNotifyMask (1L << 19)
+#define AsyncPointer 0
+#define ReplayPointer 2
+#define AnyModifier (1U << 15)
+static void *frame_display, *frame_domain, *(*mono_thread_attach)(void *);
+static void (*mono_thread_detach)(void *);
+static int (*x_select_input)(void *, unsigned long, long), (*x_free)(void *);
+static int (*x_query_tree)(void *, unsigned long, unsigned long *, unsigned long *, unsigned long **, unsigned int *);
+static int (*x_grab_button)(void *, unsigned int, unsigned int, unsigned long, int, unsigned int, int, int, unsigned long, unsigned long);
+static int (*x_allow_events)(void *, int, unsigned long), (*x_move_resize)(void *, unsigned long, int, int, unsigned int, unsigned int);
+static int (*x_get_geometry)(void *, unsigned long, unsigned long *, int *, int *, unsigned int *, unsigned int *, unsigned int *, unsigned int *);
+static int (*frame_previous_error)(void *, void *);
+
+/* Errors on this connection (a window gone before its grab) are dropped; others go on. */
+static int frame_error(void *d, void *error)
+{
+    return d == frame_display ? 0 : frame_previous_error ? frame_previous_error(d, error) : 0;
+}
+
+/* Work done in Mono, on a short-lived thread of its own: the thread enters Mono, does it and
+   ends, so no thread of this library stays known to Mono (its collector would wait for it). */
+typedef struct { unsigned long *windows; unsigned int n; char *forms; intptr_t hwnd, lparam; int hit, min[2], max[2]; } MONO_WORK;
+
+static void *(*mono_array_new)(void *, void *, uintptr_t), *(*mono_object_class)(void), *(*mono_intptr_class)(void);
+static void *(*mono_box)(void *, void *, void *), *(*mono_array_addr)(void *, int, uintptr_t), *(*mono_gchandle_target)(uint32_t);
+static void (*mono_set_arrayref)(void *, void *, void *);
+static void *msg_class;
+static uint32_t hit_test;  /* a GC handle on the delegate of NativeWindow.WndProc(hwnd, msg, wParam, lParam) */
+
+/* The delegate Control.Invoke runs the hit test through, made once (in Mono, by a work thread). */
+static int hit_test_delegate(void)
+{
+    uint32_t (*gchandle_new)(void *, int) = dlsym(RTLD_DEFAULT, "mono_gchandle_new");
+    void *(*method_object)(void *, void *, void *) = dlsym(RTLD_DEFAULT, "mono_method_get_object");
+    void *(*type_object)(void *, void *) = dlsym(RTLD_DEFAULT, "mono_type_get_object"), *(*type_of)(void *) = dlsym(RTLD_DEFAULT, "mono_class_get_type");
+    void *image = mono_loaded_image("System.Windows.Forms"), *window_class, *delegate_class, *wndproc, *info, *type, *delegate;
+    if (hit_test)
+        return 1;
+    mono_array_new = dlsym(RTLD_DEFAULT, "mono_array_new");
+    mono_object_class = dlsym(RTLD_DEFAULT, "mono_get_object_class");
+    mono_intptr_class = dlsym(RTLD_DEFAULT, "mono_get_intptr_class");
+    mono_box = dlsym(RTLD_DEFAULT, "mono_value_box");
+    mono_array_addr = dlsym(RTLD_DEFAULT, "mono_array_addr_with_size");
+    mono_set_arrayref = dlsym(RTLD_DEFAULT, "mono_gc_wbarrier_set_arrayref");
+    mono_gchandle_target = dlsym(RTLD_DEFAULT, "mono_gchandle_get_target");
+    if (!image || !gchandle_new || !method_object || !type_object || !type_of || !mono_array_new || !mono_object_class || !mono_intptr_class
+        || !mono_box || !mono_array_addr || !mono_set_arrayref || !mono_gchandle_target)
+        return 0;
+    msg_class = mono_class_named(image, "System.Windows.Forms", "Msg");
+    window_class = mono_class_named(image, "System.Windows.Forms", "NativeWindow");
+    delegate_class = mono_class_named(image, "System.Windows.Forms", "XplatUIX11/WndProcDelegate");
+    wndproc = window_class ? mono_method_named(window_class, "WndProc", 4) : NULL;
+    if (!msg_class || !delegate_class || !wndproc)
+        return 0;
+    info = method_object(frame_domain, wndproc, window_class);
+    type = type_object(frame_domain, type_of(delegate_class));
+    delegate = info && type ? call(mono_class_of(info), info, "CreateDelegate", 1, (void *[]){ type }) : NULL;
+    if (delegate)
+        hit_test = gchandle_new(delegate, FALSE);
+    return hit_test != 0;
+}
+
+static void *mono_work(void *arg)
+{
+    MONO_WORK *work = arg;
+    void *thread = mono_thread_attach(frame_domain), *control, *hit, *form;
+    unsigned int i;
+    int msg = WM_NCHITTEST;
+    intptr_t wparam = 0;
+    if (winforms() && work->windows) {
+        for (i = 0; i < work->n; i++) {
+            control = control_of((HANDLE)(intptr_t)work->windows[i]);
+            work->forms[i] = control && is_form(control);
+        }
+    } else if (winforms() && (form = control_of((HANDLE)work->hwnd)) && hit_test_delegate()) {
+        /* Control.Invoke(NativeWindow.WndProc, hwnd, WM_NCHITTEST, 0, point): on the form's thread */
+        void *args = mono_array_new(frame_domain, mono_object_class(), 4);
+        void *values[4] = { mono_box(frame_domain, mono_intptr_class(), &work->hwnd), mono_box(frame_domain, msg_class, &msg),
+                            mono_box(frame_domain, mono_intptr_class(), &wparam), mono_box(frame_domain, mono_intptr_class(), &work->lparam) };
+        for (i = 0; i < 4; i++)
+            mono_set_arrayref(args, mono_array_addr(args, sizeof(void *), i), values[i]);
+        hit = call(control_class, form, "Invoke", 2, (void *[]){ mono_gchandle_target(hit_test), args });
+        work->hit = hit ? (int)*(intptr_t *)mono_unbox(hit) : 0;
+        /* the size limits Windows' sizing takes from WM_GETMINMAXINFO, which a form answers with these */
+        void *min = call(form_class, form, "get_MinimumSize", 0, NULL), *max = call(form_class, form, "get_MaximumSize", 0, NULL);
+        if (min)
+            memcpy(work->min, mono_unbox(min), sizeof work->min);
+        if (max)
+            memcpy(work->max, mono_unbox(max), sizeof work->max);
+    }
+    mono_thread_detach(thread);
+    return NULL;
+}
+
+static void in_mono(MONO_WORK *work)
+{
+    pthread_t thread;
+    if (pthread_create(&thread, NULL, mono_work, work) == 0)
+        pthread_join(thread, NULL);
+}
+
+/* The window's parent: a form's client window sits in its frame window. */
+static unsigned long parent_of(unsigned long w)
+{
+    unsigned long root, parent = 0, *children = NULL;
+    unsigned int n;
+    if (x_query_tree(frame_display, w, &root, &parent, &children, &n) && children)
+        x_free(children);
+    return parent;
+}
+
+/* Grabs the press on every form among the children of a top-level window. */
+static void grab_forms_in(unsigned long top)
+{
+    static int handler_set;
+    unsigned long root, parent;
+    unsigned int i;
+    MONO_WORK work = { NULL };
+    if (!x_query_tree(frame_display, top, &root, &parent, &work.windows, &work.n) || !work.windows)
+        return;
+    if (!handler_set) {  /* Mono's X driver, which made the window, has set its own by now */
+        handler_set = 1;
+        frame_previous_error = x_set_error_handler(frame_error);
+    }
+    work.forms = calloc(work.n, 1);
+    if (work.forms)
+        in_mono(&work);
+    for (i = 0; work.forms && i < work.n; i++)
+        if (work.forms[i])
+            x_grab_button(frame_display, 1, AnyModifier, work.windows[i], FALSE, ButtonPressMask | ButtonReleaseMask | PointerMotionMask,
+                          0 /* GrabModeSync */, 1 /* GrabModeAsync */, 0, 0);
+    free(work.forms);
+    x_free(work.windows);
+    x_flush(frame_display);
+}
+
+/* Moves (HTCAPTION) or sizes (a border) the form's frame window with the pointer until the button
+   is released; the grab started by the press holds the pointer meanwhile. */
+static void follow_pointer(unsigned long form, const MONO_WORK *limits, int x0, int y0)
+{
+    unsigned long frame = parent_of(form), root;
+    int hit = limits->hit, fx, fy, l = hit == HTLEFT || hit == 13 || hit == 16, r = hit == 11 || hit == 14 || hit == HTBOTTOMRIGHT;
+    int t = hit == 12 || hit == 13 || hit == 14, b = hit == 15 || hit == 16 || hit == HTBOTTOMRIGHT;
+    unsigned int fw, fh, border, depth;
+    XEVENT ev;
+    if (!frame || !x_get_geometry(frame_display, frame, &root, &fx, &fy, &fw, &fh, &border, &depth))
+        return;
+    int minw = limits->min[0] > 0 ? limits->min[0] : 1, minh = limits->min[1] > 0 ? limits->min[1] : 1;
+    int maxw = limits->max[0] > 0 ? limits->max[0] : 32767, maxh = limits->max[1] > 0 ? limits->max[1] : 32767;
+    x_allow_events(frame_display, AsyncPointer, 0);
+    x_flush(frame_display);
+    do {
+        x_next_event(frame_display, &ev);
+        if (ev.type != MotionNotify && ev.type != ButtonRelease)
+            continue;
+        int dx = ev.key.x_root - x0, dy = ev.key.y_root - y0, x = fx, y = fy, w = (int)fw, h = (int)fh;
+        if (hit == HTCAPTION) {
+            x += dx;
+            y += dy;
+        } else {
+            w += r ? dx : l ? -dx : 0;
+            h += b ? dy : t ? -dy : 0;
+            w = w < minw ? minw : w > maxw ? maxw : w;
+            h = h < minh ? minh : h > maxh ? maxh : h;
+            if (l)
+                x = fx + (int)fw - w;  /* the right edge stays */
+            if (t)
+                y = fy + (int)fh - h;
+        }
+        x_move_resize(frame_display, frame, x, y, (unsigned int)w, (unsigned int)h);
+        x_flush(frame_display);
+    } while (ev.type != ButtonRelease);
+}
+
+static void *frame_thread(void *unused)
+{
+    unsigned long root = x_root_window(frame_display, x_default_screen(frame_display)), r, p, *tops = NULL, form;
+    unsigned int n, i;
+    XEVENT ev;
+    x_select_input(frame_display, root, SubstructureNotifyMask);
+    if (x_query_tree(frame_display, root, &r, &p, &tops, &n) && tops) {
+        for (i = 0; i < n; i++)
+            grab_forms_in(tops[i]);
+        x_free(tops);
+    }
+    for (;;) {
+        x_next_event(frame_display, &ev);
+        if (ev.type == MapNotify) {
+            grab_forms_in(ev.map.window);
+        } else if (ev.type == ButtonPress) {
+            MONO_WORK work = { NULL, 0, NULL, 0, 0, 0 };
+            form = ev.key.window;
+            if (!ev.key.subwindow) {  /* on the form itself, not on a child control */
+                work.hwnd = (intptr_t)form;
+                work.lparam = (ev.key.y_root & 0xFFFF) << 16 | (ev.key.x_root & 0xFFFF);
+                in_mono(&work);
+            }
+            int result = work.hit;
+            if (result == HTCAPTION || (result >= HTLEFT && result <= HTBOTTOMRIGHT)) {
+                follow_pointer(form, &work, ev.key.x_root, ev.key.y_root);
+            } else {
+                x_allow_events(frame_display, ReplayPointer, 0);
+                x_flush(frame_display);
+            }
+        }
+    }
+    return NULL;
+}
+
+/* Started when the program first loads this library, before its first form shows. */
+__attribute__((constructor)) static void start_frame_thread(void)
+{
+    pthread_t thread;
+    void *x11 = display() && hotkey_x() ? dlopen("libX11.so.6", RTLD_LAZY) : NULL;
+    /* the domain of the program's thread that loads this library, for the thread to enter */
+    void *(*domain)(void) = dlsym(RTLD_DEFAULT, "mono_domain_get");
+    mono_thread_attach = dlsym(RTLD_DEFAULT, "mono_thread_attach");
+    mono_thread_detach = dlsym(RTLD_DEFAULT, "mono_thread_detach");
+    frame_domain = domain && mono_thread_attach && mono_thread_detach ? domain() : NULL;
+    if (!x11 || !frame_domain)
+        return;
+    x_select_input = dlsym(x11, "XSelectInput");
+    x_free = dlsym(x11, "XFree");
+    x_query_tree = dlsym(x11, "XQueryTree");
+    x_grab_button = dlsym(x11, "XGrabButton");
+    x_allow_events = dlsym(x11, "XAllowEvents");
+    x_move_resize = dlsym(x11, "XMoveResizeWindow");
+    x_get_geometry = dlsym(x11, "XGetGeometry");
+    if (x_select_input && x_free && x_query_tree && x_grab_button && x_allow_events && x_move_resize && x_get_geometry)
+        frame_display = x_open(NULL);
+    if (frame_display && pthread_create(&thread, NULL, frame_thread, NULL) == 0)
+        pthread_detach(thread);
 }
 
 /* ---- user32: other changes to a window, left to Mono ---- */
