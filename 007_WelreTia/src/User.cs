@@ -466,9 +466,13 @@ namespace WelreTia
             get { return IsLogonStatus(_status) && _loginTime != DateTime.MinValue && _loginTime <= DateTime.Now; }
         }
 
+        /// <summary>
+        /// Signed in, online or from the local cache (OfflineWithLogin): the tray's presence items
+        /// then switch the presence, or go online from the cache.
+        /// </summary>
         public bool AsLogon
         {
-            get { return IsLogonStatus(_status); }
+            get { return IsLogonStatus(_status) || _status == UserAccountStatus.OfflineWithLogin; }
         }
 
         /// <summary>
