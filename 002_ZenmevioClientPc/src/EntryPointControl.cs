@@ -1015,6 +1015,12 @@ namespace Zenmevio.Client.Pc
                         {
                             this.tbPassword.Text = string.Empty;
                         }
+                        else
+                        {
+                            // As after a failure: the box takes the password the sign-in saved,
+                            // which SwitchPwdCache may have replaced, so 脱机 matches it later.
+                            this.tbPassword.Text = _manager.CurrentUser.Password;
+                        }
                         break;
                     case UserAccountStatus.LoggedIn://显示新图片
                         EnableControls(false);
