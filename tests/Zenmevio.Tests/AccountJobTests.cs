@@ -88,6 +88,7 @@ namespace Zenmevio.Tests
             Assert.True(done.WaitOne(10000), "no sign-in from the local cache");
             Assert.NotNull(user.ContactList.FindContact("sip:888@im.example"));
             Assert.Equal(MainPresence.Offline, user.Presence.MainPresence);
+            Assert.True(user.AsLogon, "the tray's presence items are off in offline mode");
         }
 
         /// <summary>The cached profile as the program stores it: the personal node under the user's uri.</summary>
