@@ -113,6 +113,7 @@ namespace Zenmevio.Tests
             Assert.True(done.WaitOne(10000), "no sign-in from the local cache");
             Assert.NotNull(user.ContactList.FindContact("sip:888@im.example"));
             Assert.Equal(MainPresence.Offline, user.Presence.MainPresence);
+            Assert.True(user.AsLogon, "the tray's presence items are off in offline mode");
         }
 
         /// <summary>
