@@ -47,6 +47,27 @@ namespace Zenmevio.Tests
         }
 
         /// <summary>
+        /// The direct SMS history writes each "发送给 …" line in a font it disposes at once; the box
+        /// must keep a font of its own, or painting the history throws (GDI+ InvalidParameter).
+        /// </summary>
+        [Fact]
+        public void D3_the_sent_lines_keep_a_font_that_draws_after_the_window_disposes_its_own()
+        {
+            using (ChatRichTextBox box = new ChatRichTextBox())
+            using (System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(200, 40))
+            using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(bmp))
+            {
+                box.CreateControl();
+                ChatEditCtrlManager history = new ChatEditCtrlManager(box, true);
+                System.Drawing.Font f = new System.Drawing.Font("DejaVu Sans", 10.5f);
+                history.AppendRichTextPlainString("发送给 13800138000", f, System.Drawing.Color.Gray);
+                f.Dispose();
+                box.Select(1, 1);
+                g.DrawString("x", box.SelectionFont, System.Drawing.Brushes.Black, 0, 0);
+            }
+        }
+
+        /// <summary>
         /// After a direct SMS to a number that is no buddy, the success notice offers to add the
         /// receiver as a buddy, though no contact-info reply filled the addable list.
         /// </summary>

@@ -2255,7 +2255,9 @@ namespace Zenmevio.Client.Pc.BizControls
             this._richTextBox.SelectionColor = color;
             try
             {
-                this._richTextBox.SelectionFont = UseDefaultFont ? DefaultTextFont : font;
+                // a copy, as Windows' rich edit takes it: Mono's box keeps the font itself, and the
+                // callers dispose theirs once the text is in (the direct SMS history then threw on paint)
+                this._richTextBox.SelectionFont = UseDefaultFont ? DefaultTextFont : (Font)font.Clone();
             }
             catch (System.Exception e)
             {
