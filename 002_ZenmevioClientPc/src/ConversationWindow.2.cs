@@ -535,6 +535,14 @@ namespace Zenmevio.Client.Pc
             }
         }
 
+        // BeActivated is set by the Activated handler; a window that loses activation no longer
+        // takes the capture hot key's picture or skips the flash for a new message.
+        protected override void OnDeactivate(EventArgs e)
+        {
+            BeActivated = false;
+            base.OnDeactivate(e);
+        }
+
         protected override void OnActivated(EventArgs e)
         {
             base.OnActivated(e);
