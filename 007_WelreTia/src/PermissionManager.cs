@@ -121,13 +121,25 @@ namespace WelreTia
         }
 
         /// <summary>
-        /// A contact table filled from the global one, with the final values worked out for it.
+        /// A contact table with the global points but no own values, so each final value is the
+        /// global one until the contact gets its own.
         /// </summary>
         public PermissionDict GetDefaultContactPermission(Contact contact)
         {
             ContactPermissionDict dict = new ContactPermissionDict(contact);
-            _userGlobalPermission.CopyTo(dict, this);
+            CalcContactFinalValues(contact, dict);
             return dict;
+        }
+
+        private void CalcContactFinalValues(Contact contact, PermissionDict dict)
+        {
+            foreach (PermissionPointValue global in _userGlobalPermission)
+            {
+                if (dict[global.PermissionPoint.PointName] == null)
+                    dict[global.PermissionPoint.PointName] = new PermissionPointValue(global.PermissionPoint);
+            }
+            foreach (PermissionPointValue ppv in dict)
+                CalcContactFinalPointValue(contact, ppv);
         }
 
         /// <summary>
@@ -152,8 +164,7 @@ namespace WelreTia
         {
             foreach (Contact contact in Owner.ContactList.Contacts)
             {
-                PermissionDict dict = contact.Permissions;
-                dict.UpdateValues(dict.ToString(), this);
+                CalcContactFinalValues(contact, contact.Permissions);
             }
         }
 

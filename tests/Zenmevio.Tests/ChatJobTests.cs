@@ -92,6 +92,28 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
+        public void C9_a_buddy_with_no_voice_chat_setting_of_his_own_follows_a_changed_global_one()
+        {
+            Connection conn = new Connection();
+            User bob = SignedIn(conn);
+            bob.GlobalPermission.Parse("ivr=1", bob.PermissionManager);
+            new IVRManager(bob);
+            bob.ContactList.Contacts.Add(new Buddy(bob, "sip:900002@im.example"));
+            bob.ContactList.Contacts["sip:900002@im.example"].Permissions.UpdateValues("", bob.PermissionManager);
+            bob.GlobalPermission.UpdateValues("ivr=0", bob.PermissionManager);   // as the profile reply does
+            bob.PermissionManager.UpdateAllContactPermissions();
+            SipcRequest inv = new SipcRequest("I", "900001");
+            inv.AddHeader(new SipcFromHeader("sip:900002@im.example"));
+            inv.AddHeader(new SipcCallIdHeader(78));
+            inv.AddHeader(new SipcCSeqHeader(1, "I"));
+            inv.Body = "v=0\r\ns=VoiceChat\r\n";
+            conn.Receive(inv);   // the buddy's table kept the old global ivr=1 as his own: answered 200
+
+            SipResponse answer = (SipResponse)conn.Sent.FindLast(m => m is SipResponse);
+            Assert.NotEqual(200, answer.Message.StatusCode);
+        }
+
+        [Fact]
         public void C2_the_conversation_notify_of_who_entered_makes_the_chat_multi_person()
         {
             Connection conn = new Connection();
