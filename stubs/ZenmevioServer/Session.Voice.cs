@@ -24,12 +24,7 @@ namespace ZenmevioServer
             {
                 _server.VoiceInvites[id] = new VoiceInvitation { Caller = this, Request = req, Peer = s };
             }
-            SipcRequest inv = new SipcRequest("I", peer.Sid);
-            inv.AddHeader(new SipcFromHeader(Account.Uri(Domain)));
-            inv.AddHeader(new SipcCallIdHeader(id));
-            inv.AddHeader(new SipcCSeqHeader(1, "I"));
-            inv.Body = req.Body;
-            s.Send(inv);
+            s.Send(new SipcRequestData { Method = "I", From = Account.Uri(Domain), CallId = id, Body = req.Body }.Build(_server, peer));
             _server.Log("voice chat invitation from " + Account.Sid + " to " + peer.Sid);
         }
 
@@ -54,11 +49,7 @@ namespace ZenmevioServer
             {
                 return false;
             }
-            SipcRequest cancel = new SipcRequest("C", v.Peer.Account.Sid);
-            cancel.AddHeader(new SipcFromHeader(Account.Uri(Domain)));
-            cancel.AddHeader(new SipcCallIdHeader(id));
-            cancel.AddHeader(new SipcCSeqHeader(1, "C"));
-            v.Peer.Send(cancel);
+            v.Peer.Send(new SipcRequestData { Method = "C", From = Account.Uri(Domain), CallId = id }.Build(_server, v.Peer.Account));
             Reply(req, 200, "OK", null);
             _server.Log("voice chat invitation from " + Account.Sid + " to " + v.Peer.Account.Sid + " cancelled");
             return true;
