@@ -80,37 +80,35 @@ namespace Zenmevio.Tests
             User alice = SignedIn(conn);
             alice.GlobalPermission.Parse("ivr=1", alice.PermissionManager);
             new IVRManager(alice);
+            // the invitation's permission point was found in no table, so this threw
+            Assert.Equal(200, VoiceChatInvitationFromBob(conn, 77));
+        }
+
+        /// <summary>Bob's voice chat invitation as the server hands it on; the status the client answers.</summary>
+        static int VoiceChatInvitationFromBob(Connection conn, int callId)
+        {
             SipcRequest inv = new SipcRequest("I", "900001");
             inv.AddHeader(new SipcFromHeader("sip:900002@im.example"));
-            inv.AddHeader(new SipcCallIdHeader(77));
+            inv.AddHeader(new SipcCallIdHeader(callId));
             inv.AddHeader(new SipcCSeqHeader(1, "I"));
             inv.Body = "v=0\r\ns=VoiceChat\r\n";
-            conn.Receive(inv);   // the invitation's permission point was found in no table, so this threw
-
-            SipResponse answer = (SipResponse)conn.Sent.FindLast(m => m is SipResponse);
-            Assert.Equal(200, answer.Message.StatusCode);
+            conn.Receive(inv);
+            return ((SipResponse)conn.Sent.FindLast(m => m is SipResponse)).Message.StatusCode;
         }
 
         [Fact]
         public void C9_a_buddy_with_no_voice_chat_setting_of_his_own_follows_a_changed_global_one()
         {
             Connection conn = new Connection();
-            User bob = SignedIn(conn);
-            bob.GlobalPermission.Parse("ivr=1", bob.PermissionManager);
-            new IVRManager(bob);
-            bob.ContactList.Contacts.Add(new Buddy(bob, "sip:900002@im.example"));
-            bob.ContactList.Contacts["sip:900002@im.example"].Permissions.UpdateValues("", bob.PermissionManager);
-            bob.GlobalPermission.UpdateValues("ivr=0", bob.PermissionManager);   // as the profile reply does
-            bob.PermissionManager.UpdateAllContactPermissions();
-            SipcRequest inv = new SipcRequest("I", "900001");
-            inv.AddHeader(new SipcFromHeader("sip:900002@im.example"));
-            inv.AddHeader(new SipcCallIdHeader(78));
-            inv.AddHeader(new SipcCSeqHeader(1, "I"));
-            inv.Body = "v=0\r\ns=VoiceChat\r\n";
-            conn.Receive(inv);   // the buddy's table kept the old global ivr=1 as his own: answered 200
-
-            SipResponse answer = (SipResponse)conn.Sent.FindLast(m => m is SipResponse);
-            Assert.NotEqual(200, answer.Message.StatusCode);
+            User alice = SignedIn(conn);
+            alice.GlobalPermission.Parse("ivr=1", alice.PermissionManager);
+            new IVRManager(alice);
+            alice.ContactList.Contacts.Add(new Buddy(alice, "sip:900002@im.example"));
+            alice.ContactList.Contacts["sip:900002@im.example"].Permissions.UpdateValues("", alice.PermissionManager);
+            alice.GlobalPermission.UpdateValues("ivr=0", alice.PermissionManager);   // as the profile reply does
+            alice.PermissionManager.UpdateAllContactPermissions();
+            // the buddy's table kept the old global ivr=1 as his own: answered 200
+            Assert.NotEqual(200, VoiceChatInvitationFromBob(conn, 78));
         }
 
         [Fact]

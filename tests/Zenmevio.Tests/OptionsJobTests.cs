@@ -281,10 +281,10 @@ namespace Zenmevio.Tests
             Assert.False(kept);
         }
 
-        [Fact]
-        public void G3_a_colour_from_the_colour_box_is_kept()
+        /// <summary>A job on the sign-in screen with alice's settings loaded as a sign-in loads them
+        /// and saved as they change; the saving choice is put back after.</summary>
+        static void SavingSettings(Action<MainForm, User, UserSetting> job)
         {
-            string kept = null;
             OnSignInScreen((main, entryPoint) =>
             {
                 User user = main.AccountManager.CurrentUser;
@@ -292,12 +292,22 @@ namespace Zenmevio.Tests
                 bool save = setting.SaveMyInfo;
                 user.PersistentManager.LoadById("700009"); // as a sign-in does
                 setting.SaveMyInfo = true;
+                job(main, user, setting);
+                setting.SaveMyInfo = save;
+            });
+        }
+
+        [Fact]
+        public void G3_a_colour_from_the_colour_box_is_kept()
+        {
+            string kept = null;
+            SavingSettings((main, user, setting) =>
+            {
                 main.ChangeColor("103.00,1.00,0.00"); // what the colour box's hue slider hands on
                 setting.ColorSetting = string.Empty;
                 user.Configuration.LoadZenmevioUserCfg();
                 kept = setting.ColorSetting;
                 main.ChangeColor(string.Empty);
-                setting.SaveMyInfo = save;
             });
             Assert.Equal("103.00,1.00,0.00", kept);
         }
@@ -306,13 +316,8 @@ namespace Zenmevio.Tests
         public void G7_a_channel_hidden_from_its_right_click_menu_is_kept()
         {
             string kept = null;
-            OnSignInScreen((main, entryPoint) =>
+            SavingSettings((main, user, setting) =>
             {
-                User user = main.AccountManager.CurrentUser;
-                UserSetting setting = user.Configuration.UserSetting;
-                bool save = setting.SaveMyInfo;
-                user.PersistentManager.LoadById("700009"); // as a sign-in does
-                setting.SaveMyInfo = true;
                 var channels = (IChannelManager)typeof(MainForm).GetProperty("InnerChannelManager", Any).GetValue(main);
                 foreach (string id in new[] { "news", "music" })
                     channels.Items.Add(new ChannelItem(channels, id) { ID = id });
@@ -325,7 +330,6 @@ namespace Zenmevio.Tests
                 user.Configuration.LoadZenmevioUserCfg();
                 kept = setting.ChanelItemSetting.ChanelItemSettingString;
                 channels.Items.Clear();
-                setting.SaveMyInfo = save;
             });
             Assert.Equal("news:True;music:False;", kept);
         }
