@@ -168,7 +168,7 @@ namespace Zenmevio.Client.Pc
                     status = EmotionManager.UpdateOwnerEmotion(_editCustomEmotion, txtShortCut.Text.Trim(), txtName.Text.Trim());
                     if (status != CustomEmotionStatus.OK)
                     {
-                        _frameworkWnd.UnifiedMessageBox.ShowError(this, status.ToString());
+                        _frameworkWnd.UnifiedMessageBox.ShowError(this, CustomEmotionUtils.GetCustomEmotionStatusDesc(status, _frameworkWnd.AccountManager.CurrentUser));
                         return;
                     }
                     if (RefreshList != null)
@@ -191,7 +191,8 @@ namespace Zenmevio.Client.Pc
                     CustomEmotion emotion = EmotionManager.AddOwnerEmotion(shortCut, name, filePath, out status);
                     if (emotion == null || status != CustomEmotionStatus.OK)
                     {
-                        _frameworkWnd.UnifiedMessageBox.ShowError(this, Path.GetFileName(filePath) + ": " + status);
+                        _frameworkWnd.UnifiedMessageBox.ShowError(this, Path.GetFileName(filePath) + ": "
+                            + CustomEmotionUtils.GetCustomEmotionStatusDesc(status, _frameworkWnd.AccountManager.CurrentUser));
                         return;
                     }
                     if (AddCE != null)

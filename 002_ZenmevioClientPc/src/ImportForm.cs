@@ -248,6 +248,7 @@ namespace Zenmevio.Client.Pc
                 lblSelectContacts.Text = string.Format("已向{0}人发出添加好友的邀请。", buddies.Count);
                 btnNext.Text = "完成(&F)";
                 btnNext.Enabled = true;
+                btnPrevious.Enabled = false;
                 btnCancel.Enabled = false;
             };
             _op.ZenmevioError += delegate(object s, ZenmevioErrorEventArgs err)
@@ -278,7 +279,7 @@ namespace Zenmevio.Client.Pc
             this.btnCancel = new XButton();
             this.SuspendLayout();
 
-            this.pnlStep1.SetBounds(0, 0, 440, 280);
+            this.pnlStep1.SetBounds(0, 28, 440, 280);
             this.lblSelectPlugin.AutoSize = true;
             this.lblSelectPlugin.Location = new Point(16, 16);
             this.lblSelectPlugin.Text = "请选择导入方式：";
@@ -295,7 +296,7 @@ namespace Zenmevio.Client.Pc
             this.btnBrowse.Click += new EventHandler(btnBrowse_Click);
             this.pnlStep1.Controls.AddRange(new Control[] { lblSelectPlugin, lstPlugins, lblDescription, lblSelectFile, txtFilePath, btnBrowse });
 
-            this.pnlStep2.SetBounds(0, 0, 440, 280);
+            this.pnlStep2.SetBounds(0, 28, 440, 280);
             this.lblSelectContacts.AutoSize = true;
             this.lblSelectContacts.Location = new Point(16, 16);
             this.lblSelectContacts.Text = "请选择要添加为好友的联系人：";
@@ -314,18 +315,18 @@ namespace Zenmevio.Client.Pc
             this.txtDesc.MaxLength = 20;
             this.pnlStep2.Controls.AddRange(new Control[] { lblSelectContacts, lvContacts, lblDesc, txtDesc });
 
-            this.btnPrevious.SetBounds(176, 292, 80, 23);
+            this.btnPrevious.SetBounds(176, 320, 80, 23);
             this.btnPrevious.Text = "上一步(&P)";
             this.btnPrevious.Click += new EventHandler(btnPrevious_Click);
-            this.btnNext.SetBounds(262, 292, 80, 23);
+            this.btnNext.SetBounds(262, 320, 80, 23);
             this.btnNext.Click += new EventHandler(btnNext_Click);
-            this.btnCancel.SetBounds(348, 292, 80, 23);
+            this.btnCancel.SetBounds(348, 320, 80, 23);
             this.btnCancel.Text = "取消";
             this.btnCancel.DialogResult = DialogResult.Cancel;
             this.btnCancel.Click += delegate { this.Close(); };
             this.CancelButton = this.btnCancel;
 
-            this.ClientSize = new Size(440, 328);
+            this.ClientSize = new Size(440, 356);
             this.Controls.Add(this.pnlStep1);
             this.Controls.Add(this.pnlStep2);
             this.Controls.Add(this.btnPrevious);

@@ -652,6 +652,7 @@ namespace ZenmevioServer
             Account peer = Store.ByUri(uri);
             if (peer == null || peer == Account)
             {
+                _server.Log(string.Format("add-buddy {0} -> {1}: 404 no such account", Account.Sid, uri));
                 Reply(req, 200, "OK", string.Format(
                     "<results><contacts version=\"{0}\"><buddies><buddy status-code=\"404\" uri=\"{1}\"/></buddies></contacts></results>",
                     Account.ContactsVersion, Esc(uri)));
