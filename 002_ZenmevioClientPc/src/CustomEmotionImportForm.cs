@@ -101,7 +101,8 @@ namespace Zenmevio.Client.Pc
                 CustomEmotion added = manager.AddOwnerEmotion(emotion[0], emotion[1], filePath, out status);
                 if (added == null || status != CustomEmotionStatus.OK)
                 {
-                    refused.Add(string.Format("{0}（{1}）", emotion[0], status));
+                    refused.Add(string.Format("{0}（{1}）", emotion[0],
+                        CustomEmotionUtils.GetCustomEmotionStatusDesc(status, _framework.AccountManager.CurrentUser)));
                 }
             }
             if (refused.Count > 0)

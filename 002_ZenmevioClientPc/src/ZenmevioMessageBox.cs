@@ -18,6 +18,8 @@ namespace Zenmevio.Client.Pc
         /// 仅用于两个按钮的居中定位
         /// </summary>
         private Button[] _innerButtons;
+        // how far a tall message has moved the buttons down
+        private int _extraHeight;
 
         private Panel pnlContainer;
         private XLabel lbMessage;
@@ -344,11 +346,18 @@ namespace Zenmevio.Client.Pc
 
             lbMessage.Location = new Point(messageLeft, messageTop);
             pnlContainer.Size = minPnlSize;
-            // The box grows to hold the message panel.
-            if (ClientSize.Width < pnlContainer.Right + Padding.Right)
+            // The box grows to hold the message panel; a message taller than the panel's minimum
+            // moves the buttons down by as much (Details may set a new message later).
+            int moveDown = minPnlSize.Height - pnlContainer.MinimumSize.Height - _extraHeight;
+            _extraHeight += moveDown;
+            foreach (Button btn in _innerButtons)
             {
-                ClientSize = new Size(pnlContainer.Right + Padding.Right, ClientSize.Height);
+                if (btn != null)
+                {
+                    btn.Top += moveDown;
+                }
             }
+            ClientSize = new Size(Math.Max(ClientSize.Width, pnlContainer.Right + Padding.Right), ClientSize.Height + moveDown);
         }
 
         /// <summary>
