@@ -1534,7 +1534,8 @@ namespace WelreTia
 		/// <summary>
 		/// The group categories (a tree of id and name) from the group-category address, kept
 		/// locally and fetched again when the system configuration has a newer
-		/// groupcategory-version. The categories fill in when the download ends.
+		/// groupcategory-version. With no local copy they are fetched before the first dialog
+		/// fills its lists; a newer version fills in when its download ends.
 		/// </summary>
 		public PersonalGroupCategory GroupCategory
 		{
@@ -1558,7 +1559,11 @@ namespace WelreTia
 						ClientLogger.WriteException(ex);
 					}
 					string serverVersion = Owner.Configuration.SystemSetting.GroupMsgSetting.GroupCategoryVersion.ToString();
-					if (_groupCategory.Categorys.Count == 0 || _groupCategory.Version != serverVersion)
+					if (_groupCategory.Categorys.Count == 0)
+					{
+						DownloadGroupCategoryInThread(serverVersion);
+					}
+					else if (_groupCategory.Version != serverVersion)
 					{
 						ThreadPool.QueueUserWorkItem(DownloadGroupCategoryInThread, serverVersion);
 					}

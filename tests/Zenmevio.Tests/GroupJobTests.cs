@@ -300,6 +300,18 @@ namespace Zenmevio.Tests
             }
         }
 
+        [Fact]
+        public void E2_the_categories_are_there_when_the_create_dialog_first_reads_them()
+        {
+            User user = new User(null);
+            XmlDocument nav = new XmlDocument();
+            nav.LoadXml(new System.Net.WebClient().UploadString("http://127.0.0.1:" + _server.Port + "/nav/getsystemconfig.aspx", "<config><client type=\"PC\" version=\"0.0.0000\"/></config>"));
+            user.Configuration.LoadSysSetting(nav.SelectSingleNode("config"));
+            Zenmevio.Client.Base.ConnectionFactory.RegisterConnectionManager(new Zenmevio.Client.CommLayer.ConnectionManagerImp(user));
+            // PGCreateGroupControl fills its lists once, from this first read
+            Assert.NotEmpty(user.PersonalGroupManager.GroupCategory.Categorys);
+        }
+
         static string Member(string uri, string attributes)
         {
             return "<args><group uri=\"" + Tea + "\"><member uri=\"" + uri + "\" " + attributes + "/></group></args>";
