@@ -262,9 +262,12 @@ namespace Zenmevio.Client.Pc
         {
             _tree.remove_waiting_item(group, false);
             _tree.clear_members(group, false);
-            foreach (PersonalGroupMember member in group.Members)
+            lock (group.Members.SyncObject)
             {
-                _tree.add_member_sorted(group, member, false);
+                foreach (PersonalGroupMember member in group.Members)
+                {
+                    _tree.add_member_sorted(group, member, false);
+                }
             }
             _tree.relayout();
         }

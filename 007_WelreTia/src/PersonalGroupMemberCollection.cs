@@ -132,7 +132,10 @@ namespace WelreTia
 
         public void Clear()
         {
-            _col.Clear();
+            lock (_syncObj)
+            {
+                _col.Clear();
+            }
         }
 
         void System.Collections.Generic.ICollection<PersonalGroupMember>.CopyTo(PersonalGroupMember[] array, int arrayIndex)
