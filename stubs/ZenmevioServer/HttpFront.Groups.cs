@@ -16,7 +16,7 @@ namespace ZenmevioServer
         /// The categories as PersonalGroupManager.LoadGroupCategoryXmlNode reads them: category
         /// (id, name) with its sub-categories.
         /// </summary>
-        private const string GroupCategories =
+        internal const string GroupCategories =
             "<categories version=\"1\">"
             + "<category id=\"1\" name=\"Hobbies\"><category id=\"11\" name=\"Games\"/><category id=\"12\" name=\"Tea and food\"/></category>"
             + "<category id=\"2\" name=\"Work\"><category id=\"21\" name=\"Colleagues\"/><category id=\"22\" name=\"Trade\"/></category>"

@@ -923,21 +923,23 @@ namespace ZenmevioServer
         }
 
         /// <summary>
-        /// S PGSearchGroup: &lt;search group-id=".."/&gt; finds that group, else &lt;search keyword=".."/&gt;
-        /// the groups whose name holds the keyword (no categories here); page-no/page-size cut
-        /// the page, total-count counts all found.
+        /// S PGSearchGroup: &lt;search group-id=".."/&gt; finds that group, else &lt;search keyword=".."
+        /// category=".."/&gt; the groups whose name holds the keyword, in that category or one of its
+        /// sub-categories (none or -1: any); a group whose owner turned off enable-searched is not
+        /// found. page-no/page-size cut the page, total-count counts all found.
         /// </summary>
         private void SearchGroups(SipcRequest req, XmlDocument doc)
         {
             XmlNode s = doc.SelectSingleNode("//search");
             string id = Attr(s, "group-id");
             string keyword = Attr(s, "keyword") ?? string.Empty;
+            string category = Attr(s, "category");
             int pageNo, pageSize;
             if (!int.TryParse(Attr(s, "page-no"), out pageNo) || pageNo < 0) pageNo = 0;
             if (!int.TryParse(Attr(s, "page-size"), out pageSize) || pageSize <= 0) pageSize = 20;
-            List<PersonalGroup> found = Store.Groups.FindAll(g => !string.IsNullOrEmpty(id)
+            List<PersonalGroup> found = Store.Groups.FindAll(g => Data(g).EnableSearched && (!string.IsNullOrEmpty(id)
                 ? g.Id == id
-                : (g.Name ?? string.Empty).IndexOf(keyword, StringComparison.OrdinalIgnoreCase) >= 0);
+                : (g.Name ?? string.Empty).IndexOf(keyword, StringComparison.OrdinalIgnoreCase) >= 0 && InCategory(Data(g).Category, category)));
             StringBuilder sb = new StringBuilder();
             sb.AppendFormat("<results><groups total-count=\"{0}\" page-size=\"{1}\">", found.Count, pageSize);
             for (int i = pageNo * pageSize; i < found.Count && i < (pageNo + 1) * pageSize; i++)
@@ -946,6 +948,24 @@ namespace ZenmevioServer
                 sb.Append("<group ").Append(GroupAttributes(g)).Append("/>");
             }
             Reply(req, 200, "OK", sb.Append("</groups></results>").ToString());
+        }
+
+        private static bool InCategory(string groupCategory, string wanted)
+        {
+            if (string.IsNullOrEmpty(wanted) || wanted == "-1" || wanted == groupCategory)
+            {
+                return true;
+            }
+            XmlDocument tree = new XmlDocument();
+            tree.LoadXml(Server.GroupCategories);
+            foreach (XmlNode sub in tree.SelectNodes("/categories/category/category"))
+            {
+                if (Attr(sub, "id") == groupCategory)
+                {
+                    return Attr(sub.ParentNode, "id") == wanted;
+                }
+            }
+            return false;
         }
 
         private void GroupMembers(SipcRequest req, XmlDocument doc)
