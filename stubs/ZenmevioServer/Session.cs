@@ -643,7 +643,7 @@ namespace ZenmevioServer
         }
 
         /// <summary>
-        /// Adds the buddy (relation 0 until the peer accepts) and asks the peer.
+        /// Adds the buddy (relation 0 until the peer accepts) and asks the peer; buddies both ways get 521.
         /// </summary>
         private void AddBuddy(SipcRequest req, XmlDocument doc)
         {
@@ -662,6 +662,15 @@ namespace ZenmevioServer
             lock (Account)
             {
                 b = Account.FindBuddy(peer);
+                if (b != null && b.Relation == 1 && peer.FindBuddy(Account) != null)
+                {
+                    // already buddies both ways: 521, which the client reads as "already a buddy"
+                    _server.Log(string.Format("add-buddy {0} -> {1}: 521 already a buddy", Account.Sid, peer.Sid));
+                    Reply(req, 200, "OK", string.Format(
+                        "<results><contacts version=\"{0}\"><buddies><buddy status-code=\"521\" uri=\"{1}\"/></buddies></contacts></results>",
+                        Account.ContactsVersion, Esc(uri)));
+                    return;
+                }
                 if (b == null)
                 {
                     b = new Buddy { Peer = peer, Relation = peer.FindBuddy(Account) != null ? 1 : 0 };
