@@ -138,6 +138,21 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
+        public void D5_an_entry_sent_meanwhile_leaves_the_list_after_a_new_one()
+        {
+            User alice = SignIn("900001", "alice-pw");
+            ScheduleSmsManager mgr = alice.ScheduleSmsMgr;
+            IicUri[] bob = { new IicUri("sip:900002@im.example") };
+            Assert.Null(Run(op => mgr.AsyncSetScheduleSms(DateTime.Now.AddSeconds(2), "soon", false, bob, op)));
+            for (int i = 0; i < 50 && Sms("soon").Count == 0; i++) Thread.Sleep(100);
+
+            Assert.Null(Run(op => mgr.AsyncSetScheduleSms(DateTime.Now.AddDays(1), "tomorrow", false, bob, op)));
+            Assert.Null(Run(op => mgr.AsyncGetScheduleSmsList(mgr.ScheduleSmsList.Version, null, op)));
+            Assert.Null(Run(op => mgr.AsyncGetScheduleSmsBatch(op)));
+            Assert.Equal("tomorrow", Assert.Single(mgr.ScheduleSmsList.ScheduleSmses).Message);
+        }
+
+        [Fact]
         public void D6_mms_hands_the_web_mms_page_to_the_shell()
         {
             // no browser here: the shell refuses the address and ShellHelper logs it
