@@ -16,6 +16,16 @@ namespace ZenmevioServer
         }
 
         /// <summary>
+        /// The servers' version (ServerUriSetting.ServerVersion): from 2.6.0.0530 on the schedule
+        /// wizard asks for the scheduled-SMS quota (FuncLimitedSetting.QueryScheduleSmsQuotaLimited,
+        /// WizardForm.CheckSMSLimit, S SSQueryScheduleSmsQuota); without it the check is skipped.
+        /// </summary>
+        private static string SmsServerVersion()
+        {
+            return "<server-version>2.6.0.0530</server-version>";
+        }
+
+        /// <summary>
         /// The navigator's value-added services (SystemSetting.InitServicesConfig,
         /// ExServicesSetting.ProcessValueAddedService): service 5 is direct SMS, whose fee the
         /// direct SMS window's charge line names (DirectSmsForm.OnLoad reads Services["5"].Fee).

@@ -178,6 +178,7 @@ namespace ZenmevioServer
             sb.Append(SmsParameters());
             sb.Append(SmsServices());
             sb.Append("<servers version=\"1\">");
+            sb.Append(SmsServerVersion());
             sb.Append("<sipc-proxy>127.0.0.1:").Append(Port).Append("</sipc-proxy>");
             sb.Append("<http-tunnel>").Append(http).Append("/ht/s.aspx</http-tunnel>");
             sb.Append("<ssi-app-sign-in-v2>").Append(http).Append("/ssi/signin</ssi-app-sign-in-v2>");
