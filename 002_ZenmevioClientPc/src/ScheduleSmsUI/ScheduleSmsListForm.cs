@@ -25,21 +25,21 @@ namespace Zenmevio.Client.Pc.ScheduleSmsUI
             Text = "定时短信管理";
             FormBorderStyle = FormBorderStyle.FixedDialog;
             MaximizeBox = false;
-            ClientSize = new Size(560, 360);
+            ClientSize = new Size(560, 388);
             lvSms = new ListView();
             lvSms.View = View.Details;
             lvSms.FullRowSelect = true;
-            lvSms.Location = new Point(10, 10);
+            lvSms.Location = new Point(10, 38);
             lvSms.Size = new Size(540, 300);
             lvSms.Columns.Add("发送时间", 130);
             lvSms.Columns.Add("接收人", 150);
             lvSms.Columns.Add("短信内容", 250);
             lblCount = new Label();
-            lblCount.Location = new Point(10, 325);
+            lblCount.Location = new Point(10, 353);
             lblCount.AutoSize = true;
             Button btnNew = new Button();
             btnNew.Text = "新建...";
-            btnNew.Location = new Point(310, 320);
+            btnNew.Location = new Point(310, 348);
             btnNew.Click += delegate
             {
                 new WizardForm(_framework).Show(_framework.MainWindow);
@@ -47,15 +47,15 @@ namespace Zenmevio.Client.Pc.ScheduleSmsUI
             };
             Button btnDelete = new Button();
             btnDelete.Text = "取消短信";
-            btnDelete.Location = new Point(228, 320);
+            btnDelete.Location = new Point(228, 348);
             btnDelete.Click += delegate { DeleteSelected(); };
             btnRefresh = new Button();
             btnRefresh.Text = "刷新";
-            btnRefresh.Location = new Point(392, 320);
+            btnRefresh.Location = new Point(392, 348);
             btnRefresh.Click += delegate { Refresh_List(); };
             Button btnClose = new Button();
             btnClose.Text = "关闭";
-            btnClose.Location = new Point(474, 320);
+            btnClose.Location = new Point(474, 348);
             btnClose.Click += delegate { Close(); };
             Controls.AddRange(new Control[] { lvSms, lblCount, btnDelete, btnNew, btnRefresh, btnClose });
             CancelButton = btnClose;
