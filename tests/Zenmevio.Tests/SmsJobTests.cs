@@ -84,6 +84,16 @@ namespace Zenmevio.Tests
             Assert.Empty(Sms("later"));
         }
 
+        /// <summary>
+        /// The multi-person chat's SMS button (ConversationWindow.SendMultiSMS) starts its people
+        /// with StartImSms: the batch SMS window, not another multi-person chat.
+        /// </summary>
+        [Fact]
+        public void D2_the_multi_chat_sms_button_asks_for_the_batch_sms_window()
+        {
+            Assert.Equal(ConversationOperation.MultiSMS, ConversationOperation.StartImSms);
+        }
+
         [Fact]
         public void D3_direct_sms_with_signature_to_several_numbers_and_a_malformed_number_fails()
         {
@@ -135,6 +145,21 @@ namespace Zenmevio.Tests
             Assert.Null(Run(op => mgr.AsyncDeleteScheduleSms(new[] { first.Id }, op)));
             Assert.Equal("see you", Assert.Single(mgr.ScheduleSmsList.ScheduleSmses).Message);
             Assert.Single(_server.ScheduledSms[_server.Store.BySid("900001")]);
+        }
+
+        [Fact]
+        public void D5_an_entry_sent_meanwhile_leaves_the_list_after_a_new_one()
+        {
+            User alice = SignIn("900001", "alice-pw");
+            ScheduleSmsManager mgr = alice.ScheduleSmsMgr;
+            IicUri[] bob = { new IicUri("sip:900002@im.example") };
+            Assert.Null(Run(op => mgr.AsyncSetScheduleSms(DateTime.Now.AddSeconds(2), "soon", false, bob, op)));
+            for (int i = 0; i < 50 && Sms("soon").Count == 0; i++) Thread.Sleep(100);
+
+            Assert.Null(Run(op => mgr.AsyncSetScheduleSms(DateTime.Now.AddDays(1), "tomorrow", false, bob, op)));
+            Assert.Null(Run(op => mgr.AsyncGetScheduleSmsList(mgr.ScheduleSmsList.Version, null, op)));
+            Assert.Null(Run(op => mgr.AsyncGetScheduleSmsBatch(op)));
+            Assert.Equal("tomorrow", Assert.Single(mgr.ScheduleSmsList.ScheduleSmses).Message);
         }
 
         [Fact]
