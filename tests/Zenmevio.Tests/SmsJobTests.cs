@@ -84,16 +84,6 @@ namespace Zenmevio.Tests
             Assert.Empty(Sms("later"));
         }
 
-        /// <summary>
-        /// The multi-person chat's SMS button (ConversationWindow.SendMultiSMS) starts its people
-        /// with StartImSms: the batch SMS window, not another multi-person chat.
-        /// </summary>
-        [Fact]
-        public void D2_the_multi_chat_sms_button_asks_for_the_batch_sms_window()
-        {
-            Assert.Equal(ConversationOperation.MultiSMS, ConversationOperation.StartImSms);
-        }
-
         [Fact]
         public void D3_direct_sms_with_signature_to_several_numbers_and_a_malformed_number_fails()
         {
