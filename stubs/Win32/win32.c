@@ -134,6 +134,7 @@ EXPORT int GetSystemMetrics(int index)
 
 #define SPI_GETWORKAREA 0x0030
 #define SPI_GETSCREENSAVERRUNNING 0x0072
+static int screen_saver_on(void);
 
 /* One export serves both the IntPtr and the ref uint forms: both pass a pointer. */
 EXPORT BOOL SystemParametersInfo(unsigned int action, unsigned int param, void *pv, unsigned int winIni)
@@ -146,8 +147,8 @@ EXPORT BOOL SystemParametersInfo(unsigned int action, unsigned int param, void *
         ((RECT *)pv)->right = screen_w;
         ((RECT *)pv)->bottom = screen_h;
         return TRUE;
-    case SPI_GETSCREENSAVERRUNNING:
-        *(BOOL *)pv = FALSE;
+    case SPI_GETSCREENSAVERRUNNING: /* the X server's own screen saver (see below) */
+        *(BOOL *)pv = screen_saver_on();
         return TRUE;
     default:
         return FALSE;
@@ -1033,7 +1034,7 @@ EXPORT unsigned char Netbios(NCB_HEAD *ncb)
    the call fails and the sensor reads no idle time, as its own fallback does. */
 typedef struct { unsigned int cbSize, dwTime; } LASTINPUTINFO;
 typedef struct { unsigned long window; int state, kind; unsigned long til_or_since, idle, event_mask; } XSS_INFO;
-EXPORT BOOL GetLastInputInfo(LASTINPUTINFO *info)
+static XSS_INFO *xss_info(void)
 {
     static int tried;
     static XSS_INFO *xi; /* one reply buffer for every call */
@@ -1047,6 +1048,22 @@ EXPORT BOOL GetLastInputInfo(LASTINPUTINFO *info)
         xi = xss_alloc ? xss_alloc() : NULL;
     }
     if (!d || !xi || !xss_query || !xss_query(d, x_root_window(d, x_default_screen(d)), xi))
+        return NULL;
+    return xi;
+}
+
+/* ScreenSaverSensor: the same extension's state (ScreenSaverOn = 1) tells whether the X
+   server's screen saver runs; without the extension none runs. */
+static int screen_saver_on(void)
+{
+    XSS_INFO *xi = xss_info();
+    return xi && xi->state == 1;
+}
+
+EXPORT BOOL GetLastInputInfo(LASTINPUTINFO *info)
+{
+    XSS_INFO *xi = xss_info();
+    if (!xi)
         return FALSE;
     struct timespec now;
     clock_gettime(CLOCK_MONOTONIC, &now);
