@@ -44,6 +44,25 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
+        public void A10_a_presence_with_its_custom_text_reaches_a_signed_in_buddy()
+        {
+            User alice = StandIn.SignIn(_server, _conns, "900001", "alice-pw");
+            using (RawSipc bob = new RawSipc(_server.Port))
+            {
+                bob.SignIn("900002", "bob-pw");
+                alice.Presence.AsyncChangeMainPresence(MainPresence.Busy, "Gardening");
+                XmlDocument events = new XmlDocument();
+                XmlNode pr;
+                do
+                {
+                    events.LoadXml(bob.Next("BN").Body);
+                    pr = events.SelectSingleNode("events/event/contacts/c[@id='700001']/pr");
+                } while (pr == null || pr.Attributes["d"] == null || pr.Attributes["d"].Value != "Gardening");
+                Assert.Equal(((int)MainPresence.Busy).ToString(), pr.Attributes["b"].Value);
+            }
+        }
+
+        [Fact]
         public void A8_the_inter_carrier_service_is_subscribed_then_unsubscribed_on_the_server()
         {
             User alice = StandIn.SignIn(_server, _conns, "900001", "alice-pw");
