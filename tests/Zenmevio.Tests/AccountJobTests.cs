@@ -63,6 +63,27 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
+        public void A12_A15_a_mood_phrase_and_nickname_committed_from_the_profile_reach_a_buddy()
+        {
+            User alice = StandIn.SignIn(_server, _conns, "900001", "alice-pw", null, new MZMemoryPersistentManager());
+            using (RawSipc bob = new RawSipc(_server.Port))
+            {
+                bob.SignIn("900002", "bob-pw");
+                alice.Presence.MoodPhrase.ProposedValue = "Tea at six";
+                alice.PersonalInfo.Nickname.ProposedValue = "Alice K";
+                alice.PersonalInfo.CommitChanges(new AsyncBizOperation());
+                XmlNode p;
+                do
+                {
+                    XmlDocument events = new XmlDocument();
+                    events.LoadXml(bob.Next("BN").Body);
+                    p = events.SelectSingleNode("events/event/contacts/c[@id='700001']/p");
+                } while (p == null || p.Attributes["i"].Value != "Tea at six");
+                Assert.Equal("Alice K", p.Attributes["n"].Value);
+            }
+        }
+
+        [Fact]
         public void A8_the_inter_carrier_service_is_subscribed_then_unsubscribed_on_the_server()
         {
             User alice = StandIn.SignIn(_server, _conns, "900001", "alice-pw");
