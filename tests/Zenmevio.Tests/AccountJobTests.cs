@@ -84,6 +84,19 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
+        public void A13_a_pause_of_sms_after_sign_out_is_kept_by_the_server_and_lifted_again()
+        {
+            User bob = StandIn.SignIn(_server, _conns, "900002", "bob-pw", null, new MZMemoryPersistentManager());
+            foreach (TimeSpan pause in new[] { TimeSpan.FromHours(3), TimeSpan.Zero })
+            {
+                bob.Presence.SmsStatus.ProposedValue = pause;
+                bob.PersonalInfo.CommitChanges(new AsyncBizOperation());
+                Assert.True(SpinWait.SpinUntil(() => bob.Presence.SmsStatus.OriginalValue == pause, 10000), "the server did not answer");
+                Assert.Equal(pause == TimeSpan.Zero, bob.Presence.TransmitBySmsAfterSingout);
+            }
+        }
+
+        [Fact]
         public void A8_the_inter_carrier_service_is_subscribed_then_unsubscribed_on_the_server()
         {
             User alice = StandIn.SignIn(_server, _conns, "900001", "alice-pw");
