@@ -44,6 +44,59 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
+        public void A10_a_presence_with_its_custom_text_reaches_a_signed_in_buddy()
+        {
+            User alice = StandIn.SignIn(_server, _conns, "900001", "alice-pw");
+            using (RawSipc bob = new RawSipc(_server.Port))
+            {
+                bob.SignIn("900002", "bob-pw");
+                alice.Presence.AsyncChangeMainPresence(MainPresence.Busy, "Gardening");
+                XmlDocument events = new XmlDocument();
+                XmlNode pr;
+                do
+                {
+                    events.LoadXml(bob.Next("BN").Body);
+                    pr = events.SelectSingleNode("events/event/contacts/c[@id='700001']/pr");
+                } while (pr == null || pr.Attributes["d"] == null || pr.Attributes["d"].Value != "Gardening");
+                Assert.Equal(((int)MainPresence.Busy).ToString(), pr.Attributes["b"].Value);
+            }
+        }
+
+        [Fact]
+        public void A12_A15_a_mood_phrase_and_nickname_committed_from_the_profile_reach_a_buddy()
+        {
+            User alice = StandIn.SignIn(_server, _conns, "900001", "alice-pw", null, new MZMemoryPersistentManager());
+            using (RawSipc bob = new RawSipc(_server.Port))
+            {
+                bob.SignIn("900002", "bob-pw");
+                alice.Presence.MoodPhrase.ProposedValue = "Tea at six";
+                alice.PersonalInfo.Nickname.ProposedValue = "Alice K";
+                alice.PersonalInfo.CommitChanges(new AsyncBizOperation());
+                XmlNode p;
+                do
+                {
+                    XmlDocument events = new XmlDocument();
+                    events.LoadXml(bob.Next("BN").Body);
+                    p = events.SelectSingleNode("events/event/contacts/c[@id='700001']/p");
+                } while (p == null || p.Attributes["i"].Value != "Tea at six");
+                Assert.Equal("Alice K", p.Attributes["n"].Value);
+            }
+        }
+
+        [Fact]
+        public void A13_a_pause_of_sms_after_sign_out_is_kept_by_the_server_and_lifted_again()
+        {
+            User bob = StandIn.SignIn(_server, _conns, "900002", "bob-pw", null, new MZMemoryPersistentManager());
+            foreach (TimeSpan pause in new[] { TimeSpan.FromHours(3), TimeSpan.Zero })
+            {
+                bob.Presence.SmsStatus.ProposedValue = pause;
+                bob.PersonalInfo.CommitChanges(new AsyncBizOperation());
+                Assert.True(SpinWait.SpinUntil(() => bob.Presence.SmsStatus.OriginalValue == pause, 10000), "the server did not answer");
+                Assert.Equal(pause == TimeSpan.Zero, bob.Presence.TransmitBySmsAfterSingout);
+            }
+        }
+
+        [Fact]
         public void A8_the_inter_carrier_service_is_subscribed_then_unsubscribed_on_the_server()
         {
             User alice = StandIn.SignIn(_server, _conns, "900001", "alice-pw");
