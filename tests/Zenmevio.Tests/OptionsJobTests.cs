@@ -298,6 +298,24 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
+        public void B7_a_delete_that_leaves_a_buddy_keeps_the_list_not_the_empty_list_panel()
+        {
+            bool panel = true;
+            OnSignInScreen((main, entryPoint) =>
+            {
+                Control list = main.ContactManager.ContactListControl;
+                User user = main.AccountManager.CurrentUser;
+                user.ContactList.Contacts.Add(new WelreTia.Buddy(user, "sip:900002@im.example"));
+                // as a buddy list's create or edit does once done
+                list.GetType().GetMethod("SetWizardForceDisplayGroup").Invoke(list, new object[] { true });
+                list.GetType().GetMethod("contactNodes_Delete", Any).Invoke(list, new object[] { new WelreTia.Buddy(user, "sip:900003@im.example") });
+                panel = Field<bool>(list, "_isWizardVisible");
+                user.ContactList.Contacts.Clear();
+            });
+            Assert.False(panel);
+        }
+
+        [Fact]
         public void G3_a_colour_from_the_colour_box_is_kept()
         {
             string kept = null;

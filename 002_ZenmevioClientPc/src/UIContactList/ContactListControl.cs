@@ -1503,9 +1503,9 @@ namespace Zenmevio.Client.Pc.UIContactList
 
         }
         /// <summary>
-        /// Removes the node and any search-result entry. When _forceDisplayGroup is true the
-        /// empty-list panel is shown here, and contactNodes_Add hides it again if the contact is
-        /// re-added.
+        /// Removes the node and any search-result entry. When the last contact is gone and
+        /// _forceDisplayGroup is true the empty-list panel is shown here, as at sign-in, and
+        /// contactNodes_Add hides it again if the contact is re-added.
         /// </summary>
         private void contactNodes_Delete(WelreTia.Contact contact)
         {
@@ -1514,7 +1514,7 @@ namespace Zenmevio.Client.Pc.UIContactList
             {
                 _searchResult.Remove(contact);
             }
-            if (_forceDisplayGroup == true)
+            if (CurrentUser.ContactList.Contacts.Count <= 0 && _forceDisplayGroup == true)
             {
                 setWizardUiOnNoneContact(true);
             }
