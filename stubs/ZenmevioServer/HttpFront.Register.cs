@@ -153,6 +153,7 @@ namespace ZenmevioServer
                 account.Personal["sms-online-status"] = "0.00:00:00";
                 account.Personal["carrier"] = "CARRIER";
                 account.Personal["carrier-status"] = "0";
+                account.Personal["email-binding-status"] = "0";
                 Store.Accounts.Add(account);
             }
             lock (_smsCodes)

@@ -155,6 +155,13 @@ namespace ZenmevioServer
                 {
                     return new HttpAnswer(404, "Not Found", string.Empty);
                 }
+                // the personal info tells the client the same (UserInfo reads email-binding-status)
+                string bound = _mailBound.Contains(account) ? "1" : "0", was;
+                if (!account.Personal.TryGetValue("email-binding-status", out was) || was != bound)
+                {
+                    account.Personal["email-binding-status"] = bound;
+                    account.PersonalVersion++;
+                }
                 Log("mailbox of " + account.Sid + ": " + (_mailBound.Contains(account) ? "bound" : "not bound"));
                 return new HttpAnswer(200, "OK", "<results><result binding_status=\"" + (_mailBound.Contains(account) ? 1 : 0) + "\"/></results>");
             }
