@@ -604,6 +604,8 @@ EXPORT BOOL UnregisterHotKey(HANDLE hwnd, int id)
 #define HTLEFT 10
 #define HTBOTTOMRIGHT 17
 #define WM_NCHITTEST 0x0084
+#define WM_MOVING 0x0216
+#define WM_EXITSIZEMOVE 0x0232
 #define ButtonPress 4
 #define ButtonRelease 5
 #define MotionNotify 6
@@ -632,7 +634,7 @@ static int frame_error(void *d, void *error)
 
 /* Work done in Mono, on a short-lived thread of its own: the thread enters Mono, does it and
    ends, so no thread of this library stays known to Mono (its collector would wait for it). */
-typedef struct { unsigned long *windows; unsigned int n; char *forms; intptr_t hwnd, lparam; int hit, min[2], max[2]; } MONO_WORK;
+typedef struct { unsigned long *windows; unsigned int n; char *forms; intptr_t hwnd, lparam; int hit, min[2], max[2], msg; } MONO_WORK;
 
 static void *(*mono_array_new)(void *, void *, uintptr_t), *(*mono_object_class)(void), *(*mono_intptr_class)(void);
 static void *(*mono_box)(void *, void *, void *), *(*mono_array_addr)(void *, int, uintptr_t), *(*mono_gchandle_target)(uint32_t);
@@ -678,7 +680,7 @@ static void *mono_work(void *arg)
     MONO_WORK *work = arg;
     void *thread = mono_thread_attach(frame_domain), *control, *hit, *form;
     unsigned int i;
-    int msg = WM_NCHITTEST;
+    int msg = work->msg ? work->msg : WM_NCHITTEST;  /* WM_MOVING's lParam points at the proposed RECT */
     intptr_t wparam = 0;
     if (winforms() && work->windows) {
         for (i = 0; i < work->n; i++) {
@@ -748,7 +750,8 @@ static void grab_forms_in(unsigned long top)
 }
 
 /* Moves (HTCAPTION) or sizes (a border) the form's frame window with the pointer until the button
-   is released; the grab started by the press holds the pointer meanwhile. */
+   is released; the grab started by the press holds the pointer meanwhile. A move asks the form
+   WM_MOVING at each step and WM_EXITSIZEMOVE at the release, as Windows does. */
 static void follow_pointer(unsigned long form, const MONO_WORK *limits, int x0, int y0)
 {
     unsigned long frame = parent_of(form), root;
@@ -768,8 +771,14 @@ static void follow_pointer(unsigned long form, const MONO_WORK *limits, int x0, 
             continue;
         int dx = ev.key.x_root - x0, dy = ev.key.y_root - y0, x = fx, y = fy, w = (int)fw, h = (int)fh;
         if (hit == HTCAPTION) {
-            x += dx;
-            y += dy;
+            /* WM_MOVING with the proposed rectangle, which the form may change (edge docking) */
+            RECT rc = { x + dx, y + dy, x + dx + w, y + dy + h };
+            MONO_WORK moving = { NULL, 0, NULL, limits->hwnd, (intptr_t)&rc, 0, { 0 }, { 0 }, WM_MOVING };
+            in_mono(&moving);
+            x = rc.left;
+            y = rc.top;
+            w = rc.right - rc.left > 0 ? rc.right - rc.left : w;
+            h = rc.bottom - rc.top > 0 ? rc.bottom - rc.top : h;
         } else {
             w += r ? dx : l ? -dx : 0;
             h += b ? dy : t ? -dy : 0;
@@ -783,6 +792,8 @@ static void follow_pointer(unsigned long form, const MONO_WORK *limits, int x0, 
         x_move_resize(frame_display, frame, x, y, (unsigned int)w, (unsigned int)h);
         x_flush(frame_display);
     } while (ev.type != ButtonRelease);
+    MONO_WORK exit_move = { NULL, 0, NULL, limits->hwnd, 0, 0, { 0 }, { 0 }, WM_EXITSIZEMOVE };
+    in_mono(&exit_move);
 }
 
 static void *frame_thread(void *unused)
