@@ -162,8 +162,8 @@ namespace ZenmevioServer
                     account.Personal["email-binding-status"] = bound;
                     account.PersonalVersion++;
                 }
-                Log("mailbox of " + account.Sid + ": " + (_mailBound.Contains(account) ? "bound" : "not bound"));
-                return new HttpAnswer(200, "OK", "<results><result binding_status=\"" + (_mailBound.Contains(account) ? 1 : 0) + "\"/></results>");
+                Log("mailbox of " + account.Sid + ": " + (bound == "1" ? "bound" : "not bound"));
+                return new HttpAnswer(200, "OK", "<results><result binding_status=\"" + bound + "\"/></results>");
             }
         }
 

@@ -643,6 +643,17 @@ namespace ZenmevioServer
         }
 
         /// <summary>
+        /// Answers an add-buddy request whose buddy is not added: the buddy carries the status code.
+        /// </summary>
+        private void RefuseBuddy(SipcRequest req, string uri, int code, string logged)
+        {
+            _server.Log("add-buddy " + Account.Sid + " -> " + logged);
+            Reply(req, 200, "OK", string.Format(
+                "<results><contacts version=\"{0}\"><buddies><buddy status-code=\"{1}\" uri=\"{2}\"/></buddies></contacts></results>",
+                Account.ContactsVersion, code, Esc(uri)));
+        }
+
+        /// <summary>
         /// Adds the buddy (relation 0 until the peer accepts) and asks the peer; buddies both ways get 521.
         /// </summary>
         private void AddBuddy(SipcRequest req, XmlDocument doc)
@@ -652,10 +663,7 @@ namespace ZenmevioServer
             Account peer = Store.ByUri(uri);
             if (peer == null || peer == Account)
             {
-                _server.Log(string.Format("add-buddy {0} -> {1}: 404 no such account", Account.Sid, uri));
-                Reply(req, 200, "OK", string.Format(
-                    "<results><contacts version=\"{0}\"><buddies><buddy status-code=\"404\" uri=\"{1}\"/></buddies></contacts></results>",
-                    Account.ContactsVersion, Esc(uri)));
+                RefuseBuddy(req, uri, 404, uri + ": 404 no such account");
                 return;
             }
             Buddy b;
@@ -665,10 +673,7 @@ namespace ZenmevioServer
                 if (b != null && b.Relation == 1 && peer.FindBuddy(Account) != null)
                 {
                     // already buddies both ways: 521, which the client reads as "already a buddy"
-                    _server.Log(string.Format("add-buddy {0} -> {1}: 521 already a buddy", Account.Sid, peer.Sid));
-                    Reply(req, 200, "OK", string.Format(
-                        "<results><contacts version=\"{0}\"><buddies><buddy status-code=\"521\" uri=\"{1}\"/></buddies></contacts></results>",
-                        Account.ContactsVersion, Esc(uri)));
+                    RefuseBuddy(req, uri, 521, peer.Sid + ": 521 already a buddy");
                     return;
                 }
                 if (b == null)
