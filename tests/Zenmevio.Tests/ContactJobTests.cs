@@ -81,6 +81,21 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
+        public void B2_search_finds_a_local_name_by_its_whole_spelling()
+        {
+            using (RawSipc alice = SignIn("900001", "alice-pw"))
+            {
+                alice.Service("SetContactInfoV4", "<args><contacts><contact user-id=\"700002\" local-name=\"张伟\"/></contacts></args>");
+            }
+            using (RawSipc again = SignIn("900001", "alice-pw"))
+            {
+                User user = UserFrom(again.Reg2Body);
+                Assert.Equal("sip:900002@im.example", Assert.Single(new ContactMatchHelper(user).GetMatchContacts("zhangwei")).Uri.Raw);
+                Assert.Empty(new ContactMatchHelper(user).GetMatchContacts("xyz"));
+            }
+        }
+
+        [Fact]
         public void B3_refused_then_accepted_request_reaches_the_askers_list()
         {
             using (RawSipc carol = SignIn("900003", "carol-pw"))

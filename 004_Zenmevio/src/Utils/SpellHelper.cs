@@ -1,4 +1,8 @@
 using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Reflection;
 using System.Text;
 
 namespace Zenmevio.Utils
@@ -17,16 +21,24 @@ namespace Zenmevio.Utils
 
     /// <summary>
     /// The spelling (pinyin) of names, by which contacts are found. A common Chinese character
-    /// (GB2312 level 1, whose codes run in pinyin order) is spelled by the first letter of its
-    /// pinyin, found from the code ranges of the letters; the program holds no table of whole
-    /// spellings, so Full spells it the same way. Letters and digits are kept (in lower case),
-    /// other characters dropped.
+    /// (GB2312 level 1, whose codes run in pinyin order) is spelled from the code ranges of the
+    /// syllables (the embedded SpellTable.txt: the first GB2312 code of each syllable, in code
+    /// order); Full gives the whole syllable, Abbreviated its first letter. Other characters
+    /// have no spelling. Letters and digits are kept (in lower case), other characters dropped.
     /// </summary>
+    /// <remarks>
+    /// SpellTable.txt was derived from Debian's unicode-data (Unihan_Readings.txt, kMandarin,
+    /// tones dropped, ü as v): each level 1 character takes its kMandarin reading, and the few
+    /// polyphones that GB2312 places by another reading take the one of their Unihan readings
+    /// (kHanyuPinyin, kXHC1983, kTGHZ2013) that their place gives them.
+    /// </remarks>
     public static class SpellHelper
     {
-        // The first GB2312 code of each initial letter, and the end of level 1.
-        private static readonly int[] _starts = { 0xB0A1, 0xB0C5, 0xB2C1, 0xB4EE, 0xB6EA, 0xB7A2, 0xB8C1, 0xB9FE, 0xBBF7, 0xBFA6, 0xC0AC, 0xC2E8, 0xC4C3, 0xC5B6, 0xC5BE, 0xC6DA, 0xC8BB, 0xC8F6, 0xCBFA, 0xCDDA, 0xCEF4, 0xD1B9, 0xD4D1, 0xD7FA };
-        private const string Initials = "abcdefghjklmnopqrstwxyz";
+        // GB2312 level 1 ends before this code.
+        private const int Level1End = 0xD7FA;
+
+        private static int[] _starts;
+        private static string[] _spells;
 
         private static Encoding _gb2312;
 
@@ -59,16 +71,16 @@ namespace Zenmevio.Utils
                     }
                     continue;
                 }
-                char initial = GetInitial(c);
-                if (initial != '\0')
+                string spell = GetSpell(c);
+                if (spell != null)
                 {
-                    sb.Append(initial);
+                    sb.Append(options == SpellOptions.Full ? spell : spell.Substring(0, 1));
                 }
             }
             return sb.ToString();
         }
 
-        private static char GetInitial(char c)
+        private static string GetSpell(char c)
         {
             byte[] bytes;
             try
@@ -77,21 +89,42 @@ namespace Zenmevio.Utils
             }
             catch (Exception)
             {
-                return '\0';
+                return null;
             }
             if (bytes.Length != 2)
             {
-                return '\0';
+                return null;
             }
             int code = bytes[0] * 256 + bytes[1];
-            for (int i = 0; i < Initials.Length; i++)
+            LoadTable();
+            if (code < _starts[0] || code >= Level1End)
             {
-                if (code >= _starts[i] && code < _starts[i + 1])
+                return null;
+            }
+            int i = Array.BinarySearch(_starts, code);
+            return _spells[i >= 0 ? i : ~i - 1];
+        }
+
+        private static void LoadTable()
+        {
+            if (_starts != null)
+            {
+                return;
+            }
+            List<int> starts = new List<int>();
+            List<string> spells = new List<string>();
+            using (StreamReader reader = new StreamReader(Assembly.GetExecutingAssembly().GetManifestResourceStream("Zenmevio.Utils.SpellTable.txt")))
+            {
+                string line;
+                while ((line = reader.ReadLine()) != null)
                 {
-                    return Initials[i];
+                    string[] parts = line.Split(' ');
+                    starts.Add(int.Parse(parts[0], NumberStyles.HexNumber));
+                    spells.Add(parts[1]);
                 }
             }
-            return '\0';
+            _spells = spells.ToArray();
+            _starts = starts.ToArray();
         }
     }
 }
