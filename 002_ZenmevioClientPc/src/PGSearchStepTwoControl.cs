@@ -43,8 +43,6 @@ namespace Zenmevio.Client.Pc
             InitializeComponent();
             _op.Successed += new EventHandler(op_Successed);
             _op.ZenmevioError += new EventHandler<ZenmevioErrorEventArgs>(op_ZenmevioError);
-            // The dialog's handler only shows pages with results; an empty result is told here.
-            _form.bz.Successed += new EventHandler(search_Successed);
             UpdatePaging();
         }
 
@@ -209,15 +207,6 @@ namespace Zenmevio.Client.Pc
             lblPage.Text = _pageCount > 0 ? string.Format("第 {0}/{1} 页", _pageNo + 1, _pageCount) : string.Empty;
         }
 
-        private void search_Successed(object sender, EventArgs e)
-        {
-            PersonalGroupSearchResult result = _form.bz.ContextForBiz as PersonalGroupSearchResult;
-            if (result != null && result.TotalCount <= 0)
-            {
-                updateSearchResultGrid(result);
-            }
-        }
-
         private void op_Successed(object sender, EventArgs e)
         {
             // The join request was accepted (joined, or waiting for approval): the search is done.
@@ -255,7 +244,6 @@ namespace Zenmevio.Client.Pc
             {
                 _op.Successed -= new EventHandler(op_Successed);
                 _op.ZenmevioError -= new EventHandler<ZenmevioErrorEventArgs>(op_ZenmevioError);
-                _form.bz.Successed -= new EventHandler(search_Successed);
             }
             base.Dispose(disposing);
         }

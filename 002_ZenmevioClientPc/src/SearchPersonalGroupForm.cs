@@ -49,8 +49,8 @@ namespace Zenmevio.Client.Pc
             // Expects ContextForBiz to be a PersonalGroupSearchResult, and expects
             // m_ucSearchStepTwo to have been created in xbtnNext_Click after SearchPG succeeded.
             PersonalGroupSearchResult contextForBiz = (sender as AsyncBizOperation).ContextForBiz as PersonalGroupSearchResult;
-            // With zero results, Next stays disabled and focus goes to Previous so the terms can
-            // be edited.
+            // With zero results, the page says so, Next stays disabled and focus goes to Previous
+            // so the terms can be edited.
             if (contextForBiz.TotalCount > 0)
             {
                 this.xbtnNext.Enabled = true;
@@ -59,6 +59,7 @@ namespace Zenmevio.Client.Pc
             }
             else
             {
+                this.m_ucSearchStepTwo.updateSearchResultGrid(contextForBiz);
                 this.xbtnPrevious.Focus();
             }
         }

@@ -60,6 +60,24 @@ namespace Zenmevio.Tests
             Assert.Equal(PersonalGroupValidateType.NeedValidate, one.Result[0].GroupInfo.ValidateType.Value);
         }
 
+        [Fact]
+        public void A_search_that_finds_nothing_says_so_on_the_result_page()
+        {
+            User alice = new User(new MZMemoryPersistentManager());
+            IUserAccountManager accounts = HistoryJobTests.Stub<IUserAccountManager>((name, args) => name == "get_CurrentUser" ? alice : null);
+            IFrameworkWindow framework = HistoryJobTests.Stub<IFrameworkWindow>((name, args) => name == "get_AccountManager" ? accounts : null);
+            using (SearchPersonalGroupForm form = new SearchPersonalGroupForm(framework))
+            {
+                // as Next makes the page after sending the search, whose reply can be out before the page is
+                form.m_ucSearchStepTwo = new PGSearchStepTwoControl(framework, new AsyncBizOperation(), form);
+                form.m_ucSearchStepTwo.updateSearchResultGrid(null);
+                typeof(AsyncBizOperation).GetProperty("ContextForBiz").SetValue(form.bz, WelreTia.PersonalGroupManager.ParseSearchGroupResult(Owner(), "<results><groups total-count=\"0\" page-size=\"20\"/></results>"), null);
+                typeof(SearchPersonalGroupForm).GetMethod("bz_Successed", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(form, new object[] { form.bz, EventArgs.Empty });
+                var label = (System.Windows.Forms.Control)typeof(PGSearchStepTwoControl).GetField("lblResult", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(form.m_ucSearchStepTwo);
+                Assert.Equal("没有找到符合条件的群", label.Text);
+            }
+        }
+
         [Theory]
         [InlineData("800001", true)]
         [InlineData("", false)]
