@@ -80,12 +80,12 @@ namespace Zenmevio.Client.Pc
         }
 
         /// <summary>
-        /// The most people a multi-party voice chat takes besides the user, as the chat window
-        /// counts it for a multi-person chat.
+        /// The most people a voice chat takes besides the user (max-ivr-participants counts the
+        /// user too), as the chat window counts it before it opens the picker.
         /// </summary>
         private int SysMaxParticipations
         {
-            get { return CurrentUser.Configuration.SystemSetting.SysConversationSetting.MaxParticipations - 1; }
+            get { return CurrentUser.Configuration.SystemSetting.IvrSetting.MaxNumForIVR - 1; }
         }
     }
 }

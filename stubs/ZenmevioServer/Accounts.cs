@@ -187,6 +187,8 @@ namespace ZenmevioServer
     public class AccountStore
     {
         public string Domain = "im.example";
+        /// <summary>The navigator's max-ivr-participants (the root's attribute): the most people of a voice chat, the user too.</summary>
+        public int MaxIvrParticipants = 8;
         public List<Account> Accounts = new List<Account>();
         public List<PersonalGroup> Groups = new List<PersonalGroup>();
         public List<Tone> Tones = new List<Tone>();
@@ -200,6 +202,10 @@ namespace ZenmevioServer
             if (root.HasAttribute("domain"))
             {
                 store.Domain = root.GetAttribute("domain");
+            }
+            if (root.HasAttribute("max-ivr-participants"))
+            {
+                store.MaxIvrParticipants = int.Parse(root.GetAttribute("max-ivr-participants"), CultureInfo.InvariantCulture);
             }
             foreach (XmlElement u in root.SelectNodes("user"))
             {

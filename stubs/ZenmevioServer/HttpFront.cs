@@ -187,8 +187,9 @@ namespace ZenmevioServer
             // the buddy-match channel's page (the empty list's link opens it; its page is not served)
             sb.Append("<matching-portal>").Append(http).Append("/match/portal.aspx</matching-portal>");
             sb.Append("</servers>");
-            // the score each level starts at (SystemSetting.InitParameters, the profile page's level bar) and the custom emoticons' limits
-            sb.Append("<parameters version=\"1\"><score-config>0,5,15,30,50,75,105,140,180,225,275</score-config><max-emotion-pic-size>51200</max-emotion-pic-size><max-emotion-pic-rect>120*120</max-emotion-pic-rect></parameters>");
+            // the score each level starts at (SystemSetting.InitParameters, the profile page's level bar), the custom emoticons' limits and the voice chat's (IvrSetting.MaxNumForIVR)
+            sb.Append("<parameters version=\"1\"><score-config>0,5,15,30,50,75,105,140,180,225,275</score-config><max-emotion-pic-size>51200</max-emotion-pic-size><max-emotion-pic-rect>120*120</max-emotion-pic-rect>");
+            sb.Append("<max-ivr-participants>").Append(Store.MaxIvrParticipants).Append("</max-ivr-participants></parameters>");
             sb.Append("<http-applications version=\"1\">").Append(PortraitHttpApplications(http)).Append(ToolsHttpApplications(http)).Append(RegisterHttpApplications(http)).Append(OptionsHttpApplications(http)).Append(RelayHttpApplications(http)).Append("</http-applications>");
             sb.Append("<client-config version=\"1\"><item key=\"switch-pwd-cache-url\" value=\"").Append(http).Append("/ssi/switchpwd\"/><item key=\"no-responsibility-declaration-url\" value=\"").Append(http).Append("/pg/declaration.aspx\"/><item key=\"group-score-rule-url\" value=\"").Append(http).Append("/pg/score-rule.aspx\"/>").Append(ToolsClientConfig(http)).Append("</client-config>");
             sb.Append(ToolsClient(http));

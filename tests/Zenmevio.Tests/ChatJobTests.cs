@@ -112,6 +112,29 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
+        public void C9_the_voice_chat_picker_takes_the_navigators_max_ivr_participants_less_the_user()
+        {
+            ZenmevioServer.Server server = StandIn.NewServer();
+            server.Store.MaxIvrParticipants = 3;
+            server.Start();
+            try
+            {
+                User alice = new User(new MZMemoryPersistentManager());
+                System.Xml.XmlDocument nav = new System.Xml.XmlDocument();
+                nav.LoadXml(new System.Net.WebClient().UploadString("http://127.0.0.1:" + server.Port + "/nav/getsystemconfig.aspx", "<config><client type=\"PC\" version=\"0.0.0000\"/></config>"));
+                alice.Configuration.LoadSysSetting(nav.SelectSingleNode("config"));
+                var accounts = HistoryJobTests.Stub<Zenmevio.Client.Pc.IUserAccountManager>((name, args) => name == "get_CurrentUser" ? alice : null);
+                var ivr = new Zenmevio.Client.Pc.IVRManager(HistoryJobTests.Stub<Zenmevio.Client.Pc.IFrameworkWindow>((name, args) => name == "get_AccountManager" ? accounts : null));
+                // the most buddies StartIVR's picker lets the user choose
+                Assert.Equal(2, typeof(Zenmevio.Client.Pc.IVRManager).GetProperty("SysMaxParticipations", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(ivr, null));
+            }
+            finally
+            {
+                server.Dispose();
+            }
+        }
+
+        [Fact]
         public void C2_the_conversation_notify_of_who_entered_makes_the_chat_multi_person()
         {
             Connection conn = new Connection();
