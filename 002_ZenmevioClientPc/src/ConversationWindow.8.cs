@@ -883,7 +883,9 @@ namespace Zenmevio.Client.Pc
 
 		private void tsSendEnter_Click(object sender, EventArgs e)
 		{
-            UserConversationSetting.SendMessageByEnterKey.Value = true;
+            ProposedData<bool> sendByEnter = new ProposedData<bool>(UserConversationSetting.SendMessageByEnterKey.OriginalValue);
+            sendByEnter.Value = true;
+            UserConversationSetting.SendMessageByEnterKey = sendByEnter;
 		}
 
 		private void tsSendCtrlEnter_Click(object sender, EventArgs e)

@@ -269,6 +269,26 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
+        public void C4_back_to_enter_after_ctrl_enter_checks_enter_again_for_the_key_handler()
+        {
+            const System.Reflection.BindingFlags Any = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+            User alice = new User(new MZMemoryPersistentManager());
+            var window = (Zenmevio.Client.Pc.ConversationWindow)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(Zenmevio.Client.Pc.ConversationWindow));
+            typeof(Zenmevio.Client.Pc.BaseConversationWindow).GetField("_currentUser", Any).SetValue(window, alice);
+            ToolStripMenuItem enter = new ToolStripMenuItem { Checked = true }, ctrlEnter = new ToolStripMenuItem();
+            typeof(Zenmevio.Client.Pc.ConversationWindow).GetField("tsSendEnter", Any).SetValue(window, enter);
+            typeof(Zenmevio.Client.Pc.ConversationWindow).GetField("tsSendCtrlEnter", Any).SetValue(window, ctrlEnter);
+            // as AddGlobalEvent joins the window to the setting
+            alice.Configuration.UserSetting.ConversationSetting.PropertiesChanged += (EventHandler<PropertiesChangedEventArgs>)Delegate.CreateDelegate(typeof(EventHandler<PropertiesChangedEventArgs>), window, "ConversationSetting_PropertiesChanged");
+            foreach (string click in new[] { "tsSendCtrlEnter_Click", "tsSendEnter_Click" })
+            {
+                typeof(Zenmevio.Client.Pc.ConversationWindow).GetMethod(click, Any).Invoke(window, new object[] { null, EventArgs.Empty });
+            }
+            Assert.True(enter.Checked && !ctrlEnter.Checked);
+            Assert.True(alice.Configuration.UserSetting.ConversationSetting.SendMessageByEnterKey.Value);
+        }
+
+        [Fact]
         public void C6_the_image_timer_of_a_chat_box_without_pictures_does_nothing()
         {
             using (ChatRichTextBox box = new ChatRichTextBox())
