@@ -112,6 +112,29 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
+        public void C9_the_voice_chat_picker_takes_the_navigators_max_ivr_participants_less_the_user()
+        {
+            ZenmevioServer.Server server = StandIn.NewServer();
+            server.Store.MaxIvrParticipants = 3;
+            server.Start();
+            try
+            {
+                User alice = new User(new MZMemoryPersistentManager());
+                System.Xml.XmlDocument nav = new System.Xml.XmlDocument();
+                nav.LoadXml(new System.Net.WebClient().UploadString("http://127.0.0.1:" + server.Port + "/nav/getsystemconfig.aspx", "<config><client type=\"PC\" version=\"0.0.0000\"/></config>"));
+                alice.Configuration.LoadSysSetting(nav.SelectSingleNode("config"));
+                var accounts = HistoryJobTests.Stub<Zenmevio.Client.Pc.IUserAccountManager>((name, args) => name == "get_CurrentUser" ? alice : null);
+                var ivr = new Zenmevio.Client.Pc.IVRManager(HistoryJobTests.Stub<Zenmevio.Client.Pc.IFrameworkWindow>((name, args) => name == "get_AccountManager" ? accounts : null));
+                // the most buddies StartIVR's picker lets the user choose
+                Assert.Equal(2, typeof(Zenmevio.Client.Pc.IVRManager).GetProperty("SysMaxParticipations", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(ivr, null));
+            }
+            finally
+            {
+                server.Dispose();
+            }
+        }
+
+        [Fact]
         public void C2_the_conversation_notify_of_who_entered_makes_the_chat_multi_person()
         {
             Connection conn = new Connection();
@@ -243,6 +266,26 @@ namespace Zenmevio.Tests
                 menu.Size = new Size(150, 60);
                 menu_drawer.instance.draw(menu, new PaintEventArgs(g, new Rectangle(0, 0, 150, 60)));
             }
+        }
+
+        [Fact]
+        public void C4_back_to_enter_after_ctrl_enter_checks_enter_again_for_the_key_handler()
+        {
+            const System.Reflection.BindingFlags Any = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+            User alice = new User(new MZMemoryPersistentManager());
+            var window = (Zenmevio.Client.Pc.ConversationWindow)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(Zenmevio.Client.Pc.ConversationWindow));
+            typeof(Zenmevio.Client.Pc.BaseConversationWindow).GetField("_currentUser", Any).SetValue(window, alice);
+            ToolStripMenuItem enter = new ToolStripMenuItem { Checked = true }, ctrlEnter = new ToolStripMenuItem();
+            typeof(Zenmevio.Client.Pc.ConversationWindow).GetField("tsSendEnter", Any).SetValue(window, enter);
+            typeof(Zenmevio.Client.Pc.ConversationWindow).GetField("tsSendCtrlEnter", Any).SetValue(window, ctrlEnter);
+            // as AddGlobalEvent joins the window to the setting
+            alice.Configuration.UserSetting.ConversationSetting.PropertiesChanged += (EventHandler<PropertiesChangedEventArgs>)Delegate.CreateDelegate(typeof(EventHandler<PropertiesChangedEventArgs>), window, "ConversationSetting_PropertiesChanged");
+            foreach (string click in new[] { "tsSendCtrlEnter_Click", "tsSendEnter_Click" })
+            {
+                typeof(Zenmevio.Client.Pc.ConversationWindow).GetMethod(click, Any).Invoke(window, new object[] { null, EventArgs.Empty });
+            }
+            Assert.True(enter.Checked && !ctrlEnter.Checked);
+            Assert.True(alice.Configuration.UserSetting.ConversationSetting.SendMessageByEnterKey.Value);
         }
 
         [Fact]
