@@ -313,8 +313,9 @@ namespace WelreTia
         string _transportFile;
 
         /// <summary>
-        /// The message history of the signed-in account, a database in its history folder; none
-        /// before the account's folders are known. Another account gets its own database.
+        /// The message history of the signed-in account, a database in its history folder keyed
+        /// with the account's internal id (as the history import opens it); none before the
+        /// account's folders are known. Another account gets its own database.
         /// </summary>
         public IHistoryManager HistoryManager
         {
@@ -326,14 +327,14 @@ namespace WelreTia
                     return _historyManager;
                 }
                 string file = Path.Combine(dir, HistoryFileName);
-                if (_historyManager == null || _historyFile != file)
+                if (_historyManager == null || _historyFile != file || _historyManager.Password != InternalId)
                 {
                     Directory.CreateDirectory(dir);
                     if (_historyManager != null)
                     {
                         _historyManager.Dispose();
                     }
-                    _historyManager = new HistoryManager(this, file, null);
+                    _historyManager = new HistoryManager(this, file, InternalId);
                     _historyFile = file;
                 }
                 return _historyManager;

@@ -205,6 +205,38 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
+        public void F5_another_accounts_database_is_refused_and_the_history_kept()
+        {
+            _user.InternalId = "700001";
+            Chat();
+            byte[] header = new byte[16];
+            using (FileStream history = new FileStream(Path.Combine(_dir, "History.db"), FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+            {
+                history.Read(header, 0, 16);
+            }
+            Assert.NotEqual("SQLite format 3\0", System.Text.Encoding.ASCII.GetString(header));
+
+            // bob's export: his history, keyed with his internal id
+            string file = Path.Combine(_dir, "bob.fdb");
+            using (HistoryManager bobs = new HistoryManager(null, file, "700002"))
+            {
+                bobs.SaveMessage(Im("x1", _bob, _carol, 50, "bob to carol"));
+            }
+            ImportParameter import = new ImportParameter();
+            import.ImportPath = file;
+            Type type = typeof(MessageHistoryManager).Assembly.GetType("Zenmevio.Client.Pc.MessageHistory2.ImportDb");
+            object job = Activator.CreateInstance(type, _user);
+            string failure = null;
+            ManualResetEvent failed = new ManualResetEvent(false);
+            type.GetEvent("Failed").AddEventHandler(job, new EventHandler<MessageIEErrorEventArgs>((s, e) => { failure = e.Message; failed.Set(); }));
+            type.GetMethod("Execute").Invoke(job, new object[] { import });
+            Assert.True(failed.WaitOne(10000));
+            Assert.Equal("数据库文件读取失败。", failure);
+            Assert.Equal(1, _user.HistoryManager.LoadMessagesCount(_carol));
+            Assert.Equal(25, _user.HistoryManager.LoadMessagesCount(_bob));
+        }
+
+        [Fact]
         public void F6_with_saving_turned_off_a_new_line_is_not_kept_and_on_again_it_is()
         {
             MessageHistoryManager manager = new MessageHistoryManager(_framework);

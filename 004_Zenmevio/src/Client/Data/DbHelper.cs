@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SQLite;
 using System.IO;
-using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
 
 namespace Zenmevio.Client.Data
@@ -16,7 +15,6 @@ namespace Zenmevio.Client.Data
     public class DbHelper : IDisposable
     {
         private static readonly Regex ParameterName = new Regex(@"@\w+");
-        private static bool nativeLoaded;
 
         private readonly SQLiteConnection connection;
         private SQLiteTransaction transaction;
@@ -28,18 +26,22 @@ namespace Zenmevio.Client.Data
         }
 
         /// <summary>
-        /// Opens (or creates) the file; null when it cannot be opened or is not a database.
-        /// The served SQLite build has no cipher, so the password does not encrypt the file.
+        /// Opens (or creates) the file; null when it cannot be opened or is not a database. A
+        /// password keys the file (SQLite3 Multiple Ciphers): a new file is written encrypted, and
+        /// a file keyed with another password, or with none, does not open.
         /// </summary>
         public static DbHelper CreateInstance(string file, string password)
         {
             SQLiteConnection connection = null;
             try
             {
-                LoadNativeLibrary();
                 SQLiteConnectionStringBuilder builder = new SQLiteConnectionStringBuilder();
                 // The program builds Windows paths; native SQLite does not see Mono's path mapping.
                 builder.DataSource = Path.DirectorySeparatorChar == '/' ? file.Replace('\\', '/') : file;
+                if (!string.IsNullOrEmpty(password))
+                {
+                    builder.Password = password;
+                }
                 connection = new SQLiteConnection(builder.ConnectionString);
                 connection.Open();
                 DbHelper helper = new DbHelper(connection);
@@ -159,43 +161,6 @@ namespace Zenmevio.Client.Data
                 }
             }
             return command;
-        }
-
-        [DllImport("libc", EntryPoint = "dlopen")]
-        private static extern IntPtr dlopen(string file, int mode);
-
-        [DllImport("libdl.so.2", EntryPoint = "dlopen")]
-        private static extern IntPtr dlopen2(string file, int mode);
-
-        /// <summary>
-        /// On Linux the native e_sqlite3 build comes in runtimes/linux-ARCH/native beside the
-        /// program, where the P/Invoke of System.Data.SQLite does not look: it is loaded here
-        /// first, so that the P/Invoke finds it by its name. Windows needs nothing.
-        /// </summary>
-        private static void LoadNativeLibrary()
-        {
-            if (nativeLoaded || Environment.OSVersion.Platform != PlatformID.Unix)
-            {
-                return;
-            }
-            nativeLoaded = true;
-            string arch = RuntimeInformation.ProcessArchitecture.ToString().ToLowerInvariant();
-            string dir = Path.GetDirectoryName(typeof(SQLiteConnection).Assembly.Location);
-            string lib = Path.Combine(Path.Combine(Path.Combine(Path.Combine(dir, "runtimes"), "linux-" + arch), "native"), "libe_sqlite3.so");
-            if (!File.Exists(lib))
-            {
-                return;
-            }
-            const int RTLD_NOW_GLOBAL = 0x002 | 0x100;
-            try
-            {
-                dlopen(lib, RTLD_NOW_GLOBAL);
-            }
-            catch (EntryPointNotFoundException)
-            {
-                // glibc before 2.34 keeps dlopen in libdl
-                dlopen2(lib, RTLD_NOW_GLOBAL);
-            }
         }
     }
 }
