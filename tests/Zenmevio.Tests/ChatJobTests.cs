@@ -74,6 +74,36 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
+        public void A16_while_away_a_message_is_answered_with_the_reply_chosen_on_the_page_and_forwarded_to_the_phone()
+        {
+            Connection conn = new Connection();
+            User alice = SignedIn(conn);
+            alice.Status = Zenmevio.Client.UserAccountStatus.InternetConnected;
+            var accounts = HistoryJobTests.Stub<Zenmevio.Client.Pc.IUserAccountManager>((name, args) => name == "get_CurrentUser" ? alice : null);
+            var page = new Zenmevio.Client.Pc.Options.SsStatusReplayControl(HistoryJobTests.Stub<Zenmevio.Client.Pc.IFrameworkWindow>((name, args) => name == "get_AccountManager" ? accounts : null));
+            Func<string, object> field = name => page.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(page);
+            page.UpdateData(false);
+            ((CheckBox)field("chkAutoReply")).Checked = true;
+            ((RadioButton[])field("rbReplies"))[1].Checked = true;
+            ((TextBox[])field("txtReplies"))[1].Text = "back at 9";
+            ((CheckBox)field("chkMessageToSms")).Checked = true;
+            Assert.True(page.CheckUserInput() && page.UpdateData(true));
+            typeof(Presence).GetProperty("RealValue").SetValue(alice.Presence, (int)MainPresence.Away, null); // as the server's answer sets it
+
+            SipcRequest m = new SipcRequest("M", "900001");
+            m.AddHeader(new SipcFromHeader("sip:900002@im.example"));
+            m.AddHeader(new SipcCallIdHeader(41));
+            m.AddHeader(new SipcCSeqHeader(1, "M"));
+            m.AddHeader(new SipcContentTypeHeader("text/plain"));
+            m.Body = "are you there?";
+            conn.Receive(m);
+
+            Assert.Equal("back at 9", conn.Last("M").Message.Body);
+            Assert.Equal("CCToSms", conn.Last("S").Message.Event.Value);
+            Assert.Contains("are you there?", conn.Last("S").Message.Body);
+        }
+
+        [Fact]
         public void C9_a_voice_chat_invitation_from_one_who_may_call_is_answered_200()
         {
             Connection conn = new Connection();

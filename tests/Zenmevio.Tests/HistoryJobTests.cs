@@ -58,7 +58,7 @@ namespace Zenmevio.Tests
         }
 
         /// <summary>An interface whose calls go to answer (member name, arguments).</summary>
-        static T Stub<T>(Func<string, object[], object> answer)
+        internal static T Stub<T>(Func<string, object[], object> answer)
         {
             return (T)new StubProxy(typeof(T), answer).GetTransparentProxy();
         }

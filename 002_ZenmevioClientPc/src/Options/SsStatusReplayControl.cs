@@ -10,7 +10,8 @@ namespace Zenmevio.Client.Pc.Options
     /// <summary>
     /// Options page "SsPresence": the user's own presence entries (a name on top of online, busy or
     /// away, edited in StatusEditForm) and when the client turns the presence to away or busy by
-    /// itself (idle for some minutes, screen saver, another program full screen).
+    /// itself (idle for some minutes, screen saver, another program full screen); while away, the
+    /// reply Dialog sends by itself and whether messages go on to the phone.
     /// </summary>
     public class SsStatusReplayControl : OptionsControlBase
     {
@@ -28,6 +29,10 @@ namespace Zenmevio.Client.Pc.Options
         private readonly NumericUpDown nudIdleMinutes;
         private readonly CheckBox chkAwayOnScreenSaver;
         private readonly CheckBox chkBusyOnFullScreen;
+        private readonly CheckBox chkAutoReply;
+        private readonly RadioButton[] rbReplies = new RadioButton[3];
+        private readonly TextBox[] txtReplies = new TextBox[3];
+        private readonly CheckBox chkMessageToSms;
 
         public SsStatusReplayControl(IFrameworkWindow framework)
         {
@@ -78,9 +83,30 @@ namespace Zenmevio.Client.Pc.Options
             chkBusyOnFullScreen = NewCheckBox("全屏运行其他程序时显示为“忙碌”", 15, 72, gbAuto);
             chkAwayOnIdle.CheckedChanged += delegate { nudIdleMinutes.Enabled = chkAwayOnIdle.Checked; };
 
+            GroupBox gbReply = new GroupBox();
+            gbReply.Text = "离开时";
+            gbReply.Location = new Point(10, 255);
+            gbReply.Size = new Size(400, 160);
+            chkAutoReply = NewCheckBox("自动回复：", 15, 20, gbReply);
+            for (int i = 0; i < rbReplies.Length; i++)
+            {
+                rbReplies[i] = new RadioButton();
+                rbReplies[i].Location = new Point(35, 46 + i * 27);
+                rbReplies[i].Size = new Size(16, 16);
+                rbReplies[i].CheckedChanged += delegate { Modified = true; };
+                txtReplies[i] = new TextBox();
+                txtReplies[i].Location = new Point(55, 44 + i * 27);
+                txtReplies[i].Size = new Size(330, 21);
+                txtReplies[i].TextChanged += delegate { Modified = true; };
+                gbReply.Controls.Add(rbReplies[i]);
+                gbReply.Controls.Add(txtReplies[i]);
+            }
+            chkMessageToSms = NewCheckBox("将收到的消息转发到我的手机", 15, 130, gbReply);
+
             Controls.Add(gbCustom);
             Controls.Add(gbAuto);
-            Size = new Size(420, 260);
+            Controls.Add(gbReply);
+            Size = new Size(420, 425);
         }
 
         private static Button NewButton(string text, int y, Control parent)
@@ -147,6 +173,21 @@ namespace Zenmevio.Client.Pc.Options
             }
         }
 
+        private int CheckedReply
+        {
+            get { return Math.Max(0, Array.FindIndex(rbReplies, rb => rb.Checked)); }
+        }
+
+        public override bool CheckUserInput()
+        {
+            if (chkAutoReply.Checked && txtReplies[CheckedReply].Text.Trim().Length == 0)
+            {
+                Zenmevio.Client.Pc.Utils.BalloonHelper.ShowInputErrorBallon(txtReplies[CheckedReply], Zenmevio.Client.Resource.StringTable.Configuration.AutoReplyEmpty);
+                return false;
+            }
+            return true;
+        }
+
         private static string ImageKey(MainPresence presence)
         {
             switch (presence)
@@ -179,6 +220,16 @@ namespace Zenmevio.Client.Pc.Options
                     sensor.AwayOnIdleMinutes.ProposedValue = (int)nudIdleMinutes.Value;
                     sensor.AwayOnScreenSaver.ProposedValue = chkAwayOnScreenSaver.Checked;
                     sensor.BusyOnFullScreen.ProposedValue = chkBusyOnFullScreen.Checked;
+                    string[] replies = (string[])setting.AutoReplies.Clone();
+                    for (int i = 0; i < txtReplies.Length; i++)
+                    {
+                        replies[i] = txtReplies[i].Text;
+                    }
+                    setting.AutoReplies = replies;
+                    ConversationSetting conversation = setting.ConversationSetting;
+                    conversation.AutoReplyEnabled.ProposedValue = chkAutoReply.Checked;
+                    conversation.AutoReplyIndex.ProposedValue = CheckedReply;
+                    conversation.MessageToSMS.ProposedValue = chkMessageToSms.Checked;
                 }
                 else
                 {
@@ -194,6 +245,13 @@ namespace Zenmevio.Client.Pc.Options
                     nudIdleMinutes.Enabled = chkAwayOnIdle.Checked;
                     chkAwayOnScreenSaver.Checked = sensor.AwayOnScreenSaver.Value;
                     chkBusyOnFullScreen.Checked = sensor.BusyOnFullScreen.Value;
+                    for (int i = 0; i < txtReplies.Length; i++)
+                    {
+                        txtReplies[i].Text = setting.AutoReplies[i];
+                    }
+                    rbReplies[Math.Min(setting.ConversationSetting.AutoReplyIndex.Value, rbReplies.Length - 1)].Checked = true;
+                    chkAutoReply.Checked = setting.ConversationSetting.AutoReplyEnabled.Value;
+                    chkMessageToSms.Checked = setting.ConversationSetting.MessageToSMS.Value;
                     UpdateButtons();
                 }
                 Modified = false;
