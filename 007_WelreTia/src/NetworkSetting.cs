@@ -5,7 +5,8 @@ namespace WelreTia
 {
     /// <summary>
     /// How this machine reaches the servers: directly and/or through an HTTP proxy (the one of
-    /// Internet Explorer or the one given here). One instance for the process; it is kept in the
+    /// Internet Explorer or the one given here), and whether the SIPC connection goes through a
+    /// SOCKS proxy. One instance for the process; it is kept in the
     /// per-machine window settings (element NetworkSetting) and raises Changed on every change so
     /// the connection manager can reset.
     /// </summary>
@@ -16,11 +17,14 @@ namespace WelreTia
         private bool _useDirect = true;
         private bool _useHttpProxy;
         private bool _useIeProxy = true;
+        private bool _useSocksProxy;
         private readonly NetworkProxy _httpProxy;
+        private readonly NetworkProxy _socksProxy;
 
         private NetworkSetting()
         {
             _httpProxy = new NetworkProxy(this);
+            _socksProxy = new NetworkProxy(this);
         }
 
         public static NetworkSetting Instance
@@ -68,6 +72,21 @@ namespace WelreTia
             get { return _httpProxy; }
         }
 
+        public bool UseSocksProxy
+        {
+            get { return _useSocksProxy; }
+            set
+            {
+                _useSocksProxy = value;
+                FireChangeEvent();
+            }
+        }
+
+        public NetworkProxy SocksProxy
+        {
+            get { return _socksProxy; }
+        }
+
         internal void FireChangeEvent()
         {
             EventHandler h = Changed;
@@ -101,22 +120,27 @@ namespace WelreTia
                     case "UseIeProxy":
                         if (bool.TryParse(child.InnerText, out b)) _useIeProxy = b;
                         break;
+                    case "UseSocksProxy":
+                        if (bool.TryParse(child.InnerText, out b)) _useSocksProxy = b;
+                        break;
                     case "HttpProxy":
+                    case "SocksProxy":
+                        NetworkProxy proxy = child.Name == "HttpProxy" ? _httpProxy : _socksProxy;
                         foreach (XmlNode p in child.ChildNodes)
                         {
                             switch (p.Name)
                             {
                                 case "ServerUri":
-                                    _httpProxy.ServerUri = p.InnerText;
+                                    proxy.ServerUri = p.InnerText;
                                     break;
                                 case "ServerPort":
-                                    if (int.TryParse(p.InnerText, out i)) _httpProxy.ServerPort = i;
+                                    if (int.TryParse(p.InnerText, out i)) proxy.ServerPort = i;
                                     break;
                                 case "UserName":
-                                    _httpProxy.UserName = p.InnerText;
+                                    proxy.UserName = p.InnerText;
                                     break;
                                 case "Password":
-                                    _httpProxy.Password = p.InnerText;
+                                    proxy.Password = p.InnerText;
                                     break;
                             }
                         }
@@ -128,8 +152,8 @@ namespace WelreTia
 
         public string ToWndXml()
         {
-            return string.Format("<{0}><UseDirect>{1}</UseDirect><UseHttpProxy>{2}</UseHttpProxy><UseIeProxy>{3}</UseIeProxy><HttpProxy>{4}</HttpProxy></{0}>",
-                PropertyKey.NetworkSetting.NN_Root, _useDirect, _useHttpProxy, _useIeProxy, _httpProxy.ToString());
+            return string.Format("<{0}><UseDirect>{1}</UseDirect><UseHttpProxy>{2}</UseHttpProxy><UseIeProxy>{3}</UseIeProxy><HttpProxy>{4}</HttpProxy><UseSocksProxy>{5}</UseSocksProxy><SocksProxy>{6}</SocksProxy></{0}>",
+                PropertyKey.NetworkSetting.NN_Root, _useDirect, _useHttpProxy, _useIeProxy, _httpProxy.ToString(), _useSocksProxy, _socksProxy.ToString());
         }
     }
 }

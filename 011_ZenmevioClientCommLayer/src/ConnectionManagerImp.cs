@@ -138,7 +138,7 @@ namespace Zenmevio.Client.CommLayer
         /// <summary>
         /// Connection types are registered in order, and that order is the fallback order. With
         /// direct access and no proxy host, TCP comes first. With a proxy host, TCP goes after
-        /// HTTP, as the comment further down explains.
+        /// HTTP, as the comment further down explains. A SOCKS proxy that is set goes before all.
         /// </summary>
         public ISipConnection CreateSipConnection(object context)
         {
@@ -179,6 +179,12 @@ namespace Zenmevio.Client.CommLayer
             // The host is read from ConnectionFactory.WebProxy, but the HTTP tunnel log line below
             // reads this instance's WebProxy, so the two can describe different proxies.
             string proxyHost = CommHelper.GetProxyHost(ConnectionFactory.WebProxy);
+            if (networkSetting.UseSocksProxy)
+            {
+                NetworkProxy socks = networkSetting.SocksProxy;
+                sipOpen.RegisterConnectionType(typeof(SocksSipConnection.SocksSipConnection), new SocksSipConnectionOption(socks.ServerUri, socks.ServerPort, socks.UserName, socks.Password));
+                connListInfo += "SocksSipConnection: ProxyHost=" + socks.ServerUri + " ProxyPort=" + socks.ServerPort + " \r\n";
+            }
             //如果代理不使用或者使用代理但不设置地址，则直连
             if (networkSetting.UseDirect && proxyHost == string.Empty)
             {

@@ -191,6 +191,53 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
+        public void G6_the_network_pages_socks_proxy_carries_the_connection_test_to_the_servers_sipc_port()
+        {
+            Server server = StandIn.NewServer();
+            server.Start();
+            var settings = Field<System.Collections.Generic.Dictionary<string, string>>(FixedClientSetting.Instance, "_dic");
+            settings["Navigator"] = "http://127.0.0.1:" + server.Port + "/nav/getsystemconfig.aspx";
+            // a SOCKS5 proxy that notes where it is asked to connect
+            var socks = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            socks.Start();
+            int asked = 0;
+            new Thread(() =>
+            {
+                using (var client = socks.AcceptTcpClient())
+                {
+                    var stream = client.GetStream();
+                    byte[] buffer = new byte[300];
+                    stream.Read(buffer, 0, buffer.Length);
+                    stream.Write(new byte[] { 5, 0 }, 0, 2); // no authentication
+                    int n = stream.Read(buffer, 0, buffer.Length);
+                    asked = buffer[n - 2] << 8 | buffer[n - 1];
+                }
+            }) { IsBackground = true }.Start();
+            try
+            {
+                OnSignInScreen((main, entryPoint) =>
+                {
+                    Field<object>(entryPoint, "llNetSetting").GetType().GetMethod("PerformClick").Invoke(Field<object>(entryPoint, "llNetSetting"), null);
+                    SsNetworkControl page = (SsNetworkControl)Find(FindOptionsForm(), c => c is SsNetworkControl && c.Visible);
+                    Field<RadioButton>(page, "rbDirect").Checked = true;
+                    Field<CheckBox>(page, "chkSocks").Checked = true;
+                    Field<TextBox>(page, "txtSocksHost").Text = "127.0.0.1";
+                    Field<TextBox>(page, "txtSocksPort").Text = ((System.Net.IPEndPoint)socks.LocalEndpoint).Port.ToString();
+                    Field<Button>(page, "btnTest").PerformClick();
+                    Pump(() => asked != 0);
+                    OpenForm<TestConnect>().Close();
+                });
+            }
+            finally
+            {
+                socks.Stop();
+                server.Dispose();
+                settings.Remove("Navigator");
+            }
+            Assert.Equal(server.Port, asked);
+        }
+
+        [Fact]
         public void G1_general_settings_from_the_tray_are_kept_after_a_restart()
         {
             bool[] before = new bool[4], after = new bool[4];

@@ -4,12 +4,13 @@ using System.Windows.Forms;
 using WelreTia;
 using Zenmevio.Client.Base;
 using Zenmevio.Client.Utils;
+using StringTable = Zenmevio.Client.Resource.StringTable;
 
 namespace Zenmevio.Client.Pc.Options
 {
     /// <summary>
     /// Options page "SsNet": connect directly, through Internet Explorer's proxy, or through an
-    /// HTTP proxy given here. "Test" tries the values on the page before they are saved; the page
+    /// HTTP proxy given here, and the SIPC connection through a SOCKS proxy. "Test" tries the values on the page before they are saved; the page
     /// itself is the configuration handed to the connection test.
     /// </summary>
     public class SsNetworkControl : OptionsControlBase, IConnectionConfigation
@@ -22,6 +23,11 @@ namespace Zenmevio.Client.Pc.Options
         private readonly TextBox txtPort;
         private readonly TextBox txtUser;
         private readonly TextBox txtPassword;
+        private readonly CheckBox chkSocks;
+        private readonly TextBox txtSocksHost;
+        private readonly TextBox txtSocksPort;
+        private readonly TextBox txtSocksUser;
+        private readonly TextBox txtSocksPassword;
         private readonly Button btnTest;
 
         public SsNetworkControl(IFrameworkWindow framework)
@@ -38,18 +44,36 @@ namespace Zenmevio.Client.Pc.Options
             txtPort = NewField("端口：", 122, false, gb);
             txtUser = NewField("用户名：", 148, false, gb);
             txtPassword = NewField("密码：", 174, true, gb);
-            txtPort.KeyPress += delegate(object sender, KeyPressEventArgs e)
-            {
-                e.Handled = !char.IsDigit(e.KeyChar) && !char.IsControl(e.KeyChar);
-            };
+            GroupBox gbSocks = new GroupBox();
+            gbSocks.Text = StringTable.NetworkSettingOption.SocksProxy;
+            gbSocks.Location = new Point(10, 215);
+            gbSocks.Size = new Size(400, 155);
+            chkSocks = new CheckBox();
+            chkSocks.Text = "使用 SOCKS 代理：";
+            chkSocks.Location = new Point(15, 20);
+            chkSocks.AutoSize = true;
+            chkSocks.CheckedChanged += delegate { UpdateEnabled(); Modified = true; };
+            gbSocks.Controls.Add(chkSocks);
+            txtSocksHost = NewField("服务器：", 46, false, gbSocks);
+            txtSocksPort = NewField("端口：", 72, false, gbSocks);
+            txtSocksUser = NewField("用户名：", 98, false, gbSocks);
+            txtSocksPassword = NewField("密码：", 124, true, gbSocks);
+            txtPort.KeyPress += DigitsOnly;
+            txtSocksPort.KeyPress += DigitsOnly;
             btnTest = new Button();
             btnTest.Text = "测试";
-            btnTest.Location = new Point(335, 215);
+            btnTest.Location = new Point(335, 375);
             btnTest.Size = new Size(75, 23);
             btnTest.Click += btnTest_Click;
             Controls.Add(gb);
+            Controls.Add(gbSocks);
             Controls.Add(btnTest);
-            Size = new Size(420, 245);
+            Size = new Size(420, 405);
+        }
+
+        private static void DigitsOnly(object sender, KeyPressEventArgs e)
+        {
+            e.Handled = !char.IsDigit(e.KeyChar) && !char.IsControl(e.KeyChar);
         }
 
         private RadioButton NewRadio(string text, int y, Control parent)
@@ -83,6 +107,8 @@ namespace Zenmevio.Client.Pc.Options
         {
             bool proxy = rbHttpProxy.Checked;
             txtHost.Enabled = txtPort.Enabled = txtUser.Enabled = txtPassword.Enabled = proxy;
+            bool socks = chkSocks.Checked;
+            txtSocksHost.Enabled = txtSocksPort.Enabled = txtSocksUser.Enabled = txtSocksPassword.Enabled = socks;
         }
 
         private void btnTest_Click(object sender, EventArgs e)
@@ -95,8 +121,10 @@ namespace Zenmevio.Client.Pc.Options
             {
                 TestConnect form = new TestConnect();
                 form.Show(FindForm());
-                ConnectionFactory.TestConnection(form.ShowMsg, this,
-                    UseDirect ? ConnectionType.Direct : ConnectionType.HttpProxy);
+                ConnectionType type = UseSocksProxy ? ConnectionType.Socks : UseDirect ? ConnectionType.Direct : ConnectionType.HttpProxy;
+                // off the UI thread: the test waits for the connection, whose events report to the
+                // window through Invoke
+                System.Threading.ThreadPool.QueueUserWorkItem(delegate { ConnectionFactory.TestConnection(form.ShowMsg, this, type); });
             }
             catch (Exception ex)
             {
@@ -106,22 +134,39 @@ namespace Zenmevio.Client.Pc.Options
 
         public override bool CheckUserInput()
         {
-            if (!rbHttpProxy.Checked)
+            if (rbHttpProxy.Checked)
             {
-                return true;
+                if (txtHost.Text.Trim().Length == 0)
+                {
+                    Zenmevio.Client.Pc.Utils.BalloonHelper.ShowInputErrorBallon(txtHost, "请输入代理服务器地址。");
+                    return false;
+                }
+                if (!IsPort(txtPort.Text))
+                {
+                    Zenmevio.Client.Pc.Utils.BalloonHelper.ShowInputErrorBallon(txtPort, "端口应为 1 到 65535 之间的数字。");
+                    return false;
+                }
             }
-            if (txtHost.Text.Trim().Length == 0)
+            if (chkSocks.Checked)
             {
-                Zenmevio.Client.Pc.Utils.BalloonHelper.ShowInputErrorBallon(txtHost, "请输入代理服务器地址。");
-                return false;
-            }
-            int port;
-            if (!int.TryParse(txtPort.Text, out port) || port <= 0 || port > 65535)
-            {
-                Zenmevio.Client.Pc.Utils.BalloonHelper.ShowInputErrorBallon(txtPort, "端口应为 1 到 65535 之间的数字。");
-                return false;
+                if (txtSocksHost.Text.Trim().Length == 0)
+                {
+                    Zenmevio.Client.Pc.Utils.BalloonHelper.ShowInputErrorBallon(txtSocksHost, StringTable.NetworkSettingOption.SocksProxyHostEmpty);
+                    return false;
+                }
+                if (!IsPort(txtSocksPort.Text))
+                {
+                    Zenmevio.Client.Pc.Utils.BalloonHelper.ShowInputErrorBallon(txtSocksPort, StringTable.NetworkSettingOption.SocksProxyPortError);
+                    return false;
+                }
             }
             return true;
+        }
+
+        private static bool IsPort(string text)
+        {
+            int port;
+            return int.TryParse(text, out port) && port > 0 && port <= 65535;
         }
 
         public override bool UpdateData(bool update)
@@ -142,6 +187,14 @@ namespace Zenmevio.Client.Pc.Options
                         ns.HttpProxy.UserName = txtUser.Text;
                         ns.HttpProxy.Password = txtPassword.Text;
                     }
+                    if (chkSocks.Checked)
+                    {
+                        ns.SocksProxy.ServerUri = SocksProxyHost;
+                        ns.SocksProxy.ServerPort = SocksProxyPort;
+                        ns.SocksProxy.UserName = SocksProxyUserName;
+                        ns.SocksProxy.Password = SocksProxyPassword;
+                    }
+                    ns.UseSocksProxy = chkSocks.Checked;
                     ns.UseIeProxy = rbIeProxy.Checked;
                     ns.UseHttpProxy = !rbDirect.Checked;
                     ns.UseDirect = rbDirect.Checked;
@@ -155,6 +208,11 @@ namespace Zenmevio.Client.Pc.Options
                     txtPort.Text = ns.HttpProxy.ServerPort > 0 ? ns.HttpProxy.ServerPort.ToString() : string.Empty;
                     txtUser.Text = ns.HttpProxy.UserName;
                     txtPassword.Text = ns.HttpProxy.Password;
+                    chkSocks.Checked = ns.UseSocksProxy;
+                    txtSocksHost.Text = ns.SocksProxy.ServerUri;
+                    txtSocksPort.Text = ns.SocksProxy.ServerPort > 0 ? ns.SocksProxy.ServerPort.ToString() : string.Empty;
+                    txtSocksUser.Text = ns.SocksProxy.UserName;
+                    txtSocksPassword.Text = ns.SocksProxy.Password;
                     UpdateEnabled();
                 }
                 Modified = false;
@@ -182,11 +240,18 @@ namespace Zenmevio.Client.Pc.Options
         }
         public bool UseHttpProxy { get { return !rbDirect.Checked; } }
         public bool UseIeProxy { get { return rbIeProxy.Checked; } }
-        public string SocksProxyHost { get { return string.Empty; } }
-        public int SocksProxyPort { get { return 0; } }
-        public string SocksProxyUserName { get { return string.Empty; } }
-        public string SocksProxyPassword { get { return string.Empty; } }
-        public bool UseSocksProxy { get { return false; } }
+        public string SocksProxyHost { get { return txtSocksHost.Text.Trim(); } }
+        public int SocksProxyPort
+        {
+            get
+            {
+                int port;
+                return int.TryParse(txtSocksPort.Text, out port) ? port : 0;
+            }
+        }
+        public string SocksProxyUserName { get { return txtSocksUser.Text; } }
+        public string SocksProxyPassword { get { return txtSocksPassword.Text; } }
+        public bool UseSocksProxy { get { return chkSocks.Checked; } }
         public bool UseDirect { get { return rbDirect.Checked; } }
 
         #endregion
