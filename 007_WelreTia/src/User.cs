@@ -775,6 +775,9 @@ namespace WelreTia
             InitPresence = presence;
             AutoLogin = auto;
             LoginCancelled = false;
+            // The P2P layer (its LAN listener, session finder and transfer state) works for the
+            // user who signs in; it follows his status from here.
+            WelreTia.P2P.FileTransportor.P2PManager.Instace.LocalUser = this;
             Status = UserAccountStatus.Preloggin;
             _loginThread = new Thread(DoLoginThread);
             _loginThread.Name = "LoginThread";
