@@ -12,8 +12,9 @@ using Zenmevio.Client.Utils;
 namespace WelreTia
 {
     /// <summary>
-    /// A file this user sends in a conversation, through the relay server. SendFile offers it to
-    /// the peer with an IN whose body is
+    /// A file this user sends in a conversation, through the relay server. Once the chat is set
+    /// up, SendFile sends the share-content option (O, K: ShareContent) with the file's id and the
+    /// relay modes, then offers it to the peer with an IN whose body is
     /// &lt;action type="share-content"&gt;&lt;transmit type="relay"/&gt;&lt;file size url name id md5 [file-type]/&gt;&lt;/action&gt;;
     /// when the peer accepts, StartTransfer posts the file block by block to the relay upload
     /// address (…?id=&lt;id&gt;&amp;offset=&lt;n&gt;&amp;size=&lt;total&gt;), the peer reads it from the offered
@@ -23,6 +24,7 @@ namespace WelreTia
     {
         private readonly bool _toMobile;
         private int _transferStarted;
+        private int _optionSent;
 
         public UploadShareContent(string filePath, Dialog dialog, bool toMobile)
             : base(filePath, dialog.Owner)
@@ -49,7 +51,9 @@ namespace WelreTia
         }
 
         /// <summary>
-        /// Offers the file to the peer. Without a relay address the transfer fails at once.
+        /// Offers the file to the peer. Without a relay address the transfer fails at once. While
+        /// the chat is being set up the offer waits, as the messages typed meanwhile do
+        /// (Dialog.InnerSendIm), until the dialog leaves Inviting.
         /// </summary>
         public void SendFile()
         {
@@ -60,7 +64,53 @@ namespace WelreTia
             }
             // The downloader appends a tick count to the URL, so it ends with "&t=".
             DownLoadUrl = string.Format("{0}{1}id={2}&t=", RelayUploadUri, RelayUploadUri.IndexOf('?') >= 0 ? "&" : "?", Id);
-            SendOffer(false);
+            CurrentDialog.StatusChangeForcibly += SendOptionWhenNotInviting;
+            SendOptionWhenNotInviting(CurrentDialog, null);
+        }
+
+        private void SendOptionWhenNotInviting(object sender, DialogStatusChangeEventArgs e)
+        {
+            if (CurrentDialog.Status == DialogStatus.Inviting || Interlocked.Exchange(ref _optionSent, 1) == 1)
+            {
+                return;
+            }
+            CurrentDialog.StatusChangeForcibly -= SendOptionWhenNotInviting;
+            SendOption();
+        }
+
+        /// <summary>
+        /// The share-content option that the receiver reads first (Dialog.DoReceiveShareContentOption
+        /// keeps it as the offer's OtherSideSharedContentOption): the file's id and the modes this
+        /// sender serves, the relay's. The offer follows once the option is answered.
+        /// </summary>
+        private void SendOption()
+        {
+            SipRequest req = CurrentDialog.InnerCreateSipRequest("O", CurrentDialog.CallId, CurrentDialog.NextCSeq);
+            if (!string.IsNullOrEmpty(CurrentDialog.To))
+            {
+                req.Message.AddHeader(new SipcToHeader(CurrentDialog.To));
+            }
+            req.Message.AddHeader(new SipcSupportedHeader("ShareContent"));
+            StringWriter writer = new StringWriter();
+            Zenmevio.Utils.XmlHelper.CreateXmlWriterForSipMessage(writer, null, delegate(XmlWriter w, object context)
+            {
+                w.WriteAttributeString("id", Id);
+                w.WriteStartElement("caps");
+                w.WriteAttributeString("modes", ShareContent.GetTransmitType(ShareContentTransmitType.Relay) + ";relayv2");
+                w.WriteAttributeString("max-size", (Owner.Configuration.SystemSetting.FileShareSetting.MaxRelaySize / 1024).ToString());
+                w.WriteEndElement();
+            }, "share-content");
+            req.Message.Body = writer.ToString();
+            req.FinalResponseReceived += delegate(object sender, SipResponseReceivedEventArgs e)
+            {
+                if (!e.Response.IsOK)
+                {
+                    CancelAndRaiseFailed(string.Format("{0}发送失败！", FileName));
+                    return;
+                }
+                SendOffer(false);
+            };
+            CurrentDialog.SendSipMessage(req);
         }
 
         private void SendOffer(bool p2pToRelay)
