@@ -1,20 +1,23 @@
 // ZenmevioServer, a local stand-in for the navigator, sign-in and SIPC servers, for tests and tries.
 // The relay of shared files: the address the client uploads a file to (the navigator's
-// relay-upload-share-content, FileShareSetting.RelayUploadUri), and the files a user sends to his
-// own phone (offered in Session.Relay.cs), kept under RelayDir; the phone is told of a whole file
-// by a WAP push, recorded as the server's SMS.
+// relay-upload-share-content, FileShareSetting.RelayUploadUri) and its buddy downloads it from,
+// the files offered to a buddy (in a chat) or to one's own phone (Session.Relay.cs), kept under
+// RelayDir; the phone is told of a whole file by a WAP push, recorded as the server's SMS.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.IO;
 using System.Security.Cryptography;
+using System.Threading;
+using System.Xml;
 
 namespace ZenmevioServer
 {
-    /// <summary>A file offered to the relay: who sends it, its name, size and MD5, and where it is kept.</summary>
+    /// <summary>A file offered to the relay: who sends it to whom (none: his phone), its name, size and MD5, and where it is kept.</summary>
     public class RelayFile
     {
         public Account Owner;
+        public Account To;
         public string Id;
         public string Name;
         public long Size;
@@ -36,6 +39,51 @@ namespace ZenmevioServer
         private static string RelayHttpApplications(string http)
         {
             return "<relay-upload-share-content>" + http + "/relay/upload.aspx</relay-upload-share-content>";
+        }
+
+        /// <summary>
+        /// An IN from one user to another (or to himself): an offer (action type="share-content"
+        /// with its file) is kept, and returned; a cancel or complete about a kept file ends it
+        /// (EndRelay).
+        /// </summary>
+        internal RelayFile RelayInfo(Account from, Account to, string body)
+        {
+            if (string.IsNullOrEmpty(body) || body.IndexOf("share-content") < 0)
+            {
+                return null;
+            }
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml(body);
+            XmlElement root = doc.DocumentElement;
+            XmlElement file = root.SelectSingleNode("file") as XmlElement;
+            if (file == null)
+            {
+                return null;
+            }
+            if (root.Name == "share-content")
+            {
+                EndRelay(from, file.GetAttribute("id"), root.GetAttribute("action"));
+                return null;
+            }
+            long size;
+            long.TryParse(file.GetAttribute("size"), out size);
+            RelayFile relay = new RelayFile
+            {
+                Owner = from,
+                To = to == from ? null : to,
+                Id = file.GetAttribute("id"),
+                Name = file.GetAttribute("name"),
+                Size = size,
+                Md5 = file.GetAttribute("md5"),
+                Url = file.GetAttribute("url"),
+                Path = Path.Combine(RelayDir, Path.GetFileName(file.GetAttribute("id") + "-" + file.GetAttribute("name")))
+            };
+            lock (RelayFiles)
+            {
+                RelayFiles[relay.Id] = relay;
+            }
+            Log("relay: " + from.Sid + " sends " + relay.Name + " (" + size + " bytes) to " + (to == from ? "his phone " + from.MobileNo : to.Sid));
+            return relay;
         }
 
         /// <summary>
@@ -88,29 +136,95 @@ namespace ZenmevioServer
         }
 
         /// <summary>
-        /// The sender's complete (or cancel) for a file to his phone: a whole file with the
-        /// offered MD5 is pushed to his phone (WAP push with the download address); a cancelled
-        /// one is dropped.
+        /// GET upload.aspx?id= with a Range (DownLoadShareContent.DownloadFileInThread): the asked
+        /// bytes of a file offered to a buddy, for him or its sender (ssic cookie). The receiver
+        /// asks as soon as his accept is answered, while the sender may still be uploading: the
+        /// answer waits for the bytes to be uploaded, and is 503 (the reader waits and asks
+        /// again) when they are not there after 20 s; 404 for a file no longer offered.
         /// </summary>
-        internal void EndRelay(Account owner, string id, string action)
+        private HttpAnswer RelayDownload(NameValueCollection query, string cookie, string range)
+        {
+            Account account;
+            lock (_ssicTokens)
+            {
+                _ssicTokens.TryGetValue(cookie ?? string.Empty, out account);
+            }
+            RelayFile file;
+            lock (RelayFiles)
+            {
+                RelayFiles.TryGetValue(query["id"] ?? string.Empty, out file);
+            }
+            if (file == null || file.To == null)
+            {
+                return Results(404, "Not Found");
+            }
+            if (account != file.To && account != file.Owner)
+            {
+                return Results(401, "Unauthorized");
+            }
+            long from = 0, to = file.Size - 1;
+            string[] bytes = (range ?? string.Empty).Replace("bytes=", string.Empty).Split('-');
+            if (range != null && (bytes.Length != 2 || !long.TryParse(bytes[0], out from) || !long.TryParse(bytes[1], out to) || from > to || to >= file.Size))
+            {
+                return Results(416, "Requested Range Not Satisfiable");
+            }
+            for (int i = 0; i < 200 && file.Received <= to; i++)
+            {
+                Thread.Sleep(100);
+            }
+            byte[] data = new byte[to - from + 1];
+            lock (file)
+            {
+                if (file.Received <= to || !File.Exists(file.Path))
+                {
+                    return Results(503, "Service Unavailable");
+                }
+                using (FileStream fs = new FileStream(file.Path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                {
+                    fs.Seek(from, SeekOrigin.Begin);
+                    for (int n = 0, read; n < data.Length; n += read)
+                    {
+                        read = fs.Read(data, n, data.Length - n);
+                    }
+                }
+            }
+            if (to == file.Size - 1)
+            {
+                Log("relay: " + file.Name + " (" + file.Size + " bytes) from " + file.Owner.Sid + " served to " + account.Sid + " up to its end");
+            }
+            return new HttpAnswer(206, "Partial Content", null) { Data = data, ContentRange = "bytes " + from + "-" + to + "/" + file.Size };
+        }
+
+        /// <summary>
+        /// The complete or cancel for a file: the sender's complete of a whole file with the
+        /// offered MD5 pushes it to his phone (WAP push with the download address), or leaves it
+        /// to his buddy's download; a cancel, his or his buddy's, drops it.
+        /// </summary>
+        internal void EndRelay(Account sender, string id, string action)
         {
             RelayFile file;
             lock (RelayFiles)
             {
-                if (!RelayFiles.TryGetValue(id ?? string.Empty, out file) || file.Owner != owner)
+                if (!RelayFiles.TryGetValue(id ?? string.Empty, out file) || (file.Owner != sender && file.To != sender) || (action != "complete" && action != "cancel"))
                 {
                     return;
                 }
-                RelayFiles.Remove(id);
+                if (file.To == null || action == "cancel")
+                {
+                    RelayFiles.Remove(id);
+                }
             }
             lock (file)
             {
                 if (action == "complete" && file.Received == file.Size && RelayMd5(file.Path) == file.Md5)
                 {
-                    RecordSms(new SmsRecord { FromSid = owner.Sid, To = owner.MobileNo, Event = "WapPush", Text = file.Name + " (" + file.Size + " bytes) " + file.Url });
+                    if (file.To == null)
+                    {
+                        RecordSms(new SmsRecord { FromSid = sender.Sid, To = sender.MobileNo, Event = "WapPush", Text = file.Name + " (" + file.Size + " bytes) " + file.Url });
+                    }
                     return;
                 }
-                Log("relay: " + file.Name + " from " + owner.Sid + " ended (" + action + ") with " + file.Received + " of " + file.Size + " bytes");
+                Log("relay: " + file.Name + " from " + file.Owner.Sid + " ended (" + action + " from " + sender.Sid + ") with " + file.Received + " of " + file.Size + " bytes");
                 File.Delete(file.Path);
             }
         }

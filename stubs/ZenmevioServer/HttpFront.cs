@@ -90,7 +90,7 @@ namespace ZenmevioServer
             }
             else if (path.StartsWith("/relay/", StringComparison.OrdinalIgnoreCase))
             {
-                answer = RelayUpload(start[0], query, cookie, body.ToArray());
+                answer = start[0] == "GET" ? RelayDownload(query, cookie, headers["Range"]) : RelayUpload(start[0], query, cookie, body.ToArray());
             }
             else if (path.StartsWith("/pg/", StringComparison.OrdinalIgnoreCase))
             {
@@ -123,6 +123,10 @@ namespace ZenmevioServer
             sb.Append("Date: ").Append(DateTime.UtcNow.ToString("r", CultureInfo.InvariantCulture)).Append("\r\n");
             sb.Append("Content-Type: text/xml; charset=utf-8\r\n");
             sb.Append("Content-Length: ").Append(bodyBytes.Length).Append("\r\n");
+            if (answer.ContentRange != null)
+            {
+                sb.Append("Content-Range: ").Append(answer.ContentRange).Append("\r\n");
+            }
             if (answer.SetCookie != null)
             {
                 sb.Append("Set-Cookie: ssic=").Append(answer.SetCookie).Append("; path=/\r\n");
@@ -142,6 +146,8 @@ namespace ZenmevioServer
             public string SetCookie;
             /// <summary>A binary body (a download), sent instead of Body.</summary>
             public byte[] Data;
+            /// <summary>The part of the file a 206 sends.</summary>
+            public string ContentRange;
 
             public HttpAnswer(int code, string reason, string body)
             {

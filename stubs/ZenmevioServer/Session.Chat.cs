@@ -495,7 +495,8 @@ namespace ZenmevioServer
 
         /// <summary>
         /// What a member sends goes to every other member, from the sender (its T, when it has
-        /// one, to that member only); the sender gets 200 at once.
+        /// one, to that member only), with its K headers; the sender gets 200 at once. The relay
+        /// keeps the files offered to a member (Server.RelayInfo).
         /// </summary>
         private void Relay(SipcRequest req)
         {
@@ -531,6 +532,14 @@ namespace ZenmevioServer
                 foreach (SipcHeader h in req.GetHeaders(SipcHeaderNames.Require))
                 {
                     fwd.AddHeader(new SipcRequireHeader(h.Value));
+                }
+                foreach (SipcHeader h in req.GetHeaders(SipcHeaderNames.Supported))
+                {
+                    fwd.AddHeader(new SipcSupportedHeader(h.Value));
+                }
+                if (req.Method == "IN")
+                {
+                    Server.RelayInfo(_account, m.Key, req.Body);
                 }
                 m.Value.Send(fwd);
             }

@@ -1,10 +1,10 @@
 // ZenmevioServer, a local stand-in for the navigator, sign-in and SIPC servers, for tests and tries.
-// Files to the user's own phone: a file offered (IN share-content) in the conversation with
+// Shared files on the main connection. A file offered (IN share-content) in the conversation with
 // oneself (ConversationManagerImp.SendFileToSelf) goes to one's phone through the relay. The phone
 // cannot answer, so the server accepts it for it; the client then uploads the file to the relay
-// (HttpFront.Relay.cs), and its complete IN has the phone told by a WAP push.
-using System.IO;
-using System.Xml;
+// (HttpFront.Relay.cs), and its complete IN has the phone told by a WAP push. An IN or O to a
+// buddy (a chat that has no conversation server) goes on to him, and the relay keeps what it
+// offers, as the conversation server does (ChatConnection.Relay).
 using Zenmevio.Base.Sipc;
 
 namespace ZenmevioServer
@@ -12,50 +12,34 @@ namespace ZenmevioServer
     public partial class Session
     {
         /// <summary>
-        /// IN on the main connection: 200. An offer (action type="share-content" with its file)
-        /// to this user's own uri is kept by the relay, and the phone's side accepts it in the
-        /// same conversation (share-content action="accept" with the offered url and id, as
+        /// IN or O on the main connection: 200. To another user, it goes on to him, on the call of
+        /// the two (as M does). An offer (action type="share-content" with its file) is kept by the
+        /// relay; to this user's own uri the phone's side accepts it in the same conversation
+        /// (share-content action="accept" with the offered url and id, as
         /// Dialog.DoReceiveShareContentAcceptInfo reads it); a complete or cancel about such a
         /// file ends it.
         /// </summary>
         private void Info(SipcRequest req)
         {
             Reply(req, 200, "OK", null);
-            string self = Account.Uri(Domain);
-            if (req.To == null || req.To.Value != self || string.IsNullOrEmpty(req.Body) || req.Body.IndexOf("share-content") < 0)
+            Account peer = req.To != null ? Store.ByUri(req.To.Value) : null;
+            RelayFile relay = req.Method == "IN" && peer != null ? _server.RelayInfo(Account, peer, req.Body) : null;
+            if (peer != null && peer != Account && _server.OnlineSession(peer) != null)
+            {
+                long[] pair = _server.PairCallId(Account, peer);
+                SipcRequest fwd = new SipcRequestData { Method = req.Method, From = Account.Uri(Domain), CallId = pair[0], CSeq = (int)pair[1], Body = req.Body }.Build(_server, peer);
+                foreach (SipcHeader k in req.GetHeaders(SipcHeaderNames.Supported))
+                {
+                    fwd.AddHeader(new SipcSupportedHeader(k.Value));
+                }
+                _server.OnlineSession(peer).Send(fwd);
+            }
+            if (relay == null || relay.To != null)
             {
                 return;
             }
-            XmlElement root = Load(req.Body).DocumentElement;
-            XmlElement file = root.SelectSingleNode("file") as XmlElement;
-            if (file == null)
-            {
-                return;
-            }
-            if (root.Name == "share-content")
-            {
-                _server.EndRelay(Account, file.GetAttribute("id"), root.GetAttribute("action"));
-                return;
-            }
-            long size;
-            long.TryParse(file.GetAttribute("size"), out size);
-            RelayFile relay = new RelayFile
-            {
-                Owner = Account,
-                Id = file.GetAttribute("id"),
-                Name = file.GetAttribute("name"),
-                Size = size,
-                Md5 = file.GetAttribute("md5"),
-                Url = file.GetAttribute("url"),
-                Path = Path.Combine(_server.RelayDir, Path.GetFileName(file.GetAttribute("id") + "-" + file.GetAttribute("name")))
-            };
-            lock (_server.RelayFiles)
-            {
-                _server.RelayFiles[relay.Id] = relay;
-            }
-            _server.Log("relay: " + Account.Sid + " sends " + relay.Name + " (" + size + " bytes) to his phone " + Account.MobileNo);
             string accept = "<share-content action=\"accept\"><file url=\"" + Esc(relay.Url) + "\" id=\"" + Esc(relay.Id) + "\"/></share-content>";
-            Send(new SipcRequestData { Method = "IN", From = self, CallId = req.CallId.CallId, Body = accept }.Build(_server, Account));
+            Send(new SipcRequestData { Method = "IN", From = Account.Uri(Domain), CallId = req.CallId.CallId, Body = accept }.Build(_server, Account));
         }
     }
 }

@@ -155,6 +155,7 @@ namespace ZenmevioServer
                     case "A":
                         break;
                     case "IN":
+                    case "O":
                         Info(req);
                         break;
                     default:
