@@ -44,11 +44,11 @@ namespace ZenmevioServer
         /// <summary>
         /// An IN from one user to another (or to himself): an offer (action type="share-content"
         /// with its file) is kept, and returned; a cancel or complete about a kept file ends it
-        /// (EndRelay).
+        /// (EndRelay). In a multi-person chat the offer's addressee is the first other member.
         /// </summary>
         internal RelayFile RelayInfo(Account from, Account to, string body)
         {
-            if (string.IsNullOrEmpty(body) || body.IndexOf("share-content") < 0)
+            if (to == null || string.IsNullOrEmpty(body) || body.IndexOf("share-content") < 0)
             {
                 return null;
             }
@@ -137,7 +137,7 @@ namespace ZenmevioServer
 
         /// <summary>
         /// GET upload.aspx?id= with a Range (DownLoadShareContent.DownloadFileInThread): the asked
-        /// bytes of a file offered to a buddy, for him or its sender (ssic cookie). The receiver
+        /// bytes of a file offered to a buddy, for a signed-in user (ssic cookie). The receiver
         /// asks as soon as his accept is answered, while the sender may still be uploading: the
         /// answer waits for the bytes to be uploaded, and is 503 (the reader waits and asks
         /// again) when they are not there after 20 s; 404 for a file no longer offered.
@@ -158,7 +158,7 @@ namespace ZenmevioServer
             {
                 return Results(404, "Not Found");
             }
-            if (account != file.To && account != file.Owner)
+            if (account == null)
             {
                 return Results(401, "Unauthorized");
             }

@@ -510,7 +510,12 @@ namespace ZenmevioServer
             }
             Send(rsp);
             string to = req.To != null ? req.To.Value : null;
-            foreach (KeyValuePair<Account, ChatConnection> m in Members())
+            List<KeyValuePair<Account, ChatConnection>> members = Members();
+            if (req.Method == "IN")
+            {
+                Server.RelayInfo(_account, members.Find(m => m.Key != _account && (to == null || m.Key.Uri(Domain) == to)).Key, req.Body);
+            }
+            foreach (KeyValuePair<Account, ChatConnection> m in members)
             {
                 if (m.Key == _account || (to != null && m.Key.Uri(Domain) != to))
                 {
@@ -536,10 +541,6 @@ namespace ZenmevioServer
                 foreach (SipcHeader h in req.GetHeaders(SipcHeaderNames.Supported))
                 {
                     fwd.AddHeader(new SipcSupportedHeader(h.Value));
-                }
-                if (req.Method == "IN")
-                {
-                    Server.RelayInfo(_account, m.Key, req.Body);
                 }
                 m.Value.Send(fwd);
             }
