@@ -495,7 +495,8 @@ namespace ZenmevioServer
 
         /// <summary>
         /// What a member sends goes to every other member, from the sender (its T, when it has
-        /// one, to that member only); the sender gets 200 at once.
+        /// one, to that member only), with its K headers; the sender gets 200 at once. The relay
+        /// keeps the files offered to a member (Server.RelayInfo).
         /// </summary>
         private void Relay(SipcRequest req)
         {
@@ -509,7 +510,12 @@ namespace ZenmevioServer
             }
             Send(rsp);
             string to = req.To != null ? req.To.Value : null;
-            foreach (KeyValuePair<Account, ChatConnection> m in Members())
+            List<KeyValuePair<Account, ChatConnection>> members = Members();
+            if (req.Method == "IN")
+            {
+                Server.RelayInfo(_account, members.Find(m => m.Key != _account && (to == null || m.Key.Uri(Domain) == to)).Key, req.Body);
+            }
+            foreach (KeyValuePair<Account, ChatConnection> m in members)
             {
                 if (m.Key == _account || (to != null && m.Key.Uri(Domain) != to))
                 {
@@ -531,6 +537,10 @@ namespace ZenmevioServer
                 foreach (SipcHeader h in req.GetHeaders(SipcHeaderNames.Require))
                 {
                     fwd.AddHeader(new SipcRequireHeader(h.Value));
+                }
+                foreach (SipcHeader h in req.GetHeaders(SipcHeaderNames.Supported))
+                {
+                    fwd.AddHeader(new SipcSupportedHeader(h.Value));
                 }
                 m.Value.Send(fwd);
             }
