@@ -105,13 +105,15 @@ namespace WelreTia
                         req.ContentLength = 0;
 
                         Image img = null;
-                        // Image.FromStream runs while the response stream is still open, since the
-                        // image is decoded from that stream.
+                        // The image is decoded from a copy of the response that it keeps: a GDI+
+                        // image needs its stream for its lifetime, and the response is closed here.
                         using (resp = (HttpWebResponse)req.GetResponse())
                         {
                             if (resp.StatusCode == HttpStatusCode.OK)
                             {
-                                img = Image.FromStream(resp.GetResponseStream());
+                                MemoryStream ms = new MemoryStream();
+                                resp.GetResponseStream().CopyTo(ms);
+                                img = Image.FromStream(ms);
                             }
                             resp.Close();
                         }

@@ -206,6 +206,11 @@ namespace Zenmevio.Tests
                 // each caller gets a picture of its own to dispose, as the buddy tree does
                 alice.PersonalInfo.Portrait.Dispose();
                 Assert.Equal(120, alice.PersonalInfo.Portrait.Width);
+                // the downloaded picture saves to a file as 保存对方头像 saves it (Image.Save)
+                string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "c12-portrait-" + server.Port + ".jpg");
+                alice.PersonalInfo.Portrait.Save(file);
+                using (Image saved = Image.FromFile(file)) Assert.Equal(120, saved.Width);
+                System.IO.File.Delete(file);
             }
             finally
             {
