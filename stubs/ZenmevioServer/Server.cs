@@ -343,15 +343,20 @@ namespace ZenmevioServer
                     kv.Value.SendPresence(new Account[] { account });
                 }
             }
-            PushGroupPresence(account, online);
+            PushGroupPresence(account);
         }
 
         /// <summary>
         /// The account's new presence goes to the other signed-in members of each of its personal
         /// groups as a PGMemberPresenceChanged notice (LoadGroupsPresenceChangedXmlNode reads it).
         /// </summary>
-        private void PushGroupPresence(Account account, List<KeyValuePair<Account, Session>> online)
+        internal void PushGroupPresence(Account account)
         {
+            List<KeyValuePair<Account, Session>> online;
+            lock (_online)
+            {
+                online = new List<KeyValuePair<Account, Session>>(_online);
+            }
             List<PersonalGroup> groups;
             lock (Store.Groups)
             {

@@ -14,7 +14,7 @@ namespace ZenmevioServer
         /// <summary>
         /// Adds each buddy of the request as AddBuddy adds one (relation 0 until the peer accepts,
         /// the peer asked) and answers one result per buddy, in the request's order: 404 for a
-        /// number or id that is no account here (or is the asker).
+        /// number or id that is no account here (or is the asker), 521 for a buddy of both sides.
         /// </summary>
         private void BatchAddBuddy(SipcRequest req, XmlDocument doc)
         {
@@ -34,6 +34,13 @@ namespace ZenmevioServer
                         continue;
                     }
                     Buddy b = Account.FindBuddy(peer);
+                    if (b != null && b.Relation == 1 && peer.FindBuddy(Account) != null)
+                    {
+                        // already buddies both ways: 521, as AddBuddy answers
+                        _server.Log(string.Format("add-buddy {0} -> {1}: 521 already a buddy", Account.Sid, peer.Sid));
+                        sb.AppendFormat("<buddy status-code=\"521\" uri=\"{0}\" local-name=\"{1}\"/>", Esc(uri), Esc(Attr(node, "local-name")));
+                        continue;
+                    }
                     if (b == null)
                     {
                         b = new Buddy { Peer = peer, Relation = peer.FindBuddy(Account) != null ? 1 : 0 };

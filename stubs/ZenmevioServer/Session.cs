@@ -610,6 +610,10 @@ namespace ZenmevioServer
                     SubscribeService(req, doc, ev == "SubscribeService");
                     break;
                 case "PGSetPresence":
+                    // passed on as a presence change is (a member who joined in the session)
+                    Reply(req, 200, "OK", null);
+                    _server.PushGroupPresence(Account);
+                    break;
                 case "PGKeepAlive":
                     Reply(req, 200, "OK", null);
                     break;
@@ -997,7 +1001,14 @@ namespace ZenmevioServer
                 for (int i = 0; i < g.Members.Count; i++)
                 {
                     Account m = g.Members[i];
-                    sb.AppendFormat("<member uri=\"{0}\" user-id=\"{1}\" iicnickname=\"{2}\" identity=\"{3}\"/>", m.Uri(Domain), m.UserId, Esc(m.Nickname), Identity(g, m));
+                    // nickname: the member's group card (group-nickname), which the others show
+                    Dictionary<string, string> card;
+                    string nickname = null;
+                    if (Data(g).Cards.TryGetValue(m, out card))
+                    {
+                        card.TryGetValue("group-nickname", out nickname);
+                    }
+                    sb.AppendFormat("<member uri=\"{0}\" user-id=\"{1}\" iicnickname=\"{2}\" nickname=\"{3}\" identity=\"{4}\"/>", m.Uri(Domain), m.UserId, Esc(m.Nickname), Esc(nickname), Identity(g, m));
                 }
                 sb.Append("</group>");
             }

@@ -107,6 +107,20 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
+        public void H2_a_batch_add_answers_a_buddy_of_both_sides_521_and_keeps_his_name()
+        {
+            using (RawSipc alice = SignIn("900001", "alice-pw"))
+            {
+                XmlDocument reply = new XmlDocument();
+                reply.LoadXml(alice.Service("AddBuddyV4", "<args><contacts><buddies><buddy uri=\"tel:13900000002\" local-name=\"Robert\" buddy-lists=\"1\"/><buddy uri=\"tel:13900000009\" local-name=\"Nobody\" buddy-lists=\"1\"/></buddies></contacts></args>").Body);
+                // each entry as getAddContactResult reads it
+                Assert.Equal("521", reply.SelectSingleNode("//buddy").Attributes["status-code"].Value);
+                using (RawSipc again = SignIn("900001", "alice-pw"))
+                    Assert.Equal("Bob", UserFrom(again.Reg2Body).ContactList.FindContact("sip:900002@im.example").DisplayName);
+            }
+        }
+
+        [Fact]
         public void B3_buddy_added_in_the_session_comes_online_with_one_notice()
         {
             using (RawSipc alice = SignIn("900001", "alice-pw"))

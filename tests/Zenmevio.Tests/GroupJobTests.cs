@@ -133,6 +133,24 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
+        public void E1_a_member_who_joins_in_the_session_is_told_online_to_the_others()
+        {
+            using (Client alice = SignIn("900001", "alice-pw"))
+            using (Client bob = SignIn("900002", "bob-pw"))
+            {
+                string chess = Create(alice, "Chess Club", 3);
+                bob.Ok("PGApplyGroup", "<args><group uri=\"" + chess + "\" nickname=\"Bob\" desc=\"\"/></args>");
+                alice.Ok("PGHandleApplication", Authorize(chess, Bob, "1"));
+                // the joiner's client sets its presence in the group (PersonalGroupManager.AsyncSetPresence)
+                Assert.Equal(200, bob.Service("PGSetPresence", "<args><groups><group uri=\"" + chess + "\"><presence><basic value=\"400\" client-type=\"PC\"/></presence></group></groups></args>").StatusCode);
+                // as LoadGroupsPresenceChangedXmlNode reads it (bob's sign-in told Tea Club before)
+                XmlNode told = null;
+                while (told == null) told = alice.Event("PGMemberPresenceChanged").SelectSingleNode("//group[@uri='" + chess + "']/member[@uri='" + Bob + "']");
+                Assert.Equal("400", told.Attributes["state"].Value);
+            }
+        }
+
+        [Fact]
         public void E5_an_invitation_reaches_the_buddy_and_a_member_is_not_invited_again()
         {
             using (Client alice = SignIn("900001", "alice-pw"))
@@ -189,6 +207,9 @@ namespace Zenmevio.Tests
                 XmlNode card = bob.Ok("PGGetPersonalInfo", "<args><personal-properties attributes=\"all\"><personal-property group-uri=\"" + Tea + "\"/></personal-properties></args>").SelectSingleNode("//personal-properties").ChildNodes[0];
                 Assert.Equal("Bobby", card.Attributes["group-nickname"].Value);
                 Assert.Equal("2", card.Attributes["msg-recv-policy"].Value);
+                // the others' member rows show it (LoadMemberInfoFromXmlNode reads nickname)
+                XmlNode row = alice.Ok("PGGetGroupMembers", "<args><groups><group uri=\"" + Tea + "\"/></groups></args>").SelectSingleNode("//member[@uri='" + Bob + "']");
+                Assert.Equal("Bobby", row.Attributes["nickname"].Value);
             }
         }
 
