@@ -66,6 +66,16 @@ namespace ZenmevioServer
         }
 
         /// <summary>
+        /// The name on the member's group card (group-nickname), null while he has none.
+        /// </summary>
+        internal static string GroupNickname(PersonalGroup g, Account a)
+        {
+            Dictionary<string, string> card;
+            string nickname;
+            return Data(g).Cards.TryGetValue(a, out card) && card.TryGetValue("group-nickname", out nickname) && nickname.Length > 0 ? nickname : null;
+        }
+
+        /// <summary>
         /// 1 = owner, 2 = manager, 3 = member, 4 = waiting for approval, 0 = none (UserIdentity).
         /// </summary>
         internal static int Identity(PersonalGroup g, Account a)

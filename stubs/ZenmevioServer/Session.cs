@@ -1001,14 +1001,7 @@ namespace ZenmevioServer
                 for (int i = 0; i < g.Members.Count; i++)
                 {
                     Account m = g.Members[i];
-                    // nickname: the member's group card (group-nickname), which the others show
-                    Dictionary<string, string> card;
-                    string nickname = null;
-                    if (Data(g).Cards.TryGetValue(m, out card))
-                    {
-                        card.TryGetValue("group-nickname", out nickname);
-                    }
-                    sb.AppendFormat("<member uri=\"{0}\" user-id=\"{1}\" iicnickname=\"{2}\" nickname=\"{3}\" identity=\"{4}\"/>", m.Uri(Domain), m.UserId, Esc(m.Nickname), Esc(nickname), Identity(g, m));
+                    sb.AppendFormat("<member uri=\"{0}\" user-id=\"{1}\" iicnickname=\"{2}\" nickname=\"{3}\" identity=\"{4}\"/>", m.Uri(Domain), m.UserId, Esc(m.Nickname), Esc(GroupNickname(g, m)), Identity(g, m));
                 }
                 sb.Append("</group>");
             }
@@ -1053,7 +1046,8 @@ namespace ZenmevioServer
 
         /// <summary>
         /// A message to a group goes to its other signed-in members, from the group's uri, on
-        /// their group conversation's Call-ID, with the sender in the source header; it counts
+        /// their group conversation's Call-ID, with the sender in the source header and his group
+        /// card's name (else his nickname) in the SN header; it counts
         /// toward the group's heat (Session.Groups.cs Rank).
         /// </summary>
         private void GroupMessage(SipcRequest req, PersonalGroup group)
@@ -1088,7 +1082,7 @@ namespace ZenmevioServer
                     CSeq = s.NextGroupCSeq(group),
                     Source = Account.Uri(Domain),
                     ContentType = req.ContentType != null ? req.ContentType.Value : "text/plain",
-                    Nickname = Account.Nickname,
+                    Nickname = GroupNickname(group, Account) ?? Account.Nickname,
                     Body = req.Body
                 }.Build(_server, m));
             }

@@ -210,6 +210,10 @@ namespace Zenmevio.Tests
                 // the others' member rows show it (LoadMemberInfoFromXmlNode reads nickname)
                 XmlNode row = alice.Ok("PGGetGroupMembers", "<args><groups><group uri=\"" + Tea + "\"/></groups></args>").SelectSingleNode("//member[@uri='" + Bob + "']");
                 Assert.Equal("Bobby", row.Attributes["nickname"].Value);
+                // and so do the headers of his messages (Dialog.GetReceiveMsg reads SN before the member)
+                alice.Subscribe(Tea, 78);
+                bob.Message(Tea, "Green tea");
+                Assert.Equal("Bobby", Uri.UnescapeDataString(alice.Next("M").SNHeader.RawValue));
             }
         }
 
