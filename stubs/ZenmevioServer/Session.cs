@@ -611,6 +611,10 @@ namespace ZenmevioServer
                     SubscribeService(req, doc, ev == "SubscribeService");
                     break;
                 case "PGSetPresence":
+                    // passed on as a presence change is (a member who joined in the session)
+                    Reply(req, 200, "OK", null);
+                    _server.PushGroupPresence(Account);
+                    break;
                 case "PGKeepAlive":
                     Reply(req, 200, "OK", null);
                     break;
@@ -998,7 +1002,7 @@ namespace ZenmevioServer
                 for (int i = 0; i < g.Members.Count; i++)
                 {
                     Account m = g.Members[i];
-                    sb.AppendFormat("<member uri=\"{0}\" user-id=\"{1}\" iicnickname=\"{2}\" identity=\"{3}\"/>", m.Uri(Domain), m.UserId, Esc(m.Nickname), Identity(g, m));
+                    sb.AppendFormat("<member uri=\"{0}\" user-id=\"{1}\" iicnickname=\"{2}\" nickname=\"{3}\" identity=\"{4}\"/>", m.Uri(Domain), m.UserId, Esc(m.Nickname), Esc(GroupNickname(g, m)), Identity(g, m));
                 }
                 sb.Append("</group>");
             }
@@ -1043,7 +1047,8 @@ namespace ZenmevioServer
 
         /// <summary>
         /// A message to a group goes to its other signed-in members, from the group's uri, on
-        /// their group conversation's Call-ID, with the sender in the source header; it counts
+        /// their group conversation's Call-ID, with the sender in the source header and his group
+        /// card's name (else his nickname) in the SN header; it counts
         /// toward the group's heat (Session.Groups.cs Rank).
         /// </summary>
         private void GroupMessage(SipcRequest req, PersonalGroup group)
@@ -1078,7 +1083,7 @@ namespace ZenmevioServer
                     CSeq = s.NextGroupCSeq(group),
                     Source = Account.Uri(Domain),
                     ContentType = req.ContentType != null ? req.ContentType.Value : "text/plain",
-                    Nickname = Account.Nickname,
+                    Nickname = GroupNickname(group, Account) ?? Account.Nickname,
                     Body = req.Body
                 }.Build(_server, m));
             }
