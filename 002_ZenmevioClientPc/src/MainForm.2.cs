@@ -1169,6 +1169,48 @@ namespace Zenmevio.Client.Pc
             this.cmStatus.Items.AddRange(mgrAccount.GetPresenceMenuItems(false, false, true, true));
             this.cmStatus.Opening += new CancelEventHandler(mgrAccount.OnStatusMenuOpening);
             this.cmMoodPhrases = new BizControls.menu_widget(this.components);
+            this.cmMoodPhrases.Opening += new CancelEventHandler(this.cmMoodPhrases_Opening);
+        }
+
+        /// <summary>
+        /// The mood-phrase drop-down, built as the options page builds it: the saved phrases (the
+        /// current one checked), then the erase item while a phrase is set. A click sets the
+        /// item's phrase, the erase item's empty one.
+        /// </summary>
+        private void cmMoodPhrases_Opening(object sender, CancelEventArgs e)
+        {
+            UiErrorHelper.HandEventSafely(this, delegate()
+            {
+                string curmoodphrase = this.ctlMoodPhrase.Text;
+                cmMoodPhrases.Items.Clear();
+                MoodPhraseCollection moodphrases = this.AccountManager.CurrentUser.Configuration.UserSetting.MoodPhrases;
+                for (int i = 0; i < moodphrases.Count; i++)
+                {
+                    string tmp = StringHelper.GetPaddingStringEndEllipsis(StringHelper.ReplaceCrLfToSpace(moodphrases[i]), 16);
+                    menu_radioitem mi = new menu_radioitem(tmp);
+                    cmMoodPhrases.Items.Add(mi);
+                    mi.ToolTipText = moodphrases[i];
+                    if (string.Equals(moodphrases[i], curmoodphrase))
+                        mi.Radioed = true;
+                    else
+                        mi.Click += new EventHandler(tiMoodPhrase_Click);
+                }
+                if (moodphrases.Count > 0)
+                {
+                    ToolStripSeparator separator = new ToolStripSeparator();
+                    separator.Enabled = false;
+                    cmMoodPhrases.Items.Add(separator);
+                }
+                ToolStripItem item = cmMoodPhrases.Items.Add(StringTable.User.UI_EraseMoodPhrase);
+                item.ToolTipText = string.Empty;
+                item.Enabled = curmoodphrase.Length > 0;
+                item.Click += new EventHandler(tiMoodPhrase_Click);
+            });
+        }
+
+        private void tiMoodPhrase_Click(object sender, EventArgs e)
+        {
+            TryChangeMoodPhrase(((ToolStripItem)sender).ToolTipText);
         }
 
         public void ActiveMainWindow()

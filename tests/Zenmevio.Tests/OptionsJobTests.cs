@@ -400,6 +400,30 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
+        public void A12_the_mood_phrase_drop_down_offers_the_earlier_phrases_and_sets_the_one_picked()
+        {
+            string[] labels = null;
+            string newest = null;
+            OnSignInScreen((main, entryPoint) =>
+            {
+                User user = main.AccountManager.CurrentUser;
+                MoodPhraseCollection phrases = user.Configuration.UserSetting.MoodPhrases;
+                phrases.Add("Tea at six");
+                phrases.Add("Out to lunch");
+                var menu = Field<menu_widget>(main, "cmMoodPhrases");
+                typeof(ToolStripDropDown).GetMethod("OnOpening", Any).Invoke(menu, new object[] { new System.ComponentModel.CancelEventArgs() });
+                labels = new string[menu.Items.Count];
+                for (int i = 0; i < labels.Length; i++)
+                    labels[i] = menu.Items[i].Text;
+                menu.Items[1].PerformClick();
+                newest = phrases[0]; // the history takes the phrase as it goes to the server
+                phrases.Clear();
+            });
+            Assert.Equal(new[] { "Out to lunch", "Tea at six", "", StringTable.User.UI_EraseMoodPhrase }, labels);
+            Assert.Equal("Tea at six", newest);
+        }
+
+        [Fact]
         public void A3_the_sign_in_screen_shows_its_erase_link_inside_its_width()
         {
             // it shows with the save options (a short screen hides them) where it ends MarginX
