@@ -1106,14 +1106,24 @@ namespace Zenmevio.Client.Pc
         }
 
         /// <summary>
-        /// The menus the main window shows from its title, portrait and colour buttons are made on
-        /// first use, since the portrait menu needs the contact and account managers.
+        /// The show's main control, only where the AvatarX control is registered (OnLoad logs when
+        /// it is not); its errors are logged, and it is told of the exit when the window closes.
         /// </summary>
         private void CreateFetionShowMain()
         {
-            this._helpMenu = null;
-            this._portraitDropDownMenu = null;
-            this._changeColorMenu = null;
+            if (!EnvHelper.AvatarxCtlRegistered)
+            {
+                return;
+            }
+            this.avatarMain = new AxAvatarLib.AxAvatarX();
+            ((ISupportInitialize)(this.avatarMain)).BeginInit();
+            this.avatarMain.Enabled = true;
+            this.avatarMain.Name = "avatarMain";
+            this.avatarMain.Size = new Size(0, 0);
+            this.avatarMain.GetLastAvaError += new AxAvatarLib._DAvatarXEvents_GetLastAvaErrorEventHandler(this.avatarMain_GetLastAvaError);
+            base.Controls.Add(this.avatarMain);
+            ((ISupportInitialize)(this.avatarMain)).EndInit();
+            this.setAvataMain = true;
         }
 
         internal BizControls.menu_widget MainMenu

@@ -424,6 +424,14 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
+        public void C8_where_the_show_control_is_not_registered_the_main_window_makes_none()
+        {
+            object show = this;
+            OnSignInScreen((main, entryPoint) => show = Field<object>(main, "avatarMain"));
+            Assert.Null(show);
+        }
+
+        [Fact]
         public void A3_the_sign_in_screen_shows_its_erase_link_inside_its_width()
         {
             // it shows with the save options (a short screen hides them) where it ends MarginX
