@@ -1301,11 +1301,13 @@ _curConversation = null;
         }
 
         /// <summary>
-        /// The caption shows the VIP mark of a one-to-one contact who has one.
+        /// The caption, and the card's VIP mark for a contact shown as VIP: the VIP icon of his
+        /// presence.
         /// </summary>
         private void initContactVIPImage(Contact contact)
         {
             InitFormCaptionAndText();
+            picContact.VIPImage = VipHelper.IsUIVip(contact) ? ZenmevioPresenceIconsEx.Instance.GetVIPImage(contact.Presence.MainPresence, ClientTypeHelper.String2ClientTypeCategory(contact.Presence.ClientType)) : null;
         }
 
         private MessageType CurrentMessageType

@@ -28,7 +28,7 @@ namespace ZenmevioServer
             return "<capability-list basic-caps=\"e0a1\" contact-caps=\"9ff07f\" extended-caps=\"802\"/>";
         }
 
-        /// <summary>A buddy's carrier and carrier status for the presence push (ContactListV4 reads c, cs).</summary>
+        /// <summary>A buddy's carrier, carrier status and services for the presence push (ContactListV4 reads c, cs, svc).</summary>
         private static string PersonalValue(Account a, string name)
         {
             string value;

@@ -381,8 +381,8 @@ namespace ZenmevioServer
             sb.Append("<events><event type=\"PresenceChanged\"><contacts>");
             foreach (Account a in accounts)
             {
-                sb.AppendFormat("<c id=\"{0}\"><p v=\"{1}\" n=\"{2}\" i=\"{3}\" m=\"{4}\" sid=\"{5}\" su=\"{6}\" c=\"{7}\" cs=\"{8}\" s=\"1\" p=\"{9}\"/>",
-                    a.UserId, a.PersonalVersion, Esc(a.Nickname), Esc(a.Impresa), a.MobileNo, a.Sid, a.Uri(Domain), Esc(PersonalValue(a, "carrier")), Esc(PersonalValue(a, "carrier-status") == string.Empty ? "0" : PersonalValue(a, "carrier-status")), Esc(PersonalValue(a, "portrait-crc")));
+                sb.AppendFormat("<c id=\"{0}\"><p v=\"{1}\" n=\"{2}\" i=\"{3}\" m=\"{4}\" sid=\"{5}\" su=\"{6}\" c=\"{7}\" cs=\"{8}\" s=\"1\" p=\"{9}\" svc=\"{10}\"/>",
+                    a.UserId, a.PersonalVersion, Esc(a.Nickname), Esc(a.Impresa), a.MobileNo, a.Sid, a.Uri(Domain), Esc(PersonalValue(a, "carrier")), Esc(PersonalValue(a, "carrier-status") == string.Empty ? "0" : PersonalValue(a, "carrier-status")), Esc(PersonalValue(a, "portrait-crc")), Esc(PersonalValue(a, "services")));
                 sb.Append(RingBackToneXml(a));
                 // an invisible (hidden, 899) user shows as offline to the others, and to those on his blacklist
                 sb.AppendFormat("<pr b=\"{0}\" d=\"{1}\" dt=\"PC\" dc=\"1FF\" di=\"\"/></c>", a != Account && (a.Presence == 899 || a.Blacklist.Contains(Account)) ? 0 : a.Presence, Esc(a.PresenceDesc));

@@ -147,6 +147,28 @@ namespace Zenmevio.Tests
             }
         }
 
+        [Fact]
+        public void B6_the_chat_card_of_a_VIP_buddy_alone_has_the_badge()
+        {
+            using (RawSipc alice = SignIn("900001", "alice-pw"))
+            {
+                User user = UserFrom(alice.Reg2Body);
+                using (RawSipc carol = SignIn("900003", "carol-pw"))
+                    Notify(user, alice.Next("BN"));
+                using (RawSipc bob = SignIn("900002", "bob-pw"))
+                    Notify(user, alice.Next("BN"));
+                var chat = (Zenmevio.Client.Pc.ConversationWindow)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(Zenmevio.Client.Pc.ConversationWindow));
+                var card = new Zenmevio.Client.Pc.ContactInfoControl();
+                const BindingFlags Any = BindingFlags.Instance | BindingFlags.NonPublic;
+                typeof(Zenmevio.Client.Pc.ConversationWindow).GetField("picContact", Any).SetValue(chat, card);
+                MethodInfo init = typeof(Zenmevio.Client.Pc.ConversationWindow).GetMethod("initContactVIPImage", Any);
+                init.Invoke(chat, new object[] { user.ContactList.FindContact("sip:900003@im.example") });
+                Assert.NotNull(card.VIPImage);
+                init.Invoke(chat, new object[] { user.ContactList.FindContact("sip:900002@im.example") });
+                Assert.Null(card.VIPImage);
+            }
+        }
+
         static void Notify(User user, SipcRequest bn)
         {
             typeof(User).GetMethod("RaiseSipNotifyReceived", BindingFlags.Instance | BindingFlags.NonPublic)
