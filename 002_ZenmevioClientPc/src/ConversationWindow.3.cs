@@ -1233,8 +1233,8 @@ _curConversation = null;
         }
 
         /// <summary>
-        /// Shows the one-to-one contact in the window: uri, number, caption, menus, block state
-        /// and tooltip, and follows the contact's changes from now on.
+        /// Shows the one-to-one contact in the window: uri, number, caption and VIP mark, menus,
+        /// block state and tooltip, and follows the contact's changes from now on.
         /// </summary>
         internal void InitContactInfo(Contact contact)
         {
@@ -1250,7 +1250,7 @@ _curConversation = null;
             InitBlockControl(contact);
             InitInputBoxMaxLength(contact);
             InitTooltipInfo();
-            InitFormCaptionAndText();
+            initContactVIPImage(contact);
         }
 
         /// <summary>
