@@ -1233,8 +1233,8 @@ _curConversation = null;
         }
 
         /// <summary>
-        /// Shows the one-to-one contact in the window: uri, number, caption, menus, block state
-        /// and tooltip, and follows the contact's changes from now on.
+        /// Shows the one-to-one contact in the window: uri, number, caption and VIP mark, menus,
+        /// block state and tooltip, and follows the contact's changes from now on.
         /// </summary>
         internal void InitContactInfo(Contact contact)
         {
@@ -1250,7 +1250,7 @@ _curConversation = null;
             InitBlockControl(contact);
             InitInputBoxMaxLength(contact);
             InitTooltipInfo();
-            InitFormCaptionAndText();
+            initContactVIPImage(contact);
         }
 
         /// <summary>
@@ -1301,11 +1301,13 @@ _curConversation = null;
         }
 
         /// <summary>
-        /// The caption shows the VIP mark of a one-to-one contact who has one.
+        /// The caption, and the card's VIP mark for a contact shown as VIP: the VIP icon of his
+        /// presence.
         /// </summary>
         private void initContactVIPImage(Contact contact)
         {
             InitFormCaptionAndText();
+            picContact.VIPImage = VipHelper.IsUIVip(contact) ? ZenmevioPresenceIconsEx.Instance.GetVIPImage(contact.Presence.MainPresence, ClientTypeHelper.String2ClientTypeCategory(contact.Presence.ClientType)) : null;
         }
 
         private MessageType CurrentMessageType

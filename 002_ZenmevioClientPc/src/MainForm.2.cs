@@ -1106,14 +1106,24 @@ namespace Zenmevio.Client.Pc
         }
 
         /// <summary>
-        /// The menus the main window shows from its title, portrait and colour buttons are made on
-        /// first use, since the portrait menu needs the contact and account managers.
+        /// The show's main control, only where the AvatarX control is registered (OnLoad logs when
+        /// it is not); its errors are logged, and it is told of the exit when the window closes.
         /// </summary>
         private void CreateFetionShowMain()
         {
-            this._helpMenu = null;
-            this._portraitDropDownMenu = null;
-            this._changeColorMenu = null;
+            if (!EnvHelper.AvatarxCtlRegistered)
+            {
+                return;
+            }
+            this.avatarMain = new AxAvatarLib.AxAvatarX();
+            ((ISupportInitialize)(this.avatarMain)).BeginInit();
+            this.avatarMain.Enabled = true;
+            this.avatarMain.Name = "avatarMain";
+            this.avatarMain.Size = new Size(0, 0);
+            this.avatarMain.GetLastAvaError += new AxAvatarLib._DAvatarXEvents_GetLastAvaErrorEventHandler(this.avatarMain_GetLastAvaError);
+            base.Controls.Add(this.avatarMain);
+            ((ISupportInitialize)(this.avatarMain)).EndInit();
+            this.setAvataMain = true;
         }
 
         internal BizControls.menu_widget MainMenu
@@ -1169,6 +1179,48 @@ namespace Zenmevio.Client.Pc
             this.cmStatus.Items.AddRange(mgrAccount.GetPresenceMenuItems(false, false, true, true));
             this.cmStatus.Opening += new CancelEventHandler(mgrAccount.OnStatusMenuOpening);
             this.cmMoodPhrases = new BizControls.menu_widget(this.components);
+            this.cmMoodPhrases.Opening += new CancelEventHandler(this.cmMoodPhrases_Opening);
+        }
+
+        /// <summary>
+        /// The mood-phrase drop-down, built as the options page builds it: the saved phrases (the
+        /// current one checked), then the erase item while a phrase is set. A click sets the
+        /// item's phrase, the erase item's empty one.
+        /// </summary>
+        private void cmMoodPhrases_Opening(object sender, CancelEventArgs e)
+        {
+            UiErrorHelper.HandEventSafely(this, delegate()
+            {
+                string curmoodphrase = this.ctlMoodPhrase.Text;
+                cmMoodPhrases.Items.Clear();
+                MoodPhraseCollection moodphrases = this.AccountManager.CurrentUser.Configuration.UserSetting.MoodPhrases;
+                for (int i = 0; i < moodphrases.Count; i++)
+                {
+                    string tmp = StringHelper.GetPaddingStringEndEllipsis(StringHelper.ReplaceCrLfToSpace(moodphrases[i]), 16);
+                    menu_radioitem mi = new menu_radioitem(tmp);
+                    cmMoodPhrases.Items.Add(mi);
+                    mi.ToolTipText = moodphrases[i];
+                    if (string.Equals(moodphrases[i], curmoodphrase))
+                        mi.Radioed = true;
+                    else
+                        mi.Click += new EventHandler(tiMoodPhrase_Click);
+                }
+                if (moodphrases.Count > 0)
+                {
+                    ToolStripSeparator separator = new ToolStripSeparator();
+                    separator.Enabled = false;
+                    cmMoodPhrases.Items.Add(separator);
+                }
+                ToolStripItem item = cmMoodPhrases.Items.Add(StringTable.User.UI_EraseMoodPhrase);
+                item.ToolTipText = string.Empty;
+                item.Enabled = curmoodphrase.Length > 0;
+                item.Click += new EventHandler(tiMoodPhrase_Click);
+            });
+        }
+
+        private void tiMoodPhrase_Click(object sender, EventArgs e)
+        {
+            TryChangeMoodPhrase(((ToolStripItem)sender).ToolTipText);
         }
 
         public void ActiveMainWindow()
