@@ -166,7 +166,7 @@ namespace Zenmevio.Tests
                 {
                     Field<object>(entryPoint, "llNetSetting").GetType().GetMethod("PerformClick").Invoke(Field<object>(entryPoint, "llNetSetting"), null);
                     SsNetworkControl page = (SsNetworkControl)Find(FindOptionsForm(), c => c is SsNetworkControl && c.Visible);
-                    Field<RadioButton>(page, "rbDirect").Checked = true;
+                    Field<CheckBox>(page, "chkDirect").Checked = true;
                     for (int i = 0; i < 2; i++)
                     {
                         if (i == 1)
@@ -201,6 +201,7 @@ namespace Zenmevio.Tests
             var socks = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
             socks.Start();
             int asked = 0;
+            string refused = null;
             new Thread(() =>
             {
                 using (var client = socks.AcceptTcpClient())
@@ -219,10 +220,19 @@ namespace Zenmevio.Tests
                 {
                     Field<object>(entryPoint, "llNetSetting").GetType().GetMethod("PerformClick").Invoke(Field<object>(entryPoint, "llNetSetting"), null);
                     SsNetworkControl page = (SsNetworkControl)Find(FindOptionsForm(), c => c is SsNetworkControl && c.Visible);
-                    Field<RadioButton>(page, "rbDirect").Checked = true;
                     Field<CheckBox>(page, "chkSocks").Checked = true;
                     Field<TextBox>(page, "txtSocksHost").Text = "127.0.0.1";
                     Field<TextBox>(page, "txtSocksPort").Text = ((System.Net.IPEndPoint)socks.LocalEndpoint).Port.ToString();
+                    // SOCKS alone: the navigator has no way out
+                    Field<CheckBox>(page, "chkDirect").Checked = false;
+                    Field<CheckBox>(page, "chkHttpProxy").Checked = false;
+                    Field<Button>(page, "btnTest").PerformClick();
+                    TestConnect log = OpenForm<TestConnect>();
+                    RichTextBox text = Field<RichTextBox>(log, "ctlMessage");
+                    Pump(() => text.Text.Contains(StringTable.ClientCommLayerString.OnSelectSocksConnectionTypeError));
+                    refused = text.Text;
+                    log.Close();
+                    Field<CheckBox>(page, "chkDirect").Checked = true;
                     Field<Button>(page, "btnTest").PerformClick();
                     Pump(() => asked != 0);
                     OpenForm<TestConnect>().Close();
@@ -234,6 +244,7 @@ namespace Zenmevio.Tests
                 server.Dispose();
                 settings.Remove("Navigator");
             }
+            Assert.Contains(StringTable.ClientCommLayerString.OnSelectSocksConnectionTypeError, refused);
             Assert.Equal(server.Port, asked);
         }
 

@@ -9,14 +9,15 @@ using StringTable = Zenmevio.Client.Resource.StringTable;
 namespace Zenmevio.Client.Pc.Options
 {
     /// <summary>
-    /// Options page "SsNet": connect directly, through Internet Explorer's proxy, or through an
-    /// HTTP proxy given here, and the SIPC connection through a SOCKS proxy. "Test" tries the values on the page before they are saved; the page
+    /// Options page "SsNet": connect directly and/or through an HTTP proxy (Internet Explorer's, or
+    /// the one given here), and the SIPC connection through a SOCKS proxy. "Test" tries the values on the page before they are saved; the page
     /// itself is the configuration handed to the connection test.
     /// </summary>
     public class SsNetworkControl : OptionsControlBase, IConnectionConfigation
     {
         private readonly IFrameworkWindow _framework;
-        private readonly RadioButton rbDirect;
+        private readonly CheckBox chkDirect;
+        private readonly CheckBox chkHttpProxy;
         private readonly RadioButton rbIeProxy;
         private readonly RadioButton rbHttpProxy;
         private readonly TextBox txtHost;
@@ -36,24 +37,20 @@ namespace Zenmevio.Client.Pc.Options
             GroupBox gb = new GroupBox();
             gb.Text = "连接方式";
             gb.Location = new Point(10, 5);
-            gb.Size = new Size(400, 205);
-            rbDirect = NewRadio("直接连接", 20, gb);
-            rbIeProxy = NewRadio("使用 IE 代理设置", 44, gb);
-            rbHttpProxy = NewRadio("使用 HTTP 代理：", 68, gb);
-            txtHost = NewField("服务器：", 96, false, gb);
-            txtPort = NewField("端口：", 122, false, gb);
-            txtUser = NewField("用户名：", 148, false, gb);
-            txtPassword = NewField("密码：", 174, true, gb);
+            gb.Size = new Size(400, 229);
+            chkDirect = NewCheckBox("直接连接", 20, gb);
+            chkHttpProxy = NewCheckBox("使用 HTTP 代理：", 44, gb);
+            rbIeProxy = NewRadio("使用 IE 代理设置", 68, gb);
+            rbHttpProxy = NewRadio("使用以下代理：", 92, gb);
+            txtHost = NewField("服务器：", 120, false, gb);
+            txtPort = NewField("端口：", 146, false, gb);
+            txtUser = NewField("用户名：", 172, false, gb);
+            txtPassword = NewField("密码：", 198, true, gb);
             GroupBox gbSocks = new GroupBox();
             gbSocks.Text = StringTable.NetworkSettingOption.SocksProxy;
-            gbSocks.Location = new Point(10, 215);
+            gbSocks.Location = new Point(10, 239);
             gbSocks.Size = new Size(400, 155);
-            chkSocks = new CheckBox();
-            chkSocks.Text = "使用 SOCKS 代理：";
-            chkSocks.Location = new Point(15, 20);
-            chkSocks.AutoSize = true;
-            chkSocks.CheckedChanged += delegate { UpdateEnabled(); Modified = true; };
-            gbSocks.Controls.Add(chkSocks);
+            chkSocks = NewCheckBox("使用 SOCKS 代理：", 20, gbSocks);
             txtSocksHost = NewField("服务器：", 46, false, gbSocks);
             txtSocksPort = NewField("端口：", 72, false, gbSocks);
             txtSocksUser = NewField("用户名：", 98, false, gbSocks);
@@ -62,13 +59,13 @@ namespace Zenmevio.Client.Pc.Options
             txtSocksPort.KeyPress += DigitsOnly;
             btnTest = new Button();
             btnTest.Text = "测试";
-            btnTest.Location = new Point(335, 375);
+            btnTest.Location = new Point(335, 399);
             btnTest.Size = new Size(75, 23);
             btnTest.Click += btnTest_Click;
             Controls.Add(gb);
             Controls.Add(gbSocks);
             Controls.Add(btnTest);
-            Size = new Size(420, 405);
+            Size = new Size(420, 429);
         }
 
         private static void DigitsOnly(object sender, KeyPressEventArgs e)
@@ -76,11 +73,22 @@ namespace Zenmevio.Client.Pc.Options
             e.Handled = !char.IsDigit(e.KeyChar) && !char.IsControl(e.KeyChar);
         }
 
+        private CheckBox NewCheckBox(string text, int y, Control parent)
+        {
+            CheckBox chk = new CheckBox();
+            chk.Text = text;
+            chk.Location = new Point(15, y);
+            chk.AutoSize = true;
+            chk.CheckedChanged += delegate { UpdateEnabled(); Modified = true; };
+            parent.Controls.Add(chk);
+            return chk;
+        }
+
         private RadioButton NewRadio(string text, int y, Control parent)
         {
             RadioButton rb = new RadioButton();
             rb.Text = text;
-            rb.Location = new Point(15, y);
+            rb.Location = new Point(35, y);
             rb.AutoSize = true;
             rb.CheckedChanged += delegate { UpdateEnabled(); Modified = true; };
             parent.Controls.Add(rb);
@@ -105,7 +113,8 @@ namespace Zenmevio.Client.Pc.Options
 
         private void UpdateEnabled()
         {
-            bool proxy = rbHttpProxy.Checked;
+            rbIeProxy.Enabled = rbHttpProxy.Enabled = chkHttpProxy.Checked;
+            bool proxy = chkHttpProxy.Checked && rbHttpProxy.Checked;
             txtHost.Enabled = txtPort.Enabled = txtUser.Enabled = txtPassword.Enabled = proxy;
             bool socks = chkSocks.Checked;
             txtSocksHost.Enabled = txtSocksPort.Enabled = txtSocksUser.Enabled = txtSocksPassword.Enabled = socks;
@@ -134,7 +143,12 @@ namespace Zenmevio.Client.Pc.Options
 
         public override bool CheckUserInput()
         {
-            if (rbHttpProxy.Checked)
+            if (!chkDirect.Checked && !chkHttpProxy.Checked && !chkSocks.Checked)
+            {
+                Zenmevio.Client.Pc.Utils.BalloonHelper.ShowInputErrorBallon(chkDirect, StringTable.ClientCommLayerString.NotSelectConnectionTypeError);
+                return false;
+            }
+            if (chkHttpProxy.Checked && rbHttpProxy.Checked)
             {
                 if (txtHost.Text.Trim().Length == 0)
                 {
@@ -180,7 +194,7 @@ namespace Zenmevio.Client.Pc.Options
                     {
                         return false;
                     }
-                    if (rbHttpProxy.Checked)
+                    if (chkHttpProxy.Checked && rbHttpProxy.Checked)
                     {
                         ns.HttpProxy.ServerUri = txtHost.Text.Trim();
                         ns.HttpProxy.ServerPort = int.Parse(txtPort.Text);
@@ -196,14 +210,15 @@ namespace Zenmevio.Client.Pc.Options
                     }
                     ns.UseSocksProxy = chkSocks.Checked;
                     ns.UseIeProxy = rbIeProxy.Checked;
-                    ns.UseHttpProxy = !rbDirect.Checked;
-                    ns.UseDirect = rbDirect.Checked;
+                    ns.UseHttpProxy = chkHttpProxy.Checked;
+                    ns.UseDirect = chkDirect.Checked;
                 }
                 else
                 {
-                    rbDirect.Checked = !ns.UseHttpProxy;
-                    rbIeProxy.Checked = ns.UseHttpProxy && ns.UseIeProxy;
-                    rbHttpProxy.Checked = ns.UseHttpProxy && !ns.UseIeProxy;
+                    chkDirect.Checked = ns.UseDirect;
+                    chkHttpProxy.Checked = ns.UseHttpProxy;
+                    rbIeProxy.Checked = ns.UseIeProxy;
+                    rbHttpProxy.Checked = !ns.UseIeProxy;
                     txtHost.Text = ns.HttpProxy.ServerUri;
                     txtPort.Text = ns.HttpProxy.ServerPort > 0 ? ns.HttpProxy.ServerPort.ToString() : string.Empty;
                     txtUser.Text = ns.HttpProxy.UserName;
@@ -238,7 +253,7 @@ namespace Zenmevio.Client.Pc.Options
                 return int.TryParse(txtPort.Text, out port) ? port : 0;
             }
         }
-        public bool UseHttpProxy { get { return !rbDirect.Checked; } }
+        public bool UseHttpProxy { get { return chkHttpProxy.Checked; } }
         public bool UseIeProxy { get { return rbIeProxy.Checked; } }
         public string SocksProxyHost { get { return txtSocksHost.Text.Trim(); } }
         public int SocksProxyPort
@@ -252,7 +267,7 @@ namespace Zenmevio.Client.Pc.Options
         public string SocksProxyUserName { get { return txtSocksUser.Text; } }
         public string SocksProxyPassword { get { return txtSocksPassword.Text; } }
         public bool UseSocksProxy { get { return chkSocks.Checked; } }
-        public bool UseDirect { get { return rbDirect.Checked; } }
+        public bool UseDirect { get { return chkDirect.Checked; } }
 
         #endregion
     }
