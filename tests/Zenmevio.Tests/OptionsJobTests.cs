@@ -339,6 +339,28 @@ namespace Zenmevio.Tests
             Assert.False(kept);
         }
 
+        [Fact]
+        public void F6_ctrl_enter_chosen_on_the_message_page_outlasts_the_commit_and_tells_the_open_chats()
+        {
+            bool told = false, enter = true;
+            OnSignInScreen((main, entryPoint) =>
+            {
+                IOptionsManager manager = (IOptionsManager)typeof(MainForm).GetProperty("InnerOptionsManager", Any).GetValue(main);
+                PsHistroyControl page = (PsHistroyControl)new OptionsItem(manager, "SsHis", StringTable.Options.SsHistory, typeof(PsHistroyControl)).OptionsControl;
+                UserSetting setting = main.AccountManager.CurrentUser.Configuration.UserSetting;
+                bool old = setting.ConversationSetting.SendMessageByEnterKey.Value;
+                setting.ConversationSetting.PropertiesChanged += (s, e) => told |= e.ContainsProperty("EnterToSend");
+                Field<RadioButton>(page, "rbSendByCtrlEnter").Checked = true;
+                Assert.True(page.UpdateData(true));
+                // the commit drops the settings' proposals once it has sent them (UserInfo)
+                typeof(UserSetting).GetMethod("ResetAllProposedValue", Any).Invoke(setting, null);
+                enter = setting.ConversationSetting.SendMessageByEnterKey.Value;
+                setting.ConversationSetting.SendMessageByEnterKey = new ProposedData<bool>(old);
+            });
+            Assert.True(told);
+            Assert.False(enter);
+        }
+
         /// <summary>A job on the sign-in screen with alice's settings loaded as a sign-in loads them
         /// and saved as they change; the saving choice is put back after.</summary>
         static void SavingSettings(Action<MainForm, User, UserSetting> job)

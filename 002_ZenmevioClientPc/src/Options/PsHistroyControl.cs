@@ -75,7 +75,8 @@ namespace Zenmevio.Client.Pc.Options
                     cs.SaveMessages = chkSaveMessages.Checked;
                     cs.ShowLatestMessages.ProposedValue = chkShowLatest.Checked;
                     cs.ShowTimestampEveryMsg.ProposedValue = chkTimestamp.Checked;
-                    cs.SendMessageByEnterKey.ProposedValue = rbSendByEnter.Checked;
+                    // Kept on this computer only: a proposal would be dropped by the commit and not come back.
+                    cs.SendMessageByEnterKey = new ProposedData<bool>(rbSendByEnter.Checked);
                 }
                 else
                 {
