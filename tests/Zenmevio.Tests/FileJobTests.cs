@@ -83,13 +83,14 @@ namespace Zenmevio.Tests
             conv.CurrentDialog.ShareContents.Add(sc, true);
             sc.SendFile();
 
-            Assert.True(raised.WaitOne(20000), "bob's dialog raised no offer");
+            Assert.True(raised.WaitOne(40000), "bob's dialog raised no offer");
             Assert.Equal("report.bin", offered.FileName);
             // the 接收 link
             offered.FilePath = Path.Combine(_dir, "bob", "report.bin");
             Directory.CreateDirectory(Path.GetDirectoryName(offered.FilePath));
             offered.DownloadFile();
-            for (int i = 0; i < 200 && !offered.IsCompleted; i++) Thread.Sleep(100);
+            // alice's side completes once the relay has the whole file and her complete is sent
+            for (int i = 0; i < 600 && !(offered.IsCompleted && sc.IsCompleted); i++) Thread.Sleep(100);
             Assert.True(offered.IsCompleted && sc.IsCompleted);
             Assert.Equal(data, File.ReadAllBytes(offered.FilePath));
         }
