@@ -7,7 +7,9 @@ using System.Text;
 using System.Threading;
 using System.Xml;
 using WelreTia;
+using WelreTia.P2P.FileTransportor;
 using Xunit;
+using Zenmevio.Client;
 using Zenmevio.Base.Sipc;
 using Zenmevio.Client.Base;
 using Zenmevio.Client.CommLayer;
@@ -17,8 +19,9 @@ using ZenmevioServer;
 namespace Zenmevio.Tests
 {
     /// <summary>
-    /// A file to my own phone (D4) through the program's UploadShareContent, against the stand-in
-    /// server's relay; the buddy import's batch request (H2) to people who are no buddies.
+    /// A file to my own phone (D4) and to a buddy (C5) through the program's UploadShareContent,
+    /// against the stand-in server's relay; the buddy import's batch request (H2) to people who
+    /// are no buddies.
     /// </summary>
     public class PhoneJobTests : StandInTests
     {
@@ -36,20 +39,31 @@ namespace Zenmevio.Tests
             if (Directory.Exists(_dir)) Directory.Delete(_dir, true);
         }
 
+        /// <summary>
+        /// A user signed in to the stand-in with the navigator's configuration (the relay
+        /// address) and the SSI cookie the relay asks for.
+        /// </summary>
+        User SignIn(string sid, string password, IPersistentManager pm = null)
+        {
+            string http = "http://127.0.0.1:" + _server.Port;
+            User user = StandIn.SignIn(_server, _conns, sid, password, null, pm);
+            user.Sid = long.Parse(sid);
+            XmlDocument nav = new XmlDocument();
+            nav.LoadXml(new WebClient().UploadString(http + "/nav/getsystemconfig.aspx", "<config><client type=\"PC\" version=\"0.0.0000\"/></config>"));
+            user.Configuration.LoadSysSetting(nav.SelectSingleNode("config"));
+            string digest = BitConverter.ToString(SHA1.Create().ComputeHash(Encoding.UTF8.GetBytes(password))).Replace("-", "");
+            HttpWebRequest signIn = (HttpWebRequest)WebRequest.Create(http + "/ssi/signin?mobileno=1390000000" + sid.Substring(5) + "&v4digest-type=1&v4digest=" + digest);
+            signIn.CookieContainer = new CookieContainer();
+            using (HttpWebResponse rsp = (HttpWebResponse)signIn.GetResponse()) user.SsiCredential = rsp.Cookies["ssic"].Value;
+            return user;
+        }
+
         [Fact]
         public void D4_a_file_to_my_own_phone_is_accepted_uploaded_to_the_relay_and_pushed_to_my_number()
         {
             string http = "http://127.0.0.1:" + _server.Port;
-            User alice = StandIn.SignIn(_server, _conns, "900001", "alice-pw");
-            alice.Sid = 900001;
+            User alice = SignIn("900001", "alice-pw");
             ConnectionFactory.RegisterConnectionManager(new ConnectionManagerImp(alice));
-            XmlDocument nav = new XmlDocument();
-            nav.LoadXml(new WebClient().UploadString(http + "/nav/getsystemconfig.aspx", "<config><client type=\"PC\" version=\"0.0.0000\"/></config>"));
-            alice.Configuration.LoadSysSetting(nav.SelectSingleNode("config"));
-            string digest = BitConverter.ToString(SHA1.Create().ComputeHash(Encoding.UTF8.GetBytes("alice-pw"))).Replace("-", "");
-            HttpWebRequest signIn = (HttpWebRequest)WebRequest.Create(http + "/ssi/signin?mobileno=13900000001&v4digest-type=1&v4digest=" + digest);
-            signIn.CookieContainer = new CookieContainer();
-            using (HttpWebResponse rsp = (HttpWebResponse)signIn.GetResponse()) alice.SsiCredential = rsp.Cookies["ssic"].Value;
             Directory.CreateDirectory(_dir);
             string path = Path.Combine(_dir, "photo.bin");
             byte[] data = new byte[70000];
@@ -76,6 +90,52 @@ namespace Zenmevio.Tests
             Assert.Equal(data, File.ReadAllBytes(Assert.Single(Directory.GetFiles(_server.RelayDir))));
         }
 
+        [Fact]
+        public void C5_a_file_offered_in_a_new_chat_reaches_the_buddy_who_accepts_it_byte_for_byte()
+        {
+            User alice = SignIn("900001", "alice-pw", new MZMemoryPersistentManager());
+            User bob = SignIn("900002", "bob-pw", new MZMemoryPersistentManager());
+            // as the sign-in hands the user to the P2P layer (User.AsyncLogin), which listens while he is online
+            foreach (User user in new User[] { alice, bob })
+            {
+                P2PManager.Instace.LocalUser = user;
+                user.Status = UserAccountStatus.Online;
+            }
+            ConnectionFactory.RegisterConnectionManager(new ConnectionManagerImp(alice));
+            DownLoadShareContent offered = null;
+            var raised = new ManualResetEvent(false);
+            // bob's chat window: it shows the conversation and hooks its dialog's offers
+            bob.ConversationManager.FindConversationForm += (s, e) =>
+            {
+                e.Conversation.OwnerFormCreated = true;
+                e.Conversation.CurrentDialog.AddShareContent += (s2, e2) => { offered = (DownLoadShareContent)e2.ShareContent; raised.Set(); };
+                e.AutoEvent.Set();
+            };
+            Directory.CreateDirectory(_dir);
+            string path = Path.Combine(_dir, "report.bin");
+            byte[] data = new byte[300000];
+            new Random(5).NextBytes(data);
+            File.WriteAllBytes(path, data);
+
+            // alice's chat window: SendFile opens the chat (CheckConversaiton) and offers the file at once
+            Contact bobContact = alice.ContactList.FindOrCreateContact("sip:900002@im.example", new AsyncBizOperation());
+            Conversation conv = alice.ConversationManager.OpenConversation("sip:900002@im.example", bobContact);
+            conv.CurrentDialog.AsyncSendInvite();
+            UploadShareContent sc = new UploadShareContent(path, conv.CurrentDialog, false);
+            conv.CurrentDialog.ShareContents.Add(sc, true);
+            sc.SendFile();
+
+            Assert.True(raised.WaitOne(40000), "bob's dialog raised no offer");
+            Assert.Equal("report.bin", offered.FileName);
+            // the 接收 link
+            offered.FilePath = Path.Combine(_dir, "bob", "report.bin");
+            Directory.CreateDirectory(Path.GetDirectoryName(offered.FilePath));
+            offered.DownloadFile();
+            // alice's side completes once the relay has the whole file and her complete is sent
+            for (int i = 0; i < 600 && !(offered.IsCompleted && sc.IsCompleted); i++) Thread.Sleep(100);
+            Assert.True(offered.IsCompleted && sc.IsCompleted);
+            Assert.Equal(data, File.ReadAllBytes(offered.FilePath));
+        }
         [Fact]
         public void H2_an_imported_stranger_is_asked_and_a_buddy_who_kept_me_shows_his_presence_at_once()
         {
