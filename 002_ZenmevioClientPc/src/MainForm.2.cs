@@ -1183,38 +1183,15 @@ namespace Zenmevio.Client.Pc
         }
 
         /// <summary>
-        /// The mood-phrase drop-down, built as the options page builds it: the saved phrases (the
-        /// current one checked), then the erase item while a phrase is set. A click sets the
+        /// The mood-phrase drop-down, built as the options page builds it; a click sets the
         /// item's phrase, the erase item's empty one.
         /// </summary>
         private void cmMoodPhrases_Opening(object sender, CancelEventArgs e)
         {
             UiErrorHelper.HandEventSafely(this, delegate()
             {
-                string curmoodphrase = this.ctlMoodPhrase.Text;
-                cmMoodPhrases.Items.Clear();
-                MoodPhraseCollection moodphrases = this.AccountManager.CurrentUser.Configuration.UserSetting.MoodPhrases;
-                for (int i = 0; i < moodphrases.Count; i++)
-                {
-                    string tmp = StringHelper.GetPaddingStringEndEllipsis(StringHelper.ReplaceCrLfToSpace(moodphrases[i]), 16);
-                    menu_radioitem mi = new menu_radioitem(tmp);
-                    cmMoodPhrases.Items.Add(mi);
-                    mi.ToolTipText = moodphrases[i];
-                    if (string.Equals(moodphrases[i], curmoodphrase))
-                        mi.Radioed = true;
-                    else
-                        mi.Click += new EventHandler(tiMoodPhrase_Click);
-                }
-                if (moodphrases.Count > 0)
-                {
-                    ToolStripSeparator separator = new ToolStripSeparator();
-                    separator.Enabled = false;
-                    cmMoodPhrases.Items.Add(separator);
-                }
-                ToolStripItem item = cmMoodPhrases.Items.Add(StringTable.User.UI_EraseMoodPhrase);
-                item.ToolTipText = string.Empty;
-                item.Enabled = curmoodphrase.Length > 0;
-                item.Click += new EventHandler(tiMoodPhrase_Click);
+                Options.PsGeneralControl.FillMoodPhrasesMenu(cmMoodPhrases, this.AccountManager.CurrentUser.Configuration.UserSetting.MoodPhrases,
+                    this.ctlMoodPhrase.Text, this.ctlMoodPhrase.Text.Length > 0, new EventHandler(tiMoodPhrase_Click));
             });
         }
 

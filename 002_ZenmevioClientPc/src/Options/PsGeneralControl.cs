@@ -248,42 +248,50 @@ namespace Zenmevio.Client.Pc.Options
         {
             UiErrorHelper.HandEventSafely(_frameworkWnd, delegate()
             {
-                string curmoodphrase = m_txtMoodPharseMng.GetText(0, -1);
-                // The menu is rebuilt from the saved phrases each time it opens.
-                cmMoodPhrases.Items.Clear();
-                MoodPhraseCollection moodphrases = _frameworkWnd.AccountManager.CurrentUser.Configuration.UserSetting.MoodPhrases;
-                for (int i = 0; i < moodphrases.Count; i++)
-                {
-                    string tmp = StringHelper.ReplaceCrLfToSpace(moodphrases[i]);
-
-                    // Labels are cut to 16 characters with an ellipsis. The full phrase stays in
-                    // ToolTipText, which is what a click inserts.
-                    tmp = StringHelper.GetPaddingStringEndEllipsis(tmp, 16);
-                    menu_radioitem mi = new menu_radioitem(tmp);
-                    cmMoodPhrases.Items.Add(mi);
-                    mi.ToolTipText = moodphrases[i];
-                    // The phrase equal to the current text is shown checked and gets no click
-                    // handler, so choosing it again does nothing.
-                    if (string.Equals(moodphrases[i], curmoodphrase))
-                        mi.Radioed = true;
-                    else
-                        mi.Click += new EventHandler(tiMoodPhrase_Click);
-                }
-                // The separator is added only when phrases precede the erase item.
-                if (moodphrases.Count > 0)
-                {
-                    ToolStripSeparator separator = new ToolStripSeparator();
-                    separator.Enabled = false;
-                    cmMoodPhrases.Items.Add(separator);
-                }
-                ToolStripItem item = cmMoodPhrases.Items.Add(Zenmevio.Client.Resource.StringTable.User.UI_EraseMoodPhrase);
-                // The erase item has an empty tooltip, so the shared click handler clears the box
-                // and inserts nothing.
-                item.ToolTipText = string.Empty;
-                // Erasing is offered only when the box holds text.
-                item.Enabled = txtMoodPharse.Text.Length > 0;
-                item.Click += new EventHandler(tiMoodPhrase_Click);
+                FillMoodPhrasesMenu(cmMoodPhrases, _frameworkWnd.AccountManager.CurrentUser.Configuration.UserSetting.MoodPhrases,
+                    m_txtMoodPharseMng.GetText(0, -1), txtMoodPharse.Text.Length > 0, new EventHandler(tiMoodPhrase_Click));
             });
+        }
+
+        /// <summary>
+        /// The mood-phrase menu (here and the main window's drop-down): the saved phrases, the
+        /// current one checked, then the erase item; click takes the item's ToolTipText.
+        /// </summary>
+        internal static void FillMoodPhrasesMenu(ToolStrip menu, MoodPhraseCollection moodphrases, string curmoodphrase, bool canErase, EventHandler click)
+        {
+            // The menu is rebuilt from the saved phrases each time it opens.
+            menu.Items.Clear();
+            for (int i = 0; i < moodphrases.Count; i++)
+            {
+                string tmp = StringHelper.ReplaceCrLfToSpace(moodphrases[i]);
+
+                // Labels are cut to 16 characters with an ellipsis. The full phrase stays in
+                // ToolTipText, which is what a click inserts.
+                tmp = StringHelper.GetPaddingStringEndEllipsis(tmp, 16);
+                menu_radioitem mi = new menu_radioitem(tmp);
+                menu.Items.Add(mi);
+                mi.ToolTipText = moodphrases[i];
+                // The phrase equal to the current text is shown checked and gets no click
+                // handler, so choosing it again does nothing.
+                if (string.Equals(moodphrases[i], curmoodphrase))
+                    mi.Radioed = true;
+                else
+                    mi.Click += click;
+            }
+            // The separator is added only when phrases precede the erase item.
+            if (moodphrases.Count > 0)
+            {
+                ToolStripSeparator separator = new ToolStripSeparator();
+                separator.Enabled = false;
+                menu.Items.Add(separator);
+            }
+            ToolStripItem item = menu.Items.Add(Zenmevio.Client.Resource.StringTable.User.UI_EraseMoodPhrase);
+            // The erase item has an empty tooltip, so the shared click handler clears the box
+            // and inserts nothing.
+            item.ToolTipText = string.Empty;
+            // Erasing is offered only when the box holds text.
+            item.Enabled = canErase;
+            item.Click += click;
         }
 
         #endregion
