@@ -87,13 +87,11 @@ namespace ZenmevioServer
         }
 
         /// <summary>
-        /// POST upload.aspx?id=&amp;offset=&amp;size= (UploadShareContent.Upload): a block of a file
-        /// offered to the relay, from its sender (ssic cookie), written at its offset; the last
-        /// block makes the file whole, checked against the offered MD5.
+        /// The file offered to the relay under the query's id, and the signed-in user of the ssic
+        /// cookie; null where none.
         /// </summary>
-        private HttpAnswer RelayUpload(string method, NameValueCollection query, string cookie, byte[] block)
+        private RelayFile FindRelayFile(NameValueCollection query, string cookie, out Account account)
         {
-            Account account;
             lock (_ssicTokens)
             {
                 _ssicTokens.TryGetValue(cookie ?? string.Empty, out account);
@@ -103,6 +101,18 @@ namespace ZenmevioServer
             {
                 RelayFiles.TryGetValue(query["id"] ?? string.Empty, out file);
             }
+            return file;
+        }
+
+        /// <summary>
+        /// POST upload.aspx?id=&amp;offset=&amp;size= (UploadShareContent.Upload): a block of a file
+        /// offered to the relay, from its sender (ssic cookie), written at its offset; the last
+        /// block makes the file whole, checked against the offered MD5.
+        /// </summary>
+        private HttpAnswer RelayUpload(string method, NameValueCollection query, string cookie, byte[] block)
+        {
+            Account account;
+            RelayFile file = FindRelayFile(query, cookie, out account);
             long offset, size;
             if (method != "POST" || file == null)
             {
@@ -145,15 +155,7 @@ namespace ZenmevioServer
         private HttpAnswer RelayDownload(NameValueCollection query, string cookie, string range)
         {
             Account account;
-            lock (_ssicTokens)
-            {
-                _ssicTokens.TryGetValue(cookie ?? string.Empty, out account);
-            }
-            RelayFile file;
-            lock (RelayFiles)
-            {
-                RelayFiles.TryGetValue(query["id"] ?? string.Empty, out file);
-            }
+            RelayFile file = FindRelayFile(query, cookie, out account);
             if (file == null || file.To == null)
             {
                 return Results(404, "Not Found");
