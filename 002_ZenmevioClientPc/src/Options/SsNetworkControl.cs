@@ -177,6 +177,12 @@ namespace Zenmevio.Client.Pc.Options
             return true;
         }
 
+        private static int PortOf(TextBox box)
+        {
+            int port;
+            return int.TryParse(box.Text, out port) ? port : 0;
+        }
+
         private static bool IsPort(string text)
         {
             int port;
@@ -245,25 +251,11 @@ namespace Zenmevio.Client.Pc.Options
         public string HttpProxyUserName { get { return txtUser.Text; } }
         public string HttpProxyPassword { get { return txtPassword.Text; } }
         public string HttpProxyHost { get { return txtHost.Text.Trim(); } }
-        public int HttpProxyPort
-        {
-            get
-            {
-                int port;
-                return int.TryParse(txtPort.Text, out port) ? port : 0;
-            }
-        }
+        public int HttpProxyPort { get { return PortOf(txtPort); } }
         public bool UseHttpProxy { get { return chkHttpProxy.Checked; } }
         public bool UseIeProxy { get { return rbIeProxy.Checked; } }
         public string SocksProxyHost { get { return txtSocksHost.Text.Trim(); } }
-        public int SocksProxyPort
-        {
-            get
-            {
-                int port;
-                return int.TryParse(txtSocksPort.Text, out port) ? port : 0;
-            }
-        }
+        public int SocksProxyPort { get { return PortOf(txtSocksPort); } }
         public string SocksProxyUserName { get { return txtSocksUser.Text; } }
         public string SocksProxyPassword { get { return txtSocksPassword.Text; } }
         public bool UseSocksProxy { get { return chkSocks.Checked; } }
