@@ -377,8 +377,24 @@ namespace WelreTia
         }
 
 
+        /// <summary>
+        /// 查找通讯录中与给定联系人信息完全相同的联系人（同为PC或手机通讯录，各项信息都相同）
+        /// </summary>
         public AddressBookContact ExistSameContact(AddressBookContact contact)
         {
+            foreach (AddressBookContact item in Contacts)
+            {
+                if (item.IsMobileAddressBook == contact.IsMobileAddressBook
+                    && item.Name.Value == contact.Name.Value && item.Mobile1.Value == contact.Mobile1.Value
+                    && item.Mobile2.Value == contact.Mobile2.Value && item.Mobile3.Value == contact.Mobile3.Value
+                    && item.WorkPhone.Value == contact.WorkPhone.Value && item.HomePhone.Value == contact.HomePhone.Value
+                    && item.Email.Value == contact.Email.Value && item.JobTitle.Value == contact.JobTitle.Value
+                    && item.Company.Value == contact.Company.Value && item.CompanyAddress.Value == contact.CompanyAddress.Value
+                    && item.HomeAddress.Value == contact.HomeAddress.Value)
+                {
+                    return item;
+                }
+            }
             return null;
         }
 

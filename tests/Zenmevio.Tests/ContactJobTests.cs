@@ -257,6 +257,35 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
+        public void B10_the_same_address_book_entry_is_found_existing_once_added_and_another_is_not()
+        {
+            var conns = new System.Collections.Generic.List<ISipConnection>();
+            try
+            {
+                User alice = StandIn.SignIn(_server, conns, "900001", "alice-pw", null, new MZMemoryPersistentManager());
+                alice.AddressBookList.AsyncAddContact(new AsyncBizOperation(), Entry(alice, "YukiB"));
+                Assert.True(System.Threading.SpinWait.SpinUntil(() => alice.AddressBookList.Contacts.Count == 1, 10000), "the server did not answer");
+                // the check the address-book page makes before it adds what its boxes hold
+                Assert.Same(alice.AddressBookList.ListAddressBook[0], alice.AddressBookList.ExistSameContact(Entry(alice, "YukiB")));
+                Assert.Null(alice.AddressBookList.ExistSameContact(Entry(alice, "YukiC")));
+            }
+            finally
+            {
+                foreach (ISipConnection c in conns) c.Close();
+            }
+        }
+
+        /// <summary>An entry as the address-book page builds it from its boxes (GetAddressContatFromUI).</summary>
+        static AddressBookContact Entry(User user, string name)
+        {
+            AddressBookContact entry = new AddressBookContact(user, null);
+            entry.Name.UserSetDataProposedValue = name;
+            entry.Mobile1.UserSetDataProposedValue = "13955557777";
+            entry.Email.UserSetDataProposedValue = string.Empty;
+            return entry;
+        }
+
+        [Fact]
         public void B10_address_book_entries_are_added_edited_deleted_and_listed()
         {
             using (RawSipc alice = SignIn("900001", "alice-pw"))

@@ -522,6 +522,9 @@ namespace Zenmevio.Client.Pc.UIContactList
                     };
                     _iFrameworkWindow.AddressBookManager.AddAddressContact(abo, aContact);
                 }
+                // Saved, as the other profile pages leave themselves: a later OK does not send
+                // the same entry again.
+                Modified = false;
             }
             return true;
         }
