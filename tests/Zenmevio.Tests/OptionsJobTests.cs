@@ -396,6 +396,38 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
+        public void B8_buddies_dropped_together_on_a_list_are_each_moved_there_or_copied()
+        {
+            var lists = new System.Collections.Generic.List<string>();
+            OnSignInScreen((main, entryPoint) =>
+            {
+                Control list = main.ContactManager.ContactListControl;
+                User user = main.AccountManager.CurrentUser;
+                // alice's lists and buddies as her sign-in reads them: bob in Friends, carol in Work
+                System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
+                doc.LoadXml("<contact-list version=\"1\"><buddy-lists><buddy-list id=\"1\" name=\"Friends\"/><buddy-list id=\"2\" name=\"Work\"/><buddy-list id=\"3\" name=\"Family\"/></buddy-lists><buddies>"
+                    + "<b i=\"700002\" u=\"sip:900002@im.example\" n=\"Bob\" l=\"1\" r=\"1\"/><b i=\"700003\" u=\"sip:900003@im.example\" n=\"\" l=\"2\" r=\"1\"/></buddies></contact-list>");
+                user.ContactList.GetType().GetMethod("ParseContactListXmlV4", Any).Invoke(user.ContactList, new object[] { doc.DocumentElement });
+                user.SipConnection = HistoryJobTests.Stub<ISipConnection>((name, args) =>
+                {
+                    if (name == "Send")
+                        lists.Add(System.Text.RegularExpressions.Regex.Match(((SipMessageBase)args[0]).Message.Body, "buddy-lists=\"([^\"]*)\"").Groups[1].Value);
+                    return name == "NextCallId" ? (object)1L : null;
+                });
+                // what the buddy tree hands on for the two rows dropped on Family: each one's source and target list
+                var dic = new System.Collections.Generic.Dictionary<Zenmevio.Common.IicUri, ArrayList>();
+                dic.Add(new Zenmevio.Common.IicUri("sip:900002@im.example"), new ArrayList { 1, 3 });
+                dic.Add(new Zenmevio.Common.IicUri("sip:900003@im.example"), new ArrayList { 2, 3 });
+                MethodInfo drop = list.GetType().GetMethod("on_drop_contacts_into_group", Any);
+                drop.Invoke(list, new object[] { null, dic, true });
+                drop.Invoke(list, new object[] { null, dic, false }); // Ctrl held
+                user.SipConnection = null;
+                user.ContactList.Contacts.Clear();
+            });
+            Assert.Equal(new[] { "3", "3", "1;3", "2;3" }, lists.ToArray());
+        }
+
+        [Fact]
         public void G3_a_colour_from_the_colour_box_is_kept()
         {
             string kept = null;

@@ -278,8 +278,20 @@ namespace Zenmevio.Client.Pc.UIContactList
                 WelreTia.ContactGroup.AsyncCopyContactTo(CurrentUser, contact, srcGroupId, group.Id, op);
             }
         }
+        /// <summary>
+        /// Several dropped buddies: each one's list holds the source and target group id of each
+        /// of its dragged rows, and each row is moved or copied as a single dropped buddy is.
+        /// </summary>
         private void on_drop_contacts_into_group(object sender, Dictionary<Zenmevio.Common.IicUri, ArrayList> dic, bool fMove)
         {
+            foreach (KeyValuePair<Zenmevio.Common.IicUri, ArrayList> pair in dic)
+            {
+                WelreTia.Contact contact = CurrentUser.ContactList.Contacts[pair.Key];
+                for (int i = 0; contact != null && i + 1 < pair.Value.Count; i += 2)
+                {
+                    on_drop_contact_into_group(sender, CurrentUser.ContactList.Groups[(int?)pair.Value[i + 1]], (int?)pair.Value[i], contact, fMove);
+                }
+            }
         }
         #endregion
 
@@ -635,12 +647,14 @@ namespace Zenmevio.Client.Pc.UIContactList
 
 
         /// <summary>
-        /// The tree's events are wired here rather than in the constructor. The current status is
-        /// then replayed with None as the old status, so a user who is already online when the
-        /// control loads still gets the tree built.
+        /// The tree's events are wired here rather than in the constructor, once: Mono raises Load
+        /// again when the control's window is made anew, and each drop would be handled twice. The
+        /// current status is then replayed with None as the old status, so a user who is already
+        /// online when the control loads still gets the tree built.
         /// </summary>
         private void ContactListControl_Load(object sender, EventArgs e)
         {
+            this.Load -= new System.EventHandler(this.ContactListControl_Load);
             InitBuddyTree();
             _user_StatusChanged(CurrentUser, new UserSatusChangedEventArgs(UserAccountStatus.None, CurrentUser.Status));
         }
