@@ -869,7 +869,7 @@ namespace Zenmevio.Client.Pc.BizControls
                 {
                     select_items(range(m_focus_item, it), true);
                 }
-                else if (!is_selected(it) || m_selected_items.Count > 1)
+                else if (!is_selected(it))
                 {
                     select_items(new List<tree<item_type>.iterator>(new tree<item_type>.iterator[] { it }), true);
                 }
@@ -906,6 +906,10 @@ namespace Zenmevio.Client.Pc.BizControls
             tree<item_type>.iterator it = item_at(e.Location);
             if (it.is_end)
                 return;
+            // A press on one of several selected items keeps them for a drag; released there
+            // without one, it leaves that item alone selected.
+            if (e.Button == MouseButtons.Left && ModifierKeys == Keys.None && is_equal(down, it) && m_selected_items.Count > 1)
+                select_items(new List<tree<item_type>.iterator>(new tree<item_type>.iterator[] { it }), true);
             bool handled = it.data.on_mouseup(e, it.data.bounds);
             if (!handled && e.Button == MouseButtons.Left && m_editable && m_mousedown_was_focused
                 && is_equal(down, it) && ModifierKeys == Keys.None)
