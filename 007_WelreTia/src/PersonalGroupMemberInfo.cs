@@ -60,9 +60,10 @@ namespace WelreTia
 
         public String PresenseDescription
         {
+            // The member's presence text, as a buddy row shows his (Contact.PresenceDesc).
             get
             {
-                return "";
+                return Owner.PresenceDesc;
             }
         }
 
