@@ -39,6 +39,8 @@ namespace Zenmevio.Client.Pc
             manager.MemberExited += new EventHandler<PersonalGroupMemberEventArgs>(Manager_MemberChanged);
             manager.MemberDeleted += new EventHandler<GroupMemberDeletedEventArgs>(Manager_MemberDeleted);
             manager.MembersInfoChanged += new EventHandler<GroupMembersInfoChangedEventArgs>(Manager_MembersInfoChanged);
+            // each sign-in loads the groups anew as new objects, without GroupAdded
+            CurrentUser.PersonalGroups.GroupLoadStatusChanged += new EventHandler(Groups_GroupLoadStatusChanged);
             ReloadGroups();
         }
 
@@ -55,9 +57,34 @@ namespace Zenmevio.Client.Pc
             _tree.clear(false);
             foreach (PersonalGroup group in CurrentUser.PersonalGroups)
             {
-                _tree.add_group_sorted(group, false);
+                AddGroup(group, false);
             }
             _tree.Invalidate();
+        }
+
+        /// <summary>
+        /// A group's row, whose members are listed again each time the group's member list is
+        /// loaded (at sign-in, or on expanding a list never loaded): the list then holds new
+        /// members, with the names the server gives now.
+        /// </summary>
+        private void AddGroup(PersonalGroup group, bool fRepaint)
+        {
+            group.MemberLoadStatusChanged -= new EventHandler<GroupLoadStatusChangedEventArgs>(Group_MemberLoadStatusChanged);
+            group.MemberLoadStatusChanged += new EventHandler<GroupLoadStatusChangedEventArgs>(Group_MemberLoadStatusChanged);
+            _tree.add_group_sorted(group, fRepaint);
+        }
+
+        private void Group_MemberLoadStatusChanged(object sender, GroupLoadStatusChangedEventArgs e)
+        {
+            if (e.NewStatus != PersonalGroupLoadStatus.Loading)
+            {
+                InUiThread(delegate { FillMembers((PersonalGroup)sender); });
+            }
+        }
+
+        private void Groups_GroupLoadStatusChanged(object sender, EventArgs e)
+        {
+            InUiThread(ReloadGroups);
         }
 
         private void InUiThread(MethodInvoker action)
@@ -78,11 +105,11 @@ namespace Zenmevio.Client.Pc
 
         private void Manager_GroupAdded(object sender, PersonalGroupEventArgs e)
         {
-            // A group the list already shows (a sign-in again) is replaced, not doubled.
+            // A group the list already shows is replaced, not doubled.
             InUiThread(delegate
             {
                 _tree.remove_group(e.PersonalGroup, false);
-                _tree.add_group_sorted(e.PersonalGroup, true);
+                AddGroup(e.PersonalGroup, true);
             });
         }
 
@@ -286,6 +313,7 @@ namespace Zenmevio.Client.Pc
                 manager.MemberExited -= new EventHandler<PersonalGroupMemberEventArgs>(Manager_MemberChanged);
                 manager.MemberDeleted -= new EventHandler<GroupMemberDeletedEventArgs>(Manager_MemberDeleted);
                 manager.MembersInfoChanged -= new EventHandler<GroupMembersInfoChangedEventArgs>(Manager_MembersInfoChanged);
+                CurrentUser.PersonalGroups.GroupLoadStatusChanged -= new EventHandler(Groups_GroupLoadStatusChanged);
             }
             base.Dispose(disposing);
         }

@@ -300,6 +300,54 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
+        public void E7_a_members_card_shows_in_the_groups_tab_when_a_sign_in_loads_the_groups_again()
+        {
+            var conns = new System.Collections.Generic.List<Zenmevio.Client.Base.ISipConnection>();
+            try
+            {
+                using (Client bob = SignIn("900002", "bob-pw"))
+                {
+                    bob.Ok("PGUpdatePersonalInfo", "<args><personal-properties><personal-property group-uri=\"" + Tea + "\" group-nickname=\"Bobby\"/></personal-properties></args>");
+                }
+                User user = StandIn.SignIn(_server, conns, "900001", "alice-pw");
+                Zenmevio.Client.Pc.IUserAccountManager accounts = HistoryJobTests.Stub<Zenmevio.Client.Pc.IUserAccountManager>((name, args) => name == "get_CurrentUser" ? user : null);
+                Zenmevio.Client.Pc.IFrameworkWindow framework = HistoryJobTests.Stub<Zenmevio.Client.Pc.IFrameworkWindow>((name, args) => name == "get_AccountManager" ? accounts : null);
+                using (var tab = new Zenmevio.Client.Pc.PersonalGroupEntryListControl(framework))
+                {
+                    var tree = (Zenmevio.Client.Pc.BizControls.grouptree_widget)tab.Controls[0];
+                    var rows = new System.Collections.Concurrent.BlockingCollection<string>();
+                    // heard after the tab's own handlers: the rows as the loaded member list left them
+                    user.PersonalGroups.GroupLoadStatusChanged += delegate
+                    {
+                        foreach (WelreTia.PersonalGroup g in user.PersonalGroups)
+                        {
+                            g.MemberLoadStatusChanged += (s, e) =>
+                            {
+                                if (e.NewStatus != PersonalGroupLoadStatus.Loaded) return;
+                                var names = new System.Collections.Generic.List<string>();
+                                for (var it = tree.first_item; !it.is_end; it++)
+                                {
+                                    var row = it.data as Zenmevio.Client.Pc.BizControls.grouptree_member;
+                                    if (row != null) names.Add(row.member.RichDisplayName.plane_text);
+                                }
+                                rows.Add(string.Join(",", names));
+                            };
+                        }
+                    };
+                    // as each sign-in does: the group list, whose groups are new objects, then their member lists
+                    user.PersonalGroupManager.AsyncGetGroupList(new AsyncBizOperation());
+                    string shown;
+                    Assert.True(rows.TryTake(out shown, 10000));
+                    Assert.Contains("Bobby", shown.Split(','));
+                }
+            }
+            finally
+            {
+                foreach (Zenmevio.Client.Base.ISipConnection c in conns) c.Close();
+            }
+        }
+
+        [Fact]
         public void E2_a_new_groups_member_list_is_loaded_and_holds_its_creator()
         {
             var conns = new System.Collections.Generic.List<Zenmevio.Client.Base.ISipConnection>();
