@@ -171,6 +171,7 @@ namespace ZenmevioServer
             Account account = session.Account;
             if (account != null && session.Registered)
             {
+                session.LeaveChats();
                 lock (_online)
                 {
                     Session current;

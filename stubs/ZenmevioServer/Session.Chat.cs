@@ -3,6 +3,10 @@
 // 127.0.0.1), whose address and credential the client connects to (DialogTcpV3); InviteBuddy there
 // sends each invitee an I on its main connection with the same address, and the server relays
 // what a member sends in the conversation (M, IN, O) to the other members that joined it.
+// A client that keeps its chats on the main connection (DialogHttpV3: every sign-in but TCP and
+// TCPHTS) is a member there, under the Call-ID of its dialog: its I opens a conversation, its
+// answer to an invitation with an SDP joins one (the server ACKs it), and M, IN, O, S InviteBuddy
+// and B on that Call-ID act in the conversation as they do on the conversation server.
 using System;
 using System.Collections.Generic;
 using System.Net;
@@ -127,12 +131,14 @@ namespace ZenmevioServer
         /// <summary>
         /// The invitation to a conversation, on this (the invitee's) main connection: from the
         /// inviter, with the conversation server's address, and a=user lines naming everyone in it.
+        /// It is kept until this user answers it (ChatInviteAnswered).
         /// </summary>
         internal void SendChatInvite(Chat chat, Account inviter, List<Account> users)
         {
+            long callId = _server.NextCallId();
             SipcRequest inv = new SipcRequest("I", Account.Sid);
             inv.AddHeader(new SipcFromHeader(inviter.Uri(Domain)));
-            inv.AddHeader(new SipcCallIdHeader(_server.NextCallId()));
+            inv.AddHeader(new SipcCallIdHeader(callId));
             inv.AddHeader(new SipcCSeqHeader(1, "I"));
             inv.AddHeader(new SipcAuthorizationHeader(_server.Chats.Address(chat)));
             inv.AddHeader(new SipcMessageIDHeader(chat.Id + "-" + Account.Sid));
@@ -142,7 +148,159 @@ namespace ZenmevioServer
                 sdp.Append("a=user:").Append(u.Uri(Domain)).Append("\r\n");
             }
             inv.Body = sdp.ToString();
+            lock (_chatInvites)
+            {
+                _chatInvites[callId] = chat;
+            }
             Send(inv);
+        }
+
+        /// <summary>This user's conversations on his main connection, by the Call-ID of his dialog there.</summary>
+        private readonly Dictionary<long, ChatMember> _mainChats = new Dictionary<long, ChatMember>();
+        /// <summary>The invitations to conversations sent to this user and not answered yet, by their Call-ID.</summary>
+        private readonly Dictionary<long, Chat> _chatInvites = new Dictionary<long, Chat>();
+
+        /// <summary>
+        /// I (not a voice chat's) on the main connection, from a dialog that keeps its chat there
+        /// (DialogHttpV3: a sign-in that is neither TCP nor TCPHTS): a conversation with the user its
+        /// To names. The inviter is in it at once, under the invitation's Call-ID; the 200 offers
+        /// what he offers (K), and he learns UserEntered once the peer joins, which his dialog waits
+        /// for (DialogV3.invite_req_FinalResponseReceived). 480 while the peer is signed out.
+        /// </summary>
+        private void OpenMainChat(SipcRequest req)
+        {
+            Account peer = req.To != null ? Store.ByUri(req.To.Value) : null;
+            if (peer == null || peer == Account || _server.OnlineSession(peer) == null)
+            {
+                Reply(req, peer == null || peer == Account ? 404 : 480, peer == null || peer == Account ? "Not Found" : "Temporarily Unavailable", null);
+                return;
+            }
+            // an invitation again on the Call-ID of a conversation (Dialog.AsyncSendInvite) leaves that one
+            LeaveMainChat(req.CallId.CallId);
+            Chat chat = _server.Chats.Open(Account);
+            ChatMember me = JoinMainChat(chat, req.CallId.CallId);
+            SipcResponse ok = new SipcResponse(200, "OK", req);
+            foreach (SipcHeader k in req.GetHeaders(SipcHeaderNames.Supported))
+            {
+                ok.AddHeader(new SipcSupportedHeader(k.Value));
+            }
+            Send(ok);
+            _server.Log("chat " + chat.Id + " started by " + Account.Sid + " on the main connection");
+            chat.Invite(me, new List<Account> { peer });
+        }
+
+        /// <summary>
+        /// This user's answer to an invitation to a conversation. A dialog that keeps its chat on
+        /// the main connection answers 200 with an SDP and waits for the ACK (Dialog.DoReceiveInvite):
+        /// the server sends it, and the user is in the conversation under the invitation's Call-ID.
+        /// A dialog with a conversation-server connection answers a bare 200 and registers there
+        /// (DialogTcpV3). False for an answer to anything else.
+        /// </summary>
+        private bool ChatInviteAnswered(SipcResponse rsp)
+        {
+            Chat chat;
+            long callId = rsp.CallId != null ? rsp.CallId.CallId : 0;
+            lock (_chatInvites)
+            {
+                if (!_chatInvites.TryGetValue(callId, out chat))
+                {
+                    return false;
+                }
+                if (rsp.StatusCode >= 200)
+                {
+                    _chatInvites.Remove(callId);
+                }
+            }
+            if (rsp.StatusCode == 200 && rsp.Body != null && rsp.Body.IndexOf("m=message", StringComparison.Ordinal) >= 0)
+            {
+                Send(new SipcRequestData { Method = "A", From = rsp.From != null ? rsp.From.Value : null, CallId = callId, CSeq = rsp.CSeq.Number }.Build(_server, Account));
+                JoinMainChat(chat, callId);
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// This user joins the conversation on his main connection, under the Call-ID of his dialog;
+        /// everyone in it learns who is there (UserEntered). Null when he was not asked in.
+        /// </summary>
+        private ChatMember JoinMainChat(Chat chat, long callId)
+        {
+            ChatMember me = new ChatMember { Account = Account, Chat = chat, Session = this, CallId = callId };
+            List<Account> others = chat.Add(me);
+            if (others == null)
+            {
+                return null;
+            }
+            lock (_mainChats)
+            {
+                _mainChats[callId] = me;
+            }
+            _server.Log("chat " + chat.Id + ": " + Account.Sid + " joined on the main connection");
+            chat.Entered(me, others);
+            return me;
+        }
+
+        /// <summary>
+        /// A request on the Call-ID of one of this user's conversations on the main connection:
+        /// M, IN and O go to the other members, S InviteBuddy asks more users in, B leaves, as on
+        /// the conversation server. False for any other request.
+        /// </summary>
+        private bool MainChatRequest(SipcRequest req, string ev)
+        {
+            ChatMember me;
+            lock (_mainChats)
+            {
+                if (req.CallId == null || !_mainChats.TryGetValue(req.CallId.CallId, out me))
+                {
+                    return false;
+                }
+            }
+            switch (req.Method)
+            {
+                case "M":
+                case "IN":
+                case "O":
+                    me.Chat.Relay(me, req);
+                    return true;
+                case "S":
+                    if (ev != "InviteBuddy")
+                    {
+                        return false;
+                    }
+                    Reply(req, 200, "OK", null);
+                    me.Chat.Invite(me, me.Chat.Contacts(req.Body));
+                    return true;
+                case "B":
+                    Reply(req, 200, "OK", null);
+                    LeaveMainChat(req.CallId.CallId);
+                    return true;
+            }
+            return false;
+        }
+
+        private void LeaveMainChat(long callId)
+        {
+            ChatMember me;
+            lock (_mainChats)
+            {
+                if (!_mainChats.TryGetValue(callId, out me))
+                {
+                    return;
+                }
+                _mainChats.Remove(callId);
+            }
+            me.Chat.Leave(me);
+        }
+
+        /// <summary>Signed out: this user leaves the conversations he had on the main connection.</summary>
+        internal void LeaveChats()
+        {
+            List<long> callIds;
+            lock (_mainChats)
+            {
+                callIds = new List<long>(_mainChats.Keys);
+            }
+            callIds.ForEach(LeaveMainChat);
         }
     }
 
@@ -185,15 +343,262 @@ namespace ZenmevioServer
     }
 
     /// <summary>
-    /// One conversation: who is in it (Connection set once they registered on the conversation
-    /// server) and who was asked to join.
+    /// A member of a conversation, as the server reaches him: on his connection to the conversation
+    /// server, or on his main connection under the Call-ID of his dialog there.
+    /// </summary>
+    public class ChatMember
+    {
+        public Account Account;
+        public Chat Chat;
+        public ChatConnection Connection;
+        public Session Session;
+        public long CallId;
+        private int _cseq;
+
+        internal void Send(SipcMessage msg)
+        {
+            if (Connection != null)
+            {
+                Connection.Send(msg);
+            }
+            else
+            {
+                Session.Send(msg);
+            }
+        }
+
+        /// <summary>
+        /// A request of the conversation as this member gets it: on the conversation server with a
+        /// Call-ID of its own; on the main connection on the member's Call-ID, and, in a
+        /// conversation of more than two, with the sender in the Source header and the member's own
+        /// uri in From (his dialog's To is empty there, DialogV3.To, and
+        /// Dialog.Owner_SipRequestReceived takes a From of its To or of the user himself).
+        /// </summary>
+        internal SipcRequest Request(SipcRequestData data, Server server, int members)
+        {
+            data.CSeq = Interlocked.Increment(ref _cseq);
+            if (Session != null)
+            {
+                data.CallId = CallId;
+                if (data.From != null && members > 2)
+                {
+                    data.Source = data.From;
+                    data.From = Account.Uri(server.Store.Domain);
+                }
+            }
+            return data.Build(server, Account);
+        }
+    }
+
+    /// <summary>
+    /// One conversation: who is in it (once they registered on the conversation server or
+    /// answered on their main connection) and who was asked to join.
     /// </summary>
     public class Chat
     {
         public string Id;
         public string Credential;
         public readonly List<Account> Invited = new List<Account>();
-        public readonly Dictionary<Account, ChatConnection> Joined = new Dictionary<Account, ChatConnection>();
+        public readonly Dictionary<Account, ChatMember> Joined = new Dictionary<Account, ChatMember>();
+        internal Server Server;
+
+        private string Domain
+        {
+            get { return Server.Store.Domain; }
+        }
+
+        /// <summary>The member joins; the others already in it, or null when he was not asked in.</summary>
+        internal List<Account> Add(ChatMember member)
+        {
+            lock (this)
+            {
+                if (!Invited.Contains(member.Account))
+                {
+                    return null;
+                }
+                List<Account> others = new List<Account>(Joined.Keys);
+                others.Remove(member.Account);
+                Joined[member.Account] = member;
+                return others;
+            }
+        }
+
+        /// <summary>Everyone in the conversation learns who is there (UserEntered).</summary>
+        internal void Entered(ChatMember member, List<Account> others)
+        {
+            if (others.Count > 0)
+            {
+                SendEvent(member, "UserEntered", others);
+                Notify(member, "UserEntered", new List<Account> { member.Account });
+            }
+        }
+
+        /// <summary>The users an InviteBuddy body names (contacts/contact uri).</summary>
+        internal List<Account> Contacts(string body)
+        {
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml(body);
+            List<Account> found = new List<Account>();
+            foreach (XmlNode node in doc.SelectNodes("//contact"))
+            {
+                XmlAttribute uri = node.Attributes["uri"];
+                Account peer = uri != null ? Server.Store.ByUri(uri.Value) : null;
+                if (peer != null)
+                {
+                    found.Add(peer);
+                }
+            }
+            return found;
+        }
+
+        /// <summary>
+        /// The inviter asks users in: each one signed in gets an I on his main connection
+        /// (Session.SendChatInvite); the others are reported to the inviter as UserFailed.
+        /// </summary>
+        internal void Invite(ChatMember inviter, List<Account> peers)
+        {
+            List<Account> asked = new List<Account>();
+            List<Account> failed = new List<Account>();
+            foreach (Account peer in peers)
+            {
+                if (peer != inviter.Account)
+                {
+                    (Server.OnlineSession(peer) != null ? asked : failed).Add(peer);
+                }
+            }
+            List<Account> users;
+            lock (this)
+            {
+                foreach (Account peer in asked)
+                {
+                    if (!Invited.Contains(peer))
+                    {
+                        Invited.Add(peer);
+                    }
+                }
+                users = new List<Account>(Joined.Keys);
+            }
+            foreach (Account peer in asked)
+            {
+                List<Account> all = new List<Account>(users);
+                all.Add(peer);
+                Session s = Server.OnlineSession(peer);
+                if (s != null)
+                {
+                    s.SendChatInvite(this, inviter.Account, all);
+                    Server.Log("chat " + Id + ": " + peer.Sid + " invited by " + inviter.Account.Sid);
+                }
+            }
+            if (failed.Count > 0)
+            {
+                SendEvent(inviter, "UserFailed", failed);
+            }
+        }
+
+        /// <summary>
+        /// What a member sends goes to every other member, from the sender (its T, when it has
+        /// one, to that member only), with its K headers; the sender gets 200 at once. The relay
+        /// keeps the files offered to a member (Server.RelayInfo).
+        /// </summary>
+        internal void Relay(ChatMember from, SipcRequest req)
+        {
+            SipcResponse rsp = new SipcResponse(200, "OK", req);
+            string messageId = null;
+            if (req.Method == "M")
+            {
+                messageId = Server.NextMessageId();
+                rsp.AddHeader(new SipcDateHeader(DateTime.UtcNow.ToString("r")));
+                rsp.AddHeader(new SipcMessageIDHeader(messageId));
+            }
+            from.Send(rsp);
+            // a dialog on the main connection names its To in a multi-person chat as empty
+            string to = req.To != null && req.To.Value.Length > 0 ? req.To.Value : null;
+            List<KeyValuePair<Account, ChatMember>> members = Members();
+            if (req.Method == "IN")
+            {
+                Server.RelayInfo(from.Account, members.Find(m => m.Key != from.Account && (to == null || m.Key.Uri(Domain) == to)).Key, req.Body);
+            }
+            foreach (KeyValuePair<Account, ChatMember> m in members)
+            {
+                if (m.Key == from.Account || (to != null && m.Key.Uri(Domain) != to))
+                {
+                    continue;
+                }
+                SipcRequestData data = new SipcRequestData
+                {
+                    Method = req.Method,
+                    From = from.Account.Uri(Domain),
+                    ContentType = req.ContentType != null ? req.ContentType.Value : null,
+                    Event = req.Event != null ? req.Event.Value : null,
+                    Nickname = req.Method == "M" ? from.Account.Nickname : null,
+                    Body = req.Body,
+                    MessageId = messageId
+                };
+                SipcRequest fwd = m.Value.Request(data, Server, members.Count);
+                foreach (SipcHeader h in req.GetHeaders(SipcHeaderNames.Require))
+                {
+                    fwd.AddHeader(new SipcRequireHeader(h.Value));
+                }
+                foreach (SipcHeader h in req.GetHeaders(SipcHeaderNames.Supported))
+                {
+                    fwd.AddHeader(new SipcSupportedHeader(h.Value));
+                }
+                m.Value.Send(fwd);
+            }
+            if (req.Method == "M")
+            {
+                Server.Log("chat " + Id + ": message from " + from.Account.Sid + ": " + req.Body);
+            }
+        }
+
+        private List<KeyValuePair<Account, ChatMember>> Members()
+        {
+            lock (this)
+            {
+                return new List<KeyValuePair<Account, ChatMember>>(Joined);
+            }
+        }
+
+        /// <summary>The member leaves: the others learn it (UserLeft).</summary>
+        internal void Leave(ChatMember member)
+        {
+            lock (this)
+            {
+                ChatMember m;
+                if (!Joined.TryGetValue(member.Account, out m) || m != member)
+                {
+                    return;
+                }
+                Joined.Remove(member.Account);
+                Invited.Remove(member.Account);
+            }
+            Server.Log("chat " + Id + ": " + member.Account.Sid + " left");
+            Notify(member, "UserLeft", new List<Account> { member.Account });
+        }
+
+        /// <summary>BN conversation to this member: the event about the given users.</summary>
+        private void SendEvent(ChatMember to, string type, List<Account> users)
+        {
+            StringBuilder sb = new StringBuilder("<events><event type=\"").Append(type).Append("\">");
+            foreach (Account u in users)
+            {
+                sb.Append("<member uri=\"").Append(u.Uri(Domain)).Append("\"/>");
+            }
+            sb.Append("</event></events>");
+            to.Send(to.Request(new SipcRequestData { Method = "BN", Event = "conversation", Body = sb.ToString() }, Server, 0));
+        }
+
+        /// <summary>The same event to every other member.</summary>
+        private void Notify(ChatMember member, string type, List<Account> users)
+        {
+            foreach (KeyValuePair<Account, ChatMember> m in Members())
+            {
+                if (m.Value != member)
+                {
+                    SendEvent(m.Value, type, users);
+                }
+            }
+        }
     }
 
     public class ChatServer
@@ -233,6 +638,7 @@ namespace ZenmevioServer
             Chat chat = new Chat();
             chat.Id = "C" + Interlocked.Increment(ref _nextId);
             chat.Credential = Guid.NewGuid().ToString("N");
+            chat.Server = _server;
             chat.Invited.Add(owner);
             lock (_chats)
             {
@@ -284,8 +690,7 @@ namespace ZenmevioServer
         private readonly SipcParser _parser = new SipcParser();
         private readonly object _sendLock = new object();
         private Chat _chat;
-        private Account _account;
-        private int _cseq;
+        private ChatMember _member;
         private bool _closed;
 
         internal ChatConnection(ChatServer cs, TcpClient client)
@@ -300,11 +705,6 @@ namespace ZenmevioServer
         private Server Server
         {
             get { return _cs.Server; }
-        }
-
-        private string Domain
-        {
-            get { return Server.Store.Domain; }
         }
 
         internal void Run()
@@ -336,7 +736,10 @@ namespace ZenmevioServer
             }
             _closed = true;
             _client.Close();
-            Leave();
+            if (_chat != null)
+            {
+                _chat.Leave(_member);
+            }
         }
 
         internal void Send(SipcMessage msg)
@@ -372,16 +775,17 @@ namespace ZenmevioServer
                 }
                 else if (req.Method == "S" && ev == "InviteBuddy")
                 {
-                    Invite(req);
+                    Send(new SipcResponse(200, "OK", req));
+                    _chat.Invite(_member, _chat.Contacts(req.Body));
                 }
                 else if (req.Method == "B")
                 {
                     Send(new SipcResponse(200, "OK", req));
-                    Leave();
+                    _chat.Leave(_member);
                 }
                 else if (req.Method == "M" || req.Method == "IN" || req.Method == "O")
                 {
-                    Relay(req);
+                    _chat.Relay(_member, req);
                 }
                 else
                 {
@@ -411,24 +815,15 @@ namespace ZenmevioServer
             }
             Chat chat = _cs.Find(credential);
             Account account = req.From != null ? Server.Store.BySid(req.From.Value) : null;
-            if (chat == null || account == null)
+            ChatMember member = new ChatMember { Account = account, Chat = chat, Connection = this };
+            List<Account> others = chat != null && account != null ? chat.Add(member) : null;
+            if (others == null)
             {
                 Send(new SipcResponse(403, "Forbidden", req));
                 return;
             }
-            List<Account> others;
-            lock (chat)
-            {
-                if (!chat.Invited.Contains(account))
-                {
-                    Send(new SipcResponse(403, "Forbidden", req));
-                    return;
-                }
-                _chat = chat;
-                _account = account;
-                others = new List<Account>(chat.Joined.Keys);
-                chat.Joined[account] = this;
-            }
+            _chat = chat;
+            _member = member;
             SipcResponse rsp = new SipcResponse(200, "OK", req);
             foreach (SipcHeader k in req.GetHeaders(SipcHeaderNames.Supported))
             {
@@ -436,177 +831,7 @@ namespace ZenmevioServer
             }
             rsp.AddHeader(new SipcExpiresHeader(300));
             Send(rsp);
-            if (others.Count > 0)
-            {
-                SendEvent("UserEntered", others);
-                Notify("UserEntered", new List<Account> { account });
-            }
-        }
-
-        /// <summary>
-        /// S InviteBuddy: each contact in the body signed in is asked in (an I on its main
-        /// connection); the others are reported to the inviter as UserFailed.
-        /// </summary>
-        private void Invite(SipcRequest req)
-        {
-            XmlDocument doc = new XmlDocument();
-            doc.LoadXml(req.Body);
-            List<Account> asked = new List<Account>();
-            List<Account> failed = new List<Account>();
-            foreach (XmlNode node in doc.SelectNodes("//contact"))
-            {
-                XmlAttribute uri = node.Attributes["uri"];
-                Account peer = uri != null ? Server.Store.ByUri(uri.Value) : null;
-                if (peer == null || peer == _account)
-                {
-                    continue;
-                }
-                (Server.OnlineSession(peer) != null ? asked : failed).Add(peer);
-            }
-            List<Account> users;
-            lock (_chat)
-            {
-                foreach (Account peer in asked)
-                {
-                    if (!_chat.Invited.Contains(peer))
-                    {
-                        _chat.Invited.Add(peer);
-                    }
-                }
-                users = new List<Account>(_chat.Joined.Keys);
-            }
-            Send(new SipcResponse(200, "OK", req));
-            foreach (Account peer in asked)
-            {
-                List<Account> all = new List<Account>(users);
-                all.Add(peer);
-                Session s = Server.OnlineSession(peer);
-                if (s != null)
-                {
-                    s.SendChatInvite(_chat, _account, all);
-                    Server.Log("chat " + _chat.Id + ": " + peer.Sid + " invited by " + _account.Sid);
-                }
-            }
-            if (failed.Count > 0)
-            {
-                SendEvent("UserFailed", failed);
-            }
-        }
-
-        /// <summary>
-        /// What a member sends goes to every other member, from the sender (its T, when it has
-        /// one, to that member only), with its K headers; the sender gets 200 at once. The relay
-        /// keeps the files offered to a member (Server.RelayInfo).
-        /// </summary>
-        private void Relay(SipcRequest req)
-        {
-            SipcResponse rsp = new SipcResponse(200, "OK", req);
-            string messageId = null;
-            if (req.Method == "M")
-            {
-                messageId = Server.NextMessageId();
-                rsp.AddHeader(new SipcDateHeader(DateTime.UtcNow.ToString("r")));
-                rsp.AddHeader(new SipcMessageIDHeader(messageId));
-            }
-            Send(rsp);
-            string to = req.To != null ? req.To.Value : null;
-            List<KeyValuePair<Account, ChatConnection>> members = Members();
-            if (req.Method == "IN")
-            {
-                Server.RelayInfo(_account, members.Find(m => m.Key != _account && (to == null || m.Key.Uri(Domain) == to)).Key, req.Body);
-            }
-            foreach (KeyValuePair<Account, ChatConnection> m in members)
-            {
-                if (m.Key == _account || (to != null && m.Key.Uri(Domain) != to))
-                {
-                    continue;
-                }
-                SipcRequestData data = new SipcRequestData
-                {
-                    Method = req.Method,
-                    From = _account.Uri(Domain),
-                    ContentType = req.ContentType != null ? req.ContentType.Value : null,
-                    Event = req.Event != null ? req.Event.Value : null,
-                    Nickname = req.Method == "M" ? _account.Nickname : null,
-                    Body = req.Body,
-                    CallId = Server.NextCallId(),
-                    CSeq = m.Value.NextCSeq(),
-                    MessageId = messageId
-                };
-                SipcRequest fwd = data.Build(Server, m.Key);
-                foreach (SipcHeader h in req.GetHeaders(SipcHeaderNames.Require))
-                {
-                    fwd.AddHeader(new SipcRequireHeader(h.Value));
-                }
-                foreach (SipcHeader h in req.GetHeaders(SipcHeaderNames.Supported))
-                {
-                    fwd.AddHeader(new SipcSupportedHeader(h.Value));
-                }
-                m.Value.Send(fwd);
-            }
-            if (req.Method == "M")
-            {
-                Server.Log("chat " + _chat.Id + ": message from " + _account.Sid + ": " + req.Body);
-            }
-        }
-
-        internal int NextCSeq()
-        {
-            return Interlocked.Increment(ref _cseq);
-        }
-
-        private List<KeyValuePair<Account, ChatConnection>> Members()
-        {
-            lock (_chat)
-            {
-                return new List<KeyValuePair<Account, ChatConnection>>(_chat.Joined);
-            }
-        }
-
-        /// <summary>Leaving: the others learn it (UserLeft).</summary>
-        private void Leave()
-        {
-            Chat chat = _chat;
-            if (chat == null)
-            {
-                return;
-            }
-            lock (chat)
-            {
-                ChatConnection c;
-                if (!chat.Joined.TryGetValue(_account, out c) || c != this)
-                {
-                    return;
-                }
-                chat.Joined.Remove(_account);
-                chat.Invited.Remove(_account);
-            }
-            Server.Log("chat " + chat.Id + ": " + _account.Sid + " left");
-            Notify("UserLeft", new List<Account> { _account });
-        }
-
-        /// <summary>BN conversation to this member: the event about the given users.</summary>
-        private void SendEvent(string type, List<Account> users)
-        {
-            StringBuilder sb = new StringBuilder("<events><event type=\"").Append(type).Append("\">");
-            foreach (Account u in users)
-            {
-                sb.Append("<member uri=\"").Append(u.Uri(Domain)).Append("\"/>");
-            }
-            sb.Append("</event></events>");
-            Send(new SipcRequestData { Method = "BN", Event = "conversation", Body = sb.ToString(), CSeq = NextCSeq() }.Build(Server, _account));
-        }
-
-        /// <summary>The same event to every other member.</summary>
-        private void Notify(string type, List<Account> users)
-        {
-            foreach (KeyValuePair<Account, ChatConnection> m in Members())
-            {
-                if (m.Value != this)
-                {
-                    m.Value.SendEvent(type, users);
-                }
-            }
+            chat.Entered(member, others);
         }
     }
 }

@@ -4,7 +4,7 @@
 // cannot answer, so the server accepts it for it; the client then uploads the file to the relay
 // (HttpFront.Relay.cs), and its complete IN has the phone told by a WAP push. An IN or O to a
 // buddy (a chat that has no conversation server) goes on to him, and the relay keeps what it
-// offers, as the conversation server does (ChatConnection.Relay).
+// offers, as a conversation does (Chat.Relay).
 using Zenmevio.Base.Sipc;
 
 namespace ZenmevioServer

@@ -55,9 +55,13 @@ namespace ZenmevioServer
             return true;
         }
 
-        /// <summary>The invited user's answer, to the caller's invitation.</summary>
+        /// <summary>The invited user's answer, to the caller's invitation (an answer to a chat's goes to Session.Chat.cs).</summary>
         private void VoiceAnswer(SipcResponse rsp)
         {
+            if (ChatInviteAnswered(rsp))
+            {
+                return;
+            }
             VoiceInvitation v;
             lock (_server.VoiceInvites)
             {

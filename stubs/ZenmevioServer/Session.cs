@@ -127,6 +127,10 @@ namespace ZenmevioServer
                     Reply(req, 401, "Unauthorized", null);
                     return;
                 }
+                if (MainChatRequest(req, ev))
+                {
+                    return;
+                }
                 switch (req.Method)
                 {
                     case "S":
@@ -144,13 +148,7 @@ namespace ZenmevioServer
                             VoiceInvite(req);
                             break;
                         }
-                        // the peer's features: all that the inviter offers
-                        SipcResponse ok = new SipcResponse(200, "OK", req);
-                        foreach (SipcHeader k in req.GetHeaders(SipcHeaderNames.Supported))
-                        {
-                            ok.AddHeader(new SipcSupportedHeader(k.Value));
-                        }
-                        Send(ok);
+                        OpenMainChat(req);
                         break;
                     case "A":
                         break;
