@@ -1,12 +1,16 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Threading;
 using System.Windows.Forms;
 using WelreTia;
 using Xunit;
 using Zenmevio.Base.Sipc;
+using Zenmevio.Client;
 using Zenmevio.Common;
 using Zenmevio.Client.Base;
+using Zenmevio.Client.CommLayer;
 using Zenmevio.Client.Pc.BizControls;
 using Zenmevio.Client.Pc.WndlessControls;
 
@@ -333,6 +337,100 @@ namespace Zenmevio.Tests
                 manager.UpdateImage();
                 Assert.Empty(box.GetOleObjects());
             }
+        }
+    }
+
+    /// <summary>
+    /// A chat with a user whose chats stay on the main connection (a SOCKS sign-in keeps its
+    /// dialog there, DialogHttpV3), against the stand-in server, with buddies on TCP (their own
+    /// conversation-server connection, DialogTcpV3).
+    /// </summary>
+    public class MainConnectionChatTests : StandInTests
+    {
+        readonly Socks5Relay _socks = new Socks5Relay();
+        /// <summary>Each user's received lines (not the notices of who joined or left), as "sender uri: text".</summary>
+        readonly Dictionary<User, BlockingCollection<string>> _lines = new Dictionary<User, BlockingCollection<string>>();
+
+        public override void Dispose()
+        {
+            base.Dispose();
+            _socks.Dispose();
+            ConnectionFactory.RegisterConnectionManager(null);
+        }
+
+        User SignIn(string sid, string password, bool socks)
+        {
+            User user = StandIn.SignIn(_server, _conns, sid, password, null, new MZMemoryPersistentManager(), socks ? _socks.Port : 0);
+            user.Sid = long.Parse(sid);
+            user.Status = UserAccountStatus.Online;
+            var lines = _lines[user] = new BlockingCollection<string>();
+            // the chat window a conversation asks for: it shows the dialog's messages
+            user.ConversationManager.FindConversationForm += (s, e) => { Show(e.Conversation); e.AutoEvent.Set(); };
+            return user;
+        }
+
+        void Show(Conversation conv)
+        {
+            conv.OwnerFormCreated = true;
+            conv.CurrentDialog.MessageRecieved += (s, e) => { if (e.Message is IMMessage) _lines[conv.Owner].Add(e.Message.FromUri + ": " + e.Message.Content); };
+        }
+
+        string Next(User user)
+        {
+            string line;
+            Assert.True(_lines[user].TryTake(out line, 15000), "no message reached " + user.Uri.Raw);
+            return line;
+        }
+
+        /// <summary>The chat window's: a conversation with the buddy, opened (CheckConversaiton) and shown.</summary>
+        Dialog Open(User user, string uri)
+        {
+            Conversation conv = user.ConversationManager.OpenConversation(uri, user.ContactList.FindOrCreateContact(uri, new AsyncBizOperation()));
+            Show(conv);
+            conv.CurrentDialog.AsyncSendInvite();
+            return conv.CurrentDialog;
+        }
+
+        [Fact]
+        public void C1_C2_a_user_through_socks_chats_on_the_main_connection_whichever_side_opens_and_with_a_third_invited()
+        {
+            User alice = SignIn("900001", "alice-pw", true);
+            User bob = SignIn("900002", "bob-pw", false);
+            User carol = SignIn("900003", "carol-pw", false);
+            const string A = "sip:900001@im.example", B = "sip:900002@im.example", C = "sip:900003@im.example";
+            // as the sign-in registers it: the TCP users' connections to the conversation server come from it
+            ConnectionFactory.RegisterConnectionManager(new ConnectionManagerImp(bob));
+
+            // alice opens: her line waits until bob has entered, then reaches him, and his answer her
+            Dialog toBob = Open(alice, B);
+            Assert.IsType<DialogHttpV3>(toBob);
+            toBob.AsyncSendIm("hello bob");
+            Assert.Equal(A + ": hello bob", Next(bob));
+            Assert.Equal(DialogStatus.Invited, toBob.Status);
+            bob.ConversationManager.FindConversationByUri(A).CurrentDialog.AsyncSendIm("hi alice");
+            Assert.Equal(B + ": hi alice", Next(alice));
+
+            // carol opens: alice answers the invitation on her main connection and is in once it is ACKed
+            Dialog toAlice = Open(carol, A);
+            toAlice.AsyncSendIm("hello alice");
+            Assert.Equal(C + ": hello alice", Next(alice));
+            Dialog fromCarol = alice.ConversationManager.FindConversationByUri(C).CurrentDialog;
+            Assert.Equal(DialogStatus.Invited, fromCarol.Status);
+            fromCarol.AsyncSendIm("hi carol");
+            Assert.Equal(A + ": hi carol", Next(carol));
+
+            // alice asks bob in: once he entered, carol's line reaches both; when carol leaves, bob's reaches alice
+            fromCarol.AsyncInviteParticipants(new List<Contact> { alice.ContactList.FindOrCreateContact(B, new AsyncBizOperation()) });
+            for (int i = 0; i < 200 && !(toAlice.Participants.Count == 2 && fromCarol.IsMultiConversation); i++) Thread.Sleep(100);
+            Assert.True(fromCarol.IsMultiConversation);
+            toAlice.AsyncSendIm("all three");
+            Assert.Equal(C + ": all three", Next(alice));
+            Assert.Equal(C + ": all three", Next(bob));
+            toAlice.Close();
+            for (int i = 0; i < 150 && fromCarol.IsMultiConversation; i++) Thread.Sleep(100);
+            // (bob's latest conversation is the one he was asked into)
+            bob.ConversationManager.FindAllConversation().FindLast(c => c.CurrentDialog != null).CurrentDialog.AsyncSendIm("just us");
+            Assert.Equal(B + ": just us", Next(alice));
         }
     }
 }
