@@ -130,18 +130,20 @@ namespace ZenmevioServer
 
         /// <summary>
         /// The invitation to a conversation, on this (the invitee's) main connection: from the
-        /// inviter, with the conversation server's address, and a=user lines naming everyone in it.
-        /// It is kept until this user answers it (ChatInviteAnswered).
+        /// inviter, with what he offers (K: a dialog on the main connection takes its features from
+        /// here, Dialog.DoReceiveInvite), the conversation server's address, and a=user lines naming
+        /// everyone in it. It is kept until this user answers it (ChatInviteAnswered).
         /// </summary>
-        internal void SendChatInvite(Chat chat, Account inviter, List<Account> users)
+        internal void SendChatInvite(Chat chat, ChatMember inviter, List<Account> users)
         {
             long callId = _server.NextCallId();
             SipcRequest inv = new SipcRequest("I", Account.Sid);
-            inv.AddHeader(new SipcFromHeader(inviter.Uri(Domain)));
+            inv.AddHeader(new SipcFromHeader(inviter.Account.Uri(Domain)));
             inv.AddHeader(new SipcCallIdHeader(callId));
             inv.AddHeader(new SipcCSeqHeader(1, "I"));
             inv.AddHeader(new SipcAuthorizationHeader(_server.Chats.Address(chat)));
             inv.AddHeader(new SipcMessageIDHeader(chat.Id + "-" + Account.Sid));
+            inviter.Supported.ForEach(k => inv.AddHeader(new SipcSupportedHeader(k)));
             StringBuilder sdp = new StringBuilder("m=message\r\n");
             foreach (Account u in users)
             {
@@ -178,14 +180,11 @@ namespace ZenmevioServer
             // an invitation again on the Call-ID of a conversation (Dialog.AsyncSendInvite) leaves that one
             LeaveMainChat(req.CallId.CallId);
             Chat chat = _server.Chats.Open(Account);
-            ChatMember me = JoinMainChat(chat, req.CallId.CallId);
-            SipcResponse ok = new SipcResponse(200, "OK", req);
-            foreach (SipcHeader k in req.GetHeaders(SipcHeaderNames.Supported))
-            {
-                ok.AddHeader(new SipcSupportedHeader(k.Value));
-            }
-            Send(ok);
             _server.Log("chat " + chat.Id + " started by " + Account.Sid + " on the main connection");
+            ChatMember me = JoinMainChat(chat, req.CallId.CallId, req);
+            SipcResponse ok = new SipcResponse(200, "OK", req);
+            me.Supported.ForEach(k => ok.AddHeader(new SipcSupportedHeader(k)));
+            Send(ok);
             chat.Invite(me, new List<Account> { peer });
         }
 
@@ -214,18 +213,20 @@ namespace ZenmevioServer
             if (rsp.StatusCode == 200 && rsp.Body != null && rsp.Body.IndexOf("m=message", StringComparison.Ordinal) >= 0)
             {
                 Send(new SipcRequestData { Method = "A", From = rsp.From != null ? rsp.From.Value : null, CallId = callId, CSeq = rsp.CSeq.Number }.Build(_server, Account));
-                JoinMainChat(chat, callId);
+                JoinMainChat(chat, callId, rsp);
             }
             return true;
         }
 
         /// <summary>
-        /// This user joins the conversation on his main connection, under the Call-ID of his dialog;
-        /// everyone in it learns who is there (UserEntered). Null when he was not asked in.
+        /// This user joins the conversation on his main connection, under the Call-ID of his dialog,
+        /// with the features his message offers; everyone in it learns who is there (UserEntered).
+        /// Null when he was not asked in.
         /// </summary>
-        private ChatMember JoinMainChat(Chat chat, long callId)
+        private ChatMember JoinMainChat(Chat chat, long callId, SipcMessage offer)
         {
             ChatMember me = new ChatMember { Account = Account, Chat = chat, Session = this, CallId = callId };
+            me.Offers(offer);
             List<Account> others = chat.Add(me);
             if (others == null)
             {
@@ -353,7 +354,17 @@ namespace ZenmevioServer
         public ChatConnection Connection;
         public Session Session;
         public long CallId;
+        /// <summary>The features the member's client offers (its K headers).</summary>
+        public readonly List<string> Supported = new List<string>();
         private int _cseq;
+
+        internal void Offers(SipcMessage msg)
+        {
+            foreach (SipcHeader k in msg.GetHeaders(SipcHeaderNames.Supported))
+            {
+                Supported.Add(k.Value);
+            }
+        }
 
         internal void Send(SipcMessage msg)
         {
@@ -485,7 +496,7 @@ namespace ZenmevioServer
                 Session s = Server.OnlineSession(peer);
                 if (s != null)
                 {
-                    s.SendChatInvite(this, inviter.Account, all);
+                    s.SendChatInvite(this, inviter, all);
                     Server.Log("chat " + Id + ": " + peer.Sid + " invited by " + inviter.Account.Sid);
                 }
             }
@@ -816,6 +827,7 @@ namespace ZenmevioServer
             Chat chat = _cs.Find(credential);
             Account account = req.From != null ? Server.Store.BySid(req.From.Value) : null;
             ChatMember member = new ChatMember { Account = account, Chat = chat, Connection = this };
+            member.Offers(req);
             List<Account> others = chat != null && account != null ? chat.Add(member) : null;
             if (others == null)
             {
@@ -825,10 +837,7 @@ namespace ZenmevioServer
             _chat = chat;
             _member = member;
             SipcResponse rsp = new SipcResponse(200, "OK", req);
-            foreach (SipcHeader k in req.GetHeaders(SipcHeaderNames.Supported))
-            {
-                rsp.AddHeader(new SipcSupportedHeader(k.Value));
-            }
+            member.Supported.ForEach(k => rsp.AddHeader(new SipcSupportedHeader(k)));
             rsp.AddHeader(new SipcExpiresHeader(300));
             Send(rsp);
             chat.Entered(member, others);
