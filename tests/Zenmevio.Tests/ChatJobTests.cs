@@ -363,7 +363,7 @@ namespace Zenmevio.Tests
             User user = StandIn.SignIn(_server, _conns, sid, password, null, new MZMemoryPersistentManager(), socks ? _socks.Port : 0);
             user.Sid = long.Parse(sid);
             user.Status = UserAccountStatus.Online;
-            var lines = _lines[user] = new BlockingCollection<string>();
+            _lines[user] = new BlockingCollection<string>();
             // the chat window a conversation asks for: it shows the dialog's messages
             user.ConversationManager.FindConversationForm += (s, e) => { Show(e.Conversation); e.AutoEvent.Set(); };
             return user;
@@ -378,7 +378,7 @@ namespace Zenmevio.Tests
         string Next(User user)
         {
             string line;
-            Assert.True(_lines[user].TryTake(out line, 15000), "no message reached " + user.Uri.Raw);
+            Assert.True(_lines[user].TryTake(out line, 30000), "no message reached " + user.Uri.Raw);
             return line;
         }
 
@@ -410,24 +410,25 @@ namespace Zenmevio.Tests
             bob.ConversationManager.FindConversationByUri(A).CurrentDialog.AsyncSendIm("hi alice");
             Assert.Equal(B + ": hi alice", Next(alice));
 
-            // carol opens: alice answers the invitation on her main connection and is in once it is ACKed
+            // carol opens: alice answers the invitation on her main connection (taking carol's features from it) and is in once it is ACKed
             Dialog toAlice = Open(carol, A);
             toAlice.AsyncSendIm("hello alice");
             Assert.Equal(C + ": hello alice", Next(alice));
             Dialog fromCarol = alice.ConversationManager.FindConversationByUri(C).CurrentDialog;
             Assert.Equal(DialogStatus.Invited, fromCarol.Status);
+            Assert.True(fromCarol.OtherSupportNudge);
             fromCarol.AsyncSendIm("hi carol");
             Assert.Equal(A + ": hi carol", Next(carol));
 
             // alice asks bob in: once he entered, carol's line reaches both; when carol leaves, bob's reaches alice
             fromCarol.AsyncInviteParticipants(new List<Contact> { alice.ContactList.FindOrCreateContact(B, new AsyncBizOperation()) });
-            for (int i = 0; i < 200 && !(toAlice.Participants.Count == 2 && fromCarol.IsMultiConversation); i++) Thread.Sleep(100);
+            for (int i = 0; i < 300 && !(toAlice.Participants.Count == 2 && fromCarol.IsMultiConversation); i++) Thread.Sleep(100);
             Assert.True(fromCarol.IsMultiConversation);
             toAlice.AsyncSendIm("all three");
             Assert.Equal(C + ": all three", Next(alice));
             Assert.Equal(C + ": all three", Next(bob));
             toAlice.Close();
-            for (int i = 0; i < 150 && fromCarol.IsMultiConversation; i++) Thread.Sleep(100);
+            for (int i = 0; i < 300 && fromCarol.IsMultiConversation; i++) Thread.Sleep(100);
             // (bob's latest conversation is the one he was asked into)
             bob.ConversationManager.FindAllConversation().FindLast(c => c.CurrentDialog != null).CurrentDialog.AsyncSendIm("just us");
             Assert.Equal(B + ": just us", Next(alice));

@@ -225,10 +225,14 @@ namespace Zenmevio.Tests
 
     public class ClientLoggerTests
     {
-        /// <summary>Keeps each record as "category|level|summary|detail|ext".</summary>
+        /// <summary>
+        /// Keeps each record the test's own thread writes as "category|level|summary|detail|ext"
+        /// (not those a connection of an earlier test still writes while it closes).
+        /// </summary>
         internal class RecordingLogger : IZenmevioLogger
         {
             public readonly List<string> Lines = new List<string>();
+            readonly int _thread = Thread.CurrentThread.ManagedThreadId;
             public string LogFolder { get; set; }
             public int MaxLogNo { get; set; }
             public LogType LogType { get; set; }
@@ -244,7 +248,8 @@ namespace Zenmevio.Tests
 
             public void WriteLine(string category, int infoLevel, string summary, string detail, string ext)
             {
-                Lines.Add(string.Join("|", category, infoLevel.ToString(), summary, detail, ext));
+                if (Thread.CurrentThread.ManagedThreadId == _thread)
+                    Lines.Add(string.Join("|", category, infoLevel.ToString(), summary, detail, ext));
             }
         }
 
