@@ -991,7 +991,8 @@ namespace WelreTia
                 return;
             }
             req.Message.Body = sw.ToString();
-            ErrorHelper.HandleSendRequestErrorAndTimeout(req);
+            // A batch not answered (or not sent) fails as a refused one does: the caller's op hears it.
+            ErrorHelper.HandleSendRequestErrorAndTimeout(req, _user, oplist[0], StringTable.MsgWaitResponseTimeout);
 
             req.FinalResponseReceived += finalResponseReceived_AsyncSetAddressList;
             SendSipMessage(req);
