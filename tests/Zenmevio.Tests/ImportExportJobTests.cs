@@ -102,6 +102,54 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
+        public void H3_an_import_whose_batch_the_server_refuses_ends_on_the_result_page_with_the_entries_not_added()
+        {
+            // the server adds the first batch of twenty and refuses the second (its address book is full)
+            WelreTia.User alice = new WelreTia.User(new MZMemoryPersistentManager());
+            int batches = 0;
+            alice.SipConnection = HistoryJobTests.Stub<Zenmevio.Client.Base.ISipConnection>((name, args) =>
+            {
+                Zenmevio.Client.Base.SipRequest req = name == "Send" ? args[0] as Zenmevio.Client.Base.SipRequest : null;
+                if (req != null && req.Message.Body.Contains("<contacts action=\"1\">"))
+                {
+                    Zenmevio.Client.Base.SipResponse resp = new Zenmevio.Client.Base.SipResponse(++batches == 1 ? 200 : 520, "OK", req);
+                    resp.Message.Body = "<results><contacts version=\"2\">";
+                    for (int i = 1; i <= 20; i++) resp.Message.Body += "<contact id=\"" + i + "\" status-code=\"200\"/>";
+                    resp.Message.Body += "</contacts></results>";
+                    // answered a moment later, as over the network
+                    System.Threading.ThreadPool.QueueUserWorkItem(o => { System.Threading.Thread.Sleep(100); Zenmevio.Client.Base.Comm.SipMessageHelper.RaiseFinalResponseReceived(req, resp); });
+                }
+                return name == "NextCallId" ? (object)1L : null;
+            });
+            alice.Status = Zenmevio.Client.UserAccountStatus.Online;
+            IUserAccountManager accounts = HistoryJobTests.Stub<IUserAccountManager>((name, args) => name == "get_CurrentUser" ? alice : null);
+            IAddressBookManager book = null;
+            IFrameworkWindow framework = HistoryJobTests.Stub<IFrameworkWindow>((name, args) => name == "get_AccountManager" ? accounts : name == "get_AddressBookManager" ? (object)book : null);
+            book = new AddressBookControlManager(framework);
+            ImportAdrBookStepBase.imports.Clear();
+            ImportAdrBookStepBase.ImportErrorList.Clear();
+            for (int i = 1; i <= 45; i++) ImportAdrBookStepBase.imports.Add(new ImportItem { name = "Imp" + i, mob1 = "138555500" + i.ToString("00") });
+
+            using (AdrBookStep2 step = new AdrBookStep2(framework))
+            {
+                step.CreateControl();
+                int shown = 0;
+                step.FireStep += (s, e) => shown = e.StepNo;
+                step.GetData(true);
+                for (int i = 0; i < 100 && shown == 0; i++) { Application.DoEvents(); System.Threading.Thread.Sleep(100); }
+                Assert.Equal(5, shown);
+            }
+            Assert.Equal(2, batches);
+            Assert.Equal(20, ImportAdrBookStepBase.AddCount);
+            Assert.Equal(25, ImportAdrBookStepBase.ImportErrorList.Count);
+            Assert.Equal("Imp21", ImportAdrBookStepBase.ImportErrorList[0]._name);
+            Assert.Equal("13855550045", ImportAdrBookStepBase.ImportErrorList[24]._mob);
+            Assert.Equal("通讯录联系人超过上限", ImportAdrBookStepBase.ImportErrorList[24]._reason);
+            ImportAdrBookStepBase.imports.Clear();
+            ImportAdrBookStepBase.ImportErrorList.Clear();
+        }
+
+        [Fact]
         public void H4_an_emoticon_pack_as_the_manager_exports_it_unpacks_as_the_pack_import_reads_it()
         {
             string image = Temp("smile.png");

@@ -413,6 +413,9 @@ namespace Zenmevio.Client.Pc.ImportExport.ImportAddressBook
         {
             if (!this.IsDisposed)
             {
+                // Each answer is to the next batch of _SubStepMaxNum entries, so list_add keeps
+                // those not yet answered.
+                list_add.RemoveRange(0, Math.Min(_SubStepMaxNum, list_add.Count));
                 foreach (ZenmevioErrorEventArgs args2 in args)
                 {
                     // An empty Summary marks a contact that was added. Any other summary is
@@ -437,6 +440,7 @@ namespace Zenmevio.Client.Pc.ImportExport.ImportAddressBook
         {
             if (!this.IsDisposed)
             {
+                list_update.RemoveRange(0, Math.Min(_SubStepMaxNum, list_update.Count));
                 foreach (ZenmevioErrorEventArgs args2 in args)
                 {
                     if (args2.Summary == string.Empty)
@@ -454,12 +458,33 @@ namespace Zenmevio.Client.Pc.ImportExport.ImportAddressBook
             }
         }
 
+        /// <summary>
+        /// The server refused a whole batch (or did not answer it), and the batches after it are
+        /// not sent: every entry not yet answered is recorded with the error. The refused batch's
+        /// new entries have lost their proposed values, so each is named from the import it was
+        /// made of (GetData adds every import when duplicating, else those of tag 0, in order).
+        /// </summary>
         void _opAdd_ZenmevioError(object sender, ZenmevioErrorEventArgs e)
         {
+            List<ImportItem> added = imports.FindAll(i => rbDuplicate.Checked || i.tag == 0);
+            RecordRefused(list_add, added.GetRange(added.Count - list_add.Count, list_add.Count).ConvertAll(i => new ErrorItem(i.name, i.mob1, e.Summary)));
         }
 
         void _opUpdate_ZenmevioError(object sender, ZenmevioErrorEventArgs e)
         {
+            RecordRefused(list_update, list_update.ConvertAll(c => new ErrorItem(c.Name, c.DisplayNo, e.Summary)));
+        }
+
+        private void RecordRefused(List<AddressBookContact> list, List<ErrorItem> errors)
+        {
+            if (!this.IsDisposed)
+            {
+                ImportAdrBookStepBase.ImportErrorList.AddRange(errors);
+                list.Clear();
+                // They advance the bar as answered entries do, so the result page follows once
+                // both lists are done.
+                this.Invoke(new ChangeProcessValue(ChangeProcess), new List<ZenmevioErrorEventArgs>(new ZenmevioErrorEventArgs[errors.Count]));
+            }
         }
 
         protected override void OnStepChanged(StepEventArgs e)
