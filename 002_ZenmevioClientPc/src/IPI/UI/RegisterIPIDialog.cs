@@ -78,8 +78,14 @@ namespace Zenmevio.Client.Pc.IPI.UI
             }
         }
 
+        /// <summary>
+        /// Tells the user below the empty agreement box, with the provisioning's text, and takes
+        /// the agreement box away: there is nothing to agree to, so 开通 stays disabled.
+        /// </summary>
         private void ShowLoadError()
         {
+            lbTip.Text = "获取服务协议失败！";
+            chkAgreeLicence.Checked = chkAgreeLicence.Enabled = false;
         }
 
         private void LoadControl()
