@@ -5,7 +5,8 @@ namespace WelreTia
 {
     /// <summary>
     /// Splits text into its plain pieces and its links, in order: a string for each piece of plain
-    /// text and a URLObject for each link. Emoticons are not looked for.
+    /// text and a rich_string_link for each link, as rich_string draws them. Emoticons are not
+    /// looked for.
     /// </summary>
     public static class LinkParser
     {
@@ -24,7 +25,7 @@ namespace WelreTia
                 {
                     parts.Add(text.Substring(last, m.Index - last));
                 }
-                parts.Add(new URLObject(m.Value));
+                parts.Add(new rich_string_link(m.Value));
                 last = m.Index + m.Length;
             }
             if (last < text.Length)

@@ -53,14 +53,14 @@ namespace WelreTia
         }
 
         /// <summary>
-        /// The getter always returns false. Setting true records the URL in the shared clicked
-        /// list.
+        /// True once this link, or any link to the same URL, was clicked: setting true records the
+        /// URL in the shared clicked list, which outlasts the links rebuilt with their text.
         /// </summary>
         public bool Clicked
         {
             get
             {
-                return false;
+                return _linkClicked || _clickedURLs.Contains(_strUrl);
             }
             set 
             { 
