@@ -466,8 +466,7 @@ namespace Zenmevio.Client.Pc.ImportExport.ImportAddressBook
         /// </summary>
         void _opAdd_ZenmevioError(object sender, ZenmevioErrorEventArgs e)
         {
-            List<ImportItem> added = imports.FindAll(i => rbDuplicate.Checked || i.tag == 0);
-            RecordRefused(list_add, added.GetRange(added.Count - list_add.Count, list_add.Count).ConvertAll(i => new ErrorItem(i.name, i.mob1, e.Summary)));
+            RecordRefused(list_add, imports.FindAll(i => rbDuplicate.Checked || i.tag == 0).ConvertAll(i => new ErrorItem(i.name, i.mob1, e.Summary)));
         }
 
         void _opUpdate_ZenmevioError(object sender, ZenmevioErrorEventArgs e)
@@ -475,15 +474,19 @@ namespace Zenmevio.Client.Pc.ImportExport.ImportAddressBook
             RecordRefused(list_update, list_update.ConvertAll(c => new ErrorItem(c.Name, c.DisplayNo, e.Summary)));
         }
 
+        /// <summary>
+        /// The last entries of errors stand for those of list. A closed wizard (which stopped the
+        /// submission and cleared the imports) records nothing.
+        /// </summary>
         private void RecordRefused(List<AddressBookContact> list, List<ErrorItem> errors)
         {
-            if (!this.IsDisposed)
+            if (!this.IsDisposed && !_opAdd.StopSubmitToServer)
             {
-                ImportAdrBookStepBase.ImportErrorList.AddRange(errors);
-                list.Clear();
+                ImportAdrBookStepBase.ImportErrorList.AddRange(errors.GetRange(errors.Count - list.Count, list.Count));
                 // They advance the bar as answered entries do, so the result page follows once
                 // both lists are done.
-                this.Invoke(new ChangeProcessValue(ChangeProcess), new List<ZenmevioErrorEventArgs>(new ZenmevioErrorEventArgs[errors.Count]));
+                this.Invoke(new ChangeProcessValue(ChangeProcess), new List<ZenmevioErrorEventArgs>(new ZenmevioErrorEventArgs[list.Count]));
+                list.Clear();
             }
         }
 
