@@ -1,7 +1,7 @@
 // ZenmevioServer, a local stand-in for the navigator, sign-in and SIPC servers, for tests and tries.
 // The HTTP side: the navigator's system configuration, the SSI sign-in, the password-cache switch
-// and the connection test (the portraits: HttpFront.Portraits.cs). Plain HTTP/1.1 on the same
-// port as SIPC, one request a connection.
+// and the connection test (the portraits: HttpFront.Portraits.cs; the SIPC tunnel:
+// HttpFront.Tunnel.cs). Plain HTTP/1.1 on the same port as SIPC, one request a connection.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -75,6 +75,10 @@ namespace ZenmevioServer
             else if (path.Equals("/ssi/signin", StringComparison.OrdinalIgnoreCase))
             {
                 answer = SignIn(query, cookie);
+            }
+            else if (path.Equals("/ht/s.aspx", StringComparison.OrdinalIgnoreCase))
+            {
+                answer = HttpTunnel(query, headers["Pragma"], body.ToArray());
             }
             else if (path.Equals("/ssi/switchpwd", StringComparison.OrdinalIgnoreCase))
             {

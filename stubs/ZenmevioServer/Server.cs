@@ -148,7 +148,7 @@ namespace ZenmevioServer
                     }
                     return;
                 }
-                Session session = new Session(this, client);
+                Session session = new Session(this, stream);
                 lock (_sessions)
                 {
                     _sessions.Add(session);

@@ -4,7 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.Net.Sockets;
+using System.IO;
 using System.Security;
 using System.Text;
 using System.Xml;
@@ -16,8 +16,8 @@ namespace ZenmevioServer
     public partial class Session
     {
         private readonly Server _server;
-        private readonly TcpClient _client;
-        private readonly NetworkStream _stream;
+        /// <summary>The connection's bytes: the TCP stream, or the HTTP tunnel's (HttpFront.Tunnel.cs).</summary>
+        private readonly Stream _stream;
         private readonly SipcParser _parser = new SipcParser();
         private readonly object _sendLock = new object();
         private string _nonce;
@@ -38,11 +38,10 @@ namespace ZenmevioServer
             get { return _server.Store.Domain; }
         }
 
-        internal Session(Server server, TcpClient client)
+        internal Session(Server server, Stream stream)
         {
             _server = server;
-            _client = client;
-            _stream = client.GetStream();
+            _stream = stream;
             _parser.RequestReceived += (s, req) => Handle(req);
             _parser.ResponseReceived += (s, rsp) => VoiceAnswer(rsp);
             _parser.MessageParsingFailed += (s, e) => { _server.Log("not SIPC, closing: " + _parser.GetUnderlyContent()); Close(); };
@@ -81,7 +80,7 @@ namespace ZenmevioServer
                 return;
             }
             _closed = true;
-            _client.Close();
+            _stream.Close();
             _server.SessionClosed(this);
         }
 
