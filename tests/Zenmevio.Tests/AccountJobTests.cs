@@ -8,6 +8,7 @@ using Zenmevio.Base.Sipc;
 using Zenmevio.Client;
 using Zenmevio.Client.Base;
 using Zenmevio.Client.CommLayer;
+using Zenmevio.Client.Utils;
 using Zenmevio.Common;
 using Zenmevio.Common.Permission;
 using ZenmevioServer;
@@ -30,6 +31,74 @@ namespace Zenmevio.Tests
             alice.RealtimeStatusChanged += (s, e) => { if (e.NewStatus == UserAccountStatus.WaitForLosting) lost.Set(); };
             _server.Dispose();
             Assert.True(lost.WaitOne(10000), "the lost connection was not noticed");
+        }
+
+        [Fact]
+        public void A1_with_only_an_HTTP_proxy_set_the_sign_in_goes_through_the_servers_HTTP_tunnel()
+        {
+            NetworkSetting network = NetworkSetting.Instance;
+            bool direct = network.UseDirect, http = network.UseHttpProxy, ie = network.UseIeProxy;
+            IZenmevioLogger logger = ClientLogger.Logger;
+            var settings = (Dictionary<string, string>)typeof(FixedClientSetting).GetField("_dic", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(FixedClientSetting.Instance);
+            User user = new User(new MZMemoryPersistentManager());
+            ConnectionFactory.RegisterConnectionManager(new ConnectionManagerImp(user));
+            try
+            {
+                // the program's start sets the logger (MainForm.InitLogger), which the tunnel asks before each POST,
+                // and Client.config the server's public key, which checks REG1's signature
+                ClientLogger.Logger = new ClientLoggerTests.RecordingLogger();
+                settings["PublicKey"] = PublicKeyOfServer();
+                // Options › 网络设置: 使用 HTTP 代理 alone, with an address of its own
+                network.UseDirect = false;
+                network.UseHttpProxy = true;
+                network.UseIeProxy = false;
+                network.HttpProxy.ServerUri = "127.0.0.1";
+                network.HttpProxy.ServerPort = 3128;
+                XmlDocument nav = new XmlDocument();
+                nav.LoadXml(new System.Net.WebClient().UploadString("http://127.0.0.1:" + _server.Port + "/nav/getsystemconfig.aspx", "<config><client type=\"PC\" version=\"0.0.0000\"/></config>"));
+                user.Configuration.LoadSysSetting(nav.SelectSingleNode("config"));
+                user.Initialize(13900000001, user.HashPasswordV4(string.Empty, System.Text.Encoding.UTF8.GetBytes("alice-pw")), null, PasswordTypeEnum.PlainNotPreserved);
+                user.CurrentAccount = new UserAccounts.AccountData("13900000001", user.Password, true);
+                // the sign-in's steps as LoginFramework runs them (a lost reply would hold them for minutes)
+                Func<Func<bool>, bool> inTime = step => { var run = System.Threading.Tasks.Task.Run(step); return run.Wait(20000) && run.Result; };
+                Assert.True(new SSIAuthAction(user, null).Execute());
+                Assert.True(inTime(new SipCTunnelAction(user, null).Execute));
+                _conns.Add(user.SipConnection);
+                Assert.Equal(SipConnectionType.Http, user.SipConnection.ConnectionType);
+                Assert.True(inTime(new SipcAuthV4Action(user, null).Execute));
+                Account alice = _server.Store.BySid("900001");
+                Assert.Equal(400, alice.Presence);
+                user.SipConnection.Close();
+                Assert.True(SpinWait.SpinUntil(() => alice.Presence == 0, 10000), "the tunnel's close did not sign her out");
+
+                // a password that no longer matches: the same refusal as on TCP (RegisterStep2's 403)
+                user.Password = user.HashPasswordV4(string.Empty, System.Text.Encoding.UTF8.GetBytes("wrong-pw"));
+                Assert.True(inTime(new SipCTunnelAction(user, null).Execute));
+                _conns.Add(user.SipConnection);
+                SipcAuthV4Action refused = new SipcAuthV4Action(user, null);
+                Assert.False(inTime(refused.Execute));
+                Assert.Equal(403, refused.SipResponseCode);
+            }
+            finally
+            {
+                network.UseDirect = direct;
+                network.UseHttpProxy = http;
+                network.UseIeProxy = ie;
+                ClientLogger.Logger = logger;
+                settings.Remove("PublicKey");
+                ConnectionFactory.RegisterConnectionManager(null);
+            }
+        }
+
+        static string PublicKeyOfServer()
+        {
+            using (var rsa = new System.Security.Cryptography.RSACryptoServiceProvider())
+            {
+                string xml = System.IO.File.ReadAllText(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(typeof(Server).Assembly.Location), "server-key.xml"));
+                rsa.FromXmlString(xml.Substring(xml.IndexOf("<RSAKeyValue", StringComparison.Ordinal)));
+                var p = rsa.ExportParameters(false);
+                return ComputeAuthResponseV4.BinaryToHex(p.Modulus) + ComputeAuthResponseV4.BinaryToHex(p.Exponent);
+            }
         }
 
         [Fact]
