@@ -12,6 +12,7 @@ using Xunit;
 using Zenmevio.Client;
 using Zenmevio.Base.Sipc;
 using Zenmevio.Client.Base;
+using Zenmevio.Client.Base.Comm;
 using Zenmevio.Client.CommLayer;
 using Zenmevio.Common;
 using ZenmevioServer;
@@ -104,11 +105,17 @@ namespace Zenmevio.Tests
             ConnectionFactory.RegisterConnectionManager(new ConnectionManagerImp(alice));
             DownLoadShareContent offered = null;
             var raised = new ManualResetEvent(false);
-            // bob's chat window: it shows the conversation and hooks its dialog's offers
+            // bob's chat window: it shows the conversation and hooks its dialog's offers; the offer's
+            // 接收 link is clicked once the dialog has handled the offer (Dialog.DoReceiveShareContent,
+            // up to its own accept), so after what the dialog's event thread runs now
             bob.ConversationManager.FindConversationForm += (s, e) =>
             {
                 e.Conversation.OwnerFormCreated = true;
-                e.Conversation.CurrentDialog.AddShareContent += (s2, e2) => { offered = (DownLoadShareContent)e2.ShareContent; raised.Set(); };
+                e.Conversation.CurrentDialog.AddShareContent += (s2, e2) =>
+                {
+                    offered = (DownLoadShareContent)e2.ShareContent;
+                    SipMessageHelper.RaiseEventInThreadPool(new RaiseMethodWrapper<EventArgs>(a => raised.Set()), EventArgs.Empty);
+                };
                 e.AutoEvent.Set();
             };
             Directory.CreateDirectory(_dir);
