@@ -372,6 +372,7 @@ namespace Zenmevio.Tests
         void Show(Conversation conv)
         {
             conv.OwnerFormCreated = true;
+            StandIn.HookContacts(conv.CurrentDialog);
             conv.CurrentDialog.MessageRecieved += (s, e) => { if (e.Message is IMMessage) _lines[conv.Owner].Add(e.Message.FromUri + ": " + e.Message.Content); };
         }
 

@@ -111,6 +111,7 @@ namespace Zenmevio.Tests
             bob.ConversationManager.FindConversationForm += (s, e) =>
             {
                 e.Conversation.OwnerFormCreated = true;
+                StandIn.HookContacts(e.Conversation.CurrentDialog);
                 e.Conversation.CurrentDialog.AddShareContent += (s2, e2) =>
                 {
                     offered = (DownLoadShareContent)e2.ShareContent;
@@ -127,6 +128,7 @@ namespace Zenmevio.Tests
             // alice's chat window: SendFile opens the chat (CheckConversaiton) and offers the file at once
             Contact bobContact = alice.ContactList.FindOrCreateContact("sip:900002@im.example", new AsyncBizOperation());
             Conversation conv = alice.ConversationManager.OpenConversation("sip:900002@im.example", bobContact);
+            StandIn.HookContacts(conv.CurrentDialog);
             conv.CurrentDialog.AsyncSendInvite();
             UploadShareContent sc = new UploadShareContent(path, conv.CurrentDialog, false);
             conv.CurrentDialog.ShareContents.Add(sc, true);
