@@ -172,9 +172,10 @@ namespace ZenmevioServer
         private void OpenMainChat(SipcRequest req)
         {
             Account peer = req.To != null ? Store.ByUri(req.To.Value) : null;
-            if (peer == null || peer == Account || _server.OnlineSession(peer) == null)
+            bool unknown = peer == null || peer == Account;
+            if (unknown || _server.OnlineSession(peer) == null)
             {
-                Reply(req, peer == null || peer == Account ? 404 : 480, peer == null || peer == Account ? "Not Found" : "Temporarily Unavailable", null);
+                Reply(req, unknown ? 404 : 480, unknown ? "Not Found" : "Temporarily Unavailable", null);
                 return;
             }
             // an invitation again on the Call-ID of a conversation (Dialog.AsyncSendInvite) leaves that one
