@@ -669,6 +669,9 @@ namespace ZenmevioServer
                 return;
             }
             Buddy b;
+            // the relation this request leaves: the peer's answer, taken on his session's thread
+            // once the reply is out, may change b before the notifications below are sent
+            int relation;
             lock (Account)
             {
                 b = Account.FindBuddy(peer);
@@ -699,9 +702,10 @@ namespace ZenmevioServer
                     _server.Log(Account.Sid + " adds " + peer.Sid + ": " + (verify == "1" ? "agreed" : "refused") + " by " + peer.Sid + "'s verification setting");
                 }
                 Account.ContactsVersion++;
+                relation = b.Relation;
             }
             Reply(req, 200, "OK", "<results><contacts version=\"" + Account.ContactsVersion + "\"><buddies>" + BuddyXml(b) + "</buddies></contacts></results>");
-            if (b.Relation == 1 && peer.FindBuddy(Account) == null)
+            if (relation == 1 && peer.FindBuddy(Account) == null)
             {
                 Buddy mine = new Buddy { Peer = Account, Lists = peer.BuddyLists.Count > 0 ? new List<int>(peer.BuddyLists.Keys)[0].ToString(CultureInfo.InvariantCulture) : string.Empty };
                 peer.Buddies.Add(mine);
@@ -714,12 +718,12 @@ namespace ZenmevioServer
                     s.SendPresence(new Account[] { Account });
                 }
             }
-            else if (b.Relation == 1)
+            else if (relation == 1)
             {
                 // the peer kept this user as a buddy: his presence shows at once
                 SendPresence(new Account[] { peer });
             }
-            if (b.Relation == 0)
+            if (relation == 0)
             {
                 _server.Deliver(peer, new SipcRequestData
                 {
