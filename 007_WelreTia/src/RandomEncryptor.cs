@@ -42,7 +42,8 @@ namespace WelreTia
         }
 
         /// <summary>
-        /// The reverse of Encrypt; throws when the text was not made by this instance.
+        /// The reverse of Encrypt; a text made by another instance mostly throws (its padding is
+        /// refused), else reads as other text.
         /// </summary>
         public string Decrypt(string cipher)
         {

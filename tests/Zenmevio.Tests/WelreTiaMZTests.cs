@@ -94,7 +94,17 @@ namespace Zenmevio.Tests
             Assert.NotEqual("my password", cipher);
             Assert.Equal("my password", enc.Decrypt(cipher));
             Assert.Equal(string.Empty, enc.Encrypt(string.Empty));
-            Assert.ThrowsAny<CryptographicException>(() => new RandomEncryptor().Decrypt(cipher));
+            // another encryptor's key does not read it back: mostly its padding is refused, but about
+            // one wrong key in 256 leaves valid padding over other bytes
+            string other = null;
+            try
+            {
+                other = new RandomEncryptor().Decrypt(cipher);
+            }
+            catch (CryptographicException)
+            {
+            }
+            Assert.NotEqual("my password", other);
         }
 
         [Fact]
