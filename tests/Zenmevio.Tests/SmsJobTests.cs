@@ -143,7 +143,7 @@ namespace Zenmevio.Tests
             User alice = SignIn("900001", "alice-pw");
             ScheduleSmsManager mgr = alice.ScheduleSmsMgr;
             IicUri[] bob = { new IicUri("sip:900002@im.example") };
-            Assert.Null(Run(op => mgr.AsyncSetScheduleSms(DateTime.Now.AddSeconds(2), "soon", false, bob, op)));
+            Assert.Null(Run(op => mgr.AsyncSetScheduleSms(DateTime.Now.AddSeconds(3), "soon", false, bob, op)));
             for (int i = 0; i < 50 && Sms("soon").Count == 0; i++) Thread.Sleep(100);
 
             Assert.Null(Run(op => mgr.AsyncSetScheduleSms(DateTime.Now.AddDays(1), "tomorrow", false, bob, op)));

@@ -26,6 +26,7 @@ namespace Zenmevio.Tests
         public void The_program_starts_on_its_sign_in_screen()
         {
             Control entryPoint = null;
+            bool entryVisible = false;
             Exception failure = null;
             ManualResetEvent shown = new ManualResetEvent(false);
             Thread ui = new Thread(() =>
@@ -54,6 +55,8 @@ namespace Zenmevio.Tests
                         if (main != null && entryPoint == null)
                         {
                             entryPoint = FindEntryPoint(main);
+                            // read here: the next tick closes the program
+                            entryVisible = entryPoint != null && entryPoint.Visible;
                             shown.Set();
                         }
                         else if (entryPoint != null && !modal && main != null)
@@ -78,7 +81,7 @@ namespace Zenmevio.Tests
             Assert.True(shown.WaitOne(TimeSpan.FromSeconds(120)), "the main window did not come up within two minutes");
             Assert.Null(failure);
             Assert.NotNull(entryPoint);
-            Assert.True(entryPoint.Visible);
+            Assert.True(entryVisible);
             Assert.True(ui.Join(TimeSpan.FromSeconds(30)), "the program did not close");
         }
     }

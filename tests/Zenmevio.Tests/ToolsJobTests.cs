@@ -121,6 +121,8 @@ namespace Zenmevio.Tests
             int finished = 0;
             offline.OnDetectFinished += (s, e) => System.Threading.Interlocked.Increment(ref finished);
             offline.BeginDetectAction();
+            // the check runs on a pool thread: once it has reported, a second second shows no other report
+            for (int i = 0; i < 100 && finished == 0; i++) System.Threading.Thread.Sleep(100);
             System.Threading.Thread.Sleep(1000);
             Assert.Equal(1, finished);
         }
