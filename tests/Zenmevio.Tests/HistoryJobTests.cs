@@ -166,6 +166,20 @@ namespace Zenmevio.Tests
         public void F4_a_buddy_picked_for_the_text_export_gets_a_file_of_his_lines()
         {
             Chat();
+            // an SMS as SMSManager keeps it (no Extend), and a file received and one sent as the
+            // share contents keep them: the wording in the body, the file's path in Extend
+            InstantMessage sms = Im("m1", _me, _bob, 26, "an sms to bob");
+            sms.Type = MessageType.ForceSMS;
+            InstantMessage received = Im("m2", _bob, _me, 27, "您接收了{0}");
+            received.Type = MessageType.ImFile;
+            received.Extend = "/tmp/in.txt";
+            InstantMessage sent = Im("m3", _me, _bob, 28, "您发送了{0}");
+            sent.Type = MessageType.ImFile;
+            sent.Extend = "/tmp/out.txt";
+            foreach (InstantMessage m in new[] { sms, received, sent })
+            {
+                _user.HistoryManager.SaveMessage(m);
+            }
             string folder = Path.Combine(_dir, "export");
             ExportParameter param = new ExportParameter();
             param.Type = ExportType.Text;
@@ -177,9 +191,12 @@ namespace Zenmevio.Tests
             Run("ExportTxt", param, () => bobFile() != null && new FileInfo(bobFile()).Length > 0);
 
             string[] lines = File.ReadAllLines(bobFile());
-            Assert.Equal(25, lines.Length);
+            Assert.Equal(28, lines.Length);
             Assert.Contains("to bob 0", lines[0]);
             Assert.Contains("from bob 1", lines[1]);
+            Assert.EndsWith("说： an sms to bob", lines[25]);
+            Assert.EndsWith("说： 您接收了/tmp/in.txt", lines[26]);
+            Assert.EndsWith("说： 您发送了/tmp/out.txt", lines[27]);
         }
 
         [Fact]

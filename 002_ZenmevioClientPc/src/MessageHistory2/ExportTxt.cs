@@ -323,11 +323,11 @@ namespace Zenmevio.Client.Pc.MessageHistory2
                                         continue;
                                     }
 
-                                    // This branch needs every SMS flag bit present in the type;
-                                    // partial matches fall through to the plain layout.
-                                    if ((MessageType.SMS & message.Type) == MessageType.SMS)
+                                    // The file-transfer rows (ImFile): the file's path is in
+                                    // Extend, but for a failed receipt, which has the body alone.
+                                    if ((MessageType.IM_FILE & message.Type) == MessageType.IM_FILE)
                                     {
-                                        #region 短信
+                                        #region 文件
                                         // The wording is chosen by searching the body for the
                                         // Chinese words for "send" and "failed", so it depends on
                                         // the stored body text.
