@@ -806,6 +806,7 @@ namespace Zenmevio.Client.Pc
             {
                 MainWindowSetting mainWindowSetting = this.CurrentUser.Configuration.UserSetting.MainWindowSetting;
                 this.UpdateMainFormUseStikerEffect(mainWindowSetting.WindowsAnchor);
+                form.TopMost = mainWindowSetting.TopMost;
                 int left = 0;
                 int top = 0;
                 int height = mainWindowSetting.LastHeight;

@@ -251,7 +251,7 @@ namespace Zenmevio.Tests
         [Fact]
         public void G1_general_settings_from_the_tray_are_kept_after_a_restart()
         {
-            bool[] before = new bool[4], after = new bool[4];
+            bool[] before = new bool[4], after = new bool[4], onTop = new bool[2];
             Func<SsGeneralControl, CheckBox[]> boxes = page => new CheckBox[] {
                 Field<CheckBox>(page, "chkAutoStart"), Field<CheckBox>(page, "chkAutoPopup"),
                 Field<CheckBox>(page, "chkTopMost"), Field<CheckBox>(page, "chkWindowsAnchor") };
@@ -268,6 +268,7 @@ namespace Zenmevio.Tests
             });
             OnSignInScreen((main, entryPoint) =>
             {
+                onTop[0] = main.TopMost; // the kept "always on top" holds from the start
                 TraySystemSettings(main);
                 CheckBox[] cb = boxes(SelectPage<SsGeneralControl>(StringTable.Options.SsGeneral));
                 for (int i = 0; i < 4; i++)
@@ -276,9 +277,12 @@ namespace Zenmevio.Tests
                     cb[i].Checked = before[i];
                 }
                 OkOptions();
+                Pump(() => main.TopMost == before[2]); // and unticked, it is taken down
+                onTop[1] = main.TopMost;
             });
             for (int i = 0; i < 4; i++)
                 Assert.NotEqual(before[i], after[i]);
+            Assert.Equal(new[] { after[2], before[2] }, onTop);
         }
 
         [Fact]
