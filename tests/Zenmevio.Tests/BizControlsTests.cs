@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Drawing;
+using System.Reflection;
 using System.Windows.Forms;
 using std;
 using Xunit;
@@ -202,6 +203,60 @@ namespace Zenmevio.Tests
             Assert.Equal(new Point(70, 0), tiles[1].data.bounds.Location);
             Assert.Equal(new Point(0, 50), tiles[2].data.bounds.Location);
             Assert.Equal(new Point(70, 50), tiles[3].data.bounds.Location);
+        }
+
+        private class DraggedTree : tree_widget
+        {
+            public int dragged;
+
+            public void Press(int y, bool move)
+            {
+                OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, 5, y, 0));
+                if (move)
+                    OnMouseMove(new MouseEventArgs(MouseButtons.Left, 0, 5, y + 20, 0));
+                OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, 5, y, 0));
+            }
+
+            protected override void OnPreDragItem(dragging_data data, ref bool fCancel)
+            {
+                dragged = data.dragging_items.Count;
+                fCancel = true;
+            }
+        }
+
+        /// <summary>
+        /// B8: with Ctrl held, a press on one of the selected rows and a drag take them all; a
+        /// Ctrl-click without a drag takes its row in or out.
+        /// </summary>
+        [Fact]
+        public void CtrlHeldThroughAPressAndADragTakesEverySelectedRow()
+        {
+            DraggedTree tree = new DraggedTree();
+            tree.Size = new Size(200, 400);
+            tree.multi_select = true;
+            tree<tree_widget.item_type>.iterator bob = tree.insert(new Item("bob"), false);
+            tree.insert(new Item("carol"), false);
+            tree.relayout();
+            // Mono's X11 keyboard state, as a held Ctrl key leaves it
+            object keyboard = typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUIX11")
+                .GetField("Keyboard", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            byte[] keys = (byte[])keyboard.GetType().GetField("key_state_table", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(keyboard);
+            tree.Press(5, false);
+            keys[(int)Keys.ControlKey] = 0x80;
+            try
+            {
+                tree.Press(25, false);
+                tree.Press(5, true);
+                tree.Press(25, false);
+            }
+            finally
+            {
+                keys[(int)Keys.ControlKey] = 0;
+            }
+
+            Assert.Equal(2, tree.dragged);
+            Assert.Single(tree.selected_items);
+            Assert.True(tree_widget.is_equal(tree.selected_items[0], bob));
         }
 
         /// <summary>C11: a notice is shown, starting at the bottom-right corner of the working area.</summary>

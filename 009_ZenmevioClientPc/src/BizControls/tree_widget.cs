@@ -245,6 +245,7 @@ namespace Zenmevio.Client.Pc.BizControls
         private Point m_mousedown_point;
         private MouseButtons m_mousedown_button;
         private bool m_mousedown_was_focused;
+        private bool m_mousedown_deselect;
 
         public tree_widget()
         {
@@ -854,6 +855,7 @@ namespace Zenmevio.Client.Pc.BizControls
             m_mousedown_point = e.Location;
             m_mousedown_button = e.Button;
             m_mousedown_was_focused = !it.is_end && is_equal(it, m_focus_item) && m_selected_items.Count == 1;
+            m_mousedown_deselect = false;
             if (it.is_end)
                 return;
             if (e.Button == MouseButtons.Left)
@@ -861,7 +863,7 @@ namespace Zenmevio.Client.Pc.BizControls
                 if (m_multi_select && (ModifierKeys & Keys.Control) == Keys.Control)
                 {
                     if (is_selected(it))
-                        remove_selected_item(it, true);
+                        m_mousedown_deselect = true;
                     else
                         add_selected_item(it, true);
                 }
@@ -907,8 +909,10 @@ namespace Zenmevio.Client.Pc.BizControls
             if (it.is_end)
                 return;
             // A press on one of several selected items keeps them for a drag; released there
-            // without one, it leaves that item alone selected.
-            if (e.Button == MouseButtons.Left && ModifierKeys == Keys.None && is_equal(down, it) && m_selected_items.Count > 1)
+            // without one, a Ctrl-press takes that item out, a plain one leaves it alone selected.
+            if (m_mousedown_deselect && is_equal(down, it))
+                remove_selected_item(it, true);
+            else if (e.Button == MouseButtons.Left && ModifierKeys == Keys.None && is_equal(down, it) && m_selected_items.Count > 1)
                 select_items(new List<tree<item_type>.iterator>(new tree<item_type>.iterator[] { it }), true);
             bool handled = it.data.on_mouseup(e, it.data.bounds);
             if (!handled && e.Button == MouseButtons.Left && m_editable && m_mousedown_was_focused
