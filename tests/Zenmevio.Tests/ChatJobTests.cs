@@ -428,8 +428,11 @@ namespace Zenmevio.Tests
             toAlice.AsyncSendIm("all three");
             Assert.Equal(C + ": all three", Next(alice));
             Assert.Equal(C + ": all three", Next(bob));
-            toAlice.Close();
+            // carol closes her window as OnFormClosing does: a close that waits for her line's answer then ends with no window
+            toAlice.CurrentConversation.OwnerFormCreated = false;
+            toAlice.CurrentConversation.Close();
             for (int i = 0; i < 300 && fromCarol.IsMultiConversation; i++) Thread.Sleep(100);
+            Assert.False(fromCarol.IsMultiConversation, "alice was not told that carol left");
             // (bob's latest conversation is the one he was asked into)
             bob.ConversationManager.FindAllConversation().FindLast(c => c.CurrentDialog != null).CurrentDialog.AsyncSendIm("just us");
             Assert.Equal(B + ": just us", Next(alice));
