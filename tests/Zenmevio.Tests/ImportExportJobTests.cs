@@ -128,7 +128,7 @@ namespace Zenmevio.Tests
             book = new AddressBookControlManager(framework);
             ImportAdrBookStepBase.imports.Clear();
             ImportAdrBookStepBase.ImportErrorList.Clear();
-            for (int i = 1; i <= 45; i++) ImportAdrBookStepBase.imports.Add(new ImportItem { name = "Imp" + i, mob1 = "138555500" + i.ToString("00") });
+            for (int i = 1; i <= 45; i++) ImportAdrBookStepBase.imports.Add(new ImportItem { name = "Imp" + i, mob2 = "138555500" + i.ToString("00") });
 
             using (AdrBookStep2 step = new AdrBookStep2(framework))
             {

@@ -461,12 +461,14 @@ namespace Zenmevio.Client.Pc.ImportExport.ImportAddressBook
         /// <summary>
         /// The server refused a whole batch (or did not answer it), and the batches after it are
         /// not sent: every entry not yet answered is recorded with the error. The refused batch's
-        /// new entries have lost their proposed values, so each is named from the import it was
-        /// made of (GetData adds every import when duplicating, else those of tag 0, in order).
+        /// new entries have lost their proposed values, so each is named and numbered (the first
+        /// number given, as DisplayNo) from the import it was made of (GetData adds every import
+        /// when duplicating, else those of tag 0, in order).
         /// </summary>
         void _opAdd_ZenmevioError(object sender, ZenmevioErrorEventArgs e)
         {
-            RecordRefused(list_add, imports.FindAll(i => rbDuplicate.Checked || i.tag == 0).ConvertAll(i => new ErrorItem(i.name, i.mob1, e.Summary)));
+            RecordRefused(list_add, imports.FindAll(i => rbDuplicate.Checked || i.tag == 0).ConvertAll(i => new ErrorItem(i.name,
+                !string.IsNullOrEmpty(i.mob1) ? i.mob1 : !string.IsNullOrEmpty(i.mob2) ? i.mob2 : i.mob3 ?? string.Empty, e.Summary)));
         }
 
         void _opUpdate_ZenmevioError(object sender, ZenmevioErrorEventArgs e)
