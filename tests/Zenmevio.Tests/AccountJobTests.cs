@@ -38,8 +38,10 @@ namespace Zenmevio.Tests
         {
             NetworkSetting network = NetworkSetting.Instance;
             bool direct = network.UseDirect, http = network.UseHttpProxy, ie = network.UseIeProxy;
+            string proxyUri = network.HttpProxy.ServerUri;
+            int proxyPort = network.HttpProxy.ServerPort;
             IZenmevioLogger logger = ClientLogger.Logger;
-            var settings = (Dictionary<string, string>)typeof(FixedClientSetting).GetField("_dic", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(FixedClientSetting.Instance);
+            var settings = OptionsJobTests.Field<Dictionary<string, string>>(FixedClientSetting.Instance, "_dic");
             User user = new User(new MZMemoryPersistentManager());
             ConnectionFactory.RegisterConnectionManager(new ConnectionManagerImp(user));
             try
@@ -84,6 +86,8 @@ namespace Zenmevio.Tests
                 network.UseDirect = direct;
                 network.UseHttpProxy = http;
                 network.UseIeProxy = ie;
+                network.HttpProxy.ServerUri = proxyUri;
+                network.HttpProxy.ServerPort = proxyPort;
                 ClientLogger.Logger = logger;
                 settings.Remove("PublicKey");
                 ConnectionFactory.RegisterConnectionManager(null);
@@ -96,8 +100,7 @@ namespace Zenmevio.Tests
             {
                 string xml = System.IO.File.ReadAllText(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(typeof(Server).Assembly.Location), "server-key.xml"));
                 rsa.FromXmlString(xml.Substring(xml.IndexOf("<RSAKeyValue", StringComparison.Ordinal)));
-                var p = rsa.ExportParameters(false);
-                return ComputeAuthResponseV4.BinaryToHex(p.Modulus) + ComputeAuthResponseV4.BinaryToHex(p.Exponent);
+                return WelreTiaMZTests.HexKey(rsa.ExportParameters(false));
             }
         }
 

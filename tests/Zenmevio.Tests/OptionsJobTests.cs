@@ -23,7 +23,7 @@ namespace Zenmevio.Tests
     {
         const BindingFlags Any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
 
-        static T Field<T>(object o, string name)
+        internal static T Field<T>(object o, string name)
         {
             return (T)o.GetType().GetField(name, Any).GetValue(o);
         }

@@ -14,7 +14,7 @@ namespace Zenmevio.Tests
     public class WelreTiaMZTests
     {
         // the server's key as FixedClientSetting.PublicKey and the 401's key hold it: hex modulus + "010001"
-        private static string HexKey(RSAParameters p)
+        internal static string HexKey(RSAParameters p)
         {
             return ComputeAuthResponseV4.BinaryToHex(p.Modulus) + ComputeAuthResponseV4.BinaryToHex(p.Exponent);
         }
