@@ -199,9 +199,9 @@ namespace Zenmevio.Client.Pc
 
                         try
                         {
-                            // Save picks the encoder from the file name's extension, so the
-                            // extension fixed above decides whether PNG, BMP or JPEG is written.
-                            CaptureFormHelper.CapturedImage.Save(sFD.FileName);
+                            // The chosen filter, which also fixed the extension above, decides
+                            // whether PNG, BMP or JPEG is written.
+                            CaptureFormHelper.CapturedImage.Save(sFD.FileName, sFD.FilterIndex == 2 ? ImageFormat.Bmp : sFD.FilterIndex == 3 ? ImageFormat.Jpeg : ImageFormat.Png);
                         }
                         catch (Exception ex)
                         {
