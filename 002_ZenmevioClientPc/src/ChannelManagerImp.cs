@@ -395,7 +395,13 @@ namespace Zenmevio.Client.Pc
                     HttpWebRequest request = (HttpWebRequest)ConnectionFactory.CreateHttpWebRequest(url, null, false, false);
                     using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
                     {
-                        img = Image.FromStream(response.GetResponseStream());
+                        MemoryStream ms = new MemoryStream();
+                        using (Stream rs = response.GetResponseStream())
+                        {
+                            rs.CopyTo(ms);
+                        }
+                        ms.Position = 0;
+                        img = Image.FromStream(ms);
                     }
                 }
                 catch (WebException e)

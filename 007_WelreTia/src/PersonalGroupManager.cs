@@ -40,7 +40,12 @@ namespace WelreTia
 				{
 					if (response.StatusCode == System.Net.HttpStatusCode.OK)
 					{
-						img = System.Drawing.Image.FromStream(response.GetResponseStream());
+						// Decoded from a copy that the image keeps: a GDI+ image needs its stream
+						// for its lifetime, and the response is closed here.
+						MemoryStream ms = new MemoryStream();
+						response.GetResponseStream().CopyTo(ms);
+						ms.Position = 0;
+						img = System.Drawing.Image.FromStream(ms);
 					}
 					else
 					{
