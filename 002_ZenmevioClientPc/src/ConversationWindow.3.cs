@@ -217,6 +217,7 @@ namespace Zenmevio.Client.Pc
 					// initializing anything new.
 					if (value == null)
 					{
+						this._curConversation = null;
 						return;
 					}
 					this._curConversation = value;
