@@ -112,9 +112,12 @@ namespace Zenmevio.Client.Pc
                                                 "发送图片"),
                                                 SystemEmoticons.PreviewSize, null, false, false);
 
-            _historyChatManager.AppendImage(img, null,
+            if (img != null)
+            {
+                _historyChatManager.AppendImage(img, null,
                                                 OleKeyManager.NewKey(), img.Size,
                                                 ChatEditEventType.NONE);
+            }
             _historyChatManager.InsertString(rtfHistory.TextLength,
                 String.Format("<font color=\"{0}\">{1}</font>",
                                                 ColorTranslator.ToHtml(Color.Red),
