@@ -145,9 +145,8 @@ namespace Zenmevio.Client.Pc
                 Point location = tsSendMessage.PointToScreen(tsbEmoticons.Bounds.Location);
                 location.Y += tsbEmoticons.Bounds.Height;
 
-                // Screen.GetWorkingArea with the previous rectangle picks the screen holding it,
-                // and the result is stored back for the next call.
-                _workAreaRectangle = Screen.GetWorkingArea(_workAreaRectangle);
+                // Picks the working area of the screen the button lies on.
+                _workAreaRectangle = Screen.GetWorkingArea(location);
                 // The emoticon panel is created on first use and again after it has been disposed,
                 // so the hide and select handlers are attached to the new instance.
                 if (_displayEmotions == null || _displayEmotions.IsDisposed)
@@ -155,10 +154,9 @@ namespace Zenmevio.Client.Pc
                 _displayEmotions.ShowCustomEmotion = !IsXenoConversationWindow;
 
                 // Keeps the panel from running past the right edge of the work area, e.g. X 1800,
-                // panel width 300 and work area width 1920 gives X 1620. Only the width is
-                // compared, not the left offset of the work area.
-                if (location.X + _displayEmotions.Width > _workAreaRectangle.Width)
-                    location.X = _workAreaRectangle.Width - _displayEmotions.Width;
+                // panel width 300 and work area right edge 1920 gives X 1620.
+                if (location.X + _displayEmotions.Width > _workAreaRectangle.Right)
+                    location.X = _workAreaRectangle.Right - _displayEmotions.Width;
 
                 // Moves the panel above the button: the button height added earlier is taken off
                 // again along with the panel height, so its bottom edge sits on the button's top.

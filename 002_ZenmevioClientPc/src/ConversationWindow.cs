@@ -268,14 +268,12 @@ namespace Zenmevio.Client.Pc
                 //在指定位置显示，使用父窗口的坐标
                 System.Drawing.Point screenPt = tsSendMessage.PointToScreen(tsChangBackground.Bounds.Location);
                 screenPt.Y = screenPt.Y + tsChangBackground.Bounds.Height;
-                // Passing the previous rectangle picks the working area of the screen it lies on;
-                // on the first call it is empty, which maps to the primary screen.
-                _workAreaRectangle = Screen.GetWorkingArea(_workAreaRectangle);
-                // Keeps the popup's right edge inside the working area. Only the width is
-                // compared, so this assumes the area begins at x = 0.
-                if (screenPt.X + bkForm.Width > _workAreaRectangle.Width)
+                // Picks the working area of the screen the button lies on.
+                _workAreaRectangle = Screen.GetWorkingArea(screenPt);
+                // Keeps the popup's right edge inside the working area of that screen.
+                if (screenPt.X + bkForm.Width > _workAreaRectangle.Right)
                 {
-                    screenPt.X = (_workAreaRectangle.Width) - bkForm.Width;
+                    screenPt.X = (_workAreaRectangle.Right) - bkForm.Width;
                 }
                 // Moves the popup from below the button to above it, with its bottom edge at the
                 // button's top: Y goes down by the button height plus the form height.
@@ -396,6 +394,7 @@ namespace Zenmevio.Client.Pc
                         {
                             g.DrawImage(rawBkImage, new Rectangle(0, 0, bkRaw.Width, bkRaw.Height));
                         }
+                        rawBkImage.Dispose();
                         // Each pane's origin is mapped from screen coordinates into pnlBottom
                         // client coordinates, because the bitmap is pnlBottom-sized. The size is
                         // shrunk by 1x1, so a 200x100 pane gives a 199x99 faded rectangle.
@@ -498,14 +497,16 @@ namespace Zenmevio.Client.Pc
                 Image image = null;
                 if (s != null)
                 {
-                    image = Image.FromStream(s);
-
-                    // Metafile formats are rejected; only raster images are used for the stretched
-                    // background. Any load failure also yields null rather than an exception.
-                    if (image.RawFormat != System.Drawing.Imaging.ImageFormat.Wmf &&
-                    image.RawFormat != System.Drawing.Imaging.ImageFormat.Emf)
+                    using (s)
+                    using (image = Image.FromStream(s))
                     {
-                        return image;
+                        // Metafile formats are rejected; only raster images are used for the stretched
+                        // background. Any load failure also yields null rather than an exception.
+                        if (image.RawFormat != System.Drawing.Imaging.ImageFormat.Wmf &&
+                        image.RawFormat != System.Drawing.Imaging.ImageFormat.Emf)
+                        {
+                            return new Bitmap(image);
+                        }
                     }
                 }
                 return null;
