@@ -62,7 +62,8 @@ namespace Zenmevio.Client.Pc {
 					}
 				}
 
-				using (FileStream fs = new FileStream(tempPath, FileMode.Append, FileAccess.Write, FileShare.None)) {
+				using (FileStream fs = new FileStream(tempPath, FileMode.OpenOrCreate, FileAccess.Write, FileShare.None)) {
+					fs.Seek(0, SeekOrigin.End);
 					try {
 						HttpWebRequest req = ConnectionFactory.CreateHttpWebRequest(url, null, false, false);
 
@@ -110,6 +111,11 @@ namespace Zenmevio.Client.Pc {
 									File.Delete(tempPath);
 									return;
 								}
+								if (code != 206 && fs.Length > 0) {
+									fs.SetLength(0);
+									fs.Seek(0, SeekOrigin.Begin);
+									_HasDownloadedSize = 0;
+								}
 								using (Stream stm = resp.GetResponseStream()) {
 									byte[] buff = new byte[32 * 1024];
 									int size;
@@ -141,7 +147,11 @@ namespace Zenmevio.Client.Pc {
 					} catch (WebException win) {
 						isComplete = false;
 						HttpWebResponse resp = win.Response as HttpWebResponse;
-						throw new DownloadException(win.Message + "\tUrl:" + url, (int)(resp == null ? 0 : resp.StatusCode), win);
+						int status = (int)(resp == null ? 0 : resp.StatusCode);
+						if (win.Response != null) {
+							win.Response.Close();
+						}
+						throw new DownloadException(win.Message + "\tUrl:" + url, status, win);
 					} catch (ThreadAbortException) {
 						// An aborted thread counts as a cancel, not a failure. The temp file is
 						// kept for a later resume.

@@ -89,6 +89,23 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
+        public void I8_a_resumed_package_download_that_the_server_answers_whole_keeps_only_the_package()
+        {
+            // the stand-in answers the package whole (200) whatever Range asks, as a server that
+            // ignores ranges does; the part kept from an earlier try must not stay in front of it
+            Directory.CreateDirectory(_updates);
+            byte[] package = { 77, 90, 0, 200, 255 };
+            File.WriteAllBytes(Path.Combine(_updates, "4.0.0.0.exe"), package);
+            string path = Path.Combine(_updates, "got", "4.0.0.0.exe");
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllBytes(path + ".Downloading", new byte[] { 77, 90, 0 });
+            ConnectionFactory.RegisterConnectionManager(new ConnectionManagerImp(new User(null)));
+            object downloader = Activator.CreateInstance(typeof(Zenmevio.Client.Pc.MainForm).Assembly.GetType("Zenmevio.Client.Pc.Downloader"), true);
+            downloader.GetType().GetMethod("Download").Invoke(downloader, new object[] { Http + "/liveupdate/download/4.0.0.0.exe", path });
+            Assert.Equal(package, File.ReadAllBytes(path));
+        }
+
+        [Fact]
         public void I4_weather_of_the_chosen_city_comes_from_the_server_and_an_unknown_city_is_not_found()
         {
             User user = new User(null);
