@@ -182,7 +182,7 @@ namespace Zenmevio.Client.Pc
                 m.Result = new IntPtr(1);
 
                 // 获得当前的鼠标位置
-                Point p = this.PointToClient(new Point((int)m.LParam));
+                Point p = this.PointToClient(new Point(unchecked((int)m.LParam.ToInt64())));
 
                 // 判断鼠标是否在某个元素上,是则退出
                 if (ElementMgr.MouseOnElement(p))
@@ -467,15 +467,16 @@ namespace Zenmevio.Client.Pc
                 return;
             }
 
-            TextureBrush texture =  
+            using (TextureBrush texture =  
                 new TextureBrush(bmp,
                 WrapMode.Tile,
-                new Rectangle(0, 0, bmp.Width, bmp.Height));
-            Bitmap bitmapBackup = new Bitmap(w, h);  // 相当于后台缓存
-
-            Graphics gBackup = Graphics.FromImage(bitmapBackup);
-            gBackup.FillRectangle(texture, 0, 0, w, h);
-            g.DrawImage(bitmapBackup, x, y);
+                new Rectangle(0, 0, bmp.Width, bmp.Height)))
+            using (Bitmap bitmapBackup = new Bitmap(w, h))  // 相当于后台缓存
+            using (Graphics gBackup = Graphics.FromImage(bitmapBackup))
+            {
+                gBackup.FillRectangle(texture, 0, 0, w, h);
+                g.DrawImage(bitmapBackup, x, y);
+            }
         }
 
         private void DrawResize(Graphics g, Bitmap bmp)
@@ -694,7 +695,7 @@ namespace Zenmevio.Client.Pc
                 {
                     string id = theme_elem.GetAttribute("id");
                     // An existing id restyles the element in place. An unknown id adds a new
-                    // button without the Invalidate hook.
+                    // button with the Invalidate hook.
                     Element element = this.ElementMgr.Controls.Search(id);
                     if (element != null)
                     {
@@ -704,13 +705,13 @@ namespace Zenmevio.Client.Pc
                     {
                         ElementButton button = new ElementButton();
                         button.Style.SetStyle(theme_elem);
-                        this.ElementMgr.Controls.Add(button);
+                        this.AddElement(button);
                     }
                 }
                 else if (theme_elem.Name == "Panel")
                 {
                     string id = theme_elem.GetAttribute("id");
-                    Element element = this.ElementMgr.Controls.Search(id);
+                    Element element = this.ElementMgr.Controls.Search(id) ?? this._dynamicElements.Controls.Search(id);
                     if (element != null)
                     {
                         element._style.SetStyle(theme_elem);

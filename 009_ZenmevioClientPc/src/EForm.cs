@@ -483,7 +483,7 @@ namespace Zenmevio.Client.Pc
                 // The lParam of WM_NCHITTEST packs screen x and y. The Point(int) constructor
                 // splits it into low and high words, then the point is mapped to client
                 // coordinates.
-                Point pos = PointToClient(new Point((int)m.LParam));
+                Point pos = PointToClient(new Point(unchecked((int)m.LParam.ToInt64())));
 
                 //為了讓按鈕能夠點擊
                 if (ElementMgr.MouseOnElement(pos))
@@ -532,7 +532,7 @@ namespace Zenmevio.Client.Pc
             {
                 // Right-clicks on the Caption area arrive as non-client messages, so they are
                 // forwarded to the elements by hand.
-                Point kp = PointToClient(new Point((int)m.LParam));
+                Point kp = PointToClient(new Point(unchecked((int)m.LParam.ToInt64())));
 
                 OnNCRButtonDown(kp);
             }
