@@ -350,6 +350,9 @@ namespace Zenmevio.Client.Pc
             Graphics gBackup = Graphics.FromImage(bitmapBackup);
             gBackup.FillRectangle(texture, 0, 0, w, h);
             g.DrawImage(bitmapBackup, x, y);
+            gBackup.Dispose();
+            bitmapBackup.Dispose();
+            texture.Dispose();
         }
         #endregion
     }
