@@ -1202,8 +1202,10 @@ namespace Zenmevio.Client.Pc
                     if (id.Length >= 11)
                     {
                         long uid = UserAccounts.GetMappedSid(id);
-                        if (uid <= 0) return;
-                        iid = uid.ToString();
+                        if (uid > 0)
+                        {
+                            iid = uid.ToString();
+                        }
                     }
                 }
                 else
@@ -1211,11 +1213,7 @@ namespace Zenmevio.Client.Pc
                     iid = UserAccounts.GetMappedInternalID(id);
                 }
 
-                if (string.IsNullOrEmpty(iid))
-                {
-                    return;
-                }
-                else
+                if (!string.IsNullOrEmpty(iid))
                 {
                     // All materials deletes everything under the key. The detailed option deletes
                     // only the ticked categories.
