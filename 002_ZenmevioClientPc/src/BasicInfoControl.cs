@@ -243,8 +243,10 @@ namespace Zenmevio.Client.Pc
                 }
                 catch (Exception ex)
                 {
-                    // On failure the error is shown, but the method still returns true.
+                    // On failure the error is shown and false is returned, so the change is not
+                    // committed.
                     _framework.UnifiedMessageBox.ShowError(this, ex.ToString());
+                    return false;
                 }
             }
             else

@@ -188,6 +188,7 @@ namespace Zenmevio.Client.Pc
                     // Because uiData_Updated was not reached, the modified flags stay set after a
                     // failure here.
                     _framework.UnifiedMessageBox.ShowError(this, ex.ToString());
+                    return false;
                 }
 
             }
