@@ -370,6 +370,7 @@ namespace Zenmevio.Client.Pc
 
                     foreach (BizControls.headicon icon in this._addPortrait)
                     {
+                        if (this._delPortrait.Contains(icon)) { continue; }
                         // 检查路径长度，将其截短到最大长度附近
                         string icon_path = this._customImagesDir + icon.text + ".dat";
                         // The directory is joined to the name with no separator added, so
@@ -431,6 +432,7 @@ namespace Zenmevio.Client.Pc
                 {
                     foreach (BizControls.headicon icon in this._delPortrait)
                     {
+                        if (this._addPortrait.Contains(icon)) { continue; }
                         string icon_path = this._customImagesDir + icon.text + ".dat";
                         if (System.IO.File.Exists(icon_path))
                         {
