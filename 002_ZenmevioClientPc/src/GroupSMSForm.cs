@@ -737,7 +737,8 @@ namespace Zenmevio.Client.Pc
         {
             // Rounds to the nearest multiple of 5: a remainder of 1 or 2 rounds down, 3 or 4
             // rounds up, e.g. 32 becomes 30 and 33 becomes 35. Setting the rounded value raises
-            // this event again, but it then leaves the value as it is.
+            // this event again, which handles it: 58 rounds to 60, and that call makes it 0 of
+            // the next hour.
             try
             {
                 int value = Convert.ToInt32(pickMinute.Value);
@@ -758,6 +759,7 @@ namespace Zenmevio.Client.Pc
                         }
                     }
                     pickMinute.Value = value;
+                    return;
 
                 }
                 //if value more than 55 ,set value to 00,and add 1 of hours

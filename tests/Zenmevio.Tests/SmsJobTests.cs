@@ -85,6 +85,22 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
+        public void D2_a_timed_group_sms_offered_for_11_58_is_set_for_12_00()
+        {
+            // the window offers server time plus half an hour, the hour set first (InitTimingDate)
+            User alice = SignIn("900001", "alice-pw");
+            Zenmevio.Client.Pc.IUserAccountManager accounts = HistoryJobTests.Stub<Zenmevio.Client.Pc.IUserAccountManager>((name, args) => name == "get_CurrentUser" ? alice : null);
+            using (var form = new Zenmevio.Client.Pc.GroupSMSForm(HistoryJobTests.Stub<Zenmevio.Client.Pc.IFrameworkWindow>((name, args) => name == "get_AccountManager" ? accounts : null)))
+            {
+                Func<string, System.Windows.Forms.NumericUpDown> picker = name => (System.Windows.Forms.NumericUpDown)typeof(Zenmevio.Client.Pc.GroupSMSForm).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(form);
+                picker("pickHour").Value = 11;
+                picker("pickMinute").Value = 58;
+                Assert.Equal(12, picker("pickHour").Value);
+                Assert.Equal(0, picker("pickMinute").Value);
+            }
+        }
+
+        [Fact]
         public void D3_direct_sms_with_signature_to_several_numbers_and_a_malformed_number_fails()
         {
             User alice = SignIn("900001", "alice-pw");
