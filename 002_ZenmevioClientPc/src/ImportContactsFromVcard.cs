@@ -2,6 +2,7 @@ using System;
 using System.Text;
 using System.Windows.Forms;
 using System.IO;
+using System.Security;
 using Zenmevio.Utils;
 using Zenmevio.Common;
 
@@ -124,25 +125,25 @@ namespace Zenmevio.Client.Pc
                         }
                     }
 
-                    // A contact is written only if an N line was found. Values are inserted
-                    // without XML escaping.
+                    // A contact is written only if an N line was found. Values are escaped
+                    // for XML; addresses are already encoded by ReverseSplitString.
                     if (n!="")
                     {
                         strBuilder.Append("<Contact>");
-                        strBuilder.Append(string.Format("<MobileNo>{0}</MobileNo>", tel));
-                        strBuilder.Append(string.Format("<Name>{0}</Name>", n));
-                        strBuilder.Append(string.Format("<Nickname>{0}</Nickname>", nickname));
-                        strBuilder.Append(string.Format("<{0}>{1}</{0}>", "姓名", n));
-                        strBuilder.Append(string.Format("<{0}>{1}</{0}>", "手机1", tel));
-                        strBuilder.Append(string.Format("<{0}>{1}</{0}>", "职位", title));
-                        strBuilder.Append(string.Format("<{0}>{1}</{0}>", "公司", org));
+                        strBuilder.Append(string.Format("<MobileNo>{0}</MobileNo>", SecurityElement.Escape(tel)));
+                        strBuilder.Append(string.Format("<Name>{0}</Name>", SecurityElement.Escape(n)));
+                        strBuilder.Append(string.Format("<Nickname>{0}</Nickname>", SecurityElement.Escape(nickname)));
+                        strBuilder.Append(string.Format("<{0}>{1}</{0}>", "姓名", SecurityElement.Escape(n)));
+                        strBuilder.Append(string.Format("<{0}>{1}</{0}>", "手机1", SecurityElement.Escape(tel)));
+                        strBuilder.Append(string.Format("<{0}>{1}</{0}>", "职位", SecurityElement.Escape(title)));
+                        strBuilder.Append(string.Format("<{0}>{1}</{0}>", "公司", SecurityElement.Escape(org)));
                         strBuilder.Append(string.Format("<{0}>{1}</{0}>", "公司地址", adrWork));
                         strBuilder.Append(string.Format("<{0}>{1}</{0}>", "居住地址", adrHome));
 
 
-                        strBuilder.Append(string.Format("<{0}>{1}</{0}>", "家庭电话号码", telHome));
-                        strBuilder.Append(string.Format("<{0}>{1}</{0}>", "办公电话号码", telWork));
-                        strBuilder.Append(string.Format("<{0}>{1}</{0}>", "电子邮件地址", email));
+                        strBuilder.Append(string.Format("<{0}>{1}</{0}>", "家庭电话号码", SecurityElement.Escape(telHome)));
+                        strBuilder.Append(string.Format("<{0}>{1}</{0}>", "办公电话号码", SecurityElement.Escape(telWork)));
+                        strBuilder.Append(string.Format("<{0}>{1}</{0}>", "电子邮件地址", SecurityElement.Escape(email)));
                         strBuilder.Append("</Contact>");
                     }
                 }
@@ -181,7 +182,7 @@ namespace Zenmevio.Client.Pc
                 }
                 else //否则，返回转义的分号
                 {
-                    return strToReverse.Replace(slashValue, ";").Replace(sigleSlashValue, "\\");
+                    return StringHelper.EncodString(strToReverse.Replace(slashValue, ";").Replace(sigleSlashValue, "\\"));
                 }
             }
             return string.Empty;

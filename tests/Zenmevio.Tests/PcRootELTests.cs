@@ -135,6 +135,20 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
+        public void Vcard_import_keeps_an_ampersand_in_a_name_a_company_or_an_address()
+        {
+            string path = WriteFile(".vcf",
+                "BEGIN:VCARD\r\nN:Tom & Jerry\r\nORG:AT&T\r\nADR;HOME:Lane 3 & 4\r\nEND:VCARD\r\n", Encoding.ASCII);
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml(Plugin<IImportContacts>("Zenmevio.Client.Pc.ImportContactsFromVcard").GetContactsXML(null, path));
+
+            XmlNode c = doc.DocumentElement.ChildNodes[0];
+            Assert.Equal("Tom & Jerry", c["Name"].InnerText);
+            Assert.Equal("AT&T", c["公司"].InnerText);
+            Assert.Equal("Lane 3 & 4", c["居住地址"].InnerText);
+        }
+
+        [Fact]
         public void Vcard_import_refuses_a_file_that_does_not_begin_with_a_card_and_skips_a_card_without_a_name()
         {
             IImportContacts importer = Plugin<IImportContacts>("Zenmevio.Client.Pc.ImportContactsFromVcard");
