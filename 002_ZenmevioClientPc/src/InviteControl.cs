@@ -1255,7 +1255,7 @@ namespace Zenmevio.Client.Pc
             // Shift selects every label from the anchor to the clicked one, both ends included,
             // and clears the rest. For example, anchor 2 and click 5 highlight 2 to 5 and clear 0,
             // 1 and everything from 6 on.
-            if (Shit && lastCheckIndex != -1)
+            if (Shit && lastCheckIndex != -1 && lastCheckIndex < this.flowPanlContacts.Controls.Count)
             {
                 int thisIndex = GetLabelIndex(lb);
                 int start = thisIndex > lastCheckIndex ? lastCheckIndex : thisIndex;
@@ -1329,7 +1329,10 @@ namespace Zenmevio.Client.Pc
         {
             label.ForeColor = Color.White;
             label.BackColor = Color.Black;
-            _CheckedLabel.Add(label);
+            if (!_CheckedLabel.Contains(label))
+            {
+                _CheckedLabel.Add(label);
+            }
         }
 
         private void UnCheckLabel(Label label)
