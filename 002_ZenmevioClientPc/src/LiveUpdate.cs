@@ -609,9 +609,15 @@ namespace Zenmevio.Client.Pc
 				updateInfo.Save(StaticTools.GetFullPath(WorkPath.SvrInfoFile));
 			}
 
-			Download(updateInfo, false);
-			downloadMutex.ReleaseMutex();
-			downloadMutex.Close();
+			try
+			{
+				Download(updateInfo, false);
+			}
+			finally
+			{
+				downloadMutex.ReleaseMutex();
+				downloadMutex.Close();
+			}
 		}
 		/// <summary>
 		/// 下载文件
