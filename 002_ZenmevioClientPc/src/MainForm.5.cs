@@ -766,7 +766,9 @@ namespace Zenmevio.Client.Pc
                     }
                     epb.NameID = ci.ID;
                     epb._tooltip = ci.Tip;
+                    epb.ButtonDown -= new EventHandler(this.Chanel_ButtonDown);
                     epb.ButtonDown += new EventHandler(this.Chanel_ButtonDown);
+                    epb.Click -= new EventHandler(this.chanel_click);
                     epb.Click += new EventHandler(this.chanel_click);
 
                     XmlElement elConfig = ThemeManagerTemp.FindElementConfig(ci.ID);
