@@ -1105,9 +1105,10 @@ namespace Zenmevio.Client.Pc
             }
             catch
             {
-                // If anything throws, the whole default set is applied again, so a half-applied
-                // custom setting does not remain.
-                TryParseLoggerArgs(logger, DefaultLoggerArgs);
+                // If a custom setting throws, the whole default set is applied again, so a
+                // half-applied custom setting does not remain.
+                if (argsStr != DefaultLoggerArgs)
+                    TryParseLoggerArgs(logger, DefaultLoggerArgs);
             }
         }
         #endregion
