@@ -119,7 +119,7 @@ namespace Zenmevio.Client.Pc.MessageHistory2
 
                 dbManager = new DbManager(CurrentUser);
                 // The selected players and message types are deleted from the copy. If the copy
-                // fails to open, no deletion happens and completion is still reported.
+                // fails to open, the copy is removed and failure is reported.
                 if (dbManager.Open(param.ExportPath, CurrentUser.HistoryManager.Password))
                 {
                     dbManager.DeleteMessage(param.Players);
@@ -131,6 +131,13 @@ namespace Zenmevio.Client.Pc.MessageHistory2
                     }
 
                     dbManager.DeleteMessage(param.MessageTypes);
+                }
+                else
+                {
+                    dbManager.Close();
+                    File.Delete(param.ExportPath);
+                    OnFailed(new MessageIEErrorEventArgs(null, "导出过程失败。"));
+                    return;
                 }
 
                 if (dbManager != null)
