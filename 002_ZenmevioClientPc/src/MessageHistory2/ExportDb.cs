@@ -35,6 +35,7 @@ namespace Zenmevio.Client.Pc.MessageHistory2
         public override void Execute(ExportParameter exportParam)
         {
             _manualResetEvent = new ManualResetEvent(true);
+            IsCanceled = false;
             ThreadPool.QueueUserWorkItem(new WaitCallback(DoExecute), exportParam);
         }
 

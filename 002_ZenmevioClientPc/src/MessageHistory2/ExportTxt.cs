@@ -50,6 +50,7 @@ namespace Zenmevio.Client.Pc.MessageHistory2
             // The event starts signalled so the worker runs at once; a fresh event per Execute
             // means Suspend or Resume before Execute would hit a null field.
             _manualResetEvent = new ManualResetEvent(true);
+            IsCanceled = false;
             // Execute returns immediately; the outcome arrives only through OnCompleted or
             // OnFailed raised from DoExecute.
             ThreadPool.QueueUserWorkItem(new WaitCallback(DoExecute), exportParam);
