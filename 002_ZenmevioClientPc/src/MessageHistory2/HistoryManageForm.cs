@@ -228,8 +228,8 @@ namespace Zenmevio.Client.Pc.MessageHistory2
             userToolBarControl_ImportEnabledChanged(null, null);
 
             //开启线程
-            ThreadPool.QueueUserWorkItem(mPlayerTreeNode.InitializePlayerList);
             mPlayerTreeNode.LoadFinish += new LoadTreeFinish(root_eventLoadFinish);
+            ThreadPool.QueueUserWorkItem(mPlayerTreeNode.InitializePlayerList);
             this.ResumeLayout(false);
         }
 
@@ -1509,7 +1509,7 @@ namespace Zenmevio.Client.Pc.MessageHistory2
         private void MessageHistoryManager_HistoryDeleted(object sender, EventArgs e)
         {
             // Reloads the selected node after any history deletion.
-            ShowMessage(userNavigateTreeControl.TnSelectNode, intMaxPage);
+            ShowMessage(userNavigateTreeControl.TnSelectNode, MaxPage - CurrentPage);
         }
 
         /// <summary>
