@@ -392,14 +392,14 @@ namespace Zenmevio.Client.Pc.MessageHistory2
         /// <returns></returns>
         public bool DeleteHistory(string strMsgId)
         {
-            // DeleteMessage is called here and then called again in the return, so the manager
-            // sees two deletes for one request. The refresh runs only when the first call returns
-            // true.
-            if (this.mIHistoryManager.DeleteMessage(strMsgId)&&this.refreshHistoryRecordHandler!=null)
+            // DeleteMessage is called once and its result is returned. The refresh runs only when
+            // that call returns true.
+            bool blnDeleted = this.mIHistoryManager.DeleteMessage(strMsgId);
+            if (blnDeleted&&this.refreshHistoryRecordHandler!=null)
             {
                 this.refreshHistoryRecordHandler();
             }
-            return this.mIHistoryManager.DeleteMessage(strMsgId);
+            return blnDeleted;
         }
 
         /// <summary>
