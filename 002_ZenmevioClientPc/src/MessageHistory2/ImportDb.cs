@@ -41,6 +41,7 @@ namespace Zenmevio.Client.Pc.MessageHistory2
             // Starts signalled so the worker runs at once; Suspend and Resume only work after
             // Execute has created the event.
             _manualResetEvent = new ManualResetEvent(true);
+            IsCanceled = false;
             ThreadPool.QueueUserWorkItem(new WaitCallback(DoExecute), importParam);
         }
 
@@ -66,6 +67,10 @@ namespace Zenmevio.Client.Pc.MessageHistory2
         public override void Cancel()
         {
             IsCanceled = true;
+            if (_manualResetEvent != null)
+            {
+                _manualResetEvent.Set();
+            }
         }
 
         #region Inner Method
