@@ -120,6 +120,19 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
+        public void F1_the_player_tree_loads_when_a_direct_note_is_kept_without_the_direct_sms_service()
+        {
+            _user.InternalId = "700001";
+            _user.HistoryManager.SaveMessage(Im("d1", _me, new Player("tel:13900000009", "", PlayerType.DirectNote), 31, "a note"));
+            Dictionary<string, TreeNode> loaded = null;
+            PlayerTreeNode players = new PlayerTreeNode(_framework, null);
+            players.LoadFinish += nodes => loaded = (Dictionary<string, TreeNode>)nodes;
+            players.InitializePlayerList(null);
+            Assert.NotNull(loaded);
+            Assert.Equal(new[] { "Me", "ContactNode", "GroupNode", "System" }, loaded.Keys.ToArray());
+        }
+
+        [Fact]
         public void F2_a_chat_opens_with_the_newest_lines_first_as_the_chat_window_prints_them_back()
         {
             Chat();

@@ -168,7 +168,7 @@ namespace Zenmevio.Client.Pc.MessageHistory2
                         return true;
                     }
                 }
-                if (node.Tag != null && node.Tag.ToString() == CStrTreeNodeSystemKey)
+                if (node.Tag != null && node.Tag.ToString() == CStrSystemNodeTag)
                 {
                     if (selectPlayer.Type == PlayerType.SystemMessage)
                     {
@@ -697,9 +697,12 @@ namespace Zenmevio.Client.Pc.MessageHistory2
 
                
                 List<TreeNode> listDirects = AddDirectNoteChildNode(DirectList); //添加直接短信节点
-                for (int i = 0; i < listDirects.Count; i++)
+                if (mDictionary.ContainsKey(CStrTreeNodeDirectNoteNodeKey))
                 {
-                    mDictionary[CStrTreeNodeDirectNoteNodeKey].Nodes.Add(listDirects[i]);
+                    for (int i = 0; i < listDirects.Count; i++)
+                    {
+                        mDictionary[CStrTreeNodeDirectNoteNodeKey].Nodes.Add(listDirects[i]);
+                    }
                 }
 
                 DateTime eTime = DateTime.Now;
