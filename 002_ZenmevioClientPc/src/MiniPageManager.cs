@@ -70,7 +70,7 @@ namespace Zenmevio.Client.Pc
 
         public void DelayShow(object sender, EventArgs e)
         {
-            // The timer handler unregisters itself on either path, so it fires at most once per
+            // The timer handler unregisters itself on every path, so it fires at most once per
             // registration.
             if (isShown())
             {
@@ -78,6 +78,11 @@ namespace Zenmevio.Client.Pc
                 return;
             }
             navigate();
+            if (miniPageForm == null || miniPageForm.IsDisposed)
+            {
+                Zenmevio.Utils.GlobalTimer.Unregister(new EventHandler(DelayShow));
+                return;
+            }
             miniPageForm.WindowState = FormWindowState.Normal;
             miniPageForm.Show();
 
