@@ -22,6 +22,11 @@ namespace Zenmevio.Client.Pc
             _user = framework.AccountManager.CurrentUser;
             _user.StatusChanged += _user_StatusChanged;
             _user.MobilePhoneBook.MobilePhoneBookChangeed += MobilePhoneBook_MobilePhoneBookChangeed;
+            FormClosed += (s, e) =>
+            {
+                _user.StatusChanged -= _user_StatusChanged;
+                _user.MobilePhoneBook.MobilePhoneBookChangeed -= MobilePhoneBook_MobilePhoneBookChangeed;
+            };
             ShowMobilePhoneBookList();
         }
         private void _user_StatusChanged(object sender, UserSatusChangedEventArgs e)
