@@ -181,7 +181,10 @@ namespace Zenmevio.Client.Pc
 
         private void Presence_PropertiesChanged(object sender, PropertiesChangedEventArgs e)
         {
-            ShowMyInfo();
+            UiErrorHelper.HandEventSafely(FrameworkWindow, new SimpleEventHandler(delegate
+            {
+                ShowMyInfo();
+            }));
         }
 
         private void PersonalInfo_PropertiesChanged(object sender, PropertiesChangedEventArgs e)
