@@ -432,6 +432,26 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
+        public void B9_a_number_looked_up_on_the_block_dialog_and_then_cleared_leaves_nobody_to_block()
+        {
+            bool found = false, kept = true;
+            OnSignInScreen((main, entryPoint) =>
+            {
+                using (BlackListAddForm form = new BlackListAddForm(main))
+                {
+                    PropertyInfo last = typeof(BlackListAddForm).GetProperty("LastContact", Any);
+                    TextBox mobile = Field<TextBox>(form, "tbMobile");
+                    mobile.Text = "13900000003";
+                    found = last.GetValue(form, null) != null;
+                    mobile.Text = "";
+                    kept = last.GetValue(form, null) != null;
+                }
+            });
+            Assert.True(found);
+            Assert.False(kept);
+        }
+
+        [Fact]
         public void G3_a_colour_from_the_colour_box_is_kept()
         {
             string kept = null;

@@ -162,7 +162,10 @@ namespace Zenmevio.Client.Pc.Options
             try
             {
                 if (string.IsNullOrEmpty(tbMobile.Text))
+                {
+                    this.LastContact = null;
                     return;
+                }
 
                 // Accepts digits with an optional leading "+digit", as in "+8613". Any other text
                 // is ignored without a lookup.
@@ -185,7 +188,10 @@ namespace Zenmevio.Client.Pc.Options
             try
             {
                 if (string.IsNullOrEmpty(tbSid.Text))
+                {
+                    this.LastContact = null;
                     return;
+                }
 
                 if (!Regex.IsMatch(tbSid.Text, "^((\\+)\\d)?\\d*$"))
                     return;
