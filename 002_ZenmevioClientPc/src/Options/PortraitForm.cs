@@ -364,7 +364,10 @@ namespace Zenmevio.Client.Pc.Options
                     return;
                 }
 
-                _delPortrait.Add(item);
+                if (!_addPortrait.Remove(item))
+                {
+                    _delPortrait.Add(item);
+                }
 
                 int index = lbPortrait.get_selected_index();
 
