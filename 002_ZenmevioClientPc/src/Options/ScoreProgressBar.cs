@@ -147,7 +147,7 @@ namespace Zenmevio.Client.Pc.Options
 			base.OnPaint(e);
 
 			// Paint the Back
-			int valueWidth = (this.Width - 2) * (_value-_min) / (_max - _min);
+			int valueWidth = _max == _min ? 0 : (this.Width - 2) * (_value-_min) / (_max - _min);
 
 			using (Brush brush = new SolidBrush(_backColor))
 			{
