@@ -50,7 +50,7 @@ namespace Zenmevio.Client.Pc
             InitOptionsControl(control.Control);
             // While the connection is shaky, every personal page is shown with its child controls
             // disabled; among system pages only the sound page is disabled.
-            if (this._frameworkWnd.AccountManager.CurrentUser.Status == Zenmevio.Client.UserAccountStatus.TryLosing)
+            if ((this._frameworkWnd.AccountManager.CurrentUser != null) && (this._frameworkWnd.AccountManager.CurrentUser.Status == Zenmevio.Client.UserAccountStatus.TryLosing))
             {
                 // Matching is by reference, so oi must come from the most recent Categories read;
                 // an item from an earlier read never matches and its page stays enabled.
