@@ -519,7 +519,11 @@ namespace Zenmevio.Client.Pc
 
         public void SetGroup(PersonalGroup group)
         {
+            _group.GroupInfo.PropertiesChanged -= GroupInfo_PropertiesChanged;
+            _group.UserInfo.PropertiesChanged -= UserInfo_PropertiesChanged;
             _group = group;
+            _group.GroupInfo.PropertiesChanged += GroupInfo_PropertiesChanged;
+            _group.UserInfo.PropertiesChanged += UserInfo_PropertiesChanged;
         }
 
         private void lblBulletin_DoubleClick(object sender, EventArgs e)
