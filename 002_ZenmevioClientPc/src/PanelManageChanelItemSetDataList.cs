@@ -63,7 +63,19 @@ namespace Zenmevio.Client.Pc
                 foreach (ChanelItemSetData cis in _ChannelItemSetDataList)
                 {
                     // The logo is cloned so the grid gets its own image instead of the channel's.
-                    dt.Add(cis.visible, new DataGridViewImageText((Image)cis.ci.Logo.Clone(), cis.ci.Text), cis);
+                    // A channel without a usable logo is still listed, just without an image.
+                    Image logo = null;
+                    if (cis.ci.Logo != null)
+                    {
+                        try
+                        {
+                            logo = (Image)cis.ci.Logo.Clone();
+                        }
+                        catch
+                        {
+                        }
+                    }
+                    dt.Add(cis.visible, new DataGridViewImageText(logo, cis.ci.Text), cis);
                 }
             }
             catch
