@@ -184,7 +184,7 @@ namespace Zenmevio.Client.Pc
                     }
 
                     // Each step has its own handler so a failed delete of the target does not stop
-                    // the copy, and a failed copy does not stop the old folder from being deleted.
+                    // the copy, and the old folder is deleted only after the copy succeeds.
                     try
                     {
                         ClientLogger.WriteGeneral("TransferToInternalID", "Copy old directories to new directories.");
@@ -194,6 +194,7 @@ namespace Zenmevio.Client.Pc
                     catch (Exception ex)
                     {
                         ClientLogger.WriteGeneral("TransferToInternalID", "copy old path error" + ex.Message);
+                        return;
                     }
 
                     try
