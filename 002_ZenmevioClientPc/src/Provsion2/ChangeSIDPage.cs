@@ -41,11 +41,11 @@ namespace Zenmevio.Client.Pc.Provsion2
 
             initWebContainer();
 
-            // Navigation is asynchronous, so the disable below still runs before DocumentCompleted
-            // or NavigateError can re-enable the buttons.
-            navigate();
-
+            // The buttons are disabled before navigating, so DocumentCompleted, NavigateError or a
+            // malformed URL can re-enable them afterwards.
             DisableAllControls();
+
+            navigate();
         }
 
 
@@ -65,10 +65,12 @@ namespace Zenmevio.Client.Pc.Provsion2
             try
             {
                 string url = GetRedirectUrl();
-                // On a malformed URL no handler is attached. Only DocumentCompleted or
-                // NavigateError re-enable the buttons.
+                // On a malformed URL no handler is attached, so the buttons are re-enabled here.
+                // Otherwise only DocumentCompleted or NavigateError re-enable them.
                 if (!Uri.IsWellFormedUriString(url, UriKind.Absolute))
                 {
+                    ClientLogger.WriteGeneral("注册，ChangeSIDPage，InvalidUrl:" + url);
+                    RestoreAllControlsStatus();
                     return;
                 }
                 // Handlers are attached before Navigate so the completion or error event cannot be
