@@ -179,7 +179,7 @@ namespace Zenmevio.Client.Pc.Provsion2 {
                     hm.ProvsionData.ProvsionUrl.UriGetProfile       = setting.UriGetPersonalInfo; 
 
                     TryRetriveProfile();
-                    RestoreAllControlsStatus();
+                    DisableAllControls();
                 } else {
                     RestoreAllControlsStatus();
                 }
@@ -285,8 +285,9 @@ namespace Zenmevio.Client.Pc.Provsion2 {
                 } else {
                     Provisioning.SetProfile(hm.ProvsionData);
                 }
-                // The controls stay locked until OnPorfileUpdated or OnSysCfgRecived restores
-                // them. This keeps a second save from starting while one is in flight.
+                // The controls stay locked until OnPorfileUpdated, OnProfileRetrived or a failed
+                // OnSysCfgRecived restores them. This keeps a second save from starting while one
+                // is in flight.
                 DisableAllControls();
             }
         }
