@@ -494,6 +494,7 @@ namespace Zenmevio.Client.Pc
 				else
 				{
 					// With no group topics, an empty 25-pixel row is left under the group title.
+					listGroupTopic.Clear();
 					currentY += 25;
 				}
 				//绘制推荐话题
@@ -501,6 +502,10 @@ namespace Zenmevio.Client.Pc
 				{
 					DrawBulletinTitle(e.Graphics, "推荐话题");
 					DrawCommendTopic(e.Graphics, listCommendTopic);
+				}
+				else
+				{
+					listCommendTopic.Clear();
 				}
 
 				string str2 = string.Format("npos{0} trackpos{1} min{2} max{3} page{4} currentY:{5}",
