@@ -331,7 +331,7 @@ namespace Zenmevio.Client.Pc
             }
             set
             {
-                this.toolbarSearch.Visible = true;
+                this.toolbarSearch.Visible = value;
             }
         }
 
