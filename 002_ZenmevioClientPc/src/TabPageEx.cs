@@ -123,7 +123,16 @@ namespace Zenmevio.Client.Pc
         public void RemoveTabPage(TabPageEx value)
         {
             value.Click -= new EventHandler(tpe_Click);
+            if (!this.Controls.Contains(value))
+                return;
             this.Controls.Remove(value);
+            // Tabs to the right of the removed one move left by its width.
+            int w = value.TabStyleEx.TabRectangle.Width + _spaceFix;
+            foreach (TabPageEx item in this.Controls)
+            {
+                if (item.TabLeftFix > value.TabLeftFix)
+                    item.TabLeftFix -= w;
+            }
         }
 
         /// <summary>Selects the page at index in TabPageExList, as a click on its tab does.</summary>
@@ -342,6 +351,8 @@ namespace Zenmevio.Client.Pc
             set
             {
                 _tabLeftFix = value;
+                if (_owner != null)
+                    DrawControl();
                 this.Invalidate();
             }
         }
