@@ -103,14 +103,20 @@ namespace Zenmevio.Client.Pc
                 {
 
                     ApplyTheme(ThemeManager.DefaultThemeName);
-                    ((MainForm)EFormWindow).ShowExceptionMessage(ex.Message + "\n使用默认皮肤");
+                    if (EFormWindow != null)
+                    {
+                        ((MainForm)EFormWindow).ShowExceptionMessage(ex.Message + "\n使用默认皮肤");
+                    }
 
                 }
                 else
                 {
                     //这个错误显示完全程序就会中止，所以不直接调用ShowExceptionMessage
                     //中止前首先隐藏主窗口，这样关闭过程看起来平滑些
-                    ((Control)EFormWindow).Hide();
+                    if (EFormWindow != null)
+                    {
+                        ((Control)EFormWindow).Hide();
+                    }
                     MessageBox.Show("默认皮肤异常：" + ex.Message + "\n程序将终止" + ex.StackTrace , "Fetion");
                     Util.ShellHelper.ApplicationExit();
                 }
