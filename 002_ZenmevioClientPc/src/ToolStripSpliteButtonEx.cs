@@ -83,9 +83,9 @@ namespace Zenmevio.Client.Pc
                 // The width is the icon plus the arrow plus 10 pixels: 3 at the left edge, 3 at
                 // the right edge and 4 between them for the divider at the icon width plus 5.
                 this.Width = this._Image.Width + this._ArrowImage.Width + 10;
-                // When disabled, the gray images are drawn, so ImageGray and ArrowImageGray need
-                // to be set before the button is disabled.
-                e.Graphics.DrawImage(this.Enabled ? this._Image : this._ImageGray, new Rectangle(3, (this.Height - this._Image.Height) / 2, this._Image.Width, this._Image.Height));
+                // When disabled, the gray images are drawn; if ImageGray is not set, the normal
+                // icon is drawn instead.
+                e.Graphics.DrawImage((this.Enabled || this._ImageGray == null) ? this._Image : this._ImageGray, new Rectangle(3, (this.Height - this._Image.Height) / 2, this._Image.Width, this._Image.Height));
                 e.Graphics.DrawImage(this.Enabled ? this._ArrowImage : this._ArrowImageGray, new Rectangle(this.Width - this._ArrowImage.Width - 3, (this.Height - this._ArrowImage.Height) / 2 + 1, this._ArrowImage.Width, this._ArrowImage.Height));
 
                 if (this._Hover)
