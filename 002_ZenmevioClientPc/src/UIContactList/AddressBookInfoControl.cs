@@ -73,9 +73,7 @@ namespace Zenmevio.Client.Pc.UIContactList
             _IsWithoutContact = true;
             if (contact != null)
             {
-                // With a non-null contact this overload returns before Load is hooked. None of the
-                // setup in AddressBookInfoControl_Load runs, and strMobileNo is dropped.
-                return;
+                _contact = contact;
             }
             if (!string.IsNullOrEmpty(strMobileNo))
             {
