@@ -42,8 +42,9 @@ namespace Zenmevio.Client.Pc.UIContactList
             }
         }
         /// <summary>
-        /// The box starts ticked when the contact is already blocked or refused, so leaving it as
-        /// is changes no block state.
+        /// The box starts ticked when the contact is already blocked, so leaving it as is changes
+        /// no block state. A refused contact also starts ticked, and OK then adds it to the black
+        /// list, as the box's text offers.
         /// </summary>
         private void ContactDelete_Load(object sender, EventArgs e)
         {
