@@ -99,7 +99,7 @@ namespace Zenmevio.Client.Pc.UIContactList
 
         public void SetFormSize(int intHeight, int intWidth)
         {
-            panel1.Size = new Size(intHeight, intWidth);
+            panel1.Size = new Size(intWidth, intHeight);
         }
 
         public void HideCancelButton()
