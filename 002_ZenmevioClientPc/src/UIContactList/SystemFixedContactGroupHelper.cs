@@ -298,9 +298,12 @@ namespace Zenmevio.Client.Pc.UIContactList
             if (_owner.ContactList.Contacts.Count >= oftenContactsNo)
             {
                 List<double?> containsList = new List<double?>();
-                foreach (Contact con in _owner.ContactList.Contacts)
+                lock (_owner.ContactList.Contacts.SyncRoot)
                 {
-                    containsList.Add(con.ContactFrequency);
+                    foreach (Contact con in _owner.ContactList.Contacts)
+                    {
+                        containsList.Add(con.ContactFrequency);
+                    }
                 }
                 // The ascending sort places null frequencies first, so the element at Count -
                 // oftenContactsNo is the 20th highest frequency. With 25 contacts that is index 5.
