@@ -136,6 +136,10 @@ namespace Zenmevio.Client.Logger
 			category = category.ToLower();
 			if (! _LogFileNames.ContainsKey(category))
 			{
+				if (!Directory.Exists(LogFolder))
+				{
+					Directory.CreateDirectory(LogFolder);
+				}
 				string logFile = Path.Combine(LogFolder, category + ".log");
 				using (StreamWriter sw = new StreamWriter(logFile, false, Encoding.UTF8))
 				{
@@ -548,7 +552,7 @@ namespace Zenmevio.Client.Logger
 							ms.Write(nls,0,nls.Length);
 						}
 					}
-					lock (this._LogFile)
+					lock (this)
 					{
 						string sLog = Encoding.UTF8.GetString(ms.ToArray());
 						if ((LogType & LogType.File) != LogType.None)
