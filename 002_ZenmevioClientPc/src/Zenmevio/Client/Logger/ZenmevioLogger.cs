@@ -527,7 +527,8 @@ namespace Zenmevio.Client.Logger
 							// Only the first <ExtData ...>...</ExtData> in ext is parsed. Its
 							// key=value pairs become attributes and its inner text becomes CDATA.
 							// For example, <ExtData a='x'>body</ExtData> gives a="x" with "body".
-							// Text that does not match is kept whole as CDATA.
+							// Text that does not match is kept whole as CDATA. As in Detail, "]]>"
+							// becomes "?]>".
 							Match m = _ExtRegex.Match(ext);
 							if (m.Success)
 							{
@@ -535,11 +536,11 @@ namespace Zenmevio.Client.Logger
 								{
 									sw.WriteAttributeString(mAttr.Groups[1].Value, TrimValue(mAttr.Groups[2].Value));
 								}
-								sw.WriteCData(m.Groups[2].Value);
+								sw.WriteCData(m.Groups[2].Value.Replace("]]>","?]>"));
 							}
 							else
 							{
-								sw.WriteCData(ext);
+								sw.WriteCData(ext.Replace("]]>","?]>"));
 							}
 						}
 						sw.WriteEndElement();

@@ -209,12 +209,12 @@ namespace Zenmevio.Client.Logger
                 xmlWriter.WriteEndElement();
 
 
-                // CDATA lets ExtData carry markup characters without escaping. Text containing the
-                // CDATA terminator cannot go inside one section.
+                // CDATA lets ExtData carry markup characters without escaping. Any "]]>" inside it
+                // becomes "?]>" so the CDATA section cannot end early.
                 if (!String.IsNullOrEmpty(ExtData))
                 {
                     xmlWriter.WriteStartElement("ExtData");
-                    xmlWriter.WriteCData(ExtData);
+                    xmlWriter.WriteCData(ExtData.Replace("]]>", "?]>"));
                     xmlWriter.WriteEndElement();
                 }
 
