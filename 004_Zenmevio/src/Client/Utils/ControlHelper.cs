@@ -686,9 +686,9 @@ namespace Zenmevio.Client.Utils
         }
 
         /// <summary>
-        /// Pumps pending messages but dispatches only those for direct children of hwnd, or for
-        /// windows whose root owner differs from hwnd's. Other messages in hwnd's owner tree are
-        /// dequeued and dropped.
+        /// Pumps pending messages and dispatches paint messages, plus any message for direct
+        /// children of hwnd or for windows whose root owner differs from hwnd's. Other messages
+        /// in hwnd's owner tree are dequeued and dropped.
         /// </summary>
         public static void DoEventsExceptWnd(IntPtr hwnd)
         {
@@ -696,6 +696,13 @@ namespace Zenmevio.Client.Utils
             MSG msg = new MSG();
             while (NativeMethods.PeekMessage(ref msg, IntPtr.Zero, 0, 0, 0))
             {
+                // WM_PAINT (0x000F) is removed with PM_REMOVE (1) and dispatched so the invalid
+                // region is validated instead of regenerating the message.
+                if (NativeMethods.PeekMessage(ref msg, IntPtr.Zero, 0x000F, 0x000F, 1))
+                {
+                    NativeMethods.DispatchMessage(ref msg);
+                    continue;
+                }
                 if (NativeMethods.GetMessage(ref msg, IntPtr.Zero, 0, 0))
                 {
                     IntPtr hwndMsg = NativeMethods.GetAncestor(msg.hwnd, NativeMethods.GA_PARENT);
