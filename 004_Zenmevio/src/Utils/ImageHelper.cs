@@ -1021,11 +1021,8 @@ namespace Zenmevio.Utils
                 // FormatException from bad Base64 and decoding errors from GDI+ are both caught
                 // below, logged, and turned into null.
                 byte[] imgBytes = Convert.FromBase64String(strInput);
-                using (MemoryStream ms = new MemoryStream(imgBytes))
-                {
-                    Image image = Image.FromStream(ms);
-                    return image;
-                }
+                // The stream must live as long as the image, which reads from it.
+                return Image.FromStream(new MemoryStream(imgBytes));
             }
             catch (Exception ex)
             {
