@@ -381,6 +381,24 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
+        public void A_square_picture_keeps_its_ratio_in_a_wide_thumbnail()
+        {
+            using (Bitmap source = new Bitmap(20, 20))
+            {
+                using (Graphics g = Graphics.FromImage(source))
+                {
+                    g.Clear(Color.Red);
+                }
+                using (Bitmap thumb = (Bitmap)ImageHelper.GetThumbnailImage(source, 40, 20, true))
+                {
+                    Assert.Equal(new Size(40, 20), thumb.Size);
+                    Assert.Equal(0, thumb.GetPixel(3, 10).A);
+                    Assert.Equal(Color.Red.ToArgb(), thumb.GetPixel(20, 10).ToArgb());
+                }
+            }
+        }
+
+        [Fact]
         public void Colors_convert_to_hsl_and_back()
         {
             RGB rgb = new RGB(Color.FromArgb(200, 100, 50));

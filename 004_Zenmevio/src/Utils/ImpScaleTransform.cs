@@ -112,8 +112,7 @@ namespace Zenmevio.Utils
                             float callRatio = (float)Width / (float)Height;
 
                             //if need to keep ratio
-                            if (_keepRatio
-                                && imageWidth != imageHeight) // if width and height is same (square) then do not need to manipulate
+                            if (_keepRatio)
                             {
                                 float ratioScale;
 
