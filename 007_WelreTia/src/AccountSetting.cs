@@ -446,8 +446,8 @@ namespace WelreTia
             get
             {
                 // With abnormal basic service, an unset or false value falls back to the default.
-                // Otherwise the stored value is used directly, which requires it to be set.
-                if (_owner.PersonalInfo.BasicServiceStatus != ServiceStatus.Normal && (_showeMailUser == null || _showeMailUser == false))
+                // An unset value always falls back to the default; otherwise the stored value is used.
+                if (_showeMailUser == null || (_owner.PersonalInfo.BasicServiceStatus != ServiceStatus.Normal && _showeMailUser == false))
                     return ((FixedSetting)_owner.Configuration.FixedClientSetting).ContactSetting.DefaultShoweMailUser;
                 return (bool)_showeMailUser;
             }
@@ -812,7 +812,7 @@ namespace WelreTia
             {
                 if (PersonalSignature == value) return;
                 _personalStatus = value;
-                SetExtendData(PersonalSignature, "Inform");
+                SetExtendData("PersonalStatus", value);
                 _owner.SafeRaiseChanged(_owner.BizOperation);
             }
         }
