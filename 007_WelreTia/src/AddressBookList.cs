@@ -891,6 +891,7 @@ namespace WelreTia
             ICollection<AddressBookContact> contacts, AddressBookList.ActionType type)
         {
             int count = 0;
+            List<AddressBookContact> sentContacts = new List<AddressBookContact>();
             XmlHelper.WriteXmlContentDelegate writeXmlAction = (writer, context) =>
             {
                 writer.WriteStartElement("contacts");
@@ -903,6 +904,7 @@ namespace WelreTia
                             if (!string.IsNullOrEmpty(contact.Name.Value))
                             {
                                 count++;
+                                sentContacts.Add(contact);
                                 //网管代理返回Accepted情况，通知editcontact
                                 writer.WriteStartElement("contact");
                                 writer.WriteAttributeString("type", contact.GetContactType());
@@ -933,6 +935,7 @@ namespace WelreTia
                             if (!string.IsNullOrEmpty(contact.Id) && !string.IsNullOrEmpty(contact.GetContactType()))
                             {
                                 count++;
+                                sentContacts.Add(contact);
                                 writer.WriteStartElement("contact");
                                 writer.WriteAttributeString("type", contact.GetContactType());
                                 writer.WriteAttributeString("id", contact.Id);
@@ -944,6 +947,7 @@ namespace WelreTia
                             if (!string.IsNullOrEmpty(contact.Id) && !string.IsNullOrEmpty(contact.GetContactType()))
                             {
                                 count++;
+                                sentContacts.Add(contact);
                                 writer.WriteStartElement("contact");
                                 writer.WriteAttributeString("type", contact.GetContactType());
                                 writer.WriteAttributeString("id", contact.Id);
@@ -990,9 +994,9 @@ namespace WelreTia
             if (oplist[1] == null)
                 oplist[1] = new AsyncBizOperation();
 
-            // The as-cast gives null when contacts is not an IList. The response handler then
-            // finds no OperateParam and applies nothing.
-            var op = new OperateParam(contacts as IList<AddressBookContact>, type);
+            // Only the contacts actually written into the request are kept, in request order,
+            // so the response handler can match entries to them by position.
+            var op = new OperateParam(sentContacts, type);
             oplist[0].ContextForBiz = op;
             req.Context = oplist;
             // count is reset because the delegate only runs inside CreateSipRequest below. A count
@@ -1167,7 +1171,7 @@ namespace WelreTia
                     // This matches response entries to the request by position, so the server must
                     // return one entry per sent contact, in request order. Contacts skipped while
                     // writing the request (an add with no name, or a delete or update with no id
-                    // or type) are not sent, which shifts the mapping for every later entry.
+                    // or type) are not sent and are not in operate.Contacts either.
                     AddressBookContact queryparam = operate.Contacts[index];  //取出对应的请求数据
 
                     // Only a status of 200 is treated as success. A missing status-code falls to

@@ -275,6 +275,25 @@ namespace Zenmevio.Tests
             }
         }
 
+        [Fact]
+        public void B10_a_batch_add_with_a_nameless_entry_gives_the_ids_to_the_named_ones()
+        {
+            var conns = new System.Collections.Generic.List<ISipConnection>();
+            try
+            {
+                User alice = StandIn.SignIn(_server, conns, "900001", "alice-pw", null, new MZMemoryPersistentManager());
+                alice.AddressBookList.AsyncAddContacts(new AsyncBizOperation(), new[] { Entry(alice, "YukiB"), Entry(alice, ""), Entry(alice, "YukiC") });
+                Assert.True(System.Threading.SpinWait.SpinUntil(() => alice.AddressBookList.Contacts.Count == 2, 10000), "the server did not answer");
+                var entries = alice.AddressBookList.ListAddressBook.ConvertAll(c => c.Name.Value + ":" + c.Id);
+                entries.Sort();
+                Assert.Equal(new[] { "YukiB:1", "YukiC:2" }, entries);
+            }
+            finally
+            {
+                foreach (ISipConnection c in conns) c.Close();
+            }
+        }
+
         /// <summary>An entry as the address-book page builds it from its boxes (GetAddressContatFromUI).</summary>
         static AddressBookContact Entry(User user, string name)
         {
