@@ -363,9 +363,9 @@ namespace WelreTia
 
                 using (System.Net.HttpWebResponse resp = (System.Net.HttpWebResponse)req.GetResponse())
                 {
-                    // ContentLength is -1 when the server sends no length, so that case is also
-                    // treated as empty.
-                    if (resp.ContentLength <= 0)
+                    // ContentLength is -1 when the server sends no length, so only 0 means
+                    // empty.
+                    if (resp.ContentLength == 0)
                     {
                         ClientLogger.WriteBizOperation("广告信息为空");
                         return null;

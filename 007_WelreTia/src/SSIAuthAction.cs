@@ -441,8 +441,8 @@ namespace WelreTia
 		{
 			try
 			{
-				// Bodies without a Content-Length report -1 and are skipped like empty ones.
-				if (rsp.ContentLength > 0)
+				// Bodies without a Content-Length report -1 and are read; only empty ones are skipped.
+				if (rsp.ContentLength != 0)
 				{
 					XmlDocument doc = GetResponseDOM(rsp);
 					string resultCode = GetResultCode(doc);

@@ -129,7 +129,7 @@ namespace WelreTia
         {
             try
             {
-                if (rsp.ContentLength > 0)
+                if (rsp.ContentLength != 0)
                 {
                     XmlDocument xmlDoc = GetResponseDOM(rsp);
                     string resultCode = GetResultCode(xmlDoc);

@@ -383,7 +383,7 @@ namespace WelreTia.Blog
 
                 using (HttpWebResponse res = (HttpWebResponse)req.GetResponse())
                 {
-                    if (res.ContentLength <= 0)
+                    if (res.ContentLength == 0)
                     {
                         ClientLogger.WriteGeneral("请求失败");
                         return string.Empty;
