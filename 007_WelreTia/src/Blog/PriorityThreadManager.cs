@@ -9,6 +9,7 @@ namespace WelreTia.Blog
 	{
 		private PriorityThreadQueue _queue;
 		private bool _isRunning = false;
+		private readonly object _runLock = new object();
         private IPriorityThreadHandler _threadHanlder;
 
 		public PriorityThreadManager(IPriorityThreadHandler manager)
@@ -26,10 +27,13 @@ namespace WelreTia.Blog
 
 		private void Start()
 		{
-            if (_threadHanlder.Disabled || _isRunning || _queue.Count == 0)
-				return;
+			lock (_runLock)
+			{
+				if (_threadHanlder.Disabled || _isRunning || _queue.Count == 0)
+					return;
 
-			_isRunning = true;
+				_isRunning = true;
+			}
 
             ThreadPool.QueueUserWorkItem(new WaitCallback(ThreadHandler));			
 		}
@@ -77,7 +81,12 @@ namespace WelreTia.Blog
             }
             finally
             {
-                _isRunning = false;
+                lock (_runLock)
+                {
+                    _isRunning = false;
+                }
+
+                Start();
             }
         }
     }
