@@ -215,9 +215,8 @@ namespace WelreTia
                         ss.Desc = lotServicesDetailsList[i].SelectSingleNode("Desc").InnerText;
 
                         XmlNodeList xnList2 = lotServicesDetailsList[i].SelectSingleNode("ServicesNeedReLoad").ChildNodes;
-                        // Starts at 1 and steps by 2, keeping the odd-indexed children only; for 5
-                        // children that is indexes 1 and 3.
-                        for (int j = 1; j < xnList2.Count; j += 2)
+                        // Keeps every child of the reload list, in document order.
+                        for (int j = 0; j < xnList2.Count; j++)
                         {
                             xnList.Add(xnList2[j]);
                         }
