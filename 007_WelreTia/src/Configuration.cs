@@ -240,7 +240,7 @@ namespace WelreTia
                             switch (attribute.Value)
                             {
                                 case "save-message":
-                                    this._userSetting.ConversationSetting.SaveMessages = (bool)new ProposedData<bool>(UserSetting.String2Boolean(attribute.Value));
+                                    this._userSetting.ConversationSetting.SaveMessages = (bool)new ProposedData<bool>(UserSetting.String2Boolean(node.InnerText));
                                     break;
                                 case "weather-city":
                                     int weatherCityId;
@@ -474,9 +474,8 @@ namespace WelreTia
                         break;
                     case "save-xeno-msg":
                         int value = 0;
-                        // This reads node.Value, which is null for an element node, so TryParse
-                        // fails and value stays 0.
-                        int.TryParse(node.Value, out value);
+                        // This reads the element text; if it does not parse, value stays 0.
+                        int.TryParse(node.InnerText, out value);
                         this._userSetting.SaveXenoMessage = new ProposedData<int>(value);
                         break;
                     case "ShowMsgIfTelStop":
