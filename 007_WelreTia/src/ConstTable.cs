@@ -161,10 +161,10 @@ namespace WelreTia
 			public const string AN_Buddy = "buddy";
 			public const string AN_Buddy_Lists = "buddy-lists";
 			/// <summary>
-			/// The value keeps its leading spaces, and a lookup by this name matches only text that
-			/// has them.
+			/// The value has no surrounding spaces, and a lookup by this name matches only that
+			/// exact text.
 			/// </summary>
-			public const string AN_Buddy_Attributes = "  buddy-attributes";
+			public const string AN_Buddy_Attributes = "buddy-attributes";
 			public const string AN_Birth_Date = "birth-date";
 			public const string AN_Birthday = "birthday";
 			public const string AN_Birthday_Valid = "birthday-valid";
@@ -874,7 +874,7 @@ namespace WelreTia
             /// ".005".
             /// </summary>
             public const string DatetimeFull = "yyyy-MM-dd HH:mm:ss.fff";
-            public const string Timespan = "-d.hh:mm:ss";
+            public const string Timespan = @"\-d\.hh\:mm\:ss";
         }
 
         #endregion FormatPattern
