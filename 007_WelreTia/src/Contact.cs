@@ -472,9 +472,9 @@ namespace WelreTia {
         {
             get
             {
-                // Note that this returns true for the same value (2) that IsBlocked treats as
+                // Returns true for the normal value (1); the value 2 is what IsBlocked treats as
                 // blocked.
-                return (this.Permissions.PermissionPointContact.FinalValue == 2);
+                return (this.Permissions.PermissionPointContact.FinalValue == 1);
             }
         }
 
@@ -1351,13 +1351,14 @@ namespace WelreTia {
 
         /// <summary>
         /// The result only reports that the request was sent; deletion is applied when the final
-        /// response arrives. The op argument is not attached to the request here, so the handler
-        /// relies on the request context being set elsewhere.
+        /// response arrives. The op argument is attached to the request as its context, so the
+        /// handler can report to it.
         /// </summary>
         public virtual bool AsyncDelete(AsyncBizOperation op)
         {
             SipRequest message = this.Owner.CreateSipRequest("S");
             message.Message.AddHeader(new SipcEventHeader("DeleteBuddyV4"));
+            message.Context = op;
             StringWriter writer = new StringWriter();
             XmlHelper.CreateXmlWriterForSipRequest(writer, null, delegate(XmlWriter writer1, object context)
             {
