@@ -59,9 +59,15 @@ namespace WelreTia
             // only if it's exists in contacts list
             if (this.Owner.ContactList.Groups[this.Id] != null)
             {
-                // Reported as NameChanged, and this event goes to the contact list rather than to
-                // InfoChanged subscribers.
+                // Reported as NameChanged to the contact list; InfoChanged subscribers are
+                // notified separately below.
                 this.Owner.ContactList.InnerOnContactGroupChanged(new ContactGroupChangedEventArgs(this, ContactGroupEventType.NameChanged));
+            }
+
+            EventHandler handler = _infoChanged;
+            if (handler != null)
+            {
+                handler(this, EventArgs.Empty);
             }
         }
 
