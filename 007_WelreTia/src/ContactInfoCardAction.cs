@@ -61,11 +61,19 @@ namespace WelreTia
                 if (waitContactInfo == null)
                     waitContactInfo = new System.Threading.AutoResetEvent(false);
 
+                result = false;
+                waitContactInfo.Reset();
+
                 User.ContactList.AsyncGetContactsInfoBatchAll(op);
-                // A timeout only reports the failure; result keeps whatever value it had, and a
-                // late success or error can still set it.
+                // A timeout reports the failure, leaves result false and detaches the handlers so
+                // a late success or error no longer sets it.
                 if (!waitContactInfo.WaitOne(TimeOut, false))
+                {
+                    op.ZenmevioError -= new EventHandler<ZenmevioErrorEventArgs>(op_ZenmevioError);
+                    op.Successed -= new EventHandler(op_Successed);
+                    result = false;
                     NotifyLoginFailed(errorMessage, ExceptionType.CommonException, null);
+                }
 
                 this.NotifyMessage("获取联系人详细信息结束");
             }
