@@ -89,8 +89,15 @@ namespace WelreTia
                 }
                 else
                 {
-                    // Convert.ToInt64 throws on a sid that is not numeric.
-                    info.Uri = IicUri.CreateSidUri(Convert.ToInt64(info.Sid));
+                    // A sid that is not numeric is reported as invalid.
+                    long sid;
+                    if (!long.TryParse(info.Sid, out sid))
+                    {
+                        string sidError = string.Format(Zenmevio.Client.Resource.StringTable.ContactList.MobileNoOrSidIsInvalid, info.MobileNo, info.Sid);
+                        Owner.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs(sidError), op);
+                        return false;
+                    }
+                    info.Uri = IicUri.CreateSidUri(sid);
                 }
 
                 // One invalid entry rejects the whole batch before anything is sent.
@@ -2026,6 +2033,7 @@ namespace WelreTia
             catch (Exception ex)
             {
                 LogHelper.LogException(ex);
+                Owner.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs(Zenmevio.Client.Resource.StringTable.MsgAddBuddyFailed), e.Response.Request.Context as AsyncBizOperation);
                 // Failures are recorded in the Soldetia log as an RAA element carrying server time,
                 // status code, channel and operation name.
                 string OperationName = "请求添加好友发生错误";

@@ -136,6 +136,19 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
+        public void H2_a_batch_entry_whose_sid_is_no_number_is_refused_as_invalid()
+        {
+            User user = new User(new MZMemoryPersistentManager());
+            AsyncBizOperation op = new AsyncBizOperation();
+            string error = null;
+            op.ZenmevioError += (s, e) => error = e.Summary;
+            AddBuddyInfo info = new AddBuddyInfo();
+            info.Sid = "9000o2";
+            Assert.False(user.ContactList.AsyncBatchAddBuddy(null, null, new[] { info }, op));
+            Assert.Equal(string.Format(Zenmevio.Client.Resource.StringTable.ContactList.MobileNoOrSidIsInvalid, null, "9000o2"), error);
+        }
+
+        [Fact]
         public void B3_buddy_added_in_the_session_comes_online_with_one_notice()
         {
             using (RawSipc alice = SignIn("900001", "alice-pw"))
