@@ -62,7 +62,8 @@ namespace WelreTia
 
             keyWord = keyWord.ToLower();
 
-            if (_lastResult.Count != 0 && String.IsNullOrEmpty(_lastKeyWord) == false &&
+            if (Object.ReferenceEquals(contacts, _lastResult) &&
+                _lastResult.Count != 0 && String.IsNullOrEmpty(_lastKeyWord) == false &&
                 keyWord.StartsWith(_lastKeyWord))
             {
                 if (_lastKeyWord.CompareTo(keyWord) == 0)
