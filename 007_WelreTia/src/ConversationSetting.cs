@@ -77,7 +77,7 @@ namespace WelreTia
 		/// </summary>
 		public int NewLineInterval
 		{
-			get { return (int)InnerGetPropertyValue("NewLineInterval", new ProposedData<int>(10)); }
+			get { return (int)(ProposedData<int>)InnerGetPropertyValue("NewLineInterval", new ProposedData<int>(10)); }
 		}
 
 		/// <summary>
@@ -991,10 +991,10 @@ namespace WelreTia
 			xml += string.Format("<{0}>{1}</{0}>", "PrintScreenType", PrintScreenType.ToString());
 			// Writes an empty string when the default per-user path is in use; see
 			// GetDefaultShareContentSavePath.
-			xml += string.Format("<{0}>{1}</{0}>", "DefaultShareContentSavePath", GetDefaultShareContentSavePath());
+			xml += string.Format("<{0}><![CDATA[{1}]]></{0}>", "DefaultShareContentSavePath", GetDefaultShareContentSavePath());
 			xml += string.Format("<{0}>{1}</{0}>", "FetionEmotionEnabled", FetionEmotionEnabled.ToString());
 			xml += string.Format("<{0}>{1}</{0}>", "CustomEmotionEnabled", CustomEmotionEnabled.ToString());
-            xml += string.Format("<{0}>{1}</{0}>", "ConversationBackgroundImage", ConversationBackgroundImage == null ? "" : ConversationBackgroundImage.ToString());
+            xml += string.Format("<{0}><![CDATA[{1}]]></{0}>", "ConversationBackgroundImage", ConversationBackgroundImage == null ? "" : ConversationBackgroundImage.ToString());
             xml += string.Format("<{0}>{1}</{0}>", "MutiChatProtrialVisible", MutiChatPortialVisible.ToString());
 			xml += string.Format("<{0}>{1}</{0}>", "EnterToSend", SendMessageByEnterKey.ToString());
 			xml += string.Format("<{0}>{1}</{0}>", "save-message", SaveMessages.ToString());
@@ -1012,10 +1012,10 @@ namespace WelreTia
             xml += string.Format("<{0}><![CDATA[{1}]]></{0}>", "DefaultMsgDir", DefaultMsgHistoryDir);
             xml += string.Format("<{0}><![CDATA[{1}]]></{0}>", "CurrentPortraitFileInfo", CurrentPortraitFileInfo);
             xml += string.Format("<{0}>{1}</{0}>", "PrintScreenType", PrintScreenType.ToString());
-            xml += string.Format("<{0}>{1}</{0}>", "DefaultShareContentSavePath", GetDefaultShareContentSavePath());
+            xml += string.Format("<{0}><![CDATA[{1}]]></{0}>", "DefaultShareContentSavePath", GetDefaultShareContentSavePath());
             xml += string.Format("<{0}>{1}</{0}>", "FetionEmotionEnabled", FetionEmotionEnabled.ToString());
             xml += string.Format("<{0}>{1}</{0}>", "CustomEmotionEnabled", CustomEmotionEnabled.ToString());
-            xml += string.Format("<{0}>{1}</{0}>", "ConversationBackgroundImage", ConversationBackgroundImage == null ? "" : ConversationBackgroundImage.ToString());
+            xml += string.Format("<{0}><![CDATA[{1}]]></{0}>", "ConversationBackgroundImage", ConversationBackgroundImage == null ? "" : ConversationBackgroundImage.ToString());
             xml += string.Format("<{0}>{1}</{0}>", "MutiChatProtrialVisible", MutiChatPortialVisible.ToString());
             xml += string.Format("<{0}>{1}</{0}>", "EnterToSend", SendMessageByEnterKey.ToString());
             xml += string.Format("<{0}>{1}</{0}>", "save-message", SaveMessages.ToString());

@@ -108,6 +108,22 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
+        public void C7_a_background_and_a_share_folder_named_with_an_ampersand_are_kept_for_the_next_sign_in()
+        {
+            MZMemoryPersistentManager store = new MZMemoryPersistentManager();
+            User alice = new User(store);
+            ConversationSetting setting = alice.Configuration.UserSetting.ConversationSetting;
+            setting.ConversationBackgroundImage = "/home/alice/R&B <1>.png";
+            setting.DefaultShareContentSavePath = "/home/alice/Tom & Jerry";
+            alice.Configuration.SaveUserCfg();
+
+            User again = new User(store);
+            again.Configuration.LoadZenmevioUserCfg();
+            Assert.Equal("/home/alice/R&B <1>.png", again.Configuration.UserSetting.ConversationSetting.ConversationBackgroundImage);
+            Assert.Equal("/home/alice/Tom & Jerry", again.Configuration.UserSetting.ConversationSetting.DefaultShareContentSavePath);
+        }
+
+        [Fact]
         public void C9_a_voice_chat_invitation_from_one_who_may_call_is_answered_200()
         {
             Connection conn = new Connection();
