@@ -220,25 +220,25 @@ namespace WelreTia
                     switch ( item.Name )
                     {
                         case "tone-name":
-                            ToneName = item.InnerXml;
+                            ToneName = item.InnerText;
                             break;
                         case "singer":
-                            Singer = item.InnerXml;
+                            Singer = item.InnerText;
                             break;
                         case "prelisten-url":
-                            Url = item.InnerXml;
+                            Url = item.InnerText;
                             break;
                         case "sp-name":
-                            ServiceProvider = item.InnerXml;
+                            ServiceProvider = item.InnerText;
                             break;
                         case "region":
-                            Region = item.InnerXml;
+                            Region = item.InnerText;
                             break;
                         case "tone-code":
-                            ToneCode = item.InnerXml;
+                            ToneCode = item.InnerText;
                             break;
                         case "tone-info":
-                            ToneInfo = item.InnerXml;
+                            ToneInfo = item.InnerText;
                             break;
                         case "price":
                             // A failed parse sets the field to 0 (TryParse writes its default), so

@@ -171,5 +171,16 @@ namespace Zenmevio.Tests
             Assert.Equal(12, tone.DownloadTimes);
             Assert.True(tone.IsExpired);
         }
+
+        [Fact]
+        public void A_ring_back_tone_name_and_link_with_an_ampersand_are_read_as_text()
+        {
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml("<tone><tone-name>Rock &amp; Roll</tone-name><prelisten-url>http://127.0.0.1/crbt?id=7&amp;fmt=wma</prelisten-url></tone>");
+            CrbtToBuddy tone = new CrbtToBuddy();
+            tone.TryLoadXmlNode(doc.DocumentElement);
+            Assert.Equal("Rock & Roll", tone.ToneName);
+            Assert.Equal("http://127.0.0.1/crbt?id=7&fmt=wma", tone.Url);
+        }
     }
 }
