@@ -87,7 +87,7 @@ namespace WelreTia
         }
         public override int GetHashCode()
         {
-            int hashcode = _original.GetHashCode();
+            int hashcode = (null == _original) ? 0 : _original.GetHashCode();
             if (null != _proposed)
                 hashcode &= _proposed.GetHashCode();
             return hashcode;
@@ -187,7 +187,7 @@ namespace WelreTia
         }
         public override int GetHashCode()
         {
-            int hashcode = _contactSet.GetHashCode();
+            int hashcode = (null == _contactSet) ? 0 : _contactSet.GetHashCode();
             if (null != _data)
                 hashcode &= _data.GetHashCode();
             return hashcode;
@@ -400,7 +400,7 @@ namespace WelreTia
         }
         public override int GetHashCode()
         {
-            int hashcode = _contactSet.GetHashCode();
+            int hashcode = (null == _contactSet) ? 0 : _contactSet.GetHashCode();
             if (null != _userSet)
                 hashcode &= _userSet.GetHashCode();
             return hashcode;
