@@ -409,6 +409,7 @@ namespace WelreTia
                 //记录全局下一次开始位置
                 long endPosition = 0L; //记录全局这次结束位置
                 int tryCount = 0; //失败重试次数
+                int readTryCount = 0;
                 int tryIntervalTotal = 0; //重试总等候时间
                 DateTime preWaiterTime = System.DateTime.Now; //计算传输速度开始时间
                 int preHttpStatusCode = (int) HttpStatusCode.OK;
@@ -464,6 +465,7 @@ namespace WelreTia
                         // example, with EveryBlockSize 1000, the first range is 0-999 and the
                         // second is 1000-1999.
                         this.CalculatePosition(ref startPosition, ref endPosition);
+                        readTryCount = 0;
                         tryCount = 0;
                         _tryInterval = 500; //500ms  
                         HttpWebResponse response = null;
@@ -632,9 +634,12 @@ namespace WelreTia
                                         while (startPosition <= endPosition)
                                         {
                                             // If Read returns 0 before the range is complete,
-                                            // startPosition stops advancing, and this loop has no
-                                            // exit for that case.
+                                            // the block is retried like a stream read WebException.
                                             var count = responseStream.Read(buffer, 0, buffer.Length);
+                                            if (count == 0)
+                                            {
+                                                throw new WebException("Response stream ended before the requested range was received.");
+                                            }
                                             TransportingFile.WriteToFile(startPosition, buffer, count);
 
                                             startPosition += count;
@@ -644,11 +649,11 @@ namespace WelreTia
                                     {
                                         // After a stream read WebException, startPosition goes
                                         // back to the start of the block and the whole range is
-                                        // requested again. Once tryCount passes 3, the exception
+                                        // requested again. Once readTryCount passes 3, the exception
                                         // reaches the outer catch, which fails the transfer.
-                                        tryCount++;
+                                        readTryCount++;
                                         startPosition = wTotal;
-                                        if (tryCount > 3)
+                                        if (readTryCount > 3)
                                         {
                                             ClientLogger.WriteGeneral("重试了3次,StreamRead都出现了WebExption");
                                             throw wex; 
