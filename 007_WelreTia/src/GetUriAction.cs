@@ -165,11 +165,11 @@ namespace WelreTia
 			catch (WebException ex)
 			{
 				// Retries while the shared tryTimes budget lasts and the exception counts as
-				// retryable. The recursive result is discarded, so this call still returns false.
+				// retryable. The recursive result becomes the result of this call.
 				if (--tryTimes > 0 && ExceptionHandler.IsRetryNeeded(ex))
                 {
 					NotifyException(errorMessage, ex);
-					Execute();
+					result = Execute();
 				}
 				else if (ex.Response is HttpWebResponse)
                 {
@@ -192,7 +192,7 @@ namespace WelreTia
 							if (User.Sid > 0)
                             {
 								ClearUri();
-								Execute();
+								result = Execute();
 							}
                             else
                             {
