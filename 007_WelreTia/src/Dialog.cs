@@ -2842,7 +2842,7 @@ namespace WelreTia
             string port = string.Empty;
             if (Owner.SipConnection.LocalEndPoint != null)
             {
-                ip = Owner.SipConnection.LocalEndPoint.ToString();
+                ip = Owner.SipConnection.LocalEndPoint.Address.ToString();
                 port = Owner.SipConnection.LocalEndPoint.Port.ToString();
             }
             StringBuilder builder = new StringBuilder();

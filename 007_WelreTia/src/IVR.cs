@@ -350,7 +350,7 @@ namespace WelreTia
             // Without a local endpoint the address and port lines are sent with empty values.
             if (Owner.SipConnection.LocalEndPoint != null)
             {
-                localIP = Owner.SipConnection.LocalEndPoint.ToString();
+                localIP = Owner.SipConnection.LocalEndPoint.Address.ToString();
                 localPort = Owner.SipConnection.LocalEndPoint.Port.ToString();
             }
 

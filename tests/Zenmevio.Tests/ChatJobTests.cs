@@ -29,7 +29,7 @@ namespace Zenmevio.Tests
             private long _callId;
             public object Context { get { return null; } }
             public long CurrentAdapterSpeed { get { return 0; } }
-            public System.Net.IPEndPoint LocalEndPoint { get { return null; } }
+            public System.Net.IPEndPoint LocalEndPoint { get; set; }
             public System.Net.IPEndPoint RemoteEndPoint { get { return null; } }
             public ConnectionState State { get { return ConnectionState.Connected; } }
             public void ReConnect() { }
@@ -132,6 +132,20 @@ namespace Zenmevio.Tests
             new IVRManager(alice);
             // the invitation's permission point was found in no table, so this threw
             Assert.Equal(200, VoiceChatInvitationFromBob(conn, 77));
+        }
+
+        [Fact]
+        public void C9_the_answer_to_a_voice_chat_invitation_gives_the_local_address_and_port_apart()
+        {
+            Connection conn = new Connection();
+            conn.LocalEndPoint = new System.Net.IPEndPoint(System.Net.IPAddress.Loopback, 8080);
+            User alice = SignedIn(conn);
+            alice.GlobalPermission.Parse("ivr=1", alice.PermissionManager);
+            new IVRManager(alice);
+            Assert.Equal(200, VoiceChatInvitationFromBob(conn, 78));
+            string body = ((SipResponse)conn.Sent.FindLast(m => m is SipResponse)).Message.Body;
+            Assert.Contains("c=IN IP4 127.0.0.1" + Environment.NewLine, body);
+            Assert.Contains("m=ivr 8080 sip ", body);
         }
 
         /// <summary>Bob's voice chat invitation as the server hands it on; the status the client answers.</summary>
