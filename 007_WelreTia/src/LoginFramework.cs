@@ -187,7 +187,14 @@ namespace WelreTia
                     // first action.
                     break;
                 }
-                CheckConnectionState();
+                try
+                {
+                    CheckConnectionState();
+                }
+                catch (Exception)
+                {
+                    break;
+                }
             }
             // Short pause before notifications resume, so late failures from the first pass still
             // arrive while suspended.
