@@ -84,8 +84,8 @@ namespace WelreTia
 
         /// <summary>
         /// Posts a prepared body over HTTP, reports success or a code-500 failure to the UI through
-        /// op, and then saves mmsHistory for every receiver. Every exception is logged and
-        /// swallowed, so the caller gets no error event for network or parse failures.
+        /// op, and then saves mmsHistory for every receiver. Every exception is logged, saved to
+        /// history and reported to op as an error.
         /// </summary>
         public static void AsyncSendMMSEx(User owner, List<Contact> receivers, string sipcBody,string mmsHistory, AsyncBizOperation op)
         {
@@ -120,7 +120,7 @@ namespace WelreTia
                 streamSend.Write(bytes, 0, bytes.Length);
                 streamSend.Close();
 
-                using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
+                using (HttpWebResponse response = GetHttpResponse(request))
                 {
                     postDataStream = response.GetResponseStream();
                     XmlDocument xmlResponseDoc = new XmlDocument();
@@ -190,6 +190,8 @@ namespace WelreTia
             catch(Exception e)
             {
                 ClientLogger.WriteException(e);
+                SaveAllMMSEx(owner, receivers, mmsHistory, e.Message, null, null);
+                op.FireZenmevioErrorInUiThread(null);
             }
             finally
             {
@@ -202,6 +204,23 @@ namespace WelreTia
             }
         }
 
+
+        private static HttpWebResponse GetHttpResponse(HttpWebRequest request)
+        {
+            try
+            {
+                return (HttpWebResponse)request.GetResponse();
+            }
+            catch (WebException we)
+            {
+                HttpWebResponse r = we.Response as HttpWebResponse;
+                if (r == null)
+                {
+                    throw;
+                }
+                return r;
+            }
+        }
 
         /// <summary>
         /// Common Ver:C93 -异步彩信发送
