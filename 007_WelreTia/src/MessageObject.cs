@@ -73,9 +73,9 @@ namespace WelreTia
                 {
                     // With ignore true, the listed fields are left out; with ignore false, only
                     // the listed fields are written. A null list writes every attribute.
-                    if (fields == null ||
+                    if (key != "TYPE" && (fields == null ||
                         (!fields.Contains(key) && ignore == true) ||
-                        (fields.Contains(key) && !ignore))
+                        (fields.Contains(key) && !ignore)))
                     {
                         xmlWriter.WriteAttributeString(key, this.GetAttributeString(key));
                     }
