@@ -94,6 +94,8 @@ namespace WelreTia.P2P.FileTransportor
         {
             byte[] content = packet.Content.GetInnerByteArray();
             transportingID = content[TransportingID_Index];
+            blockID = BitConverter.ToInt16(content, 2);
+            blockMd5 = new UTF8Encoding().GetString(content, Header_Size, packet.Content.Remaining - Header_Size);
         }
 
         public string BlockMD5
@@ -118,6 +120,7 @@ namespace WelreTia.P2P.FileTransportor
             content[TypeByteIndex] = CtrlTypeMask;
             content[TransportingID_Index] = transportingID;
             Buffer.BlockCopy(BitConverter.GetBytes(this.chunk.BlockID), 0, content, 2, 2);
+            Buffer.BlockCopy(md5, 0, content, Header_Size, md5.Length);
 
             return new DefaultPacket(content);
         }
@@ -213,6 +216,7 @@ namespace WelreTia.P2P.FileTransportor
                     packet[1] = transportingID;
                     Buffer.BlockCopy(BitConverter.GetBytes(fileOffset),0,packet,4,4);
 
+                    fileInfo.InnerFileStream.Seek(fileOffset, SeekOrigin.Begin);
                     int realLength = fileInfo.InnerFileStream.Read(packet, 8, length);
 
                     packetContent.Limit = 8 + realLength;
