@@ -262,7 +262,7 @@ namespace WelreTia.P2P.FileTransportor
             try
             {
                 // Nothing was received, so the temp file and its stored record are discarded.
-                if (0 == CompletedSize)
+                if (0 == CompletedSize && 0 != this.FileSize)
                 {
                     transportManager.DeleteCompletedFile(Id);
                     File.Delete(tempFileName);
