@@ -359,6 +359,11 @@ namespace WelreTia.P2P.ICE
                 catch (Exception)
                 {
                     Thread.Sleep(SendRegMessageInterval);
+                    reads.Clear();
+                    lock (mcastEelements)
+                    {
+                        reads.AddRange(mcastEelements.Keys);
+                    }
                     continuedErrors++;
                     if (continuedErrors >= 5)
                     {
