@@ -57,7 +57,10 @@ namespace WelreTia
             {
                 return;
             }
-            _contact.TypeChanged -= new EventHandler<ContactTypeChangedEventArgs>(_contact_TypeChanged);
+            if (_contact != null)
+            {
+                _contact.TypeChanged -= new EventHandler<ContactTypeChangedEventArgs>(_contact_TypeChanged);
+            }
             _contact = contact;
             _contact.TypeChanged += new EventHandler<ContactTypeChangedEventArgs>(_contact_TypeChanged);
             if (MainPresenceHelper.IsOnline(_contact.Presence.MainPresence) && _dialog.Status == DialogStatus.None)
