@@ -315,13 +315,14 @@ namespace WelreTia
                 if (item.Length == 2)
                 {
                     PermissionPointName name = PermissionPointNameHelper.Str2PermissionPointName(item[0].Trim());
-                    // The name lookup inside this loop can miss points added earlier in the same
-                    // loop, because the list is sorted only after the loop ends.
+                    // The list is sorted again after each new point, so the name lookup inside this
+                    // loop finds points added earlier in the same loop.
                     PermissionPointValue ppv = this[name];
                     if (ppv == null)
                     {
                         ppv = new PermissionPointValue(new PermissionPoint(name));
                         Add(ppv);
+                        Sort();
                     }
                     ppv.Value = new ProposedData<int>(int.Parse(item[1].Trim()));
                     this.CalcFinalPointValue(ppv, manager);
