@@ -410,7 +410,7 @@ namespace WelreTia
             int status = 200;
 
             //更新群状态码
-            if (node.Attributes["status-code"].Value != null)
+            if (node.Attributes["status-code"] != null)
             {
                 status = int.Parse(node.Attributes["status-code"].Value);
                 group.GroupInfo.StatusCode = status.ToString();
@@ -524,7 +524,7 @@ namespace WelreTia
             xmldoc.LoadXml(response.Message.Body.Trim());
             XmlNode node = xmldoc.SelectSingleNode("//personal-properties").ChildNodes[0];
             int status = 200;
-            if (node.Attributes["status-code"].Value != null)
+            if (node.Attributes["status-code"] != null)
             {
                 status = int.Parse(node.Attributes["status-code"].Value);
                 //更新群状态码
@@ -689,7 +689,7 @@ namespace WelreTia
                 string mainVersion = group.Members.MainVersion;
                 string secondVersion = group.Members.SecondVersion;
 
-                if (node.Attributes["status-code"].Value != null)
+                if (node.Attributes["status-code"] != null)
                 {
                     group.GroupInfo.StatusCode = node.Attributes["status-code"].Value;
                 }

@@ -284,7 +284,7 @@ namespace WelreTia
             XmlNode root = doc.SelectSingleNode("//authorize");
             int statuscode = 200;
 
-            if (root.Attributes["status-code"].Value != null)
+            if (root.Attributes["status-code"] != null)
             {
                 statuscode = int.Parse(root.Attributes["status-code"].Value);
                 // The per-application status is also kept on the group as a string.
@@ -386,7 +386,7 @@ namespace WelreTia
             XmlNode root = doc.SelectSingleNode("//member");
             int statusCode = 200;
 
-            if (root.Attributes["status-code"].Value != null)
+            if (root.Attributes["status-code"] != null)
             {
                 statusCode = int.Parse(root.Attributes["status-code"].Value);
             }

@@ -480,7 +480,7 @@ namespace WelreTia
 			// Defaults to 200 when the application carries no status code, treating the
 			// cancellation as accepted.
 			int statusCode1 = 200;
-			if (node.Attributes["status-code"].Value != null)
+			if (node.Attributes["status-code"] != null)
 			{
 				statusCode1 = int.Parse(node.Attributes["status-code"].Value);
 				group.GroupInfo.StatusCode = statusCode1.ToString();
