@@ -72,11 +72,11 @@ namespace WelreTia
                 {
                     _ownerContact = Owner.ContactList.FindContact(this.Uri.Raw, false);
 
-                    // A ChatFriend or Stranger stays cached in _ownerContact without handlers, yet
-                    // null is returned. Later reads skip the lookup and return the cached
-                    // instance.
+                    // A ChatFriend or Stranger is not kept in _ownerContact and null is returned.
+                    // Later reads repeat the lookup.
                     if (_ownerContact is ChatFriend || _ownerContact is Stranger)
                     {
+                        _ownerContact = null;
                         return null;
                     }
                     
