@@ -32,8 +32,7 @@ namespace WelreTia
         {
             get
             {
-                // Cached once. If the check throws, localCacheHit stays null and reading .Value
-                // throws InvalidOperationException.
+                // Cached once. If the check throws, it counts as no cache.
                 if (!localCacheHit.HasValue)
                 {
                     try
@@ -52,6 +51,7 @@ namespace WelreTia
                     catch (Exception ex)
                     {
                         NotifyException(errorMessage, ex);
+                        localCacheHit = false;
                     }
                 }
 
