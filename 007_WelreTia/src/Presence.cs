@@ -571,6 +571,7 @@ namespace WelreTia
             SuspendUpdate();
             base.Clear();
             _realValue = -1;
+            _deviceCapsList = 0;
             // After a reset the presence reads as SmsOnline, the same start state that
             // ContactPresence uses.
             Value = (int)MainPresence.SmsOnline;
