@@ -85,8 +85,9 @@ namespace WelreTia
 			{
 				lock (this._syncRoot)
 				{
-					// Throws KeyNotFoundException when context exists but not for this name.
-					return this._changedContext == null ? null : this._changedContext[name];
+					// Returns null when no context exists for this name.
+					object value;
+					return this._changedContext != null && this._changedContext.TryGetValue(name, out value) ? value : null;
 				}
 			}
 		}
