@@ -88,7 +88,11 @@ namespace WelreTia
 
 		protected void InnerFirePropertyChanged<T>(string propertyName, ChangedValuePair<T> context)
 		{
-			this.InnerEventArgs.AddChangedProperty<T>(propertyName, context);
+			lock (this.SyncRoot)
+			{
+				this.InnerEventArgs.AddChangedProperty<T>(propertyName, context);
+			}
+
 			this.InnerFirePropertyChanged();
 		}
 
