@@ -440,8 +440,8 @@ namespace WelreTia
 
         /// <summary>
         /// Builds the servers fragment for the config file. Each element name is the same key its
-        /// property reads, so the names must change together with the getters. Values go in
-        /// unescaped; only feike-user-home-url passes through StringHelper.EncodString.
+        /// property reads, so the names must change together with the getters. Values pass
+        /// through StringHelper.EncodString.
         /// </summary>
         public override string ToString()
         {
@@ -449,46 +449,46 @@ namespace WelreTia
             // The version attribute comes from SystemSetting.SvrUriVerion, not from any key read
             // in this class.
             sb.Append(String.Format("<servers version=\"{0}\">", _systemSetting.SvrUriVerion));
-            sb.Append(String.Format("<{0}>{1}</{0}>", "server-caps", ServerCaps));
-            sb.Append(String.Format("<{0}>{1}</{0}>", "server-version", ServerVersion));
-            sb.Append(string.Format("<sipc-proxy>{0}</sipc-proxy>", SipcProxy));
-            sb.Append(string.Format("<sipc-ssl-proxy>{0}</sipc-ssl-proxy>", SipcSslProxy));
-            sb.Append(string.Format("<http-tunnel>{0}</http-tunnel>", UriHttpTunnel));
-            sb.Append(string.Format("<get-pic-code>{0}</get-pic-code>", UriGetPicCode));
-            sb.Append(string.Format("<get-system-status>{0}</get-system-status>", UriGetSystemStatus));
-            sb.Append(string.Format("<j2me-adapter>{0}</j2me-adapter>", UriJ2meAdapter));
-            sb.Append(string.Format("<portal>{0}</portal>", UriPortal));
-            sb.Append(string.Format("<gs-ad-url>{0}</gs-ad-url>", UriGroupSearchAd));
-            sb.Append(string.Format("<group-create-topic-url>{0}</group-create-topic-url>", UriGroupCreateTopic));            
-            sb.Append(string.Format("<get-uri>{0}</get-uri>", UriGet));
-            sb.Append(string.Format("<sub-service>{0}</sub-service>", UriSubSvc));
-            sb.Append(string.Format("<apply-sub-service>{0}</apply-sub-service>", UriApplySubSvc));
-            sb.Append(string.Format("<ssi-app-sign-in>{0}</ssi-app-sign-in>", UriSsiAppSignInOld));
+            sb.Append(String.Format("<{0}>{1}</{0}>", "server-caps", StringHelper.EncodString(ServerCaps)));
+            sb.Append(String.Format("<{0}>{1}</{0}>", "server-version", StringHelper.EncodString(ServerVersion)));
+            sb.Append(string.Format("<sipc-proxy>{0}</sipc-proxy>", StringHelper.EncodString(SipcProxy)));
+            sb.Append(string.Format("<sipc-ssl-proxy>{0}</sipc-ssl-proxy>", StringHelper.EncodString(SipcSslProxy)));
+            sb.Append(string.Format("<http-tunnel>{0}</http-tunnel>", StringHelper.EncodString(UriHttpTunnel)));
+            sb.Append(string.Format("<get-pic-code>{0}</get-pic-code>", StringHelper.EncodString(UriGetPicCode)));
+            sb.Append(string.Format("<get-system-status>{0}</get-system-status>", StringHelper.EncodString(UriGetSystemStatus)));
+            sb.Append(string.Format("<j2me-adapter>{0}</j2me-adapter>", StringHelper.EncodString(UriJ2meAdapter)));
+            sb.Append(string.Format("<portal>{0}</portal>", StringHelper.EncodString(UriPortal)));
+            sb.Append(string.Format("<gs-ad-url>{0}</gs-ad-url>", StringHelper.EncodString(UriGroupSearchAd)));
+            sb.Append(string.Format("<group-create-topic-url>{0}</group-create-topic-url>", StringHelper.EncodString(UriGroupCreateTopic)));
+            sb.Append(string.Format("<get-uri>{0}</get-uri>", StringHelper.EncodString(UriGet)));
+            sb.Append(string.Format("<sub-service>{0}</sub-service>", StringHelper.EncodString(UriSubSvc)));
+            sb.Append(string.Format("<apply-sub-service>{0}</apply-sub-service>", StringHelper.EncodString(UriApplySubSvc)));
+            sb.Append(string.Format("<ssi-app-sign-in>{0}</ssi-app-sign-in>", StringHelper.EncodString(UriSsiAppSignInOld)));
             // Writes the effective sign-in address. When v2 is empty, this element repeats the old
             // address instead of being empty.
-            sb.Append(string.Format("<ssi-app-sign-in-v2>{0}</ssi-app-sign-in-v2>", UriSsiAppSignIn));
-            sb.Append(string.Format("<ssi-app-sign-out>{0}</ssi-app-sign-out>", UriSsiAppSignOut));
-            sb.Append(string.Format("<get-general-info>{0}</get-general-info>", UriGetGeneralInfo));
-            sb.Append(string.Format("<group-category>{0}</group-category>", GroupCategory));
-            sb.Append(string.Format("<group-website>{0}</group-website>", GroupWebsite));
-            sb.Append(String.Format("<{0}>{1}</{0}>", "stun-urls", UriStun));
-            sb.Append(String.Format("<{0}>{1}</{0}>", "get-svc-order-status", UriGetSvcOrderStatus));
-            sb.Append(String.Format("<{0}>{1}</{0}>", "email-adapter", EmailAdapter));
+            sb.Append(string.Format("<ssi-app-sign-in-v2>{0}</ssi-app-sign-in-v2>", StringHelper.EncodString(UriSsiAppSignIn)));
+            sb.Append(string.Format("<ssi-app-sign-out>{0}</ssi-app-sign-out>", StringHelper.EncodString(UriSsiAppSignOut)));
+            sb.Append(string.Format("<get-general-info>{0}</get-general-info>", StringHelper.EncodString(UriGetGeneralInfo)));
+            sb.Append(string.Format("<group-category>{0}</group-category>", StringHelper.EncodString(GroupCategory)));
+            sb.Append(string.Format("<group-website>{0}</group-website>", StringHelper.EncodString(GroupWebsite)));
+            sb.Append(String.Format("<{0}>{1}</{0}>", "stun-urls", StringHelper.EncodString(UriStun)));
+            sb.Append(String.Format("<{0}>{1}</{0}>", "get-svc-order-status", StringHelper.EncodString(UriGetSvcOrderStatus)));
+            sb.Append(String.Format("<{0}>{1}</{0}>", "email-adapter", StringHelper.EncodString(EmailAdapter)));
             sb.Append(String.Format("<{0}>{1}</{0}>", "feike-user-home-url", StringHelper.EncodString(FeikeUserHomeUrl)));
 
             // These values are written through their getters, so a key the server never sent is
             // saved as _defaultUrl.
-            sb.Append(String.Format("<{0}>{1}</{0}>", "get-pwd-url", UrlGetPwd));
-            sb.Append(String.Format("<{0}>{1}</{0}>", "update-pwd-url", UrlUpdatePwd));
-            sb.Append(String.Format("<{0}>{1}</{0}>", "lite-user-register-url", UrlLiteUserRegister));
-            sb.Append(String.Format("<{0}>{1}</{0}>", "bind-mobile-url", UrlBindMobile));
-            sb.Append(String.Format("<{0}>{1}</{0}>", "set-pwd-question-url", UrlSetPwdQuestion));
-            sb.Append(String.Format("<{0}>{1}</{0}>", "query-pwd-question-url", UrlQueryPwdQuestion));
-            sb.Append(String.Format("<{0}>{1}</{0}>", "bind-mobileoremail-url", UrlBindMobileoremail));
-            sb.Append(String.Format("<{0}>{1}</{0}>", "web-cm-service-url", UrlWebCMService));
-            sb.Append(String.Format("<{0}>{1}</{0}>", "matching-portal", MatchingPortal));
-            sb.Append(String.Format("<{0}>{1}</{0}>", "crbt-portal", CrbtPortal));
-            sb.Append(String.Format("<{0}>{1}</{0}>", "inform-xenoim-url", UriInformContact));
+            sb.Append(String.Format("<{0}>{1}</{0}>", "get-pwd-url", StringHelper.EncodString(UrlGetPwd)));
+            sb.Append(String.Format("<{0}>{1}</{0}>", "update-pwd-url", StringHelper.EncodString(UrlUpdatePwd)));
+            sb.Append(String.Format("<{0}>{1}</{0}>", "lite-user-register-url", StringHelper.EncodString(UrlLiteUserRegister)));
+            sb.Append(String.Format("<{0}>{1}</{0}>", "bind-mobile-url", StringHelper.EncodString(UrlBindMobile)));
+            sb.Append(String.Format("<{0}>{1}</{0}>", "set-pwd-question-url", StringHelper.EncodString(UrlSetPwdQuestion)));
+            sb.Append(String.Format("<{0}>{1}</{0}>", "query-pwd-question-url", StringHelper.EncodString(UrlQueryPwdQuestion)));
+            sb.Append(String.Format("<{0}>{1}</{0}>", "bind-mobileoremail-url", StringHelper.EncodString(UrlBindMobileoremail)));
+            sb.Append(String.Format("<{0}>{1}</{0}>", "web-cm-service-url", StringHelper.EncodString(UrlWebCMService)));
+            sb.Append(String.Format("<{0}>{1}</{0}>", "matching-portal", StringHelper.EncodString(MatchingPortal)));
+            sb.Append(String.Format("<{0}>{1}</{0}>", "crbt-portal", StringHelper.EncodString(CrbtPortal)));
+            sb.Append(String.Format("<{0}>{1}</{0}>", "inform-xenoim-url", StringHelper.EncodString(UriInformContact)));
             sb.Append("</servers>");
             return sb.ToString();
         }
