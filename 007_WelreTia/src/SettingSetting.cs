@@ -4,6 +4,7 @@ using System.Text;
 using Zenmevio.Client.Resource;
 using System.IO;
 using System.Xml;
+using System.Security;
 
 namespace WelreTia
 {
@@ -176,9 +177,9 @@ namespace WelreTia
                     //声音路径
                     //上线提示音路径、是否获到消息提示音路径、系统提示音路径
                     default:
-                        // InnerXml keeps any markup and entity escapes, so the stored path is the
-                        // raw XML text of the node.
-                        InnerSetPropertyValue(node.Name, new ProposedData<string>(node.InnerXml));
+                        // InnerText resolves entity escapes, so the stored path is the plain
+                        // text of the node.
+                        InnerSetPropertyValue(node.Name, new ProposedData<string>(node.InnerText));
                         break;
 
                 }
@@ -213,23 +214,23 @@ namespace WelreTia
                 // is chosen, nothing is saved and the next read falls back to the default again.
                 // If the shipped file is missing, the empty default differs from the path, so the
                 // element is written.
-                res += String.Format("<SoundOnlineNotify>{0}</SoundOnlineNotify>", OnlineNotify);
+                res += String.Format("<SoundOnlineNotify>{0}</SoundOnlineNotify>", SecurityElement.Escape(OnlineNotify.ToString()));
             }
             //是否有新信息，修改声音路径
             if (!object.Equals(MsgNotify.Value, _newMsgWavePath))
             {
-                res += String.Format("<SoundMsgNotify>{0}</SoundMsgNotify>", MsgNotify);
+                res += String.Format("<SoundMsgNotify>{0}</SoundMsgNotify>", SecurityElement.Escape(MsgNotify.ToString()));
             }
             //系统提示音，修改声音路径
             if (!object.Equals(SysNotify.Value, _sysWavePath))
             {
-                res += String.Format("<SoundSysNotify>{0}</SoundSysNotify>", SysNotify);
+                res += String.Format("<SoundSysNotify>{0}</SoundSysNotify>", SecurityElement.Escape(SysNotify.ToString()));
             }
 
             //收到生气声音配置，修改声音路径
             if (!object.Equals(NudgeNotify.Value, _ludgeWavePath))
             {
-                res += String.Format("<SoundLudgeNotify>{0}</SoundLudgeNotify>", NudgeNotify);
+                res += String.Format("<SoundLudgeNotify>{0}</SoundLudgeNotify>", SecurityElement.Escape(NudgeNotify.ToString()));
             }
 
             res += "</SoundSetting>";
