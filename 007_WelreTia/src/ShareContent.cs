@@ -1282,8 +1282,10 @@ namespace WelreTia
                 {
                     item.Close();
                 }
-                _col.Remove(item);
-                _dialog.RaiseRemoveShareContent(new ShareContentEventArgs(item));
+                if (_col.Remove(item))
+                {
+                    _dialog.RaiseRemoveShareContent(new ShareContentEventArgs(item));
+                }
             }
         }
 
