@@ -579,6 +579,13 @@ namespace WelreTia.ShareContentV2
                     // While idle, an open channel is kept for up to DelayDisposeChannel (5
                     // minutes), so files added during that time reuse it.
                     _evtDelayDisposeChannel.Reset();
+                    lock (_syncObjSctItems)
+                    {
+                        if (_sctItems != null && _sctItems.Count > 0)
+                        {
+                            continue;
+                        }
+                    }
                     if (DelayDisposeChannel > 0)
                     {
                         if (_evtDelayDisposeChannel.WaitOne(DelayDisposeChannel, false))
