@@ -384,7 +384,7 @@ namespace WelreTia
                 {
                     ((SipcMessage)request.Message).AddHeader(
                         new SipcAuthorizationHeader("Digest", "SHA1-sess", response, cNonce,
-                            User.Password.Substring(0, 8), User.GetDomainCredential("fetion.com.cn")));
+                            User.Password.Substring(0, Math.Min(8, User.Password.Length)), User.GetDomainCredential("fetion.com.cn")));
                 }
                 else
                 {
