@@ -158,6 +158,8 @@ namespace WelreTia
                         break;
                     case 401:
                         NotifyLoginFailed(errorMessage, ExceptionType.SSIAuthException, new SSIAuthException(errorMessage, null));
+                        result = false;
+                        waitRegResult.Set();
                         break;
                     case 420:
                     case 421:

@@ -294,6 +294,25 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
+        public void Registration_answered_401_ends_the_sign_in_step()
+        {
+            User user = new User(null);
+            FakeConnection conn = new FakeConnection();
+            user.SipConnection = conn;
+            using (RSACryptoServiceProvider session = new RSACryptoServiceProvider(1024))
+            {
+                user.Reg1ResultV4.AuthenticateHeader = new Zenmevio.Base.Sipc.SipcWWWAuthenticateHeader(
+                    "Digest algorithm=\"SHA1-sess-v4\",nonce=\"N1\",key=\"" + HexKey(session.ExportParameters(false)) + "\",signature=\"S1\"");
+            }
+            user.Password = "0123456789ABCDEF0123456789ABCDEF01234567";
+            System.Threading.Tasks.Task<bool> step = System.Threading.Tasks.Task.Run(() => new SipcAuthV4Action(user, null).Execute());
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => conn.Sent.Count > 0, 5000), "no registration sent");
+            Answer(conn.Sent[0], 401, string.Empty);
+            Assert.True(step.Wait(5000), "the step still waits");
+            Assert.False(step.Result);
+        }
+
+        [Fact]
         public void Setting_a_default_ring_back_tone_reports_the_services_code_with_the_tone()
         {
             User user = new User(null);
