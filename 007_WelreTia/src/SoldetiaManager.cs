@@ -509,10 +509,14 @@ namespace WelreTia
                         }
                     }
 
-                    // The file is deleted after reading, and _isFirst makes AsyncHttpGetSoldetiaTactic
-                    // write it back.
+                    // The file is deleted after reading. The stored times are written back at once,
+                    // and _isFirst makes AsyncHttpGetSoldetiaTactic write the policy back.
                     _isFirst = true;
                     File.Delete(soldetiaConfigPath);
+                    if (_lastRecordtime != DateTime.MinValue)
+                        StoreConfig(lastRecordtime, _lastRecordtime.ToString());
+                    if (_lastUploadtime != DateTime.MinValue)
+                        StoreConfig(lastUploadtime, _lastUploadtime.ToString());
                 }
                 catch (Exception ex)
                 {
