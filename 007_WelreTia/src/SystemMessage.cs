@@ -280,14 +280,14 @@ namespace WelreTia
 		{
 			get
 			{
-				// The prefix keeps system message ids apart from chat ids; it is 13 characters,
+				// The prefix keeps system message ids apart from chat ids; it is 14 characters,
 				// which the setter strips.
 				return "SystemMessage:" + this._id;
 			}
 			set
 			{
-				// Expects the "SystemMessage:" prefix; a value shorter than 13 characters throws.
-				this._id = value.Substring(13);
+				// Expects the "SystemMessage:" prefix; a value shorter than 14 characters throws.
+				this._id = value.Substring("SystemMessage:".Length);
 			}
 		}
 
