@@ -554,40 +554,38 @@ namespace WelreTia
         private string GetHttpSvrUriXml()
         {
             StringBuilder xmlString = new StringBuilder();
-            // Values are written without XML escaping. A URI containing & or < yields invalid XML,
-            // except get-contact-blog-info below, which goes through EncodString.
+            // Values pass through EncodString, so a URI containing & or < stays valid XML.
             xmlString.Append(string.Format("<http-applications version=\"{0}\">", HttpAppUriVerion));
-            xmlString.Append(string.Format("<get-portrait>{0}</get-portrait>", this.PortraitSetting.UriDownloadPortrait));
-            xmlString.Append(string.Format("<set-portrait>{0}</set-portrait>", this.PortraitSetting.UriSetPortrait));
-            // This format string has no {0} placeholder, so the element always holds the literal
-            // text del-portrait-value, not UriDelPortrait.
-            xmlString.Append(string.Format("<del-portrait>del-portrait-value</del-portrait>", this.PortraitSetting.UriDelPortrait));
-            xmlString.Append(string.Format("<upload-share-content>{0}</upload-share-content>", this.FileShareSetting.BlockUploadUri));
-            xmlString.Append(string.Format("<relay-upload-share-content>{0}</relay-upload-share-content>", this.FileShareSetting.RelayUploadUri));
-            xmlString.Append(string.Format("<query-msg-history>{0}</query-msg-history>", this.MsgHistorySetting.UriQueryMsgHistory));
-            xmlString.Append(string.Format("<delete-msg-history>{0}</delete-msg-history>", this.MsgHistorySetting.UriDelMsgHistory));
-            xmlString.Append(string.Format("<get-ad>{0}</get-ad>", this.ServerUriSetting.UriGetAD));
-            xmlString.Append(string.Format("<set-personal-info>{0}</set-personal-info>", this.ServerUriSetting.UriInitProfile));
-            xmlString.Append(string.Format("<get-personal-ext-info>{0}</get-personal-ext-info>", this.ServerUriSetting.UriGetPersonalExInfo));
-            xmlString.Append(string.Format("<crbt-common-access>{0}</crbt-common-access>", this.ServerUriSetting.UriCrbtCommonAccess));
-            xmlString.Append(string.Format("<set-tone-info>{0}</set-tone-info>", this.ServerUriSetting.UriSetToneInfo));
-            xmlString.Append(string.Format("<get-tab-info>{0}</get-tab-info>", this.ServerUriSetting.UriGetTabInfo));
-            xmlString.Append(string.Format("<get-addressbook-info>{0}</get-addressbook-info>", this.ServerUriSetting.GetAddressBookInfo));
-            xmlString.Append(string.Format("<send-mms-v4>{0}</send-mms-v4>", this.ServerUriSetting.UriSendmmsV4));
-            xmlString.Append(string.Format("<check-emotion-pic-url>{0}</check-emotion-pic-url>", this._sysConversationSetting.UriCheckEmotion));
-            xmlString.Append(string.Format("<set-emotion-pic-url>{0}</set-emotion-pic-url>", this._sysConversationSetting.UriSetEmotion));
-            xmlString.Append(string.Format("<get-emotion-pic-url>{0}</get-emotion-pic-url>", this._sysConversationSetting.UriGetEmotion));
+            xmlString.Append(string.Format("<get-portrait>{0}</get-portrait>", StringHelper.EncodString(this.PortraitSetting.UriDownloadPortrait)));
+            xmlString.Append(string.Format("<set-portrait>{0}</set-portrait>", StringHelper.EncodString(this.PortraitSetting.UriSetPortrait)));
+            // The element holds UriDelPortrait.
+            xmlString.Append(string.Format("<del-portrait>{0}</del-portrait>", StringHelper.EncodString(this.PortraitSetting.UriDelPortrait)));
+            xmlString.Append(string.Format("<upload-share-content>{0}</upload-share-content>", StringHelper.EncodString(this.FileShareSetting.BlockUploadUri)));
+            xmlString.Append(string.Format("<relay-upload-share-content>{0}</relay-upload-share-content>", StringHelper.EncodString(this.FileShareSetting.RelayUploadUri)));
+            xmlString.Append(string.Format("<query-msg-history>{0}</query-msg-history>", StringHelper.EncodString(this.MsgHistorySetting.UriQueryMsgHistory)));
+            xmlString.Append(string.Format("<delete-msg-history>{0}</delete-msg-history>", StringHelper.EncodString(this.MsgHistorySetting.UriDelMsgHistory)));
+            xmlString.Append(string.Format("<get-ad>{0}</get-ad>", StringHelper.EncodString(this.ServerUriSetting.UriGetAD)));
+            xmlString.Append(string.Format("<set-personal-info>{0}</set-personal-info>", StringHelper.EncodString(this.ServerUriSetting.UriInitProfile)));
+            xmlString.Append(string.Format("<get-personal-ext-info>{0}</get-personal-ext-info>", StringHelper.EncodString(this.ServerUriSetting.UriGetPersonalExInfo)));
+            xmlString.Append(string.Format("<crbt-common-access>{0}</crbt-common-access>", StringHelper.EncodString(this.ServerUriSetting.UriCrbtCommonAccess)));
+            xmlString.Append(string.Format("<set-tone-info>{0}</set-tone-info>", StringHelper.EncodString(this.ServerUriSetting.UriSetToneInfo)));
+            xmlString.Append(string.Format("<get-tab-info>{0}</get-tab-info>", StringHelper.EncodString(this.ServerUriSetting.UriGetTabInfo)));
+            xmlString.Append(string.Format("<get-addressbook-info>{0}</get-addressbook-info>", StringHelper.EncodString(this.ServerUriSetting.GetAddressBookInfo)));
+            xmlString.Append(string.Format("<send-mms-v4>{0}</send-mms-v4>", StringHelper.EncodString(this.ServerUriSetting.UriSendmmsV4)));
+            xmlString.Append(string.Format("<check-emotion-pic-url>{0}</check-emotion-pic-url>", StringHelper.EncodString(this._sysConversationSetting.UriCheckEmotion)));
+            xmlString.Append(string.Format("<set-emotion-pic-url>{0}</set-emotion-pic-url>", StringHelper.EncodString(this._sysConversationSetting.UriSetEmotion)));
+            xmlString.Append(string.Format("<get-emotion-pic-url>{0}</get-emotion-pic-url>", StringHelper.EncodString(this._sysConversationSetting.UriGetEmotion)));
 
-            xmlString.Append(string.Format("<{0}>{1}</{0}>", "get-feiptactic-url", UriGetFeiptactic));
-            xmlString.Append(string.Format("<{0}>{1}</{0}>", "complain-info-url", UriComplaininfo));
-            xmlString.Append(string.Format("<{0}>{1}</{0}>", "upload-feipdata-url", UriUploadFeipdata));
-            xmlString.Append(string.Format("<{0}>{1}</{0}>", "get-personal-blog-info", UriGetUserFeikeInfo));
+            xmlString.Append(string.Format("<{0}>{1}</{0}>", "get-feiptactic-url", StringHelper.EncodString(UriGetFeiptactic)));
+            xmlString.Append(string.Format("<{0}>{1}</{0}>", "complain-info-url", StringHelper.EncodString(UriComplaininfo)));
+            xmlString.Append(string.Format("<{0}>{1}</{0}>", "upload-feipdata-url", StringHelper.EncodString(UriUploadFeipdata)));
+            xmlString.Append(string.Format("<{0}>{1}</{0}>", "get-personal-blog-info", StringHelper.EncodString(UriGetUserFeikeInfo)));
             xmlString.Append(string.Format("<{0}>{1}</{0}>", "get-contact-blog-info", Zenmevio.Utils.StringHelper.EncodString(UriGetFriendFeikeInfo)));
-            xmlString.Append(string.Format("<{0}>{1}</{0}>", "weather-info-url", UriGetWeatherReport));
-            xmlString.Append(string.Format("<{0}>{1}</{0}>", "mda-mms-url", UriGetMda));
-            xmlString.Append(string.Format("<{0}>{1}</{0}>", "get-userpic-code", UriUserPicCode));
-            xmlString.Append(string.Format("<{0}>{1}</{0}>", "get-usersms-code", UriUserSmsCode));
-            xmlString.Append(string.Format("<{0}>{1}</{0}>", "get-rtm-config-url", UriRtmConfig));
+            xmlString.Append(string.Format("<{0}>{1}</{0}>", "weather-info-url", StringHelper.EncodString(UriGetWeatherReport)));
+            xmlString.Append(string.Format("<{0}>{1}</{0}>", "mda-mms-url", StringHelper.EncodString(UriGetMda)));
+            xmlString.Append(string.Format("<{0}>{1}</{0}>", "get-userpic-code", StringHelper.EncodString(UriUserPicCode)));
+            xmlString.Append(string.Format("<{0}>{1}</{0}>", "get-usersms-code", StringHelper.EncodString(UriUserSmsCode)));
+            xmlString.Append(string.Format("<{0}>{1}</{0}>", "get-rtm-config-url", StringHelper.EncodString(UriRtmConfig)));
             xmlString.Append("</http-applications>");
             return xmlString.ToString();
         }

@@ -143,6 +143,21 @@ namespace Zenmevio.Tests
             ns.UseIeProxy = true;
         }
 
+        [Fact]
+        public void Server_addresses_with_an_ampersand_survive_the_system_settings_file()
+        {
+            User user = new User(new MZMemoryPersistentManager());
+            XmlDocument config = new XmlDocument();
+            config.LoadXml("<config><servers version=\"1\"><portal>http://portal.example/?a=1&amp;b=2</portal></servers>"
+                + "<http-applications version=\"1\"><weather-info-url>http://weather.example/?c=1&amp;d=2</weather-info-url></http-applications></config>");
+            user.Configuration.LoadSysSetting(config.DocumentElement);
+            user.Configuration.SaveSysCfg();
+            user.Configuration.ClearSysCfg();
+            user.Configuration.LoadSysCfg();
+            Assert.Equal("http://portal.example/?a=1&b=2", user.Configuration.SystemSetting.ServerUriSetting.UriPortal);
+            Assert.Equal("http://weather.example/?c=1&d=2", user.Configuration.SystemSetting.UriGetWeatherReport);
+        }
+
         private static byte[] SubArray(byte[] data, int offset, int count)
         {
             byte[] r = new byte[count];
