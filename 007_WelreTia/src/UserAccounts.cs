@@ -72,13 +72,13 @@ namespace WelreTia
         {
             if (_lastestAccount != null)
             {
-                AddUpdateAccountElement(_lastestAccount);
-
                 if (!success)
                 {
                     _lastestAccount.AutoLogin = false;
                     _lastestAccount.Password = String.Empty;
                 }
+
+                AddUpdateAccountElement(_lastestAccount);
 
                 LatestId = _lastestAccount.Id;
                 SaveToLocal();
@@ -255,6 +255,7 @@ namespace WelreTia
             if (theAttr == null) return false;
 
             element.Attributes.Remove(theAttr);
+            _modified = true;
             return true;
         }
 
@@ -324,6 +325,7 @@ namespace WelreTia
                     XmlNodeMappings.RemoveChild(element);
                 }
             }
+            if (element != null) _modified = true;
             return true;
         }
 
@@ -340,7 +342,7 @@ namespace WelreTia
             XmlElement element = FindAccountElement(id);
             if (element == null) return false;
 
-            XmlAttribute theAttr = element.Attributes[AN_Password];
+            XmlAttribute theAttr = element.Attributes[AN_EncryptPasswordV4];
             if (theAttr == null) return false;
 
             // An empty value counts as no password: nothing is removed and nothing is marked

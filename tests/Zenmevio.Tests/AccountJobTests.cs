@@ -224,6 +224,27 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
+        public void A3_a_password_no_longer_to_be_saved_leaves_the_accounts_file()
+        {
+            MZMemoryPersistentManager pm = new MZMemoryPersistentManager();
+            new User(pm);
+            UserAccounts.LastestAccount = new UserAccounts.AccountData("13900000001", "alice-pw", false);
+            try
+            {
+                UserAccounts.TrySaveLastestAccount(true);
+                Assert.Contains(UserAccounts.AN_EncryptPasswordV4, pm.Docs["SaveLocalAccountsData"].OuterXml);
+                // the sign-in screen's save-password box unticked (EntryPointControl)
+                UserAccounts.EraseAccountPassword("13900000001");
+                UserAccounts.SaveToLocal();
+                Assert.DoesNotContain(UserAccounts.AN_EncryptPasswordV4, pm.Docs["SaveLocalAccountsData"].OuterXml);
+            }
+            finally
+            {
+                UserAccounts.LastestAccount = null;
+            }
+        }
+
+        [Fact]
         public void A2_the_offline_item_signs_in_from_the_local_cache()
         {
             CachePm pm = new CachePm();
