@@ -105,9 +105,11 @@ namespace WelreTia {
                     }
                 }
 
-                // The message is dropped silently when not connected; no failure is reported.
+                // When not connected the request is not sent and is reported as failed.
                 if (_currentUser != null && _currentUser.SipConnection.State == ConnectionState.Connected)
                     _currentUser.SendSipMessage(request);
+                else
+                    SendMessageFailed(e);
             } catch (Exception ex) {
                 ClientLogger.WriteException(ex);
                 CancelValidate(e);
@@ -165,13 +167,17 @@ namespace WelreTia {
                 } catch (WebException ex) {
                     // Error responses can still carry an XML body with an error element, so the
                     // body is read rather than discarded.
-                    using (HttpWebResponse response = ex.Response as HttpWebResponse) {
-                        if (response != null) {
-                            using (Stream stream = response.GetResponseStream())
-                            using (StreamReader reader = new StreamReader(stream, Encoding.UTF8)) {
-                                responseContent = reader.ReadToEnd();
+                    try {
+                        using (HttpWebResponse response = ex.Response as HttpWebResponse) {
+                            if (response != null) {
+                                using (Stream stream = response.GetResponseStream())
+                                using (StreamReader reader = new StreamReader(stream, Encoding.UTF8)) {
+                                    responseContent = reader.ReadToEnd();
+                                }
                             }
                         }
+                    } catch (Exception readEx) {
+                        ClientLogger.WriteBizOperation("获取图片验证码", readEx.ToString(), ClientEventType.BizError);
                     }
 
                     ClientLogger.WriteBizOperation("获取图片验证码", ex.ToString(), ClientEventType.BizError);
