@@ -216,7 +216,7 @@ namespace WelreTia
 
             string uri = String.Format(GetWeatherInfoUrl, _user.Configuration.SystemSetting.UriGetWeatherReport, cityCode);
 
-            string sendCity = cityCode;
+            string sendCity = CityCode;
 
             try
             {
@@ -243,7 +243,7 @@ namespace WelreTia
                             // 检测服务器的天气信息是否与客户端的城市符合，有可能客户端修改了城市，但是服务器上的还是原来的城市的天气信息
                             // 这个时候服务器的天气不进行更新
                             if (!string.IsNullOrEmpty(_user.Configuration.UserSetting.WeatherReportSetting.Value)
-                                && sendCity != _user.Configuration.UserSetting.WeatherReportSetting.Value)
+                                && sendCity != CityCode)
                             {
                                 ClientLogger.WriteBizOperation("服务器返回的天气和本地客户端的城市不一致，不予更新", "获取当前用户所在城市天气");
                                 GlobalTimer.Register(CycleGetweather, RefreshTimeSpan);
