@@ -896,7 +896,7 @@ namespace WelreTia
                   // On the last allowed row, the row is either drawn whole with EllipsisCharacter
                   // trimming or ended with the ellipsis marker, depending on the room left and
                   // what follows.
-                  if (currentLines >= maxLines - 1)
+                  if (maxLines > 0 && currentLines >= maxLines - 1)
                   {
                     fmt.Trimming = StringTrimming.EllipsisCharacter;
                     RectangleF rcLine = new RectangleF(xOff, yOff, layoutArea.Width, layoutArea.Height);
@@ -1251,7 +1251,7 @@ namespace WelreTia
                     }
                     fontToDraw = fUX;
                   }
-                  if (currentLines >= maxLines - 1)
+                  if (maxLines > 0 && currentLines >= maxLines - 1)
                   {
                     sf.Trimming = StringTrimming.EllipsisCharacter;
                     g.DrawString(strAnalyzing, fontToDraw, foreColorToDraw, new RectangleF(xOff, yOff, layoutArea.Width, layoutArea.Height), sf);
@@ -1381,9 +1381,9 @@ namespace WelreTia
                 strAnalyzing = ((rich_string_link)cur_obj.first).URL;
               }
 
-              // This splits on "\r\n", but the drawing methods split on "\n", so the measured row
-              // count can differ from what is drawn.
-              string[] sizes = new string[] { "\r\n" };
+              // This splits on "\n", as the drawing methods do, so the measured row count matches
+              // what is drawn.
+              string[] sizes = new string[] { "\n" };
               string[] lines = strAnalyzing.Split(sizes, StringSplitOptions.RemoveEmptyEntries);
               int ndx = 0;
               int num1 = lines.GetUpperBound(0);
@@ -1401,6 +1401,10 @@ namespace WelreTia
                   if (sMeasure.Width > layoutArea.Width)
                   {
                     nFittedChars = 0;
+                  }
+                  if (nFittedChars == 0 && xOff == 0)
+                  {
+                    nFittedChars = 1;
                   }
 
                   if (nFittedChars >= strAnalyzing.Length)
@@ -1424,7 +1428,14 @@ namespace WelreTia
                 xOff = xOff + sMeasure.Width;
                 if (ndx != num1 && xOff != 0)
                 {
-                  bounds.Height += nlineheight;
+                  if (bounds.Width < xOff)
+                  {
+                    bounds.Width = xOff;
+                  }
+                  if (maxLines <= 0 || line < maxLines)
+                  {
+                    bounds.Height += nlineheight;
+                  }
                   xOff = 0;
                   line ++;
                 }
@@ -1453,6 +1464,10 @@ namespace WelreTia
             }
           }//foreach
         }//end using
+        if (bounds.Width < xOff)
+        {
+          bounds.Width = xOff;
+        }
         xOff = 0.0f;
       }
       return bounds;
