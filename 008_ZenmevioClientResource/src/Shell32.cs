@@ -36,7 +36,7 @@ namespace Zenmevio.Client.Resource
         /// </summary>
         public struct SHFILEINFO
         {
-            public const int MAX_PATH = 256;
+            public const int MAX_PATH = 260;
             public const int NAMESIZE = 80;
             /// <summary>
             /// 得到文件缩略图句柄
