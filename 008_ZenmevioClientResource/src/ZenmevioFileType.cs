@@ -12,6 +12,8 @@ namespace Zenmevio.Client.Resource
             Shell32.SHGetFileInfo(fileName, 0,
                 ref  shinfo, (uint)Marshal.SizeOf(shinfo),
               Shell32.SHGFI_ICON);
+            if (shinfo.hIcon == System.IntPtr.Zero)
+                return (Icon)SystemIcons.Application.Clone();
             // Clone gives the Icon its own copy, so the shell's handle can be destroyed on the
             // next line.
             Icon icon = (Icon)Icon.FromHandle(shinfo.hIcon).Clone();
