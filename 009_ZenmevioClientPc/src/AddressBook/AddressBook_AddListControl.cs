@@ -257,10 +257,12 @@ namespace Zenmevio.Client.Pc.AddressBook
         {
             _tip.Dispose();
             _listItems.Clear();
-            // Both images are disposed here, including images taken from the shared
-            // ListControlToolbarStyle instance.
-            _imageHadBeenAdd.Dispose();
-            _imageNotBeAdd.Dispose();
+            // Only images loaded by this control are disposed here; images taken from the shared
+            // ListControlToolbarStyle instance are left to it.
+            if (!ReferenceEquals(_imageHadBeenAdd, ListControlToolbarStyle.Instance.AddToSuccessful))
+                _imageHadBeenAdd.Dispose();
+            if (!ReferenceEquals(_imageNotBeAdd, ListControlToolbarStyle.Instance.AddToAddressBook))
+                _imageNotBeAdd.Dispose();
             if (disposing && (components != null))
             {
                 components.Dispose();
