@@ -1030,12 +1030,16 @@ namespace Zenmevio.Client.Pc.AddressBook
                 }
 
                 // Dropping onto a contact means dropping into that contact's parent group.
-                // CanDropFilter has already excluded top-level contacts as targets.
+                // Top-level contacts have no parent group, so a drop onto them does nothing.
                 if (this.hover_item.data is Member && null != on_drop_contact_into_group)
                 {
-                    on_drop_contact_into_group(this,
-                        (this.parent(this.hover_item).data as Group).group,
-                        (data.dragging_item.data as Member).contact);
+                    Group targetGroup = this.parent(this.hover_item).data as Group;
+                    if (targetGroup != null)
+                    {
+                        on_drop_contact_into_group(this,
+                            targetGroup.group,
+                            (data.dragging_item.data as Member).contact);
+                    }
                 }
             }
         }
