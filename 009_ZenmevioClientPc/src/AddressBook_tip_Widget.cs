@@ -89,6 +89,8 @@ namespace Zenmevio.Client.Pc
         /// </summary>
         private void Draw(Graphics g)
         {
+            if (_AddressBookContact == null)
+                return;
             using (Brush brushValue = new SolidBrush(Color.Black))
             using (Brush brushName = new SolidBrush(Color.FromArgb(138, 166, 195)))
             {
