@@ -653,7 +653,8 @@ namespace Zenmevio.Client.Pc.BizControls
                     {
                         TreeNode node = buddy;
                         node.Tag = buddy.Tag;
-                        index = Nodes.Insert(i, node);
+                        Nodes.Insert(i, node);
+                        index = i;
                         added = true;
                         break;
                     }
