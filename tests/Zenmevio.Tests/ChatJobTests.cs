@@ -264,6 +264,27 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
+        public void C1_ctrl_x_or_a_drop_in_the_read_only_history_leaves_the_selected_text_in_place()
+        {
+            using (ChatRichTextBox box = new ChatRichTextBox())
+            {
+                box.CreateControl();
+                ChatEditCtrlManager history = new ChatEditCtrlManager(box, true);
+                history.ReadOnly = true;   // as the chat window sets its history box
+                box.AppendText("alice: see you at noon");
+                Func<string, System.Reflection.MethodInfo> on = name => typeof(Control).GetMethod(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+                box.Select(7, 3);
+                on("OnKeyDown").Invoke(box, new object[] { new KeyEventArgs(Keys.Control | Keys.X) });
+                Assert.Equal("alice: see you at noon", box.Text);
+                // text dragged in from the input box and dropped while "see" is selected
+                DragEventArgs drop = new DragEventArgs(new DataObject("hello"), 0, 0, 0, DragDropEffects.All, DragDropEffects.Move);
+                on("OnDragEnter").Invoke(box, new object[] { drop });
+                on("OnDragDrop").Invoke(box, new object[] { drop });
+                Assert.Equal("alice: see you at noon", box.Text);
+            }
+        }
+
+        [Fact]
         public void C12_a_portrait_set_through_the_portrait_service_comes_back_with_its_crc()
         {
             ZenmevioServer.Server server = StandIn.NewServer();

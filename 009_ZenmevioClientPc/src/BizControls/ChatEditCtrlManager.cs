@@ -104,6 +104,8 @@ namespace Zenmevio.Client.Pc.BizControls
 
         private int _dragLength = -1;
 
+        private bool _dragFromSelf;
+
         bool _convertSymbol = true;
 
 
@@ -550,7 +552,15 @@ namespace Zenmevio.Client.Pc.BizControls
                     {
                         return;
                     }
-                    DragDropHelper.DoDragDrop(this._richTextBox , this.SelectedText , str , DragDropEffects.All);
+                    _dragFromSelf = true;
+                    try
+                    {
+                        DragDropHelper.DoDragDrop(this._richTextBox , this.SelectedText , str , DragDropEffects.All);
+                    }
+                    finally
+                    {
+                        _dragFromSelf = false;
+                    }
                 }
             }
         }
@@ -712,7 +722,10 @@ namespace Zenmevio.Client.Pc.BizControls
 
             if ((e.Control && (e.KeyCode == Keys.X)) || (e.Shift && (e.KeyCode == Keys.Delete)))
             {
-                this.DoCut();
+                if (!this.ReadOnly)
+                {
+                    this.DoCut();
+                }
                 e.Handled = true;
                 return;
             }
@@ -766,9 +779,12 @@ namespace Zenmevio.Client.Pc.BizControls
                 if ((this._dragStart != -1) || (this._dragLength != -1))
                 {
                     int iPos = this._richTextBox.SelectionStart;
-                    this._richTextBox.SelectionStart = this._dragStart;
-                    this._richTextBox.SelectionLength = this._dragLength;
-                    this._richTextBox.SelectedText = string.Empty;
+                    if (!this.ReadOnly && this._dragFromSelf)
+                    {
+                        this._richTextBox.SelectionStart = this._dragStart;
+                        this._richTextBox.SelectionLength = this._dragLength;
+                        this._richTextBox.SelectedText = string.Empty;
+                    }
                     if (!this._richTextBox.ReadOnly)
                     {
                         this.FormatRichTextBox(string.Empty, true, true);
@@ -1251,6 +1267,7 @@ namespace Zenmevio.Client.Pc.BizControls
                 for (int i = offset; i < offset + length; i++)
                 {
                     REOBJECT obj = null;
+                    curData = null;
                     if (!lastTextAtObject)
                     {
                         obj = _richTextBox.GetOleObjectFromPosition(i);
@@ -1287,6 +1304,11 @@ namespace Zenmevio.Client.Pc.BizControls
                             }
                             imageObjects.Add(imgObj);
                         }
+                    }
+
+                    if (curData == null)
+                    {
+                        continue;
                     }
 
                     if (tmpData != null)
@@ -2054,11 +2076,11 @@ namespace Zenmevio.Client.Pc.BizControls
                     // afterwards, so it ends read-only even if it started writable.
                     this.ReadOnly = false;
                     this._richTextBox.SelectionStart = link.Pos;
-                    num2 = link.Text.Length + link.HotKeyText.Length;
+                    num2 = link.Text.Length + (((int)link.HotKey == (int)Keys.None) ? 0 : link.HotKeyText.Length);
                     this._richTextBox.SelectionLength = link.Text.Length;
                     this._richTextBox.SetSelectionLink(false);
                     this._richTextBox.SelectionStart = link.Pos;
-                    this._richTextBox.SelectionLength = link.Text.Length + link.HotKeyText.Length;
+                    this._richTextBox.SelectionLength = num2;
 
                     int secStart = this._richTextBox.SelectionStart + this._richTextBox.SelectionLength + 1;
                     int defaultStart = this._richTextBox.SelectionStart;
@@ -4358,8 +4380,8 @@ namespace Zenmevio.Client.Pc.BizControls
             iPos += InsertCustomEmotion(iPos, emoticon);
         }
         /// <summary>
-        /// Splits the content into text runs and emoticon or image objects for MMS. Unlike
-        /// InnerGetHtml, a change of font or colour ends a run without starting a new one.
+        /// Splits the content into text runs and emoticon or image objects for MMS. As in
+        /// InnerGetHtml, a change of font or colour ends a run and starts a new one.
         /// </summary>
         public List<MMSObject> GetMMSObjects()
         {
@@ -4388,7 +4410,7 @@ namespace Zenmevio.Client.Pc.BizControls
                             if (!tmpData.TextFont.Equals(curData.TextFont) || !tmpData.TextColor.Equals(curData.TextColor))
                             {
                                 result.Add(new MMSObject(tmpData.Text));
-                                tmpData = null;
+                                tmpData = curData;
                             }
                             else
                             {
