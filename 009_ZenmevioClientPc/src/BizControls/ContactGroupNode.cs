@@ -58,6 +58,7 @@ namespace Zenmevio.Client.Pc.BizControls
             col.bHoverRectangle = false;//禁止热点
             col.Column = 0;//列号
             col.ColumnText = groupName;//列文本
+            _name = groupName;
             col.ColumnType = PaintTreeColumnType.TEXT;
             col.ColumnFont = _staticGroupFont;
             this.Columns.Add(col);//添加到列集合
