@@ -1951,9 +1951,9 @@ namespace Zenmevio.Client.Pc.BizControls
         internal Rectangle getActiveGroupColBounds(ColumnCollection cols, ColumnTypeEnum col)
         {
             int caseHit = (int)col;
-            // Group column types above 1 are shifted down by 11 to map back to indexes 0 and 1.
+            // Group column types above 1 are shifted down by 10 to map back to indexes 0 and 1.
             if (caseHit > 1)
-                caseHit = caseHit - 11;
+                caseHit = caseHit - 10;
             for (int i = 0; i < cols.ColumnCount; i++)
             {
                 if (i == caseHit)
