@@ -149,8 +149,9 @@ namespace Zenmevio.Client.Pc.BizControls
                 else
                 {
                     this.txtYear.Text = string.Empty;
-                    this.SelectedMonth = 1;
-                    this.SelectedDay = 1;
+                    this.SelectedMonth = 0;
+                    this.SelectedDay = 0;
+                    this._datetime = value;
                 }
             }
             OnDateTimeChange();
