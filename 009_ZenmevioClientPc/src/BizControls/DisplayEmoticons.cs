@@ -374,7 +374,7 @@ namespace Zenmevio.Client.Pc.BizControls
 
                     // Cells past the end of the list stay empty and get no region, so the last
                     // page can be partly filled.
-                    if ( index < startIndex + emoticons.Count && index >= startIndex )
+                    if ( index < emoticons.Count && index >= startIndex )
                     {
                         item = emoticons[index];
                         shortCut = item.Shortcut;
@@ -821,9 +821,8 @@ namespace Zenmevio.Client.Pc.BizControls
             HidePreviewEmotion();
             UpdateTabLabelState( EmotionCategory.FrequentEmotion );
             this.pageIndex = 0;
-            // The recent and custom tabs read m_customEmotionMgr without a null check. Display
-            // only opens them when ShowCustomEmotion is true.
-            this.totalEmotionAmount = m_customEmotionMgr.RecentlyUsedCount;
+            // With no manager the recent and custom tabs count no items.
+            this.totalEmotionAmount = m_customEmotionMgr != null ? m_customEmotionMgr.RecentlyUsedCount : 0;
             this.emotionCategory = EmotionCategory.FrequentEmotion;
             
             this.UpdateEmotionDisplay();
@@ -845,7 +844,7 @@ namespace Zenmevio.Client.Pc.BizControls
             HidePreviewEmotion();
             UpdateTabLabelState( EmotionCategory.CustomEmotion );
             this.pageIndex = 0;
-            this.totalEmotionAmount = m_customEmotionMgr.OwnerEmotions.Count;
+            this.totalEmotionAmount = m_customEmotionMgr != null ? m_customEmotionMgr.OwnerEmotions.Count : 0;
             this.emotionCategory = EmotionCategory.CustomEmotion;
 
             // With no custom emoticons the grid is cleared directly. UpdateEmotionDisplay is not
@@ -1520,7 +1519,10 @@ namespace Zenmevio.Client.Pc.BizControls
             {
                 if ( emoticonMgrOperation.RectOperation.Contains( e.X, e.Y ) && emoticonMgrOperation.IsCanClick )
                 {
-                    m_frameworkWindow.ConversationManager.ShowCustomEmotionManageForm( Owner );
+                    if ( m_frameworkWindow != null )
+                    {
+                        m_frameworkWindow.ConversationManager.ShowCustomEmotionManageForm( Owner );
+                    }
                 }
                 else if ( emoticonMgrPageShow.RectOperation.Contains( e.X, e.Y ) && emoticonMgrPageShow.IsCanClick )
                 {
