@@ -268,16 +268,16 @@ namespace Zenmevio.Client.Pc.BizControls
             else
             {
                 // Plain nodes reset to the nearest enclosing font tag, or the control defaults,
-                // which discards bold or italic set by an outer style tag.
+                // keeping bold or italic set by an outer style tag.
                 FontElement ancestor = node.GetAncestor("font") as FontElement;
                 if (ancestor != null)
                 {
-                    font = new Font(ancestor.Face, ancestor.Size, this.Font.Style);
+                    font = new Font(ancestor.Face, ancestor.Size, style);
                     color = ancestor.Color;
                 }
                 else
                 {
-                    font = this.Font;
+                    font = new Font(this.Font, style);
                     color = this.ForeColor;
                 }
                 
@@ -298,7 +298,9 @@ namespace Zenmevio.Client.Pc.BizControls
             {
                 for (TagNode child = node.FirstChild; child != null; child = child.Next)
                 {
-                    DrawNode(gp, child, ref font,ref color);
+                    Font childFont = font;
+                    Color childColor = color;
+                    DrawNode(gp, child, ref childFont, ref childColor);
                 }
             }
             else
@@ -433,10 +435,18 @@ namespace Zenmevio.Client.Pc.BizControls
                 }
                 //产生一个Enter
                 _nextPoint = new PointF(ClientRectangle.Left, _nextPoint.Y + _lineHight + SpaceDistance);
-                // Stops once the next line would not fit completely inside the client height.
+                // Grows if AutoResizeHeight allows, else stops once the next line would not fit
+                // completely inside the client height.
                 if ((_nextPoint.Y + _lineHight + SpaceDistance) > ClientRectangle.Height)
                 {
-                    _drawFinish = true;
+                    if (AutoResizeHeight && this.Height + _lineHight + SpaceDistance < this.MaximumSize.Height)
+                    {
+                        this.Height += _lineHight + SpaceDistance;
+                    }
+                    else
+                    {
+                        _drawFinish = true;
+                    }
                 }
                 if (!string.IsNullOrEmpty(remainder))
                 {
