@@ -114,26 +114,27 @@ namespace Zenmevio.Client.Pc.BizControls.NotifyWindows {
                 Graphics tempG;
                 // Everything is drawn to an off-screen bitmap of the full size first and copied in
                 // one call, so the window does not flicker.
-                Bitmap icon_temp = new Bitmap(RealWidth, RealHeight);
-                tempG = Graphics.FromImage(icon_temp);
-                if (this.bitmap != null) {
-                    using (ImageAttributes attributes = new ImageAttributes()) {
-                        //去掉透明色
-                        attributes.SetColorKey(NotifyWindowStyle.Instance.TransParentColor, NotifyWindowStyle.Instance.TransParentColor);
-                        if (ThemeManager.IsColorMatrix) {
-                            attributes.SetColorMatrix(ThemeManager.ChangedColorMatrix);
+                using (Bitmap icon_temp = new Bitmap(RealWidth, RealHeight))
+                using (tempG = Graphics.FromImage(icon_temp)) {
+                    if (this.bitmap != null) {
+                        using (ImageAttributes attributes = new ImageAttributes()) {
+                            //去掉透明色
+                            attributes.SetColorKey(NotifyWindowStyle.Instance.TransParentColor, NotifyWindowStyle.Instance.TransParentColor);
+                            if (ThemeManager.IsColorMatrix) {
+                                attributes.SetColorMatrix(ThemeManager.ChangedColorMatrix);
+                            }
+                            tempG.DrawImage(bitmap,
+                                 new Rectangle(0, 0, bitmap.Width, bitmap.Height),
+                                 0, 0, //srcRect starting corner point.
+                                 bitmap.Width, //width of srcRect.
+                                 bitmap.Height, //height of srcRect.
+                                 GraphicsUnit.Pixel, //units of measurement.
+                                 attributes); //ImageAttributes object.
                         }
-                        tempG.DrawImage(bitmap,
-                             new Rectangle(0, 0, bitmap.Width, bitmap.Height),
-                             0, 0, //srcRect starting corner point.
-                             bitmap.Width, //width of srcRect.
-                             bitmap.Height, //height of srcRect.
-                             GraphicsUnit.Pixel, //units of measurement.
-                             attributes); //ImageAttributes object.
                     }
+                    // If bitmap is null, the empty off-screen image is still copied.
+                    g.DrawImage(icon_temp, 0, 0);
                 }
-                // If bitmap is null, the empty off-screen image is still copied.
-                g.DrawImage(icon_temp, 0, 0);
             }
             catch (Exception e2) {
                 ClientLogger.WriteException(e2);
