@@ -101,7 +101,7 @@ namespace Zenmevio.Client.Pc.BizControls.NotifyWindows.Templates
         {
             this.SuspendLayout();
             InitContent();
-            contentBrowser.DocumentText = string.Format("{0}{1}</A>", css, _currentuserdynamicdata.CDATE);
+            contentBrowser.DocumentText = string.Format("{0}{1}</A>", css, System.Net.WebUtility.HtmlEncode(_currentuserdynamicdata.CDATE));
             this.Controls.Add(contentBrowser);
             if (NotifyWindowManager.uddList.Count <= 1)
             {
@@ -226,7 +226,7 @@ namespace Zenmevio.Client.Pc.BizControls.NotifyWindows.Templates
                 "onmouseover=\"this.style.color='#0066ff'\" " +
                 "onmouseout=\"this.style.color='#000000'\">"
                 );
-                contentBrowser.DocumentText = string.Format("{0}{1}</font></html>", css, _currentuserdynamicdata.CDATE);
+                contentBrowser.DocumentText = string.Format("{0}{1}</font></html>", css, System.Net.WebUtility.HtmlEncode(_currentuserdynamicdata.CDATE));
                 contentBrowser.DocumentCompleted += new WebBrowserDocumentCompletedEventHandler(contentBrowser_DocumentCompleted);
                 this.Controls.Add(contentBrowser);
                 this.Controls.Add(this._linkPanel);
