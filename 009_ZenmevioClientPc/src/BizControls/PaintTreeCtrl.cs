@@ -118,7 +118,7 @@ namespace Zenmevio.Client.Pc.BizControls
 		protected  override  bool DoubleBuffered
 		{
 			get { return true; }
-			set{this.DoubleBuffered=value;}
+			set{base.DoubleBuffered=value;}
 		}
 		private bool IsVisible(TreeNode node)
 		{
@@ -383,7 +383,7 @@ namespace Zenmevio.Client.Pc.BizControls
 			int totalSize=size;
 			if (Nodes.Count==0)          // no rootitem, only head-item,the head-item height is the difference value between head-item's top coornadite and  rootitem's top coordinate
 				totalSize= size+rtroot.Height;
-			else if (Nodes[Nodes.Count-1].LastNode.IsExpanded)
+			else if (Nodes[Nodes.Count-1].LastNode!=null && Nodes[Nodes.Count-1].LastNode.IsExpanded)
 			{
 				//go to the endpoint
                 for (; pn.LastNode != null; pn = pn.LastNode as PaintTreeNode)
