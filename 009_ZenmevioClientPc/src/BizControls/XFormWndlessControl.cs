@@ -76,9 +76,13 @@ namespace Zenmevio.Client.Pc.BizControls
             using (Graphics g = Graphics.FromHdc(dc))
             {
                 Rectangle rc = new Rectangle(this._location, this._clientSize);
-                Region region = new Region(rc);
-                InnerWin32.SendMessage(_parent.Handle, WM_NCPAINT
-                      , (int)region.GetHrgn(g), XFormWndlessControl.WNDLESSCONTROL_INVALIDATE);
+                using (Region region = new Region(rc))
+                {
+                    IntPtr hrgn = region.GetHrgn(g);
+                    InnerWin32.SendMessage(_parent.Handle, WM_NCPAINT
+                          , (int)hrgn, XFormWndlessControl.WNDLESSCONTROL_INVALIDATE);
+                    region.ReleaseHrgn(hrgn);
+                }
             }
             // The window DC must be released after the Graphics built on it has been disposed.
             InnerWin32.ReleaseDC(_parent.Handle, dc);
