@@ -1010,6 +1010,7 @@ namespace Zenmevio.Client.Pc.BizControls
 
             using (Graphics g = Graphics.FromImage(tag))
             {
+                g.Clear(Color.Transparent);
                 // With the neutral hue, saturation and luminance, a plain copy restores the
                 // original colours. No colour key is applied in this case.
                 if (_hue == 0 && _sat == 1.0 && _lum == 0.0)
