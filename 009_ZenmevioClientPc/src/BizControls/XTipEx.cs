@@ -400,6 +400,7 @@ namespace Zenmevio.Client.Pc.BizControls
 			int iRange = sText.Length;
 			int iTemp = iRange;
 			int iLowTemp = iLow;
+			bool bWrapped = false;
 			// Finds by halving the longest prefix of the remaining text that fits, emits it,
 			// wraps, and repeats on the rest; it ends only through a break.
 			while (iWidth >= 0)
@@ -457,6 +458,11 @@ namespace Zenmevio.Client.Pc.BizControls
 						// whole text again.
 						if (iLow == 0)
 						{
+							if (bWrapped)
+							{
+								break;
+							}
+							bWrapped = true;
 							//换行绘制
 							this.SetReturn(font, ref x, ref y);
 							iHigh = sText.Length;
@@ -505,7 +511,7 @@ namespace Zenmevio.Client.Pc.BizControls
 			if (_showIcon)
 			{
 				int iy = 0;
-				if (_currentLines < _maxLines)
+				if (_currentLines > 0 && _currentLines < _maxLines)
 				{
 					// Centres the 16-pixel icon within the first line's height, for example (0 +
 					// 32/2 - 16)/2 = 0 for a 32-pixel, 2-line tip. _currentLines is at least 1
