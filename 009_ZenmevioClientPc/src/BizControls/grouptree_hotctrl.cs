@@ -143,9 +143,9 @@ namespace Zenmevio.Client.Pc.BizControls
         public bool Draw(Graphics g, Rectangle rc, int nPercent, bool bHorz)
         {
             this.IsHorz = bHorz;
-            // With a missing image both minimums are -1, so this check passes; the images are then
-            // dereferenced below.
-            if(GetLessWidth() > rc.Width || GetLessHeight() > rc.Height)
+            // With a missing image both minimums are -1, so that case is rejected explicitly before
+            // the size check.
+            if(GetLessWidth() < 0 || GetLessWidth() > rc.Width || GetLessHeight() > rc.Height)
             {
                 // draw nothing
                 return false;
@@ -362,9 +362,9 @@ namespace Zenmevio.Client.Pc.BizControls
             using (Graphics graphics = Graphics.FromImage(bmpNew))
             {
                  Point[] points = {
-                new Point(nNewWidth, nNewHeight), // destination for upper-left point of original
-                new Point(nNewWidth, 0), // destination for upper-right point of original
-                new Point(0, nNewHeight), // destination for lower-left point of original
+                new Point(0, nNewHeight), // destination for upper-left point of original
+                new Point(0, 0), // destination for upper-right point of original
+                new Point(nNewWidth, nNewHeight), // destination for lower-left point of original
             };
 
                 graphics.DrawImage(image, points);
