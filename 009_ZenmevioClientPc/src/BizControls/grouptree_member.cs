@@ -61,7 +61,7 @@ namespace Zenmevio.Client.Pc.BizControls
                     rcItem.Bottom - m_inner_space);
                 Font font = host.Font;
                 // This replaces the host font fetched just above; the using block disposes only
-                // this font, not the bold copy made for the current user.
+                // this font, and the bold copy made for the current user is disposed after drawing.
                 using (font = new Font("宋体", 9*1.0F, FontStyle.Regular))
                 {
                     if (IsCurrentUser)
@@ -69,6 +69,8 @@ namespace Zenmevio.Client.Pc.BizControls
                     // The display name advances nLeft past what it drew, so the presence text
                     // follows the name directly.
                     this.member.RichDisplayName.Draw(g, font, ForeColor, rcNickName, sf, ref nLeft);
+                    if (IsCurrentUser)
+                        font.Dispose();
                 }
                 nLeft += m_inner_space*4;
                 // Presence is skipped when the name leaves no room before the right limit.
