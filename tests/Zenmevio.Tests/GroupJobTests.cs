@@ -415,6 +415,27 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
+        public void A_group_shown_again_takes_its_members_and_waiting_row_again()
+        {
+            User user = new User(null);
+            WelreTia.PersonalGroup group = (WelreTia.PersonalGroup)Activator.CreateInstance(typeof(WelreTia.PersonalGroup),
+                System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic, null,
+                new object[] { user, Tea }, null);
+            PersonalGroupMember member = new PersonalGroupMember(user, Bob, group);
+            using (var tree = new Zenmevio.Client.Pc.BizControls.grouptree_widget())
+            {
+                // as the groups tab replaces a group it already shows (Manager_GroupAdded), while its members load
+                tree.add_group(group, false);
+                tree.add_waiting_item(group, "loading", false);
+                tree.add_member(group, member, false);
+                tree.remove_group(group, false);
+                tree.add_group(group, false);
+                tree.add_waiting_item(group, "loading", false);
+                tree.add_member(group, member, false);
+            }
+        }
+
+        [Fact]
         public void The_services_own_buddy_is_a_buddy()
         {
             // Contact.EnableInviteJoinGroup asks for ZenmevioBuddy; a buddy's Type is Buddy

@@ -238,6 +238,7 @@ namespace Zenmevio.Client.Pc.BizControls
                 gr.OnExpandChanging -= on_expanding_group;
                 gr.on_group_click_portrait -= on_click_group_portrait;
                 gr.on_group_click_scorerank -= on_click_group_socrerank;
+                clear_members(group, false);
                 m_group_iterator_map.Remove(group);
                 return erase(it, fRepaint);
             }
@@ -376,7 +377,7 @@ namespace Zenmevio.Client.Pc.BizControls
                         // The map entry is dropped with the same (member, group) key used on
                         // insert. Otherwise a later add_member for this member and group would hit
                         // a duplicate key.
-                        m_member_iterator_map.Remove(new pair<PersonalGroupMember, PersonalGroup>((it.data as grouptree_member).member, group));
+                        m_member_iterator_map.Remove(new pair<PersonalGroupMember, PersonalGroup>(it.data is grouptree_member ? (it.data as grouptree_member).member : null, group));
                     }
                 }
                 if (fRepaint)
