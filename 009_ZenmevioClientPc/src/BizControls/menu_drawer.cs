@@ -646,7 +646,8 @@ namespace Zenmevio.Client.Pc.BizControls
             }
             if (null != m_drawer)
             {
-                (m_drawer as menu_drawer).drop_to_down = this.drop_to_down;
+                if (m_drawer is menu_drawer)
+                    (m_drawer as menu_drawer).drop_to_down = this.drop_to_down;
                 m_drawer.draw(this, e);
                 return;
             }
