@@ -447,7 +447,7 @@ namespace Zenmevio.Client.Pc.BizControls
 
         /// <summary>
         /// An index may equal Count to append; anything outside 0..Count is ignored. The new item
-        /// is selected, but m_selected_index is not shifted for items moved down by the insert.
+        /// is selected, and m_selected_index is first shifted for items moved down by the insert.
         /// </summary>
         public void insert_slider(int index, string name, string prompt, object img, Control window)
         {
@@ -456,6 +456,8 @@ namespace Zenmevio.Client.Pc.BizControls
 
             slider_item item = new slider_item(name, prompt, img, window);
             item.m_host = this;
+            if (0 <= m_selected_index && index <= m_selected_index)
+                ++m_selected_index;
             this.m_slider_items.Insert(index, item);
             select_slider(index);
         }
@@ -467,6 +469,8 @@ namespace Zenmevio.Client.Pc.BizControls
 
             slider_item item = new slider_item(name, prompt, img, window, pane_height);
             item.m_host = this;
+            if (0 <= m_selected_index && index <= m_selected_index)
+                ++m_selected_index;
             this.m_slider_items.Insert(index, item);
             select_slider(index);
         }
@@ -560,11 +564,15 @@ namespace Zenmevio.Client.Pc.BizControls
         }
 
         /// <summary>
-        /// Only the list is emptied; the selection, focus and hot indices keep their values, and
-        /// the range checks at each use skip the stale values.
+        /// The selected window is hidden and the selection reset to no_match; the focus and hot
+        /// indices keep their values, and the range checks at each use skip the stale values.
         /// </summary>
         public void clear_slider()
         {
+            if (0 <= m_selected_index && this.m_slider_items.Count > m_selected_index &&
+                null != this.m_slider_items[m_selected_index].window)
+                this.m_slider_items[m_selected_index].window.Visible = false;
+            m_selected_index = no_match;
             this.m_slider_items.Clear();
         }
 
@@ -711,6 +719,7 @@ namespace Zenmevio.Client.Pc.BizControls
             using (Bitmap img = new Bitmap(rect.Width, this.ClientRectangle.Height))
             {
                 Region ctrl_region = null;
+                bool own_region = false;
 
                 using (Graphics pg = Graphics.FromImage(img))
                 {
@@ -741,6 +750,7 @@ namespace Zenmevio.Client.Pc.BizControls
                                 Point parent_pos = this.Location;
                                 clip.Offset(- parent_pos.X, - this.Location.Y);
                                 ctrl_region = new Region(clip);
+                                own_region = true;
                                 g.ExcludeClip(ctrl_region);
                             }
                             else
@@ -757,7 +767,8 @@ namespace Zenmevio.Client.Pc.BizControls
                 if (null != ctrl_region)
                 {
                     g.SetClip(ctrl_region, CombineMode.Union);
-                    ctrl_region.Dispose();
+                    if (own_region)
+                        ctrl_region.Dispose();
                 }
             }
         }
