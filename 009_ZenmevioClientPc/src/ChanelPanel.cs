@@ -48,6 +48,7 @@ namespace Zenmevio.Client.Pc
                 // The element manager is kept in step so that hidden children stop painting and
                 // hit testing as well.
                 ElementMgr.Visible = value;
+                ChangeItemsVisible();
             }
         }
 
@@ -113,6 +114,7 @@ namespace Zenmevio.Client.Pc
         /// </summary>
         public ChanelPanel()
         {
+            _items = new ElementControls();
         }
 
         /// <summary>
@@ -135,14 +137,23 @@ namespace Zenmevio.Client.Pc
         public void AddChanel(ElementPushButton element)
         {
             Items.Add(element);
-            ElementMgr.AddElement(element);
+            if (ElementMgr != null)
+                ElementMgr.AddElement(element);
         }
 
         public void ClearChanels()
         {
             Items.Clear();
-            // This empties the whole manager, scroll buttons included, not only the channel items.
+            // This empties the whole manager, scroll buttons included, so the buttons are added back.
             ElementMgr.Controls.Clear();
+            if (_scrollup != null)
+            {
+                ElementMgr.AddElement(_scrollup);
+            }
+            if (_scrolldown != null)
+            {
+                ElementMgr.AddElement(_scrolldown);
+            }
             RaiseInvalidate(false);
         }
         #endregion
