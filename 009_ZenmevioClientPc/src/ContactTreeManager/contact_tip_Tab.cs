@@ -56,7 +56,7 @@ namespace Zenmevio.Client.Pc.ContactTreeManager
             {
                 if (owner == null) { return base.size; }
                 if (!visible) { m_size = new Size(0, 0); }
-                if (expanded) { m_size = new Size((int)Math.Ceiling((double)owner.Width), lineheight * m_maxlines + an.Height * 2); }
+                else if (expanded) { m_size = new Size((int)Math.Ceiling((double)owner.Width), lineheight * m_maxlines + an.Height * 2); }
                 else { m_size = new Size((int)Math.Ceiling((double)owner.Width), lineheight * m_minlines + an.Height * 2); }
                 return m_size;
             }
@@ -109,6 +109,8 @@ namespace Zenmevio.Client.Pc.ContactTreeManager
         public override bool OnMouseUp(MouseEventArgs e)
         {
             int page = 0;
+            if (!_Tabs.Exists(delegate(TipTab t) { return t.IsOnLocation(e.Location); }))
+                return base.OnMouseUp(e);
             foreach (TipTab tip in _Tabs)
             {
                 if (tip.IsOnLocation(e.Location))
