@@ -224,7 +224,7 @@ namespace Zenmevio.Client.Pc.ContactTreeManager
                         }
                     }
 
-                    imgMoodPhraes.Dispose();
+                    if (null != imgMoodPhraes) imgMoodPhraes.Dispose();
 
                     // The bottom inset uses the horizontal padding, m_inner_space.Width, not the
                     // height.
