@@ -86,6 +86,7 @@ namespace Zenmevio.Client.Pc.Controls
             {
                 System.Drawing.Size textSize = e.Graphics.MeasureString(this.Text,
                     this.Font).ToSize();
+                this.foreColorBrush.Color = this.ForeColor;
                 e.Graphics.DrawString(this.Text,
                     this.Font,
                     this.foreColorBrush,
