@@ -162,7 +162,7 @@ namespace Zenmevio.Client.Pc.Controls
             int indexInResoControlColl = _GetResControlIndex(resItem);
 
             // A cell that is not in this grid returns Count and is ignored.
-            if (indexInResoControlColl == ResouceControlColl.Count)
+            if (indexInResoControlColl == ResouceControlColl.Count || CurrentPageIndex < 0 || !resItem.Enabled)
             {
                 return;
             }
