@@ -58,7 +58,7 @@ namespace Zenmevio.Client.Pc.Controls
 
         public void SetFormSize(int h, int w)
         {
-            this.panel1.Size = new System.Drawing.Size(h, w);
+            this.panel1.Size = new System.Drawing.Size(w, h);
         }
 
         public void HideCancelButton()
