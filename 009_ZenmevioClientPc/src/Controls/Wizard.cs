@@ -105,8 +105,11 @@ namespace Zenmevio.Client.Pc.Controls
         /// </summary>
         private void btnPrev_Click(object sender, EventArgs e)
         {
-            // Assumes the current step is not the first. On step 0 the index becomes -1 and
-            // ShowStepControl throws.
+            // On the first step nothing changes and the page stays visible.
+            if (m_CurrentStep <= 0)
+            {
+                return;
+            }
             m_Steps[m_CurrentStep].thisStepControl.Visible = false;
             ShowStepControl(m_CurrentStep - 1);
         }
