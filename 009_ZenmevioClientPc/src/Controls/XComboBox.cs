@@ -150,6 +150,17 @@ namespace Zenmevio.Client.Pc.Controls
             }
         }
 
+        protected override void OnSelectedIndexChanged(EventArgs e)
+        {
+            // A selected item replaces the hint, so the hint state and color are dropped here.
+            if (_isEmpty && this.SelectedIndex >= 0)
+            {
+                _isEmpty = false;
+                base.ForeColor = _savedColor;
+            }
+            base.OnSelectedIndexChanged(e);
+        }
+
         protected override void OnGotFocus(EventArgs e)
         {
             base.OnGotFocus(e);
