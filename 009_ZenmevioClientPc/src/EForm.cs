@@ -569,6 +569,7 @@ namespace Zenmevio.Client.Pc
             BackBufferBitmap = new Bitmap(Width, Height,PixelFormat.Format24bppRgb);
             Graphics g = System.Drawing.Graphics.FromImage(BackBufferBitmap);
             DrawBackground(g);
+            g.Dispose();
             if (Style.TransParentColor != null)
             {
                 // The pixels in the key colour are cut out of the window region, which gives a
@@ -858,8 +859,11 @@ namespace Zenmevio.Client.Pc
                 }
                 using (Bitmap bmp = new Bitmap(Width, Style._titleHeight))
                 {
-                    Graphics tmpGraphics = Graphics.FromImage(bmp);
-                    tmpGraphics.FillRectangle(new SolidBrush(Color.LightGray), 0, 0, bmp.Width, bmp.Height);
+                    using (Graphics tmpGraphics = Graphics.FromImage(bmp))
+                    using (Brush grayBrush = new SolidBrush(Color.LightGray))
+                    {
+                        tmpGraphics.FillRectangle(grayBrush, 0, 0, bmp.Width, bmp.Height);
+                    }
                     using (ImageAttributes ia = new ImageAttributes())
                     {
                         ColorMatrix _cm = new ColorMatrix();
