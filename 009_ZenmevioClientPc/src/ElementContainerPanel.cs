@@ -33,7 +33,7 @@ namespace Zenmevio.Client.Pc
             // elements would never see clicks or hover.
             HandleMouse = true;
             // Only the form constructor creates the manager. A panel built with the parameterless
-            // constructor has a null ElementMgr, and every handler below would throw.
+            // constructor has a null ElementMgr, which every handler below checks for.
             _mgr = new ElementsManager(form);
         }
 
@@ -49,7 +49,7 @@ namespace Zenmevio.Client.Pc
             base.OnPaint(e);
             // When the manager is hidden only the panel background is drawn, so hiding the
             // children needs no extra work here.
-            if (ElementMgr.Visible) 
+            if (ElementMgr != null && ElementMgr.Visible) 
             {
                 ElementMgr.OnPaint(e);
             }
@@ -66,7 +66,8 @@ namespace Zenmevio.Client.Pc
             base.OnSizeChanged(w, h);
             // Children are laid out from this panel's own size, which the base call has just
             // updated, not from the form size passed in.
-            ElementMgr.OnSizeChanged(_size.Width, _size.Height); 
+            if (ElementMgr != null)
+                ElementMgr.OnSizeChanged(_size.Width, _size.Height); 
         }
 
         /// <summary>
@@ -77,7 +78,8 @@ namespace Zenmevio.Client.Pc
         {
             // This hides the base member instead of overriding it, so it runs only when the call
             // is made through an ElementContainerPanel reference.
-            ElementMgr.OnMouseMove(e);
+            if (ElementMgr != null)
+                ElementMgr.OnMouseMove(e);
         }
 
         /// <summary>
@@ -87,7 +89,8 @@ namespace Zenmevio.Client.Pc
         public override void OnMouseDown(MouseEventArgs e)
         {
             base.OnMouseDown(e);
-            ElementMgr.OnMouseDown(e);
+            if (ElementMgr != null)
+                ElementMgr.OnMouseDown(e);
         }
 
         /// <summary>
@@ -97,7 +100,8 @@ namespace Zenmevio.Client.Pc
         public override void OnMouseUp(MouseEventArgs e)
         {
             base.OnMouseUp(e);
-            ElementMgr.OnMouseUp(e);
+            if (ElementMgr != null)
+                ElementMgr.OnMouseUp(e);
         }
 
         /// <summary>
@@ -107,7 +111,8 @@ namespace Zenmevio.Client.Pc
         public override void OnMouseLeave(MouseEventArgs e)
         {
             base.OnMouseLeave(e);
-            ElementMgr.OnMouseLeave(e);
+            if (ElementMgr != null)
+                ElementMgr.OnMouseLeave(e);
         }
 
         /// <summary>
@@ -118,7 +123,8 @@ namespace Zenmevio.Client.Pc
         public override void OnMouseClick(MouseEventArgs e)
         {
             base.OnMouseClick(e);
-            ElementMgr.OnMouseClick(e);
+            if (ElementMgr != null)
+                ElementMgr.OnMouseClick(e);
         }
         #endregion
     }
