@@ -272,7 +272,7 @@ namespace Zenmevio.Client.Pc.IMForm
                 }
                 newBoundRect.Left = workingAreaRect.Left;
                 newBoundRect.Top = workingAreaRect.Top;
-                newBoundRect.Right = _originalForm.Width;
+                newBoundRect.Right = _originalForm.Width + workingAreaRect.Left;
                 newBoundRect.Bottom = workingAreaRect.Bottom;
                 Marshal.StructureToPtr(newBoundRect, newBound, true);
             }
