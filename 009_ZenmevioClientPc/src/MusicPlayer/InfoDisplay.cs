@@ -138,6 +138,7 @@ namespace Zenmevio.Client.Pc.MusicPlayer
 			
             // With Width 206 and a 40 px duration, the title area is 162 px wide.
             _DesRect = new Rectangle(1, (this.Height - _BmpSize.Height) / 2 - 1, this.Width - measureRect.Width - 4, _BmpSize.Height);
+            _Timer.Enabled = _DesRect.Width < _BmpSize.Width;
             if (_Canvas != null)
             {
                 e.Graphics.DrawImage(_Canvas, _DesRect, new Rectangle(_Index, 0, _DesRect.Width, _DesRect.Height), GraphicsUnit.Pixel);
