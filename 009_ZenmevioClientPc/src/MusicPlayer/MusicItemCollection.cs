@@ -72,7 +72,11 @@ namespace Zenmevio.Client.Pc.MusicPlayer
         public MusicItem this[int index]
         {
             get { return _MusicItems[index]; }
-            set { _MusicItems[index] = value; }
+            set
+            {
+                _MusicItems[index] = value;
+                OnItemChanged();
+            }
         }
 
         #endregion
