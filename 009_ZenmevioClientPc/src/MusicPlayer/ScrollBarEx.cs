@@ -274,14 +274,18 @@ namespace Zenmevio.Client.Pc.MusicPlayer
                 #region 计算偏移到个位上
                 // Returning here also skips the arrow hover updates and the repaint below,
                 // although _ThumbRectangle has already been moved.
-                if (nOffset == 0) return;
+                if (nOffset == 0)
+                {
+                    _OrigPtThumb = e.Location;
+                    return;
+                }
                 int nPlus;
                 // Sign of the offset, +1 or -1; nOffset is nonzero here.
                 int nVar = nOffset / Math.Abs(nOffset);
                 // Snap to a multiple of Span: a remainder under half a step rounds toward zero,
                 // otherwise away from it. With Span 4, 5 becomes 4 and 7 becomes 8. -7 becomes -8
                 // because % keeps the sign of the dividend.
-                if (Math.Abs(nOffset % _Span) < _Span / 2)
+                if (2 * Math.Abs(nOffset % _Span) < _Span)
                 {
                     nPlus = nOffset - nOffset % _Span;
                 }
@@ -411,6 +415,8 @@ namespace Zenmevio.Client.Pc.MusicPlayer
                     OnScroll();
 
                     // Down makes later moves take the drag path in OnMouseMove.
+                    _OrigBegin = _Begin;
+                    _OrigEnd = _End;
                     _ThumbState = State.Down;
                     _OrigPtThumb = e.Location;
                     _OrigPtValue = e.Location;
@@ -628,6 +634,8 @@ namespace Zenmevio.Client.Pc.MusicPlayer
             Graphics gT = Graphics.FromImage(bmpT);//填充到bitmap中
             gT.FillRectangle(brushTop, rectContTop);
             g.DrawImage(bmpT, rectTop.X, rectTop.Y);
+            gT.Dispose();
+            bmpT.Dispose();
             #endregion
 
             #region 下方区域渐变成分
@@ -640,6 +648,8 @@ namespace Zenmevio.Client.Pc.MusicPlayer
             Graphics gB = Graphics.FromImage(bmpB);
             gB.FillRectangle(brushBottom, rectContBottom);//填充到bitmap中
             g.DrawImage(bmpB, rectBottom.X, rectBottom.Y);
+            gB.Dispose();
+            bmpB.Dispose();
             #endregion
 
             #region 边框
