@@ -130,15 +130,15 @@ namespace Zenmevio.Client.Pc.MusicPlayer
                         {
                             // Position is value scaled onto the free track length. Example: Width
                             // 200, _ThumbSide 20, range 0..100, value 50 gives x = 50 * 180 / 100
-                            // = 90. Minimum is not subtracted from value here.
+                            // = 90. Minimum is subtracted from value first.
                             _ThumbRectangle = new Rectangle(
-                            (int)(((double)value) * (this.Width - _ThumbSide) / (_Maximum - _Minimum)),
+                            (int)(((double)(value - _Minimum)) * (this.Width - _ThumbSide) / (_Maximum - _Minimum)),
                             0, _ThumbSide, _Image.Height);
                         }
                         else
                         {
                             _ThumbRectangle = new Rectangle(1,
-                            (int)(((double)value) * (this.Height - _ThumbSide) / (_Maximum - _Minimum)),
+                            (int)(((double)(value - _Minimum)) * (this.Height - _ThumbSide) / (_Maximum - _Minimum)),
                             this.Width-2, _ThumbSide);
                         }
 
@@ -188,7 +188,7 @@ namespace Zenmevio.Client.Pc.MusicPlayer
                         // right edge) followed by three equal thumb frames: normal, hover,
                         // pressed. Example: width 68 gives (68 - 8) / 3 = 20.
                         this._ThumbSide = (_Image.Width - 8) / 3;
-                        this._ThumbRectangle = new Rectangle((int)(((double)_Value) * (this.Width - _ThumbSide) / (_Maximum - _Minimum)),
+                        this._ThumbRectangle = new Rectangle((int)(((double)_Value - _Minimum) * (this.Width - _ThumbSide) / (_Maximum - _Minimum)),
                             0, _ThumbSide, _Image.Height);
                     }
                     else
@@ -197,7 +197,7 @@ namespace Zenmevio.Client.Pc.MusicPlayer
                         // so the thumb length is fixed at 20.
                         _ThumbSide = 20;
                         _ThumbRectangle = new Rectangle(1,
-                            (int)(((double)_Value) * (this.Height - _ThumbSide) / (_Maximum - _Minimum)),
+                            (int)(((double)_Value - _Minimum) * (this.Height - _ThumbSide) / (_Maximum - _Minimum)),
                             this.Width - 2, _ThumbSide);
                     }
                 }
@@ -259,13 +259,13 @@ namespace Zenmevio.Client.Pc.MusicPlayer
                 if (!this._IsHorizontal)
                 {
                     _ThumbRectangle = new Rectangle(1,
-                        (int)(((double)_Value) * (this.Height - _ThumbSide) / (_Maximum - _Minimum)),
+                        (int)(((double)_Value - _Minimum) * (this.Height - _ThumbSide) / (_Maximum - _Minimum)),
                         this.Width - 2, _ThumbSide);
                 }
                 else
                 {
                     _ThumbRectangle = new Rectangle(
-                        (int)(((double)_Value) * (this.Width - _ThumbSide) / (_Maximum - _Minimum)),
+                        (int)(((double)_Value - _Minimum) * (this.Width - _ThumbSide) / (_Maximum - _Minimum)),
                          0,
                         _ThumbSide, _Image.Height);
                 }
@@ -455,7 +455,8 @@ namespace Zenmevio.Client.Pc.MusicPlayer
         protected override void OnPreviewKeyDown(PreviewKeyDownEventArgs e)
         {
             base.OnPreviewKeyDown(e);
-            if (_HandleKeys && this.Focused)
+            if (_HandleKeys && this.Focused && (e.KeyCode == Keys.Left || e.KeyCode == Keys.Up
+                || e.KeyCode == Keys.Right || e.KeyCode == Keys.Down))
             {
                 e.IsInputKey = true;
                 if (e.KeyCode == Keys.Left || e.KeyCode == Keys.Up)
@@ -667,12 +668,12 @@ namespace Zenmevio.Client.Pc.MusicPlayer
                 if (!this._IsHorizontal)
                 {
                     _ThumbRectangle = new Rectangle(1,
-                        (int)(((double)_Value) * (this.Height - _ThumbSide) / (_Maximum - _Minimum)),
+                        (int)(((double)_Value - _Minimum) * (this.Height - _ThumbSide) / (_Maximum - _Minimum)),
                         this.Width - 2, _ThumbSide);
                 }
                 else
                 {
-                    _ThumbRectangle = new Rectangle((int)(((double)_Value) * (this.Width - _ThumbSide) / (_Maximum - _Minimum)),
+                    _ThumbRectangle = new Rectangle((int)(((double)_Value - _Minimum) * (this.Width - _ThumbSide) / (_Maximum - _Minimum)),
                         0, _ThumbSide, this._Image.Height);
                 }
             }
