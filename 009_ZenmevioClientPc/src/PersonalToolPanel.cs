@@ -199,9 +199,9 @@ namespace Zenmevio.Client.Pc
             int index = 0;
             for (int i = 0; i < _staticItems.Count; i++)
             {
-                // Copies the panel's own visibility, so this raises VisibleChanged on a button
-                // only when its value actually differs.
-                _staticItems[i].Visible = Visible;
+                // Only VisibleEx is set, so the button's own Visible is left alone and no
+                // VisibleChanged is raised here.
+                _staticItems[i].VisibleEx = true;
                 _staticItems[i]._location.Y = InnerY;
                 // Fixed buttons sit right after the scroll area, shifted one extra pixel. With
                 // offset 90 and widths 20 and 30, they land at InnerX+91 and InnerX+111.
