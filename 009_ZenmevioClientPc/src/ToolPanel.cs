@@ -208,6 +208,7 @@ namespace Zenmevio.Client.Pc
                     _scrollRight._location.Y = InnerY;
                     _scrollRight._location.X = InnerX + posIndex;
                     viewWidth -= _scrollRight._size.Width;
+                    break;
                 }
             }
         }
