@@ -32,7 +32,8 @@ namespace WelreTia
         protected const int SubscribeTimeOut = 180000;
 
         /// <summary>
-        /// Position in this list is the priority used by CompareTo; the first entry sorts first.
+        /// Position in this list is the priority used by CompareTo; the first entry sorts last, and
+        /// LoginFramework runs the sorted steps from the end, so it runs first.
         /// </summary>
         private static readonly ReadOnlyCollection<LoginStage> _postActionPriorityList =
             CreatePostActionPriorityList();
