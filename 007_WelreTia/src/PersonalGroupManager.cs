@@ -40,7 +40,12 @@ namespace WelreTia
 				{
 					if (response.StatusCode == System.Net.HttpStatusCode.OK)
 					{
-						img = System.Drawing.Image.FromStream(response.GetResponseStream());
+						// Decoded from a copy that the image keeps: a GDI+ image needs its stream
+						// for its lifetime, and the response is closed here.
+						MemoryStream ms = new MemoryStream();
+						response.GetResponseStream().CopyTo(ms);
+						ms.Position = 0;
+						img = System.Drawing.Image.FromStream(ms);
 					}
 					else
 					{
@@ -475,7 +480,7 @@ namespace WelreTia
 			// Defaults to 200 when the application carries no status code, treating the
 			// cancellation as accepted.
 			int statusCode1 = 200;
-			if (node.Attributes["status-code"].Value != null)
+			if (node.Attributes["status-code"] != null)
 			{
 				statusCode1 = int.Parse(node.Attributes["status-code"].Value);
 				group.GroupInfo.StatusCode = statusCode1.ToString();

@@ -483,7 +483,7 @@ namespace Zenmevio.Client.Pc
                 // The lParam of WM_NCHITTEST packs screen x and y. The Point(int) constructor
                 // splits it into low and high words, then the point is mapped to client
                 // coordinates.
-                Point pos = PointToClient(new Point((int)m.LParam));
+                Point pos = PointToClient(new Point(unchecked((int)m.LParam.ToInt64())));
 
                 //為了讓按鈕能夠點擊
                 if (ElementMgr.MouseOnElement(pos))
@@ -532,7 +532,7 @@ namespace Zenmevio.Client.Pc
             {
                 // Right-clicks on the Caption area arrive as non-client messages, so they are
                 // forwarded to the elements by hand.
-                Point kp = PointToClient(new Point((int)m.LParam));
+                Point kp = PointToClient(new Point(unchecked((int)m.LParam.ToInt64())));
 
                 OnNCRButtonDown(kp);
             }
@@ -569,6 +569,7 @@ namespace Zenmevio.Client.Pc
             BackBufferBitmap = new Bitmap(Width, Height,PixelFormat.Format24bppRgb);
             Graphics g = System.Drawing.Graphics.FromImage(BackBufferBitmap);
             DrawBackground(g);
+            g.Dispose();
             if (Style.TransParentColor != null)
             {
                 // The pixels in the key colour are cut out of the window region, which gives a
@@ -858,8 +859,11 @@ namespace Zenmevio.Client.Pc
                 }
                 using (Bitmap bmp = new Bitmap(Width, Style._titleHeight))
                 {
-                    Graphics tmpGraphics = Graphics.FromImage(bmp);
-                    tmpGraphics.FillRectangle(new SolidBrush(Color.LightGray), 0, 0, bmp.Width, bmp.Height);
+                    using (Graphics tmpGraphics = Graphics.FromImage(bmp))
+                    using (Brush grayBrush = new SolidBrush(Color.LightGray))
+                    {
+                        tmpGraphics.FillRectangle(grayBrush, 0, 0, bmp.Width, bmp.Height);
+                    }
                     using (ImageAttributes ia = new ImageAttributes())
                     {
                         ColorMatrix _cm = new ColorMatrix();

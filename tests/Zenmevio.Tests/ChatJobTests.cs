@@ -29,7 +29,7 @@ namespace Zenmevio.Tests
             private long _callId;
             public object Context { get { return null; } }
             public long CurrentAdapterSpeed { get { return 0; } }
-            public System.Net.IPEndPoint LocalEndPoint { get { return null; } }
+            public System.Net.IPEndPoint LocalEndPoint { get; set; }
             public System.Net.IPEndPoint RemoteEndPoint { get { return null; } }
             public ConnectionState State { get { return ConnectionState.Connected; } }
             public void ReConnect() { }
@@ -108,6 +108,22 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
+        public void C7_a_background_and_a_share_folder_named_with_an_ampersand_are_kept_for_the_next_sign_in()
+        {
+            MZMemoryPersistentManager store = new MZMemoryPersistentManager();
+            User alice = new User(store);
+            ConversationSetting setting = alice.Configuration.UserSetting.ConversationSetting;
+            setting.ConversationBackgroundImage = "/home/alice/R&B <1>.png";
+            setting.DefaultShareContentSavePath = "/home/alice/Tom & Jerry";
+            alice.Configuration.SaveUserCfg();
+
+            User again = new User(store);
+            again.Configuration.LoadZenmevioUserCfg();
+            Assert.Equal("/home/alice/R&B <1>.png", again.Configuration.UserSetting.ConversationSetting.ConversationBackgroundImage);
+            Assert.Equal("/home/alice/Tom & Jerry", again.Configuration.UserSetting.ConversationSetting.DefaultShareContentSavePath);
+        }
+
+        [Fact]
         public void C9_a_voice_chat_invitation_from_one_who_may_call_is_answered_200()
         {
             Connection conn = new Connection();
@@ -116,6 +132,20 @@ namespace Zenmevio.Tests
             new IVRManager(alice);
             // the invitation's permission point was found in no table, so this threw
             Assert.Equal(200, VoiceChatInvitationFromBob(conn, 77));
+        }
+
+        [Fact]
+        public void C9_the_answer_to_a_voice_chat_invitation_gives_the_local_address_and_port_apart()
+        {
+            Connection conn = new Connection();
+            conn.LocalEndPoint = new System.Net.IPEndPoint(System.Net.IPAddress.Loopback, 8080);
+            User alice = SignedIn(conn);
+            alice.GlobalPermission.Parse("ivr=1", alice.PermissionManager);
+            new IVRManager(alice);
+            Assert.Equal(200, VoiceChatInvitationFromBob(conn, 78));
+            string body = ((SipResponse)conn.Sent.FindLast(m => m is SipResponse)).Message.Body;
+            Assert.Contains("c=IN IP4 127.0.0.1" + Environment.NewLine, body);
+            Assert.Contains("m=ivr 8080 sip ", body);
         }
 
         /// <summary>Bob's voice chat invitation as the server hands it on; the status the client answers.</summary>
@@ -230,6 +260,27 @@ namespace Zenmevio.Tests
                 // what InsertString reads first where the message goes
                 box.SelectionStart = box.TextLength;
                 Assert.NotNull(box.SelectionFont);
+            }
+        }
+
+        [Fact]
+        public void C1_ctrl_x_or_a_drop_in_the_read_only_history_leaves_the_selected_text_in_place()
+        {
+            using (ChatRichTextBox box = new ChatRichTextBox())
+            {
+                box.CreateControl();
+                ChatEditCtrlManager history = new ChatEditCtrlManager(box, true);
+                history.ReadOnly = true;   // as the chat window sets its history box
+                box.AppendText("alice: see you at noon");
+                Func<string, System.Reflection.MethodInfo> on = name => typeof(Control).GetMethod(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+                box.Select(7, 3);
+                on("OnKeyDown").Invoke(box, new object[] { new KeyEventArgs(Keys.Control | Keys.X) });
+                Assert.Equal("alice: see you at noon", box.Text);
+                // text dragged in from the input box and dropped while "see" is selected
+                DragEventArgs drop = new DragEventArgs(new DataObject("hello"), 0, 0, 0, DragDropEffects.All, DragDropEffects.Move);
+                on("OnDragEnter").Invoke(box, new object[] { drop });
+                on("OnDragDrop").Invoke(box, new object[] { drop });
+                Assert.Equal("alice: see you at noon", box.Text);
             }
         }
 

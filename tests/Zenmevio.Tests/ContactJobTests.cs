@@ -136,6 +136,19 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
+        public void H2_a_batch_entry_whose_sid_is_no_number_is_refused_as_invalid()
+        {
+            User user = new User(new MZMemoryPersistentManager());
+            AsyncBizOperation op = new AsyncBizOperation();
+            string error = null;
+            op.ZenmevioError += (s, e) => error = e.Summary;
+            AddBuddyInfo info = new AddBuddyInfo();
+            info.Sid = "9000o2";
+            Assert.False(user.ContactList.AsyncBatchAddBuddy(null, null, new[] { info }, op));
+            Assert.Equal(string.Format(Zenmevio.Client.Resource.StringTable.ContactList.MobileNoOrSidIsInvalid, null, "9000o2"), error);
+        }
+
+        [Fact]
         public void B3_buddy_added_in_the_session_comes_online_with_one_notice()
         {
             using (RawSipc alice = SignIn("900001", "alice-pw"))
@@ -268,6 +281,25 @@ namespace Zenmevio.Tests
                 // the check the address-book page makes before it adds what its boxes hold
                 Assert.Same(alice.AddressBookList.ListAddressBook[0], alice.AddressBookList.ExistSameContact(Entry(alice, "YukiB")));
                 Assert.Null(alice.AddressBookList.ExistSameContact(Entry(alice, "YukiC")));
+            }
+            finally
+            {
+                foreach (ISipConnection c in conns) c.Close();
+            }
+        }
+
+        [Fact]
+        public void B10_a_batch_add_with_a_nameless_entry_gives_the_ids_to_the_named_ones()
+        {
+            var conns = new System.Collections.Generic.List<ISipConnection>();
+            try
+            {
+                User alice = StandIn.SignIn(_server, conns, "900001", "alice-pw", null, new MZMemoryPersistentManager());
+                alice.AddressBookList.AsyncAddContacts(new AsyncBizOperation(), new[] { Entry(alice, "YukiB"), Entry(alice, ""), Entry(alice, "YukiC") });
+                Assert.True(System.Threading.SpinWait.SpinUntil(() => alice.AddressBookList.Contacts.Count == 2, 10000), "the server did not answer");
+                var entries = alice.AddressBookList.ListAddressBook.ConvertAll(c => c.Name.Value + ":" + c.Id);
+                entries.Sort();
+                Assert.Equal(new[] { "YukiB:1", "YukiC:2" }, entries);
             }
             finally
             {

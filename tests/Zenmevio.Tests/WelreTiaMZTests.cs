@@ -143,6 +143,21 @@ namespace Zenmevio.Tests
             ns.UseIeProxy = true;
         }
 
+        [Fact]
+        public void Server_addresses_with_an_ampersand_survive_the_system_settings_file()
+        {
+            User user = new User(new MZMemoryPersistentManager());
+            XmlDocument config = new XmlDocument();
+            config.LoadXml("<config><servers version=\"1\"><portal>http://portal.example/?a=1&amp;b=2</portal></servers>"
+                + "<http-applications version=\"1\"><weather-info-url>http://weather.example/?c=1&amp;d=2</weather-info-url></http-applications></config>");
+            user.Configuration.LoadSysSetting(config.DocumentElement);
+            user.Configuration.SaveSysCfg();
+            user.Configuration.ClearSysCfg();
+            user.Configuration.LoadSysCfg();
+            Assert.Equal("http://portal.example/?a=1&b=2", user.Configuration.SystemSetting.ServerUriSetting.UriPortal);
+            Assert.Equal("http://weather.example/?c=1&d=2", user.Configuration.SystemSetting.UriGetWeatherReport);
+        }
+
         private static byte[] SubArray(byte[] data, int offset, int count)
         {
             byte[] r = new byte[count];
@@ -291,6 +306,25 @@ namespace Zenmevio.Tests
             typeof(Zenmevio.Client.Base.SipRequest).GetMethod("RaiseFinalResponseReceived",
                 System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
                 .Invoke(req, new object[] { new Zenmevio.Client.Base.SipResponseReceivedEventArgs(rsp) });
+        }
+
+        [Fact]
+        public void Registration_answered_401_ends_the_sign_in_step()
+        {
+            User user = new User(null);
+            FakeConnection conn = new FakeConnection();
+            user.SipConnection = conn;
+            using (RSACryptoServiceProvider session = new RSACryptoServiceProvider(1024))
+            {
+                user.Reg1ResultV4.AuthenticateHeader = new Zenmevio.Base.Sipc.SipcWWWAuthenticateHeader(
+                    "Digest algorithm=\"SHA1-sess-v4\",nonce=\"N1\",key=\"" + HexKey(session.ExportParameters(false)) + "\",signature=\"S1\"");
+            }
+            user.Password = "0123456789ABCDEF0123456789ABCDEF01234567";
+            System.Threading.Tasks.Task<bool> step = System.Threading.Tasks.Task.Run(() => new SipcAuthV4Action(user, null).Execute());
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => conn.Sent.Count > 0, 5000), "no registration sent");
+            Answer(conn.Sent[0], 401, string.Empty);
+            Assert.True(step.Wait(5000), "the step still waits");
+            Assert.False(step.Result);
         }
 
         [Fact]

@@ -35,6 +35,7 @@ namespace Zenmevio.Client.Pc.MessageHistory2
         public override void Execute(ExportParameter exportParam)
         {
             _manualResetEvent = new ManualResetEvent(true);
+            IsCanceled = false;
             ThreadPool.QueueUserWorkItem(new WaitCallback(DoExecute), exportParam);
         }
 
@@ -119,7 +120,7 @@ namespace Zenmevio.Client.Pc.MessageHistory2
 
                 dbManager = new DbManager(CurrentUser);
                 // The selected players and message types are deleted from the copy. If the copy
-                // fails to open, no deletion happens and completion is still reported.
+                // fails to open, the copy is removed and failure is reported.
                 if (dbManager.Open(param.ExportPath, CurrentUser.HistoryManager.Password))
                 {
                     dbManager.DeleteMessage(param.Players);
@@ -131,6 +132,13 @@ namespace Zenmevio.Client.Pc.MessageHistory2
                     }
 
                     dbManager.DeleteMessage(param.MessageTypes);
+                }
+                else
+                {
+                    dbManager.Close();
+                    File.Delete(param.ExportPath);
+                    OnFailed(new MessageIEErrorEventArgs(null, "导出过程失败。"));
+                    return;
                 }
 
                 if (dbManager != null)

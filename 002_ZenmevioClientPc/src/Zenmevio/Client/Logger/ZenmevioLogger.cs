@@ -136,6 +136,10 @@ namespace Zenmevio.Client.Logger
 			category = category.ToLower();
 			if (! _LogFileNames.ContainsKey(category))
 			{
+				if (!Directory.Exists(LogFolder))
+				{
+					Directory.CreateDirectory(LogFolder);
+				}
 				string logFile = Path.Combine(LogFolder, category + ".log");
 				using (StreamWriter sw = new StreamWriter(logFile, false, Encoding.UTF8))
 				{
@@ -523,7 +527,8 @@ namespace Zenmevio.Client.Logger
 							// Only the first <ExtData ...>...</ExtData> in ext is parsed. Its
 							// key=value pairs become attributes and its inner text becomes CDATA.
 							// For example, <ExtData a='x'>body</ExtData> gives a="x" with "body".
-							// Text that does not match is kept whole as CDATA.
+							// Text that does not match is kept whole as CDATA. As in Detail, "]]>"
+							// becomes "?]>".
 							Match m = _ExtRegex.Match(ext);
 							if (m.Success)
 							{
@@ -531,11 +536,11 @@ namespace Zenmevio.Client.Logger
 								{
 									sw.WriteAttributeString(mAttr.Groups[1].Value, TrimValue(mAttr.Groups[2].Value));
 								}
-								sw.WriteCData(m.Groups[2].Value);
+								sw.WriteCData(m.Groups[2].Value.Replace("]]>","?]>"));
 							}
 							else
 							{
-								sw.WriteCData(ext);
+								sw.WriteCData(ext.Replace("]]>","?]>"));
 							}
 						}
 						sw.WriteEndElement();
@@ -548,7 +553,7 @@ namespace Zenmevio.Client.Logger
 							ms.Write(nls,0,nls.Length);
 						}
 					}
-					lock (this._LogFile)
+					lock (this)
 					{
 						string sLog = Encoding.UTF8.GetString(ms.ToArray());
 						if ((LogType & LogType.File) != LogType.None)
