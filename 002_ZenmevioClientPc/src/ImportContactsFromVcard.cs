@@ -2,7 +2,6 @@ using System;
 using System.Text;
 using System.Windows.Forms;
 using System.IO;
-using System.Security;
 using Zenmevio.Utils;
 using Zenmevio.Common;
 
@@ -130,20 +129,20 @@ namespace Zenmevio.Client.Pc
                     if (n!="")
                     {
                         strBuilder.Append("<Contact>");
-                        strBuilder.Append(string.Format("<MobileNo>{0}</MobileNo>", SecurityElement.Escape(tel)));
-                        strBuilder.Append(string.Format("<Name>{0}</Name>", SecurityElement.Escape(n)));
-                        strBuilder.Append(string.Format("<Nickname>{0}</Nickname>", SecurityElement.Escape(nickname)));
-                        strBuilder.Append(string.Format("<{0}>{1}</{0}>", "姓名", SecurityElement.Escape(n)));
-                        strBuilder.Append(string.Format("<{0}>{1}</{0}>", "手机1", SecurityElement.Escape(tel)));
-                        strBuilder.Append(string.Format("<{0}>{1}</{0}>", "职位", SecurityElement.Escape(title)));
-                        strBuilder.Append(string.Format("<{0}>{1}</{0}>", "公司", SecurityElement.Escape(org)));
+                        strBuilder.Append(string.Format("<MobileNo>{0}</MobileNo>", StringHelper.EncodString(tel)));
+                        strBuilder.Append(string.Format("<Name>{0}</Name>", StringHelper.EncodString(n)));
+                        strBuilder.Append(string.Format("<Nickname>{0}</Nickname>", StringHelper.EncodString(nickname)));
+                        strBuilder.Append(string.Format("<{0}>{1}</{0}>", "姓名", StringHelper.EncodString(n)));
+                        strBuilder.Append(string.Format("<{0}>{1}</{0}>", "手机1", StringHelper.EncodString(tel)));
+                        strBuilder.Append(string.Format("<{0}>{1}</{0}>", "职位", StringHelper.EncodString(title)));
+                        strBuilder.Append(string.Format("<{0}>{1}</{0}>", "公司", StringHelper.EncodString(org)));
                         strBuilder.Append(string.Format("<{0}>{1}</{0}>", "公司地址", adrWork));
                         strBuilder.Append(string.Format("<{0}>{1}</{0}>", "居住地址", adrHome));
 
 
-                        strBuilder.Append(string.Format("<{0}>{1}</{0}>", "家庭电话号码", SecurityElement.Escape(telHome)));
-                        strBuilder.Append(string.Format("<{0}>{1}</{0}>", "办公电话号码", SecurityElement.Escape(telWork)));
-                        strBuilder.Append(string.Format("<{0}>{1}</{0}>", "电子邮件地址", SecurityElement.Escape(email)));
+                        strBuilder.Append(string.Format("<{0}>{1}</{0}>", "家庭电话号码", StringHelper.EncodString(telHome)));
+                        strBuilder.Append(string.Format("<{0}>{1}</{0}>", "办公电话号码", StringHelper.EncodString(telWork)));
+                        strBuilder.Append(string.Format("<{0}>{1}</{0}>", "电子邮件地址", StringHelper.EncodString(email)));
                         strBuilder.Append("</Contact>");
                     }
                 }

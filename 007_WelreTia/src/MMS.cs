@@ -216,11 +216,6 @@ namespace WelreTia
 
         #region method
 
-        private static string XmlEscape(string value)
-        {
-            return System.Security.SecurityElement.Escape(value);
-        }
-
         /// <summary>
         /// Sums Data.Length, which counts UTF-16 characters rather than bytes, over the
         /// sub-contents only. The presentation content is not counted. For example, two items with
@@ -414,48 +409,48 @@ namespace WelreTia
                 // Values are XML-escaped before insertion. The send date is built as the short
                 // date, a hyphen and the short time, all in the current culture.
                 xml.AppendFormat("<message id=\"{0}\" type=\"{1}\" title=\"{2}\" size=\"{3}\" send-date=\"{4}\" checksum=\"{5}\">",
-                XmlEscape(mms._GUID),
-                XmlEscape(mms._Type),
-                XmlEscape(mms._Title),
+                StringHelper.EncodString(mms._GUID),
+                StringHelper.EncodString(mms._Type),
+                StringHelper.EncodString(mms._Title),
                 mms.Size.ToString(),
-                XmlEscape(DateTime.Now.ToShortDateString() + "-" + DateTime.Now.ToShortTimeString()),
-                XmlEscape(mms._Checksum));
+                StringHelper.EncodString(DateTime.Now.ToShortDateString() + "-" + DateTime.Now.ToShortTimeString()),
+                StringHelper.EncodString(mms._Checksum));
 
                 xml.AppendFormat("<sender mobileno=\"{0}\" nickename=\"{1}\" />",
-                    XmlEscape(mms._SenderMobileNo),
-                    XmlEscape(mms._SenderNickname));
+                    StringHelper.EncodString(mms._SenderMobileNo),
+                    StringHelper.EncodString(mms._SenderNickname));
 
                 xml.Append("<sendees>");
 
                 foreach (Contact c in mms._Sendees)
                 {
-                    xml.AppendFormat("<user userid=\"{0}\" />", XmlEscape(c.InternalId));
+                    xml.AppendFormat("<user userid=\"{0}\" />", StringHelper.EncodString(c.InternalId));
                 }
 
                 xml.Append("</sendees>");
 
                 xml.Append("<MMSSubmitMessage>");
-                xml.AppendFormat("<Subject>{0}</Subject>", XmlEscape(mms._Subject));
+                xml.AppendFormat("<Subject>{0}</Subject>", StringHelper.EncodString(mms._Subject));
                 // In this variant the Charset, ContentType, presentation content and sub-contents
                 // all sit inside a Content element.
                 xml.Append("<Content>");
-                xml.AppendFormat("<Charset>{0}</Charset>", XmlEscape(mms._Charset));
-                xml.AppendFormat("<ContentType>{0}</ContentType>", XmlEscape(mms._ContentType));
+                xml.AppendFormat("<Charset>{0}</Charset>", StringHelper.EncodString(mms._Charset));
+                xml.AppendFormat("<ContentType>{0}</ContentType>", StringHelper.EncodString(mms._ContentType));
                 xml.Append("<PresentationContent>");
-                xml.AppendFormat("<ContentType>{0}</ContentType>", XmlEscape(mms.PresentationContent.Type));
-                xml.AppendFormat("<Charset>{0}</Charset>", XmlEscape(mms.PresentationContent.Charset));
-                xml.AppendFormat("<ContentID>{0}</ContentID>", XmlEscape(mms.PresentationContent.ID));
-                xml.AppendFormat("<ContentLocation>{0}</ContentLocation>", XmlEscape(mms.PresentationContent.Loaction));
-                xml.AppendFormat("<Data>{0}</Data>", XmlEscape(mms.PresentationContent.Data));
+                xml.AppendFormat("<ContentType>{0}</ContentType>", StringHelper.EncodString(mms.PresentationContent.Type));
+                xml.AppendFormat("<Charset>{0}</Charset>", StringHelper.EncodString(mms.PresentationContent.Charset));
+                xml.AppendFormat("<ContentID>{0}</ContentID>", StringHelper.EncodString(mms.PresentationContent.ID));
+                xml.AppendFormat("<ContentLocation>{0}</ContentLocation>", StringHelper.EncodString(mms.PresentationContent.Loaction));
+                xml.AppendFormat("<Data>{0}</Data>", StringHelper.EncodString(mms.PresentationContent.Data));
                 xml.Append("</PresentationContent>");
                 foreach (MMSContent mmsContent in mms.SubContents)
                 {
                     xml.Append("<SubContent>");
-                    xml.AppendFormat("<ContentType>{0}</ContentType>", XmlEscape(mmsContent.Type));
-                    xml.AppendFormat("<Charset>{0}</Charset>", XmlEscape(mmsContent.Charset));
-                    xml.AppendFormat("<ContentID>{0}</ContentID>", XmlEscape(mmsContent.ID));
-                    xml.AppendFormat("<ContentLocation>{0}</ContentLocation>", XmlEscape(mmsContent.Loaction));
-                    xml.AppendFormat("<Data>{0}</Data>", XmlEscape(mmsContent.Data));
+                    xml.AppendFormat("<ContentType>{0}</ContentType>", StringHelper.EncodString(mmsContent.Type));
+                    xml.AppendFormat("<Charset>{0}</Charset>", StringHelper.EncodString(mmsContent.Charset));
+                    xml.AppendFormat("<ContentID>{0}</ContentID>", StringHelper.EncodString(mmsContent.ID));
+                    xml.AppendFormat("<ContentLocation>{0}</ContentLocation>", StringHelper.EncodString(mmsContent.Loaction));
+                    xml.AppendFormat("<Data>{0}</Data>", StringHelper.EncodString(mmsContent.Data));
                     xml.Append("</SubContent>");
                 }
                 xml.Append("</Content>");

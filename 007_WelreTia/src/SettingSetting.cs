@@ -4,7 +4,7 @@ using System.Text;
 using Zenmevio.Client.Resource;
 using System.IO;
 using System.Xml;
-using System.Security;
+using Zenmevio.Utils;
 
 namespace WelreTia
 {
@@ -214,23 +214,23 @@ namespace WelreTia
                 // is chosen, nothing is saved and the next read falls back to the default again.
                 // If the shipped file is missing, the empty default differs from the path, so the
                 // element is written.
-                res += String.Format("<SoundOnlineNotify>{0}</SoundOnlineNotify>", SecurityElement.Escape(OnlineNotify.ToString()));
+                res += String.Format("<SoundOnlineNotify>{0}</SoundOnlineNotify>", StringHelper.EncodString(OnlineNotify.ToString()));
             }
             //是否有新信息，修改声音路径
             if (!object.Equals(MsgNotify.Value, _newMsgWavePath))
             {
-                res += String.Format("<SoundMsgNotify>{0}</SoundMsgNotify>", SecurityElement.Escape(MsgNotify.ToString()));
+                res += String.Format("<SoundMsgNotify>{0}</SoundMsgNotify>", StringHelper.EncodString(MsgNotify.ToString()));
             }
             //系统提示音，修改声音路径
             if (!object.Equals(SysNotify.Value, _sysWavePath))
             {
-                res += String.Format("<SoundSysNotify>{0}</SoundSysNotify>", SecurityElement.Escape(SysNotify.ToString()));
+                res += String.Format("<SoundSysNotify>{0}</SoundSysNotify>", StringHelper.EncodString(SysNotify.ToString()));
             }
 
             //收到生气声音配置，修改声音路径
             if (!object.Equals(NudgeNotify.Value, _ludgeWavePath))
             {
-                res += String.Format("<SoundLudgeNotify>{0}</SoundLudgeNotify>", SecurityElement.Escape(NudgeNotify.ToString()));
+                res += String.Format("<SoundLudgeNotify>{0}</SoundLudgeNotify>", StringHelper.EncodString(NudgeNotify.ToString()));
             }
 
             res += "</SoundSetting>";
