@@ -102,6 +102,7 @@ namespace Zenmevio.Client.Pc.XControls
 					if(pg.Hided)
 					{
 						drawScrollButton = true;
+						pg.TabRectangle = Rectangle.Empty;
 						continue;
 					}
 					// Tab 0 takes the first slot, so lastTabB starts at 1 and only visible tabs
@@ -301,11 +302,13 @@ namespace Zenmevio.Client.Pc.XControls
 			//default scroll button rectangle
 			rectA = Rectangle.Empty;
 			rectB = Rectangle.Empty;
+			if(control.ScrollImageButton == null)
+				return;
 			
 			switch(control.Alignment)
 			{
 				case TabAlignment.Left:
-					btnImage = control.ScrollImageButton;
+					btnImage = (Image)control.ScrollImageButton.Clone();
 					btnImage.RotateFlip(RotateFlipType.Rotate90FlipX);
 					imgWidth = btnImage.Width;
 					imgHeight = btnImage.Height;
@@ -320,7 +323,7 @@ namespace Zenmevio.Client.Pc.XControls
 					rectB = new Rectangle(x,y+imgHeight/2,imgWidth,imgHeight/2);
 					break;
 				case TabAlignment.Right:
-					btnImage = control.ScrollImageButton;
+					btnImage = (Image)control.ScrollImageButton.Clone();
 					btnImage.RotateFlip(RotateFlipType.Rotate90FlipX);
 					imgWidth = btnImage.Width;
 					imgHeight = btnImage.Height;
@@ -330,6 +333,8 @@ namespace Zenmevio.Client.Pc.XControls
 				default:
 					break;
 			}
+			if(btnImage != null)
+				btnImage.Dispose();
 		}
 		/// <summary>
 		/// Draw the scroll buttons which used to scroll up or scroll down
@@ -362,7 +367,7 @@ namespace Zenmevio.Client.Pc.XControls
 			switch(xTab.Alignment)
 			{
 				case TabAlignment.Left:
-					btnImage = xTab.ScrollImageButton;
+					btnImage = (Image)xTab.ScrollImageButton.Clone();
 					btnImage.RotateFlip(RotateFlipType.Rotate90FlipX);
 					imgWidth = btnImage.Width;
 					imgHeight = btnImage.Height;
@@ -376,7 +381,7 @@ namespace Zenmevio.Client.Pc.XControls
 
 					break;
 				case TabAlignment.Right:
-					btnImage = xTab.ScrollImageButton;
+					btnImage = (Image)xTab.ScrollImageButton.Clone();
 					btnImage.RotateFlip(RotateFlipType.Rotate90FlipX);
 					imgWidth = btnImage.Width;
 					imgHeight = btnImage.Height;
@@ -387,6 +392,7 @@ namespace Zenmevio.Client.Pc.XControls
 					break;
 			}
 			g.DrawImage(btnImage,x,y,imgWidth,imgHeight);
+			btnImage.Dispose();
 
 			if(xTab.MouseInRectA)
 			{
