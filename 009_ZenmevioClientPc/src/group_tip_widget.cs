@@ -327,12 +327,12 @@ namespace Zenmevio.Client.Pc
                                 attr.SetColorMatrix(Zenmevio.Client.Pc.Theme.ThemeManager.ChangedColorMatrix);
                             }
 
-                            e.Graphics.DrawImage(img, e.ClipRectangle, 0, 0, img.Width, img.Height, GraphicsUnit.Pixel, attr);
+                            e.Graphics.DrawImage(img, this.ClientRectangle, 0, 0, img.Width, img.Height, GraphicsUnit.Pixel, attr);
                         }
                     }
                     else
                     {
-                        e.Graphics.DrawImage(img, e.ClipRectangle);
+                        e.Graphics.DrawImage(img, this.ClientRectangle);
                     }
 
                 }
