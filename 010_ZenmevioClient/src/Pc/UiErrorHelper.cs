@@ -25,7 +25,8 @@ namespace Zenmevio.Client.Pc
                 frameworkWnd.UnifiedMessageBox.ShowError(ex.Message);
                 string record = string.Format("<RAA a=\"{0}\" b=\"{1}\" c=\"{2}\" d=\"{3}\"/>",
                     User.ServerTime.ToString("yyyy-MM-dd HH:mm:ss"), "", "exception", "ApplicationException ");
-                // Needs a signed-in current user; with none this throws out of the catch.
+                // CurrentUser and its SoldetiaManager exist from the account manager's start, signed
+                // in or not; Record keeps the text only when the user permits recording.
                 frameworkWnd.AccountManager.CurrentUser.SoldetiaManager.Record(record);
             }
             catch (Exception ex)
