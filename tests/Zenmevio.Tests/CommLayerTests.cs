@@ -161,6 +161,21 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
+        public void Reply_that_carries_only_the_call_id_reaches_its_request()
+        {
+            Open();
+            var req = new SipRequest("S", "im.example");
+            req.Message.AddHeader(new SipcCallIdHeader(7));
+            req.Message.AddHeader(new SipcCSeqHeader(1, "S"));
+            var done = new ManualResetEvent(false);
+            req.FinalResponseReceived += (s, e) => done.Set();
+            _conn.Send(req);
+            ReadRequest();
+            Write("SIPC/4.0 200 OK\r\nI: 7\r\n\r\n");
+            Assert.True(done.WaitOne(5000), "the reply without a CSeq was not matched to its request");
+        }
+
+        [Fact]
         public void Garbage_from_the_server_closes_the_connection()
         {
             Open();

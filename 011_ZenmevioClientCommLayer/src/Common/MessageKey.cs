@@ -84,8 +84,8 @@ namespace Zenmevio.Client.CommLayer.Common
             {
                 return false;
             }
-            // A key with no CSeq matches any key with the same call id number; GetHashCode returns
-            // 0 for such keys so they can be found in the table.
+            // A key with no CSeq matches any key with the same call id number; GetHashCode uses
+            // only the call id number so such keys can be found in the table.
             if (thatKey.CSeq == null && thatKey.CallId != null && this.CallId != null)
             {
                 if (this.CallId.CallId == thatKey.CallId.CallId)
@@ -168,11 +168,11 @@ namespace Zenmevio.Client.CommLayer.Common
             if (this.CSeq == null)
             {
                 uint callId = this.CallId.CallId;
-                return 0;
+                return (int)callId;
             }
-            // AND of the call id and CSeq number: for example 6 & 3 gives 2. The result must stay
+            // Only the call id number is used. The result must stay
             // the same for keys that Equals treats as equal.
-            return (int)(this.CallId.CallId & this.CSeq.Number);
+            return (int)this.CallId.CallId;
         }
 
         public override string ToString()
