@@ -689,8 +689,9 @@ namespace Zenmevio.Client.CommLayer.Common
             }
             catch (Exception ex)
             {
-                // A failed resend leaves the entry in the table, so its timer keeps growing until
-                // retries run out or the connection closes.
+                // A failed resend takes the entry out of the table, as a failed first send never
+                // enters it, so SendFailed is its one report and no wait timeout follows.
+                RemovePairUpMessage(msg);
                 SipMessageHelper.RaiseSendMessageFailed(msg, ex, ClientCommLayerString.DefaultSendFaildText, RaiseSendFailed);
                 LogError(ex);
             }
