@@ -282,19 +282,16 @@ namespace Zenmevio.Client.CommLayer
         }
 
         /// <summary>
-        /// With useDirect set, null (no proxy) is returned when the saved settings have the HTTP
-        /// proxy turned off or a direct test request succeeds. The check reads
-        /// NetworkSetting.Instance.UseHttpProxy rather than the useHttpProxy argument. Otherwise
-        /// the method falls through to the HTTP proxy branch.
+        /// With useDirect set, null (no proxy) is returned when useHttpProxy is off or a direct
+        /// test request succeeds. Otherwise the method falls through to the HTTP proxy branch.
         /// </summary>
         private static IWebProxy FixWebProxy(string proxyHost, int proxyPort, string username, string password, bool useDirect, bool useHttpProxy, bool useIeProxy)
         {
             Trace.WriteLine(string.Format("[{0:HH-mm-ss.ffff}]FixWebProxy - useDirect={1}, useHttpProxy={2}, useIeProxy={3}",DateTime.Now, useDirect, useHttpProxy, useIeProxy));
             
-            NetworkSetting network = NetworkSetting.Instance;
             if (useDirect)
             {
-                if (!network.UseHttpProxy || TestWebProxy(null))
+                if (!useHttpProxy || TestWebProxy(null))
                 {
                     return null;
                 }
@@ -311,7 +308,7 @@ namespace Zenmevio.Client.CommLayer
                            ? WebRequest.DefaultWebProxy
                            : new WebProxy(proxyHost, proxyPort);
 
-                if (!string.IsNullOrEmpty(username) && network.UseHttpProxy)
+                if (!string.IsNullOrEmpty(username))
                 {
                     int index = username.IndexOf('\\');
                     if (index >= 0)
@@ -625,6 +622,7 @@ namespace Zenmevio.Client.CommLayer
             }
             else
             {
+                _User.Uri = currentUri;
                 DoCallBack(callback, TestConnectionStatus.Failed, StringTable.NetworkSettingOption.TestConnectionFailed);
                 return;
             }

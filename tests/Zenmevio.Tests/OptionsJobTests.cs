@@ -249,6 +249,109 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
+        public void G6_the_http_proxy_test_gives_the_proxy_the_name_and_password_typed_on_the_page()
+        {
+            Server server = StandIn.NewServer();
+            server.Start();
+            var settings = Field<System.Collections.Generic.Dictionary<string, string>>(FixedClientSetting.Instance, "_dic");
+            settings["Navigator"] = "http://127.0.0.1:" + server.Port + "/nav/getsystemconfig.aspx";
+            // a name that is not this machine's, so mono sends the proxy's test request through it
+            settings["TestConnectionUrl"] = "http://tc.example/nav/tc.aspx";
+            // an HTTP proxy that lets in bob alone, as tinyproxy with BasicAuth does
+            var proxy = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            proxy.Start();
+            string bob = "Proxy-Authorization: Basic " + Convert.ToBase64String(System.Text.Encoding.ASCII.GetBytes("bob:bob-pw"));
+            new Thread(() =>
+            {
+                try
+                {
+                    while (true)
+                        using (var client = proxy.AcceptTcpClient())
+                        {
+                            var reader = new StreamReader(client.GetStream());
+                            string line, request = "";
+                            while (!string.IsNullOrEmpty(line = reader.ReadLine()))
+                                request += line + "\n";
+                            byte[] answer = System.Text.Encoding.ASCII.GetBytes((request.Contains(bob) ? "HTTP/1.1 200 OK"
+                                : "HTTP/1.1 407 Proxy Authentication Required\r\nProxy-Authenticate: Basic realm=\"p\"") + "\r\nContent-Length: 0\r\nConnection: close\r\n\r\n");
+                            client.GetStream().Write(answer, 0, answer.Length);
+                        }
+                }
+                catch { } // the proxy stopped
+            }) { IsBackground = true }.Start();
+            string log = null;
+            try
+            {
+                OnSignInScreen((main, entryPoint) =>
+                {
+                    Field<object>(entryPoint, "llNetSetting").GetType().GetMethod("PerformClick").Invoke(Field<object>(entryPoint, "llNetSetting"), null);
+                    SsNetworkControl page = (SsNetworkControl)Find(FindOptionsForm(), c => c is SsNetworkControl && c.Visible);
+                    // typed, not saved: the saved settings have no HTTP proxy
+                    Field<CheckBox>(page, "chkDirect").Checked = false;
+                    Field<CheckBox>(page, "chkHttpProxy").Checked = true;
+                    Field<RadioButton>(page, "rbHttpProxy").Checked = true;
+                    Field<TextBox>(page, "txtHost").Text = "127.0.0.1";
+                    Field<TextBox>(page, "txtPort").Text = ((System.Net.IPEndPoint)proxy.LocalEndpoint).Port.ToString();
+                    Field<TextBox>(page, "txtUser").Text = "bob";
+                    Field<TextBox>(page, "txtPassword").Text = "bob-pw";
+                    Field<Button>(page, "btnTest").PerformClick();
+                    TestConnect form = OpenForm<TestConnect>();
+                    RichTextBox text = Field<RichTextBox>(form, "ctlMessage");
+                    Pump(() => text.Text.Contains(StringTable.NetworkSettingOption.TestConnectionAllSuccessed) || text.Text.Contains(StringTable.NetworkSettingOption.QueryNatigatorFailed));
+                    log = text.Text;
+                    form.Close();
+                });
+            }
+            finally
+            {
+                proxy.Stop();
+                server.Dispose();
+                settings.Remove("Navigator");
+                settings.Remove("TestConnectionUrl");
+            }
+            Assert.Contains(StringTable.NetworkSettingOption.TestConnectionAllSuccessed, log);
+        }
+
+        [Fact]
+        public void G6_a_direct_test_whose_https_check_fails_leaves_the_user_its_own_address()
+        {
+            Server server = StandIn.NewServer();
+            server.Start();
+            var settings = Field<System.Collections.Generic.Dictionary<string, string>>(FixedClientSetting.Instance, "_dic");
+            FieldInfo testUrl = typeof(Zenmevio.Client.CommLayer.ConnectionManagerImp).GetField("_testConnectionUrl", Any);
+            object oldTestUrl = testUrl.GetValue(null);
+            settings["Navigator"] = "http://127.0.0.1:" + server.Port + "/nav/getsystemconfig.aspx";
+            testUrl.SetValue(null, "http://127.0.0.1:" + server.Port + "/no-such-page"); // 404
+            object before = null, after = null;
+            string log = null;
+            try
+            {
+                OnSignInScreen((main, entryPoint) =>
+                {
+                    before = main.AccountManager.CurrentUser.Uri;
+                    Field<object>(entryPoint, "llNetSetting").GetType().GetMethod("PerformClick").Invoke(Field<object>(entryPoint, "llNetSetting"), null);
+                    SsNetworkControl page = (SsNetworkControl)Find(FindOptionsForm(), c => c is SsNetworkControl && c.Visible);
+                    Field<CheckBox>(page, "chkDirect").Checked = true;
+                    Field<Button>(page, "btnTest").PerformClick();
+                    TestConnect form = OpenForm<TestConnect>();
+                    RichTextBox text = Field<RichTextBox>(form, "ctlMessage");
+                    Pump(() => text.Text.Contains(StringTable.NetworkSettingOption.TestConnectionFailed));
+                    after = main.AccountManager.CurrentUser.Uri;
+                    log = text.Text;
+                    form.Close();
+                });
+            }
+            finally
+            {
+                server.Dispose();
+                settings.Remove("Navigator");
+                testUrl.SetValue(null, oldTestUrl);
+            }
+            Assert.Contains(StringTable.NetworkSettingOption.TestConnectionFailed, log);
+            Assert.Same(before, after);
+        }
+
+        [Fact]
         public void G1_general_settings_from_the_tray_are_kept_after_a_restart()
         {
             bool[] before = new bool[4], after = new bool[4], onTop = new bool[2];
