@@ -186,6 +186,9 @@ namespace Zenmevio.Client.CommLayer.HTSipConnection
                 case HttpsTunnelMode.Nav:
                     sb.AppendFormat("CONNECT {0} HTTP/1.1\r\n", Option.UriSetting.SipcSslProxy);
                     break;
+                case HttpsTunnelMode.Off:
+                    sb.AppendFormat("CONNECT {0}:{1} HTTP/1.1\r\n", remoteHost, remotePort);
+                    break;
             }
             WebHeaderCollection headers = new WebHeaderCollection();
             headers.Add(HttpRequestHeader.Accept, "*/*");
