@@ -231,5 +231,57 @@ namespace Zenmevio.Tests
             _server.Close();
             Assert.True(closed.WaitOne(5000), "the connection stayed open after the server closed");
         }
+
+        [Fact]
+        public void Http_tunnel_sends_what_was_given_it_while_opening_and_fails_it_once_closed()
+        {
+            ZenmevioServer.Server server = StandIn.NewServer();
+            server.Start();
+            var logger = Zenmevio.Client.Utils.ClientLogger.Logger;
+            ConnectionFactory.RegisterConnectionManager(new ConnectionManagerImp(new WelreTia.User(new MZMemoryPersistentManager())));
+            try
+            {
+                // the program's start sets the logger, which the tunnel asks before each POST
+                Zenmevio.Client.Utils.ClientLogger.Logger = new ClientLoggerTests.RecordingLogger();
+                var asm = typeof(ConnectionManagerImp).Assembly;
+                object option = Activator.CreateInstance(asm.GetType("Zenmevio.Client.CommLayer.HttpSipConnection.HttpSipConnectionOption"));
+                option.GetType().GetProperty("HttpTurnal").SetValue(option, "http://127.0.0.1:" + server.Port + "/ht/s.aspx");
+                _conn = (ISipConnection)Activator.CreateInstance(asm.GetType("Zenmevio.Client.CommLayer.HttpSipConnection.HttpSipConnection"), new object[] { null, option });
+                var opened = new AutoResetEvent(false);
+                var closed = new AutoResetEvent(false);
+                _conn.StateChanged += (s, e) =>
+                {
+                    if (e.NewState == ConnectionState.Connected) opened.Set();
+                    if (e.NewState == ConnectionState.Disconnected) closed.Set();
+                };
+                _conn.Connect("sipc.example", 8080);
+                var req = new SipRequest("S", "im.example");
+                req.Message.AddHeader(new SipcCallIdHeader(_conn.NextCallId()));
+                req.Message.AddHeader(new SipcCSeqHeader(1, "S"));
+                var done = new ManualResetEvent(false);
+                req.FinalResponseReceived += (s, e) => done.Set();
+                _conn.Send(req);
+                Assert.True(opened.WaitOne(10000), "the tunnel did not open");
+                Assert.True(done.WaitOne(10000), "the request given while opening never went out");
+
+                _conn.Close();
+                Assert.True(closed.WaitOne(10000), "the tunnel did not close");
+                // once closed, a send is reported failed rather than left in the queue
+                var late = new SipRequest("S", "im.example");
+                late.Message.AddHeader(new SipcCallIdHeader(_conn.NextCallId()));
+                late.Message.AddHeader(new SipcCSeqHeader(2, "S"));
+                var lateFailed = new ManualResetEvent(false);
+                late.SendMessageFailed += (s, e) => lateFailed.Set();
+                _conn.Send(late);
+                Assert.True(lateFailed.WaitOne(5000), "a send after the close was neither sent nor reported");
+            }
+            finally
+            {
+                Zenmevio.Client.Utils.ClientLogger.Logger = logger;
+                ConnectionFactory.RegisterConnectionManager(null);
+                _conn.Close();
+                server.Dispose();
+            }
+        }
     }
 }

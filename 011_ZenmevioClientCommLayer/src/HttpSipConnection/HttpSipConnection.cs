@@ -314,13 +314,21 @@ namespace Zenmevio.Client.CommLayer.HttpSipConnection
         {
             lock (_syncLockPeekedMessageFlag)
             {
+                Timer timer = _Timer;
+                if (timer == null && this.State != ConnectionState.Connecting && this.State != ConnectionState.Connected)
+                {
+                    // Closed: no timer reads the queue any more, so the message fails here, as
+                    // Close fails those it finds queued.
+                    SipMessageHelper.RaiseSendMessageFailed(msg, null, StringTable.ClientCommLayerString.DefaultSendFaildText, RaiseSendFailed);
+                    return;
+                }
                 AppendMessageItem(msg);
-                if (_peekedMessageFlag == true)
+                if (_peekedMessageFlag == true && timer != null)
                 {
                     _peekedMessageFlag = false;
-                    // Dereferences _Timer, which is null until the connection first reaches
-                    // Connected.
-                    _Timer.Change(0, Timeout.Infinite);
+                    // _Timer is null until the connection first reaches Connected; the queued
+                    // message then goes out on the first tick after the timer starts.
+                    timer.Change(0, Timeout.Infinite);
                 }
             }
 
@@ -580,6 +588,7 @@ namespace Zenmevio.Client.CommLayer.HttpSipConnection
         {
             CloseTimer();
             _Timer = new Timer(RunningProc);
+            _CurTimeSpan = _NormalRequestPeriod;
             KeepTimer(_NormalRequestPeriod, _MaxRequestPeriod);
         }
 
