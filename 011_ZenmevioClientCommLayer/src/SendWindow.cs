@@ -49,11 +49,13 @@ namespace Zenmevio.Client.CommLayer
         private bool CanSendNow(bool needWait)
         {
             System.DateTime now = System.DateTime.Now;
+            LinkedListNode<System.DateTime> added;
+            bool refused = false;
             lock (_sendTimeList)
             {
-                // The attempt is recorded even when it is refused, so refused attempts also fill
-                // the window.
-                _sendTimeList.AddLast(now);
+                // The attempt is recorded here and taken out again if it is refused, so refused
+                // attempts do not fill the window.
+                added = _sendTimeList.AddLast(now);
             }
 
             // Count is read outside the lock, so concurrent callers can see a stale count.
@@ -73,6 +75,8 @@ namespace Zenmevio.Client.CommLayer
                         {
                             Thread.Sleep(_period - (int)span.TotalMilliseconds);
                         }
+                        // After waiting the caller sends, so that attempt keeps its entry.
+                        refused = !needWait;
                         return false;
                     }
                 }
@@ -83,9 +87,16 @@ namespace Zenmevio.Client.CommLayer
                 {
                     lock (_sendTimeList)
                     {
-                        // The oldest entry is always removed once the list is over the limit,
-                        // refused or not, which keeps the list at about _maxMessageCount entries.
-                        _sendTimeList.RemoveFirst();
+                        // A refused attempt removes its own entry; otherwise the oldest entry is
+                        // removed, which keeps the list at about _maxMessageCount entries.
+                        if (refused)
+                        {
+                            _sendTimeList.Remove(added);
+                        }
+                        else
+                        {
+                            _sendTimeList.RemoveFirst();
+                        }
                     }
                 }
             }

@@ -233,6 +233,21 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
+        public void Send_window_refusals_do_not_keep_the_window_shut()
+        {
+            // Two sends in two seconds: the refused tries at 0.5 s must not hold it shut at 2.1 s.
+            Type type = typeof(ConnectionManagerImp).Assembly.GetType("Zenmevio.Client.CommLayer.SendWindow");
+            object window = Activator.CreateInstance(type, new object[] { 2000, 2 });
+            Func<bool> canSend = () => (bool)type.GetMethod("CanSendNow", Type.EmptyTypes).Invoke(window, null);
+            Assert.True(canSend() && canSend());
+            Thread.Sleep(500);
+            Assert.False(canSend() || canSend());
+            Thread.Sleep(1600);
+            Assert.True(canSend() && canSend(), "refused tries kept the window shut");
+            Assert.False(canSend());
+        }
+
+        [Fact]
         public void Http_tunnel_sends_what_was_given_it_while_opening_and_fails_it_once_closed()
         {
             ZenmevioServer.Server server = StandIn.NewServer();
