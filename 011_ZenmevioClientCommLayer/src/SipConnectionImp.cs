@@ -566,7 +566,9 @@ namespace Zenmevio.Client.CommLayer
                     user.VerificationManager.ValidatBegin = false;//清空
                 }
 
-                if (State == ConnectionState.Connected)
+                // A candidate dropped after a failed registration is null here, though a transport
+                // that closes on its own thread (HTTP) may still report Connected.
+                if (_candidateConn != null && State == ConnectionState.Connected)
                 {
                     //连接成功 
                     return;
@@ -581,6 +583,7 @@ namespace Zenmevio.Client.CommLayer
             }
 
             //所有连接均失败
+            State = ConnectionState.Closed;
             string errorText = ClientCommLayerString.DefaultErrorText;
             // This is reached only when no transport ended in Connected.
             RaiseConnectFailed(new FailedEventArgs(new SipConnectionException(errorText), errorText));
@@ -807,6 +810,14 @@ namespace Zenmevio.Client.CommLayer
                     catch (Exception sendex)
                     {
                         ClientLogger.WriteGeneral("SipC Reg action failed.", sendex.ToString(), 10);
+                        try
+                        {
+                            sipConn.Close();
+                        }
+                        catch
+                        {
+                        }
+                        _candidateConn = null;
                     }
                     if (connectResultProc != null)
                     {

@@ -233,6 +233,23 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
+        public void Transport_that_opens_but_cannot_register_fails_the_connect()
+        {
+            var asm = typeof(ConnectionManagerImp).Assembly;
+            object option = Activator.CreateInstance(asm.GetType("Zenmevio.Client.CommLayer.TcpSipConnection.TcpSipConnectionOption"));
+            // no user to register for: the registration step throws once TCP is open
+            _conn = (ISipConnection)Activator.CreateInstance(asm.GetType("Zenmevio.Client.CommLayer.SipConnectionImp"), new object[] { null });
+            _conn.GetType().GetMethod("RegisterConnectionType").Invoke(_conn, new object[] { asm.GetType("Zenmevio.Client.CommLayer.TcpSipConnection.TcpSipConnection"), option });
+            var failed = new ManualResetEvent(false);
+            _conn.ConnectFailed += (s, e) => failed.Set();
+            var connect = System.Threading.Tasks.Task.Run(() => _conn.Connect("127.0.0.1", ((IPEndPoint)_listener.LocalEndpoint).Port));
+            _server = _listener.AcceptTcpClient();
+            Assert.True(connect.Wait(10000), "the connect did not end");
+            Assert.True(failed.WaitOne(5000), "no failure reported");
+            Assert.NotEqual(ConnectionState.Connected, _conn.State);
+        }
+
+        [Fact]
         public void Send_window_refusals_do_not_keep_the_window_shut()
         {
             // Two sends in two seconds: the refused tries at 0.5 s must not hold it shut at 2.1 s.
