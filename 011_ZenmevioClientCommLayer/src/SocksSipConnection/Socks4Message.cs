@@ -1,6 +1,7 @@
 using System;
 using System.Text;
 using System.Net;
+using System.Net.Sockets;
 using System.IO;
 
 namespace Zenmevio.Client.CommLayer.SocksSipConnection
@@ -102,9 +103,11 @@ namespace Zenmevio.Client.CommLayer.SocksSipConnection
                     // The port is written big-endian, two bytes: 8080 becomes 0x1F 0x90.
                     m.WriteByte((byte)(DstPort >> 8));
                     m.WriteByte((byte)DstPort);
-                    // Uses the first resolved address. SOCKS4 carries only 4 address bytes, so an
-                    // IPv6 first result throws.
-                    byte[] addrBytes = Dns.GetHostEntry(DstAddr).AddressList[0].GetAddressBytes();
+                    // Uses the first resolved IPv4 address. SOCKS4 carries only 4 address bytes, so
+                    // a host without an IPv4 address throws.
+                    IPAddress addr = Array.Find(Dns.GetHostAddresses(DstAddr),
+                        delegate(IPAddress a) { return a.AddressFamily == AddressFamily.InterNetwork; });
+                    byte[] addrBytes = addr != null ? addr.GetAddressBytes() : new byte[0];
                     if (addrBytes.Length != 4)
                     {
                         throw new NotSupportedException("Socks4仅支持IP4方式登录");
