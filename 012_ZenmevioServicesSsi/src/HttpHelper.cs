@@ -120,7 +120,7 @@ namespace Zenmevio.Services.Ssi
         /// <returns></returns>
         public static string GetWapSignInIP()
         {
-            return HttpContext.Current.Request.Headers["REMOTE_ADDR"];
+            return HttpContext.Current.Request.ServerVariables["REMOTE_ADDR"];
         }
 
         /// <summary>
