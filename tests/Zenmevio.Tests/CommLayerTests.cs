@@ -161,6 +161,21 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
+        public void Reply_that_carries_only_the_call_id_reaches_its_request()
+        {
+            Open();
+            var req = new SipRequest("S", "im.example");
+            req.Message.AddHeader(new SipcCallIdHeader(7));
+            req.Message.AddHeader(new SipcCSeqHeader(1, "S"));
+            var done = new ManualResetEvent(false);
+            req.FinalResponseReceived += (s, e) => done.Set();
+            _conn.Send(req);
+            ReadRequest();
+            Write("SIPC/4.0 200 OK\r\nI: 7\r\n\r\n");
+            Assert.True(done.WaitOne(5000), "the reply without a CSeq was not matched to its request");
+        }
+
+        [Fact]
         public void Garbage_from_the_server_closes_the_connection()
         {
             Open();
@@ -215,6 +230,90 @@ namespace Zenmevio.Tests
 
             _server.Close();
             Assert.True(closed.WaitOne(5000), "the connection stayed open after the server closed");
+        }
+
+        [Fact]
+        public void Transport_that_opens_but_cannot_register_fails_the_connect()
+        {
+            var asm = typeof(ConnectionManagerImp).Assembly;
+            object option = Activator.CreateInstance(asm.GetType("Zenmevio.Client.CommLayer.TcpSipConnection.TcpSipConnectionOption"));
+            // no user to register for: the registration step throws once TCP is open
+            _conn = (ISipConnection)Activator.CreateInstance(asm.GetType("Zenmevio.Client.CommLayer.SipConnectionImp"), new object[] { null });
+            _conn.GetType().GetMethod("RegisterConnectionType").Invoke(_conn, new object[] { asm.GetType("Zenmevio.Client.CommLayer.TcpSipConnection.TcpSipConnection"), option });
+            var failed = new ManualResetEvent(false);
+            _conn.ConnectFailed += (s, e) => failed.Set();
+            var connect = System.Threading.Tasks.Task.Run(() => _conn.Connect("127.0.0.1", ((IPEndPoint)_listener.LocalEndpoint).Port));
+            _server = _listener.AcceptTcpClient();
+            Assert.True(connect.Wait(10000), "the connect did not end");
+            Assert.True(failed.WaitOne(5000), "no failure reported");
+            Assert.NotEqual(ConnectionState.Connected, _conn.State);
+        }
+
+        [Fact]
+        public void Send_window_refusals_do_not_keep_the_window_shut()
+        {
+            // Two sends in two seconds: the refused tries at 0.5 s must not hold it shut at 2.1 s.
+            Type type = typeof(ConnectionManagerImp).Assembly.GetType("Zenmevio.Client.CommLayer.SendWindow");
+            object window = Activator.CreateInstance(type, new object[] { 2000, 2 });
+            Func<bool> canSend = () => (bool)type.GetMethod("CanSendNow", Type.EmptyTypes).Invoke(window, null);
+            Assert.True(canSend() && canSend());
+            Thread.Sleep(500);
+            Assert.False(canSend() || canSend());
+            Thread.Sleep(1600);
+            Assert.True(canSend() && canSend(), "refused tries kept the window shut");
+            Assert.False(canSend());
+        }
+
+        [Fact]
+        public void Http_tunnel_sends_what_was_given_it_while_opening_and_fails_it_once_closed()
+        {
+            ZenmevioServer.Server server = StandIn.NewServer();
+            server.Start();
+            var logger = Zenmevio.Client.Utils.ClientLogger.Logger;
+            ConnectionFactory.RegisterConnectionManager(new ConnectionManagerImp(new WelreTia.User(new MZMemoryPersistentManager())));
+            try
+            {
+                // the program's start sets the logger, which the tunnel asks before each POST
+                Zenmevio.Client.Utils.ClientLogger.Logger = new ClientLoggerTests.RecordingLogger();
+                var asm = typeof(ConnectionManagerImp).Assembly;
+                object option = Activator.CreateInstance(asm.GetType("Zenmevio.Client.CommLayer.HttpSipConnection.HttpSipConnectionOption"));
+                option.GetType().GetProperty("HttpTurnal").SetValue(option, "http://127.0.0.1:" + server.Port + "/ht/s.aspx");
+                _conn = (ISipConnection)Activator.CreateInstance(asm.GetType("Zenmevio.Client.CommLayer.HttpSipConnection.HttpSipConnection"), new object[] { null, option });
+                var opened = new AutoResetEvent(false);
+                var closed = new AutoResetEvent(false);
+                _conn.StateChanged += (s, e) =>
+                {
+                    if (e.NewState == ConnectionState.Connected) opened.Set();
+                    if (e.NewState == ConnectionState.Disconnected) closed.Set();
+                };
+                _conn.Connect("sipc.example", 8080);
+                var req = new SipRequest("S", "im.example");
+                req.Message.AddHeader(new SipcCallIdHeader(_conn.NextCallId()));
+                req.Message.AddHeader(new SipcCSeqHeader(1, "S"));
+                var done = new ManualResetEvent(false);
+                req.FinalResponseReceived += (s, e) => done.Set();
+                _conn.Send(req);
+                Assert.True(opened.WaitOne(10000), "the tunnel did not open");
+                Assert.True(done.WaitOne(10000), "the request given while opening never went out");
+
+                _conn.Close();
+                Assert.True(closed.WaitOne(10000), "the tunnel did not close");
+                // once closed, a send is reported failed rather than left in the queue
+                var late = new SipRequest("S", "im.example");
+                late.Message.AddHeader(new SipcCallIdHeader(_conn.NextCallId()));
+                late.Message.AddHeader(new SipcCSeqHeader(2, "S"));
+                var lateFailed = new ManualResetEvent(false);
+                late.SendMessageFailed += (s, e) => lateFailed.Set();
+                _conn.Send(late);
+                Assert.True(lateFailed.WaitOne(5000), "a send after the close was neither sent nor reported");
+            }
+            finally
+            {
+                Zenmevio.Client.Utils.ClientLogger.Logger = logger;
+                ConnectionFactory.RegisterConnectionManager(null);
+                _conn.Close();
+                server.Dispose();
+            }
         }
     }
 }
