@@ -1,4 +1,4 @@
-// Stand-in for NCindy, the network session/buffer/packet library the P2P transports of part 007
+// Stand-in for NCindy, the network session/buffer/packet library the P2P transports (WelreTia.P2P)
 // use (no registry serves it). Written from those callers: only the members they call, doing
 // real socket work (see Session.cs and Udt.cs). Not the library's own code.
 using System;

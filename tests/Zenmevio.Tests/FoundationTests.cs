@@ -175,7 +175,7 @@ namespace Zenmevio.Tests
     }
 
     /// <summary>
-    /// Reads the data files the program ships (008_ZenmevioClientResource/Resources) as the
+    /// Reads the data files the program ships (src/Zenmevio/Client/Resource/Resources) as the
     /// program does, by resource name.
     /// </summary>
     [Collection("ResourcesDir")]
@@ -187,12 +187,12 @@ namespace Zenmevio.Tests
         {
             _oldDir = ZenmevioResources.ResourcesDir;
             string root = AppDomain.CurrentDomain.BaseDirectory;
-            while (root != null && !Directory.Exists(Path.Combine(root, "008_ZenmevioClientResource")))
+            while (root != null && !Directory.Exists(Path.Combine(root, "src", "Zenmevio", "Client", "Resource")))
             {
                 root = Path.GetDirectoryName(root.TrimEnd(Path.DirectorySeparatorChar));
             }
             Assert.NotNull(root);
-            ZenmevioResources.ResourcesDir = Path.Combine(root, "008_ZenmevioClientResource", "Resources");
+            ZenmevioResources.ResourcesDir = Path.Combine(root, "src", "Zenmevio", "Client", "Resource", "Resources");
         }
 
         public void Dispose()
