@@ -23,7 +23,7 @@ namespace Zenmevio.Tests
     {
 
         [Fact]
-        public void A1_a_connection_the_server_drops_starts_the_reconnect()
+        public void A_connection_the_server_drops_starts_the_reconnect()
         {
             User alice = StandIn.SignIn(_server, _conns, "900001", "alice-pw");
             alice.Status = UserAccountStatus.Login;
@@ -34,7 +34,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void A1_with_only_an_HTTP_proxy_set_the_sign_in_goes_through_the_servers_HTTP_tunnel()
+        public void With_only_an_HTTP_proxy_set_the_sign_in_goes_through_the_servers_HTTP_tunnel()
         {
             NetworkSetting network = NetworkSetting.Instance;
             bool direct = network.UseDirect, http = network.UseHttpProxy, ie = network.UseIeProxy;
@@ -105,7 +105,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void A4_sign_out_ends_when_a_status_handler_throws_as_the_closed_main_window_does()
+        public void Sign_out_ends_when_a_status_handler_throws_as_the_closed_main_window_does()
         {
             User alice = StandIn.SignIn(_server, _conns, "900001", "alice-pw");
             alice.StatusChanged += (s, e) => { throw new ObjectDisposedException("MainForm"); };
@@ -116,7 +116,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void A10_a_presence_with_its_custom_text_reaches_a_signed_in_buddy()
+        public void A_presence_with_its_custom_text_reaches_a_signed_in_buddy()
         {
             User alice = StandIn.SignIn(_server, _conns, "900001", "alice-pw");
             using (RawSipc bob = new RawSipc(_server.Port))
@@ -135,7 +135,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void A12_A15_a_mood_phrase_and_nickname_committed_from_the_profile_reach_a_buddy()
+        public void A_mood_phrase_and_nickname_committed_from_the_profile_reach_a_buddy()
         {
             User alice = StandIn.SignIn(_server, _conns, "900001", "alice-pw", null, new MZMemoryPersistentManager());
             using (RawSipc bob = new RawSipc(_server.Port))
@@ -156,7 +156,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void A13_a_pause_of_sms_after_sign_out_is_kept_by_the_server_and_lifted_again()
+        public void A_pause_of_sms_after_sign_out_is_kept_by_the_server_and_lifted_again()
         {
             User bob = StandIn.SignIn(_server, _conns, "900002", "bob-pw", null, new MZMemoryPersistentManager());
             foreach (TimeSpan pause in new[] { TimeSpan.FromHours(3), TimeSpan.Zero })
@@ -169,7 +169,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void A8_the_inter_carrier_service_is_subscribed_then_unsubscribed_on_the_server()
+        public void The_inter_carrier_service_is_subscribed_then_unsubscribed_on_the_server()
         {
             User alice = StandIn.SignIn(_server, _conns, "900001", "alice-pw");
             alice.SubscribedServices["VodafoneFederation"] = new ZenmevioService("VodafoneFederation", "Inter-carrier", "", false);
@@ -183,7 +183,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void G2_buddy_verification_from_the_security_page_is_kept_and_refuses_an_add_request()
+        public void Buddy_verification_from_the_security_page_is_kept_and_refuses_an_add_request()
         {
             User carol = StandIn.SignIn(_server, _conns, "900003", "carol-pw", null, new MZMemoryPersistentManager());
             carol.GlobalPermission.Parse("LetMeAddYou_Because_Buddy=2", carol.PermissionManager);
@@ -212,7 +212,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void A3_another_account_signs_in_without_the_previous_accounts_credential()
+        public void Another_account_signs_in_without_the_previous_accounts_credential()
         {
             User user = new User(null);
             user.Initialize(13900000001, "alice-pw", null, PasswordTypeEnum.Plain);
@@ -224,7 +224,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void A3_a_password_no_longer_to_be_saved_leaves_the_accounts_file()
+        public void A_password_no_longer_to_be_saved_leaves_the_accounts_file()
         {
             MZMemoryPersistentManager pm = new MZMemoryPersistentManager();
             new User(pm);
@@ -245,7 +245,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void A2_the_offline_item_signs_in_from_the_local_cache()
+        public void The_offline_item_signs_in_from_the_local_cache()
         {
             CachePm pm = new CachePm();
             pm.Docs["SaveContacts"] = new System.Xml.XmlDocument();
@@ -267,7 +267,7 @@ namespace Zenmevio.Tests
         /// retries (it recursed until a stack overflow).
         /// </summary>
         [Fact]
-        public void A2_an_unreachable_password_switch_fails_after_its_retries()
+        public void An_unreachable_password_switch_fails_after_its_retries()
         {
             User user = new User(null);
             ConnectionFactory.RegisterConnectionManager(new ConnectionManagerImp(user));

@@ -62,7 +62,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void C1_a_message_outside_a_conversation_server_goes_as_plain_text_without_the_font_tags()
+        public void A_message_outside_a_conversation_server_goes_as_plain_text_without_the_font_tags()
         {
             Connection conn = new Connection();
             User alice = SignedIn(conn);
@@ -78,7 +78,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void A16_while_away_a_message_is_answered_with_the_reply_chosen_on_the_page_and_forwarded_to_the_phone()
+        public void While_away_a_message_is_answered_with_the_reply_chosen_on_the_page_and_forwarded_to_the_phone()
         {
             Connection conn = new Connection();
             User alice = SignedIn(conn);
@@ -108,7 +108,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void C7_a_background_and_a_share_folder_named_with_an_ampersand_are_kept_for_the_next_sign_in()
+        public void A_background_and_a_share_folder_named_with_an_ampersand_are_kept_for_the_next_sign_in()
         {
             MZMemoryPersistentManager store = new MZMemoryPersistentManager();
             User alice = new User(store);
@@ -124,7 +124,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void C9_a_voice_chat_invitation_from_one_who_may_call_is_answered_200()
+        public void A_voice_chat_invitation_from_one_who_may_call_is_answered_200()
         {
             Connection conn = new Connection();
             User alice = SignedIn(conn);
@@ -135,7 +135,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void C9_the_answer_to_a_voice_chat_invitation_gives_the_local_address_and_port_apart()
+        public void The_answer_to_a_voice_chat_invitation_gives_the_local_address_and_port_apart()
         {
             Connection conn = new Connection();
             conn.LocalEndPoint = new System.Net.IPEndPoint(System.Net.IPAddress.Loopback, 8080);
@@ -161,7 +161,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void C9_a_buddy_with_no_voice_chat_setting_of_his_own_follows_a_changed_global_one()
+        public void A_buddy_with_no_voice_chat_setting_of_his_own_follows_a_changed_global_one()
         {
             Connection conn = new Connection();
             User alice = SignedIn(conn);
@@ -176,7 +176,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void C9_the_voice_chat_picker_takes_the_navigators_max_ivr_participants_less_the_user()
+        public void The_voice_chat_picker_takes_the_navigators_max_ivr_participants_less_the_user()
         {
             ZenmevioServer.Server server = StandIn.NewServer();
             server.Store.MaxIvrParticipants = 3;
@@ -199,7 +199,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void C2_the_conversation_notify_of_who_entered_makes_the_chat_multi_person()
+        public void The_conversation_notify_of_who_entered_makes_the_chat_multi_person()
         {
             Connection conn = new Connection();
             User alice = SignedIn(conn);
@@ -220,7 +220,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void C1_the_history_scroll_bar_draws_its_arrows()
+        public void The_history_scroll_bar_draws_its_arrows()
         {
             using (vscroll_widget2 bar = new vscroll_widget2())
             using (Bitmap bmp = new Bitmap(20, 200))
@@ -231,7 +231,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void C1_a_windowless_control_repaints_only_when_its_border_changes()
+        public void A_windowless_control_repaints_only_when_its_border_changes()
         {
             using (Control host = new Control())
             {
@@ -248,7 +248,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void C3_after_the_stranger_notice_and_its_link_the_history_still_takes_a_message()
+        public void After_the_stranger_notice_and_its_link_the_history_still_takes_a_message()
         {
             using (ChatRichTextBox box = new ChatRichTextBox())
             {
@@ -264,7 +264,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void C1_ctrl_x_or_a_drop_in_the_read_only_history_leaves_the_selected_text_in_place()
+        public void Ctrl_x_or_a_drop_in_the_read_only_history_leaves_the_selected_text_in_place()
         {
             using (ChatRichTextBox box = new ChatRichTextBox())
             {
@@ -285,7 +285,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void C12_a_portrait_set_through_the_portrait_service_comes_back_with_its_crc()
+        public void A_portrait_set_through_the_portrait_service_comes_back_with_its_crc()
         {
             ZenmevioServer.Server server = StandIn.NewServer();
             server.Start();
@@ -328,7 +328,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void C4_the_fonts_given_to_and_kept_from_the_input_outlive_it_and_an_empty_clipboard_pastes_nothing()
+        public void The_fonts_given_to_and_kept_from_the_input_outlive_it_and_an_empty_clipboard_pastes_nothing()
         {
             using (ChatRichTextBox box = new ChatRichTextBox())
             {
@@ -345,7 +345,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void C4_the_input_menu_of_an_edit_item_in_no_strip_draws()
+        public void The_input_menu_of_an_edit_item_in_no_strip_draws()
         {
             using (menu_widget menu = new menu_widget(null))
             using (Bitmap bmp = new Bitmap(150, 60))
@@ -359,7 +359,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void C4_back_to_enter_after_ctrl_enter_checks_enter_again_for_the_key_handler()
+        public void Back_to_enter_after_ctrl_enter_checks_enter_again_for_the_key_handler()
         {
             const System.Reflection.BindingFlags Any = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
             User alice = new User(new MZMemoryPersistentManager());
@@ -379,7 +379,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void C6_the_image_timer_of_a_chat_box_without_pictures_does_nothing()
+        public void The_image_timer_of_a_chat_box_without_pictures_does_nothing()
         {
             using (ChatRichTextBox box = new ChatRichTextBox())
             {
@@ -444,7 +444,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void C1_C2_a_user_through_socks_chats_on_the_main_connection_whichever_side_opens_and_with_a_third_invited()
+        public void A_user_through_socks_chats_on_the_main_connection_whichever_side_opens_and_with_a_third_invited()
         {
             User alice = SignIn("900001", "alice-pw", true);
             User bob = SignIn("900002", "bob-pw", false);

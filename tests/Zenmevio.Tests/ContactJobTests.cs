@@ -55,7 +55,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void B1_sign_in_list_shows_buddies_in_their_lists()
+        public void Sign_in_list_shows_buddies_in_their_lists()
         {
             using (RawSipc alice = SignIn("900001", "alice-pw"))
             {
@@ -69,7 +69,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void B2_search_finds_a_buddy_by_name()
+        public void Search_finds_a_buddy_by_name()
         {
             using (RawSipc alice = SignIn("900001", "alice-pw"))
             {
@@ -81,7 +81,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void B2_search_finds_a_local_name_by_its_whole_spelling()
+        public void Search_finds_a_local_name_by_its_whole_spelling()
         {
             using (RawSipc alice = SignIn("900001", "alice-pw"))
             {
@@ -96,7 +96,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void B3_refused_then_accepted_request_reaches_the_askers_list()
+        public void Refused_then_accepted_request_reaches_the_askers_list()
         {
             using (RawSipc carol = SignIn("900003", "carol-pw"))
             using (RawSipc bob = SignIn("900002", "bob-pw"))
@@ -122,7 +122,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void H2_a_batch_add_answers_a_buddy_of_both_sides_521_and_keeps_his_name()
+        public void A_batch_add_answers_a_buddy_of_both_sides_521_and_keeps_his_name()
         {
             using (RawSipc alice = SignIn("900001", "alice-pw"))
             {
@@ -136,7 +136,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void H2_a_batch_entry_whose_sid_is_no_number_is_refused_as_invalid()
+        public void A_batch_entry_whose_sid_is_no_number_is_refused_as_invalid()
         {
             User user = new User(new MZMemoryPersistentManager());
             AsyncBizOperation op = new AsyncBizOperation();
@@ -149,7 +149,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void B3_buddy_added_in_the_session_comes_online_with_one_notice()
+        public void Buddy_added_in_the_session_comes_online_with_one_notice()
         {
             using (RawSipc alice = SignIn("900001", "alice-pw"))
             {
@@ -175,7 +175,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void B6_the_chat_card_of_a_VIP_buddy_alone_has_the_badge()
+        public void The_chat_card_of_a_VIP_buddy_alone_has_the_badge()
         {
             using (RawSipc alice = SignIn("900001", "alice-pw"))
             {
@@ -203,7 +203,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void B5_invitation_goes_by_SMS_to_a_number_without_an_account()
+        public void Invitation_goes_by_SMS_to_a_number_without_an_account()
         {
             using (RawSipc alice = SignIn("900001", "alice-pw"))
             {
@@ -216,7 +216,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void B6_local_name_is_kept_for_the_next_sign_in()
+        public void Local_name_is_kept_for_the_next_sign_in()
         {
             using (RawSipc alice = SignIn("900001", "alice-pw"))
             {
@@ -231,7 +231,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void B7_B9_deleted_and_blocked_buddy_is_on_the_blacklist_only()
+        public void Deleted_and_blocked_buddy_is_on_the_blacklist_only()
         {
             using (RawSipc alice = SignIn("900001", "alice-pw"))
             {
@@ -252,7 +252,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void B8_created_renamed_and_deleted_buddy_lists()
+        public void Created_renamed_and_deleted_buddy_lists()
         {
             using (RawSipc alice = SignIn("900001", "alice-pw"))
             {
@@ -270,7 +270,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void B10_the_same_address_book_entry_is_found_existing_once_added_and_another_is_not()
+        public void The_same_address_book_entry_is_found_existing_once_added_and_another_is_not()
         {
             var conns = new System.Collections.Generic.List<ISipConnection>();
             try
@@ -289,7 +289,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void B10_a_batch_add_with_a_nameless_entry_gives_the_ids_to_the_named_ones()
+        public void A_batch_add_with_a_nameless_entry_gives_the_ids_to_the_named_ones()
         {
             var conns = new System.Collections.Generic.List<ISipConnection>();
             try
@@ -318,7 +318,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void B10_address_book_entries_are_added_edited_deleted_and_listed()
+        public void Address_book_entries_are_added_edited_deleted_and_listed()
         {
             using (RawSipc alice = SignIn("900001", "alice-pw"))
             {

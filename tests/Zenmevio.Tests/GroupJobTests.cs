@@ -46,7 +46,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void E1_my_groups_and_their_members_with_roles()
+        public void My_groups_and_their_members_with_roles()
         {
             using (Client alice = SignIn("900001", "alice-pw"))
             {
@@ -64,7 +64,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void E2_a_new_group_needs_a_name_and_is_listed_as_its_creators()
+        public void A_new_group_needs_a_name_and_is_listed_as_its_creators()
         {
             using (Client alice = SignIn("900001", "alice-pw"))
             {
@@ -78,7 +78,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void E3_an_application_waits_for_the_owner_and_can_be_withdrawn()
+        public void An_application_waits_for_the_owner_and_can_be_withdrawn()
         {
             using (Client alice = SignIn("900001", "alice-pw"))
             using (Client bob = SignIn("900002", "bob-pw"))
@@ -98,7 +98,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void E4_the_owner_lets_one_applicant_in_and_turns_one_away_and_an_invitee_accepts()
+        public void The_owner_lets_one_applicant_in_and_turns_one_away_and_an_invitee_accepts()
         {
             using (Client alice = SignIn("900001", "alice-pw"))
             using (Client bob = SignIn("900002", "bob-pw"))
@@ -133,7 +133,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void E1_a_member_who_joins_in_the_session_is_told_online_to_the_others()
+        public void A_member_who_joins_in_the_session_is_told_online_to_the_others()
         {
             using (Client alice = SignIn("900001", "alice-pw"))
             using (Client bob = SignIn("900002", "bob-pw"))
@@ -151,7 +151,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void E5_an_invitation_reaches_the_buddy_and_a_member_is_not_invited_again()
+        public void An_invitation_reaches_the_buddy_and_a_member_is_not_invited_again()
         {
             using (Client alice = SignIn("900001", "alice-pw"))
             using (Client bob = SignIn("900002", "bob-pw"))
@@ -170,7 +170,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void E6_a_group_message_reaches_the_other_signed_in_members_in_order()
+        public void A_group_message_reaches_the_other_signed_in_members_in_order()
         {
             using (Client alice = SignIn("900001", "alice-pw"))
             using (Client bob = SignIn("900002", "bob-pw"))
@@ -189,7 +189,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void E7_settings_and_my_group_card_are_kept_and_only_managers_change_the_group()
+        public void Settings_and_my_group_card_are_kept_and_only_managers_change_the_group()
         {
             using (Client alice = SignIn("900001", "alice-pw"))
             using (Client bob = SignIn("900002", "bob-pw"))
@@ -218,7 +218,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void E8_managers_removal_leaving_and_deleting()
+        public void Managers_removal_leaving_and_deleting()
         {
             using (Client alice = SignIn("900001", "alice-pw"))
             using (Client bob = SignIn("900002", "bob-pw"))
@@ -251,7 +251,7 @@ namespace Zenmevio.Tests
         const System.Reflection.BindingFlags Any = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
 
         [Fact]
-        public void E1_a_groups_rank_is_the_heat_of_its_last_weeks_messages()
+        public void A_groups_rank_is_the_heat_of_its_last_weeks_messages()
         {
             using (Client alice = SignIn("900001", "alice-pw"))
             {
@@ -265,7 +265,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void E7_a_managers_new_portrait_is_uploaded_fetched_and_told_to_the_members()
+        public void A_managers_new_portrait_is_uploaded_fetched_and_told_to_the_members()
         {
             using (Client alice = SignIn("900001", "alice-pw"))
             using (Client bob = SignIn("900002", "bob-pw"))
@@ -300,7 +300,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void E7_a_members_card_shows_in_the_groups_tab_when_a_sign_in_loads_the_groups_again()
+        public void A_members_card_shows_in_the_groups_tab_when_a_sign_in_loads_the_groups_again()
         {
             var conns = new System.Collections.Generic.List<Zenmevio.Client.Base.ISipConnection>();
             try
@@ -348,7 +348,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void E2_a_new_groups_member_list_is_loaded_and_holds_its_creator()
+        public void A_new_groups_member_list_is_loaded_and_holds_its_creator()
         {
             var conns = new System.Collections.Generic.List<Zenmevio.Client.Base.ISipConnection>();
             try
@@ -374,7 +374,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void E2_the_categories_are_there_when_the_create_dialog_first_reads_them()
+        public void The_categories_are_there_when_the_create_dialog_first_reads_them()
         {
             User user = new User(null);
             XmlDocument nav = new XmlDocument();

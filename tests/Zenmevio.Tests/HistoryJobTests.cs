@@ -92,7 +92,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void F1_first_sign_in_moves_the_folders_and_the_manager_lists_pages_and_searches()
+        public void First_sign_in_moves_the_folders_and_the_manager_lists_pages_and_searches()
         {
             _user.InternalId = "700001";
             Assert.Contains("TransferToInternalID(0,700001)", _calls);
@@ -120,7 +120,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void F1_the_player_tree_loads_when_a_direct_note_is_kept_without_the_direct_sms_service()
+        public void The_player_tree_loads_when_a_direct_note_is_kept_without_the_direct_sms_service()
         {
             _user.InternalId = "700001";
             _user.HistoryManager.SaveMessage(Im("d1", _me, new Player("tel:13900000009", "", PlayerType.DirectNote), 31, "a note"));
@@ -133,7 +133,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void F2_a_chat_opens_with_the_newest_lines_first_as_the_chat_window_prints_them_back()
+        public void A_chat_opens_with_the_newest_lines_first_as_the_chat_window_prints_them_back()
         {
             Chat();
             IList<InstantMessage> recent = _user.HistoryManager.LoadRecentMessages<InstantMessage>(_bob, 3);
@@ -141,7 +141,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void F3_deleting_a_buddys_history_keeps_the_others_and_system_messages_are_hidden()
+        public void Deleting_a_buddys_history_keeps_the_others_and_system_messages_are_hidden()
         {
             Chat();
             _user.HistoryManager.SaveMessage(Im("s1", new Player("sys", "系统", PlayerType.System), _me, 40, "notice"));
@@ -176,7 +176,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void F4_a_buddy_picked_for_the_text_export_gets_a_file_of_his_lines()
+        public void A_buddy_picked_for_the_text_export_gets_a_file_of_his_lines()
         {
             Chat();
             // an SMS as SMSManager keeps it (no Extend), and a file received and one sent as the
@@ -213,7 +213,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void F5_an_exported_database_is_imported_back_after_deleting()
+        public void An_exported_database_is_imported_back_after_deleting()
         {
             Chat();
             string file = Path.Combine(_dir, "export.fdb");
@@ -235,7 +235,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void F5_another_accounts_database_is_refused_and_the_history_kept()
+        public void Another_accounts_database_is_refused_and_the_history_kept()
         {
             _user.InternalId = "700001";
             Chat();
@@ -267,7 +267,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void F6_with_saving_turned_off_a_new_line_is_not_kept_and_on_again_it_is()
+        public void With_saving_turned_off_a_new_line_is_not_kept_and_on_again_it_is()
         {
             MessageHistoryManager manager = new MessageHistoryManager(_framework);
             ConversationSetting setting = _user.Configuration.UserSetting.ConversationSetting;

@@ -43,7 +43,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void H1_the_listed_exporters_write_every_buddy_and_the_export_takes_this_systems_path()
+        public void The_listed_exporters_write_every_buddy_and_the_export_takes_this_systems_path()
         {
             List<ImportExportManager.ImportExportPlugin> plugins = new ImportExportManager(null).GetExportPlugins();
             string csv = Temp("buddies.csv"), fcl = Path.Combine(Path.GetDirectoryName(csv), "buddies.fcl");
@@ -66,7 +66,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void H2_the_import_window_lists_the_people_of_a_csv_and_a_vcard_that_have_a_number_or_an_id()
+        public void The_import_window_lists_the_people_of_a_csv_and_a_vcard_that_have_a_number_or_an_id()
         {
             List<ImportExportManager.ImportExportPlugin> plugins = new ImportExportManager(null).GetImportPlugins();
             string csv = Temp("buddies.csv");
@@ -83,7 +83,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void H3_the_address_book_wizard_takes_a_file_chosen_on_this_system()
+        public void The_address_book_wizard_takes_a_file_chosen_on_this_system()
         {
             string csv = Temp("adrbook.csv");
             File.WriteAllText(csv, "姓名,手机1\r\n张三,13800138000\r\n");
@@ -102,7 +102,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void H3_an_import_whose_batch_the_server_refuses_ends_on_the_result_page_with_the_entries_not_added()
+        public void An_import_whose_batch_the_server_refuses_ends_on_the_result_page_with_the_entries_not_added()
         {
             // the server adds the first batch of twenty and refuses the second (its address book is full)
             WelreTia.User alice = new WelreTia.User(new MZMemoryPersistentManager());
@@ -150,7 +150,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void H4_an_emoticon_pack_as_the_manager_exports_it_unpacks_as_the_pack_import_reads_it()
+        public void An_emoticon_pack_as_the_manager_exports_it_unpacks_as_the_pack_import_reads_it()
         {
             string image = Temp("smile.png");
             using (System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(20, 20))

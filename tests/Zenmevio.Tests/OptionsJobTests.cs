@@ -148,7 +148,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void G6_the_sign_in_screens_network_link_tests_the_connection_against_the_server_and_a_closed_port()
+        public void The_sign_in_screens_network_link_tests_the_connection_against_the_server_and_a_closed_port()
         {
             Server server = StandIn.NewServer();
             server.Start();
@@ -191,7 +191,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void G6_the_network_pages_socks_proxy_carries_the_connection_test_to_the_servers_sipc_port()
+        public void The_network_pages_socks_proxy_carries_the_connection_test_to_the_servers_sipc_port()
         {
             Server server = StandIn.NewServer();
             server.Start();
@@ -249,7 +249,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void G6_the_http_proxy_test_gives_the_proxy_the_name_and_password_typed_on_the_page()
+        public void The_http_proxy_test_gives_the_proxy_the_name_and_password_typed_on_the_page()
         {
             Server server = StandIn.NewServer();
             server.Start();
@@ -313,7 +313,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void G6_a_direct_test_whose_https_check_fails_leaves_the_user_its_own_address()
+        public void A_direct_test_whose_https_check_fails_leaves_the_user_its_own_address()
         {
             Server server = StandIn.NewServer();
             server.Start();
@@ -352,7 +352,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void G1_general_settings_from_the_tray_are_kept_after_a_restart()
+        public void General_settings_from_the_tray_are_kept_after_a_restart()
         {
             bool[] before = new bool[4], after = new bool[4], onTop = new bool[2];
             Func<SsGeneralControl, CheckBox[]> boxes = page => new CheckBox[] {
@@ -389,7 +389,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void G5_hot_keys_take_a_combination_with_ctrl_or_alt_and_are_kept()
+        public void Hot_keys_take_a_combination_with_ctrl_or_alt_and_are_kept()
         {
             uint[] kept = new uint[3];
             uint[] old = new uint[3];
@@ -422,7 +422,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void G4_a_sound_switched_off_on_its_page_is_kept()
+        public void A_sound_switched_off_on_its_page_is_kept()
         {
             bool kept = true;
             OnSignInScreen((main, entryPoint) =>
@@ -447,7 +447,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void F6_ctrl_enter_chosen_on_the_message_page_outlasts_the_commit_and_tells_the_open_chats()
+        public void Ctrl_enter_chosen_on_the_message_page_outlasts_the_commit_and_tells_the_open_chats()
         {
             bool told = false, enter = true;
             OnSignInScreen((main, entryPoint) =>
@@ -485,7 +485,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void B7_a_delete_that_leaves_a_buddy_keeps_the_list_not_the_empty_list_panel()
+        public void A_delete_that_leaves_a_buddy_keeps_the_list_not_the_empty_list_panel()
         {
             bool panel = true;
             OnSignInScreen((main, entryPoint) =>
@@ -503,7 +503,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void B8_buddies_dropped_together_on_a_list_are_each_moved_there_or_copied()
+        public void Buddies_dropped_together_on_a_list_are_each_moved_there_or_copied()
         {
             var lists = new System.Collections.Generic.List<string>();
             OnSignInScreen((main, entryPoint) =>
@@ -535,7 +535,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void B9_a_number_looked_up_on_the_block_dialog_and_then_cleared_leaves_nobody_to_block()
+        public void A_number_looked_up_on_the_block_dialog_and_then_cleared_leaves_nobody_to_block()
         {
             bool found = false, kept = true;
             OnSignInScreen((main, entryPoint) =>
@@ -555,7 +555,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void G3_a_colour_from_the_colour_box_is_kept()
+        public void A_colour_from_the_colour_box_is_kept()
         {
             string kept = null;
             SavingSettings((main, user, setting) =>
@@ -570,7 +570,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void G7_a_channel_hidden_from_its_right_click_menu_is_kept()
+        public void A_channel_hidden_from_its_right_click_menu_is_kept()
         {
             string kept = null;
             SavingSettings((main, user, setting) =>
@@ -592,7 +592,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void A12_the_mood_phrase_drop_down_offers_the_earlier_phrases_and_sets_the_one_picked()
+        public void The_mood_phrase_drop_down_offers_the_earlier_phrases_and_sets_the_one_picked()
         {
             string[] labels = null;
             string newest = null;
@@ -616,7 +616,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void C8_where_the_show_control_is_not_registered_the_main_window_makes_none()
+        public void Where_the_show_control_is_not_registered_the_main_window_makes_none()
         {
             object show = this;
             OnSignInScreen((main, entryPoint) => show = Field<object>(main, "avatarMain"));
@@ -624,7 +624,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void A3_the_sign_in_screen_shows_its_erase_link_inside_its_width()
+        public void The_sign_in_screen_shows_its_erase_link_inside_its_width()
         {
             // it shows with the save options (a short screen hides them) where it ends MarginX
             // (24) inside the sign-in screen
@@ -636,7 +636,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void I12_the_skinned_main_window_names_no_frame_for_mono_to_size_and_place_it_by()
+        public void The_skinned_main_window_names_no_frame_for_mono_to_size_and_place_it_by()
         {
             OnSignInScreen((main, entryPoint) =>
             {

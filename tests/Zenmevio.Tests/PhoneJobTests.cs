@@ -60,7 +60,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void D4_a_file_to_my_own_phone_is_accepted_uploaded_to_the_relay_and_pushed_to_my_number()
+        public void A_file_to_my_own_phone_is_accepted_uploaded_to_the_relay_and_pushed_to_my_number()
         {
             string http = "http://127.0.0.1:" + _server.Port;
             User alice = SignIn("900001", "alice-pw");
@@ -92,7 +92,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void C5_a_file_offered_in_a_new_chat_reaches_the_buddy_who_accepts_it_byte_for_byte()
+        public void A_file_offered_in_a_new_chat_reaches_the_buddy_who_accepts_it_byte_for_byte()
         {
             User alice = SignIn("900001", "alice-pw", new MZMemoryPersistentManager());
             User bob = SignIn("900002", "bob-pw", new MZMemoryPersistentManager());
@@ -146,7 +146,7 @@ namespace Zenmevio.Tests
             Assert.Equal(data, File.ReadAllBytes(offered.FilePath));
         }
         [Fact]
-        public void H2_an_imported_stranger_is_asked_and_a_buddy_who_kept_me_shows_his_presence_at_once()
+        public void An_imported_stranger_is_asked_and_a_buddy_who_kept_me_shows_his_presence_at_once()
         {
             using (RawSipc alice = new RawSipc(_server.Port))
             using (RawSipc carol = new RawSipc(_server.Port))

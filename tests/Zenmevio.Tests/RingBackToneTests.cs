@@ -54,7 +54,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void I5_buddys_tone_comes_in_his_presence_is_bought_and_set_for_the_users_callers()
+        public void Buddys_tone_comes_in_his_presence_is_bought_and_set_for_the_users_callers()
         {
             User alice = Alice();
             Contact bob = alice.ContactList.FindContact("sip:900002@im.example");

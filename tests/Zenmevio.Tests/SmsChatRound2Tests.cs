@@ -37,7 +37,7 @@ namespace Zenmevio.Tests
         /// navigator's config; without it the window threw KeyNotFoundException on opening.
         /// </summary>
         [Fact]
-        public void D3_direct_sms_window_finds_the_fee_of_service_5_in_the_navigator_config()
+        public void Direct_sms_window_finds_the_fee_of_service_5_in_the_navigator_config()
         {
             XmlDocument doc = new XmlDocument();
             doc.LoadXml(new WebClient().UploadString("http://127.0.0.1:" + _server.Port + "/nav/getsystemconfig.aspx", "<config><client type=\"PC\" version=\"0.0.0000\"/></config>"));
@@ -51,7 +51,7 @@ namespace Zenmevio.Tests
         /// must keep a font of its own, or painting the history throws (GDI+ InvalidParameter).
         /// </summary>
         [Fact]
-        public void D3_the_sent_lines_keep_a_font_that_draws_after_the_window_disposes_its_own()
+        public void The_sent_lines_keep_a_font_that_draws_after_the_window_disposes_its_own()
         {
             using (ChatRichTextBox box = new ChatRichTextBox())
             using (System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(200, 40))
@@ -72,7 +72,7 @@ namespace Zenmevio.Tests
         /// receiver as a buddy, though no contact-info reply filled the addable list.
         /// </summary>
         [Fact]
-        public void D3_success_notice_offers_adding_a_receiver_who_is_no_buddy()
+        public void Success_notice_offers_adding_a_receiver_who_is_no_buddy()
         {
             using (SendDirectSMSSuccess box = new SendDirectSMSSuccess(null, new List<Contact>(), true))
             {
@@ -88,7 +88,7 @@ namespace Zenmevio.Tests
         /// again from each TextChanged without end, so the window still sends both lines.
         /// </summary>
         [Fact]
-        public void C4_a_two_line_input_settles_and_gives_both_lines_to_send()
+        public void A_two_line_input_settles_and_gives_both_lines_to_send()
         {
             using (ChatRichTextBox box = new ChatRichTextBox())
             {
@@ -107,7 +107,7 @@ namespace Zenmevio.Tests
         /// OK and Cancel buttons inside the window (they were laid out past its right edge).
         /// </summary>
         [Fact]
-        public void C1_C2_contact_picker_buttons_lie_inside_the_window()
+        public void Contact_picker_buttons_lie_inside_the_window()
         {
             using (InviteForm form = new InviteForm(null, "pick", 3, true, false, new List<Contact>(), null, false, true, false, false))
             {

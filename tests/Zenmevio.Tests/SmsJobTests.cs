@@ -49,7 +49,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void D1_sms_to_a_buddy_is_recorded_counted_and_reaches_the_signed_in_buddy()
+        public void Sms_to_a_buddy_is_recorded_counted_and_reaches_the_signed_in_buddy()
         {
             var bobGets = new BlockingCollection<SipRequest>();
             SignIn("900002", "bob-pw", bobGets);
@@ -66,7 +66,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void D2_group_sms_goes_to_each_buddy_and_a_timed_one_waits_on_the_server()
+        public void Group_sms_goes_to_each_buddy_and_a_timed_one_waits_on_the_server()
         {
             User alice = SignIn("900001", "alice-pw");
             foreach (string uri in new[] { "sip:900002@im.example", "sip:900003@im.example" })
@@ -85,7 +85,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void D2_a_timed_group_sms_offered_for_11_58_is_set_for_12_00()
+        public void A_timed_group_sms_offered_for_11_58_is_set_for_12_00()
         {
             // the window offers server time plus half an hour, the hour set first (InitTimingDate)
             User alice = SignIn("900001", "alice-pw");
@@ -101,7 +101,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void D3_direct_sms_with_signature_to_several_numbers_and_a_malformed_number_fails()
+        public void Direct_sms_with_signature_to_several_numbers_and_a_malformed_number_fails()
         {
             User alice = SignIn("900001", "alice-pw");
             var numbers = new List<IicUri> { new IicUri("tel:13900000003"), new IicUri("tel:13812345678") };
@@ -114,7 +114,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void D4_sms_to_my_own_phone_is_recorded_for_my_number_only()
+        public void Sms_to_my_own_phone_is_recorded_for_my_number_only()
         {
             var aliceGets = new BlockingCollection<SipRequest>();
             User alice = SignIn("900001", "alice-pw", aliceGets);
@@ -127,7 +127,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void D5_scheduled_sms_quota_create_list_cancel_and_a_past_time_is_refused()
+        public void Scheduled_sms_quota_create_list_cancel_and_a_past_time_is_refused()
         {
             User alice = SignIn("900001", "alice-pw");
             ScheduleSmsManager mgr = alice.ScheduleSmsMgr;
@@ -154,7 +154,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void D5_an_entry_sent_meanwhile_leaves_the_list_after_a_new_one()
+        public void An_entry_sent_meanwhile_leaves_the_list_after_a_new_one()
         {
             User alice = SignIn("900001", "alice-pw");
             ScheduleSmsManager mgr = alice.ScheduleSmsMgr;
@@ -169,7 +169,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void D6_mms_hands_the_web_mms_page_to_the_shell()
+        public void Mms_hands_the_web_mms_page_to_the_shell()
         {
             // no browser here: the shell refuses the address and ShellHelper logs it
             IZenmevioLogger old = ClientLogger.Logger;

@@ -61,7 +61,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void I8_online_upgrade_finds_no_newer_version_then_downloads_the_newer_package()
+        public void Online_upgrade_finds_no_newer_version_then_downloads_the_newer_package()
         {
             // the address LiveUpdate reads from the navigator, and its request (GetUpdateInfo)
             string live = Navigator().SelectSingleNode("config/client/pc-live-update").Attributes["value"].Value;
@@ -89,7 +89,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void I8_a_resumed_package_download_that_the_server_answers_whole_keeps_only_the_package()
+        public void A_resumed_package_download_that_the_server_answers_whole_keeps_only_the_package()
         {
             // the stand-in answers the package whole (200) whatever Range asks, as a server that
             // ignores ranges does; the part kept from an earlier try must not stay in front of it
@@ -106,7 +106,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void I4_weather_of_the_chosen_city_comes_from_the_server_and_an_unknown_city_is_not_found()
+        public void Weather_of_the_chosen_city_comes_from_the_server_and_an_unknown_city_is_not_found()
         {
             User user = new User(null);
             ConnectionFactory.RegisterConnectionManager(new ConnectionManagerImp(user));
@@ -123,7 +123,7 @@ namespace Zenmevio.Tests
             Assert.Equal(HttpStatusCode.NotFound, ((HttpWebResponse)ex.Response).StatusCode);
         }
         [Fact]
-        public void A7_a_sign_in_that_cannot_connect_offers_the_network_check_whose_stages_report_once()
+        public void A_sign_in_that_cannot_connect_offers_the_network_check_whose_stages_report_once()
         {
             // User.DoLoginFailed hands the code on: MainForm.CurrentUser_ZenmevioError opens
             // LoginFailedForm (then NetworkDetectForm) for codes outside its UserError list
@@ -144,7 +144,7 @@ namespace Zenmevio.Tests
             Assert.Equal(1, finished);
         }
         [Fact]
-        public void I9_help_forum_and_feedback_go_through_the_redirect_page_the_navigator_names()
+        public void Help_forum_and_feedback_go_through_the_redirect_page_the_navigator_names()
         {
             User user = new User(null);
             user.Configuration.LoadSysSetting(Navigator().SelectSingleNode("config"));
@@ -161,7 +161,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void I11_a_signed_chat_link_is_taken_and_a_tampered_one_refused()
+        public void A_signed_chat_link_is_taken_and_a_tampered_one_refused()
         {
             // the link's scheme and check as CallMe.ParseCallMeParams reads them
             Assembly pc = typeof(Zenmevio.Client.Pc.MainForm).Assembly;
@@ -173,7 +173,7 @@ namespace Zenmevio.Tests
             Assert.Equal(0, Zenmevio.Client.Pc.CallMe.ParseCallMeParams(link + "&v=" + v));
         }
         [Fact]
-        public void I7_the_mobile_mailbox_is_bound_for_the_signed_in_user_and_reads_back_bound()
+        public void The_mobile_mailbox_is_bound_for_the_signed_in_user_and_reads_back_bound()
         {
             User user = new User(null);
             ConnectionFactory.RegisterConnectionManager(new ConnectionManagerImp(user));
@@ -210,7 +210,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void A5_the_sign_up_wizard_requests_create_an_account_that_signs_in()
+        public void The_sign_up_wizard_requests_create_an_account_that_signs_in()
         {
             ProvsionData data = new ProvsionData();
             data.CurrentUser = new User(null);
@@ -249,7 +249,7 @@ namespace Zenmevio.Tests
             Assert.Equal(900004, data.CurrentUser.Sid);
         }
         [Fact]
-        public void A2_a_first_sign_in_keeps_the_remembered_password_for_the_offline_sign_in()
+        public void A_first_sign_in_keeps_the_remembered_password_for_the_offline_sign_in()
         {
             User user = new User(null);
             ConnectionFactory.RegisterConnectionManager(new ConnectionManagerImp(user));
@@ -273,7 +273,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void I6_the_mini_home_page_the_navigator_names_shows_the_signed_in_user()
+        public void The_mini_home_page_the_navigator_names_shows_the_signed_in_user()
         {
             User user = new User(null);
             ConnectionFactory.RegisterConnectionManager(new ConnectionManagerImp(user));
@@ -295,7 +295,7 @@ namespace Zenmevio.Tests
             }
         }
         [Fact]
-        public void A6_A8_the_password_and_service_pages_are_the_server_addresses_the_navigator_gives()
+        public void The_password_and_service_pages_are_the_server_addresses_the_navigator_gives()
         {
             User user = new User(null);
             user.Configuration.LoadSysSetting(Navigator().SelectSingleNode("config"));

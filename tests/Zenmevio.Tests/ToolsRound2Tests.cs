@@ -39,7 +39,7 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
-        public void I4_the_city_chosen_in_extended_settings_gets_its_report_and_the_weather_icon_an_image()
+        public void The_city_chosen_in_extended_settings_gets_its_report_and_the_weather_icon_an_image()
         {
             User user = new User(null);
             ConnectionFactory.RegisterConnectionManager(new ConnectionManagerImp(user));
