@@ -42,7 +42,7 @@ namespace Zenmevio.Tests
             int proxyPort = network.HttpProxy.ServerPort;
             IZenmevioLogger logger = ClientLogger.Logger;
             var settings = OptionsJobTests.Field<Dictionary<string, string>>(FixedClientSetting.Instance, "_dic");
-            User user = new User(new MZMemoryPersistentManager());
+            User user = new User(new MemoryPersistentManager());
             ConnectionFactory.RegisterConnectionManager(new ConnectionManagerImp(user));
             try
             {
@@ -100,7 +100,7 @@ namespace Zenmevio.Tests
             {
                 string xml = System.IO.File.ReadAllText(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(typeof(Server).Assembly.Location), "server-key.xml"));
                 rsa.FromXmlString(xml.Substring(xml.IndexOf("<RSAKeyValue", StringComparison.Ordinal)));
-                return WelreTiaMZTests.HexKey(rsa.ExportParameters(false));
+                return RegistrationAndSettingsTests.HexKey(rsa.ExportParameters(false));
             }
         }
 
@@ -137,7 +137,7 @@ namespace Zenmevio.Tests
         [Fact]
         public void A_mood_phrase_and_nickname_committed_from_the_profile_reach_a_buddy()
         {
-            User alice = StandIn.SignIn(_server, _conns, "900001", "alice-pw", null, new MZMemoryPersistentManager());
+            User alice = StandIn.SignIn(_server, _conns, "900001", "alice-pw", null, new MemoryPersistentManager());
             using (RawSipc bob = new RawSipc(_server.Port))
             {
                 bob.SignIn("900002", "bob-pw");
@@ -158,7 +158,7 @@ namespace Zenmevio.Tests
         [Fact]
         public void A_pause_of_sms_after_sign_out_is_kept_by_the_server_and_lifted_again()
         {
-            User bob = StandIn.SignIn(_server, _conns, "900002", "bob-pw", null, new MZMemoryPersistentManager());
+            User bob = StandIn.SignIn(_server, _conns, "900002", "bob-pw", null, new MemoryPersistentManager());
             foreach (TimeSpan pause in new[] { TimeSpan.FromHours(3), TimeSpan.Zero })
             {
                 bob.Presence.SmsStatus.ProposedValue = pause;
@@ -185,7 +185,7 @@ namespace Zenmevio.Tests
         [Fact]
         public void Buddy_verification_from_the_security_page_is_kept_and_refuses_an_add_request()
         {
-            User carol = StandIn.SignIn(_server, _conns, "900003", "carol-pw", null, new MZMemoryPersistentManager());
+            User carol = StandIn.SignIn(_server, _conns, "900003", "carol-pw", null, new MemoryPersistentManager());
             carol.GlobalPermission.Parse("LetMeAddYou_Because_Buddy=2", carol.PermissionManager);
             carol.GlobalPermission[PermissionPointName.LetMeAddYou_Because_Buddy].Value.ProposedValue = (int)PermissionValueOnlyBuddy.RejectWhenBuddyToMe;
             var answered = new ManualResetEvent(false);
@@ -226,7 +226,7 @@ namespace Zenmevio.Tests
         [Fact]
         public void A_password_no_longer_to_be_saved_leaves_the_accounts_file()
         {
-            MZMemoryPersistentManager pm = new MZMemoryPersistentManager();
+            MemoryPersistentManager pm = new MemoryPersistentManager();
             new User(pm);
             UserAccounts.LastestAccount = new UserAccounts.AccountData("13900000001", "alice-pw", false);
             try
@@ -282,7 +282,7 @@ namespace Zenmevio.Tests
         }
 
         /// <summary>The cached profile as the program stores it: the personal node under the user's uri.</summary>
-        class CachePm : MZMemoryPersistentManager, IPersistentManager
+        class CachePm : MemoryPersistentManager, IPersistentManager
         {
             public new void LoadUserInfo(PersistentDelegate load)
             {

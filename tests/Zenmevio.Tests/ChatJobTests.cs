@@ -110,7 +110,7 @@ namespace Zenmevio.Tests
         [Fact]
         public void A_background_and_a_share_folder_named_with_an_ampersand_are_kept_for_the_next_sign_in()
         {
-            MZMemoryPersistentManager store = new MZMemoryPersistentManager();
+            MemoryPersistentManager store = new MemoryPersistentManager();
             User alice = new User(store);
             ConversationSetting setting = alice.Configuration.UserSetting.ConversationSetting;
             setting.ConversationBackgroundImage = "/home/alice/R&B <1>.png";
@@ -183,7 +183,7 @@ namespace Zenmevio.Tests
             server.Start();
             try
             {
-                User alice = new User(new MZMemoryPersistentManager());
+                User alice = new User(new MemoryPersistentManager());
                 System.Xml.XmlDocument nav = new System.Xml.XmlDocument();
                 nav.LoadXml(new System.Net.WebClient().UploadString("http://127.0.0.1:" + server.Port + "/nav/getsystemconfig.aspx", "<config><client type=\"PC\" version=\"0.0.0000\"/></config>"));
                 alice.Configuration.LoadSysSetting(nav.SelectSingleNode("config"));
@@ -291,7 +291,7 @@ namespace Zenmevio.Tests
             server.Start();
             try
             {
-                User alice = new User(new MZMemoryPersistentManager());
+                User alice = new User(new MemoryPersistentManager());
                 alice.Uri = new IicUri("sip:900001@im.example");
                 ConnectionFactory.RegisterConnectionManager(new Zenmevio.Client.CommLayer.ConnectionManagerImp(alice));
                 string http = "http://127.0.0.1:" + server.Port;
@@ -362,7 +362,7 @@ namespace Zenmevio.Tests
         public void Back_to_enter_after_ctrl_enter_checks_enter_again_for_the_key_handler()
         {
             const System.Reflection.BindingFlags Any = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
-            User alice = new User(new MZMemoryPersistentManager());
+            User alice = new User(new MemoryPersistentManager());
             var window = (Zenmevio.Client.Pc.ConversationWindow)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(Zenmevio.Client.Pc.ConversationWindow));
             typeof(Zenmevio.Client.Pc.BaseConversationWindow).GetField("_currentUser", Any).SetValue(window, alice);
             ToolStripMenuItem enter = new ToolStripMenuItem { Checked = true }, ctrlEnter = new ToolStripMenuItem();
@@ -411,7 +411,7 @@ namespace Zenmevio.Tests
 
         User SignIn(string sid, string password, bool socks)
         {
-            User user = StandIn.SignIn(_server, _conns, sid, password, null, new MZMemoryPersistentManager(), socks ? _socks.Port : 0);
+            User user = StandIn.SignIn(_server, _conns, sid, password, null, new MemoryPersistentManager(), socks ? _socks.Port : 0);
             user.Sid = long.Parse(sid);
             user.Status = UserAccountStatus.Online;
             _lines[user] = new BlockingCollection<string>();

@@ -270,7 +270,7 @@ namespace Zenmevio.Tests
             ZenmevioServer.Server server = StandIn.NewServer();
             server.Start();
             var logger = Zenmevio.Client.Utils.ClientLogger.Logger;
-            ConnectionFactory.RegisterConnectionManager(new ConnectionManagerImp(new WelreTia.User(new MZMemoryPersistentManager())));
+            ConnectionFactory.RegisterConnectionManager(new ConnectionManagerImp(new WelreTia.User(new MemoryPersistentManager())));
             try
             {
                 // the program's start sets the logger, which the tunnel asks before each POST

@@ -44,7 +44,7 @@ namespace Zenmevio.Tests
         /// <summary>The signed-in user as the registration reply leaves it (profile, list, blacklist).</summary>
         internal static User UserFrom(string reg2Body)
         {
-            User user = new User(new MZMemoryPersistentManager());
+            User user = new User(new MemoryPersistentManager());
             // the sign-in's SSI step gives the uri (the list leaves the user out of the blacklist)
             user.Uri = new IicUri("sip:900001@im.example");
             XmlDocument doc = new XmlDocument();
@@ -138,7 +138,7 @@ namespace Zenmevio.Tests
         [Fact]
         public void A_batch_entry_whose_sid_is_no_number_is_refused_as_invalid()
         {
-            User user = new User(new MZMemoryPersistentManager());
+            User user = new User(new MemoryPersistentManager());
             AsyncBizOperation op = new AsyncBizOperation();
             string error = null;
             op.ZenmevioError += (s, e) => error = e.Summary;
@@ -275,7 +275,7 @@ namespace Zenmevio.Tests
             var conns = new System.Collections.Generic.List<ISipConnection>();
             try
             {
-                User alice = StandIn.SignIn(_server, conns, "900001", "alice-pw", null, new MZMemoryPersistentManager());
+                User alice = StandIn.SignIn(_server, conns, "900001", "alice-pw", null, new MemoryPersistentManager());
                 alice.AddressBookList.AsyncAddContact(new AsyncBizOperation(), Entry(alice, "YukiB"));
                 Assert.True(System.Threading.SpinWait.SpinUntil(() => alice.AddressBookList.Contacts.Count == 1, 10000), "the server did not answer");
                 // the check the address-book page makes before it adds what its boxes hold
@@ -294,7 +294,7 @@ namespace Zenmevio.Tests
             var conns = new System.Collections.Generic.List<ISipConnection>();
             try
             {
-                User alice = StandIn.SignIn(_server, conns, "900001", "alice-pw", null, new MZMemoryPersistentManager());
+                User alice = StandIn.SignIn(_server, conns, "900001", "alice-pw", null, new MemoryPersistentManager());
                 alice.AddressBookList.AsyncAddContacts(new AsyncBizOperation(), new[] { Entry(alice, "YukiB"), Entry(alice, ""), Entry(alice, "YukiC") });
                 Assert.True(System.Threading.SpinWait.SpinUntil(() => alice.AddressBookList.Contacts.Count == 2, 10000), "the server did not answer");
                 var entries = alice.AddressBookList.ListAddressBook.ConvertAll(c => c.Name.Value + ":" + c.Id);

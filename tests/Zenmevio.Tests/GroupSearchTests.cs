@@ -63,7 +63,7 @@ namespace Zenmevio.Tests
         [Fact]
         public void A_search_that_finds_nothing_says_so_on_the_result_page()
         {
-            User alice = new User(new MZMemoryPersistentManager());
+            User alice = new User(new MemoryPersistentManager());
             IUserAccountManager accounts = HistoryJobTests.Stub<IUserAccountManager>((name, args) => name == "get_CurrentUser" ? alice : null);
             IFrameworkWindow framework = HistoryJobTests.Stub<IFrameworkWindow>((name, args) => name == "get_AccountManager" ? accounts : null);
             using (SearchPersonalGroupForm form = new SearchPersonalGroupForm(framework))

@@ -105,7 +105,7 @@ namespace Zenmevio.Tests
         public void An_import_whose_batch_the_server_refuses_ends_on_the_result_page_with_the_entries_not_added()
         {
             // the server adds the first batch of twenty and refuses the second (its address book is full)
-            WelreTia.User alice = new WelreTia.User(new MZMemoryPersistentManager());
+            WelreTia.User alice = new WelreTia.User(new MemoryPersistentManager());
             int batches = 0;
             alice.SipConnection = HistoryJobTests.Stub<Zenmevio.Client.Base.ISipConnection>((name, args) =>
             {

@@ -94,8 +94,8 @@ namespace Zenmevio.Tests
         [Fact]
         public void A_file_offered_in_a_new_chat_reaches_the_buddy_who_accepts_it_byte_for_byte()
         {
-            User alice = SignIn("900001", "alice-pw", new MZMemoryPersistentManager());
-            User bob = SignIn("900002", "bob-pw", new MZMemoryPersistentManager());
+            User alice = SignIn("900001", "alice-pw", new MemoryPersistentManager());
+            User bob = SignIn("900002", "bob-pw", new MemoryPersistentManager());
             // as the sign-in hands the user to the P2P layer (User.AsyncLogin), which listens while he is online
             foreach (User user in new User[] { alice, bob })
             {

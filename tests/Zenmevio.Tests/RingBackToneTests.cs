@@ -33,7 +33,7 @@ namespace Zenmevio.Tests
                 raw.SignIn("900001", "alice-pw");
                 reg2 = raw.Reg2Body;
             }
-            User alice = StandIn.SignIn(_server, _conns, "900001", "alice-pw", null, new MZMemoryPersistentManager());
+            User alice = StandIn.SignIn(_server, _conns, "900001", "alice-pw", null, new MemoryPersistentManager());
             XmlDocument doc = new XmlDocument();
             doc.LoadXml(reg2);
             alice.Reg2ResultV4.LoadReg2ResultV4(doc.FirstChild);

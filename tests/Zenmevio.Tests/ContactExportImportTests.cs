@@ -11,7 +11,7 @@ namespace Zenmevio.Tests
     /// Export of buddies to CSV and .fcl (H1) and import parsing of CSV, .fcl and vCard (H2),
     /// through the exporters and importers the import/export manager creates by type name.
     /// </summary>
-    public class PcRootELTests
+    public class ContactExportImportTests
     {
         private const string TwoContacts =
             "<Contacts>\r\n" +

@@ -18,12 +18,12 @@ namespace Zenmevio.Tests
     /// the stand-in server.
     /// </summary>
     [Collection("Theme")]
-    public class ToolsRound2Tests : IDisposable
+    public class WeatherReportTests : IDisposable
     {
         readonly Server _server;
         readonly string _themes = ThemeManager.ThemesDirectory;
 
-        public ToolsRound2Tests()
+        public WeatherReportTests()
         {
             string dir = Path.GetDirectoryName(typeof(Server).Assembly.Location);
             _server = StandIn.NewServer();

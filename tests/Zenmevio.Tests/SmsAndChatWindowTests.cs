@@ -17,11 +17,11 @@ namespace Zenmevio.Tests
     /// The SMS and chat jobs run again from the main window (D3 direct SMS, C4 send keys): what
     /// their windows read, through the program's own code.
     /// </summary>
-    public class SmsChatRound2Tests : IDisposable
+    public class SmsAndChatWindowTests : IDisposable
     {
         readonly Server _server;
 
-        public SmsChatRound2Tests()
+        public SmsAndChatWindowTests()
         {
             _server = StandIn.NewServer();
             _server.Start();

@@ -11,7 +11,7 @@ using Zenmevio.Common;
 
 namespace Zenmevio.Tests
 {
-    public class WelreTiaMZTests
+    public class RegistrationAndSettingsTests
     {
         // the server's key as FixedClientSetting.PublicKey and the 401's key hold it: hex modulus + "010001"
         internal static string HexKey(RSAParameters p)
@@ -146,7 +146,7 @@ namespace Zenmevio.Tests
         [Fact]
         public void Server_addresses_with_an_ampersand_survive_the_system_settings_file()
         {
-            User user = new User(new MZMemoryPersistentManager());
+            User user = new User(new MemoryPersistentManager());
             XmlDocument config = new XmlDocument();
             config.LoadXml("<config><servers version=\"1\"><portal>http://portal.example/?a=1&amp;b=2</portal></servers>"
                 + "<http-applications version=\"1\"><weather-info-url>http://weather.example/?c=1&amp;d=2</weather-info-url></http-applications></config>");
@@ -363,7 +363,7 @@ namespace Zenmevio.Tests
         [Fact]
         public void Registration_reply_fills_profile_contacts_score_services_and_credentials()
         {
-            User user = new User(new MZMemoryPersistentManager());
+            User user = new User(new MemoryPersistentManager());
             XmlDocument doc = new XmlDocument();
             doc.LoadXml("<results><user-info>"
                 + "<personal version=\"5\" nickname=\"Nick\" impresa=\"hello\" user-id=\"77\"/>"
@@ -398,7 +398,7 @@ namespace Zenmevio.Tests
         [Fact]
         public void Group_list_cache_keeps_group_details_and_member_roles()
         {
-            MZMemoryPersistentManager pm = new MZMemoryPersistentManager();
+            MemoryPersistentManager pm = new MemoryPersistentManager();
             User user = new User(pm);
             user.Sid = 1;
             PersonalGroupManager mgr = user.PersonalGroupManager;
@@ -428,9 +428,9 @@ namespace Zenmevio.Tests
     }
 
     /// <summary>IPersistentManager keeping each section in memory (load reads what save wrote).</summary>
-    internal class MZMemoryPersistentManager : IPersistentManager
+    internal class MemoryPersistentManager : IPersistentManager
     {
-        private readonly string _dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "wt007mz-pm");
+        private readonly string _dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "memory-pm");
         public readonly Dictionary<string, XmlDocument> Docs = new Dictionary<string, XmlDocument>();
         private void Run(string key, PersistentDelegate d)
         {

@@ -9,7 +9,7 @@ using Zenmevio.Client.Pc;
 
 namespace Zenmevio.Tests
 {
-    public class PcRootADTests
+    public class CsvChannelAndReconnectTests
     {
         #region CSV import
         private static CSVReader Csv(string text)

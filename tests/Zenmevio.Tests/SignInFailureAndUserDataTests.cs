@@ -13,7 +13,7 @@ namespace Zenmevio.Tests
     /// configuration download retries), the user's own presence texts,
     /// local overrides of a contact's details and a buddy's ring-back tone.
     /// </summary>
-    public class WelreTiaALTests
+    public class SignInFailureAndUserDataTests
     {
         static LoginException Failure(LoginStage stage, ExceptionType type, System.Exception inner)
         {

@@ -22,7 +22,7 @@ using Xunit;
 
 namespace Zenmevio.Tests
 {
-    public class WelreTiaSubTests
+    public class StunHistoryAndCapabilityTests
     {
         // a STUN binding response as a server sends it: header, MAPPED-ADDRESS, CHANGED-ADDRESS
         private static byte[] BindingResponse(byte[] transactionId, params byte[][] attributes)
