@@ -16,7 +16,7 @@ using ZenmevioServer;
 namespace Zenmevio.Tests
 {
     /// <summary>
-    /// Sign-in and account jobs (A1, A3) and the security options (G2) on a User whose connection is the comm layer's
+    /// Sign-in and account jobs and the security options on a User whose connection is the comm layer's
     /// TcpSipConnection, registered with the stand-in server.
     /// </summary>
     public class AccountJobTests : StandInTests

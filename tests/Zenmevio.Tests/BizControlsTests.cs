@@ -225,7 +225,7 @@ namespace Zenmevio.Tests
         }
 
         /// <summary>
-        /// B8: with Ctrl held, a press on one of the selected rows and a drag take them all; a
+        /// With Ctrl held, a press on one of the selected rows and a drag take them all; a
         /// Ctrl-click without a drag takes its row in or out.
         /// </summary>
         [Fact]
@@ -259,7 +259,7 @@ namespace Zenmevio.Tests
             Assert.True(tree_widget.is_equal(tree.selected_items[0], bob));
         }
 
-        /// <summary>C11: a notice is shown, starting at the bottom-right corner of the working area.</summary>
+        /// <summary>A notice is shown, starting at the bottom-right corner of the working area.</summary>
         [Fact]
         public void ANoticeIsShownAtTheBottomRightOfTheWorkingArea()
         {

@@ -17,7 +17,7 @@ using Zenmevio.Client.Pc.WndlessControls;
 namespace Zenmevio.Tests
 {
     /// <summary>
-    /// Conversations (jobs C1-C12): what the chat window and its dialog do with a message, a
+    /// Conversations: what the chat window and its dialog do with a message, a
     /// conversation notify and the chat window's own controls.
     /// </summary>
     public class ChatJobTests

@@ -8,7 +8,7 @@ using Zenmevio.Client.Pc;
 namespace Zenmevio.Tests
 {
     /// <summary>
-    /// Export of buddies to CSV and .fcl (H1) and import parsing of CSV, .fcl and vCard (H2),
+    /// Export of buddies to CSV and .fcl and import parsing of CSV, .fcl and vCard,
     /// through the exporters and importers the import/export manager creates by type name.
     /// </summary>
     public class ContactExportImportTests

@@ -13,7 +13,7 @@ using ZenmevioServer;
 namespace Zenmevio.Tests
 {
     /// <summary>
-    /// The contacts jobs (B1–B10) against the stand-in server: the requests the client's contact
+    /// The contacts jobs against the stand-in server: the requests the client's contact
     /// code sends, and the replies and notifications read back by that code (User, ContactList).
     /// </summary>
     [Collection("Theme")]

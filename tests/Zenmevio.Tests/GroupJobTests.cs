@@ -10,7 +10,7 @@ using ZenmevioServer;
 namespace Zenmevio.Tests
 {
     /// <summary>
-    /// The personal-group jobs (E1–E8) against the stand-in server: each request carries the body
+    /// The personal-group jobs against the stand-in server: each request carries the body
     /// PersonalGroupManager writes, and the reply and the events the other members get are read
     /// where the client reads them.
     /// </summary>

@@ -17,7 +17,7 @@ using Zenmevio.Client.Pc.MessageHistory2;
 namespace Zenmevio.Tests
 {
     /// <summary>
-    /// The message history jobs (F1–F6) on a User's own history database, the file its
+    /// The message history jobs on a User's own history database, the file its
     /// persistent manager's history folder names, through the program's history classes.
     /// </summary>
     public class HistoryJobTests : IDisposable

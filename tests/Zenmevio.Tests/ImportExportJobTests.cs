@@ -14,7 +14,7 @@ using Zenmevio.Client.Pc.ImportExport.ImportAddressBook;
 namespace Zenmevio.Tests
 {
     /// <summary>
-    /// The import and export jobs (H1-H4) through the plugins the import/export manager lists, the
+    /// The import and export jobs through the plugins the import/export manager lists, the
     /// import window's reading of them, the address-book wizard's first step and the emoticon pack.
     /// </summary>
     public class ImportExportJobTests

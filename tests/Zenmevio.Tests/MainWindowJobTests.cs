@@ -8,7 +8,7 @@ using Zenmevio.Client.Pc.BizControls;
 namespace Zenmevio.Tests
 {
     /// <summary>
-    /// The signed-in main window and what the jobs of its status menu rest on (B1).
+    /// The signed-in main window and what the jobs of its status menu rest on.
     /// </summary>
     public class MainWindowJobTests
     {

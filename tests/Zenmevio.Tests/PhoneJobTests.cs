@@ -20,8 +20,8 @@ using ZenmevioServer;
 namespace Zenmevio.Tests
 {
     /// <summary>
-    /// A file to my own phone (D4) and to a buddy (C5) through the program's UploadShareContent,
-    /// against the stand-in server's relay; the buddy import's batch request (H2) to people who
+    /// A file to my own phone and to a buddy through the program's UploadShareContent,
+    /// against the stand-in server's relay; the buddy import's batch request to people who
     /// are no buddies.
     /// </summary>
     public class PhoneJobTests : StandInTests

@@ -12,7 +12,7 @@ using ZenmevioServer;
 namespace Zenmevio.Tests
 {
     /// <summary>
-    /// The ring-back tone job (I5): a buddy's tone in his presence, bought and set as the user's
+    /// The ring-back tone job: a buddy's tone in his presence, bought and set as the user's
     /// own through UserPresence, against the stand-in server.
     /// </summary>
     public class RingBackToneTests : StandInTests

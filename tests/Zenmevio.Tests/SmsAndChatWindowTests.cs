@@ -14,7 +14,7 @@ using ZenmevioServer;
 namespace Zenmevio.Tests
 {
     /// <summary>
-    /// The SMS and chat jobs run again from the main window (D3 direct SMS, C4 send keys): what
+    /// The SMS and chat jobs from the main window (direct SMS, send keys): what
     /// their windows read, through the program's own code.
     /// </summary>
     public class SmsAndChatWindowTests : IDisposable

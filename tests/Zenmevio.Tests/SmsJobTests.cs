@@ -18,7 +18,7 @@ using ZenmevioServer;
 namespace Zenmevio.Tests
 {
     /// <summary>
-    /// The SMS jobs (D1–D6) through the program's own managers (SMSManager, ConversationManager,
+    /// The SMS jobs through the program's own managers (SMSManager, ConversationManager,
     /// ScheduleSmsManager, ConversationManagerImp) on a User whose SIPC connection is the comm
     /// layer's TcpSipConnection, signed in to the stand-in server.
     /// </summary>

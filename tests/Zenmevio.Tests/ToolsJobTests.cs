@@ -14,7 +14,7 @@ using ZenmevioServer;
 namespace Zenmevio.Tests
 {
     /// <summary>
-    /// The tools, web services and account services jobs (I1–I11, A5–A9), each through the
+    /// The tools, web services and account services jobs, each through the
     /// program's own code as the program joins it, against the stand-in server where they ask it.
     /// </summary>
     public class ToolsJobTests : IDisposable

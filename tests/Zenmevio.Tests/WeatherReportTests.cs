@@ -14,7 +14,7 @@ using ZenmevioServer;
 namespace Zenmevio.Tests
 {
     /// <summary>
-    /// The tools jobs of the second round (I4, I6, I7), through the program's own code against
+    /// The weather report of the city chosen in the extended settings, through the program's own code against
     /// the stand-in server.
     /// </summary>
     [Collection("Theme")]
