@@ -878,12 +878,12 @@ namespace Zenmevio.Utils
         /// <summary>
         /// 批量执行图像处理
         /// </summary>
-        /// <param name="taksColl">指定一个转换任务集合</param>
-        public static void BatchTransform(TransformTaskCollection taksColl)
+        /// <param name="tasks">指定一个转换任务集合</param>
+        public static void BatchTransform(TransformTaskCollection tasks)
         {
             // Each task's transform result is not kept. This only has an effect if the transform
             // acts through task.Image itself.
-            foreach (TransformTask task in taksColl)
+            foreach (TransformTask task in tasks)
             {
                 Transform((IImage)task.Image, task.tf);
             }
@@ -1362,11 +1362,11 @@ namespace Zenmevio.Utils
         {
             try
             {
-                Bitmap image1 = new Bitmap(source);
+                Bitmap copy = new Bitmap(source);
                 // Luminance weights for red, green and blue. They sum to 1.0 (0.2125 + 0.7154 +
                 // 0.0721), so pure white maps to full brightness. Any failure returns null rather
                 // than throwing.
-                return new Grayscale(0.2125f, 0.7154f, 0.0721f).Apply(image1);
+                return new Grayscale(0.2125f, 0.7154f, 0.0721f).Apply(copy);
             }
             catch
             {

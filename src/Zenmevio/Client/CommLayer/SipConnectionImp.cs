@@ -591,24 +591,24 @@ namespace Zenmevio.Client.CommLayer
 
         
 
-        private void conBase_ConnectFailed(object sender1, FailedEventArgs e)
+        private void conBase_ConnectFailed(object sender, FailedEventArgs e)
         {
             RaiseConnectFailed(e);
         }
 
         
 
-        private void conBase_RequestReceived(object sender1, SipRequestReceivedEventArgs e)
+        private void conBase_RequestReceived(object sender, SipRequestReceivedEventArgs e)
         {
             RaiseRequestReceived(e);
         }
 
-        private void conBase_SendFailed(object sender1, SendFailedEventArgs e)
+        private void conBase_SendFailed(object sender, SendFailedEventArgs e)
         {
             RaiseSendFailed(e);
         }
 
-        private void conBase_StateChanged(object sender1, StateChangedEventArgs e)
+        private void conBase_StateChanged(object sender, StateChangedEventArgs e)
         {
             RaiseStateChanged(e);
         }
@@ -616,7 +616,7 @@ namespace Zenmevio.Client.CommLayer
         /// <summary>
         /// 底层连接实现验证
         /// </summary>
-        private void conBase_Validate(object sender1, SipValidateEventArgs e)
+        private void conBase_Validate(object sender, SipValidateEventArgs e)
         {
             RaiseValidate(e);
         }
@@ -627,10 +627,10 @@ namespace Zenmevio.Client.CommLayer
             {
                 yield return info;
             }
-            ConnectionInfo _info;
-            while ((_info = RaiseReadNextConnectionInfo()) != null)
+            ConnectionInfo nextInfo;
+            while ((nextInfo = RaiseReadNextConnectionInfo()) != null)
             {
-                yield return _info;
+                yield return nextInfo;
             }
         }
 
@@ -677,13 +677,13 @@ namespace Zenmevio.Client.CommLayer
             
             private void conBase_StateChanged(object sender, StateChangedEventArgs e)
             {
-                ISipConnection sender1 = sender as ISipConnection;
+                ISipConnection connection = sender as ISipConnection;
                 // Once the connection is Connected, this helper detaches, so later failures go
                 // through the outer wrapper's handlers instead.
-                if (sender1.State == ConnectionState.Connected)
+                if (connection.State == ConnectionState.Connected)
                 {
-                    sender1.ConnectFailed -= conBase_ConnectFailed;
-                    sender1.StateChanged -= conBase_StateChanged;
+                    connection.ConnectFailed -= conBase_ConnectFailed;
+                    connection.StateChanged -= conBase_StateChanged;
                 }
                 RaiseStateChanged(e);
             }

@@ -66,9 +66,9 @@ namespace Zenmevio.Client.CommLayer.Common
         /// A part with no body buffer is skipped, and the part stream is created only on the first
         /// part that has a body.
         /// </summary>
-        public void AppendBodyPart(SipcMessage messge)
+        public void AppendBodyPart(SipcMessage message)
         {
-            var body = messge.BodyBuffer;
+            var body = message.BodyBuffer;
             if (body == null)
             {
                 return;

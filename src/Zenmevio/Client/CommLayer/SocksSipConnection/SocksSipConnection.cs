@@ -193,9 +193,9 @@ namespace Zenmevio.Client.CommLayer.SocksSipConnection
                     }
                     else
                     {
-                        TryConnectSocks4(host, port, delegate(Exception ex1)
+                        TryConnectSocks4(host, port, delegate(Exception socks4Error)
                         {
-                            DoConnectionFailed(ex1);
+                            DoConnectionFailed(socks4Error);
                         });
                     }
                 });
@@ -203,12 +203,12 @@ namespace Zenmevio.Client.CommLayer.SocksSipConnection
 		}
         private void WriteConnectionLog()
         {
-            string OldStr = "ProxyHost:" + Option.ProxyHost + " ProxyPort:" + Option.ProxyPort;
-            string Newtring = "<ProxyHost>" + Option.ProxyHost + "</ProxyHost>\r\n"
+            string logText = "ProxyHost:" + Option.ProxyHost + " ProxyPort:" + Option.ProxyPort;
+            string fullText = "<ProxyHost>" + Option.ProxyHost + "</ProxyHost>\r\n"
                                    + "<ProxyPort>" + Option.ProxyPort + "</ProxyPort>";
             // The log entry is tagged "HttpSipConnection" even though this class handles SOCKS
             // connections.
-            ClientLogger.WriteConnection("HttpSipConnection", 0, OldStr, Newtring);
+            ClientLogger.WriteConnection("HttpSipConnection", 0, logText, fullText);
         }
         private void DoConnectionFailed(Exception ex)
         {
