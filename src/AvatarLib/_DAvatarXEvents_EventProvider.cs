@@ -30,7 +30,7 @@ namespace AvatarLib
             System.Runtime.InteropServices.ComTypes.IConnectionPoint pConnectionPoint = null;
             Guid IID__DAvatarXEvents = new Guid(new Byte[] { 228,87,124,222,233,224,42,76,170,71,93,218,249,66,254,193 });
             m_ConnectionPointContainer.FindConnectionPoint(ref IID__DAvatarXEvents, out pConnectionPoint);
-            m_ConnectionPoint = (System.Runtime.InteropServices.ComTypes.IConnectionPoint)pConnectionPoint;
+            m_ConnectionPoint = pConnectionPoint;
             m_aEventSinkHelpers = new ArrayList();
         }
 

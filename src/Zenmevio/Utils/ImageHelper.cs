@@ -885,7 +885,7 @@ namespace Zenmevio.Utils
             // acts through task.Image itself.
             foreach (TransformTask task in tasks)
             {
-                Transform((IImage)task.Image, task.tf);
+                Transform(task.Image, task.tf);
             }
         }
 

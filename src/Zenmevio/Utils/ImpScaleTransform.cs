@@ -108,7 +108,7 @@ namespace Zenmevio.Utils
                             // For example, a 200x100 image into 100x100 gives ratio 2 and
                             // callRatio 1. The scale is 100/200 = 0.5, so the drawn area is 100x50
                             // at X=0, Y=25.
-                            float ratio = (float)imageWidth / (float)imageHeight;
+                            float ratio = imageWidth / imageHeight;
                             float callRatio = (float)Width / (float)Height;
 
                             //if need to keep ratio
@@ -118,11 +118,11 @@ namespace Zenmevio.Utils
 
                                 if (ratio < callRatio)
                                 {
-                                    ratioScale = ((float)Height) / ((float)imageHeight);
+                                    ratioScale = ((float)Height) / imageHeight;
                                 }
                                 else
                                 {
-                                    ratioScale = ((float)Width) / ((float)imageWidth);
+                                    ratioScale = ((float)Width) / imageWidth;
                                 }
 
                                 destHeight = Convert.ToInt32(imageHeight * ratioScale);

@@ -15,7 +15,7 @@ namespace Zenmevio.Client.CommLayer
     {
         private ConnectionInfo _info;
 
-        public ConnectionInfoArgs():this((ConnectionInfo)null)
+        public ConnectionInfoArgs():this(null)
         {}
 
         public ConnectionInfoArgs(ConnectionInfo info)

@@ -30,12 +30,12 @@ namespace Zenmevio.Client.Utils
             try
             {
                 string url = RedirectUrl(function, args);
-                ShellHelper.StartUrl(url, (IDictionary<string, string>)null);
+                ShellHelper.StartUrl(url, null);
             }
             catch (Exception ex)
             {
                 ClientLogger.WriteException(ex);
-                ShellHelper.StartUrl("http://www.portal.example", (IDictionary<string, string>)null);
+                ShellHelper.StartUrl("http://www.portal.example", null);
                 string message = "打开网址发生错误。";
                 string record = string.Format("<RAA a=\"{0}\" b=\"{1}\" c=\"{2}\" d=\"{3}\"/>",
                     User.ServerTime.ToString("yyyy-MM-dd HH:mm:ss"), "", "exception", message);

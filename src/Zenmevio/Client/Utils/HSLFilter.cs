@@ -476,7 +476,7 @@ namespace Zenmevio.Client.Utils
             // it was.
             System.Runtime.InteropServices.Marshal.Copy(rgbValues, 0, ptrImg, length);
             bmImg.UnlockBits(dataImg);
-            return (Image)bmImg;
+            return bmImg;
 
         }
         #endregion
