@@ -33,8 +33,7 @@ namespace Zenmevio.Utils
             try
             {
                 Image image = Image.FromFile(path);
-                Image newImage = GetThumbnailImage(image, width, height);
-                return newImage;
+                return GetThumbnailImage(image, width, height);
             }
             catch
             {
@@ -48,8 +47,7 @@ namespace Zenmevio.Utils
             try
             {
                 Image image = Image.FromFile(path);
-                Image newImage = GetThumbnailImage(image, width, height);
-                return newImage;
+                return GetThumbnailImage(image, width, height);
             }
             catch
             {
@@ -99,16 +97,14 @@ namespace Zenmevio.Utils
             if (image == null) throw new ArgumentNullException("image");
             // With keepRatio false, the output size is the requested width and height regardless
             // of the source aspect ratio.
-            ImpScaleTransform scaletf = new ImpScaleTransform(width, height, keepRatio);
-            return Transform(image, scaletf);
+            return Transform(image, new ImpScaleTransform(width, height, keepRatio));
         }
         public static Image TryGetThumbnailImage(Image image, int width, int height, bool keepRatio)
         {
             if (image == null) return null;
             try
             {
-                ImpScaleTransform scaletf = new ImpScaleTransform(width, height, keepRatio);
-                return Transform(image, scaletf);
+                return Transform(image, new ImpScaleTransform(width, height, keepRatio));
             }
             catch
             {
@@ -128,8 +124,7 @@ namespace Zenmevio.Utils
             try
             {
                 Image image = Image.FromFile(path);
-                Image newImage = GetSquareThumbnailImage(image, size);
-                return newImage;
+                return GetSquareThumbnailImage(image, size);
             }
             catch
             {
@@ -143,8 +138,7 @@ namespace Zenmevio.Utils
             try
             {
                 Image image = Image.FromFile(path);
-                Image newImage = GetSquareThumbnailImage(image, size);
-                return newImage;
+                return GetSquareThumbnailImage(image, size);
             }
             catch
             {
@@ -162,16 +156,14 @@ namespace Zenmevio.Utils
         {
             if (image == null) throw new ArgumentNullException("image");            
             // The square output size comes from this one value, used for both width and height.
-            ImpSquareScaleTransform stf = new ImpSquareScaleTransform(size);
-            return Transform(image, stf);
+            return Transform(image, new ImpSquareScaleTransform(size));
         }
         public static Image TryGetSquareThumbnailImage(Image image, int size)
         {
             if (image == null) return null;
             try
             {
-                ImpSquareScaleTransform stf = new ImpSquareScaleTransform(size);
-                return Transform(image, stf);
+                return Transform(image, new ImpSquareScaleTransform(size));
             }
             catch
             {
@@ -196,8 +188,7 @@ namespace Zenmevio.Utils
             try
             {
                 Image image = Image.FromFile(path);
-                Image newImage = GetScaleGifImage(image, width, height, keepRatio);
-                return newImage;
+                return GetScaleGifImage(image, width, height, keepRatio);
             }
             catch
             {
@@ -211,8 +202,7 @@ namespace Zenmevio.Utils
             try
             {
                 Image image = Image.FromFile(path);
-                Image newImage = GetScaleGifImage(image, width, height, keepRatio);
-                return newImage;
+                return GetScaleGifImage(image, width, height, keepRatio);
             }
             catch
             {
@@ -253,8 +243,7 @@ namespace Zenmevio.Utils
             try
             {
                 Image image = Image.FromFile(path);
-                Image newImage = GetTransparentImage(image, percentage);
-                return newImage;
+                return GetTransparentImage(image, percentage);
             }
             catch
             {
@@ -268,8 +257,7 @@ namespace Zenmevio.Utils
             try
             {
                 Image image = Image.FromFile(path);
-                Image newImage = GetTransparentImage(image, percentage);
-                return newImage;
+                return GetTransparentImage(image, percentage);
             }
             catch
             {
@@ -287,16 +275,14 @@ namespace Zenmevio.Utils
         {
             if (image == null) throw new ArgumentNullException("image");
             // percentage is the opacity factor, in the range 0 to 1 as documented above.
-            ImpAlphaBlendingTransform atf = new ImpAlphaBlendingTransform (percentage);
-            return Transform(image, atf);
+            return Transform(image, new ImpAlphaBlendingTransform (percentage));
         }
         public static Image TryGetTransparentImage(Image image, float percentage)
         {
             if (image == null) return null;
             try
             {
-                ImpAlphaBlendingTransform atf = new ImpAlphaBlendingTransform(percentage);
-                return Transform(image, atf);
+                return Transform(image, new ImpAlphaBlendingTransform(percentage));
             }
             catch
             {
@@ -321,8 +307,7 @@ namespace Zenmevio.Utils
             try
             {
                 Image image = Image.FromFile(path);
-                Image newImage = RotateImage(image, angle);
-                return newImage;
+                return RotateImage(image, angle);
             }
             catch
             {
@@ -337,8 +322,7 @@ namespace Zenmevio.Utils
             try
             {
                 Image image = Image.FromFile(path);
-                Image newImage = RotateImage(image, angle);
-                return newImage;
+                return RotateImage(image, angle);
             }
             catch
             {
@@ -421,8 +405,7 @@ namespace Zenmevio.Utils
             try
             {
                 Image image = Image.FromFile(path);
-                Image newImage = GetSlicedImage(image, x, y, width, height);
-                return newImage;
+                return GetSlicedImage(image, x, y, width, height);
             }
             catch
             {
@@ -435,8 +418,7 @@ namespace Zenmevio.Utils
             try
             {
                 Image image = Image.FromFile(path);
-                Image newImage = GetSlicedImage(image, x, y, width, height);
-                return newImage;
+                return GetSlicedImage(image, x, y, width, height);
             }
             catch
             {
@@ -460,16 +442,14 @@ namespace Zenmevio.Utils
             
             // x and y give the top-left corner of the slice in source pixels, and width and height
             // give the slice size.
-            ImpSliceTransform slicetf = new ImpSliceTransform(x, y, width, height);
-            return Transform(image, slicetf);
+            return Transform(image, new ImpSliceTransform(x, y, width, height));
         }
         public static Image TryGetSlicedImage(Image image, int x, int y, int width, int height)
         {
             if (image == null) return null;
             try
             {
-                ImpSliceTransform slicetf = new ImpSliceTransform(x, y, width, height);
-                return Transform(image, slicetf);
+                return Transform(image, new ImpSliceTransform(x, y, width, height));
             }
             catch
             {
@@ -714,8 +694,7 @@ namespace Zenmevio.Utils
             if (image == null) throw new ArgumentNullException("image");
             if (overlapImage == null) throw new ArgumentNullException("overlapImage");
             // The overlay is placed at x, y and sized to width by height on the base image.
-            ImpOverlayTranform overlaptf = new ImpOverlayTranform(overlapImage, x, y, width, height);
-            return Transform(image, overlaptf);
+            return Transform(image, new ImpOverlayTranform(overlapImage, x, y, width, height));
         }
         public static Image TrySetOverlapImage(Image image, Image overlapImage, int x, int y, int width, int height)
         {
@@ -724,8 +703,7 @@ namespace Zenmevio.Utils
 
             try
             {
-                ImpOverlayTranform overlaptf = new ImpOverlayTranform(overlapImage, x, y, width, height);
-                return Transform(image, overlaptf);
+                return Transform(image, new ImpOverlayTranform(overlapImage, x, y, width, height));
             }
             catch
             {
@@ -854,8 +832,7 @@ namespace Zenmevio.Utils
             if (image == null) throw new ArgumentNullException("image");
             if (overlapImage == null) throw new ArgumentNullException("overlapImage");
             // Same contract as SetOverlapImage, but with the Ex overlay transform.
-            ImpOverlayTranformEx overlaptf = new ImpOverlayTranformEx(overlapImage, x, y, width, height);
-            return Transform(image, overlaptf);
+            return Transform(image, new ImpOverlayTranformEx(overlapImage, x, y, width, height));
         }
         public static Image TrySetOverlapImageEx(Image image, Image overlapImage, int x, int y, int width, int height)
         {
@@ -863,8 +840,7 @@ namespace Zenmevio.Utils
             if (overlapImage == null) return null;
             try
             {
-                ImpOverlayTranformEx overlaptf = new ImpOverlayTranformEx(overlapImage, x, y, width, height);
-                return Transform(image, overlaptf); 
+                return Transform(image, new ImpOverlayTranformEx(overlapImage, x, y, width, height));
             }
             catch
             {
@@ -899,8 +875,7 @@ namespace Zenmevio.Utils
         {
             // The file is opened by GDI+ for as long as img lives, and img is not disposed here.
             Image img = Image.FromFile(filePath);
-            Image newImage = Transform(img, tf);
-            return newImage;
+            return Transform(img, tf);
         }
 
         /// <summary>
@@ -914,8 +889,7 @@ namespace Zenmevio.Utils
             // The stream is read by Image.FromStream, so it must be positioned at the start of the
             // image data.
             Image img = Image.FromStream(stream);
-            Image newImage = Transform(img, tf);
-            return newImage;
+            return Transform(img, tf);
         }
 
         /// <summary>
@@ -945,8 +919,7 @@ namespace Zenmevio.Utils
         {
             // BaseImage wraps the bitmap so that it can be passed as an IImage.
             BaseImage baseImage = new BaseImage(bitmap);
-            Image newImage = Transform(baseImage, tf);
-            return newImage;
+            return Transform(baseImage, tf);
         }
 
         /// <summary>
@@ -958,8 +931,7 @@ namespace Zenmevio.Utils
         public static Image Transform(IImage image, IImageTransform tf)
         {
             // Only the Image of the transform result is handed back to the caller.
-            Image img = tf.Transform(image).Image;
-            return img;
+            return tf.Transform(image).Image;
         }
 
         #endregion

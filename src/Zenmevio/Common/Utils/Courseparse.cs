@@ -38,8 +38,7 @@ namespace Zenmevio.Common.Utils
             {
                 if (i == 0)
                 {
-                    int PID = listcourseid[i].Id;
-                    pids = PID.ToString();
+                    pids = listcourseid[i].Id.ToString();
                 }
                 else
                 {
@@ -48,8 +47,7 @@ namespace Zenmevio.Common.Utils
             }
             // The IDs are appended with no separator after the text, so "m" with PIDs 12 and 34
             // gives "m12&34"; an empty list returns the message unchanged.
-            string _message = message + pids;
-            return _message;
+            return message + pids;
         }
     }
 }

@@ -186,7 +186,6 @@ namespace Zenmevio.Services.Ssi
         /// <param name="signIn"></param>
         public static byte[] GetSignInInfoString(SignInInfo signIn)
         {
-            SignInInfo _signInInfo = signIn;
             int tlvLength = 0;
             int posindex = 0;
             ushort[] SI_headlen = signIn.GetSignInInfoLen();
@@ -197,14 +196,14 @@ namespace Zenmevio.Services.Ssi
                 posindex = CopyUshort(buf, posindex, SI_headlen[tlvLength]);
             }
 
-            posindex = CopyString(buf, posindex, _signInInfo.UserType.ToString());
-            posindex = CopyString(buf, posindex, _signInInfo.UserUri);
-            posindex = CopyString(buf, posindex, _signInInfo.Domain);
-            posindex = CopyString(buf, posindex, _signInInfo.UserIp);
-            posindex = CopyString(buf, posindex, _signInInfo.UserMobileNo);
-            posindex = CopyLong(buf, posindex, _signInInfo.SignInTime.Ticks);
-            posindex = CopyLong(buf, posindex, _signInInfo.SignInTimeOut.Ticks);
-            posindex = CopyString(buf, posindex, _signInInfo.UserSid);
+            posindex = CopyString(buf, posindex, signIn.UserType.ToString());
+            posindex = CopyString(buf, posindex, signIn.UserUri);
+            posindex = CopyString(buf, posindex, signIn.Domain);
+            posindex = CopyString(buf, posindex, signIn.UserIp);
+            posindex = CopyString(buf, posindex, signIn.UserMobileNo);
+            posindex = CopyLong(buf, posindex, signIn.SignInTime.Ticks);
+            posindex = CopyLong(buf, posindex, signIn.SignInTimeOut.Ticks);
+            posindex = CopyString(buf, posindex, signIn.UserSid);
 
             return buf;
         }
