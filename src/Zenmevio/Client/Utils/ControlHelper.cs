@@ -698,7 +698,7 @@ namespace Zenmevio.Client.Utils
             {
                 // WM_PAINT (0x000F) is removed with PM_REMOVE (1) and dispatched so the invalid
                 // region is validated instead of regenerating the message.
-                if (NativeMethods.PeekMessage(ref msg, IntPtr.Zero, 0x000F, 0x000F, 1))
+                if (NativeMethods.PeekMessage(ref msg, IntPtr.Zero, DrawHelper.WM_PAINT, DrawHelper.WM_PAINT, 1))
                 {
                     NativeMethods.DispatchMessage(ref msg);
                     continue;
