@@ -259,15 +259,14 @@ namespace Zenmevio.Client.CommLayer
         {
             get
             {
-                string r = "";
-                r = GetMacAddress();
+                string address = GetMacAddress();
                 // When no address can be read, the month number is returned instead, so callers
                 // always get a non-empty string.
-                if (string.IsNullOrEmpty(r))
+                if (string.IsNullOrEmpty(address))
                 {
-                    r = DateTime.Now.Month.ToString();
+                    address = DateTime.Now.Month.ToString();
                 }
-                return r;
+                return address;
             }
     }
 
@@ -287,12 +286,12 @@ namespace Zenmevio.Client.CommLayer
             ncb.ncb_length = (ushort)iSize;
             ncb.ncb_buffer = buf;
 
-            char addrVal = Win32API.Netbios(ref ncb);
+            char returnCode = Win32API.Netbios(ref ncb);
             // The buffer is copied into a managed struct before it is freed, so lenum stays valid
             // after FreeHGlobal.
             LANA_ENUM lenum = (LANA_ENUM)Marshal.PtrToStructure(ncb.ncb_buffer, typeof(LANA_ENUM));
             Marshal.FreeHGlobal(buf);
-            if (addrVal != 0)
+            if (returnCode != 0)
             {
                 //returns empty on False;
                 return "";
@@ -307,8 +306,8 @@ namespace Zenmevio.Client.CommLayer
                 ncb.ncb_command = (byte)NCBCONST.NCBRESET;
                 ncb.ncb_lana_num = lenum.lana[i];
 
-                addrVal = Win32API.Netbios(ref ncb);
-                if (addrVal != 0)
+                returnCode = Win32API.Netbios(ref ncb);
+                if (returnCode != 0)
                 {
                     return "";//error
                 }
@@ -327,11 +326,11 @@ namespace Zenmevio.Client.CommLayer
                 ncb.ncb_buffer = buf;
                 ncb.ncb_length = (ushort)iSize;
 
-                addrVal = Win32API.Netbios(ref ncb);
+                returnCode = Win32API.Netbios(ref ncb);
 
                 adapt.adapt = (ADAPTER_STATUS)Marshal.PtrToStructure(ncb.ncb_buffer, typeof(ADAPTER_STATUS));
                 Marshal.FreeHGlobal(buf);
-                if (addrVal == 0)
+                if (returnCode == 0)
                 {
                     if (i > 0)
                         macAddress += ":";
