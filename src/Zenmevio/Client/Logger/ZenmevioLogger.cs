@@ -62,14 +62,14 @@ namespace Zenmevio.Client.Logger
 			/// </summary>
 			public void Post(byte[] buffer, int start, int length)
 			{
-				HttpWebRequest _request = ConnectionFactory.CreateHttpWebRequest(_ServerUrl, null, true, true);
+				HttpWebRequest request = ConnectionFactory.CreateHttpWebRequest(_ServerUrl, null, true, true);
 				if (length != 0)
 				{
-					GZipStream stream = new GZipStream(_request.GetRequestStream(), CompressionMode.Compress, false);
+					GZipStream stream = new GZipStream(request.GetRequestStream(), CompressionMode.Compress, false);
 					stream.Write(buffer, start, length);
 					stream.Close();
 				}
-				HttpWebResponse response = (HttpWebResponse)_request.GetResponse();
+				HttpWebResponse response = (HttpWebResponse)request.GetResponse();
 				response.Close();
 			}
 			/// <summary>
@@ -456,12 +456,12 @@ namespace Zenmevio.Client.Logger
 					// becoming 008, and the new log reuses 009.
 					for (int i = 2; i <= MaxLogNo; i++)
 					{
-						string fn = CombineFileName(i);
-						string tfn = CombineFileName(i - 1);
-						if (File.Exists(fn))
+						string fileName = CombineFileName(i);
+						string previousFileName = CombineFileName(i - 1);
+						if (File.Exists(fileName))
 						{
-							File.Delete(tfn);
-							File.Move(fn, tfn);
+							File.Delete(previousFileName);
+							File.Move(fileName, previousFileName);
 						}
 					}
 					logFile = CombineFileName(MaxLogNo);

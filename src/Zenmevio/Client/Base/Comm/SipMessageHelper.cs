@@ -227,10 +227,10 @@ namespace Zenmevio.Client.Base.Comm
         {
             try
             {
-                RaiseEventDelegate<TEventArgs> _handler = _target;
+                RaiseEventDelegate<TEventArgs> handler = _target;
                 // A state of any other type skips the handler silently, and SyncEvent is still set
                 // below.
-                if (null != _handler && state is TEventArgs)
+                if (null != handler && state is TEventArgs)
                 {
                     try
                     {
@@ -240,7 +240,7 @@ namespace Zenmevio.Client.Base.Comm
                         {
                             Thread.CurrentThread.Name = "Zenmevio.Client.Pc BizOp";
                         }
-                        _handler((TEventArgs)state);
+                        handler((TEventArgs)state);
                     }
                     catch (Exception ex)
                     {
