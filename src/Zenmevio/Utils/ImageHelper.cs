@@ -1304,8 +1304,8 @@ namespace Zenmevio.Utils
                             // Alpha is scaled by percent. For example, A = 200 with percent 0.5
                             // gives 100. A percent above 1 can push the value past 255, which
                             // makes FromArgb throw.
-                            int a2 = Convert.ToInt32(color.A * percent);
-                            bitmap.SetPixel(i, j, Color.FromArgb(a2, color.R, color.G, color.B));
+                            int alpha = Convert.ToInt32(color.A * percent);
+                            bitmap.SetPixel(i, j, Color.FromArgb(alpha, color.R, color.G, color.B));
                         }
                     }
                 }

@@ -873,8 +873,7 @@ namespace Zenmevio.Client.CommLayer
         {
             try
             {
-                ConnectionType type = connectionType;
-                switch (type)
+                switch (connectionType)
                 {
                     case ConnectionType.Direct:
                         TestDirect(callBack, configation);
