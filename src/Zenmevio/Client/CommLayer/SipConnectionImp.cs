@@ -259,15 +259,14 @@ namespace Zenmevio.Client.CommLayer
         {
             get
             {
-                string r = "";
-                r = GetMacAddress();
+                string address = GetMacAddress();
                 // When no address can be read, the month number is returned instead, so callers
                 // always get a non-empty string.
-                if (string.IsNullOrEmpty(r))
+                if (string.IsNullOrEmpty(address))
                 {
-                    r = DateTime.Now.Month.ToString();
+                    address = DateTime.Now.Month.ToString();
                 }
-                return r;
+                return address;
             }
     }
 
@@ -287,12 +286,12 @@ namespace Zenmevio.Client.CommLayer
             ncb.ncb_length = (ushort)iSize;
             ncb.ncb_buffer = buf;
 
-            char addrVal = Win32API.Netbios(ref ncb);
+            char returnCode = Win32API.Netbios(ref ncb);
             // The buffer is copied into a managed struct before it is freed, so lenum stays valid
             // after FreeHGlobal.
             LANA_ENUM lenum = (LANA_ENUM)Marshal.PtrToStructure(ncb.ncb_buffer, typeof(LANA_ENUM));
             Marshal.FreeHGlobal(buf);
-            if (addrVal != 0)
+            if (returnCode != 0)
             {
                 //returns empty on False;
                 return "";
@@ -307,8 +306,8 @@ namespace Zenmevio.Client.CommLayer
                 ncb.ncb_command = (byte)NCBCONST.NCBRESET;
                 ncb.ncb_lana_num = lenum.lana[i];
 
-                addrVal = Win32API.Netbios(ref ncb);
-                if (addrVal != 0)
+                returnCode = Win32API.Netbios(ref ncb);
+                if (returnCode != 0)
                 {
                     return "";//error
                 }
@@ -327,11 +326,11 @@ namespace Zenmevio.Client.CommLayer
                 ncb.ncb_buffer = buf;
                 ncb.ncb_length = (ushort)iSize;
 
-                addrVal = Win32API.Netbios(ref ncb);
+                returnCode = Win32API.Netbios(ref ncb);
 
                 adapt.adapt = (ADAPTER_STATUS)Marshal.PtrToStructure(ncb.ncb_buffer, typeof(ADAPTER_STATUS));
                 Marshal.FreeHGlobal(buf);
-                if (addrVal == 0)
+                if (returnCode == 0)
                 {
                     if (i > 0)
                         macAddress += ":";
@@ -591,24 +590,24 @@ namespace Zenmevio.Client.CommLayer
 
         
 
-        private void conBase_ConnectFailed(object sender1, FailedEventArgs e)
+        private void conBase_ConnectFailed(object sender, FailedEventArgs e)
         {
             RaiseConnectFailed(e);
         }
 
         
 
-        private void conBase_RequestReceived(object sender1, SipRequestReceivedEventArgs e)
+        private void conBase_RequestReceived(object sender, SipRequestReceivedEventArgs e)
         {
             RaiseRequestReceived(e);
         }
 
-        private void conBase_SendFailed(object sender1, SendFailedEventArgs e)
+        private void conBase_SendFailed(object sender, SendFailedEventArgs e)
         {
             RaiseSendFailed(e);
         }
 
-        private void conBase_StateChanged(object sender1, StateChangedEventArgs e)
+        private void conBase_StateChanged(object sender, StateChangedEventArgs e)
         {
             RaiseStateChanged(e);
         }
@@ -616,7 +615,7 @@ namespace Zenmevio.Client.CommLayer
         /// <summary>
         /// 底层连接实现验证
         /// </summary>
-        private void conBase_Validate(object sender1, SipValidateEventArgs e)
+        private void conBase_Validate(object sender, SipValidateEventArgs e)
         {
             RaiseValidate(e);
         }
@@ -627,10 +626,10 @@ namespace Zenmevio.Client.CommLayer
             {
                 yield return info;
             }
-            ConnectionInfo _info;
-            while ((_info = RaiseReadNextConnectionInfo()) != null)
+            ConnectionInfo nextInfo;
+            while ((nextInfo = RaiseReadNextConnectionInfo()) != null)
             {
-                yield return _info;
+                yield return nextInfo;
             }
         }
 
@@ -677,13 +676,13 @@ namespace Zenmevio.Client.CommLayer
             
             private void conBase_StateChanged(object sender, StateChangedEventArgs e)
             {
-                ISipConnection sender1 = sender as ISipConnection;
+                ISipConnection connection = sender as ISipConnection;
                 // Once the connection is Connected, this helper detaches, so later failures go
                 // through the outer wrapper's handlers instead.
-                if (sender1.State == ConnectionState.Connected)
+                if (connection.State == ConnectionState.Connected)
                 {
-                    sender1.ConnectFailed -= conBase_ConnectFailed;
-                    sender1.StateChanged -= conBase_StateChanged;
+                    connection.ConnectFailed -= conBase_ConnectFailed;
+                    connection.StateChanged -= conBase_StateChanged;
                 }
                 RaiseStateChanged(e);
             }
