@@ -67,13 +67,13 @@ namespace Zenmevio.Client.Pc.BizControls
         private bool _processURL;
         private bool _FilterFontInfo;
 
-        private ChatEditClickEventHandler fd;
-        private ChatEditClickEventHandler fe;
-        private BeforeContextMenuShowHandler ff;
-        private ChatEditDropHandler fg;
-        private ChatEditClickEventHandler fh;
-        private KeyEventHandler fj;
-        private EventHandler<InsertImageFailedEventArgs> fk;
+        private ChatEditClickEventHandler _linkButtonClick;
+        private ChatEditClickEventHandler _linkClick;
+        private BeforeContextMenuShowHandler _beforeContextMenuShow;
+        private ChatEditDropHandler _dragDrop;
+        private ChatEditClickEventHandler _doubleClick;
+        private KeyEventHandler _keyDown;
+        private EventHandler<InsertImageFailedEventArgs> _insertImageFailed;
 
         private Color _forecolor;
         private Font _textFont;
@@ -286,8 +286,8 @@ namespace Zenmevio.Client.Pc.BizControls
                     
                     this.AppendCRLF();
                     InsertImage(_richTextBox.TextLength, ZenmevioIcons.FetionBlogSign, string.Empty, OleKeyManager.NewKey(), ZenmevioIcons.FetionBlogSign.Size, false, ChatEditEventType.IMAGE);
-                    string text = (blog.LastType == FeikeUpdateType.PICTURE) ? "相册" : blog.Text.Type;
-                    InsertRichTextPlainString(_richTextBox.TextLength, " 更新了" + text + "：", font, Color.Gray);
+                    string updateKind = (blog.LastType == FeikeUpdateType.PICTURE) ? "相册" : blog.Text.Type;
+                    InsertRichTextPlainString(_richTextBox.TextLength, " 更新了" + updateKind + "：", font, Color.Gray);
                     
                     string textSummary;
                     if (blog.LastType != FeikeUpdateType.PICTURE)
@@ -309,8 +309,8 @@ namespace Zenmevio.Client.Pc.BizControls
                                     {
                                         ClientLogger.WriteGeneral(string.Format("textSummary.Length - i :{0}", textSummary.Length - i));
                                     }
-                                    string str4 = textSummary.Substring(0, textSummary.Length - i);
-                                    if (g.MeasureString(str4, font).Width < width)
+                                    string shortened = textSummary.Substring(0, textSummary.Length - i);
+                                    if (g.MeasureString(shortened, font).Width < width)
                                     {
                                         break;
                                     }
@@ -348,8 +348,8 @@ namespace Zenmevio.Client.Pc.BizControls
                         if (blog.Photos[j].ImgStream != null)
                         {
                             InsertRichTextPlainString(_richTextBox.TextLength, " ", font, Color.White);
-                            string str7 = ShellHelper.ParseUrl(blog.Photos[j].Url, _user.Credentials);
-                            InsertImageURLLink(_richTextBox.TextLength, OleKeyManager.NewKey(), str7, "相册:" + blog.Photos[j].Title, URLSecurityLevel.Safe, Image.FromStream(blog.Photos[j].ImgStream), new Size(48, 48), font);
+                            string photoUrl = ShellHelper.ParseUrl(blog.Photos[j].Url, _user.Credentials);
+                            InsertImageURLLink(_richTextBox.TextLength, OleKeyManager.NewKey(), photoUrl, "相册:" + blog.Photos[j].Title, URLSecurityLevel.Safe, Image.FromStream(blog.Photos[j].ImgStream), new Size(48, 48), font);
                         }
                     }
                     AppendCRLF();
@@ -369,16 +369,16 @@ namespace Zenmevio.Client.Pc.BizControls
         /// </summary>
         private string stringFormt(string str)
         {
-            int num = 0;
+            int remaining = 0;
             string s = string.Empty;
-            int num2 = System.Text.Encoding.Default.GetBytes(str).Length / 40;
-            if (num2 > 1)
+            int lineCount = System.Text.Encoding.Default.GetBytes(str).Length / 40;
+            if (lineCount > 1)
             {
                 int start = 0;
                 int length = 20;
                 // The window starts at 20 characters and grows or shrinks until its byte count
                 // hits 40, or 41 when a double-byte character would cross the boundary.
-                while (length <= (num = str.Length - start))
+                while (length <= (remaining = str.Length - start))
                 {
                     if ((System.Text.Encoding.Default.GetBytes(str.Substring(start, length)).Length == 40) || (System.Text.Encoding.Default.GetBytes(str.Substring(start, length)).Length == 0x29))
                     {
@@ -397,9 +397,9 @@ namespace Zenmevio.Client.Pc.BizControls
                     }
                 }
                 // Whatever is left after the last full line is appended unbroken.
-                if (num > 0)
+                if (remaining > 0)
                 {
-                    s += str.Substring(str.Length - num, num);
+                    s += str.Substring(str.Length - remaining, remaining);
                 }
             }
             else
@@ -511,11 +511,11 @@ namespace Zenmevio.Client.Pc.BizControls
                 }
                 if (this._oleObjIndexDict != null)
                 {
-                    foreach (ChatEditOleObject object3 in this._oleObjIndexDict.Values)
+                    foreach (ChatEditOleObject oleObject in this._oleObjIndexDict.Values)
                     {
-                        if (object3 != null)
+                        if (oleObject != null)
                         {
-                            this._richTextBox.DeleteImage(object3.Index);
+                            this._richTextBox.DeleteImage(oleObject.Index);
                         }
                     }
                     this._oleObjIndexDict.Clear();
@@ -540,8 +540,8 @@ namespace Zenmevio.Client.Pc.BizControls
             if(e.Button == MouseButtons.Left && _mouseDownLocation != Point.Empty)
             {
                 this.SaveDirectSendImageToTempFile(this._richTextBox.SelectionStart, this._richTextBox.SelectionLength);
-                string str = this.SelectedHTML;
-                if(str == string.Empty)
+                string selectedHtml = this.SelectedHTML;
+                if(selectedHtml == string.Empty)
                 {
                     return;
                 }
@@ -555,7 +555,7 @@ namespace Zenmevio.Client.Pc.BizControls
                     _dragFromSelf = true;
                     try
                     {
-                        DragDropHelper.DoDragDrop(this._richTextBox , this.SelectedText , str , DragDropEffects.All);
+                        DragDropHelper.DoDragDrop(this._richTextBox , this.SelectedText , selectedHtml , DragDropEffects.All);
                     }
                     finally
                     {
@@ -594,54 +594,54 @@ namespace Zenmevio.Client.Pc.BizControls
             this.Focus();
             if (_richTextBox.SelectionType == RichTextBoxSelectionTypes.Object)
             {
-                if (ff != null)
+                if (_beforeContextMenuShow != null)
                 {
-                    REOBJECT obj = _richTextBox.GetOleObject(this._richTextBox.SelectionStart);
-                    if (!_oleObjIndexDict.ContainsKey((int)obj.dwUser)) return;
-                    ChatEditOleObject obj2 = _oleObjIndexDict[(int)obj.dwUser];
-                    if (obj2 is ChatEditImageObject)
+                    REOBJECT reObject = _richTextBox.GetOleObject(this._richTextBox.SelectionStart);
+                    if (!_oleObjIndexDict.ContainsKey((int)reObject.dwUser)) return;
+                    ChatEditOleObject editObject = _oleObjIndexDict[(int)reObject.dwUser];
+                    if (editObject is ChatEditImageObject)
                     {
-                        ChatEditImageObject obj3 = obj2 as ChatEditImageObject;
-                        ChatEditEventArgs args2 = null;
-                        if (obj3.CustomEmotion != null)
+                        ChatEditImageObject imageObject = editObject as ChatEditImageObject;
+                        ChatEditEventArgs args = null;
+                        if (imageObject.CustomEmotion != null)
                         {
-                            args2 = new ChatEditEventArgs(obj3.Key, string.Empty, obj3.Text, ChatEditEventType.CustomEmotion);
-                            _selectedObject = obj3.CustomEmotion;
+                            args = new ChatEditEventArgs(imageObject.Key, string.Empty, imageObject.Text, ChatEditEventType.CustomEmotion);
+                            _selectedObject = imageObject.CustomEmotion;
                         }
-                        else if (obj3.ImageType == ChatEditEventType.DirectSendImage)
+                        else if (imageObject.ImageType == ChatEditEventType.DirectSendImage)
                         {
-                            args2 = new ChatEditEventArgs(obj3.Key, string.Empty, obj3.Text, ChatEditEventType.DirectSendImage);
-                            _selectedObject = obj3.DirectSendImage;
+                            args = new ChatEditEventArgs(imageObject.Key, string.Empty, imageObject.Text, ChatEditEventType.DirectSendImage);
+                            _selectedObject = imageObject.DirectSendImage;
                         }
-                        else if (obj3.ImageType == ChatEditEventType.SystemEmotion)
+                        else if (imageObject.ImageType == ChatEditEventType.SystemEmotion)
                         {
-                            args2 = new ChatEditEventArgs(obj3.Key, string.Empty, obj3.Text, ChatEditEventType.SystemEmotion);
-                            _selectedObject = obj3.CurrentImage;
+                            args = new ChatEditEventArgs(imageObject.Key, string.Empty, imageObject.Text, ChatEditEventType.SystemEmotion);
+                            _selectedObject = imageObject.CurrentImage;
                         }
                         else
                         {
-                            args2 = new ChatEditEventArgs(obj3.Key, string.Empty, obj3.Text, obj3.ImageType);
-                            _selectedObject = obj3.CurrentImage;
+                            args = new ChatEditEventArgs(imageObject.Key, string.Empty, imageObject.Text, imageObject.ImageType);
+                            _selectedObject = imageObject.CurrentImage;
                         }
-                        ff(this, args2);
+                        _beforeContextMenuShow(this, args);
                     }
-                    else if (obj2 is ChatEditProgressBarObject)
+                    else if (editObject is ChatEditProgressBarObject)
                     {
-                        ChatEditProgressBarObject progresObj = obj2 as ChatEditProgressBarObject;
-                        var args2 = new ChatEditEventArgs(progresObj.Key, string.Empty, string.Empty, ChatEditEventType.PROGRESSBAR);
+                        ChatEditProgressBarObject progresObj = editObject as ChatEditProgressBarObject;
+                        var args = new ChatEditEventArgs(progresObj.Key, string.Empty, string.Empty, ChatEditEventType.PROGRESSBAR);
                         _selectedObject = null;
                         this._richTextBox.SelectionLength = 0;
-                        ff(this, args2);
+                        _beforeContextMenuShow(this, args);
                     }
                 }
             }
             else
             {
-                if (ff != null)
+                if (_beforeContextMenuShow != null)
                 {
-                    ChatEditEventArgs args2 = new ChatEditEventArgs(null, string.Empty, string.Empty, ChatEditEventType.TEXT);
+                    ChatEditEventArgs args = new ChatEditEventArgs(null, string.Empty, string.Empty, ChatEditEventType.TEXT);
                     _selectedObject = this._richTextBox.SelectedText;
-                    ff(this, args2);
+                    _beforeContextMenuShow(this, args);
                 }
             }
         }
@@ -730,21 +730,21 @@ namespace Zenmevio.Client.Pc.BizControls
                 return;
             }
 
-            if (e.Alt && this.fd != null)
+            if (e.Alt && this._linkButtonClick != null)
             {
                 ChatEditLinkObject link = this.GetLink(e.KeyValue);
                 if (link != null)
                 {
                     ChatEditClickEventArgs args = new ChatEditClickEventArgs(link.key, link.Command, link.Text, link.OnClick, ChatEditEventType.LinkButton);
-                    this.fd(this, args);
+                    this._linkButtonClick(this, args);
                     e.Handled = true;
                     return;
                 }
             }
 
-            if (this.fj != null)
+            if (this._keyDown != null)
             {
-                this.fj(sender, e);
+                this._keyDown(sender, e);
             }
         }
 
@@ -769,11 +769,10 @@ namespace Zenmevio.Client.Pc.BizControls
         {
             if (e.Data.GetDataPresent(typeof(string)))
             {
-                object data2 = e.Data.GetData(typeof(string));
-                string str = (string)data2;
+                string dropped = (string)e.Data.GetData(typeof(string));
                 string text = string.Empty;
                 
-                bool flag = DragDropHelper.GetDragDropText(str, out text);
+                bool isMarkup = DragDropHelper.GetDragDropText(dropped, out text);
                 
                 // A text drop is accepted only after DragEnter has recorded a source selection.
                 if ((this._dragStart != -1) || (this._dragLength != -1))
@@ -792,7 +791,7 @@ namespace Zenmevio.Client.Pc.BizControls
                     this._dragStart = -1;
                     this._dragLength = -1;
                     this._richTextBox.SelectionStart = iPos;
-                    if (this._convertString != null && !flag)
+                    if (this._convertString != null && !isMarkup)
                     {
                         text = this._convertString(text);
                     }
@@ -817,40 +816,38 @@ namespace Zenmevio.Client.Pc.BizControls
            
             if (e.Data.GetDataPresent("{66FFF7D8-C9A4-4a5d-9707-82D22DF3633F}"))//从联系人树型控件中拖过来的数据
             {
-                tree_widget.dragging_data data2 = e.Data.GetData("{66FFF7D8-C9A4-4a5d-9707-82D22DF3633F}") as tree_widget.dragging_data;
-                if (data2.dragging_item.data is tree_widget_buddy)
+                tree_widget.dragging_data draggingData = e.Data.GetData("{66FFF7D8-C9A4-4a5d-9707-82D22DF3633F}") as tree_widget.dragging_data;
+                if (draggingData.dragging_item.data is tree_widget_buddy)
                 {
-                    Contact buddy = (data2.dragging_item.data as tree_widget_buddy).contact;
-                    if (fg != null)
+                    Contact buddy = (draggingData.dragging_item.data as tree_widget_buddy).contact;
+                    if (_dragDrop != null)
                     {
                         ChatEditDropEventArgs args = new ChatEditDropEventArgs(buddy);
-                        fg(this, args);
+                        _dragDrop(this, args);
                     }
                 }
             }
             if (e.Data.GetDataPresent("Zenmevio.ZenmevioContact"))
             {
-                object data2 = e.Data.GetData("Zenmevio.ZenmevioContact");
-                Contact contact = data2 as Contact;
+                Contact contact = e.Data.GetData("Zenmevio.ZenmevioContact") as Contact;
                 if (contact == null)
                 {
                     return;
                 }
 
-                if (fg != null)
+                if (_dragDrop != null)
                 {
                     ChatEditDropEventArgs args = new ChatEditDropEventArgs(contact);
-                    fg(this, args);
+                    _dragDrop(this, args);
                 }
             }
             if (e.Data.GetDataPresent(DataFormats.FileDrop))
             {
-                object data2 = e.Data.GetData(DataFormats.FileDrop);
-                string[] sFileNames = (string[])data2;
-                if (fg != null)
+                string[] sFileNames = (string[])e.Data.GetData(DataFormats.FileDrop);
+                if (_dragDrop != null)
                 {
                     ChatEditDropEventArgs args = new ChatEditDropEventArgs(sFileNames);
-                    fg(this, args);
+                    _dragDrop(this, args);
                 }
                 e.Effect = DragDropEffects.None;
             }
@@ -939,24 +936,24 @@ namespace Zenmevio.Client.Pc.BizControls
                     string command = link.Command;
                     if (!link.IsShellCommand)
                     {
-                        if (this.fd != null)
+                        if (this._linkButtonClick != null)
                         {
                             ChatEditClickEventArgs args = new ChatEditClickEventArgs(
                                 link.key, link.Command, link.Text, 
                                 link.OnClick, ChatEditEventType.LinkButton);
-                            this.fd(this, args);
+                            this._linkButtonClick(this, args);
                             return;
                         }
                     }
                     else
                     {
-                        if (this.fe != null)
+                        if (this._linkClick != null)
                         {
                             ChatEditClickEventArgs args = new ChatEditClickEventArgs(null,
                                 link.Command, link.Text, string.Empty, 
                                 ChatEditEventType.Link);
                             args.SecurityLevel = link.SecurityLevel;
-                            this.fe(this, args);
+                            this._linkClick(this, args);
                         }
                     }
                 }
@@ -969,30 +966,30 @@ namespace Zenmevio.Client.Pc.BizControls
 
             if (this._richTextBox.SelectionType == RichTextBoxSelectionTypes.Object)
             {
-                if (this.fh != null)
+                if (this._doubleClick != null)
                 {
-                    REOBJECT obj = this._richTextBox.GetOleObject(this._richTextBox.SelectionStart);
-                    ChatEditOleObject obj2 = _oleObjIndexDict[(int)obj.dwUser];
-                    if (obj2 is ChatEditImageObject)
+                    REOBJECT reObject = this._richTextBox.GetOleObject(this._richTextBox.SelectionStart);
+                    ChatEditOleObject editObject = _oleObjIndexDict[(int)reObject.dwUser];
+                    if (editObject is ChatEditImageObject)
                     {
-                        ChatEditImageObject obj3 = obj2 as ChatEditImageObject;
-                        ChatEditClickEventArgs args = new ChatEditClickEventArgs(obj3.Key, string.Empty, obj3.Text, string.Empty, obj3.ImageType);
-                        this.fh(this, args);
+                        ChatEditImageObject imageObject = editObject as ChatEditImageObject;
+                        ChatEditClickEventArgs args = new ChatEditClickEventArgs(imageObject.Key, string.Empty, imageObject.Text, string.Empty, imageObject.ImageType);
+                        this._doubleClick(this, args);
                     }
-                    else if (obj2 is ChatEditProgressBarObject)
+                    else if (editObject is ChatEditProgressBarObject)
                     {
-                        ChatEditProgressBarObject obj4 = obj2 as ChatEditProgressBarObject;
-                        ChatEditClickEventArgs args2 = new ChatEditClickEventArgs(obj4.Key, string.Empty, string.Empty, string.Empty, ChatEditEventType.PROGRESSBAR);
-                        this.fh(this, args2);
+                        ChatEditProgressBarObject progressBarObject = editObject as ChatEditProgressBarObject;
+                        ChatEditClickEventArgs args = new ChatEditClickEventArgs(progressBarObject.Key, string.Empty, string.Empty, string.Empty, ChatEditEventType.PROGRESSBAR);
+                        this._doubleClick(this, args);
                     }
                 }
             }
             else
             {
-                if (this.fh != null)
+                if (this._doubleClick != null)
                 {
-                    ChatEditClickEventArgs args3 = new ChatEditClickEventArgs(null, string.Empty, string.Empty , string.Empty , ChatEditEventType.TEXT ) ;
-                    this.fh(this, args3);
+                    ChatEditClickEventArgs args = new ChatEditClickEventArgs(null, string.Empty, string.Empty , string.Empty , ChatEditEventType.TEXT ) ;
+                    this._doubleClick(this, args);
                 }
             }
         }
@@ -1880,15 +1877,15 @@ namespace Zenmevio.Client.Pc.BizControls
         /// </summary>
         public void DoCopy()
         {
-            bool flag = false;
+            bool copied = false;
             DataObject dataObject = new DataObject();
             this.SaveDirectSendImageToTempFile(this._richTextBox.SelectionStart, this._richTextBox.SelectionLength);
-            string str = string.Empty;
-            str = this.SelectedHTML;
-            if (!string.IsNullOrEmpty(str))
+            string text = string.Empty;
+            text = this.SelectedHTML;
+            if (!string.IsNullOrEmpty(text))
             {
-                dataObject.SetData(_fetion_unicode_html_format, false, str);
-                flag = true;
+                dataObject.SetData(_fetion_unicode_html_format, false, text);
+                copied = true;
             }
             if (this._richTextBox.SelectionType == RichTextBoxSelectionTypes.Object)
             {
@@ -1896,16 +1893,16 @@ namespace Zenmevio.Client.Pc.BizControls
                 if (image != null)
                 {
                     dataObject.SetImage(image);
-                    flag = true;
+                    copied = true;
                 }
             }
-            str = this.SelectedText;
-            if (!string.IsNullOrEmpty(str))
+            text = this.SelectedText;
+            if (!string.IsNullOrEmpty(text))
             {
-                dataObject.SetText(str, TextDataFormat.UnicodeText);
-                flag = true;
+                dataObject.SetText(text, TextDataFormat.UnicodeText);
+                copied = true;
             }
-            if (flag)
+            if (copied)
             {
                 try
                 {
@@ -1930,21 +1927,21 @@ namespace Zenmevio.Client.Pc.BizControls
                 ChatEditOleObject _editObject = this._oleObjIndexDict[(int)_reObject.dwUser];
                 if (_editObject is ChatEditImageObject)
                 {
-                    ChatEditImageObject obj1 = _editObject as ChatEditImageObject;
-                    AmigoImage image1 = null;
-                    if (obj1.CustomEmotion != null)
+                    ChatEditImageObject imageObject = _editObject as ChatEditImageObject;
+                    AmigoImage image = null;
+                    if (imageObject.CustomEmotion != null)
                     {
-                        image1 = InnerGetEmoticonImage(obj1.CustomEmotion.Id, true);
-                        return image1.Image;
+                        image = InnerGetEmoticonImage(imageObject.CustomEmotion.Id, true);
+                        return image.Image;
                     }
-                    else if (obj1.ImageType == ChatEditEventType.SystemEmotion)
+                    else if (imageObject.ImageType == ChatEditEventType.SystemEmotion)
                     {
-                        image1 = InnerGetEmoticonImage(obj1.Text, false);
-                        return image1.Image;
+                        image = InnerGetEmoticonImage(imageObject.Text, false);
+                        return image.Image;
                     }
-                    else if (obj1.ImageType == ChatEditEventType.DirectSendImage)
+                    else if (imageObject.ImageType == ChatEditEventType.DirectSendImage)
                     {
-                        return obj1.DirectSendImage.Image;
+                        return imageObject.DirectSendImage.Image;
                     }
                     else 
                     {
@@ -2065,8 +2062,8 @@ namespace Zenmevio.Client.Pc.BizControls
         {
             _firedByFunction = true;
             int selectionStart = this._richTextBox.SelectionStart;
-            bool flag = false;
-            int num2 = 0;
+            bool removed = false;
+            int removedLength = 0;
             ChatEditLinkObject removeItem = null;
             foreach (ChatEditLinkObject link in this._linkObjectDict)
             {
@@ -2076,11 +2073,11 @@ namespace Zenmevio.Client.Pc.BizControls
                     // afterwards, so it ends read-only even if it started writable.
                     this.ReadOnly = false;
                     this._richTextBox.SelectionStart = link.Pos;
-                    num2 = link.Text.Length + (((int)link.HotKey == (int)Keys.None) ? 0 : link.HotKeyText.Length);
+                    removedLength = link.Text.Length + (((int)link.HotKey == (int)Keys.None) ? 0 : link.HotKeyText.Length);
                     this._richTextBox.SelectionLength = link.Text.Length;
                     this._richTextBox.SetSelectionLink(false);
                     this._richTextBox.SelectionStart = link.Pos;
-                    this._richTextBox.SelectionLength = num2;
+                    this._richTextBox.SelectionLength = removedLength;
 
                     int secStart = this._richTextBox.SelectionStart + this._richTextBox.SelectionLength + 1;
                     int defaultStart = this._richTextBox.SelectionStart;
@@ -2095,12 +2092,12 @@ namespace Zenmevio.Client.Pc.BizControls
                         this._richTextBox.SetSelectionLink(true);
                     }
                     removeItem = link;
-                    flag = true;
+                    removed = true;
                     this.ReadOnly = true;
                 }
-                else if (flag)
+                else if (removed)
                 {
-                    link.Pos -= num2;
+                    link.Pos -= removedLength;
                 }
             }
             if (removeItem != null)
@@ -2691,16 +2688,16 @@ namespace Zenmevio.Client.Pc.BizControls
                 using(Font font = new Font(chatEditProgressBarObject.FontFamilyName , (float)fontSize , FontStyle.Regular , GraphicsUnit.Pixel ))
                 {
                     SizeF size = graphics.MeasureString(text , font , chatEditProgressBarObject.BarSize.Width );
-                    SizeF size2 = graphics.MeasureString(barText , font , chatEditProgressBarObject.BarSize.Width );
+                    SizeF barTextSize = graphics.MeasureString(barText , font , chatEditProgressBarObject.BarSize.Width );
                     int height = (int)size.Height;
-                    if(size2.Height > size.Height)
+                    if(barTextSize.Height > size.Height)
                     {
-                        height = (int)size2.Height;
+                        height = (int)barTextSize.Height;
                     }
-                    Size size3 = new Size(chatEditProgressBarObject.Width + chatEditProgressBarObject.Vertical , image.Height + chatEditProgressBarObject.Vertical + height + chatEditProgressBarObject.Vertical + chatEditProgressBarObject.BarSize.Height + chatEditProgressBarObject.Vertical );
-                    chatEditProgressBarObject.Height = size3.Height;
+                    Size objectSize = new Size(chatEditProgressBarObject.Width + chatEditProgressBarObject.Vertical , image.Height + chatEditProgressBarObject.Vertical + height + chatEditProgressBarObject.Vertical + chatEditProgressBarObject.BarSize.Height + chatEditProgressBarObject.Vertical );
+                    chatEditProgressBarObject.Height = objectSize.Height;
                     chatEditProgressBarObject.BarImageText = barText;
-                    if(this._richTextBox.InsertProgressBar(text , size3 , chatEditProgressBarObject.ProgressBarColor , chatEditProgressBarObject.ProgressBarTextColor , this._oleIndex , image , barText , chatEditProgressBarObject.FontFamilyName , chatEditProgressBarObject.FontSize , chatEditProgressBarObject.BarSize.Width , chatEditProgressBarObject.BarSize.Height ))
+                    if(this._richTextBox.InsertProgressBar(text , objectSize , chatEditProgressBarObject.ProgressBarColor , chatEditProgressBarObject.ProgressBarTextColor , this._oleIndex , image , barText , chatEditProgressBarObject.FontFamilyName , chatEditProgressBarObject.FontSize , chatEditProgressBarObject.BarSize.Width , chatEditProgressBarObject.BarSize.Height ))
                     {
                         // An object is registered under both its key and its OLE index only after
                         // the control accepts it, so a failed insert leaves no stale entry. This
@@ -2726,16 +2723,16 @@ namespace Zenmevio.Client.Pc.BizControls
             }
             using (Graphics graphics = this._richTextBox.CreateGraphics())
             {
-                ChatEditProgressBarObject obj2 = this._oleObjDict[key] as ChatEditProgressBarObject;
-                int fontSize = obj2.FontSize;
-                using (Font font = new Font(obj2.FontFamilyName, (float)fontSize))
+                ChatEditProgressBarObject progressBarObject = this._oleObjDict[key] as ChatEditProgressBarObject;
+                int fontSize = progressBarObject.FontSize;
+                using (Font font = new Font(progressBarObject.FontFamilyName, (float)fontSize))
                 {
-                    SizeF ef = graphics.MeasureString(sText, font);
-                    SizeF ef2 = graphics.MeasureString(obj2.BarImageText, font);
-                    float width = ef.Width;
-                    if (width < ef2.Width)
+                    SizeF textSize = graphics.MeasureString(sText, font);
+                    SizeF barTextSize = graphics.MeasureString(progressBarObject.BarImageText, font);
+                    float width = textSize.Width;
+                    if (width < barTextSize.Width)
                     {
-                        width = ef2.Width;
+                        width = barTextSize.Width;
                     }
                     // The bar is kept 10 pixels narrower than the box so it never causes
                     // horizontal scrolling.
@@ -2743,9 +2740,9 @@ namespace Zenmevio.Client.Pc.BizControls
                     {
                         width = this._richTextBox.Width - 10f;
                     }
-                    this._richTextBox.UpdateOleSize(obj2.Index, new Size((int)width, obj2.Height));
-                    obj2.Text = sText;
-                    this._richTextBox.UpadteProgressBar(obj2.Index, obj2.CurrentProgress, sText, false);
+                    this._richTextBox.UpdateOleSize(progressBarObject.Index, new Size((int)width, progressBarObject.Height));
+                    progressBarObject.Text = sText;
+                    this._richTextBox.UpadteProgressBar(progressBarObject.Index, progressBarObject.CurrentProgress, sText, false);
                 }
             }
             _firedByFunction = false;
@@ -2758,10 +2755,10 @@ namespace Zenmevio.Client.Pc.BizControls
             ChatEditProgressBarObject progressObj = this._oleObjDict[key] as ChatEditProgressBarObject;
             progressObj.CurrentProgress = iPos;
             progressObj.Text = text;
-            REOBJECT obj = this._richTextBox.GetOleObjectByDwUser(progressObj.Index);
+            REOBJECT reObject = this._richTextBox.GetOleObjectByDwUser(progressObj.Index);
             // The progress bar is redrawn only when it can be seen, which saves repaints while it
             // is scrolled away.
-            if (obj != null && this.AllowUpdateOleObject(obj.cp, new Size(progressObj.Width, progressObj.Height)))
+            if (reObject != null && this.AllowUpdateOleObject(reObject.cp, new Size(progressObj.Width, progressObj.Height)))
             {
                 this._richTextBox.UpadteProgressBar(progressObj.Index, iPos, text, true);
             }
@@ -2909,14 +2906,14 @@ namespace Zenmevio.Client.Pc.BizControls
         private bool AllowUpdateOleObject(int charIndex, Size oleSize)
         {
             Rectangle rect = new Rectangle(this._richTextBox.GetPositionFromCharIndex(charIndex), oleSize);
-            Rectangle rect2 = this._richTextBox.DisplayRectangle;
-            if (rect2.Contains(rect))
+            Rectangle displayRect = this._richTextBox.DisplayRectangle;
+            if (displayRect.Contains(rect))
             {
                 return true;
             }
-            if (rect2.IntersectsWith(rect))
+            if (displayRect.IntersectsWith(rect))
             {
-                if ((rect.Bottom > rect2.Bottom) && (rect.Top > rect2.Top))
+                if ((rect.Bottom > displayRect.Bottom) && (rect.Top > displayRect.Top))
                 {
                     return true;
                 }
@@ -3005,7 +3002,7 @@ namespace Zenmevio.Client.Pc.BizControls
                 if (link != null)
                 {
                     ChatEditClickEventArgs args = new ChatEditClickEventArgs(link.key, link.Command, link.Text, string.Empty, ChatEditEventType.LinkButton);
-                    this.fd(this, args);
+                    this._linkButtonClick(this, args);
                     return true;
                 }
             }
@@ -3041,12 +3038,12 @@ namespace Zenmevio.Client.Pc.BizControls
             [MethodImpl(MethodImplOptions.Synchronized)]
             add
             {
-                this.fd = (ChatEditClickEventHandler)Delegate.Combine(this.fd, value);
+                this._linkButtonClick = (ChatEditClickEventHandler)Delegate.Combine(this._linkButtonClick, value);
             }
             [MethodImpl(MethodImplOptions.Synchronized)]
             remove
             {
-                this.fd = (ChatEditClickEventHandler)Delegate.Remove(this.fd, value);
+                this._linkButtonClick = (ChatEditClickEventHandler)Delegate.Remove(this._linkButtonClick, value);
             }
         }
 
@@ -3055,12 +3052,12 @@ namespace Zenmevio.Client.Pc.BizControls
             [MethodImpl(MethodImplOptions.Synchronized)]
             add
             {
-                this.fe = (ChatEditClickEventHandler)Delegate.Combine(this.fe, value);
+                this._linkClick = (ChatEditClickEventHandler)Delegate.Combine(this._linkClick, value);
             }
             [MethodImpl(MethodImplOptions.Synchronized)]
             remove
             {
-                this.fe = (ChatEditClickEventHandler)Delegate.Remove(this.fe, value);
+                this._linkClick = (ChatEditClickEventHandler)Delegate.Remove(this._linkClick, value);
             }
         }
 
@@ -3069,12 +3066,12 @@ namespace Zenmevio.Client.Pc.BizControls
             [MethodImpl(MethodImplOptions.Synchronized)]
             add
             {
-                this.ff = (BeforeContextMenuShowHandler)Delegate.Combine(this.ff, value);
+                this._beforeContextMenuShow = (BeforeContextMenuShowHandler)Delegate.Combine(this._beforeContextMenuShow, value);
             }
             [MethodImpl(MethodImplOptions.Synchronized)]
             remove
             {
-                this.ff = (BeforeContextMenuShowHandler)Delegate.Remove(this.ff, value);
+                this._beforeContextMenuShow = (BeforeContextMenuShowHandler)Delegate.Remove(this._beforeContextMenuShow, value);
             }
         }
 
@@ -3083,12 +3080,12 @@ namespace Zenmevio.Client.Pc.BizControls
             [MethodImpl(MethodImplOptions.Synchronized)]
             add
             {
-                this.fg = (ChatEditDropHandler)Delegate.Combine(this.fg, value);
+                this._dragDrop = (ChatEditDropHandler)Delegate.Combine(this._dragDrop, value);
             }
             [MethodImpl(MethodImplOptions.Synchronized)]
             remove
             {
-                this.fg = (ChatEditDropHandler)Delegate.Remove(this.fg, value);
+                this._dragDrop = (ChatEditDropHandler)Delegate.Remove(this._dragDrop, value);
             }
         }
 
@@ -3097,12 +3094,12 @@ namespace Zenmevio.Client.Pc.BizControls
             [MethodImpl(MethodImplOptions.Synchronized)]
             add
             {
-                this.fh = (ChatEditClickEventHandler)Delegate.Combine(this.fh, value);
+                this._doubleClick = (ChatEditClickEventHandler)Delegate.Combine(this._doubleClick, value);
             }
             [MethodImpl(MethodImplOptions.Synchronized)]
             remove
             {
-                this.fh = (ChatEditClickEventHandler)Delegate.Remove(this.fh, value);
+                this._doubleClick = (ChatEditClickEventHandler)Delegate.Remove(this._doubleClick, value);
             }
         }
 
@@ -3111,12 +3108,12 @@ namespace Zenmevio.Client.Pc.BizControls
             [MethodImpl(MethodImplOptions.Synchronized)]
             add
             {
-                this.fj = (KeyEventHandler)Delegate.Combine(this.fj, value);
+                this._keyDown = (KeyEventHandler)Delegate.Combine(this._keyDown, value);
             }
             [MethodImpl(MethodImplOptions.Synchronized)]
             remove
             {
-                this.fj = (KeyEventHandler)Delegate.Remove(this.fj, value);
+                this._keyDown = (KeyEventHandler)Delegate.Remove(this._keyDown, value);
             }
         }
 
@@ -3125,12 +3122,12 @@ namespace Zenmevio.Client.Pc.BizControls
             [MethodImpl(MethodImplOptions.Synchronized)]
             add
             {
-                this.fk = (EventHandler<InsertImageFailedEventArgs>)Delegate.Combine(this.fk, value);
+                this._insertImageFailed = (EventHandler<InsertImageFailedEventArgs>)Delegate.Combine(this._insertImageFailed, value);
             }
             [MethodImpl(MethodImplOptions.Synchronized)]
             remove
             {
-                this.fk = (EventHandler<InsertImageFailedEventArgs>)Delegate.Remove(this.fk, value);
+                this._insertImageFailed = (EventHandler<InsertImageFailedEventArgs>)Delegate.Remove(this._insertImageFailed, value);
             }
         }
         #endregion
@@ -3624,9 +3621,9 @@ namespace Zenmevio.Client.Pc.BizControls
 
             if (!DirectSendImage.CheckImageFileSize(image))
             {
-                if (fk != null)
+                if (_insertImageFailed != null)
                 {
-                    fk(this, new InsertImageFailedEventArgs(image, "OverSize"));
+                    _insertImageFailed(this, new InsertImageFailedEventArgs(image, "OverSize"));
                 }
                 return false;
             }
@@ -4474,11 +4471,11 @@ namespace Zenmevio.Client.Pc.BizControls
                 DataObject _backupDataObject = new DataObject();
                 _richTextBox.SelectAll();
                 SaveDirectSendImageToTempFile(this._richTextBox.SelectionStart, this._richTextBox.SelectionLength);
-                string str = string.Empty;
-                str = this.SelectedHTML;
-                if (!string.IsNullOrEmpty(str))
+                string text = string.Empty;
+                text = this.SelectedHTML;
+                if (!string.IsNullOrEmpty(text))
                 {
-                    _backupDataObject.SetData(_fetion_unicode_html_format, false, str);
+                    _backupDataObject.SetData(_fetion_unicode_html_format, false, text);
                 }
                 if (this._richTextBox.SelectionType == RichTextBoxSelectionTypes.Object)
                 {
@@ -4488,10 +4485,10 @@ namespace Zenmevio.Client.Pc.BizControls
                         _backupDataObject.SetImage(image);
                     }
                 }
-                str = this.SelectedText;
-                if (!string.IsNullOrEmpty(str))
+                text = this.SelectedText;
+                if (!string.IsNullOrEmpty(text))
                 {
-                    _backupDataObject.SetText(str, TextDataFormat.UnicodeText);
+                    _backupDataObject.SetText(text, TextDataFormat.UnicodeText);
                 }
                 return _backupDataObject;
             }
