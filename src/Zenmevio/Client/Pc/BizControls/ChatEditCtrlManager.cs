@@ -546,9 +546,9 @@ namespace Zenmevio.Client.Pc.BizControls
                     return;
                 }
                 Size dragSize = SystemInformation.DragSize;
-                if(((dragSize.Width > Math.Abs((int)(this._mouseDownLocation.X - e.X))) || (dragSize.Height > Math.Abs((int)(this._mouseDownLocation.Y - e.Y)))))
+                if(((dragSize.Width > Math.Abs(this._mouseDownLocation.X - e.X)) || (dragSize.Height > Math.Abs(this._mouseDownLocation.Y - e.Y))))
                 {
-                    if(Math.Abs((int)(this._mouseDownLocation.X - e.X)) == 0 && Math.Abs((int)(this._mouseDownLocation.Y - e.Y)) == 0)
+                    if(Math.Abs(this._mouseDownLocation.X - e.X) == 0 && Math.Abs(this._mouseDownLocation.Y - e.Y) == 0)
                     {
                         return;
                     }
@@ -2073,7 +2073,7 @@ namespace Zenmevio.Client.Pc.BizControls
                     // afterwards, so it ends read-only even if it started writable.
                     this.ReadOnly = false;
                     this._richTextBox.SelectionStart = link.Pos;
-                    removedLength = link.Text.Length + (((int)link.HotKey == (int)Keys.None) ? 0 : link.HotKeyText.Length);
+                    removedLength = link.Text.Length + ((link.HotKey == (int)Keys.None) ? 0 : link.HotKeyText.Length);
                     this._richTextBox.SelectionLength = link.Text.Length;
                     this._richTextBox.SetSelectionLink(false);
                     this._richTextBox.SelectionStart = link.Pos;
@@ -2635,8 +2635,8 @@ namespace Zenmevio.Client.Pc.BizControls
         {
             try
             {
-                // 277 is WM_VSCROLL, and 7 (SB_BOTTOM) scrolls to the end.
-                win32api_wrapper.SendMessage(_richTextBox.Handle, 277, new IntPtr((long)7), IntPtr.Zero);
+                // SB_BOTTOM scrolls to the end.
+                win32api_wrapper.SendMessage(_richTextBox.Handle, win32api_wrapper.WM_VSCROLL, new IntPtr(win32api_wrapper.SB_BOTTOM), IntPtr.Zero);
             }
             catch (System.Exception e)
             {
