@@ -16,7 +16,7 @@ namespace Zenmevio.Client.Pc.BizControls
     public class BuddySelectionTree : ContactTreeCtrl
     {
         PaintTreeNode _lastnode;
-        private NodeAfterCheck fc;
+        private NodeAfterCheck _nodeAfterCheck;
 
         #region Column
         private PaintTreeColumn _groupCheckBoxCol;
@@ -100,11 +100,11 @@ namespace Zenmevio.Client.Pc.BizControls
         {
             add
             {
-                fc += value;
+                _nodeAfterCheck += value;
             }
             remove
             {
-                fc -= value;
+                _nodeAfterCheck -= value;
             }
         }
 
@@ -234,13 +234,13 @@ namespace Zenmevio.Client.Pc.BizControls
 
                 // Listeners are raised only after the new state is set, so the event args carry
                 // the final state.
-                if (fc != null)
+                if (_nodeAfterCheck != null)
                 {
                     BuddySelectionTreeCheckEventArgs ce
                         = new BuddySelectionTreeCheckEventArgs(
                         group,
                         group.CheckState);
-                    fc(this, ce);
+                    _nodeAfterCheck(this, ce);
                 }
             }
             else
@@ -267,13 +267,13 @@ namespace Zenmevio.Client.Pc.BizControls
                 // follows its members.
                 SetParentCheckState(b);
 
-                if (fc != null)
+                if (_nodeAfterCheck != null)
                 {
                     BuddySelectionTreeCheckEventArgs ce
                         = new BuddySelectionTreeCheckEventArgs(
                         b,
                         b.CheckState);
-                    fc(this, ce);
+                    _nodeAfterCheck(this, ce);
                 }
             }
 

@@ -39,14 +39,14 @@ namespace Zenmevio.Client.Pc.ContactTreeManager
         private bool       m_link_buy = true;
 
         public delegate void IsCrbtplaying(bool isplaying);
-        private IsCrbtplaying bc;
+        private IsCrbtplaying m_isPlaying;
         public event IsCrbtplaying IsPlaying
         {
             // Subscribing and unsubscribing are serialized on this instance.
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
-            add {bc += value; }
+            add {m_isPlaying += value; }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
-            remove {bc -= value; }
+            remove {m_isPlaying -= value; }
         }
 
         
@@ -760,14 +760,14 @@ namespace Zenmevio.Client.Pc.ContactTreeManager
 
             // The handler is read inside the synchronized accessors only; this call reads the
             // field directly.
-            if (bc != null)
-                this.bc(true);
+            if (m_isPlaying != null)
+                this.m_isPlaying(true);
         }
         void on_stopplaying_crbt()
         {
             owner.close_button.Visible = false;
-            if (bc != null)
-                this.bc(false);
+            if (m_isPlaying != null)
+                this.m_isPlaying(false);
         }
 
         #region 外部控制

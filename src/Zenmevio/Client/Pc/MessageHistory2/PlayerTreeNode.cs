@@ -88,7 +88,7 @@ namespace Zenmevio.Client.Pc.MessageHistory2
         private Dictionary<string, Image> mImageList;
         private IFrameworkWindow mIFrameworkWindow;
         private Image helpImg;
-        private LoadTreeFinish hj;
+        private LoadTreeFinish mLoadFinish;
 
         #endregion
 
@@ -608,11 +608,11 @@ namespace Zenmevio.Client.Pc.MessageHistory2
         {
             add
             {
-                hj += value;
+                mLoadFinish += value;
             }
             remove
             {
-                hj -= value;
+                mLoadFinish -= value;
             }
         }
 
@@ -713,11 +713,11 @@ namespace Zenmevio.Client.Pc.MessageHistory2
                 {
                     Thread.Sleep(1000);
                 }
-                if (hj != null)
+                if (mLoadFinish != null)
                 {
                     // Listeners get the mDictionary instance itself, not a copy. The next
                     // InitializePlayerList call clears and refills that same dictionary.
-                    hj(mDictionary);
+                    mLoadFinish(mDictionary);
                 }
 
             }

@@ -23,13 +23,13 @@ namespace Zenmevio.Client.Pc.BizControls.NotifyWindows.Templates
 
         protected string contentText = "";
 
-        private NotifyWindowEventHandler em;
+        private NotifyWindowEventHandler contentClick;
         public event NotifyWindowEventHandler ContentClick
         {
             [MethodImpl(MethodImplOptions.Synchronized)]
-            add { em += value; }
+            add { contentClick += value; }
             [MethodImpl(MethodImplOptions.Synchronized)]
-            remove { em -= value; }
+            remove { contentClick -= value; }
         }
 
         PersonalGroup _group;
@@ -102,8 +102,8 @@ namespace Zenmevio.Client.Pc.BizControls.NotifyWindows.Templates
 
         public void OnContentClick(NotifyWindowEventArgs e)
         {
-            if (em != null)
-                em(this, e);
+            if (contentClick != null)
+                contentClick(this, e);
             if (this._correlativeForm != null)
             {
                 this._correlativeForm.Activate();
