@@ -56,16 +56,16 @@ namespace Zenmevio.Client.Pc
                 // an item from an earlier read never matches and its page stays enabled.
                 if (Array.Exists<OptionsItem>(this._categories[0].Items, item => (object) item == (object) oi))
                 {
-                    foreach (Control control2 in control.Control.Controls)
+                    foreach (Control child in control.Control.Controls)
                     {
-                        control2.Enabled = false;
+                        child.Enabled = false;
                     }
                 }
                 if (Array.Exists<OptionsItem>(this._categories[1].Items, item => (object) item == (object) oi) && (control is Zenmevio.Client.Pc.Options.SsSoundControl))
                 {
-                    foreach (Control control3 in control.Control.Controls)
+                    foreach (Control child in control.Control.Controls)
                     {
-                        control3.Enabled = false;
+                        child.Enabled = false;
                     }
                 }
             }

@@ -508,9 +508,9 @@ namespace Zenmevio.Client.Pc
 					listCommendTopic.Clear();
 				}
 
-				string str2 = string.Format("npos{0} trackpos{1} min{2} max{3} page{4} currentY:{5}",
+				string state = string.Format("npos{0} trackpos{1} min{2} max{3} page{4} currentY:{5}",
 					info.nPos, info.nTrackPos, info.nMin, info.nMax, info.nPage, currentY);
-				System.Console.WriteLine("paint start:" + str2);
+				System.Console.WriteLine("paint start:" + state);
 
 				// currentY began at -nPos, so adding nPos back gives the full content height. For
 				// example, nPos 40 and a final currentY of 310 make 350, over a 262-pixel client:
@@ -518,20 +518,20 @@ namespace Zenmevio.Client.Pc
 				int max = (currentY + info.nPos);
 				if (max > this.ClientRectangle.Height)
 				{
-					win32api_wrapper.SCROLLINFO info1 = new win32api_wrapper.SCROLLINFO();
-					info1.cbSize = (uint)28;
-					info1.fMask = win32api_wrapper.SIF_RANGE | win32api_wrapper.SIF_PAGE;
-					info1.nMin = 0;
+					win32api_wrapper.SCROLLINFO rangeInfo = new win32api_wrapper.SCROLLINFO();
+					rangeInfo.cbSize = (uint)28;
+					rangeInfo.fMask = win32api_wrapper.SIF_RANGE | win32api_wrapper.SIF_PAGE;
+					rangeInfo.nMin = 0;
 					// Only range and page are in fMask, so the current position is not changed by
 					// this call.
-					info1.nPage = (uint)this.ClientRectangle.Height;
-					info1.nPos = 0;
-					info1.nTrackPos = 0;
-					info1.nMax = max;
+					rangeInfo.nPage = (uint)this.ClientRectangle.Height;
+					rangeInfo.nPos = 0;
+					rangeInfo.nTrackPos = 0;
+					rangeInfo.nMax = max;
 					System.Console.WriteLine("最大：" + max);
 
 					win32api_wrapper.ShowScrollBar(this.Handle, win32api_wrapper.SB_VERT, true);
-					win32api_wrapper.SetScrollInfo(this.Handle, win32api_wrapper.SB_VERT, ref info1, true);
+					win32api_wrapper.SetScrollInfo(this.Handle, win32api_wrapper.SB_VERT, ref rangeInfo, true);
 					// The message is posted only once, when the scrollbar first appears; without
 					// the flag every paint would post it again.
 					if (!m_isResetedScrollbar)
@@ -543,11 +543,11 @@ namespace Zenmevio.Client.Pc
 				else
 				{
 					win32api_wrapper.ShowScrollBar(this.Handle, win32api_wrapper.SB_VERT, false);
-					win32api_wrapper.SCROLLINFO info2 = new win32api_wrapper.SCROLLINFO();
-					info2.cbSize = (uint)28;
-					info2.fMask = win32api_wrapper.SIF_POS;
-					info2.nPos = 0;
-					win32api_wrapper.SetScrollInfo(this.Handle, win32api_wrapper.SB_VERT, ref info2, true);
+					win32api_wrapper.SCROLLINFO positionInfo = new win32api_wrapper.SCROLLINFO();
+					positionInfo.cbSize = (uint)28;
+					positionInfo.fMask = win32api_wrapper.SIF_POS;
+					positionInfo.nPos = 0;
+					win32api_wrapper.SetScrollInfo(this.Handle, win32api_wrapper.SB_VERT, ref positionInfo, true);
 					// This paint used the old scroll position. The extra repaint draws the content
 					// again at position 0 once the scrollbar is hidden.
 					if (m_isResetedScrollbar)
@@ -610,10 +610,9 @@ namespace Zenmevio.Client.Pc
 				{
 					// The low word of wParam is the scroll request; for thumb requests the high
 					// word carries the position, so only 16 bits of position arrive.
-					uint num = (uint)(((int)((long)m.WParam)) & 0xffff);
+					uint request = (uint)(((int)((long)m.WParam)) & 0xffff);
 					ScrollEventArgs e = null;
-					uint num2 = num;
-					switch (num2)
+					switch (request)
 					{
 						case win32api_wrapper.SB_THUMBPOSITION:
 							e = new ScrollEventArgs(ScrollEventType.ThumbPosition, (((int)((long)m.WParam)) >> 0x10) & 0xffff, ScrollOrientation.VerticalScroll);

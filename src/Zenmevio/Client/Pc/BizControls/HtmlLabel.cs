@@ -427,11 +427,11 @@ namespace Zenmevio.Client.Pc.BizControls
             int index = content.IndexOf(Environment.NewLine);
             if (index > -1)
             {
-                String str1 = content.Substring(0, index);
+                String beforeBreak = content.Substring(0, index);
                 String remainder = content.Substring(index + Environment.NewLine.Length);
-                if (!string.IsNullOrEmpty(str1))
+                if (!string.IsNullOrEmpty(beforeBreak))
                 {
-                    this.DrawString(gp, str1, font, color, rects);
+                    this.DrawString(gp, beforeBreak, font, color, rects);
                 }
                 //产生一个Enter
                 _nextPoint = new PointF(ClientRectangle.Left, _nextPoint.Y + _lineHight + SpaceDistance);

@@ -146,14 +146,14 @@ namespace Zenmevio.Client.Pc.Options
             lsBlackList.BeginUpdate();
             if (_contacts != null)
             {
-                foreach (Contact contact2 in _contacts)
+                foreach (Contact blocked in _contacts)
                 {
-                    String memberInfo = getDisplayString(contact2);
+                    String memberInfo = getDisplayString(blocked);
                     lsBlackList.add(new headicon((System.Drawing.Image)null, memberInfo, memberInfo));
 
                     if (blackListAddForm != null && blackListAddForm.LastContact != null)
                     {
-                        if (contact2.InternalId == blackListAddForm.LastContact.InternalId)
+                        if (blocked.InternalId == blackListAddForm.LastContact.InternalId)
                         {
                             // Count is read after the add, so it is one past this item's index;
                             // the decrement below turns it back into the index.

@@ -145,22 +145,22 @@ namespace Zenmevio.Client.Pc.Provsion2
         #region 添加文本到图片上
         private void pbUseCMRegType_Paint(object sender, PaintEventArgs e)
         {
-            Font font1 = new Font(FontFamily.GenericSerif, 9, FontStyle.Bold);
+            Font font = new Font(FontFamily.GenericSerif, 9, FontStyle.Bold);
             // Text is drawn on top of the panel image on every paint: a bold title at (12,12),
             // then the regular description 22 pixels lower at (12,34).
-            DrawStringOnPictrue(Framework.MI_UseCMRegTypeTitle, font1, new PointF(12, 12), e.Graphics, Color.Black);
+            DrawStringOnPictrue(Framework.MI_UseCMRegTypeTitle, font, new PointF(12, 12), e.Graphics, Color.Black);
 
             // Same family and size; only the style changes.
-            font1 = new Font(font1, FontStyle.Regular);
-            DrawStringOnPictrue(Framework.MI_UseCMRegType, font1, new PointF(12, 34), e.Graphics, Color.Gray);
+            font = new Font(font, FontStyle.Regular);
+            DrawStringOnPictrue(Framework.MI_UseCMRegType, font, new PointF(12, 34), e.Graphics, Color.Gray);
         }
 
         private void PBUseWebRegType_Paint(object sender, PaintEventArgs e)
         {
-            Font font1 = new Font(FontFamily.GenericSerif, 9, FontStyle.Bold);
-            DrawStringOnPictrue(Framework.MI_UseWebRegTypeTitle, font1, new PointF(12, 12), e.Graphics, Color.Black);
-            font1 = new Font(font1, FontStyle.Regular);
-            DrawStringOnPictrue(Framework.MI_UseWebRegType, font1, new PointF(12, 34), e.Graphics, Color.Gray);
+            Font font = new Font(FontFamily.GenericSerif, 9, FontStyle.Bold);
+            DrawStringOnPictrue(Framework.MI_UseWebRegTypeTitle, font, new PointF(12, 12), e.Graphics, Color.Black);
+            font = new Font(font, FontStyle.Regular);
+            DrawStringOnPictrue(Framework.MI_UseWebRegType, font, new PointF(12, 34), e.Graphics, Color.Gray);
         }
 
         private void DrawStringOnPictrue(string str, Font font, PointF location, Graphics graphics, Color color)

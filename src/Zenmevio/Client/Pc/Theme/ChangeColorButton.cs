@@ -119,12 +119,12 @@ namespace Zenmevio.Client.Pc.Theme
             // These alpha variants share ShowColor's RGB; 80 and 20 are partial opacities out of
             // 255.
             Color color = System.Drawing.Color.FromArgb(255, ShowColor);
-            Color color1 = System.Drawing.Color.FromArgb(80, ShowColor);
-            Color color2 = System.Drawing.Color.FromArgb(20, ShowColor);
+            Color fadedColor = System.Drawing.Color.FromArgb(80, ShowColor);
+            Color faintColor = System.Drawing.Color.FromArgb(20, ShowColor);
 
             using (Pen p = new Pen(_NormalColor))
             using (LinearGradientBrush lgb =
-            new LinearGradientBrush(ClientRectangle, color, color1, 270.0f))
+            new LinearGradientBrush(ClientRectangle, color, fadedColor, 270.0f))
             using (Pen p1 = new Pen(_PushedColor))
             using (Pen p2 = new Pen(_HoverColor))
             {

@@ -416,18 +416,18 @@ namespace Zenmevio.Client.Pc.ImportExport.ImportAddressBook
                 // Each answer is to the next batch of _SubStepMaxNum entries, so list_add keeps
                 // those not yet answered.
                 list_add.RemoveRange(0, Math.Min(_SubStepMaxNum, list_add.Count));
-                foreach (ZenmevioErrorEventArgs args2 in args)
+                foreach (ZenmevioErrorEventArgs error in args)
                 {
                     // An empty Summary marks a contact that was added. Any other summary is
                     // recorded in ImportErrorList with the contact's name, number and reason.
-                    if (args2.Summary == string.Empty)
+                    if (error.Summary == string.Empty)
                     {
                         ImportAdrBookStepBase.AddCount++;
                     }
                     else
                     {
-                        _errorItem = args2.Context as AddressBookContact;
-                        ImportAdrBookStepBase.ImportErrorList.Add(new ErrorItem(_errorItem.Name, _errorItem.DisplayNo, args2.Summary));
+                        _errorItem = error.Context as AddressBookContact;
+                        ImportAdrBookStepBase.ImportErrorList.Add(new ErrorItem(_errorItem.Name, _errorItem.DisplayNo, error.Summary));
                     }
                 }
                 // The bar advances by the whole batch, failures included, so it can still reach
@@ -441,16 +441,16 @@ namespace Zenmevio.Client.Pc.ImportExport.ImportAddressBook
             if (!this.IsDisposed)
             {
                 list_update.RemoveRange(0, Math.Min(_SubStepMaxNum, list_update.Count));
-                foreach (ZenmevioErrorEventArgs args2 in args)
+                foreach (ZenmevioErrorEventArgs error in args)
                 {
-                    if (args2.Summary == string.Empty)
+                    if (error.Summary == string.Empty)
                     {
                         ImportAdrBookStepBase.UpdateCount++;
                     }
                     else
                     {
-                        _errorItem = args2.Context as AddressBookContact;
-                        ImportAdrBookStepBase.ImportErrorList.Add(new ErrorItem(_errorItem.Name, _errorItem.DisplayNo, args2.Summary));
+                        _errorItem = error.Context as AddressBookContact;
+                        ImportAdrBookStepBase.ImportErrorList.Add(new ErrorItem(_errorItem.Name, _errorItem.DisplayNo, error.Summary));
                     }
                 }
                 // As with adds, failed updates also advance the bar.
