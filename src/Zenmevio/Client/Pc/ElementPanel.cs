@@ -620,7 +620,7 @@ namespace Zenmevio.Client.Pc
         /// </summary>
         public bool MouseOnElement(Point pt)
         {
-            bool flag = false, temp = false;
+            bool onElement = false, temp = false;
             foreach (Element element in _controls)
             {
                 if (element.Visible && element.HandleMouse)
@@ -629,23 +629,23 @@ namespace Zenmevio.Client.Pc
                     {
                         if (element is ElementContainerPanel)
                         {
-                            temp = flag = false;
+                            temp = onElement = false;
                             temp = ((ElementContainerPanel)element).ElementMgr.MouseOnElement(pt);
                             if (temp)
                             {
-                                flag = true;
+                                onElement = true;
                                 break;
                             }
                         }
                         else // ordinary element
                         {
-                            flag = true;
+                            onElement = true;
                             break;
                         }
                     }
                 }
             }
-            return flag;
+            return onElement;
         }
         /// <summary>
         /// Inclusive on all four edges, unlike Rectangle.Contains, so the pixel at Right and at

@@ -1618,7 +1618,7 @@ namespace Zenmevio.Client.Pc.BizControls
         /// </summary>
         public bool DoPaste()
         {
-            bool flag = false;
+            bool pasted = false;
 
             object data = PeekClipboardConten();
             if (
@@ -1663,7 +1663,7 @@ namespace Zenmevio.Client.Pc.BizControls
                     _richTextBox.SelectionLength = 0;
                     _richTextBox.SelectionFont = font;
                     _richTextBox.SelectionColor = color;
-                    flag = true;
+                    pasted = true;
                 }
                 catch
                 {
@@ -1678,10 +1678,10 @@ namespace Zenmevio.Client.Pc.BizControls
             {
                 if (this.InsertDirectSendImage(data as Image))
                 {
-                    flag = true;
+                    pasted = true;
                 }
             }
-            return flag;
+            return pasted;
         }
 
         /// <summary>
@@ -1690,7 +1690,7 @@ namespace Zenmevio.Client.Pc.BizControls
         /// <returns></returns>
         public bool DoPasteWithNoFonts()
         {
-            bool flag = false;
+            bool pasted = false;
 
             object data = PeekClipboardConten();
             if (!string.IsNullOrEmpty(data as string))
@@ -1735,7 +1735,7 @@ namespace Zenmevio.Client.Pc.BizControls
                     _richTextBox.SelectionLength = 0;
                     _richTextBox.SelectionFont = font;
                     _richTextBox.SelectionColor = color;
-                    flag = true;
+                    pasted = true;
                 }
                 catch
                 {
@@ -1750,10 +1750,10 @@ namespace Zenmevio.Client.Pc.BizControls
             {
                 if (this.InsertDirectSendImage(data as Image))
                 {
-                    flag = true;
+                    pasted = true;
                 }
             }
-            return flag;
+            return pasted;
         }
 
         /// <summary>
