@@ -24,8 +24,7 @@ namespace Zenmevio.Client.Pc
 		{
 			get
 			{
-				bool flag = this._profileFormsVodafone == null;
-				if (flag)
+				if (this._profileFormsVodafone == null)
 				{
 					this._profileFormsVodafone = new Dictionary<string, ProfileFormVodafone>();
 				}
@@ -37,8 +36,7 @@ namespace Zenmevio.Client.Pc
 		{
 			get
 			{
-				bool flag = this._profileForms == null;
-				if (flag)
+				if (this._profileForms == null)
 				{
 					this._profileForms = new Dictionary<string, ProfileForm>();
 				}
@@ -52,8 +50,7 @@ namespace Zenmevio.Client.Pc
 			{
 				// A disposed form also triggers re-creation, covering a close that did not reach
 				// the handler.
-				bool flag = this._sendRequestForm == null || this._sendRequestForm.IsDisposed;
-				if (flag)
+				if (this._sendRequestForm == null || this._sendRequestForm.IsDisposed)
 				{
 					this._sendRequestForm = new SendRequestForm(this._frameworkWnd);
 					// Clearing the field on close makes the next request build a fresh form
@@ -69,8 +66,7 @@ namespace Zenmevio.Client.Pc
 
 		private FrmInviteDredge GetInnerInviteIICFForm(string mobileNo)
 		{
-			bool flag = this.mFrmInviteDredge == null || this.mFrmInviteDredge.IsDisposed;
-			if (flag)
+			if (this.mFrmInviteDredge == null || this.mFrmInviteDredge.IsDisposed)
 			{
 				this.mFrmInviteDredge = new FrmInviteDredge(this._frameworkWnd, mobileNo);
 				// Clearing the field lets the next call construct a new form with the new mobile
@@ -99,8 +95,7 @@ namespace Zenmevio.Client.Pc
 		{
 			get
 			{
-				bool flag = this._contactListControl == null || this._contactListControl.IsDisposed;
-				if (flag)
+				if (this._contactListControl == null || this._contactListControl.IsDisposed)
 				{
 					this._contactListControl = new ContactListControl(this._frameworkWnd);
 				}
@@ -125,8 +120,7 @@ namespace Zenmevio.Client.Pc
 		{
 			get
 			{
-				bool flag = this._toolbar == null || this._toolbar.IsDisposed;
-				if (flag)
+				if (this._toolbar == null || this._toolbar.IsDisposed)
 				{
 					this._toolbar = new BListControlToolbar();
 					// The static reference always points at the newest toolbar's search box, so it
@@ -167,8 +161,7 @@ namespace Zenmevio.Client.Pc
 		public void ShowContactDetail(IWin32Window owner, string contactUri)
 		{
 			IicUri iicUri = new IicUri(contactUri);
-			bool flag = !iicUri.IsValid || !iicUri.IsContact;
-			if (!flag)
+			if (iicUri.IsValid && iicUri.IsContact)
 			{
 				string key = contactUri.ToLower();
 				ProfileForm profileForm;
@@ -241,8 +234,7 @@ namespace Zenmevio.Client.Pc
 		{
 			// The confirmation is shown even when contact is null; the clear is applied only after
 			// OK and with a non-null contact.
-			bool flag = this._frameworkWnd.UnifiedMessageBox.Show(StringTable.Contact.ConfirmClearContactFrequency, "", MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk) == DialogResult.OK && contact != null;
-			if (flag)
+			if (this._frameworkWnd.UnifiedMessageBox.Show(StringTable.Contact.ConfirmClearContactFrequency, "", MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk) == DialogResult.OK && contact != null)
 			{
 				contact.ClearContactFrequency(contact);
 			}
@@ -267,8 +259,7 @@ namespace Zenmevio.Client.Pc
 		{
 			// The dialog opens only when ContactDelete resolved a contact for the URI.
 			ContactDelete contactDelete = new ContactDelete(this._frameworkWnd, iicUri.Raw);
-			bool flag = contactDelete.contact != null;
-			if (flag)
+			if (contactDelete.contact != null)
 			{
 				ControlHelper.ShowDialogCenterOnParent(contactDelete, this._frameworkWnd.MainWindow);
 			}
@@ -292,8 +283,7 @@ namespace Zenmevio.Client.Pc
 		public void ShowGroupEditWindow(int? groupId)
 		{
 			// A null group ID opens nothing.
-			bool flag = groupId == null;
-			if (!flag)
+			if (groupId != null)
 			{
 				AsyncBizOperation op = new AsyncBizOperation();
 				// Both failure and success force the group wizard display on. Only the create
@@ -313,8 +303,7 @@ namespace Zenmevio.Client.Pc
 
 		public void ShowGroupCreateWindow(IWin32Window owner)
 		{
-			bool flag = owner == null;
-			if (flag)
+			if (owner == null)
 			{
 				owner = this._frameworkWnd.MainWindow;
 			}
@@ -336,8 +325,7 @@ namespace Zenmevio.Client.Pc
 
 		public void ShowGroupDeleteWindow(int? groupId)
 		{
-			bool flag = groupId == null;
-			if (!flag)
+			if (groupId != null)
 			{
 				// The cast yields null for entries that are not ContactGroup, and those are
 				// ignored.
@@ -386,8 +374,7 @@ namespace Zenmevio.Client.Pc
 		public void AddToBlackList(IicUri uri, AsyncBizOperation op)
 		{
 			// Invalid URIs are ignored silently, and op then receives no callback.
-			bool flag = !uri.IsValid;
-			if (!flag)
+			if (uri.IsValid)
 			{
 				this._user.ContactList.AsyncAddToBlackList(uri, op);
 			}
@@ -396,8 +383,7 @@ namespace Zenmevio.Client.Pc
 		public void RemoveFromBlackList(string userID, AsyncBizOperation op)
 		{
 			// An empty ID is ignored, but a null ID throws on Length.
-			bool flag = userID.Length == 0;
-			if (!flag)
+			if (userID.Length != 0)
 			{
 				this._user.ContactList.AsyncRemoveFromBlackListV4(userID, op);
 			}
@@ -417,8 +403,7 @@ namespace Zenmevio.Client.Pc
 
 		public void ShowContactPermission(IWin32Window owner, IicUri uri)
 		{
-			bool flag = !uri.IsValid;
-			if (!flag)
+			if (uri.IsValid)
 			{
 				string key = uri.Raw.ToLower();
 				ProfileForm profileForm;
@@ -475,8 +460,7 @@ namespace Zenmevio.Client.Pc
 
 		public void ShowContactAddressBookInfo(IWin32Window owner, IicUri uri)
 		{
-			bool flag = !uri.IsValid;
-			if (!flag)
+			if (uri.IsValid)
 			{
 				string key = uri.Raw.ToLower();
 				ProfileForm profileForm;
@@ -549,7 +533,7 @@ namespace Zenmevio.Client.Pc
 
 		void IContactManager.OnOperationMenuItemsOpening(ToolStripMenuItem operationMenuItem)
 		{
-			bool flag = this._user.Status == UserAccountStatus.Online;
+			bool onlineAtOpening = this._user.Status == UserAccountStatus.Online;
 			// Separators are always disabled so they can never take focus or clicks.
 			foreach (ToolStripItem toolStripItem in this._menuItemsOperation)
 			{
@@ -588,9 +572,9 @@ namespace Zenmevio.Client.Pc
 					}
 					else
 					{
-						// This branch runs only when the user is not online, so flag is always
+						// This branch runs only when the user is not online, so onlineAtOpening is always
 						// false here and every non-separator item is disabled.
-						toolStripItem.Enabled = flag;
+						toolStripItem.Enabled = onlineAtOpening;
 					}
 				}
 			}
@@ -609,40 +593,40 @@ namespace Zenmevio.Client.Pc
 
 		private void BuildOperationMenuItems()
 		{
-			List<ToolStripItem> list = new List<ToolStripItem>();
+			List<ToolStripItem> items = new List<ToolStripItem>();
 			// The direct-SMS item exists only when the capability is set, so item positions in the
 			// array are not fixed. Look items up by text, not by index.
 			bool hasDirectSms = this._frameworkWnd.AccountManager.CurrentUser.Capability.E_DirectSms;
 			if (hasDirectSms)
 			{
 				ToolStripMenuItem directSmsItem = new ToolStripMenuItem(StringTable.MI_SMS_Direct, null, new EventHandler(this.mi_DirectSms_Click));
-				list.Add(directSmsItem);
+				items.Add(directSmsItem);
 			}
 			ToolStripMenuItem imItem = new ToolStripMenuItem(StringTable.MI_IM_Contacts, ZenmevioResources.GetImage("Images.Chat.png"), new EventHandler(this.mi_Conversion_Click));
-			list.Add(imItem);
+			items.Add(imItem);
 			ToolStripMenuItem smsItem = new ToolStripMenuItem(StringTable.MI_SMS_Contacts, ZenmevioResources.GetImage("Images.Sms.png"), new EventHandler(this.mi_Sms_Click));
-			list.Add(smsItem);
+			items.Add(smsItem);
 			ToolStripMenuItem mmsItem = new ToolStripMenuItem(StringTable.MI_MMS_Contacts, ZenmevioResources.GetImage("Images.Mms.png"), new EventHandler(this.mi_Mms_Click));
-			list.Add(mmsItem);
+			items.Add(mmsItem);
 			ToolStripMenuItem ivrItem = new ToolStripMenuItem(StringTable.MI_Ivr_Contacts, ZenmevioResources.GetImage("Images.Ivr.png"), new EventHandler(this.mi_Ivr_Click));
-			list.Add(ivrItem);
+			items.Add(ivrItem);
 			ToolStripMenuItem fileItem = new ToolStripMenuItem(StringTable.MI_File_Contacts, ZenmevioResources.GetImage("Images.FileShare.png"), new EventHandler(this.mi_File_Click));
-			list.Add(fileItem);
+			items.Add(fileItem);
 			ToolStripMenuItem scheduleSmsItem = new ToolStripMenuItem(StringTable.MI_ScheduleSms, ZenmevioResources.GetImage("Images.ScheduleSMS.png"), new EventHandler(this.mi_ScheduleSms_Click));
-			list.Add(scheduleSmsItem);
+			items.Add(scheduleSmsItem);
 			ToolStripSeparator toolStripSeparator = new ToolStripSeparator();
 			toolStripSeparator.Enabled = false;
-			list.Add(toolStripSeparator);
+			items.Add(toolStripSeparator);
 			ToolStripMenuItem sendSmsToMeItem = new ToolStripMenuItem(StringTable.MI_SendSmsToMe, null, new EventHandler(this.mi_SendSmsToMe_Click));
-			list.Add(sendSmsToMeItem);
+			items.Add(sendSmsToMeItem);
 			ToolStripMenuItem sendMmsToMeItem = new ToolStripMenuItem(StringTable.MI_SendMmsToMe, null, new EventHandler(this.mi_SendMmsToMe_Click));
-			list.Add(sendMmsToMeItem);
+			items.Add(sendMmsToMeItem);
 			ToolStripMenuItem sendFileToMeItem = new ToolStripMenuItem(StringTable.MI_SendFileToMe, null, new EventHandler(this.mi_SendFileToMe_Click));
-			list.Add(sendFileToMeItem);
+			items.Add(sendFileToMeItem);
 			// Kept in a field so the opening handler can toggle its visibility.
 			this._tiMobilemail = new ToolStripMenuItem(StringTable.MI_MobileMailBox, ZenmevioIcons.Mail, new EventHandler(this.mi_MobileMail_Click));
-			list.Add(this._tiMobilemail);
-			list.Add(new ToolStripSeparator());
+			items.Add(this._tiMobilemail);
+			items.Add(new ToolStripSeparator());
 			ToolStripMenuItem toolStripMenuItem = new ToolStripMenuItem(StringTable.AdrsBook.AddressBook);
 			toolStripMenuItem.DropDown = new menu_widget(this._frameworkWnd.ComponentContainer);
 			ToolStripMenuItem addAddressItem = new ToolStripMenuItem(StringTable.AdrsBook.AddAddress, null, new EventHandler(this.mi_AddAddressBookContact));
@@ -651,8 +635,8 @@ namespace Zenmevio.Client.Pc
 			toolStripMenuItem.DropDownItems.Add(editAddressItem);
 			ToolStripMenuItem importAddressItem = new ToolStripMenuItem(StringTable.AdrsBook.ImportContact, null, new EventHandler(this.mi_ImportAddressBookContact));
 			toolStripMenuItem.DropDownItems.Add(importAddressItem);
-			list.Add(toolStripMenuItem);
-			this._menuItemsOperation = list.ToArray();
+			items.Add(toolStripMenuItem);
+			this._menuItemsOperation = items.ToArray();
 		}
 
 		private void mi_DirectSms_Click(object sender, EventArgs e)
@@ -1006,8 +990,7 @@ namespace Zenmevio.Client.Pc
 		{
 			try
 			{
-				bool flag = this._miSort.DropDown == null || this._miSort.DropDown.Items.Count == 0;
-				if (flag)
+				if (this._miSort.DropDown == null || this._miSort.DropDown.Items.Count == 0)
 				{
 					// The sort submenu is taken lazily from the contact list's display menu.
 					// Reading ContactListControl here creates that control if it does not exist

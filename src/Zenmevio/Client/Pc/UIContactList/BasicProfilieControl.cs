@@ -132,8 +132,7 @@ namespace Zenmevio.Client.Pc.UIContactList
                 // GetKeyState sets the high bit (32768, 0x8000) while the key is held. So this
                 // branch runs only for a Ctrl+double-click, which writes the contact's diagnostic
                 // fields to the log.
-                bool flag = !((Client.Utils.Win32.NativeMethods.GetKeyState((int)System.Windows.Forms.Keys.ControlKey) & 32768) == 0);
-                if (flag)
+                if (!((Client.Utils.Win32.NativeMethods.GetKeyState((int)System.Windows.Forms.Keys.ControlKey) & 32768) == 0))
                 {
                     string strValue;
                     string strGeneral = string.Format("联系人:{0}/User-ID:{1}/Uri:{2}", _contact.DisplayName, _contact.InternalId, _contact.Uri.Raw);
