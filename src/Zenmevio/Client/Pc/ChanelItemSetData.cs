@@ -75,16 +75,16 @@ namespace Zenmevio.Client.Pc
 		/// </summary>
 		public static string ToStrings(List<ChanelItemSetData> items)
 		{
-			string str = "";
+			string saved = "";
 			foreach (ChanelItemSetData item in items)
 			{
 				if (item.exist)
 				{
-					str += item.ToString();
+					saved += item.ToString();
 				}
 			}
 
-			return str;
+			return saved;
 		}
 	}
 }

@@ -189,9 +189,9 @@ namespace Zenmevio.Client.Pc
             }
             else if (context is string[])
             {
-                foreach (string str in context as string[])
+                foreach (string fileName in context as string[])
                 {
-                    convForm.SendFile(str);
+                    convForm.SendFile(fileName);
                 }
             }
         }

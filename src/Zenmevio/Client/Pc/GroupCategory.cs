@@ -105,13 +105,13 @@ namespace Zenmevio.Client.Pc
             {
                 // A sub-category wins unless it is the "-1" placeholder. Otherwise the top-level
                 // id is returned, and "-1" if nothing is selected.
-                PersonalGroupCategory.Category list = xcmbCategoryTwo.SelectedItem as PersonalGroupCategory.Category;
-                if (list != null && list.Id != "-1")
-                    return list.Id;
+                PersonalGroupCategory.Category category = xcmbCategoryTwo.SelectedItem as PersonalGroupCategory.Category;
+                if (category != null && category.Id != "-1")
+                    return category.Id;
 
-                list = xcmbCategoryOne.SelectedItem as PersonalGroupCategory.Category;
-                if (list != null)
-                    return list.Id;
+                category = xcmbCategoryOne.SelectedItem as PersonalGroupCategory.Category;
+                if (category != null)
+                    return category.Id;
 
                 return "-1";
             }

@@ -380,12 +380,12 @@ namespace Zenmevio.Client.Pc
                 }));
                 return;
             }
-            string str = pickYear.Value.ToString("yyyy-MM-dd");
+            string date = pickYear.Value.ToString("yyyy-MM-dd");
             string strHours = pickHour.Value.ToString();
             string strMinute = pickMinute.Value.ToString();
             // Hour and minute have no leading zero (hour 9, minute 5 gives "9:5"), and parsing
             // uses the current culture. If parsing fails, nothing is sent and no message is shown.
-            if (DateTime.TryParse(string.Format("{0} {1}:{2}", str, strHours, strMinute), out _time))
+            if (DateTime.TryParse(string.Format("{0} {1}:{2}", date, strHours, strMinute), out _time))
             {
                 // Compared against server time rather than the local clock, the same base that
                 // InitTimingDate uses.
@@ -745,11 +745,11 @@ namespace Zenmevio.Client.Pc
                 //if value is not multiplied by 5
                 if (pickMinute.Value % 5 != 0)
                 {
-                    int num = Convert.ToInt32(pickMinute.Value % 5);
+                    int minutesOver = Convert.ToInt32(pickMinute.Value % 5);
                     //according to the last datebit ,set to upper or lower value
                     while (value % 5 != 0)
                     {
-                        if (num > 2)
+                        if (minutesOver > 2)
                         {
                             value++;
                         }

@@ -517,12 +517,12 @@ namespace Zenmevio.Client.Pc.BizControls
         /// </summary>
         public int UpdateEmotionDisplay()
         {
-            int flag = 0;
+            int pageEdge = 0;
             try
             {
                 if ( this.m_customEmotionMgr == null )
                 {
-                    return flag;
+                    return pageEdge;
                 }
 
                 // With no items this gives 0 pages. pageIndex then becomes -1 and is raised back
@@ -546,7 +546,7 @@ namespace Zenmevio.Client.Pc.BizControls
                 else
                 {
                     emoticonMgrPageBack.IsCanClick = false;
-                    flag = -1;
+                    pageEdge = -1;
                 }
 
                 if ( pageIndex + 1 < pageCount )
@@ -556,7 +556,7 @@ namespace Zenmevio.Client.Pc.BizControls
                 else
                 {
                     emoticonMgrPagePrev.IsCanClick = false;
-                    flag = 1;
+                    pageEdge = 1;
                 }
 
                 // Only the displayed count is raised to 1. The paging checks above still used 0,
@@ -582,12 +582,12 @@ namespace Zenmevio.Client.Pc.BizControls
                 }
 
                 this.Invalidate();
-                return flag;
+                return pageEdge;
             }
             catch ( Exception ex )
             {
                 ClientLogger.WriteException( ex );
-                return flag;
+                return pageEdge;
             }
         }
 
@@ -1542,10 +1542,10 @@ namespace Zenmevio.Client.Pc.BizControls
                 else if ( emoticonMgrPagePrev.RectOperation.Contains( e.X, e.Y ) && emoticonMgrPagePrev.IsCanClick )
                 {
                     this.pageIndex++;
-                    int flag = this.UpdateEmotionDisplay();
+                    int pageEdge = this.UpdateEmotionDisplay();
                     // A result of 1 means the last page was reached and the next-page link is no
                     // longer drawn.
-                    if ( 1 == flag )
+                    if ( 1 == pageEdge )
                     {
                         this.Cursor = Cursors.Arrow;
                     }

@@ -674,12 +674,12 @@ namespace Zenmevio.Client.Pc.BizControls
 
                 using (Font new_font = new Font(this.Font, FontStyle.Bold))
                 {
-                    using (SolidBrush text = new SolidBrush(m_clr_text))
+                    using (SolidBrush textBrush = new SolidBrush(m_clr_text))
                     {
                         e.Graphics.DrawString(
                             item.name,
                             new_font,
-                            text,
+                            textBrush,
                             text_rect,
                             sf);
                     }

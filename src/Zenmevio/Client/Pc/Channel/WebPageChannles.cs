@@ -115,7 +115,7 @@ namespace Zenmevio.Client.Pc.Channel
         }
         private string GetParameter(string url, string type)
         {
-            string str = string.Empty;
+            string value = string.Empty;
             int index = url.IndexOf(type);
             if (index != -1)
             {
@@ -123,14 +123,14 @@ namespace Zenmevio.Client.Pc.Channel
                 int mArgsIndex = temp.IndexOf('&');
                 if (mArgsIndex == -1)
                 {
-                    str = temp.Substring(type.Length + 1);
+                    value = temp.Substring(type.Length + 1);
                 }
                 else
                 {
-                    str = temp.Substring(type.Length + 1, mArgsIndex - type.Length - 1);
+                    value = temp.Substring(type.Length + 1, mArgsIndex - type.Length - 1);
                 }
             }
-            return str;
+            return value;
         }
         public string GetTargetUrl(string strUri, string args)
         {

@@ -497,17 +497,17 @@ namespace Zenmevio.Client.Pc.MessageHistory2
             try
             {
                 System.Windows.Forms.HtmlDocument objHtmlDocument = objWebBrowser.Document;                
-                // obj starts as a non-null placeholder. If the script is not invoked, the cast to
+                // result starts as a non-null placeholder. If the script is not invoked, the cast to
                 // bool throws InvalidCastException, the catch handles it, and the method returns
                 // false. A non-bool script result also lands in the catch and returns false.
-                object obj = new object();
+                object result = new object();
                 if (objHtmlDocument != null && !string.IsNullOrEmpty(objDictionaryList[CStr_Script_Key_MultSelect_Funtion_Name]))
                 {
-                    obj = objHtmlDocument.InvokeScript(objDictionaryList[CStr_Script_Key_MultSelect_Funtion_Name]);                
+                    result = objHtmlDocument.InvokeScript(objDictionaryList[CStr_Script_Key_MultSelect_Funtion_Name]);                
                 }
-                if (obj != null)
+                if (result != null)
                 {
-                    return (bool)obj;
+                    return (bool)result;
                 }                
             }
             catch (Exception excetion)

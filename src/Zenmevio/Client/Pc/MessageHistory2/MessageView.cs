@@ -590,23 +590,23 @@ namespace Zenmevio.Client.Pc.MessageHistory2
         {
             List<Object> liImgList = WelreTia.EmoticonParser.ParseString(null, strBody);
             String strReturn = string.Empty;
-            foreach (Object str in liImgList)
+            foreach (Object part in liImgList)
             {
                 String strReString = string.Empty;
-                if (str is SystemEmoticon)
+                if (part is SystemEmoticon)
                 {
-                    SystemEmoticon emoticon = (SystemEmoticon)str;
+                    SystemEmoticon emoticon = (SystemEmoticon)part;
                     strReString = SystemEmoticonFormatTransform(emoticon);
                 }
-                else if (str is CustomEmotion)
+                else if (part is CustomEmotion)
                 {
-                    CustomEmotion emoticon = (CustomEmotion)str;
+                    CustomEmotion emoticon = (CustomEmotion)part;
                 }
-                else if (str is URLObject)
+                else if (part is URLObject)
                 {
                     String strNewStr = String.Empty;
                     String strOldStr = String.Empty;
-                    strReString = ((URLObject)str).UrlString;
+                    strReString = ((URLObject)part).UrlString;
                     strReString = EncodString(strReString);
 
                     strOldStr = strReString;
@@ -621,9 +621,9 @@ namespace Zenmevio.Client.Pc.MessageHistory2
 
                     strReString = URLFormatTransform(strNewStr, strOldStr);
                 }
-                else if (str is string)
+                else if (part is string)
                 {
-                    strReString = (string)str;
+                    strReString = (string)part;
                     bool isRedString = false;
                     string redFormatString = string.Format(CstrRedFormatString, UtilHelper.KeyWord);
                     if (strReString.IndexOf("{0}") >= 0)

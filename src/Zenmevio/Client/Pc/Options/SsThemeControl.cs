@@ -479,26 +479,26 @@ namespace Zenmevio.Client.Pc.Options
                 StringBuilder strBuilder = new StringBuilder();
 
 
-                string str = ((Control)sender).Text;
+                string typed = ((Control)sender).Text;
 
                 // Keeps only the characters that match the [0-9] pattern. Example: "4a5%" becomes
                 // "45". If the match throws, Char.IsDigit is used instead.
-                for (int i = 0; i < str.Length; i++)
+                for (int i = 0; i < typed.Length; i++)
                 {
                     try
                     {
-                        string s = string.Format("{0}", str[i]);
+                        string s = string.Format("{0}", typed[i]);
                         Match mc = System.Text.RegularExpressions.Regex.Match(s, strRegular);
                         if (mc.Success)
                         {
-                            strBuilder.Append(str[i]);
+                            strBuilder.Append(typed[i]);
                         }
                     }
                     catch (Exception)
                     {
-                        if (System.Char.IsDigit(str[i]))
+                        if (System.Char.IsDigit(typed[i]))
                         {
-                            strBuilder.Append(str[i]);
+                            strBuilder.Append(typed[i]);
                         }
                     }
                 }

@@ -162,9 +162,9 @@ namespace Zenmevio.Client.Pc.UIContactList
 
         public static bool IsValidEmail(string strValid)
         {
-            string str = @"\w+([-+.]\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*";
+            string emailPattern = @"\w+([-+.]\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*";
             
-            Regex reg = new Regex(str);
+            Regex reg = new Regex(emailPattern);
 
             if (!reg.IsMatch(strValid))
             {

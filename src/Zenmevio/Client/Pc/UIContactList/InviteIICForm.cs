@@ -115,11 +115,11 @@ namespace Zenmevio.Client.Pc.UIContactList
             this.textBoxMyName.Text = String.Empty;
             // The real name is preferred; the nickname is used only when the trimmed real name is
             // empty.
-            String str = _user.PersonalInfo.Name.Value.Trim().Length != 0 ?
+            String myName = _user.PersonalInfo.Name.Value.Trim().Length != 0 ?
                _user.PersonalInfo.Name.Value.Trim() : _user.PersonalInfo.Nickname.Value.Trim();
-            if (str.Length > 0)
+            if (myName.Length > 0)
             {
-                this.textBoxMyName.Text = Zenmevio.Utils.StringHelper.getStr(str,
+                this.textBoxMyName.Text = Zenmevio.Utils.StringHelper.getStr(myName,
                    FixedClientSetting.Instance.MaxInviteIICNameLength);
             }
             this.textBoxMobileNo.Focus();

@@ -29,22 +29,22 @@ namespace Zenmevio.Client.Pc.WndlessControls
                 return;
             }
 
-            TextFormatFlags format1 = this.TextFormat;
+            TextFormatFlags textFlags = this.TextFormat;
             // Drawing begins one pixel left of the control's Left, and each item advances by its
             // measured width.
             int left = -1;
-            foreach (object text in _OutputList)
+            foreach (object part in _OutputList)
             {
-                if (text is string)
+                if (part is string)
                 {
-                    string text_ = text as string;
-                    Size sizeText = TextRenderer.MeasureText(text_, this._linkFont);
-                    TextRenderer.DrawText(g, text_, this._linkFont, new Point(left + this.Left, this.Top), this.ForeColor, format1);
+                    string text = part as string;
+                    Size sizeText = TextRenderer.MeasureText(text, this._linkFont);
+                    TextRenderer.DrawText(g, text, this._linkFont, new Point(left + this.Left, this.Top), this.ForeColor, textFlags);
                     left += sizeText.Width;
                 }
-                else if (text is Image)
+                else if (part is Image)
                 {
-                    Image img = text as Image;
+                    Image img = part as Image;
                     g.DrawImage(img, new Point(left + this.Left, this.Top));
                     left += img.Width;
                 }
@@ -62,21 +62,21 @@ namespace Zenmevio.Client.Pc.WndlessControls
 
             TextFormatFlags format = this.TextFormat;
             int left = -1;
-            foreach (object text in _OutputList)
+            foreach (object part in _OutputList)
             {
-                if (text is string)
+                if (part is string)
                 {
-                    string text_ = text as string;
-                    Size sizeText = TextRenderer.MeasureText(text_, this._linkFont);
+                    string text = part as string;
+                    Size sizeText = TextRenderer.MeasureText(text, this._linkFont);
                     // Positions are offset by Left and Top, so the Graphics is taken to be in
                     // parent coordinates.
-                    TextRenderer.DrawText(e.Graphics, text_, this._linkFont, new Rectangle(new Point(left + this.Left, this.Top), this.Size),
+                    TextRenderer.DrawText(e.Graphics, text, this._linkFont, new Rectangle(new Point(left + this.Left, this.Top), this.Size),
                         this.ForeColor, format);
                     left += sizeText.Width;
                 }
-                else if (text is Image)
+                else if (part is Image)
                 {
-                    Image img = text as Image;
+                    Image img = part as Image;
                     e.Graphics.DrawImage(img, new Point(left + this.Left, this.Top));
                     left += img.Width;
                 }

@@ -136,10 +136,10 @@ namespace Zenmevio.Client.Pc.BizControls.Conversation
                 g.DrawRectangle(pen, bounds);
 
             Rectangle arrow = ArrowBounds;
-            Rectangle text = new Rectangle(0, 0, Width - arrow.Width, Height);
+            Rectangle textBounds = new Rectangle(0, 0, Width - arrow.Width, Height);
             if (_pressed && !LooksDisabled)
-                text.Offset(1, 1);
-            TextRenderer.DrawText(g, Text, Font, text, LooksDisabled ? _disabledForeColor : ForeColor,
+                textBounds.Offset(1, 1);
+            TextRenderer.DrawText(g, Text, Font, textBounds, LooksDisabled ? _disabledForeColor : ForeColor,
                 TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter | TextFormatFlags.NoPrefix);
             if (arrow.IsEmpty)
                 return;
