@@ -308,7 +308,7 @@ namespace Zenmevio.Client.Pc
                     {
                         // The cast to DateTime? assumes CreateDate is a nullable date; a non-null
                         // value is unwrapped here.
-                        DateTime CreatDate = ((DateTime?)_personalGroup.GroupInfo.CreateDate).Value;
+                        DateTime CreatDate = _personalGroup.GroupInfo.CreateDate.Value;
 
                         DateTime DateNow = DateTime.Now;
                         // Both sides use only the date part, so the result counts whole calendar

@@ -207,7 +207,7 @@ namespace Zenmevio.Client.Pc
                     {
                         string cookieDomain = new System.Uri(getChannelUrl).Host;
                         ClientLogger.WriteGeneral("获取频道信息", getChannelUrl, 0);
-                        HttpWebRequest request = (HttpWebRequest)ConnectionFactory.CreateHttpWebRequest(getChannelUrl, null, false, false);
+                        HttpWebRequest request = ConnectionFactory.CreateHttpWebRequest(getChannelUrl, null, false, false);
                         if (request.CookieContainer == null)
                         {
                             request.CookieContainer = new CookieContainer();
@@ -392,7 +392,7 @@ namespace Zenmevio.Client.Pc
             {
                 try
                 {
-                    HttpWebRequest request = (HttpWebRequest)ConnectionFactory.CreateHttpWebRequest(url, null, false, false);
+                    HttpWebRequest request = ConnectionFactory.CreateHttpWebRequest(url, null, false, false);
                     using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
                     {
                         MemoryStream ms = new MemoryStream();

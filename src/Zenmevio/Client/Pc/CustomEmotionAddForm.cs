@@ -102,7 +102,7 @@ namespace Zenmevio.Client.Pc
 
         private CustomEmotionManager EmotionManager
         {
-            get { return (CustomEmotionManager)_frameworkWnd.AccountManager.CurrentUser.CustomEmotionManager; }
+            get { return _frameworkWnd.AccountManager.CurrentUser.CustomEmotionManager; }
         }
 
         /// <summary>Fills the dialog with a picture taken from a chat, for Add.</summary>

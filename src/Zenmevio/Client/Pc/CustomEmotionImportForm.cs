@@ -92,7 +92,7 @@ namespace Zenmevio.Client.Pc
 
         private void btnOK_Click(object sender, EventArgs e)
         {
-            CustomEmotionManager manager = (CustomEmotionManager)_framework.AccountManager.CurrentUser.CustomEmotionManager;
+            CustomEmotionManager manager = _framework.AccountManager.CurrentUser.CustomEmotionManager;
             List<string> refused = new List<string>();
             foreach (string[] emotion in _emotions)
             {

@@ -1018,7 +1018,7 @@ namespace Zenmevio.Client.Pc
                         }
 
                         (n as BuddySelectionBuddyNode).CheckState = CheckState.Checked;
-                        CheckContactNode(n as PaintTreeNode);
+                        CheckContactNode(n);
                         return;
                     }
                 }
@@ -1075,7 +1075,7 @@ namespace Zenmevio.Client.Pc
                                 {
                                     (n as BuddySelectionBuddyNode).CheckState = CheckState.Unchecked;
                                 }
-                                FormatGroupCheckState(n as PaintTreeNode);
+                                FormatGroupCheckState(n);
                             }
 
                         }
@@ -1600,7 +1600,7 @@ namespace Zenmevio.Client.Pc
                     {
                         return ;
                     }
-                    else if ((ctact as Contact).Uri.MobileNo == txtMobileNo.Text.Trim())
+                    else if (ctact.Uri.MobileNo == txtMobileNo.Text.Trim())
                     {
                         return ;
                     }
@@ -1629,7 +1629,7 @@ namespace Zenmevio.Client.Pc
                                         break;
                                     }
                                     (n as BuddySelectionBuddyNode).CheckState = CheckState.Checked;
-                                    CheckContactNode(n as PaintTreeNode);
+                                    CheckContactNode(n);
                                     isNodeTre = true;
                                     break;
                                 }

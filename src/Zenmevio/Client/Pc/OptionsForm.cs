@@ -542,7 +542,7 @@ namespace Zenmevio.Client.Pc
            
             base.OnFormClosed(e);
             // Owner may be null. Casting null is allowed, and the check skips activation.
-            Form _imForm = (Form)Owner;
+            Form _imForm = Owner;
             if (_imForm != null)
             {
                 _imForm.Activate();

@@ -235,7 +235,7 @@ namespace Zenmevio.Client.Pc
             // Sender are skipped.
             for (int i = chatMessages.Count; i > 0; i--)
             {
-                m = (InstantMessage)chatMessages[i - 1];
+                m = chatMessages[i - 1];
                 if (m.Sender != null)
                 {
                     // The text outside the date specifiers in the format string is copied

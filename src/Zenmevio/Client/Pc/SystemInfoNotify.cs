@@ -93,7 +93,7 @@ namespace Zenmevio.Client.Pc
             StrF.LineAlignment = StringAlignment.Center; // 主要是这里，Alignof rectangle
 
             // NoWrap with character trimming keeps the title on one line inside its 80-pixel box.
-            StrF.FormatFlags = (StringFormatFlags) (StringFormatFlags.FitBlackBox | StringFormatFlags.MeasureTrailingSpaces | StringFormatFlags.NoWrap);
+            StrF.FormatFlags = StringFormatFlags.FitBlackBox | StringFormatFlags.MeasureTrailingSpaces | StringFormatFlags.NoWrap;
             StrF.Trimming = StringTrimming.Character;
             StrF.HotkeyPrefix = HotkeyPrefix.None;
 

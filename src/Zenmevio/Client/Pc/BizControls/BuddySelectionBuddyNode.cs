@@ -31,7 +31,7 @@ namespace Zenmevio.Client.Pc.BizControls
         {
             get
             {
-                var node = this as BuddySelectionBuddyNode;
+                var node = this;
                 if (node != null && node.Tag != null)
                 {
                     var contact = node.Tag as Contact;

@@ -494,7 +494,7 @@ namespace Zenmevio.Client.Pc.BizControls
             {
                 Rectangle cRec = new Rectangle(0, 0, 0, 0);
                 cRec.X = bounds.Left;
-                cRec.Y = boundsY + (int)_nDiagnosedY;
+                cRec.Y = boundsY + _nDiagnosedY;
                 cRec = GetCheckBoxRectangle(new Point(cRec.X, cRec.Y));
                 _groupCheckBoxCol.ColumnRec = cRec;
 

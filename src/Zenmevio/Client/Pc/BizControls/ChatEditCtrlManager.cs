@@ -3561,7 +3561,7 @@ namespace Zenmevio.Client.Pc.BizControls
                 if (node is HyperlinkElement)
                 {
                     HyperlinkElement linkElement = node as HyperlinkElement;
-                    this.InsertHtmlLink(iPos, OleKeyManager.NewKey(), node.Text, StringTable.ChatEditManager.OnClick, ((HyperlinkElement)linkElement).Attributes[StringTable.ChatEditManager.OnClick].Value, ColorTranslator.FromHtml("Blue"), forcedHistoryFont);
+                    this.InsertHtmlLink(iPos, OleKeyManager.NewKey(), node.Text, StringTable.ChatEditManager.OnClick, linkElement.Attributes[StringTable.ChatEditManager.OnClick].Value, ColorTranslator.FromHtml("Blue"), forcedHistoryFont);
                     count = node.Text.Length;
                 }
                 else if (node is ObjectElement)

@@ -427,7 +427,7 @@ namespace Zenmevio.Client.Pc.BizControls
             // Drawing is clipped to the invalidated area. The clip is reset and its region
             // disposed after painting.
             Region clipRegion = new Region(e.ClipRectangle);
-            g.Clip = (Region)clipRegion;
+            g.Clip = clipRegion;
 
             // _brush and _sf are shared by every paint helper and exist only for the length of
             // this paint pass. _brush is disposed when the using block ends, and _sf is rebuilt on
@@ -466,8 +466,8 @@ namespace Zenmevio.Client.Pc.BizControls
 
         public int InsertBuddyGroup(NodeKey positionKey, ContactGroupNode gNode)
         {
-            this.Nodes.Insert((int)positionKey.IndexOfOwner, gNode);
-            return (int)(0);
+            this.Nodes.Insert(positionKey.IndexOfOwner, gNode);
+            return 0;
         }
 
 
@@ -487,7 +487,7 @@ namespace Zenmevio.Client.Pc.BizControls
             gNode.GroupName = name;
             gNode.StaticCol = staticCol;
             this.Invalidate();
-            return (bool)(true);
+            return true;
         }
 
         public int InsertBuddyNode(ContactGroupNode group, NodeKey positionKey, ContactBuddyNode buddy)
@@ -498,13 +498,13 @@ namespace Zenmevio.Client.Pc.BizControls
             if (nd == null)
             {
                 // A null group inserts the buddy at root level, at the key's index.
-                this.Nodes.Insert((int)positionKey.IndexOfOwner, buddy);
+                this.Nodes.Insert(positionKey.IndexOfOwner, buddy);
             }
             else
             {
                 TreeNode buddyTmp = buddy;
                 buddyTmp.Tag = buddy.Tag;
-                nd.Nodes.Insert((int)positionKey.IndexOfOwner, buddyTmp);
+                nd.Nodes.Insert(positionKey.IndexOfOwner, buddyTmp);
             }
 
             // The node's columns are taken to follow a fixed order: 3 is the nickname and 4 the
@@ -537,7 +537,7 @@ namespace Zenmevio.Client.Pc.BizControls
             setItemHeight(this.Handle, buddy, bodyHeight);
             this._modifyColumnRectTopOnly = false;
 
-            return (int)(0);
+            return 0;
         }
 
         public int AddBuddyNode(ContactGroupNode group, ContactBuddyNode buddy)
@@ -593,7 +593,7 @@ namespace Zenmevio.Client.Pc.BizControls
             int iCol = (int)iColumn;
             if (iCol > buddyNode.Columns.Count - 1 || iCol < 0)
             {
-                return ((bool)(false));
+                return false;
             }
             // The column index must be within the node's column list; otherwise the call returns
             // false with nothing changed. Changing nickname (3) or mood phrase (4) text re-parses
@@ -634,7 +634,7 @@ namespace Zenmevio.Client.Pc.BizControls
                 this.Invalidate(rect);
             }
 
-            return ((bool)(true));
+            return true;
         }
 
         public bool IsSuspended

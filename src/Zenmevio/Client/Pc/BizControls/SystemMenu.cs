@@ -55,7 +55,7 @@ namespace Zenmevio.Client.Pc.BizControls
         {
             // The Win32 call returns nonzero on success, so this returns true when the insert
             // failed.
-            return SystemMenu.apiInsertMenu((System.IntPtr)this.m_SysMenu, Pos, (int)Flags, ID, Item) == 0;
+            return SystemMenu.apiInsertMenu(this.m_SysMenu, Pos, (int)Flags, ID, Item) == 0;
         }
         public bool AppendSeparator()
         {
@@ -69,7 +69,7 @@ namespace Zenmevio.Client.Pc.BizControls
         {
             // As with InsertMenu, true here means the Win32 call returned zero, that is, it
             // failed.
-            return SystemMenu.apiAppendMenu((System.IntPtr)this.m_SysMenu, (int)Flags, ID, Item) == 0;
+            return SystemMenu.apiAppendMenu(this.m_SysMenu, (int)Flags, ID, Item) == 0;
         }
         public void GetMenuItem()
         {
@@ -91,7 +91,7 @@ namespace Zenmevio.Client.Pc.BizControls
         {
             SystemMenu SysMenu = new SystemMenu();
             // Reading Frm.Handle creates the window handle if it does not exist yet.
-            SysMenu.m_SysMenu = SystemMenu.apiGetSystemMenu((System.IntPtr)Frm.Handle, 0);
+            SysMenu.m_SysMenu = SystemMenu.apiGetSystemMenu(Frm.Handle, 0);
             // A zero handle means the form has no system menu, for example when it has no caption.
             if (SysMenu.m_SysMenu.Equals((System.IntPtr)0))
             {
@@ -102,7 +102,7 @@ namespace Zenmevio.Client.Pc.BizControls
         public static void ResetSystemMenu(System.Windows.Forms.Form Frm)
         {
             // Passing 1 throws away every item added through this class.
-            SystemMenu.apiGetSystemMenu((System.IntPtr)Frm.Handle, 1);
+            SystemMenu.apiGetSystemMenu(Frm.Handle, 1);
         }
         public static bool VerifyItemID(int ID)
         {

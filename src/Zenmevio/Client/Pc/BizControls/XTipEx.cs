@@ -421,7 +421,7 @@ namespace Zenmevio.Client.Pc.BizControls
 						size = DrawText(g, x, y, sf, sTemp, size);
 						if (iRange >= iHigh || iRange + 1 >= iHigh)
 						{
-							x += (int)sizei;
+							x += sizei;
 							if (x - font.SizeInPoints >= this.ClientRectangle.Right
 								|| x - font.SizeInPoints + 1 >= this.ClientRectangle.Right)
 							{

@@ -352,9 +352,9 @@ namespace Zenmevio.Client.Pc.BizControls
                             // otherwise the original value is kept unchanged, so no channel wraps
                             // past 255. Example: R 200 becomes 230, while R 240 stays 240 because
                             // 270 is not below 255.
-                            int nR = (color.R + 30) < 0xFF ? (Byte)(color.R + 30) : (Byte)color.R;
-                            int nG = (color.G + 30) < 0xFF ? (Byte)(color.G + 30) : (Byte)color.G;
-                            int nB = (color.B + 30) < 0xFF ? (Byte)(color.B + 30) : (Byte)color.B;
+                            int nR = (color.R + 30) < 0xFF ? (Byte)(color.R + 30) : color.R;
+                            int nG = (color.G + 30) < 0xFF ? (Byte)(color.G + 30) : color.G;
+                            int nB = (color.B + 30) < 0xFF ? (Byte)(color.B + 30) : color.B;
                             color = Color.FromArgb(nR, nG, nB);
 
                             imagGraph.Dispose();

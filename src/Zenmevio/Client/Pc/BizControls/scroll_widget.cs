@@ -1658,8 +1658,8 @@ namespace Zenmevio.Client.Pc.BizControls
 
             if (vertical)
             {
-                bool has_showv = fForceVisable ? true : win32api_wrapper.WS_VSCROLL == ((int)win32api_wrapper.WS_VSCROLL & gwl_style);
-                bool has_show_bottom_btn = fForceVisable ? true : win32api_wrapper.WS_HSCROLL == ((int)win32api_wrapper.WS_HSCROLL & gwl_style);
+                bool has_showv = fForceVisable ? true : win32api_wrapper.WS_VSCROLL == (win32api_wrapper.WS_VSCROLL & gwl_style);
+                bool has_show_bottom_btn = fForceVisable ? true : win32api_wrapper.WS_HSCROLL == (win32api_wrapper.WS_HSCROLL & gwl_style);
 
                 if (is_visable && !has_showv)
                 {
@@ -1673,7 +1673,7 @@ namespace Zenmevio.Client.Pc.BizControls
                 {
                     if (m_cover_host)
                     {
-                        bool left_scrollbar = win32api_wrapper.WS_EX_LEFTSCROLLBAR == ((int)win32api_wrapper.WS_EX_LEFTSCROLLBAR & gwl_exstyle);
+                        bool left_scrollbar = win32api_wrapper.WS_EX_LEFTSCROLLBAR == (win32api_wrapper.WS_EX_LEFTSCROLLBAR & gwl_exstyle);
 
                         if (left_scrollbar)
                         {
@@ -1727,7 +1727,7 @@ namespace Zenmevio.Client.Pc.BizControls
                     }
                     else
                     {
-                        if (win32api_wrapper.WS_EX_LEFTSCROLLBAR == ((int)win32api_wrapper.WS_EX_LEFTSCROLLBAR & gwl_exstyle))
+                        if (win32api_wrapper.WS_EX_LEFTSCROLLBAR == (win32api_wrapper.WS_EX_LEFTSCROLLBAR & gwl_exstyle))
                         {
                             // Without cover mode, the bar sits outside the host, next to whichever
                             // side the scroll bar style names.
@@ -1783,8 +1783,8 @@ namespace Zenmevio.Client.Pc.BizControls
             }
             else
             {
-                bool has_style_showv = fForceVisable ? true : win32api_wrapper.WS_VSCROLL == ((int)win32api_wrapper.WS_VSCROLL & gwl_style);
-                bool has_style_showh = fForceVisable ? true : win32api_wrapper.WS_HSCROLL == ((int)win32api_wrapper.WS_HSCROLL & gwl_style);
+                bool has_style_showv = fForceVisable ? true : win32api_wrapper.WS_VSCROLL == (win32api_wrapper.WS_VSCROLL & gwl_style);
+                bool has_style_showh = fForceVisable ? true : win32api_wrapper.WS_HSCROLL == (win32api_wrapper.WS_HSCROLL & gwl_style);
 
                 if (is_visable && !has_style_showh)
                 {
@@ -1798,7 +1798,7 @@ namespace Zenmevio.Client.Pc.BizControls
                 {
                     if (m_cover_host)
                     {
-                        bool left_scrollbar = win32api_wrapper.WS_EX_LEFTSCROLLBAR == ((int)win32api_wrapper.WS_EX_LEFTSCROLLBAR & gwl_exstyle);
+                        bool left_scrollbar = win32api_wrapper.WS_EX_LEFTSCROLLBAR == (win32api_wrapper.WS_EX_LEFTSCROLLBAR & gwl_exstyle);
                         if (has_style_showv)
                         {
                             if (left_scrollbar)

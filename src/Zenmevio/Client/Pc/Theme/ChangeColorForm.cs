@@ -569,7 +569,7 @@ namespace Zenmevio.Client.Pc.Theme
             m_bitmap_sat = new System.Drawing.Bitmap(trackBarSat.Width, 1);
 
             Color srcColor = this.DefaultColor;
-            Color hueColor = GetHueColor(srcColor, (int)trackBarHue.Value);
+            Color hueColor = GetHueColor(srcColor, trackBarHue.Value);
             CreateSatImage(hueColor, ref m_bitmap_sat);
             trackBarSat.TrackLineImage = m_bitmap_sat;
 
@@ -931,7 +931,7 @@ namespace Zenmevio.Client.Pc.Theme
             }
             m_bitmap_sat = new System.Drawing.Bitmap(trackBarSat.Width, 1);
             Color srcColor = this.DefaultColor;
-            Color hueColor = GetHueColor(srcColor, (int)trackBarHue.Value);
+            Color hueColor = GetHueColor(srcColor, trackBarHue.Value);
             CreateSatImage(hueColor, ref m_bitmap_sat);
             trackBarSat.TrackLineImage = m_bitmap_sat;
 
@@ -973,7 +973,7 @@ namespace Zenmevio.Client.Pc.Theme
             }
             m_bitmap_sat = new System.Drawing.Bitmap(trackBarSat.Width, 1);
             Color srcColor = this.DefaultColor;
-            Color hueColor = GetHueColor(srcColor, (int)trackBarHue.Value);
+            Color hueColor = GetHueColor(srcColor, trackBarHue.Value);
             CreateSatImage(hueColor, ref m_bitmap_sat);
             trackBarSat.TrackLineImage = m_bitmap_sat;
 
@@ -1248,7 +1248,7 @@ namespace Zenmevio.Client.Pc.Theme
             // The strip covers 360 degrees across its width and starts 180 degrees before the base
             // hue, so the base hue sits in the middle, matching slider value 0. For example, a
             // width of 119 gives about 3.03 degrees per column.
-            int nBaseHue = (int)(attribs.Hue - 180);
+            int nBaseHue = attribs.Hue - 180;
             double nHueEach = 360.0 / (double)(hueImg.Width);
 
             // 画色相

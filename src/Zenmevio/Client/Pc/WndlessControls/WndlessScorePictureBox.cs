@@ -203,22 +203,22 @@ namespace Zenmevio.Client.Pc.WndlessControls
         private int getCupCount(int scoreLevel)
         {
             //其中杯子的分数为满分;
-            return (int)(scoreLevel / 27);
+            return scoreLevel / 27;
         }
 
         private int getGoldCount(int scoreLevel)
         {
-            return (int)((scoreLevel % 27) / 9);
+            return (scoreLevel % 27) / 9;
         }
 
         private int getSliverCount(int scoreLevel)
         {
-            return (int)((scoreLevel % 9) / 3);
+            return (scoreLevel % 9) / 3;
         }
 
         private int getCopperCount(int scoreLevel)
         {
-            return (int)(scoreLevel % 3);
+            return scoreLevel % 3;
         }
 
         /// <summary>
