@@ -1354,7 +1354,7 @@ namespace Zenmevio.Client.Pc
 
         private void flowPanlContacts_PreviewKeyDown(object sender, PreviewKeyDownEventArgs e)
         {
-            if (e.KeyValue == 46)
+            if (e.KeyValue == (int)Keys.Delete)
             {
                 foreach (Label lb in this._CheckedLabel)
                 {

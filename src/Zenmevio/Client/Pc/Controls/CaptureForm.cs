@@ -178,7 +178,7 @@ public class CaptureForm : System.Windows.Forms.Form
     {
         // 27 is Escape. The first press clears a selection, and a press with nothing selected
         // cancels.
-        if (e.KeyChar == (char)27)
+        if (e.KeyChar == (char)Keys.Escape)
         {
             if (this.RT.SelectStatus == SelectStatus.Selected)
             {
@@ -200,7 +200,7 @@ public class CaptureForm : System.Windows.Forms.Form
         }
 
         // 13 is Enter.
-        if (e.KeyChar == (char)13)
+        if (e.KeyChar == (char)Keys.Enter)
         {
             if (!this.RT.TrueRect.IsEmpty)
             {
