@@ -112,9 +112,9 @@ namespace Zenmevio.Client.Pc.BizControls
         }
         #endregion property
         /// <summary>
-        /// an.Height pads a page above and below; contact_tip_Tab adds it twice to its height.
+        /// m_padding.Height pads a page above and below; contact_tip_Tab adds it twice to its height.
         /// </summary>
-        protected Size an = new System.Drawing.Size(9, 4);
+        protected Size m_padding = new System.Drawing.Size(9, 4);
 
 
         #region overrideable methods

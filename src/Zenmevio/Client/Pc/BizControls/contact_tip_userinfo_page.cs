@@ -303,8 +303,8 @@ namespace Zenmevio.Client.Pc.BizControls
                         using (Pen graypen1 = new Pen(m_name_color))
                         {
                             // The separator line runs from the status icon to the right edge of
-                            // the canvas, stopping an.Width short of it.
-                            g.DrawLine(graypen1, emorect.Left, emorect.Bottom + 3, canvas.Right - an.Width, emorect.Bottom + 3);
+                            // the canvas, stopping m_padding.Width short of it.
+                            g.DrawLine(graypen1, emorect.Left, emorect.Bottom + 3, canvas.Right - m_padding.Width, emorect.Bottom + 3);
                         }
                     }
                 }
@@ -631,7 +631,7 @@ namespace Zenmevio.Client.Pc.BizControls
                 {
                     m_score_level_control.ScoreLevel = -1;
                     m_score_level_bounds.X = m_headicon_rect.Left;
-                    m_score_level_bounds.Y = m_headicon_rect.Bottom + an.Height ;
+                    m_score_level_bounds.Y = m_headicon_rect.Bottom + m_padding.Height ;
                     m_score_level_bounds.Width = m_headicon_rect.Width;
                     m_score_level_bounds.Height = m_emotion_size.Height * 2 + 2;
                     m_score_level_control.Bounds = m_score_level_bounds;
@@ -640,14 +640,14 @@ namespace Zenmevio.Client.Pc.BizControls
             }
 
             // A positive level puts the control under the portrait; zero or below moves it to the
-            // left edge of the owner client area shifted by an.Width. Width, height and Y are the
-            // same in every branch: portrait width, two status-icon heights plus 2, and an.Height
+            // left edge of the owner client area shifted by m_padding.Width. Width, height and Y are the
+            // same in every branch: portrait width, two status-icon heights plus 2, and m_padding.Height
             // below the portrait.
             if (scoreLevel > 0)
             {
                 m_score_level_control.ScoreLevel = scoreLevel;
                 m_score_level_bounds.X = m_headicon_rect.Left;
-                m_score_level_bounds.Y = m_headicon_rect.Bottom + an.Height;
+                m_score_level_bounds.Y = m_headicon_rect.Bottom + m_padding.Height;
                 m_score_level_bounds.Width = m_headicon_rect.Width;
                 m_score_level_bounds.Height = m_emotion_size.Height * 2 + 2;
                 m_score_level_control.Bounds = m_score_level_bounds;
@@ -655,8 +655,8 @@ namespace Zenmevio.Client.Pc.BizControls
             else
             {
                 m_score_level_control.ScoreLevel = scoreLevel;
-                m_score_level_bounds.X = owner.ClientRectangle.Left + an.Width;
-                m_score_level_bounds.Y = m_headicon_rect.Bottom + an.Height;
+                m_score_level_bounds.X = owner.ClientRectangle.Left + m_padding.Width;
+                m_score_level_bounds.Y = m_headicon_rect.Bottom + m_padding.Height;
                 m_score_level_bounds.Width = m_headicon_rect.Width;
                 m_score_level_bounds.Height = m_emotion_size.Height * 2 + 2;
                 m_score_level_control.Bounds = m_score_level_bounds;

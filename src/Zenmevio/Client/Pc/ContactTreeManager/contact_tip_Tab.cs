@@ -46,7 +46,7 @@ namespace Zenmevio.Client.Pc.ContactTreeManager
         }
 
         /// <summary>
-        /// Width follows the owner. Height is lineheight times the line count plus an.Height above
+        /// Width follows the owner. Height is lineheight times the line count plus m_padding.Height above
         /// and below, e.g. 2 lines give 18*2+4*2 = 44. The getter writes m_size, which TipTab reads
         /// for its own height.
         /// </summary>
@@ -56,8 +56,8 @@ namespace Zenmevio.Client.Pc.ContactTreeManager
             {
                 if (owner == null) { return base.size; }
                 if (!visible) { m_size = new Size(0, 0); }
-                else if (expanded) { m_size = new Size((int)Math.Ceiling((double)owner.Width), lineheight * m_maxlines + an.Height * 2); }
-                else { m_size = new Size((int)Math.Ceiling((double)owner.Width), lineheight * m_minlines + an.Height * 2); }
+                else if (expanded) { m_size = new Size((int)Math.Ceiling((double)owner.Width), lineheight * m_maxlines + m_padding.Height * 2); }
+                else { m_size = new Size((int)Math.Ceiling((double)owner.Width), lineheight * m_minlines + m_padding.Height * 2); }
                 return m_size;
             }
             set { m_size = value; }

@@ -16,7 +16,7 @@ namespace Zenmevio.Client.Pc.Provsion2
 为<font color = ""red"">{0}</font>，感谢您的使用。
 点击“完成”登录PC客户端，点击“取消”退出向导。</font>";
 
-        public Core.User CurrentUser { get { return hm.ProvsionData.CurrentUser; } }
+        public Core.User CurrentUser { get { return Wizard.ProvsionData.CurrentUser; } }
 
         WebBrowserContainer webContainer = null;
 
@@ -170,13 +170,13 @@ namespace Zenmevio.Client.Pc.Provsion2
         protected override void DisableAllControls()
         {
             canMoveNext = false;
-            hm.DisableAllButtons();
+            Wizard.DisableAllButtons();
         }
 
         protected override void RestoreAllControlsStatus()
         {
             canMoveNext = true;
-            hm.SetButtonStatus(this);
+            Wizard.SetButtonStatus(this);
         }
 
         public override void DetachEventHandler()
@@ -189,9 +189,9 @@ namespace Zenmevio.Client.Pc.Provsion2
         {
             // Credentials are filled in before Close so the login form has them when the wizard
             // ends.
-            hm.frmWnd.AccountManager.FillUserIdAndPassword(hm.ProvsionData.MobileNo, hm.ProvsionData.Password, hm.autoLogin);
+            Wizard.frmWnd.AccountManager.FillUserIdAndPassword(Wizard.ProvsionData.MobileNo, Wizard.ProvsionData.Password, Wizard.autoLogin);
             base._cancelMessage = string.Empty;
-            ((Form)hm).Close();
+            ((Form)Wizard).Close();
         }
 
         public override bool GetValidData()

@@ -32,11 +32,11 @@ namespace Zenmevio.Client.Pc.Provsion2 {
 
             Init();
 
-            linkBindMobilEmail.Init(hm.frmWnd);
+            linkBindMobilEmail.Init(Wizard.frmWnd);
 
             // Fetched on a pool thread so building the step does not wait on the mailbox lookup.
             ThreadPool.QueueUserWorkItem(state => {
-                MobileMailCommandHelper.GetMobileMailBoxBindInfo(hm.frmWnd.AccountManager.CurrentUser);
+                MobileMailCommandHelper.GetMobileMailBoxBindInfo(Wizard.frmWnd.AccountManager.CurrentUser);
             });
         }
 
@@ -51,18 +51,18 @@ namespace Zenmevio.Client.Pc.Provsion2 {
             // Existing users must first get the server settings, so the form stays locked until
             // the OnSysCfgRecived handler reacts. A fresh user has no old profile to fetch, so the
             // flag is set now and the handler will save straight away.
-            if (!hm.ProvsionData.IsFreshUser) {
-                hm.LoadSysCfg();
+            if (!Wizard.ProvsionData.IsFreshUser) {
+                Wizard.LoadSysCfg();
                 DisableAllControls();
             } else {
-                hm.ProvsionData.Flag.IsOldProfileRetrived = true;
+                Wizard.ProvsionData.Flag.IsOldProfileRetrived = true;
             }
 
 
             // CurrentUser is read only after FillUserIdAndPassword, so the wizard data refers to
             // the user set up for this mobile number.
-            hm.frmWnd.AccountManager.FillUserIdAndPassword(hm.ProvsionData.MobileNo, hm.ProvsionData.Password, false);
-            hm.ProvsionData.CurrentUser = hm.frmWnd.AccountManager.CurrentUser;
+            Wizard.frmWnd.AccountManager.FillUserIdAndPassword(Wizard.ProvsionData.MobileNo, Wizard.ProvsionData.Password, false);
+            Wizard.ProvsionData.CurrentUser = Wizard.frmWnd.AccountManager.CurrentUser;
         }
         void PersonalInfo_PropertiesChanged(object sender, PropertiesChangedEventArgs e) {
             // The event can still arrive after the control is disposed, so it is ignored then.
@@ -70,18 +70,18 @@ namespace Zenmevio.Client.Pc.Provsion2 {
                 return;
             }
 
-            UiErrorHelper.HandEventSafely(hm.frmWnd, delegate {
+            UiErrorHelper.HandEventSafely(Wizard.frmWnd, delegate {
                 if (e.ContainsProperty("Portrait")) {
-                    ControlHelper.FadeinImage(this.xpbProtrait, this.hm.ProvsionData.CurrentUser.PersonalInfo.Portrait);
+                    ControlHelper.FadeinImage(this.xpbProtrait, this.Wizard.ProvsionData.CurrentUser.PersonalInfo.Portrait);
                 }
 
                 if (e.ContainsProperty("nickname")) {
-                    this.txtNickName.Text = (string) hm.ProvsionData.CurrentUser.PersonalInfo.Nickname;
+                    this.txtNickName.Text = (string) Wizard.ProvsionData.CurrentUser.PersonalInfo.Nickname;
                 }
                 if (e.ContainsProperty("gender")) {
                     // Indexes 0, 1 and 2 follow the combo's item order of Male, FeMale and Unknow.
                     // Any other value leaves the selection unchanged.
-                    switch (hm.ProvsionData.CurrentUser.PersonalInfo.Gender.Value) {
+                    switch (Wizard.ProvsionData.CurrentUser.PersonalInfo.Gender.Value) {
                         case Gender.Male:
                             this.comboBoxGender.SelectedIndex = 0;
                             break;
@@ -99,8 +99,8 @@ namespace Zenmevio.Client.Pc.Provsion2 {
         }
 
         private void ShowInfo() {
-            this.txtNickName.Text = (string) hm.ProvsionData.CurrentUser.PersonalInfo.Nickname;
-            switch (hm.ProvsionData.CurrentUser.PersonalInfo.Gender.Value) {
+            this.txtNickName.Text = (string) Wizard.ProvsionData.CurrentUser.PersonalInfo.Nickname;
+            switch (Wizard.ProvsionData.CurrentUser.PersonalInfo.Gender.Value) {
                 case Gender.Male:
                     this.comboBoxGender.SelectedIndex = 0;
                     break;
@@ -128,12 +128,12 @@ namespace Zenmevio.Client.Pc.Provsion2 {
                 Provisioning.OnSysCfgRecived -= _sysCfgAvaildHanlder;
             }
             if (_personalProfileChangedHanlder != null) {
-                this.hm.frmWnd.AccountManager.CurrentUser.PersonalInfo.PropertiesChanged -= _personalProfileChangedHanlder;
+                this.Wizard.frmWnd.AccountManager.CurrentUser.PersonalInfo.PropertiesChanged -= _personalProfileChangedHanlder;
             }
         }
         private void AttachEventHandler() {
             _profileRetrivedHandler = delegate(object sender, ProfileRetrivedEventArgs e) {
-                hm.ProvsionData.Flag.IsOldProfileRetrived = true;
+                Wizard.ProvsionData.Flag.IsOldProfileRetrived = true;
                 RestoreAllControlsStatus();
                 ShowInfo();
                 this.txtNickName.Focus();
@@ -147,17 +147,17 @@ namespace Zenmevio.Client.Pc.Provsion2 {
                 // can edit and retry.
                 if (e.ErrorMessage.Length > 0) {
                     RestoreAllControlsStatus();
-                    hm.ShowProgress(false);
-                    hm.MsgBox.ShowError(FindForm(), e.ErrorMessage);
+                    Wizard.ShowProgress(false);
+                    Wizard.MsgBox.ShowError(FindForm(), e.ErrorMessage);
                 } else {
                     // Drops the locally persisted record keyed by this user's Sid.
-                    hm.frmWnd.AccountManager.CurrentUser.PersistentManager.DelById(hm.ProvsionData.CurrentUser.Sid.ToString());
+                    Wizard.frmWnd.AccountManager.CurrentUser.PersistentManager.DelById(Wizard.ProvsionData.CurrentUser.Sid.ToString());
                     RestoreAllControlsStatus();
-                    hm.ShowProgress(false);
+                    Wizard.ShowProgress(false);
                     // With an empty message, CancelConfirmMsg no longer asks before skipping,
                     // since the profile is saved.
                     _cancelMessage = string.Empty;
-                    hm.EnableNextStep(true);
+                    Wizard.EnableNextStep(true);
 
                     FireMoveNextEvent(this, e);
                 }
@@ -166,17 +166,17 @@ namespace Zenmevio.Client.Pc.Provsion2 {
 
 
             _sysCfgAvaildHanlder = delegate(object sender, SysCfgEventArgs e) {
-                ServerUriSetting setting = hm.Config.SystemSetting.ServerUriSetting;
+                ServerUriSetting setting = Wizard.Config.SystemSetting.ServerUriSetting;
                 if (e.IsValid) {
-                    hm.ProvsionData.Flag.SysCfgRefreshed = true;
-                    hm.ProvsionData.ProvsionUrl.UriGetPic = setting.UriGetPicCode;
-                    hm.ProvsionData.ProvsionUrl.UriGetSms = setting.UriApplySubSvc;
-                    hm.ProvsionData.ProvsionUrl.UriSubSvc = setting.UriSubSvc;
-                    hm.ProvsionData.ProvsionUrl.UriSsiLogin = setting.UriSsiAppSignIn;
+                    Wizard.ProvsionData.Flag.SysCfgRefreshed = true;
+                    Wizard.ProvsionData.ProvsionUrl.UriGetPic = setting.UriGetPicCode;
+                    Wizard.ProvsionData.ProvsionUrl.UriGetSms = setting.UriApplySubSvc;
+                    Wizard.ProvsionData.ProvsionUrl.UriSubSvc = setting.UriSubSvc;
+                    Wizard.ProvsionData.ProvsionUrl.UriSsiLogin = setting.UriSsiAppSignIn;
 
-                    hm.ProvsionData.ProvsionUrl.UriSetProfile       = setting.UriInitProfile;
-                    hm.ProvsionData.ProvsionUrl.UriGetGeneralInfo   = setting.UriGetGeneralInfo;
-                    hm.ProvsionData.ProvsionUrl.UriGetProfile       = setting.UriGetPersonalInfo; 
+                    Wizard.ProvsionData.ProvsionUrl.UriSetProfile       = setting.UriInitProfile;
+                    Wizard.ProvsionData.ProvsionUrl.UriGetGeneralInfo   = setting.UriGetGeneralInfo;
+                    Wizard.ProvsionData.ProvsionUrl.UriGetProfile       = setting.UriGetPersonalInfo; 
 
                     TryRetriveProfile();
                     DisableAllControls();
@@ -188,18 +188,18 @@ namespace Zenmevio.Client.Pc.Provsion2 {
 
             // The delegate is kept so DetachEventHandler removes the same instance.
             this._personalProfileChangedHanlder = this.PersonalInfo_PropertiesChanged;
-            this.hm.frmWnd.AccountManager.CurrentUser.PersonalInfo.PropertiesChanged += this._personalProfileChangedHanlder;
+            this.Wizard.frmWnd.AccountManager.CurrentUser.PersonalInfo.PropertiesChanged += this._personalProfileChangedHanlder;
         }
 
         private void TryRetriveProfile() {
             // True for fresh users or once the old profile has arrived, so the entered data is
             // saved. Otherwise the stored profile is fetched first, and its arrival handler
             // unlocks the form.
-            if (hm.ProvsionData.Flag.IsOldProfileRetrived) {
+            if (Wizard.ProvsionData.Flag.IsOldProfileRetrived) {
                 // 已经取回了用户的资料
-                Provisioning.SetProfile(hm.ProvsionData);
+                Provisioning.SetProfile(Wizard.ProvsionData);
             } else {
-                Provisioning.RetriveProfile(hm.ProvsionData);
+                Provisioning.RetriveProfile(Wizard.ProvsionData);
             }
             
         }
@@ -229,16 +229,16 @@ namespace Zenmevio.Client.Pc.Provsion2 {
             if (CheckData()) {
                 switch (this.comboBoxGender.SelectedIndex) {
                     case 0:
-                        hm.ProvsionData.CurrentUser.PersonalInfo.Gender.ProposedValue = Gender.Male;
+                        Wizard.ProvsionData.CurrentUser.PersonalInfo.Gender.ProposedValue = Gender.Male;
                         break;
                     case 1:
-                        hm.ProvsionData.CurrentUser.PersonalInfo.Gender.ProposedValue = Gender.FeMale;
+                        Wizard.ProvsionData.CurrentUser.PersonalInfo.Gender.ProposedValue = Gender.FeMale;
                         break;
                     case 2:
-                        hm.ProvsionData.CurrentUser.PersonalInfo.Gender.ProposedValue = Gender.Unknow;
+                        Wizard.ProvsionData.CurrentUser.PersonalInfo.Gender.ProposedValue = Gender.Unknow;
                         break;
                 }
-                hm.ProvsionData.CurrentUser.PersonalInfo.Nickname.ProposedValue = txtNickName.Text;
+                Wizard.ProvsionData.CurrentUser.PersonalInfo.Nickname.ProposedValue = txtNickName.Text;
                 return true;
             }
             return false;
@@ -264,14 +264,14 @@ namespace Zenmevio.Client.Pc.Provsion2 {
             txtNickName.Enabled = false;
             this.comboBoxGender.Enabled = false;
             btnDetailProfile.Enabled = false;
-            hm.DisableAllButtons();
+            Wizard.DisableAllButtons();
         }
 
         protected override void RestoreAllControlsStatus() {
             this.comboBoxGender.Enabled = true;
             txtNickName.Enabled = true;
             btnDetailProfile.Enabled = true;
-            hm.SetButtonStatus(this);
+            Wizard.SetButtonStatus(this);
         }
 
         public override void MoveToNextStage() {
@@ -279,11 +279,11 @@ namespace Zenmevio.Client.Pc.Provsion2 {
                 // If the settings were never loaded, the save is deferred. The OnSysCfgRecived
                 // handler calls TryRetriveProfile, which issues SetProfile once the settings
                 // arrive.
-                if (!hm.ProvsionData.Flag.SysCfgRefreshed) {
+                if (!Wizard.ProvsionData.Flag.SysCfgRefreshed) {
                     // 系统配置没有配置好, 重取系统配置
-                    hm.LoadSysCfg();
+                    Wizard.LoadSysCfg();
                 } else {
-                    Provisioning.SetProfile(hm.ProvsionData);
+                    Provisioning.SetProfile(Wizard.ProvsionData);
                 }
                 // The controls stay locked until OnPorfileUpdated, OnProfileRetrived or a failed
                 // OnSysCfgRecived restores them. This keeps a second save from starting while one
@@ -297,22 +297,22 @@ namespace Zenmevio.Client.Pc.Provsion2 {
         private void btnDetailProfile_Click(object sender, EventArgs e) {
             switch (this.comboBoxGender.SelectedIndex) {
                 case 0:
-                    hm.ProvsionData.CurrentUser.PersonalInfo.Gender.ProposedValue = Gender.Male;
+                    Wizard.ProvsionData.CurrentUser.PersonalInfo.Gender.ProposedValue = Gender.Male;
                     break;
                 case 1:
-                    hm.ProvsionData.CurrentUser.PersonalInfo.Gender.ProposedValue = Gender.FeMale;
+                    Wizard.ProvsionData.CurrentUser.PersonalInfo.Gender.ProposedValue = Gender.FeMale;
                     break;
                 case 2:
-                    hm.ProvsionData.CurrentUser.PersonalInfo.Gender.ProposedValue = Gender.Unknow;
+                    Wizard.ProvsionData.CurrentUser.PersonalInfo.Gender.ProposedValue = Gender.Unknow;
                     break;
             }
             // An empty nickname is not copied, so the dialog keeps the stored one. This text is
             // neither trimmed nor validated here.
             if (!string.IsNullOrEmpty(txtNickName.Text)) {
-                hm.ProvsionData.CurrentUser.PersonalInfo.Nickname.ProposedValue = txtNickName.Text;
+                Wizard.ProvsionData.CurrentUser.PersonalInfo.Nickname.ProposedValue = txtNickName.Text;
             }
-            InitProfile infoForm = new InitProfile(hm.ProvsionData, hm.frmWnd);
-            ControlHelper.ShowDialogCenterOnParent(infoForm, hm);
+            InitProfile infoForm = new InitProfile(Wizard.ProvsionData, Wizard.frmWnd);
+            ControlHelper.ShowDialogCenterOnParent(infoForm, Wizard);
 
             // The dialog may have changed nickname or gender, so the fields are refreshed from the
             // profile.
@@ -323,12 +323,12 @@ namespace Zenmevio.Client.Pc.Provsion2 {
         /// A new portrait is shown through the "Portrait" property change, not here.
         /// </summary>
         private void xBtnProtrait_Click(object sender, EventArgs e) {
-            PortraitForm form = new PortraitForm(this.hm.frmWnd);
+            PortraitForm form = new PortraitForm(this.Wizard.frmWnd);
             ControlHelper.ShowDialogCenterOnParent(form, this);
         }
 
         private void xpbProtrait_Click(object sender, EventArgs e) {
-            PortraitForm form = new PortraitForm(this.hm.frmWnd);
+            PortraitForm form = new PortraitForm(this.Wizard.frmWnd);
             ControlHelper.ShowDialogCenterOnParent(form, this);
         }
     }

@@ -36,7 +36,7 @@ namespace Zenmevio.Client.Pc.Provsion2
             chkAgree.Text = "我已阅读并同意以上服务协议";
             chkAgree.Location = new Point(15, 136);
             chkAgree.AutoSize = true;
-            chkAgree.CheckedChanged += delegate { hm.EnableNextStep(chkAgree.Checked); };
+            chkAgree.CheckedChanged += delegate { Wizard.EnableNextStep(chkAgree.Checked); };
             Label lblMobile = new Label();
             lblMobile.Text = "手机号码：";
             lblMobile.Location = new Point(15, 170);
@@ -60,7 +60,7 @@ namespace Zenmevio.Client.Pc.Provsion2
             pbCertPic.Click += delegate { RequestCertPic(); };
             Controls.AddRange(new Control[] { txtAgreement, chkAgree, lblMobile, txtMobileNo, lblCode, txtCertCode, pbCertPic });
             _tipMessage = "请阅读服务协议，填写手机号码和图中的字符。";
-            txtMobileNo.Text = hm.ProvsionData.MobileNo;
+            txtMobileNo.Text = Wizard.ProvsionData.MobileNo;
 
             _agreementHandler = Provisioning_OnAgreementRecived;
             _certPicHandler = Provisioning_OnCertPicRecived;
@@ -70,21 +70,21 @@ namespace Zenmevio.Client.Pc.Provsion2
             Provisioning.OnSmsCertCodeRequestSended += _smsHandler;
             Disposed += delegate { DetachEventHandler(); };
             // The agreement and picture addresses come with the system configuration.
-            if (hm.ProvsionData.Flag.SysCfgInited)
+            if (Wizard.ProvsionData.Flag.SysCfgInited)
             {
                 LoadAgreementAndPicture(this, null);
             }
             else
             {
-                hm.OnSysCfgAvaild += LoadAgreementAndPicture;
-                hm.LoadSysCfg();
+                Wizard.OnSysCfgAvaild += LoadAgreementAndPicture;
+                Wizard.LoadSysCfg();
             }
         }
 
         private void LoadAgreementAndPicture(object sender, SysCfgEventArgs e)
         {
-            hm.OnSysCfgAvaild -= LoadAgreementAndPicture;
-            Provisioning.GetAgreement(hm.ProvsionData);
+            Wizard.OnSysCfgAvaild -= LoadAgreementAndPicture;
+            Provisioning.GetAgreement(Wizard.ProvsionData);
             RequestCertPic();
         }
 
@@ -101,7 +101,7 @@ namespace Zenmevio.Client.Pc.Provsion2
         private void RequestCertPic()
         {
             txtCertCode.Text = string.Empty;
-            Provisioning.GetCertPic(hm.ProvsionData);
+            Provisioning.GetCertPic(Wizard.ProvsionData);
         }
 
         private void Provisioning_OnAgreementRecived(object sender, AgreementEventArgs e)
@@ -119,8 +119,8 @@ namespace Zenmevio.Client.Pc.Provsion2
                 BalloonHelper.ShowBallon(pbCertPic, e.ErrorMessage + "点击图片重试。", "错误", ToolTipIcon.Error, 1500);
                 return;
             }
-            hm.ProvsionData.PicCertSessionId = e.SessionID;
-            hm.ProvsionData.ImgCertCode = e.CertPic;
+            Wizard.ProvsionData.PicCertSessionId = e.SessionID;
+            Wizard.ProvsionData.ImgCertCode = e.CertPic;
             pbCertPic.Image = e.CertPic;
         }
 
@@ -141,22 +141,22 @@ namespace Zenmevio.Client.Pc.Provsion2
                 BalloonHelper.ShowInputErrorBallon(txtCertCode, "请输入图中的字符。", "错误");
                 return false;
             }
-            hm.ProvsionData.MobileNo = mobileNo;
-            hm.ProvsionData.CertPicCode = code;
+            Wizard.ProvsionData.MobileNo = mobileNo;
+            Wizard.ProvsionData.CertPicCode = code;
             return true;
         }
 
         public override void MoveToNextStage()
         {
-            hm.DisableAllButtons();
-            Provisioning.GetSmsCertCode(hm.ProvsionData);
+            Wizard.DisableAllButtons();
+            Provisioning.GetSmsCertCode(Wizard.ProvsionData);
         }
 
         private void Provisioning_OnSmsCertCodeRequestSended(object sender, CertSmsEventArgs e)
         {
             if (!string.IsNullOrEmpty(e.ErrorMessage))
             {
-                hm.SetButtonStatus(this);
+                Wizard.SetButtonStatus(this);
                 BalloonHelper.ShowBallon(txtCertCode, e.ErrorMessage, "错误", ToolTipIcon.Error, 1500);
                 RequestCertPic();
                 return;

@@ -63,7 +63,7 @@ namespace Zenmevio.Client.Pc.Provsion2 {
 
             // The designer text holds a "{0}" placeholder for the mobile number, so this
             // formatting works only once per page instance.
-            lbValiCodeTip.Text = string.Format(lbValiCodeTip.Text, hm.ProvsionData.MobileNo);
+            lbValiCodeTip.Text = string.Format(lbValiCodeTip.Text, Wizard.ProvsionData.MobileNo);
             lbPasswordTip.Text = StringTable.Password.PasswordRules;
             //使密码文本框允许输入符号
             ControlHelper.SetAcceptPasswordChar(txtPassword, true);
@@ -80,7 +80,7 @@ namespace Zenmevio.Client.Pc.Provsion2 {
             ShowSendedInfo();
 
             _canMoveNext = true;
-            hm.EnableNextStep(true);
+            Wizard.EnableNextStep(true);
         }
 
         private void ShowSendedInfo() {
@@ -96,12 +96,12 @@ namespace Zenmevio.Client.Pc.Provsion2 {
             Provisioning.OnSubscribe += _subScribeEventHandler;
 
             _hostSmsTimerTick = new EventHandler(smsTimer_Tick);
-            hm.smsTimer.Tick += _hostSmsTimerTick;
+            Wizard.smsTimer.Tick += _hostSmsTimerTick;
         }
 
         public override void DetachEventHandler() {
             if (_hostSmsTimerTick != null) {
-                hm.smsTimer.Tick -= _hostSmsTimerTick;
+                Wizard.smsTimer.Tick -= _hostSmsTimerTick;
             }
 
             if (_certSmsRequestSenedHandler != null) {
@@ -120,8 +120,8 @@ namespace Zenmevio.Client.Pc.Provsion2 {
         /// it again.
         /// </summary>
         private void smsTimer_Tick(object sender, EventArgs e) {
-            if (!hm.canSendSmsRequest) {
-                lnkRegetSmsValiCode.Text = string.Format("请 [{0}] 秒后重试！", hm.NextSmsInterval);
+            if (!Wizard.canSendSmsRequest) {
+                lnkRegetSmsValiCode.Text = string.Format("请 [{0}] 秒后重试！", Wizard.NextSmsInterval);
             }
             else {
                 lnkRegetSmsValiCode.Text = "请点击这里重试！";
@@ -138,8 +138,8 @@ namespace Zenmevio.Client.Pc.Provsion2 {
                     BalloonHelper.ShowBallon(lnkRegetSmsValiCode, "对不起，您已经超过最大重试次数！", "错误", ToolTipIcon.Error, 1500);
                 }
                 else if (e.ProvisionErrorCode == -104) {
-                    hm.frmWnd.UnifiedMessageBox.ShowError(this, "对不起，由于您长时间没有操作，您的图形验证码已经失效。\r\n请重新输入手机号和图形验证码。");
-                    hm.GetPreStage();
+                    Wizard.frmWnd.UnifiedMessageBox.ShowError(this, "对不起，由于您长时间没有操作，您的图形验证码已经失效。\r\n请重新输入手机号和图形验证码。");
+                    Wizard.GetPreStage();
                 }
                 else {
                     BalloonHelper.ShowBallon(lnkRegetSmsValiCode, e.ErrorMessage, "错误", ToolTipIcon.Error, 1500);
@@ -160,9 +160,9 @@ namespace Zenmevio.Client.Pc.Provsion2 {
                 // just entered is not applied.
                 if (e.ProvisionErrorCode == -312) {
                     e.ErrorMessage = "";
-                    hm.MsgBox.ShowError(this.FindForm(), "您已经注册过Fetion，请直接登录！\r\n您刚才所设置的密码并未生效，请使用旧密码登录。\r\n注册向导即将关闭！");
+                    Wizard.MsgBox.ShowError(this.FindForm(), "您已经注册过Fetion，请直接登录！\r\n您刚才所设置的密码并未生效，请使用旧密码登录。\r\n注册向导即将关闭！");
                     _cancelMessage = string.Empty;
-                    hm.Close();
+                    Wizard.Close();
                 }
                 else {
                     FireMoveNextEvent(this, e);
@@ -173,16 +173,16 @@ namespace Zenmevio.Client.Pc.Provsion2 {
             }
 
             // do reg success
-            hm.autoLogin = cbAutoLogin.Checked;
-            hm.ProvsionData.CurrentUser.CurrentAccount = new Core.UserAccounts.AccountData(hm.ProvsionData.CurrentUser.MobileNo, hm.ProvsionData.CurrentUser.Password, true, Common.MainPresence.BSClientOnline);
+            Wizard.autoLogin = cbAutoLogin.Checked;
+            Wizard.ProvsionData.CurrentUser.CurrentAccount = new Core.UserAccounts.AccountData(Wizard.ProvsionData.CurrentUser.MobileNo, Wizard.ProvsionData.CurrentUser.Password, true, Common.MainPresence.BSClientOnline);
 
             // Success needs both a URI and a credential for it. Anything else is handled as a
             // failure and offered a retry.
-            if (!String.IsNullOrEmpty(e.Uri) && !String.IsNullOrEmpty(hm.ProvsionData.CurrentUser.GetCredential(e.Uri, true))) {
-                hm.ProvsionData.CurrentUser.Uri = new Common.IicUri(e.Uri);
-                hm.ProvsionData.IsFreeUser = e.IsFreeUser;
-                hm.ProvsionData.IsFreshUser = e.IsFreshUser;
-                hm.ProvsionData.FreeEndMonth = e.FreeEndMonth;
+            if (!String.IsNullOrEmpty(e.Uri) && !String.IsNullOrEmpty(Wizard.ProvsionData.CurrentUser.GetCredential(e.Uri, true))) {
+                Wizard.ProvsionData.CurrentUser.Uri = new Common.IicUri(e.Uri);
+                Wizard.ProvsionData.IsFreeUser = e.IsFreeUser;
+                Wizard.ProvsionData.IsFreshUser = e.IsFreshUser;
+                Wizard.ProvsionData.FreeEndMonth = e.FreeEndMonth;
 
                 _nextStage = ProvsionStage.FinishPage;
                 FireMoveNextEvent(this, e);
@@ -193,13 +193,13 @@ namespace Zenmevio.Client.Pc.Provsion2 {
                 }
 
 
-                if (hm.MsgBox.ShowConfirmation(this.FindForm(), "开通服务过程中发生错误，是否重试？\r\n选择“是”将再次尝试注册\r\n选择“否”则关闭注册向导窗口！") == DialogResult.Yes) {
+                if (Wizard.MsgBox.ShowConfirmation(this.FindForm(), "开通服务过程中发生错误，是否重试？\r\n选择“是”将再次尝试注册\r\n选择“否”则关闭注册向导窗口！") == DialogResult.Yes) {
                     // A retry resubmits the same data while the inputs stay disabled.
-                    Provisioning.Subscribe(hm.ProvsionData);
+                    Provisioning.Subscribe(Wizard.ProvsionData);
                 }
                 else {
                     _cancelMessage = string.Empty;
-                    hm.Close();
+                    Wizard.Close();
                 }
             }
         }
@@ -207,9 +207,9 @@ namespace Zenmevio.Client.Pc.Provsion2 {
         private void lnkRegetSmsValiCode_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e) {
             // The flag is cleared at once, so further clicks send nothing until the host allows
             // another request.
-            if (MouseButtons.Left == e.Button && hm.canSendSmsRequest) {
-                Provisioning.GetSmsCertCode(hm.ProvsionData);
-                hm.canSendSmsRequest = false;
+            if (MouseButtons.Left == e.Button && Wizard.canSendSmsRequest) {
+                Provisioning.GetSmsCertCode(Wizard.ProvsionData);
+                Wizard.canSendSmsRequest = false;
             }
         }
 
@@ -220,8 +220,8 @@ namespace Zenmevio.Client.Pc.Provsion2 {
         public override void MoveToNextStage() {
 
             if (GetValidData()) {
-                Provisioning.Subscribe(hm.ProvsionData);
-                hm.DisableAllButtons();
+                Provisioning.Subscribe(Wizard.ProvsionData);
+                Wizard.DisableAllButtons();
                 DisableAllControls();
             }
         }
@@ -231,8 +231,8 @@ namespace Zenmevio.Client.Pc.Provsion2 {
         /// </summary>
         public override bool GetValidData() {
             if (CheckData()) {
-                hm.ProvsionData.SmsValiCode = txtSmsValiCode.Text;
-                hm.ProvsionData.Password = txtPassword.Text;
+                Wizard.ProvsionData.SmsValiCode = txtSmsValiCode.Text;
+                Wizard.ProvsionData.Password = txtPassword.Text;
                 return true;
             }
             else {
@@ -320,7 +320,7 @@ namespace Zenmevio.Client.Pc.Provsion2 {
             txtPassword.Enabled = false;
             txtRePassword.Enabled = false;
             lnkRegetSmsValiCode.Enabled = false;
-            hm.DisableAllButtons();
+            Wizard.DisableAllButtons();
         }
 
         protected override void RestoreAllControlsStatus() {
@@ -329,7 +329,7 @@ namespace Zenmevio.Client.Pc.Provsion2 {
             txtPassword.Enabled = true;
             txtRePassword.Enabled = true;
             lnkRegetSmsValiCode.Enabled = true;
-            hm.SetButtonStatus(this);
+            Wizard.SetButtonStatus(this);
         }
 
         /// <summary> 

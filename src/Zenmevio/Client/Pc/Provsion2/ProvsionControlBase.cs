@@ -40,7 +40,7 @@ namespace Zenmevio.Client.Pc.Provsion2
         /// <summary>
         /// The host wizard, under the name the pages use.
         /// </summary>
-        protected ProvisionWizard hm
+        protected ProvisionWizard Wizard
         {
             get { return _host; }
         }
