@@ -174,11 +174,9 @@ namespace Zenmevio.Client.Pc
 					this.ProfileForms.Remove(key);
 					profileForm = null;
 				}
-				bool isVodafoneUri = iicUri.IsVodafoneUri;
-				if (!isVodafoneUri)
+				if (!iicUri.IsVodafoneUri)
 				{
-					bool isMissing = profileForm == null;
-					if (isMissing)
+					if (profileForm == null)
 					{
 						Contact contact = this._user.ContactList.FindOrCreateContact(contactUri, null);
 						profileForm = new ProfileForm(this._frameworkWnd, contact);
@@ -190,8 +188,7 @@ namespace Zenmevio.Client.Pc
 							ProfileForm closedForm = (ProfileForm)sender;
 							foreach (KeyValuePair<string, ProfileForm> entry in this.ProfileForms)
 							{
-								bool isSame = entry.Value == closedForm;
-								if (isSame)
+								if (entry.Value == closedForm)
 								{
 									// Only the first entry holding this form is removed; a form is
 									// added under exactly one key.
@@ -202,8 +199,7 @@ namespace Zenmevio.Client.Pc
 						};
 						this.ProfileForms.Add(key, profileForm);
 					}
-					bool visible = profileForm.Visible;
-					if (visible)
+					if (profileForm.Visible)
 					{
 						profileForm.BringToFront();
 						profileForm.Activate();
@@ -211,8 +207,7 @@ namespace Zenmevio.Client.Pc
 					else
 					{
 						Form form = owner as Form;
-						bool hasNoOwnerForm = form == null;
-						if (hasNoOwnerForm)
+						if (form == null)
 						{
 							form = (Form)this._frameworkWnd;
 						}
@@ -330,12 +325,10 @@ namespace Zenmevio.Client.Pc
 				// The cast yields null for entries that are not ContactGroup, and those are
 				// ignored.
 				ContactGroup contactGroup = this._user.ContactList.Groups[groupId] as ContactGroup;
-				bool isNotContactGroup = contactGroup == null;
-				if (!isNotContactGroup)
+				if (contactGroup != null)
 				{
 					// Groups that still hold contacts are never deleted; the user is told instead.
-					bool hasContacts = contactGroup.Contacts.Count > 0;
-					if (hasContacts)
+					if (contactGroup.Contacts.Count > 0)
 					{
 						this._frameworkWnd.UnifiedMessageBox.ShowInfo(StringTable.ContactGroup.MsgCannotDelelte_HasContacts);
 					}
@@ -413,8 +406,7 @@ namespace Zenmevio.Client.Pc
 					this.ProfileForms.Remove(key);
 					profileForm = null;
 				}
-				bool isMissing = profileForm == null;
-				if (isMissing)
+				if (profileForm == null)
 				{
 					Contact contact = this._user.ContactList.FindOrCreateContact(uri.Raw, null);
 					profileForm = new ProfileForm(this._frameworkWnd, contact);
@@ -423,8 +415,7 @@ namespace Zenmevio.Client.Pc
 						ProfileForm closedForm = (ProfileForm)sender;
 						foreach (KeyValuePair<string, ProfileForm> entry in this.ProfileForms)
 						{
-							bool isSame = entry.Value == closedForm;
-							if (isSame)
+							if (entry.Value == closedForm)
 							{
 								this.ProfileForms.Remove(entry.Key);
 								break;
@@ -436,8 +427,7 @@ namespace Zenmevio.Client.Pc
 				// Selects the permission page on the profile before the window is brought forward
 				// or shown.
 				profileForm.ShowProfile(owner, StringTable.ContactProfile.KeyPermissionSettring);
-				bool visible = profileForm.Visible;
-				if (visible)
+				if (profileForm.Visible)
 				{
 					profileForm.BringToFront();
 					profileForm.Activate();
@@ -445,8 +435,7 @@ namespace Zenmevio.Client.Pc
 				else
 				{
 					Form form = owner as Form;
-					bool hasNoOwnerForm = form == null;
-					if (hasNoOwnerForm)
+					if (form == null)
 					{
 						form = (Form)this._frameworkWnd;
 					}
@@ -470,8 +459,7 @@ namespace Zenmevio.Client.Pc
 					this.ProfileForms.Remove(key);
 					profileForm = null;
 				}
-				bool isMissing = profileForm == null;
-				if (isMissing)
+				if (profileForm == null)
 				{
 					Contact contact = this._user.ContactList.FindOrCreateContact(uri.Raw, null);
 					profileForm = new ProfileForm(this._frameworkWnd, contact);
@@ -480,8 +468,7 @@ namespace Zenmevio.Client.Pc
 						ProfileForm closedForm = (ProfileForm)sender;
 						foreach (KeyValuePair<string, ProfileForm> entry in this.ProfileForms)
 						{
-							bool isSame = entry.Value == closedForm;
-							if (isSame)
+							if (entry.Value == closedForm)
 							{
 								this.ProfileForms.Remove(entry.Key);
 								break;
@@ -493,8 +480,7 @@ namespace Zenmevio.Client.Pc
 				// Selects the address-book page on the profile before the window is brought
 				// forward or shown.
 				profileForm.ShowProfile(owner, StringTable.ContactProfile.KeyAddressBook);
-				bool visible = profileForm.Visible;
-				if (visible)
+				if (profileForm.Visible)
 				{
 					profileForm.BringToFront();
 					profileForm.Activate();
@@ -502,8 +488,7 @@ namespace Zenmevio.Client.Pc
 				else
 				{
 					Form form = owner as Form;
-					bool hasNoOwnerForm = form == null;
-					if (hasNoOwnerForm)
+					if (form == null)
 					{
 						form = (Form)this._frameworkWnd;
 					}
@@ -537,15 +522,13 @@ namespace Zenmevio.Client.Pc
 			// Separators are always disabled so they can never take focus or clicks.
 			foreach (ToolStripItem toolStripItem in this._menuItemsOperation)
 			{
-				bool isSeparator = toolStripItem is ToolStripSeparator;
-				if (isSeparator)
+				if (toolStripItem is ToolStripSeparator)
 				{
 					toolStripItem.Enabled = false;
 				}
 				else
 				{
-					bool isOnline = this._user.Status == UserAccountStatus.Online;
-					if (isOnline)
+					if (this._user.Status == UserAccountStatus.Online)
 					{
 						// Lite users and users whose carrier status is Mournful keep the menu, but
 						// lose the mobile-only functions listed below.
@@ -580,8 +563,7 @@ namespace Zenmevio.Client.Pc
 			}
 			// Visibility is re-evaluated on every opening, so a change to the limit setting takes
 			// effect without rebuilding the menu.
-			bool mobileEmailFuncLimited = FuncLimitedSetting.MobileEmailFuncLimited;
-			if (mobileEmailFuncLimited)
+			if (FuncLimitedSetting.MobileEmailFuncLimited)
 			{
 				this._tiMobilemail.Visible = false;
 			}
@@ -780,8 +762,7 @@ namespace Zenmevio.Client.Pc
 		public void mi_MobileMail_Click(object sender, EventArgs e)
 		{
 			// Lite users must bind a mobile number before a mailbox can be bound.
-			bool isLiteUser = this._frameworkWnd.AccountManager.CurrentUser.IsLiteUser;
-			if (isLiteUser)
+			if (this._frameworkWnd.AccountManager.CurrentUser.IsLiteUser)
 			{
 				MobileBindForm form = new MobileBindForm(this._frameworkWnd);
 				ControlHelper.ShowDialogCenterOnParent(form, this._frameworkWnd.MainWindow);
@@ -799,8 +780,7 @@ namespace Zenmevio.Client.Pc
 				else
 				{
 					// A suspended line cannot bind the mailbox, so only a message is shown.
-					bool isSuspended = this._user.CarrierStatus == CarrierStatus.Mournful;
-					if (isSuspended)
+					if (this._user.CarrierStatus == CarrierStatus.Mournful)
 					{
 						this._frameworkWnd.UnifiedMessageBox.ShowInfo(this._frameworkWnd.MainWindow, "您的手机已停机，无法绑定139邮箱。");
 					}
