@@ -165,11 +165,11 @@ namespace Zenmevio.Client.Pc
             // The width subtracts the absolute left, not the label width: with rect 10..230 and
             // left 70 the value box is 150 wide.
             Rectangle rectValue = new Rectangle(left, rect.Y, rect.Width - left, rect.Height);
-            WelreTia.rich_string value2 = new WelreTia.rich_string(value);
+            WelreTia.rich_string richValue = new WelreTia.rich_string(value);
             var sf =new StringFormat();
             sf.LineAlignment = StringAlignment.Center;
             // brushValue must be a SolidBrush, or this cast throws.
-            value2.Draw(g, fontValue, ((SolidBrush)brushValue).Color, rectValue,sf);
+            richValue.Draw(g, fontValue, ((SolidBrush)brushValue).Color, rectValue,sf);
         }
         #endregion
 

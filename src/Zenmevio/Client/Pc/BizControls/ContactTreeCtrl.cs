@@ -1312,14 +1312,14 @@ namespace Zenmevio.Client.Pc.BizControls
 
 
             // The ringback columns are placed on the row directly below the mood phrase.
-            int top1 = this._moodPhraseTextCol.ColumnRec.Bottom;
+            int rowTop = this._moodPhraseTextCol.ColumnRec.Bottom;
 
-            int height1 = this._moodPhraseTextCol.ColumnRec.Height;
+            int rowHeight = this._moodPhraseTextCol.ColumnRec.Height;
 
-            this._crbtToBuddyImgCol.ColumnRec.Y = top1;
+            this._crbtToBuddyImgCol.ColumnRec.Y = rowTop;
 
-            this._crbtToMeTextCol.ColumnRec.Y = top1;
-            this._crbtToMeTextCol.ColumnRec.Height = height1;
+            this._crbtToMeTextCol.ColumnRec.Y = rowTop;
+            this._crbtToMeTextCol.ColumnRec.Height = rowHeight;
 
             /*adjust the width*/
             temp = this._crbtToBuddyTextCol.ColumnRec;
@@ -1328,9 +1328,9 @@ namespace Zenmevio.Client.Pc.BizControls
                 this._crbtToBuddyTextCol.ColumnRec.Width = width_client;
             }
 
-            this._crbtToMeImgCol.ColumnRec.Y = top1;
-            this._crbtToBuddyTextCol.ColumnRec.Y = top1;
-            this._crbtToBuddyTextCol.ColumnRec.Height = height1;
+            this._crbtToMeImgCol.ColumnRec.Y = rowTop;
+            this._crbtToBuddyTextCol.ColumnRec.Y = rowTop;
+            this._crbtToBuddyTextCol.ColumnRec.Height = rowHeight;
 
             if (this._crbtToMeTextCol.ColumnText.Length == 0)
             {
