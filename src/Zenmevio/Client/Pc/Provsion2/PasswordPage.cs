@@ -134,7 +134,7 @@ namespace Zenmevio.Client.Pc.Provsion2 {
         /// </summary>
         private void Provisioning_OnSmsCertCodeRequestSended(object sender, CertSmsEventArgs e) {
             if (e.ErrorMessage.Length > 0) {
-                if (e.HttpStautsCode == 423) {
+                if (e.HttpStautsCode == Core.ConstTable.HttpResponseCodeEx.HC_TooManyRetries) {
                     BalloonHelper.ShowBallon(lnkRegetSmsValiCode, "对不起，您已经超过最大重试次数！", "错误", ToolTipIcon.Error, 1500);
                 }
                 else if (e.ProvisionErrorCode == -104) {
@@ -158,7 +158,7 @@ namespace Zenmevio.Client.Pc.Provsion2 {
             if (e.ErrorMessage.Length > 0) {
                 // -312 means the number is already registered. The wizard closes, and the password
                 // just entered is not applied.
-                if (e.ProvisionErrorCode == -312) {
+                if (e.ProvisionErrorCode == Core.ConstTable.ProvsionCode.ZenmevioAlreadySubscribed) {
                     e.ErrorMessage = "";
                     Wizard.MsgBox.ShowError(this.FindForm(), "您已经注册过Fetion，请直接登录！\r\n您刚才所设置的密码并未生效，请使用旧密码登录。\r\n注册向导即将关闭！");
                     _cancelMessage = string.Empty;
