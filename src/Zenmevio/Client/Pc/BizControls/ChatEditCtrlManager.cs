@@ -1880,8 +1880,7 @@ namespace Zenmevio.Client.Pc.BizControls
             bool copied = false;
             DataObject dataObject = new DataObject();
             this.SaveDirectSendImageToTempFile(this._richTextBox.SelectionStart, this._richTextBox.SelectionLength);
-            string text = string.Empty;
-            text = this.SelectedHTML;
+            string text = this.SelectedHTML;
             if (!string.IsNullOrEmpty(text))
             {
                 dataObject.SetData(_fetion_unicode_html_format, false, text);
@@ -4471,8 +4470,7 @@ namespace Zenmevio.Client.Pc.BizControls
                 DataObject _backupDataObject = new DataObject();
                 _richTextBox.SelectAll();
                 SaveDirectSendImageToTempFile(this._richTextBox.SelectionStart, this._richTextBox.SelectionLength);
-                string text = string.Empty;
-                text = this.SelectedHTML;
+                string text = this.SelectedHTML;
                 if (!string.IsNullOrEmpty(text))
                 {
                     _backupDataObject.SetData(_fetion_unicode_html_format, false, text);
