@@ -146,8 +146,7 @@ namespace Zenmevio.Client.Pc
             {
                 return;
             }
-            Contact mdaContact = null;
-            mdaContact = CurrentUser.ContactList.FindContactByInternalID(internalId);
+            Contact mdaContact = CurrentUser.ContactList.FindContactByInternalID(internalId);
             if (mdaContact == null)
             {
                 mdaContact = CurrentUser.ContactList.FindOrCreateContactByInternalId(internalId, new AsyncBizOperation());

@@ -2418,8 +2418,7 @@ namespace Zenmevio.Client.Pc.BizControls
                     }
                     else if (obj is URLObject)
                     {
-                        string s = string.Empty;
-                        s = ((URLObject)obj).UrlString;
+                        string s = ((URLObject)obj).UrlString;
                         this._richTextBox.SelectionStart = iPos;
                         if (_processURL)
                         {
