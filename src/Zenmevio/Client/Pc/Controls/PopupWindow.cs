@@ -109,9 +109,9 @@ namespace Zenmevio.Client.Pc.Controls
             }
 
             if (active)
-                NativeMethods.ShowWindow(this.Handle, 5);
+                NativeMethods.ShowWindow(this.Handle, (int)NativeMethods.WindowShowStyle.Show);
             else
-                NativeMethods.ShowWindow(this.Handle, 4);
+                NativeMethods.ShowWindow(this.Handle, (int)NativeMethods.WindowShowStyle.ShowNormalNoActivate);
         }
         protected void MoveWindow(int left, int top, int width, int height)
         {

@@ -641,11 +641,11 @@ namespace Zenmevio.Client.Pc.Controls
             {
                 // Win32 show command 5 shows and activates the window. Command 4 shows it without
                 // taking focus.
-                NativeMethods.ShowWindow(Handle, 5);
+                NativeMethods.ShowWindow(Handle, (int)NativeMethods.WindowShowStyle.Show);
             }
             else
             {
-                NativeMethods.ShowWindow(Handle, 4);
+                NativeMethods.ShowWindow(Handle, (int)NativeMethods.WindowShowStyle.ShowNormalNoActivate);
             }
         }
         /// <summary>

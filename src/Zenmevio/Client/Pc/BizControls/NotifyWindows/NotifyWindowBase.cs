@@ -167,8 +167,8 @@ namespace Zenmevio.Client.Pc.BizControls.NotifyWindows {
             // when the foreground is not full screen, so a full-screen program is not covered.
             if(!sensmon.is_fullscreen(this.Handle))
             {
-                NativeMethods.SetWindowPos(this.Handle, -1, startPosition.X, startPosition.Y, 1, 1, 16u);
-                NativeMethods.ShowWindow(this.Handle, 4);
+                NativeMethods.SetWindowPos(this.Handle, -1, startPosition.X, startPosition.Y, 1, 1, (uint)WindowPos.SWP_NOACTIVATE);
+                NativeMethods.ShowWindow(this.Handle, (int)NativeMethods.WindowShowStyle.ShowNormalNoActivate);
             }
 			
 			this.startPosition = startPosition;
