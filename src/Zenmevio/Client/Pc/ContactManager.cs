@@ -24,8 +24,7 @@ namespace Zenmevio.Client.Pc
 		{
 			get
 			{
-				bool flag = this._profileFormsVodafone == null;
-				if (flag)
+				if (this._profileFormsVodafone == null)
 				{
 					this._profileFormsVodafone = new Dictionary<string, ProfileFormVodafone>();
 				}
@@ -37,8 +36,7 @@ namespace Zenmevio.Client.Pc
 		{
 			get
 			{
-				bool flag = this._profileForms == null;
-				if (flag)
+				if (this._profileForms == null)
 				{
 					this._profileForms = new Dictionary<string, ProfileForm>();
 				}
@@ -52,8 +50,7 @@ namespace Zenmevio.Client.Pc
 			{
 				// A disposed form also triggers re-creation, covering a close that did not reach
 				// the handler.
-				bool flag = this._sendRequestForm == null || this._sendRequestForm.IsDisposed;
-				if (flag)
+				if (this._sendRequestForm == null || this._sendRequestForm.IsDisposed)
 				{
 					this._sendRequestForm = new SendRequestForm(this._frameworkWnd);
 					// Clearing the field on close makes the next request build a fresh form
@@ -69,8 +66,7 @@ namespace Zenmevio.Client.Pc
 
 		private FrmInviteDredge GetInnerInviteIICFForm(string mobileNo)
 		{
-			bool flag = this.mFrmInviteDredge == null || this.mFrmInviteDredge.IsDisposed;
-			if (flag)
+			if (this.mFrmInviteDredge == null || this.mFrmInviteDredge.IsDisposed)
 			{
 				this.mFrmInviteDredge = new FrmInviteDredge(this._frameworkWnd, mobileNo);
 				// Clearing the field lets the next call construct a new form with the new mobile
@@ -99,8 +95,7 @@ namespace Zenmevio.Client.Pc
 		{
 			get
 			{
-				bool flag = this._contactListControl == null || this._contactListControl.IsDisposed;
-				if (flag)
+				if (this._contactListControl == null || this._contactListControl.IsDisposed)
 				{
 					this._contactListControl = new ContactListControl(this._frameworkWnd);
 				}
@@ -125,8 +120,7 @@ namespace Zenmevio.Client.Pc
 		{
 			get
 			{
-				bool flag = this._toolbar == null || this._toolbar.IsDisposed;
-				if (flag)
+				if (this._toolbar == null || this._toolbar.IsDisposed)
 				{
 					this._toolbar = new BListControlToolbar();
 					// The static reference always points at the newest toolbar's search box, so it
@@ -167,8 +161,7 @@ namespace Zenmevio.Client.Pc
 		public void ShowContactDetail(IWin32Window owner, string contactUri)
 		{
 			IicUri iicUri = new IicUri(contactUri);
-			bool flag = !iicUri.IsValid || !iicUri.IsContact;
-			if (!flag)
+			if (iicUri.IsValid && iicUri.IsContact)
 			{
 				string key = contactUri.ToLower();
 				ProfileForm profileForm;
@@ -181,11 +174,9 @@ namespace Zenmevio.Client.Pc
 					this.ProfileForms.Remove(key);
 					profileForm = null;
 				}
-				bool isVodafoneUri = iicUri.IsVodafoneUri;
-				if (!isVodafoneUri)
+				if (!iicUri.IsVodafoneUri)
 				{
-					bool isMissing = profileForm == null;
-					if (isMissing)
+					if (profileForm == null)
 					{
 						Contact contact = this._user.ContactList.FindOrCreateContact(contactUri, null);
 						profileForm = new ProfileForm(this._frameworkWnd, contact);
@@ -197,8 +188,7 @@ namespace Zenmevio.Client.Pc
 							ProfileForm closedForm = (ProfileForm)sender;
 							foreach (KeyValuePair<string, ProfileForm> entry in this.ProfileForms)
 							{
-								bool isSame = entry.Value == closedForm;
-								if (isSame)
+								if (entry.Value == closedForm)
 								{
 									// Only the first entry holding this form is removed; a form is
 									// added under exactly one key.
@@ -209,8 +199,7 @@ namespace Zenmevio.Client.Pc
 						};
 						this.ProfileForms.Add(key, profileForm);
 					}
-					bool visible = profileForm.Visible;
-					if (visible)
+					if (profileForm.Visible)
 					{
 						profileForm.BringToFront();
 						profileForm.Activate();
@@ -218,8 +207,7 @@ namespace Zenmevio.Client.Pc
 					else
 					{
 						Form form = owner as Form;
-						bool hasNoOwnerForm = form == null;
-						if (hasNoOwnerForm)
+						if (form == null)
 						{
 							form = (Form)this._frameworkWnd;
 						}
@@ -241,8 +229,7 @@ namespace Zenmevio.Client.Pc
 		{
 			// The confirmation is shown even when contact is null; the clear is applied only after
 			// OK and with a non-null contact.
-			bool flag = this._frameworkWnd.UnifiedMessageBox.Show(StringTable.Contact.ConfirmClearContactFrequency, "", MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk) == DialogResult.OK && contact != null;
-			if (flag)
+			if (this._frameworkWnd.UnifiedMessageBox.Show(StringTable.Contact.ConfirmClearContactFrequency, "", MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk) == DialogResult.OK && contact != null)
 			{
 				contact.ClearContactFrequency(contact);
 			}
@@ -267,8 +254,7 @@ namespace Zenmevio.Client.Pc
 		{
 			// The dialog opens only when ContactDelete resolved a contact for the URI.
 			ContactDelete contactDelete = new ContactDelete(this._frameworkWnd, iicUri.Raw);
-			bool flag = contactDelete.contact != null;
-			if (flag)
+			if (contactDelete.contact != null)
 			{
 				ControlHelper.ShowDialogCenterOnParent(contactDelete, this._frameworkWnd.MainWindow);
 			}
@@ -292,8 +278,7 @@ namespace Zenmevio.Client.Pc
 		public void ShowGroupEditWindow(int? groupId)
 		{
 			// A null group ID opens nothing.
-			bool flag = groupId == null;
-			if (!flag)
+			if (groupId != null)
 			{
 				AsyncBizOperation op = new AsyncBizOperation();
 				// Both failure and success force the group wizard display on. Only the create
@@ -313,8 +298,7 @@ namespace Zenmevio.Client.Pc
 
 		public void ShowGroupCreateWindow(IWin32Window owner)
 		{
-			bool flag = owner == null;
-			if (flag)
+			if (owner == null)
 			{
 				owner = this._frameworkWnd.MainWindow;
 			}
@@ -336,18 +320,15 @@ namespace Zenmevio.Client.Pc
 
 		public void ShowGroupDeleteWindow(int? groupId)
 		{
-			bool flag = groupId == null;
-			if (!flag)
+			if (groupId != null)
 			{
 				// The cast yields null for entries that are not ContactGroup, and those are
 				// ignored.
 				ContactGroup contactGroup = this._user.ContactList.Groups[groupId] as ContactGroup;
-				bool isNotContactGroup = contactGroup == null;
-				if (!isNotContactGroup)
+				if (contactGroup != null)
 				{
 					// Groups that still hold contacts are never deleted; the user is told instead.
-					bool hasContacts = contactGroup.Contacts.Count > 0;
-					if (hasContacts)
+					if (contactGroup.Contacts.Count > 0)
 					{
 						this._frameworkWnd.UnifiedMessageBox.ShowInfo(StringTable.ContactGroup.MsgCannotDelelte_HasContacts);
 					}
@@ -386,8 +367,7 @@ namespace Zenmevio.Client.Pc
 		public void AddToBlackList(IicUri uri, AsyncBizOperation op)
 		{
 			// Invalid URIs are ignored silently, and op then receives no callback.
-			bool flag = !uri.IsValid;
-			if (!flag)
+			if (uri.IsValid)
 			{
 				this._user.ContactList.AsyncAddToBlackList(uri, op);
 			}
@@ -396,8 +376,7 @@ namespace Zenmevio.Client.Pc
 		public void RemoveFromBlackList(string userID, AsyncBizOperation op)
 		{
 			// An empty ID is ignored, but a null ID throws on Length.
-			bool flag = userID.Length == 0;
-			if (!flag)
+			if (userID.Length != 0)
 			{
 				this._user.ContactList.AsyncRemoveFromBlackListV4(userID, op);
 			}
@@ -417,8 +396,7 @@ namespace Zenmevio.Client.Pc
 
 		public void ShowContactPermission(IWin32Window owner, IicUri uri)
 		{
-			bool flag = !uri.IsValid;
-			if (!flag)
+			if (uri.IsValid)
 			{
 				string key = uri.Raw.ToLower();
 				ProfileForm profileForm;
@@ -428,8 +406,7 @@ namespace Zenmevio.Client.Pc
 					this.ProfileForms.Remove(key);
 					profileForm = null;
 				}
-				bool isMissing = profileForm == null;
-				if (isMissing)
+				if (profileForm == null)
 				{
 					Contact contact = this._user.ContactList.FindOrCreateContact(uri.Raw, null);
 					profileForm = new ProfileForm(this._frameworkWnd, contact);
@@ -438,8 +415,7 @@ namespace Zenmevio.Client.Pc
 						ProfileForm closedForm = (ProfileForm)sender;
 						foreach (KeyValuePair<string, ProfileForm> entry in this.ProfileForms)
 						{
-							bool isSame = entry.Value == closedForm;
-							if (isSame)
+							if (entry.Value == closedForm)
 							{
 								this.ProfileForms.Remove(entry.Key);
 								break;
@@ -451,8 +427,7 @@ namespace Zenmevio.Client.Pc
 				// Selects the permission page on the profile before the window is brought forward
 				// or shown.
 				profileForm.ShowProfile(owner, StringTable.ContactProfile.KeyPermissionSettring);
-				bool visible = profileForm.Visible;
-				if (visible)
+				if (profileForm.Visible)
 				{
 					profileForm.BringToFront();
 					profileForm.Activate();
@@ -460,8 +435,7 @@ namespace Zenmevio.Client.Pc
 				else
 				{
 					Form form = owner as Form;
-					bool hasNoOwnerForm = form == null;
-					if (hasNoOwnerForm)
+					if (form == null)
 					{
 						form = (Form)this._frameworkWnd;
 					}
@@ -475,8 +449,7 @@ namespace Zenmevio.Client.Pc
 
 		public void ShowContactAddressBookInfo(IWin32Window owner, IicUri uri)
 		{
-			bool flag = !uri.IsValid;
-			if (!flag)
+			if (uri.IsValid)
 			{
 				string key = uri.Raw.ToLower();
 				ProfileForm profileForm;
@@ -486,8 +459,7 @@ namespace Zenmevio.Client.Pc
 					this.ProfileForms.Remove(key);
 					profileForm = null;
 				}
-				bool isMissing = profileForm == null;
-				if (isMissing)
+				if (profileForm == null)
 				{
 					Contact contact = this._user.ContactList.FindOrCreateContact(uri.Raw, null);
 					profileForm = new ProfileForm(this._frameworkWnd, contact);
@@ -496,8 +468,7 @@ namespace Zenmevio.Client.Pc
 						ProfileForm closedForm = (ProfileForm)sender;
 						foreach (KeyValuePair<string, ProfileForm> entry in this.ProfileForms)
 						{
-							bool isSame = entry.Value == closedForm;
-							if (isSame)
+							if (entry.Value == closedForm)
 							{
 								this.ProfileForms.Remove(entry.Key);
 								break;
@@ -509,8 +480,7 @@ namespace Zenmevio.Client.Pc
 				// Selects the address-book page on the profile before the window is brought
 				// forward or shown.
 				profileForm.ShowProfile(owner, StringTable.ContactProfile.KeyAddressBook);
-				bool visible = profileForm.Visible;
-				if (visible)
+				if (profileForm.Visible)
 				{
 					profileForm.BringToFront();
 					profileForm.Activate();
@@ -518,8 +488,7 @@ namespace Zenmevio.Client.Pc
 				else
 				{
 					Form form = owner as Form;
-					bool hasNoOwnerForm = form == null;
-					if (hasNoOwnerForm)
+					if (form == null)
 					{
 						form = (Form)this._frameworkWnd;
 					}
@@ -549,19 +518,17 @@ namespace Zenmevio.Client.Pc
 
 		void IContactManager.OnOperationMenuItemsOpening(ToolStripMenuItem operationMenuItem)
 		{
-			bool flag = this._user.Status == UserAccountStatus.Online;
+			bool onlineAtOpening = this._user.Status == UserAccountStatus.Online;
 			// Separators are always disabled so they can never take focus or clicks.
 			foreach (ToolStripItem toolStripItem in this._menuItemsOperation)
 			{
-				bool isSeparator = toolStripItem is ToolStripSeparator;
-				if (isSeparator)
+				if (toolStripItem is ToolStripSeparator)
 				{
 					toolStripItem.Enabled = false;
 				}
 				else
 				{
-					bool isOnline = this._user.Status == UserAccountStatus.Online;
-					if (isOnline)
+					if (this._user.Status == UserAccountStatus.Online)
 					{
 						// Lite users and users whose carrier status is Mournful keep the menu, but
 						// lose the mobile-only functions listed below.
@@ -588,16 +555,15 @@ namespace Zenmevio.Client.Pc
 					}
 					else
 					{
-						// This branch runs only when the user is not online, so flag is always
+						// This branch runs only when the user is not online, so onlineAtOpening is always
 						// false here and every non-separator item is disabled.
-						toolStripItem.Enabled = flag;
+						toolStripItem.Enabled = onlineAtOpening;
 					}
 				}
 			}
 			// Visibility is re-evaluated on every opening, so a change to the limit setting takes
 			// effect without rebuilding the menu.
-			bool mobileEmailFuncLimited = FuncLimitedSetting.MobileEmailFuncLimited;
-			if (mobileEmailFuncLimited)
+			if (FuncLimitedSetting.MobileEmailFuncLimited)
 			{
 				this._tiMobilemail.Visible = false;
 			}
@@ -609,40 +575,40 @@ namespace Zenmevio.Client.Pc
 
 		private void BuildOperationMenuItems()
 		{
-			List<ToolStripItem> list = new List<ToolStripItem>();
+			List<ToolStripItem> items = new List<ToolStripItem>();
 			// The direct-SMS item exists only when the capability is set, so item positions in the
 			// array are not fixed. Look items up by text, not by index.
 			bool hasDirectSms = this._frameworkWnd.AccountManager.CurrentUser.Capability.E_DirectSms;
 			if (hasDirectSms)
 			{
 				ToolStripMenuItem directSmsItem = new ToolStripMenuItem(StringTable.MI_SMS_Direct, null, new EventHandler(this.mi_DirectSms_Click));
-				list.Add(directSmsItem);
+				items.Add(directSmsItem);
 			}
 			ToolStripMenuItem imItem = new ToolStripMenuItem(StringTable.MI_IM_Contacts, ZenmevioResources.GetImage("Images.Chat.png"), new EventHandler(this.mi_Conversion_Click));
-			list.Add(imItem);
+			items.Add(imItem);
 			ToolStripMenuItem smsItem = new ToolStripMenuItem(StringTable.MI_SMS_Contacts, ZenmevioResources.GetImage("Images.Sms.png"), new EventHandler(this.mi_Sms_Click));
-			list.Add(smsItem);
+			items.Add(smsItem);
 			ToolStripMenuItem mmsItem = new ToolStripMenuItem(StringTable.MI_MMS_Contacts, ZenmevioResources.GetImage("Images.Mms.png"), new EventHandler(this.mi_Mms_Click));
-			list.Add(mmsItem);
+			items.Add(mmsItem);
 			ToolStripMenuItem ivrItem = new ToolStripMenuItem(StringTable.MI_Ivr_Contacts, ZenmevioResources.GetImage("Images.Ivr.png"), new EventHandler(this.mi_Ivr_Click));
-			list.Add(ivrItem);
+			items.Add(ivrItem);
 			ToolStripMenuItem fileItem = new ToolStripMenuItem(StringTable.MI_File_Contacts, ZenmevioResources.GetImage("Images.FileShare.png"), new EventHandler(this.mi_File_Click));
-			list.Add(fileItem);
+			items.Add(fileItem);
 			ToolStripMenuItem scheduleSmsItem = new ToolStripMenuItem(StringTable.MI_ScheduleSms, ZenmevioResources.GetImage("Images.ScheduleSMS.png"), new EventHandler(this.mi_ScheduleSms_Click));
-			list.Add(scheduleSmsItem);
+			items.Add(scheduleSmsItem);
 			ToolStripSeparator toolStripSeparator = new ToolStripSeparator();
 			toolStripSeparator.Enabled = false;
-			list.Add(toolStripSeparator);
+			items.Add(toolStripSeparator);
 			ToolStripMenuItem sendSmsToMeItem = new ToolStripMenuItem(StringTable.MI_SendSmsToMe, null, new EventHandler(this.mi_SendSmsToMe_Click));
-			list.Add(sendSmsToMeItem);
+			items.Add(sendSmsToMeItem);
 			ToolStripMenuItem sendMmsToMeItem = new ToolStripMenuItem(StringTable.MI_SendMmsToMe, null, new EventHandler(this.mi_SendMmsToMe_Click));
-			list.Add(sendMmsToMeItem);
+			items.Add(sendMmsToMeItem);
 			ToolStripMenuItem sendFileToMeItem = new ToolStripMenuItem(StringTable.MI_SendFileToMe, null, new EventHandler(this.mi_SendFileToMe_Click));
-			list.Add(sendFileToMeItem);
+			items.Add(sendFileToMeItem);
 			// Kept in a field so the opening handler can toggle its visibility.
 			this._tiMobilemail = new ToolStripMenuItem(StringTable.MI_MobileMailBox, ZenmevioIcons.Mail, new EventHandler(this.mi_MobileMail_Click));
-			list.Add(this._tiMobilemail);
-			list.Add(new ToolStripSeparator());
+			items.Add(this._tiMobilemail);
+			items.Add(new ToolStripSeparator());
 			ToolStripMenuItem toolStripMenuItem = new ToolStripMenuItem(StringTable.AdrsBook.AddressBook);
 			toolStripMenuItem.DropDown = new menu_widget(this._frameworkWnd.ComponentContainer);
 			ToolStripMenuItem addAddressItem = new ToolStripMenuItem(StringTable.AdrsBook.AddAddress, null, new EventHandler(this.mi_AddAddressBookContact));
@@ -651,8 +617,8 @@ namespace Zenmevio.Client.Pc
 			toolStripMenuItem.DropDownItems.Add(editAddressItem);
 			ToolStripMenuItem importAddressItem = new ToolStripMenuItem(StringTable.AdrsBook.ImportContact, null, new EventHandler(this.mi_ImportAddressBookContact));
 			toolStripMenuItem.DropDownItems.Add(importAddressItem);
-			list.Add(toolStripMenuItem);
-			this._menuItemsOperation = list.ToArray();
+			items.Add(toolStripMenuItem);
+			this._menuItemsOperation = items.ToArray();
 		}
 
 		private void mi_DirectSms_Click(object sender, EventArgs e)
@@ -796,8 +762,7 @@ namespace Zenmevio.Client.Pc
 		public void mi_MobileMail_Click(object sender, EventArgs e)
 		{
 			// Lite users must bind a mobile number before a mailbox can be bound.
-			bool isLiteUser = this._frameworkWnd.AccountManager.CurrentUser.IsLiteUser;
-			if (isLiteUser)
+			if (this._frameworkWnd.AccountManager.CurrentUser.IsLiteUser)
 			{
 				MobileBindForm form = new MobileBindForm(this._frameworkWnd);
 				ControlHelper.ShowDialogCenterOnParent(form, this._frameworkWnd.MainWindow);
@@ -815,8 +780,7 @@ namespace Zenmevio.Client.Pc
 				else
 				{
 					// A suspended line cannot bind the mailbox, so only a message is shown.
-					bool isSuspended = this._user.CarrierStatus == CarrierStatus.Mournful;
-					if (isSuspended)
+					if (this._user.CarrierStatus == CarrierStatus.Mournful)
 					{
 						this._frameworkWnd.UnifiedMessageBox.ShowInfo(this._frameworkWnd.MainWindow, "您的手机已停机，无法绑定139邮箱。");
 					}
@@ -1006,8 +970,7 @@ namespace Zenmevio.Client.Pc
 		{
 			try
 			{
-				bool flag = this._miSort.DropDown == null || this._miSort.DropDown.Items.Count == 0;
-				if (flag)
+				if (this._miSort.DropDown == null || this._miSort.DropDown.Items.Count == 0)
 				{
 					// The sort submenu is taken lazily from the contact list's display menu.
 					// Reading ContactListControl here creates that control if it does not exist
