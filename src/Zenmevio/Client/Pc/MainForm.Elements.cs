@@ -31,18 +31,18 @@ namespace Zenmevio.Client.Pc
         /// </summary>
         private void SetTrayIconTextAfterLogon()
         {
-            string str = string.Format("({0})", StringHelper.GetPaddingStringEndEllipsis(AccountManager.CurrentUser.Presence.Text, 7));
-            // Subtract the presence part from the budget. For example, if str is "(Online)" (8
-            // characters), num is 37 - 8 = 29.
-            int num = 0x25 - str.Length;
+            string presencePart = string.Format("({0})", StringHelper.GetPaddingStringEndEllipsis(AccountManager.CurrentUser.Presence.Text, 7));
+            // Subtract the presence part from the budget. For example, if presencePart is "(Online)" (8
+            // characters), roomLeft is 37 - 8 = 29.
+            int roomLeft = 0x25 - presencePart.Length;
             // Subtract the client name and 1 more for the "-" separator. With a 4-character client
-            // name and num = 29, num2 is 29 - 4 - 1 = 24 characters for the nickname.
-            int num2 = (num - AppDictionary.CurrentClientName.Length) - 1;
-            string str2 = StringHelper.GetPaddingStringEndEllipsis(AccountManager.CurrentUser.PersonalInfo.Nickname, num2);
-            this.SetTrayIconText(AppDictionary.CurrentClientName + "-" + str2 + str);
+            // name and roomLeft = 29, nicknameRoom is 29 - 4 - 1 = 24 characters for the nickname.
+            int nicknameRoom = (roomLeft - AppDictionary.CurrentClientName.Length) - 1;
+            string nickname = StringHelper.GetPaddingStringEndEllipsis(AccountManager.CurrentUser.PersonalInfo.Nickname, nicknameRoom);
+            this.SetTrayIconText(AppDictionary.CurrentClientName + "-" + nickname + presencePart);
             // The same bracketed presence string is passed on so the status text matches the
             // tooltip.
-            this.UpdateUserStatusText(str);
+            this.UpdateUserStatusText(presencePart);
         }
 
         /// <summary>
@@ -68,8 +68,7 @@ namespace Zenmevio.Client.Pc
         /// </summary>
         private void SetTrayIconAfterLogon()
         {
-            MainPresence mainPresence = AccountManager.CurrentUser.Presence.MainPresence;
-            switch (mainPresence)
+            switch (AccountManager.CurrentUser.Presence.MainPresence)
             {
                 case MainPresence.Away:
                 case MainPresence.OutToLunch:

@@ -182,8 +182,8 @@ namespace Zenmevio.Client.Pc
                 string id = XmlHelper.ReadXmlAttributeString(docNode, "id");
                 if (!string.IsNullOrEmpty(id))
                 {
-                    string str2 = XmlHelper.ReadXmlAttributeString(docNode, "type");
-                    string str3 = XmlHelper.ReadXmlAttributeString(docNode, "show-once");
+                    string msgType = XmlHelper.ReadXmlAttributeString(docNode, "type");
+                    string showOnce = XmlHelper.ReadXmlAttributeString(docNode, "show-once");
                     string content = "";
                     // "//content" searches the whole document, not only the children of the root,
                     // so the first content element at any depth is used.
@@ -196,15 +196,15 @@ namespace Zenmevio.Client.Pc
                     string style = "";
                     // The "style" attribute of the url element carries the display options that
                     // GetConfirmValue parses into the message.
-                    XmlNode node3 = docNode.SelectSingleNode("//url");
-                    if (node3 != null)
+                    XmlNode urlNode = docNode.SelectSingleNode("//url");
+                    if (urlNode != null)
                     {
-                        style = ((XmlElement)node3).GetAttribute("style");
-                        url = node3.InnerText;
+                        style = ((XmlElement)urlNode).GetAttribute("style");
+                        url = urlNode.InnerText;
                     }
                     // Type "0" notices are skipped for lite users; every other type goes on to
                     // every user.
-                    if ((str2 != "0") || !this.CurrentUser.IsLiteUser)
+                    if ((msgType != "0") || !this.CurrentUser.IsLiteUser)
                     {
                         SystemMessage o = new SystemMessage(id, content, url, User.ServerTime.ToString("yyyy-MM-dd HH:mm:ss"));
                         this.GetConfirmValue(style, o);
@@ -214,7 +214,7 @@ namespace Zenmevio.Client.Pc
                         // A type "0" notice pops up straight away, forced to auto-pop, unless the
                         // user setting ShowMsgWhenTelStop is on, and it is neither recorded as
                         // seen nor saved.
-                        if (str2 == "0")
+                        if (msgType == "0")
                         {
                             if (!this.CurrentUser.Configuration.UserSetting.ShowMsgWhenTelStop)
                             {
@@ -223,16 +223,16 @@ namespace Zenmevio.Client.Pc
                                 ControlHelper.ShowFormCenterOnParent(infoWnd, null);
                             }
                         }
-                        else if (str2 == "1")
+                        else if (msgType == "1")
                         {
                             // show-once "1" shows the notice only the first time its id arrives;
                             // show-once "0" shows it every time; any other value shows nothing but
                             // the notice is still stored below.
-                            if ((str3 == "1") && !this._mgrSysMsg.IsExistLocalSysMsg(id))
+                            if ((showOnce == "1") && !this._mgrSysMsg.IsExistLocalSysMsg(id))
                             {
                                 this.ShowSysMsg(o);
                             }
-                            else if (str3 == "0")
+                            else if (showOnce == "0")
                             {
                                 this.ShowSysMsg(o);
                             }
@@ -294,11 +294,11 @@ namespace Zenmevio.Client.Pc
             }
             else
             {
-                LoginFailedForm form2 = new LoginFailedForm(e, this.CurrentUser);
-                if (ControlHelper.ShowDialogCenterOnParent(form2, this.MainWindow) == DialogResult.OK)
+                LoginFailedForm loginFailedForm = new LoginFailedForm(e, this.CurrentUser);
+                if (ControlHelper.ShowDialogCenterOnParent(loginFailedForm, this.MainWindow) == DialogResult.OK)
                 {
-                    NetworkDetectForm form3 = new NetworkDetectForm();
-                    ControlHelper.ShowDialogCenterOnParent(form3, this.MainWindow);
+                    NetworkDetectForm networkDetectForm = new NetworkDetectForm();
+                    ControlHelper.ShowDialogCenterOnParent(networkDetectForm, this.MainWindow);
                 }
             }
         }
@@ -338,34 +338,34 @@ namespace Zenmevio.Client.Pc
         {
             if (!string.IsNullOrEmpty(style))
             {
-                string[] strArray = style.Split(new char[] { ';' });
-                for (int i = 0; i < strArray.Length; i++)
+                string[] parts = style.Split(new char[] { ';' });
+                for (int i = 0; i < parts.Length; i++)
                 {
-                    string str6;
+                    string miniSize;
                     string s;
-                    string str2;
-                    if (strArray[i].Contains("c:"))
+                    string widthText;
+                    if (parts[i].Contains("c:"))
                     {
-                        sysMsg.SSO = strArray[i].Substring("c:".Length).Trim();
+                        sysMsg.SSO = parts[i].Substring("c:".Length).Trim();
                         continue;
                     }
-                    if (strArray[i].Contains("mini:"))
+                    if (parts[i].Contains("mini:"))
                     {
                         sysMsg.IsMiniShow = true;
-                        str6 = strArray[i].Substring("mini:".Length).Trim();
+                        miniSize = parts[i].Substring("mini:".Length).Trim();
                         // In "mini:W,H" the text before the comma is the width and the text after
                         // it the height; an empty side yields 0, e.g. "mini:,200" gives width 0
                         // and height 200.
-                        int index = str6.IndexOf(',');
-                        str2 = str6.Substring(0, index);
-                        s = str6.Substring(index + 1);
-                        sysMsg.Width = string.IsNullOrEmpty(str2) ? 0 : Convert.ToInt32(str2);
+                        int index = miniSize.IndexOf(',');
+                        widthText = miniSize.Substring(0, index);
+                        s = miniSize.Substring(index + 1);
+                        sysMsg.Width = string.IsNullOrEmpty(widthText) ? 0 : Convert.ToInt32(widthText);
                         sysMsg.Height = string.IsNullOrEmpty(s) ? 0 : Convert.ToInt32(s);
                         continue;
                     }
-                    if (strArray[i].Contains("auto:"))
+                    if (parts[i].Contains("auto:"))
                     {
-                        s = strArray[i].Substring("auto:".Length).Trim();
+                        s = parts[i].Substring("auto:".Length).Trim();
                         // Only the exact value "1" turns auto-pop on; any other value turns it
                         // off, even if an earlier part had set it.
                         if (s == "1")

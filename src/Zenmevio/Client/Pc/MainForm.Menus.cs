@@ -270,25 +270,25 @@ namespace Zenmevio.Client.Pc
         private BizControls.menu_widget BuildChannelMenu(bool isFirst, bool isLast)
         {
             BizControls.menu_widget contextMenu = new BizControls.menu_widget(components);
-            ToolStripMenuItem item1 = new ToolStripMenuItem("切换到该面板");
-            item1.Click += new EventHandler(switchItem_Click);
+            ToolStripMenuItem switchItem = new ToolStripMenuItem("切换到该面板");
+            switchItem.Click += new EventHandler(switchItem_Click);
 
             ToolStripSeparator split1 = new ToolStripSeparator();
-            ToolStripMenuItem item3 = new ToolStripMenuItem("隐藏");
-            item3.Click += new EventHandler(hidden_Click);
+            ToolStripMenuItem hideItem = new ToolStripMenuItem("隐藏");
+            hideItem.Click += new EventHandler(hidden_Click);
 
             ToolStripSeparator split2 = new ToolStripSeparator();
 
-            ToolStripMenuItem item4 = new ToolStripMenuItem("面板管理器");
+            ToolStripMenuItem panelManagerItem = new ToolStripMenuItem("面板管理器");
 
-            item4.Click += new EventHandler(panelMange_Click);
+            panelManagerItem.Click += new EventHandler(panelMange_Click);
 
             contextMenu.Items.AddRange(new ToolStripItem[]{
-                    item1,
+                    switchItem,
                     split1,
-                    item3,
+                    hideItem,
                     split2,
-                    item4});
+                    panelManagerItem});
 
             return contextMenu;
         }
