@@ -926,7 +926,7 @@ namespace Zenmevio.Client.Pc
         {
             using (Graphics graphics = Graphics.FromHwnd(this.pnlImageOwner.Handle))
             {
-                graphics.DrawImage(ZenmevioIcons.PortraitTip, (int) (this.picOwner.ImageRect.Right - ZenmevioIcons.PortraitTip.Width), (int) (this.picOwner.ImageRect.Bottom - ZenmevioIcons.PortraitTip.Height));
+                graphics.DrawImage(ZenmevioIcons.PortraitTip, this.picOwner.ImageRect.Right - ZenmevioIcons.PortraitTip.Width, this.picOwner.ImageRect.Bottom - ZenmevioIcons.PortraitTip.Height);
             }
         }
 
