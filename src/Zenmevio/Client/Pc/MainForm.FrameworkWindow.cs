@@ -206,8 +206,8 @@ namespace Zenmevio.Client.Pc
                     // every user.
                     if ((msgType != "0") || !this.CurrentUser.IsLiteUser)
                     {
-                        SystemMessage o = new SystemMessage(id, content, url, User.ServerTime.ToString("yyyy-MM-dd HH:mm:ss"));
-                        this.GetConfirmValue(style, o);
+                        SystemMessage sysMsg = new SystemMessage(id, content, url, User.ServerTime.ToString("yyyy-MM-dd HH:mm:ss"));
+                        this.GetConfirmValue(style, sysMsg);
                         // The local store is loaded before the IsExistLocalSysMsg checks below, so
                         // they see ids saved in earlier sessions.
                         this._mgrSysMsg.LoadLocalSysMsg();
@@ -218,8 +218,8 @@ namespace Zenmevio.Client.Pc
                         {
                             if (!this.CurrentUser.Configuration.UserSetting.ShowMsgWhenTelStop)
                             {
-                                o.IsAutoPop = true;
-                                SystemInfoWnd infoWnd = new SystemInfoWnd(this, o);
+                                sysMsg.IsAutoPop = true;
+                                SystemInfoWnd infoWnd = new SystemInfoWnd(this, sysMsg);
                                 ControlHelper.ShowFormCenterOnParent(infoWnd, null);
                             }
                         }
@@ -230,11 +230,11 @@ namespace Zenmevio.Client.Pc
                             // the notice is still stored below.
                             if ((showOnce == "1") && !this._mgrSysMsg.IsExistLocalSysMsg(id))
                             {
-                                this.ShowSysMsg(o);
+                                this.ShowSysMsg(sysMsg);
                             }
                             else if (showOnce == "0")
                             {
-                                this.ShowSysMsg(o);
+                                this.ShowSysMsg(sysMsg);
                             }
                             // The id is recorded after the show-once check, so the first arrival
                             // of a show-once notice still gets displayed.
@@ -242,7 +242,7 @@ namespace Zenmevio.Client.Pc
                             {
                                 this._mgrSysMsg.SaveSysMsgToLocal(id);
                             }
-                            this._mgrSysMsg.SaveSystemMessage(o);
+                            this._mgrSysMsg.SaveSystemMessage(sysMsg);
                         }
                     }
                 }
