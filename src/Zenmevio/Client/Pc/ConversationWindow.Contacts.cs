@@ -216,11 +216,11 @@ namespace Zenmevio.Client.Pc
                         item.Checked = contact.IsInBlackList;
                     }
                 }
-                foreach (ToolStripMenuItem item2 in this.tsOperationBlock.DropDown.Items)
+                foreach (ToolStripMenuItem item in this.tsOperationBlock.DropDown.Items)
                 {
-                    if (item2.Tag == contact)
+                    if (item.Tag == contact)
                     {
-                        item2.Checked = contact.IsInBlackList;
+                        item.Checked = contact.IsInBlackList;
                     }
                 }
                 this.InitTooltipInfo();
@@ -419,11 +419,11 @@ namespace Zenmevio.Client.Pc
                         {
                             this.tsInvite.Enabled = this.EnableInvite;
                         }
-                        bool flag = MainPresenceHelper.IsOnline(owner.Presence.MainPresence);
+                        bool ownerOnline = MainPresenceHelper.IsOnline(owner.Presence.MainPresence);
                         // A dialog still in DialogStatus.None is invited once the contact comes
                         // online. Its status is set to Initialized before AsyncSendInvite, so a
                         // second presence event will not send the invite again.
-                        if (((flag && (this.CurrentConversation != null)) && (this.CurrentConversation.CurrentDialog != null)) && (this.CurrentConversation.CurrentDialog.Status == DialogStatus.None))
+                        if (((ownerOnline && (this.CurrentConversation != null)) && (this.CurrentConversation.CurrentDialog != null)) && (this.CurrentConversation.CurrentDialog.Status == DialogStatus.None))
                         {
                             this.CurrentConversation.CurrentDialog.Status = DialogStatus.Initialized;
                             this.CurrentConversation.CurrentDialog.AsyncSendInvite();
@@ -442,9 +442,9 @@ namespace Zenmevio.Client.Pc
                     this.SetContactFetionShowPresence(this.CurrentContact);
                 }
             }
-            catch (Exception exception2)
+            catch (Exception exception)
             {
-                this.HandleException(exception2);
+                this.HandleException(exception);
             }
         }
 
@@ -613,9 +613,9 @@ namespace Zenmevio.Client.Pc
                     this.lstContacts.add(_item);
                     this.InitContactPortraitVisible();
                     this.InitNavigaorSetup();
-                    ToolStripMenuItem item = new ToolStripMenuItem(contact.DisplayName);
-                    item.Tag = contact;
-                    item.Click += delegate(object sender, EventArgs e) {
+                    ToolStripMenuItem historyItem = new ToolStripMenuItem(contact.DisplayName);
+                    historyItem.Tag = contact;
+                    historyItem.Click += delegate(object sender, EventArgs e) {
                         this.ShowMessageHistory(((sender as ToolStripMenuItem).Tag as Contact).InternalId);
                     };
                     // A dropdown gets a fresh menu_widget before its first item is added, so every
@@ -624,27 +624,27 @@ namespace Zenmevio.Client.Pc
                     {
                         this.tsOperationMessageHistory.DropDown = new menu_widget(this.components);
                     }
-                    this.tsOperationMessageHistory.DropDown.Items.Add(item);
-                    ToolStripMenuItem item2 = new ToolStripMenuItem(contact.DisplayName);
-                    item2.Tag = contact;
-                    item2.Click += delegate(object sender, EventArgs e) {
+                    this.tsOperationMessageHistory.DropDown.Items.Add(historyItem);
+                    ToolStripMenuItem toolbarHistoryItem = new ToolStripMenuItem(contact.DisplayName);
+                    toolbarHistoryItem.Tag = contact;
+                    toolbarHistoryItem.Click += delegate(object sender, EventArgs e) {
                         this.ShowMessageHistory(((sender as ToolStripMenuItem).Tag as Contact).InternalId);
                     };
                     if (this.tsHistory.DropDown.Items.Count == 0)
                     {
                         this.tsHistory.DropDown = new menu_widget(this.components);
                     }
-                    this.tsHistory.DropDown.Items.Add(item2);
-                    ToolStripMenuItem item3 = new ToolStripMenuItem(contact.DisplayName);
-                    item3.Tag = contact;
-                    item3.Click += delegate(object sender, EventArgs e) {
+                    this.tsHistory.DropDown.Items.Add(toolbarHistoryItem);
+                    ToolStripMenuItem contactInfoItem = new ToolStripMenuItem(contact.DisplayName);
+                    contactInfoItem.Tag = contact;
+                    contactInfoItem.Click += delegate(object sender, EventArgs e) {
                         this.ShowContactInfo(((sender as ToolStripMenuItem).Tag as Contact).Uri.Raw);
                     };
                     if (this.tsOperationContactInfo.DropDown.Items.Count == 0)
                     {
                         this.tsOperationContactInfo.DropDown = new menu_widget(this.components);
                     }
-                    this.tsOperationContactInfo.DropDown.Items.Add(item3);
+                    this.tsOperationContactInfo.DropDown.Items.Add(contactInfoItem);
                     this.menuBlockUsers.Items.Add(this.GetBlockMenuItem(contact));
                     if (this.tsOperationBlock.DropDown.Items.Count == 0)
                     {
@@ -667,9 +667,9 @@ namespace Zenmevio.Client.Pc
         /// </summary>
         private bool HasContactAddToMultiConversation(Contact contact)
         {
-            foreach (object obj2 in this.lstContacts.Items)
+            foreach (object listItem in this.lstContacts.Items)
             {
-                if ((obj2 is buddylistbox_item<string>) && ((obj2 as buddylistbox_item<string>).context == contact.Uri.Raw))
+                if ((listItem is buddylistbox_item<string>) && ((listItem as buddylistbox_item<string>).context == contact.Uri.Raw))
                 {
                     return true;
                 }
@@ -679,13 +679,13 @@ namespace Zenmevio.Client.Pc
 
         private buddylistbox_item<string> GetListItemByContact(Contact contact)
         {
-            foreach (object obj2 in this.lstContacts.Items)
+            foreach (object listItem in this.lstContacts.Items)
             {
                 // Every list entry is assumed to be a buddylistbox_item<string>. Any other entry
                 // would throw here.
-                if ((obj2 as buddylistbox_item<string>).context == contact.Uri.Raw)
+                if ((listItem as buddylistbox_item<string>).context == contact.Uri.Raw)
                 {
-                    return (obj2 as buddylistbox_item<string>);
+                    return (listItem as buddylistbox_item<string>);
                 }
             }
             return null;
@@ -753,11 +753,11 @@ namespace Zenmevio.Client.Pc
                                 break;
                             }
                         }
-                        for (int num5 = 0; num5 < this.tsOperationContactInfo.DropDownItems.Count; num5++)
+                        for (int index = 0; index < this.tsOperationContactInfo.DropDownItems.Count; index++)
                         {
-                            if ((this.tsOperationContactInfo.DropDownItems[num5].Tag as Contact).Uri.Raw == contact.Uri.Raw)
+                            if ((this.tsOperationContactInfo.DropDownItems[index].Tag as Contact).Uri.Raw == contact.Uri.Raw)
                             {
-                                this.tsOperationContactInfo.DropDownItems.RemoveAt(num5);
+                                this.tsOperationContactInfo.DropDownItems.RemoveAt(index);
                                 break;
                             }
                         }
@@ -876,14 +876,14 @@ namespace Zenmevio.Client.Pc
                 }
                 // Files are sent only after all saves have been tried. The current SendSMS mode
                 // decides how each one goes out.
-                foreach (DirectSendImage image3 in directSendImages)
+                foreach (DirectSendImage image in directSendImages)
                 {
-                    this.SendFile(this.SendSMS, image3.FilePath, ShareContentFileType.DirectSendImage);
+                    this.SendFile(this.SendSMS, image.FilePath, ShareContentFileType.DirectSendImage);
                 }
             }
-            catch (Exception exception2)
+            catch (Exception exception)
             {
-                ClientLogger.WriteException(exception2);
+                ClientLogger.WriteException(exception);
             }
         }
 

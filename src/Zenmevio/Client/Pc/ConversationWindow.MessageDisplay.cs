@@ -859,9 +859,9 @@ namespace Zenmevio.Client.Pc
                             nickName = nickName.Substring(0, nickName.Length - 1);
                         }
 
-                        string str = string.Format(Zenmevio.Client.Resource.StringTable.Conversation.MsgParticipantCount, CurrentConversation.CurrentDialog.Participants.Count);
+                        string participantCount = string.Format(Zenmevio.Client.Resource.StringTable.Conversation.MsgParticipantCount, CurrentConversation.CurrentDialog.Participants.Count);
 
-                        Text = String.Format(Zenmevio.Client.Resource.StringTable.Conversation.TitleMulitConversation, nickName, str);
+                        Text = String.Format(Zenmevio.Client.Resource.StringTable.Conversation.TitleMulitConversation, nickName, participantCount);
                     }
 
                     Icon = ZenmevioIcons.Logo;

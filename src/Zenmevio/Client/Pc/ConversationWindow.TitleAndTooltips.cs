@@ -25,39 +25,39 @@ namespace Zenmevio.Client.Pc
 		/// </summary>
 		private void CalcTitleText(Graphics g, Font font, Color foreColor, RectangleF rect, ref int offset, bool isSupportLink)
 		{
-			rich_string richString = new rich_string(this._DisplayName, isSupportLink);
-			rich_string richString2 = new rich_string(this._DisplaySources, isSupportLink);
-			string value = string.Format(" - 陌生人", new object[0]);
-			string value2 = string.Format(" - 陌生人(来自", new object[0]);
-			string value3 = string.Format(")", new object[0]);
-			string value4 = "非常特别群… ";
-			StringBuilder stringBuilder = new StringBuilder();
-			stringBuilder.Append(value4);
-			stringBuilder.Append(value);
-			StringBuilder stringBuilder2 = new StringBuilder();
-			stringBuilder2.Append(value4);
-			stringBuilder2.Append(value2);
-			stringBuilder2.Append(value4);
-			stringBuilder2.Append(value3);
-			StringBuilder stringBuilder3 = new StringBuilder();
-			stringBuilder3.Append(this._DisplayName);
+			rich_string nameText = new rich_string(this._DisplayName, isSupportLink);
+			rich_string sourceText = new rich_string(this._DisplaySources, isSupportLink);
+			string strangerSuffix = string.Format(" - 陌生人", new object[0]);
+			string sourcePrefix = string.Format(" - 陌生人(来自", new object[0]);
+			string closeText = string.Format(")", new object[0]);
+			string sample = "非常特别群… ";
+			StringBuilder sampleTitle = new StringBuilder();
+			sampleTitle.Append(sample);
+			sampleTitle.Append(strangerSuffix);
+			StringBuilder sampleTitleWithSource = new StringBuilder();
+			sampleTitleWithSource.Append(sample);
+			sampleTitleWithSource.Append(sourcePrefix);
+			sampleTitleWithSource.Append(sample);
+			sampleTitleWithSource.Append(closeText);
+			StringBuilder fullTitle = new StringBuilder();
+			fullTitle.Append(this._DisplayName);
 			if (!string.IsNullOrEmpty(this._DisplaySources))
 			{
-				stringBuilder3.Append(value2);
-				stringBuilder3.Append(this._DisplaySources);
-				stringBuilder3.Append(value3);
+				fullTitle.Append(sourcePrefix);
+				fullTitle.Append(this._DisplaySources);
+				fullTitle.Append(closeText);
 			}
 			else
 			{
-				stringBuilder3.Append(value);
+				fullTitle.Append(strangerSuffix);
 			}
-			string text = stringBuilder3.ToString();
+			string text = fullTitle.ToString();
 			text = StringHelper.ReplaceCrLfToSpace(text);
-			rich_string richString3 = new rich_string(text, isSupportLink);
+			rich_string titleText = new rich_string(text, isSupportLink);
 			// If the whole title fits, it is drawn in one piece and nothing is shortened.
-			if (richString3.MeasureText(g, font).Width < rect.Width)
+			if (titleText.MeasureText(g, font).Width < rect.Width)
 			{
-				richString3.Draw(g, font, foreColor, rect, null, ref offset);
+				titleText.Draw(g, font, foreColor, rect, null, ref offset);
 			}
 			else
 			{
@@ -68,10 +68,10 @@ namespace Zenmevio.Client.Pc
 					// help, so the full title is drawn and left to clip.
 					if (new rich_string
 					{
-						plane_text = stringBuilder2.ToString()
+						plane_text = sampleTitleWithSource.ToString()
 					}.MeasureText(g, font).Width + 6f > rect.Width)
 					{
-						richString3.Draw(g, font, foreColor, rect, null, ref offset);
+						titleText.Draw(g, font, foreColor, rect, null, ref offset);
 						return;
 					}
 				}
@@ -80,67 +80,67 @@ namespace Zenmevio.Client.Pc
 					// Same check without a source: sample string plus the short suffix plus 6 px.
 					if (new rich_string
 					{
-						plane_text = stringBuilder.ToString()
+						plane_text = sampleTitle.ToString()
 					}.MeasureText(g, font).Width + 6f > rect.Width)
 					{
-						richString3.Draw(g, font, foreColor, rect, null, ref offset);
+						titleText.Draw(g, font, foreColor, rect, null, ref offset);
 						return;
 					}
 				}
-				rich_string richString4 = new rich_string(value4, isSupportLink);
-				// num starts as the sample width and later becomes the source's width limit; val
+				rich_string sampleText = new rich_string(sample, isSupportLink);
+				// sourceWidth starts as the sample width and later becomes the source's width limit; nameWidth
 				// becomes the name's width limit. Both are capped at the sample width, so a short
 				// name or source keeps its own width.
-				float num = richString4.MeasureText(g, font).Width;
-				float val = richString4.MeasureText(g, font).Width;
-				if (richString.MeasureText(g, font).Width < num)
+				float sourceWidth = sampleText.MeasureText(g, font).Width;
+				float nameWidth = sampleText.MeasureText(g, font).Width;
+				if (nameText.MeasureText(g, font).Width < sourceWidth)
 				{
-					val = richString.MeasureText(g, font).Width;
+					nameWidth = nameText.MeasureText(g, font).Width;
 				}
 				RectangleF rectangleF = rect;
 				if (string.IsNullOrEmpty(this._DisplaySources))
 				{
-					rectangleF.Width = val;
-					richString.Draw(g, font, foreColor, rectangleF, null, ref offset);
+					rectangleF.Width = nameWidth;
+					nameText.Draw(g, font, foreColor, rectangleF, null, ref offset);
 					// Each piece starts 4 px left of the previous piece's right edge, so the
 					// pieces join without a visible gap. The extra 1 px on the width keeps the
 					// last glyph of the suffix from being clipped by Rectangle.Truncate.
 					rectangleF.Location = new PointF(rectangleF.Right - 4f, rect.Top);
-					SizeF sizeF = g.MeasureString(value, font);
+					SizeF sizeF = g.MeasureString(strangerSuffix, font);
 					rectangleF.Size = new SizeF(sizeF.Width + 1f, rect.Height);
-					DrawHelper.DrawString(g, value, Rectangle.Truncate(rectangleF), font, new SolidBrush(foreColor), StringAlignment.Near, true);
+					DrawHelper.DrawString(g, strangerSuffix, Rectangle.Truncate(rectangleF), font, new SolidBrush(foreColor), StringAlignment.Near, true);
 				}
 				else
 				{
-					if (richString2.MeasureText(g, font).Width < num)
+					if (sourceText.MeasureText(g, font).Width < sourceWidth)
 					{
-						num = richString2.MeasureText(g, font).Width;
+						sourceWidth = sourceText.MeasureText(g, font).Width;
 					}
 					// The name keeps its full width when name + prefix + shortened source + ")"
-					// fit together. Otherwise the name is also cut to val. Example: name 80,
+					// fit together. Otherwise the name is also cut to nameWidth. Example: name 80,
 					// prefix 60, source capped at 70, ")" 5 gives 215, which fits a 220 px rect,
 					// so the name stays at 80.
-					if (richString.MeasureText(g, font).Width + g.MeasureString(value2, font).Width + num + g.MeasureString(value3, font).Width < rect.Width)
+					if (nameText.MeasureText(g, font).Width + g.MeasureString(sourcePrefix, font).Width + sourceWidth + g.MeasureString(closeText, font).Width < rect.Width)
 					{
-						rectangleF.Width = richString.MeasureText(g, font).Width;
+						rectangleF.Width = nameText.MeasureText(g, font).Width;
 					}
 					else
 					{
-						rectangleF.Width = val;
+						rectangleF.Width = nameWidth;
 					}
-					richString.Draw(g, font, foreColor, rectangleF, null, ref offset);
+					nameText.Draw(g, font, foreColor, rectangleF, null, ref offset);
 					rectangleF.Location = new PointF(rectangleF.Right - 4f, rect.Top);
-					SizeF sizeF2 = g.MeasureString(value2, font);
+					SizeF sizeF2 = g.MeasureString(sourcePrefix, font);
 					rectangleF.Size = new SizeF(sizeF2.Width + 1f, rect.Height);
-					DrawHelper.DrawString(g, value2, Rectangle.Truncate(rectangleF), font, new SolidBrush(foreColor), StringAlignment.Near, true);
+					DrawHelper.DrawString(g, sourcePrefix, Rectangle.Truncate(rectangleF), font, new SolidBrush(foreColor), StringAlignment.Near, true);
 					// The source overlaps the prefix by 1 px, and ")" follows right at the
 					// source's right edge.
 					rectangleF.Location = new PointF(rectangleF.Right - 1f, rectangleF.Top);
-					rectangleF.Size = new SizeF(num, rectangleF.Height);
-					richString2.Draw(g, font, foreColor, rectangleF);
+					rectangleF.Size = new SizeF(sourceWidth, rectangleF.Height);
+					sourceText.Draw(g, font, foreColor, rectangleF);
 					rectangleF.Location = new PointF(rectangleF.Right, rectangleF.Top);
-					rectangleF.Size = new SizeF(g.MeasureString(value3, font).Width, rect.Height);
-					DrawHelper.DrawString(g, value3, Rectangle.Truncate(rectangleF), font, new SolidBrush(foreColor), StringAlignment.Near, true);
+					rectangleF.Size = new SizeF(g.MeasureString(closeText, font).Width, rect.Height);
+					DrawHelper.DrawString(g, closeText, Rectangle.Truncate(rectangleF), font, new SolidBrush(foreColor), StringAlignment.Near, true);
 				}
 			}
 		}
@@ -190,13 +190,13 @@ namespace Zenmevio.Client.Pc
 					}
 					else
 					{
-						Contact contact2 = base.CurrentUser.ContactList.FindContact(this.Uri);
-						if (contact2 != null)
+						Contact contact = base.CurrentUser.ContactList.FindContact(this.Uri);
+						if (contact != null)
 						{
-							this.InitContactToolTipInfo(contact2, true);
+							this.InitContactToolTipInfo(contact, true);
 							if (this.IsXenoConversationWindow)
 							{
-								this.InitXenoConversationTipInfo(contact2);
+								this.InitXenoConversationTipInfo(contact);
 							}
 						}
 					}
@@ -286,30 +286,30 @@ namespace Zenmevio.Client.Pc
 		/// </summary>
 		private void InitMultiConversationTipInfo()
 		{
-			List<Contact> list = null;
+			List<Contact> notInContactList = null;
 			foreach (ConversationParticipant current in this.CurrentConversation.CurrentDialog.Participants)
 			{
 				if (current.Contact is ChatFriend || current.Contact is Stranger)
 				{
-					if (list == null)
+					if (notInContactList == null)
 					{
-						list = new List<Contact>();
+						notInContactList = new List<Contact>();
 					}
-					list.Add(current.Contact);
+					notInContactList.Add(current.Contact);
 				}
 			}
-			if (list != null)
+			if (notInContactList != null)
 			{
-				if (list.Count == 1)
+				if (notInContactList.Count == 1)
 				{
-					this.tipInfo = string.Format(StringTable.Conversation.MsgMultiChatFriendInfo, BaseConversationWindow.EncodeString(list[0].DisplayName), list[0].Uri.Raw);
+					this.tipInfo = string.Format(StringTable.Conversation.MsgMultiChatFriendInfo, BaseConversationWindow.EncodeString(notInContactList[0].DisplayName), notInContactList[0].Uri.Raw);
 					return;
 				}
 				this.tipInfo = "多个会话参与者不在您的联系人列表中，点击添加为好友：";
-				for (int i = 0; i < list.Count; i++)
+				for (int i = 0; i < notInContactList.Count; i++)
 				{
-					tipInfo += string.Format(" <a onclick=\"AddToFriend:{0}\">{1}</a>", list[i].Uri.Raw, BaseConversationWindow.EncodeString(list[i].DisplayName));
-					if (i < list.Count - 1)
+					tipInfo += string.Format(" <a onclick=\"AddToFriend:{0}\">{1}</a>", notInContactList[i].Uri.Raw, BaseConversationWindow.EncodeString(notInContactList[i].DisplayName));
+					if (i < notInContactList.Count - 1)
 					{
 						tipInfo += "，";
 					}
@@ -321,25 +321,25 @@ namespace Zenmevio.Client.Pc
 				// With no strangers, the hint depends on how many participants are not Online:
 				// none shows nothing, one may get its own contact hint, and more than one gets a
 				// generic hint.
-				List<Contact> list2 = new List<Contact>();
-				foreach (ConversationParticipant current2 in this.CurrentConversation.CurrentDialog.Participants)
+				List<Contact> notOnline = new List<Contact>();
+				foreach (ConversationParticipant participant in this.CurrentConversation.CurrentDialog.Participants)
 				{
-					if (current2.Contact.Presence.MainPresence != MainPresence.Online)
+					if (participant.Contact.Presence.MainPresence != MainPresence.Online)
 					{
-						list2.Add(current2.Contact);
+						notOnline.Add(participant.Contact);
 					}
 				}
-				if (list2.Count == 0)
+				if (notOnline.Count == 0)
 				{
 					return;
 				}
-				if (list2.Count == 1)
+				if (notOnline.Count == 1)
 				{
 					// The single contact's hint is used only when MainPresenceHelper counts its
 					// presence as online. Otherwise no hint is set.
-					if (MainPresenceHelper.IsOnline(list2[0].Presence.MainPresence))
+					if (MainPresenceHelper.IsOnline(notOnline[0].Presence.MainPresence))
 					{
-						this.InitContactToolTipInfo(list2[0], false);
+						this.InitContactToolTipInfo(notOnline[0], false);
 					}
 					return;
 				}
@@ -355,8 +355,8 @@ namespace Zenmevio.Client.Pc
 		/// </summary>
 		private void InitContactToolTipInfo(Contact contact, bool showBlock)
 		{
-			// flag selects the _LongSms variant of the SMS-related messages.
-			bool flag = this.UserSetting.LongSmsSetting == LongSMSSetting.Enable;
+			// longSmsEnabled selects the _LongSms variant of the SMS-related messages.
+			bool longSmsEnabled = this.UserSetting.LongSmsSetting == LongSMSSetting.Enable;
 			// Conference contacts are exempt from the not-provisioned hint.
 			if (contact.PersonalInfo.Provision == 0 && contact.Type != ContactType.TencentConference)
 			{
@@ -404,7 +404,7 @@ namespace Zenmevio.Client.Pc
 					this.tipInfo = string.Format(StringTable.Conversation.MsgMobileBuddyNoResponseInfo, text);
 					return;
 				}
-				if (!flag)
+				if (!longSmsEnabled)
 				{
 					this.tipInfo = string.Format(StringTable.Conversation.MsgMobileBuddyAgreeInfo, new object[0]);
 					return;
@@ -432,7 +432,7 @@ namespace Zenmevio.Client.Pc
 						this.tipInfo = string.Format(StringTable.Conversation.MsgForceSendSmsWhenSmsOffline, text);
 						return;
 					}
-					if (!flag)
+					if (!longSmsEnabled)
 					{
 						this.tipInfo = string.Format(StringTable.Conversation.MsgForceSendSmsInfo, new object[0]);
 						return;
@@ -466,7 +466,7 @@ namespace Zenmevio.Client.Pc
 								this.tipInfo = string.Format(StringTable.Conversation.MsgPausedContactOfflineTooltipInfo, text);
 								return;
 							}
-							if (!flag)
+							if (!longSmsEnabled)
 							{
 								this.tipInfo = string.Format(StringTable.Conversation.MsgContactSMSOnlineTooltipInfo, text);
 								return;
@@ -474,12 +474,12 @@ namespace Zenmevio.Client.Pc
 							this.tipInfo = string.Format(StringTable.Conversation.MsgContactSMSOnlineTooltipInfo_LongSms, text);
 							return;
 						}
-						string text2 = MainPresenceHelper.MainPresence2Str(contact.Presence.MainPresence);
+						string presenceText = MainPresenceHelper.MainPresence2Str(contact.Presence.MainPresence);
 						if (!string.IsNullOrEmpty(contact.Presence.PresenceDesc))
 						{
-							text2 = text2 + "[" + BaseConversationWindow.EncodeString(contact.Presence.PresenceDesc) + "]";
+							presenceText = presenceText + "[" + BaseConversationWindow.EncodeString(contact.Presence.PresenceDesc) + "]";
 						}
-						this.tipInfo = string.Format(StringTable.Conversation.MsgContactTooltipInfo, text, this.GetContactGenderDes(contact), text2);
+						this.tipInfo = string.Format(StringTable.Conversation.MsgContactTooltipInfo, text, this.GetContactGenderDes(contact), presenceText);
 					}
 					return;
 				}
@@ -683,13 +683,13 @@ namespace Zenmevio.Client.Pc
 		{
 			this.isScroll2EndBeforeNavSetup = this.historyVScrollBar.AlreadyScroll2End;
 			this.isShowedVScrollBarBeforeNavSetup = this.historyVScrollBar.Visible;
-			bool flag = ((int)this._folderNavigator.State & 1) == 1;
-			bool flag2 = ((int)this._folderNavigator.State & 2) != 2;
-			this.pnlRight.Visible = flag;
-			this.pnlTop.Visible = flag2;
-			this._historyChatManager.SimpleConversationMode = ((!flag && !flag2) ? true : false);
-			this._inputChatManager.SimpleConversationMode = ((!flag && !flag2) ? true : false);
-			if (!flag && !flag2)
+			bool rightShown = (this._folderNavigator.State & WndlessFolder.FolderState.Right) == WndlessFolder.FolderState.Right;
+			bool topShown = (this._folderNavigator.State & WndlessFolder.FolderState.Down) != WndlessFolder.FolderState.Down;
+			this.pnlRight.Visible = rightShown;
+			this.pnlTop.Visible = topShown;
+			this._historyChatManager.SimpleConversationMode = ((!rightShown && !topShown) ? true : false);
+			this._inputChatManager.SimpleConversationMode = ((!rightShown && !topShown) ? true : false);
+			if (!rightShown && !topShown)
 			{
 				this.MinimumSize = new Size(250, 350);
 			}
@@ -720,8 +720,8 @@ namespace Zenmevio.Client.Pc
 		/// </summary>
 		private void initFormMinimumSize()
 		{
-			bool flag = ((int)this._folderNavigator.State & 1) == 1;
-			if (!flag)
+			bool rightShown = (this._folderNavigator.State & WndlessFolder.FolderState.Right) == WndlessFolder.FolderState.Right;
+			if (!rightShown)
 			{
 				if (this.pnlTop.Visible)
 				{

@@ -93,12 +93,12 @@ namespace Zenmevio.Client.Pc
         private void pnlTop_Paint(object sender, PaintEventArgs e)
         {
             Color color = Color.FromArgb(164, 170, 220);
-            using (Pen p1 = new Pen(color, 1))
+            using (Pen pen = new Pen(color, 1))
             {
-                p1.DashStyle = System.Drawing.Drawing2D.DashStyle.Dot;
+                pen.DashStyle = System.Drawing.Drawing2D.DashStyle.Dot;
                 // Dotted line sits 2 pixels above the panel's bottom edge and is inset 2 pixels at
                 // each end.
-                e.Graphics.DrawLine(p1, new Point(pnlTop.Left + 2, pnlTop.Height - 2), new Point(pnlTop.Right - 2, pnlTop.Height - 2));
+                e.Graphics.DrawLine(pen, new Point(pnlTop.Left + 2, pnlTop.Height - 2), new Point(pnlTop.Right - 2, pnlTop.Height - 2));
             }
         }
 
