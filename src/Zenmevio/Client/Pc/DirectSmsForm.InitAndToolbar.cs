@@ -102,9 +102,9 @@ namespace Zenmevio.Client.Pc
             // The combo box is rebuilt from the reordered list, and the list is written back to
             // the user settings so the order persists.
             this.comboBoxSign.Items.Clear();
-            foreach (string str in this.signList)
+            foreach (string storedSign in this.signList)
             {
-                this.comboBoxSign.Items.Add(str);
+                this.comboBoxSign.Items.Add(storedSign);
             }
             this.comboBoxSign.Text = this.signList[0];
             base.UserSetting.DirectSMSSign = this.signList;
@@ -206,8 +206,8 @@ namespace Zenmevio.Client.Pc
                 else
                 {
                     this._addBuddyEnable.Add(true);
-                    Stranger item = base.CurrentUser.ContactList.FindOrCreateStranger(((ContactInfo)sender).Owner.Uri.MobileNo);
-                    this.EnableAddBuddy.Add(item);
+                    Stranger stranger = base.CurrentUser.ContactList.FindOrCreateStranger(((ContactInfo)sender).Owner.Uri.MobileNo);
+                    this.EnableAddBuddy.Add(stranger);
                 }
                 // allFalseInList is true only when the flag count equals QueryContact.Count. Until
                 // every reply is in, a partial all-false list never disables the button.
@@ -250,9 +250,9 @@ namespace Zenmevio.Client.Pc
         {
             if (list.Count == this.QueryContact.Count)
             {
-                foreach (bool flag in list)
+                foreach (bool entry in list)
                 {
-                    if (flag)
+                    if (entry)
                     {
                         return false;
                     }
@@ -338,8 +338,8 @@ namespace Zenmevio.Client.Pc
             {
                 foreach (Contact contact in this._sendees.Keys)
                 {
-                    AddressBookContact contact2 = base.CurrentUser.AddressBookList.FindContactByMobileNo(this._sendees[contact]);
-                    if (contact2 == null)
+                    AddressBookContact addressContact = base.CurrentUser.AddressBookList.FindContactByMobileNo(this._sendees[contact]);
+                    if (addressContact == null)
                     {
                         return false;
                     }
@@ -538,8 +538,8 @@ namespace Zenmevio.Client.Pc
                 if (this.chkSign.Checked)
                 {
                     string msg = this.comboBoxSign.Text + ":" + this.rtfInput.Text;
-                    int num = this.GetMessageCount(msg);
-                    this.lblSMSSendInfo.Text = string.Format(StringTable.Conversation.DirectSmsInputInfo, this.messageMaxLength, (this.rtfInput.TextLength + this.comboBoxSign.Text.Length) + 1, num);
+                    int messageCount = this.GetMessageCount(msg);
+                    this.lblSMSSendInfo.Text = string.Format(StringTable.Conversation.DirectSmsInputInfo, this.messageMaxLength, (this.rtfInput.TextLength + this.comboBoxSign.Text.Length) + 1, messageCount);
                 }
                 else
                 {
@@ -631,17 +631,17 @@ namespace Zenmevio.Client.Pc
         {
             foreach (Contact contact in this._sendees.Keys)
             {
-                string str = this._sendees[contact];
-                if (string.IsNullOrEmpty(str) || (mobileNo != str))
+                string sendeeNo = this._sendees[contact];
+                if (string.IsNullOrEmpty(sendeeNo) || (mobileNo != sendeeNo))
                 {
                     return false;
                 }
-                AddressBookContact contact2 = contact as AddressBookContact;
-                if (contact2 == null)
+                AddressBookContact addressContact = contact as AddressBookContact;
+                if (addressContact == null)
                 {
                     return false;
                 }
-                return (contact2.Contact != null);
+                return (addressContact.Contact != null);
             }
             return false;
         }
@@ -669,12 +669,12 @@ namespace Zenmevio.Client.Pc
                         string key = null;
                         string mobileNo = null;
                         Dictionary<Contact, string> dictionary = new Dictionary<Contact, string>();
-                        foreach (Contact contact2 in this._sendees.Keys)
+                        foreach (Contact contact in this._sendees.Keys)
                         {
-                            key = this._sendees[contact2];
+                            key = this._sendees[contact];
                             if (((!string.IsNullOrEmpty(key) && (key != base.CurrentUser.MobileNo)) && (base.CurrentUser.ContactList.FindBuddyByMobileNo(key) == null)) && (base.CurrentUser.ContactList.FindMobileBuddyByMobileNo(key) == null))
                             {
-                                dictionary.Add(contact2, key);
+                                dictionary.Add(contact, key);
                                 mobileNo = key;
                             }
                         }
@@ -702,7 +702,7 @@ namespace Zenmevio.Client.Pc
         private void tsAddToAddressBook_Click(object sender, EventArgs e)
         {
             string mobileNo = null;
-            bool flag = true;
+            bool onlyOneNumber = true;
             foreach (Contact contact in this._sendees.Keys)
             {
                 if (!(contact is AddressBookContact))
@@ -713,12 +713,12 @@ namespace Zenmevio.Client.Pc
                     }
                     else
                     {
-                        flag = false;
+                        onlyOneNumber = false;
                         break;
                     }
                 }
             }
-            if (flag && !string.IsNullOrEmpty(mobileNo))
+            if (onlyOneNumber && !string.IsNullOrEmpty(mobileNo))
             {
                 AddAddressBookForm box = new AddAddressBookForm(this._frameworkWnd, mobileNo);
                 ControlHelper.ShowFormCenterOnParent(box, null);
@@ -804,20 +804,20 @@ namespace Zenmevio.Client.Pc
                 else if ((this._sendees != null) && (this._sendees.Count > 1))
                 {
                     string mobileNo = string.Empty;
-                    string str2 = string.Empty;
+                    string inviteeNo = string.Empty;
                     Dictionary<Contact, string> dictionary = new Dictionary<Contact, string>();
-                    foreach (Contact contact2 in this._sendees.Keys)
+                    foreach (Contact contact in this._sendees.Keys)
                     {
-                        mobileNo = this._sendees[contact2];
+                        mobileNo = this._sendees[contact];
                         if ((!string.IsNullOrEmpty(mobileNo) && (mobileNo != base.CurrentUser.MobileNo)) && (base.CurrentUser.ContactList.FindBuddyByMobileNo(mobileNo) == null))
                         {
-                            dictionary.Add(contact2, mobileNo);
-                            str2 = mobileNo;
+                            dictionary.Add(contact, mobileNo);
+                            inviteeNo = mobileNo;
                         }
                     }
-                    if ((dictionary.Count == 1) && !string.IsNullOrEmpty(str2))
+                    if ((dictionary.Count == 1) && !string.IsNullOrEmpty(inviteeNo))
                     {
-                        this._frameworkWnd.ContactManager.ShowInviteIICWindow(str2, null);
+                        this._frameworkWnd.ContactManager.ShowInviteIICWindow(inviteeNo, null);
                     }
                     else if (dictionary.Count > 1)
                     {
@@ -867,13 +867,13 @@ namespace Zenmevio.Client.Pc
         {
             foreach (Contact contact in this._sendees.Keys)
             {
-                Contact contact2 = null;
-                contact2 = base.CurrentUser.ContactList.FindContactByMsisdnEx(this._sendees[contact], true);
-                if (contact2 == null)
+                Contact toBlock = null;
+                toBlock = base.CurrentUser.ContactList.FindContactByMsisdnEx(this._sendees[contact], true);
+                if (toBlock == null)
                 {
-                    contact2 = contact;
+                    toBlock = contact;
                 }
-                this.BlockContact(contact2);
+                this.BlockContact(toBlock);
             }
         }
 

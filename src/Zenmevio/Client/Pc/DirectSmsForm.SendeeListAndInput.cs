@@ -818,8 +818,8 @@ namespace Zenmevio.Client.Pc
                     // Focus moves to the input while text is appended, so the history's own focus
                     // and selection do not disturb the append. It moves back afterwards when the
                     // history had focus before.
-                    bool flag = this.rtfHistory.Focused;
-                    if (flag)
+                    bool historyHadFocus = this.rtfHistory.Focused;
+                    if (historyHadFocus)
                     {
                         this.rtfInput.Focus();
                     }
@@ -867,7 +867,7 @@ namespace Zenmevio.Client.Pc
                     
                     this._historyChatManager.InsertString(this.rtfHistory.TextLength,  EncodeString( msg), Zenmevio.Client.Resource.SystemEmoticons.EmoticonSize, null, false, false);
                     this._historyChatManager.AppendCRLF();
-                    if (flag) { this.rtfHistory.Focus(); }
+                    if (historyHadFocus) { this.rtfHistory.Focus(); }
                 }
 
             }
