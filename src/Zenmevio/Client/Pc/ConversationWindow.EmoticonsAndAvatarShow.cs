@@ -526,9 +526,9 @@ namespace Zenmevio.Client.Pc
                 }
                 _userFetionShow.AvatarUser.SetUserPresence(_currentUser.Presence.MainPresence.GetHashCode());
             }
-            catch (Exception exp1)
+            catch (Exception ex)
             {
-                ClientLogger.WriteException(exp1);
+                ClientLogger.WriteException(ex);
             }
         }
 

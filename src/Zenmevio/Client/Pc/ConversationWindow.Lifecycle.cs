@@ -632,11 +632,11 @@ namespace Zenmevio.Client.Pc
             picOwner.ToolTipText = CurrentUser.Nickname;
         }
 
-        private void UserPresencePropertiesChanged(object sender, PropertiesChangedEventArgs ee)
+        private void UserPresencePropertiesChanged(object sender, PropertiesChangedEventArgs e)
         {
             //用户私信状态改变需要更新显示当前用户Nickname
             InitTooltipInfo();
-            if (ee.ContainsAllOfProperties(new string[] { "show" }))
+            if (e.ContainsAllOfProperties(new string[] { "show" }))
             {
                 UserFetionShowPresenceChanged();
             }

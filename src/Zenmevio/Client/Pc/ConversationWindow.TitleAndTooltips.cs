@@ -97,18 +97,18 @@ namespace Zenmevio.Client.Pc
 				{
 					nameWidth = nameText.MeasureText(g, font).Width;
 				}
-				RectangleF rectangleF = rect;
+				RectangleF pieceRect = rect;
 				if (string.IsNullOrEmpty(this._DisplaySources))
 				{
-					rectangleF.Width = nameWidth;
-					nameText.Draw(g, font, foreColor, rectangleF, null, ref offset);
+					pieceRect.Width = nameWidth;
+					nameText.Draw(g, font, foreColor, pieceRect, null, ref offset);
 					// Each piece starts 4 px left of the previous piece's right edge, so the
 					// pieces join without a visible gap. The extra 1 px on the width keeps the
 					// last glyph of the suffix from being clipped by Rectangle.Truncate.
-					rectangleF.Location = new PointF(rectangleF.Right - 4f, rect.Top);
-					SizeF sizeF = g.MeasureString(strangerSuffix, font);
-					rectangleF.Size = new SizeF(sizeF.Width + 1f, rect.Height);
-					DrawHelper.DrawString(g, strangerSuffix, Rectangle.Truncate(rectangleF), font, new SolidBrush(foreColor), StringAlignment.Near, true);
+					pieceRect.Location = new PointF(pieceRect.Right - 4f, rect.Top);
+					SizeF suffixSize = g.MeasureString(strangerSuffix, font);
+					pieceRect.Size = new SizeF(suffixSize.Width + 1f, rect.Height);
+					DrawHelper.DrawString(g, strangerSuffix, Rectangle.Truncate(pieceRect), font, new SolidBrush(foreColor), StringAlignment.Near, true);
 				}
 				else
 				{
@@ -122,25 +122,25 @@ namespace Zenmevio.Client.Pc
 					// so the name stays at 80.
 					if (nameText.MeasureText(g, font).Width + g.MeasureString(sourcePrefix, font).Width + sourceWidth + g.MeasureString(closeText, font).Width < rect.Width)
 					{
-						rectangleF.Width = nameText.MeasureText(g, font).Width;
+						pieceRect.Width = nameText.MeasureText(g, font).Width;
 					}
 					else
 					{
-						rectangleF.Width = nameWidth;
+						pieceRect.Width = nameWidth;
 					}
-					nameText.Draw(g, font, foreColor, rectangleF, null, ref offset);
-					rectangleF.Location = new PointF(rectangleF.Right - 4f, rect.Top);
-					SizeF sizeF2 = g.MeasureString(sourcePrefix, font);
-					rectangleF.Size = new SizeF(sizeF2.Width + 1f, rect.Height);
-					DrawHelper.DrawString(g, sourcePrefix, Rectangle.Truncate(rectangleF), font, new SolidBrush(foreColor), StringAlignment.Near, true);
+					nameText.Draw(g, font, foreColor, pieceRect, null, ref offset);
+					pieceRect.Location = new PointF(pieceRect.Right - 4f, rect.Top);
+					SizeF prefixSize = g.MeasureString(sourcePrefix, font);
+					pieceRect.Size = new SizeF(prefixSize.Width + 1f, rect.Height);
+					DrawHelper.DrawString(g, sourcePrefix, Rectangle.Truncate(pieceRect), font, new SolidBrush(foreColor), StringAlignment.Near, true);
 					// The source overlaps the prefix by 1 px, and ")" follows right at the
 					// source's right edge.
-					rectangleF.Location = new PointF(rectangleF.Right - 1f, rectangleF.Top);
-					rectangleF.Size = new SizeF(sourceWidth, rectangleF.Height);
-					sourceText.Draw(g, font, foreColor, rectangleF);
-					rectangleF.Location = new PointF(rectangleF.Right, rectangleF.Top);
-					rectangleF.Size = new SizeF(g.MeasureString(closeText, font).Width, rect.Height);
-					DrawHelper.DrawString(g, closeText, Rectangle.Truncate(rectangleF), font, new SolidBrush(foreColor), StringAlignment.Near, true);
+					pieceRect.Location = new PointF(pieceRect.Right - 1f, pieceRect.Top);
+					pieceRect.Size = new SizeF(sourceWidth, pieceRect.Height);
+					sourceText.Draw(g, font, foreColor, pieceRect);
+					pieceRect.Location = new PointF(pieceRect.Right, pieceRect.Top);
+					pieceRect.Size = new SizeF(g.MeasureString(closeText, font).Width, rect.Height);
+					DrawHelper.DrawString(g, closeText, Rectangle.Truncate(pieceRect), font, new SolidBrush(foreColor), StringAlignment.Near, true);
 				}
 			}
 		}
