@@ -823,10 +823,10 @@ _curConversation = null;
                         {
                             int realheight = maxHeight - (
                                 _lstContacts.Parent.Padding.Top + _lstContacts.Parent.Padding.Bottom);
-                            int ihight = (int)(Math.Ceiling(
+                            int visibleItems = (int)(Math.Ceiling(
                                 (double)(realheight) / (double)_buddy_list_drawer.itemheight));
                             _lstContacts.Parent.Height =
-                                ihight * _buddy_list_drawer.itemheight
+                                visibleItems * _buddy_list_drawer.itemheight
                                 + _lstContacts.Parent.Padding.Top + _lstContacts.Parent.Padding.Bottom;
                         }
                         else

@@ -225,8 +225,8 @@ namespace Zenmevio.Client.Pc
                 else
                 {
                     this._subZenmevioEnable.Add(true);
-                    Stranger stranger2 = base.CurrentUser.ContactList.FindOrCreateStranger(((ContactInfo)sender).Owner.Uri.MobileNo);
-                    this.EnableSubscribeZenmevio.Add(stranger2);
+                    Stranger stranger = base.CurrentUser.ContactList.FindOrCreateStranger(((ContactInfo)sender).Owner.Uri.MobileNo);
+                    this.EnableSubscribeZenmevio.Add(stranger);
                 }
                 if (this.reCheckSubZenmevio && this.allFalseInList(this._subZenmevioEnable))
                 {
