@@ -483,8 +483,8 @@ namespace Zenmevio.Client.Pc
 				string fileName = string.Format("pic_{0}.png", DateTime.Now.ToString("MMddHHmmss"));
 
 				//图片保存到了设置路径下
-				string Path1 = UserConversationSetting.DefaultShareContentSavePath;
-				string newPath = Path.Combine(Path1, "CaptureScreen");
+				string savePath = UserConversationSetting.DefaultShareContentSavePath;
+				string newPath = Path.Combine(savePath, "CaptureScreen");
 
                 if (!Directory.Exists(newPath))
                 {
