@@ -41,7 +41,7 @@ namespace Zenmevio.Client.Pc
                     && ((BListControlToolbar)_main_form.ContactManager.ToolbarControl).SearchTextBox.Enabled
                     && !_log_panel.Visible)
                 {
-                    if (e.KeyChar == (char)27 || e.KeyChar == (char)8 || e.KeyChar == '\r')
+                    if (e.KeyChar == (char)Keys.Escape || e.KeyChar == (char)Keys.Back || e.KeyChar == '\r')
                     {
                         e.Handled = true;
                         return;
@@ -56,7 +56,7 @@ namespace Zenmevio.Client.Pc
                 && !_log_panel.Visible
                 && !ctlMoodPhrase.PersonalMessageTextBox.Focused)
             {
-                if (e.KeyChar == (char)27 || e.KeyChar == (char)8 || e.KeyChar == '\r')
+                if (e.KeyChar == (char)Keys.Escape || e.KeyChar == (char)Keys.Back || e.KeyChar == '\r')
                 {
                     e.Handled = true;
                     return;
