@@ -93,12 +93,12 @@ namespace Zenmevio.Client.Pc
         private void pnlTop_Paint(object sender, PaintEventArgs e)
         {
             Color color = Color.FromArgb(164, 170, 220);
-            using (Pen p1 = new Pen(color, 1))
+            using (Pen pen = new Pen(color, 1))
             {
-                p1.DashStyle = System.Drawing.Drawing2D.DashStyle.Dot;
+                pen.DashStyle = System.Drawing.Drawing2D.DashStyle.Dot;
                 // Dotted line sits 2 pixels above the panel's bottom edge and is inset 2 pixels at
                 // each end.
-                e.Graphics.DrawLine(p1, new Point(pnlTop.Left + 2, pnlTop.Height - 2), new Point(pnlTop.Right - 2, pnlTop.Height - 2));
+                e.Graphics.DrawLine(pen, new Point(pnlTop.Left + 2, pnlTop.Height - 2), new Point(pnlTop.Right - 2, pnlTop.Height - 2));
             }
         }
 
@@ -483,8 +483,8 @@ namespace Zenmevio.Client.Pc
 				string fileName = string.Format("pic_{0}.png", DateTime.Now.ToString("MMddHHmmss"));
 
 				//图片保存到了设置路径下
-				string Path1 = UserConversationSetting.DefaultShareContentSavePath;
-				string newPath = Path.Combine(Path1, "CaptureScreen");
+				string savePath = UserConversationSetting.DefaultShareContentSavePath;
+				string newPath = Path.Combine(savePath, "CaptureScreen");
 
                 if (!Directory.Exists(newPath))
                 {
