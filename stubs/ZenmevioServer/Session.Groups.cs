@@ -3,7 +3,7 @@
 // roles, removal, leaving and deleting. The group's members and their roles, its settings, the
 // pending applications and invitations, its portrait and the times of its messages (its heat)
 // are kept in memory; the members who must know are told
-// with BN PGGroup events as PersonalGroupManager.4.cs reads them.
+// with BN PGGroup events as PersonalGroupManager.ServerNotifies.cs reads them.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
