@@ -854,8 +854,8 @@ namespace WelreTia
             // recorded separately in bEndWithReturnLine.
             string[] lines = strAnalyzing.Split(sizes, StringSplitOptions.RemoveEmptyEntries);
             int ndx = 0;
-            int num1 = lines.GetUpperBound(0);
-            for (ndx = 0; ndx <= num1; ndx++)
+            int lastLine = lines.GetUpperBound(0);
+            for (ndx = 0; ndx <= lastLine; ndx++)
             {
               strAnalyzing = lines[ndx];
               SizeF sMeasure = SizeF.Empty;
@@ -900,7 +900,7 @@ namespace WelreTia
                   {
                     fmt.Trimming = StringTrimming.EllipsisCharacter;
                     RectangleF rcLine = new RectangleF(xOff, yOff, layoutArea.Width, layoutArea.Height);
-                    if (ndx + 1 < num1)
+                    if (ndx + 1 < lastLine)
                     {
                       if (xOff + sMeasure.Width + nMinSize + 1 <= fRight)
                       {
@@ -1023,7 +1023,7 @@ namespace WelreTia
                 }
               }
 
-              if (ndx != num1 && xOff != 0)
+              if (ndx != lastLine && xOff != 0)
               {
                 currentLines++;
                 if (maxLines > 0)
@@ -1215,8 +1215,8 @@ namespace WelreTia
             string[] sizes = new string[] { "\n" };
             string[] lines = strAnalyzing.Split(sizes, StringSplitOptions.RemoveEmptyEntries);
             int ndx = 0;
-            int num1 = lines.GetUpperBound(0);
-            for (ndx = 0; ndx <= num1; ndx++)
+            int lastLine = lines.GetUpperBound(0);
+            for (ndx = 0; ndx <= lastLine; ndx++)
             {
               strAnalyzing = lines[ndx];
               SizeF sMeasure = SizeF.Empty;
@@ -1291,7 +1291,7 @@ namespace WelreTia
                 yOff += nlineHeight;
               }
 
-              if (ndx != num1 && xOff != 0)
+              if (ndx != lastLine && xOff != 0)
               {
                 currentLines++;
                 if (maxLines > 0)
@@ -1386,9 +1386,9 @@ namespace WelreTia
               string[] sizes = new string[] { "\n" };
               string[] lines = strAnalyzing.Split(sizes, StringSplitOptions.RemoveEmptyEntries);
               int ndx = 0;
-              int num1 = lines.GetUpperBound(0);
+              int lastLine = lines.GetUpperBound(0);
 
-              for (ndx = 0; ndx <= num1; ndx++)
+              for (ndx = 0; ndx <= lastLine; ndx++)
               {
                 strAnalyzing = lines[ndx];
                 SizeF sMeasure = SizeF.Empty;
@@ -1426,7 +1426,7 @@ namespace WelreTia
                 }
 
                 xOff = xOff + sMeasure.Width;
-                if (ndx != num1 && xOff != 0)
+                if (ndx != lastLine && xOff != 0)
                 {
                   if (bounds.Width < xOff)
                   {
