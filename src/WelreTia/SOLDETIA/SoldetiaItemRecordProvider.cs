@@ -64,12 +64,12 @@ namespace WelreTia.SOLDETIA
         public void TimingRecords()
         {
             SoldetiaRecordItem item;
-            foreach (string str in this.RecordDictionary.Keys)
+            foreach (string recordKey in this.RecordDictionary.Keys)
             {
-                item = this.RecordDictionary[str];
+                item = this.RecordDictionary[recordKey];
                 if (item.IsOverdue)
                 {
-                    item.Value = this.GetRecordString(str);
+                    item.Value = this.GetRecordString(recordKey);
                     item.IsNew = true;
                     item.LastRecordTime = User.ServerTime;
                 }
@@ -321,15 +321,15 @@ namespace WelreTia.SOLDETIA
             {
                 if (Directory.Exists(SoldetiaCacheFileDir))
                 {
-                    foreach (string str in Directory.GetFiles(SoldetiaCacheFileDir, "*" + SoldetiaCacheFileExtendName))
+                    foreach (string cacheFile in Directory.GetFiles(SoldetiaCacheFileDir, "*" + SoldetiaCacheFileExtendName))
                     {
-                        if (str != this._currentFileName)
+                        if (cacheFile != this._currentFileName)
                         {
-                            using (FileStream stream = new FileStream(str, FileMode.Open, FileAccess.Read))
+                            using (FileStream stream = new FileStream(cacheFile, FileMode.Open, FileAccess.Read))
                             {
-                                SoldetiaHelper.UploadSoldetiaFile(stream, this.UriSoldetiaUpload, str);
+                                SoldetiaHelper.UploadSoldetiaFile(stream, this.UriSoldetiaUpload, cacheFile);
                             }
-                            File.Delete(str);
+                            File.Delete(cacheFile);
                         }
                         // Waits 10000 ms (10 seconds) after each file found, including the skipped
                         // current file, which spaces out the uploads.
@@ -409,28 +409,28 @@ namespace WelreTia.SOLDETIA
                     {
                         return config;
                     }
-                    XmlNode node2 = node.SelectSingleNode(ElementName_LastUploadTime);
+                    XmlNode childNode = node.SelectSingleNode(ElementName_LastUploadTime);
                     DateTime time;
-                    if ((node2 != null) && (!string.IsNullOrEmpty(node2.InnerText) && DateTime.TryParse(node2.InnerText, out time)))
+                    if ((childNode != null) && (!string.IsNullOrEmpty(childNode.InnerText) && DateTime.TryParse(childNode.InnerText, out time)))
                     {
                         config.LastUploadTime = time;
                     }
-                    node2 = node.SelectSingleNode(ElementName_SessionId);
-                    if (node2 != null)
+                    childNode = node.SelectSingleNode(ElementName_SessionId);
+                    if (childNode != null)
                     {
-                        config.SessionId = node2.InnerText;
+                        config.SessionId = childNode.InnerText;
                     }
-                    node2 = node.SelectSingleNode(ElementName_Records);
-                    if (node2 == null)
+                    childNode = node.SelectSingleNode(ElementName_Records);
+                    if (childNode == null)
                     {
                         return config;
                     }
-                    foreach (XmlNode node3 in node2.SelectNodes(ElementName_Record))
+                    foreach (XmlNode recordNode in childNode.SelectNodes(ElementName_Record))
                     {
                         // An R element that lacks a K or T child throws here, which ends the loop
                         // with the records read so far.
-                        string key = node3.SelectSingleNode(ElementName_Key).InnerText;
-                        string s = node3.SelectSingleNode(ElementName_RecordTime).InnerText;
+                        string key = recordNode.SelectSingleNode(ElementName_Key).InnerText;
+                        string s = recordNode.SelectSingleNode(ElementName_RecordTime).InnerText;
                         DateTime recordTime;
                         // If the time does not parse, recordTime is DateTime.MinValue, so that
                         // record is treated as overdue.
@@ -468,11 +468,11 @@ namespace WelreTia.SOLDETIA
                     writer.WriteElementString(ElementName_LastUploadTime, config.LastUploadTime.ToString(SoldetiaLocalConfigTimeFormat));
                     writer.WriteElementString(ElementName_SessionId, config.SessionId);
                     writer.WriteStartElement(ElementName_Records);
-                    foreach (string str in config.RecordTimes.Keys)
+                    foreach (string key in config.RecordTimes.Keys)
                     {
                         writer.WriteStartElement(ElementName_Record);
-                        writer.WriteElementString(ElementName_Key, str);
-                        writer.WriteElementString(ElementName_RecordTime, config.RecordTimes[str].ToString(SoldetiaLocalConfigTimeFormat));
+                        writer.WriteElementString(ElementName_Key, key);
+                        writer.WriteElementString(ElementName_RecordTime, config.RecordTimes[key].ToString(SoldetiaLocalConfigTimeFormat));
                         writer.WriteEndElement();
                     }
                     writer.WriteEndElement();
@@ -613,25 +613,25 @@ namespace WelreTia.SOLDETIA
 
             // A copy of the keys is iterated, because entries are removed from the dictionary
             // inside the loop.
-            foreach (string str in new List<string>(this._config.RecordTimes.Keys))
+            foreach (string key in new List<string>(this._config.RecordTimes.Keys))
             {
-                item = this.ContainsRecord(str);
+                item = this.ContainsRecord(key);
                 if (item == null)
                 {
-                    this._config.RecordTimes.Remove(str);
+                    this._config.RecordTimes.Remove(key);
                 }
                 else
                 {
-                    item.LastRecordTime = this._config.RecordTimes[str];
+                    item.LastRecordTime = this._config.RecordTimes[key];
                 }
             }
             foreach (SoldetiaItemRecordProvider provider in this._providers)
             {
-                foreach (string str2 in provider.RecordDictionary.Keys)
+                foreach (string key in provider.RecordDictionary.Keys)
                 {
-                    if (!this._config.RecordTimes.ContainsKey(str2))
+                    if (!this._config.RecordTimes.ContainsKey(key))
                     {
-                        this._config.RecordTimes.Add(str2, DateTime.MinValue);
+                        this._config.RecordTimes.Add(key, DateTime.MinValue);
                     }
                 }
             }
@@ -719,26 +719,26 @@ namespace WelreTia.SOLDETIA
         /// </summary>
         private void TimingRecords(object state)
         {
-            bool flag = false;
+            bool anyNew = false;
             SoldetiaRecordItem item;
             foreach (SoldetiaItemRecordProvider provider in this._providers)
             {
                 provider.TimingRecords();
-                foreach (string str in provider.RecordDictionary.Keys)
+                foreach (string key in provider.RecordDictionary.Keys)
                 {
-                    item = provider.RecordDictionary[str];
+                    item = provider.RecordDictionary[key];
                     if (item.IsNew)
                     {
-                        flag = true;
-                        this._cacheManager.CacheRecord(str, item.Value);
-                        if (this._config.RecordTimes.ContainsKey(str))
+                        anyNew = true;
+                        this._cacheManager.CacheRecord(key, item.Value);
+                        if (this._config.RecordTimes.ContainsKey(key))
                         {
-                            this._config.RecordTimes[str] = item.LastRecordTime;
+                            this._config.RecordTimes[key] = item.LastRecordTime;
                         }
                     }
                 }
             }
-            if (flag)
+            if (anyNew)
             {
                 SoldetiaLocalConfigManager.SaveConfig(this._config);
                 foreach (SoldetiaItemRecordProvider provider in this._providers)
