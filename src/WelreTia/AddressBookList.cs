@@ -262,58 +262,58 @@ namespace WelreTia
         {
             _user.PersistentManager.SaveAddressBookData(xmlNode =>
             {
-                using (StringWriter writer1 = new StringWriter())
+                using (StringWriter textWriter = new StringWriter())
                 {
-                    using (XmlTextWriter xw1 = new XmlTextWriter(writer1))
+                    using (XmlTextWriter xmlWriter = new XmlTextWriter(textWriter))
                     {
-                        xw1.WriteStartElement("addressGroups");
+                        xmlWriter.WriteStartElement("addressGroups");
                         // The mobilegroup attribute records whether more than the buddy group
                         // existed. On a later load it is read back into OrderMobile for the
                         // Visible status case.
                         if (this.Groups.Count > 1)
                         {
-                            xw1.WriteAttributeString("mobilegroup", "true");
+                            xmlWriter.WriteAttributeString("mobilegroup", "true");
                         }
                         else
                         {
-                            xw1.WriteAttributeString("mobilegroup", "false");
+                            xmlWriter.WriteAttributeString("mobilegroup", "false");
                         }
-                        xw1.WriteEndElement();
+                        xmlWriter.WriteEndElement();
 
-                        xw1.WriteStartElement("contacts");
-                        xw1.WriteAttributeString("version", this.Version);
+                        xmlWriter.WriteStartElement("contacts");
+                        xmlWriter.WriteAttributeString("version", this.Version);
                         foreach (AddressBookContact contact in this.Contacts)
                         {
-                            xw1.WriteStartElement("contact");
-                            xw1.WriteAttributeString("type", contact.GetContactType());
-                            xw1.WriteAttributeString("id", contact.Id);
+                            xmlWriter.WriteStartElement("contact");
+                            xmlWriter.WriteAttributeString("type", contact.GetContactType());
+                            xmlWriter.WriteAttributeString("id", contact.Id);
                             // An unbound contact is written with an empty user-id so the attribute
                             // is always present for the parser.
                             if (contact.Contact != null)
                             {
-                                xw1.WriteAttributeString("user-id", contact.Contact.InternalId);
+                                xmlWriter.WriteAttributeString("user-id", contact.Contact.InternalId);
                             }
                             else
                             {
-                                xw1.WriteAttributeString("user-id", string.Empty);
+                                xmlWriter.WriteAttributeString("user-id", string.Empty);
                             }
-                            xw1.WriteAttributeString("name", (String)contact.Name);
-                            xw1.WriteAttributeString("mobile1", contact.Mobile1.Value);
-                            xw1.WriteAttributeString("mobile2", contact.Mobile2.Value);
-                            xw1.WriteAttributeString("mobile3", contact.Mobile3.Value);
-                            xw1.WriteAttributeString("telbusiness", contact.WorkPhone.Value);
-                            xw1.WriteAttributeString("telhome", contact.HomePhone.Value);
-                            xw1.WriteAttributeString("email", contact.Email.Value);
-                            xw1.WriteAttributeString("job-title", contact.JobTitle.Value);
-                            xw1.WriteAttributeString("company", contact.Company.Value);
-                            xw1.WriteAttributeString("companyaddress", contact.CompanyAddress.Value);
-                            xw1.WriteAttributeString("homeaddress", contact.HomeAddress.Value);
-                            xw1.WriteEndElement();
+                            xmlWriter.WriteAttributeString("name", (String)contact.Name);
+                            xmlWriter.WriteAttributeString("mobile1", contact.Mobile1.Value);
+                            xmlWriter.WriteAttributeString("mobile2", contact.Mobile2.Value);
+                            xmlWriter.WriteAttributeString("mobile3", contact.Mobile3.Value);
+                            xmlWriter.WriteAttributeString("telbusiness", contact.WorkPhone.Value);
+                            xmlWriter.WriteAttributeString("telhome", contact.HomePhone.Value);
+                            xmlWriter.WriteAttributeString("email", contact.Email.Value);
+                            xmlWriter.WriteAttributeString("job-title", contact.JobTitle.Value);
+                            xmlWriter.WriteAttributeString("company", contact.Company.Value);
+                            xmlWriter.WriteAttributeString("companyaddress", contact.CompanyAddress.Value);
+                            xmlWriter.WriteAttributeString("homeaddress", contact.HomeAddress.Value);
+                            xmlWriter.WriteEndElement();
                         }
-                        xw1.WriteEndElement();
+                        xmlWriter.WriteEndElement();
                     }
 
-                    xmlNode.InnerXml = writer1.ToString();
+                    xmlNode.InnerXml = textWriter.ToString();
                 }
             });
         }
@@ -1216,34 +1216,34 @@ namespace WelreTia
                                 break;
 
                             case AddressBookList.ActionType.update:
-                                AddressBookContact item2 = FindContact(id);
-                                if (item2 == null)
+                                AddressBookContact storedContact = FindContact(id);
+                                if (storedContact == null)
                                     break;
-                                item2.IsChangedBindRelation = false;
-                                item2.Name = item2.Name.CloneWithUserSetValue(queryparam.Name.Value);
-                                item2.Mobile1 = item2.Mobile1.CloneWithUserSetValue(queryparam.Mobile1.Value);
-                                item2.Mobile2 = item2.Mobile2.CloneWithUserSetValue(queryparam.Mobile2.Value);
-                                item2.Mobile3 = item2.Mobile3.CloneWithUserSetValue(queryparam.Mobile3.Value);
-                                item2.WorkPhone = item2.WorkPhone.CloneWithUserSetValue(queryparam.WorkPhone.Value);
-                                item2.HomePhone = item2.HomePhone.CloneWithUserSetValue(queryparam.HomePhone.Value);
-                                item2.Email = item2.Email.CloneWithUserSetValue(queryparam.Email.Value);
-                                item2.JobTitle = item2.JobTitle.CloneWithUserSetValue(queryparam.JobTitle.Value);
-                                item2.Company = item2.Company.CloneWithUserSetValue(queryparam.Company.Value);
-                                item2.CompanyAddress = item2.CompanyAddress.CloneWithUserSetValue(queryparam.CompanyAddress.Value);
-                                item2.HomeAddress = item2.HomeAddress.CloneWithUserSetValue(queryparam.HomeAddress.Value);
+                                storedContact.IsChangedBindRelation = false;
+                                storedContact.Name = storedContact.Name.CloneWithUserSetValue(queryparam.Name.Value);
+                                storedContact.Mobile1 = storedContact.Mobile1.CloneWithUserSetValue(queryparam.Mobile1.Value);
+                                storedContact.Mobile2 = storedContact.Mobile2.CloneWithUserSetValue(queryparam.Mobile2.Value);
+                                storedContact.Mobile3 = storedContact.Mobile3.CloneWithUserSetValue(queryparam.Mobile3.Value);
+                                storedContact.WorkPhone = storedContact.WorkPhone.CloneWithUserSetValue(queryparam.WorkPhone.Value);
+                                storedContact.HomePhone = storedContact.HomePhone.CloneWithUserSetValue(queryparam.HomePhone.Value);
+                                storedContact.Email = storedContact.Email.CloneWithUserSetValue(queryparam.Email.Value);
+                                storedContact.JobTitle = storedContact.JobTitle.CloneWithUserSetValue(queryparam.JobTitle.Value);
+                                storedContact.Company = storedContact.Company.CloneWithUserSetValue(queryparam.Company.Value);
+                                storedContact.CompanyAddress = storedContact.CompanyAddress.CloneWithUserSetValue(queryparam.CompanyAddress.Value);
+                                storedContact.HomeAddress = storedContact.HomeAddress.CloneWithUserSetValue(queryparam.HomeAddress.Value);
 
-                                cces.Add(new ContactChangedEventArgs(item2, ContactEventType.PropertiesChanged));
+                                cces.Add(new ContactChangedEventArgs(storedContact, ContactEventType.PropertiesChanged));
                                 listError.Add(new ZenmevioErrorEventArgs(string.Empty));
                                 break;
 
                             case AddressBookList.ActionType.delete:
-                                item2 = FindContact(id);
-                                if (item2 == null)
+                                storedContact = FindContact(id);
+                                if (storedContact == null)
                                     break;
 
                                 _contacts.Remove(id);
 
-                                cces.Add(new ContactChangedEventArgs(item2, ContactEventType.Deleted));
+                                cces.Add(new ContactChangedEventArgs(storedContact, ContactEventType.Deleted));
 
                                 listError.Add(new ZenmevioErrorEventArgs(string.Empty));
 
@@ -1279,15 +1279,15 @@ namespace WelreTia
                             // A 404 for an entry means the server no longer has it, so it is
                             // removed locally and treated as a success with an empty message.
                             case 404:
-                                AddressBookContact item2 = FindContact(id);
-                                if (item2 == null)
+                                AddressBookContact storedContact = FindContact(id);
+                                if (storedContact == null)
                                 {
                                     break;
                                 }
 
                                 _contacts.Remove(id);
 
-                                cces.Add(new ContactChangedEventArgs(item2, ContactEventType.Deleted));
+                                cces.Add(new ContactChangedEventArgs(storedContact, ContactEventType.Deleted));
 
                                 listError.Add(new ZenmevioErrorEventArgs(string.Empty));
 
