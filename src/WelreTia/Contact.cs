@@ -1360,15 +1360,15 @@ namespace WelreTia {
             message.Message.AddHeader(new SipcEventHeader("DeleteBuddyV4"));
             message.Context = op;
             StringWriter writer = new StringWriter();
-            XmlHelper.CreateXmlWriterForSipRequest(writer, null, delegate(XmlWriter writer1, object context)
+            XmlHelper.CreateXmlWriterForSipRequest(writer, null, delegate(XmlWriter xmlWriter, object context)
             {
-                writer1.WriteStartElement("contacts");
-                writer1.WriteStartElement("buddies");
-                writer1.WriteStartElement("buddy");
-                writer1.WriteAttributeString("user-id", this.InternalId);
-                writer1.WriteEndElement();
-                writer1.WriteEndElement();
-                writer1.WriteEndElement();
+                xmlWriter.WriteStartElement("contacts");
+                xmlWriter.WriteStartElement("buddies");
+                xmlWriter.WriteStartElement("buddy");
+                xmlWriter.WriteAttributeString("user-id", this.InternalId);
+                xmlWriter.WriteEndElement();
+                xmlWriter.WriteEndElement();
+                xmlWriter.WriteEndElement();
             });
             message.Message.Body = writer.ToString();
             writer.Dispose();
@@ -1500,19 +1500,19 @@ namespace WelreTia {
             message.Message.AddHeader(new SipcEventHeader("GetLocalContactsInfo"));
 
             StringWriter writer = new StringWriter();
-            XmlHelper.CreateXmlWriterForSipRequest(writer, null, delegate(XmlWriter writer1, object context)
+            XmlHelper.CreateXmlWriterForSipRequest(writer, null, delegate(XmlWriter xmlWriter, object context)
             {
                 //获取详细的联系人信息
-                writer1.WriteStartElement("contacts");
-                writer1.WriteAttributeString("attributes", "all");
-                writer1.WriteStartElement("contact");
-                writer1.WriteAttributeString("uri", contact.Uri.Raw);
+                xmlWriter.WriteStartElement("contacts");
+                xmlWriter.WriteAttributeString("attributes", "all");
+                xmlWriter.WriteStartElement("contact");
+                xmlWriter.WriteAttributeString("uri", contact.Uri.Raw);
                 if (getWithVersion)
                 {
-                    writer1.WriteAttributeString("version", contact.PersonalInfo.UserSetVersion);
+                    xmlWriter.WriteAttributeString("version", contact.PersonalInfo.UserSetVersion);
                 }
-                writer1.WriteEndElement();
-                writer1.WriteEndElement();
+                xmlWriter.WriteEndElement();
+                xmlWriter.WriteEndElement();
             });
             message.Message.Body = writer.ToString();
             writer.Dispose();

@@ -350,18 +350,18 @@ namespace WelreTia
 
             StringWriter writer = new StringWriter();
 
-            XmlHelper.CreateXmlWriterForSipMessage(writer, contacts, delegate(System.Xml.XmlWriter writer1, object context)
+            XmlHelper.CreateXmlWriterForSipMessage(writer, contacts, delegate(System.Xml.XmlWriter xmlWriter, object context)
             {
                 List<Contact> contacts1 = context as List<Contact>;
 
-                writer1.WriteStartElement("contacts");
+                xmlWriter.WriteStartElement("contacts");
                 foreach (Contact contact in contacts1)
                 {
-                    writer1.WriteStartElement("contact");
-                    writer1.WriteAttributeString("uri", contact.Uri.Raw);
-                    writer1.WriteEndElement();
+                    xmlWriter.WriteStartElement("contact");
+                    xmlWriter.WriteAttributeString("uri", contact.Uri.Raw);
+                    xmlWriter.WriteEndElement();
                 }
-                writer1.WriteEndElement();
+                xmlWriter.WriteEndElement();
 
             }, "args");
             req.Message.Body = writer.ToString();
@@ -461,9 +461,9 @@ namespace WelreTia
 
             StringWriter writer = new StringWriter();
 
-            XmlHelper.CreateXmlWriterForSipMessage(writer, state, delegate(XmlWriter writer1, object context)
+            XmlHelper.CreateXmlWriterForSipMessage(writer, state, delegate(XmlWriter xmlWriter, object context)
             {
-                writer1.WriteElementString("state", context as string);
+                xmlWriter.WriteElementString("state", context as string);
             }, "is-composing");
             req.Message.Body = writer.ToString();
 

@@ -395,18 +395,18 @@ namespace WelreTia
             string str;
             using (StringWriter writer = new StringWriter())
             {
-                using (XmlTextWriter writer2 = new XmlTextWriter(writer))
+                using (XmlTextWriter xmlWriter = new XmlTextWriter(writer))
                 {
-                    writer2.Formatting = System.Xml.Formatting.None;
+                    xmlWriter.Formatting = System.Xml.Formatting.None;
                     foreach (KeyValuePair<string, ServiceInfo> pair in Services)
                     {
-                        writer2.WriteStartElement("service");
-                        writer2.WriteAttributeString("id", pair.Value.ID);
-                        writer2.WriteAttributeString("name", pair.Value.Name);
-                        writer2.WriteAttributeString("desc", pair.Value.Desc);
-                        writer2.WriteAttributeString("fee", pair.Value.Fee);
-                        writer2.WriteAttributeString("fullname", pair.Value.Fullname);
-                        writer2.WriteEndElement();
+                        xmlWriter.WriteStartElement("service");
+                        xmlWriter.WriteAttributeString("id", pair.Value.ID);
+                        xmlWriter.WriteAttributeString("name", pair.Value.Name);
+                        xmlWriter.WriteAttributeString("desc", pair.Value.Desc);
+                        xmlWriter.WriteAttributeString("fee", pair.Value.Fee);
+                        xmlWriter.WriteAttributeString("fullname", pair.Value.Fullname);
+                        xmlWriter.WriteEndElement();
                     }
                     str = writer.ToString();
                 }
