@@ -1691,13 +1691,13 @@ namespace WelreTia
             foreach (KeyValuePair<IicUri, XmlNode> kvp in contactResult.ToUpdate)
             {
                 IicUri uri = kvp.Key;
-                XmlNode node2 = kvp.Value;
+                XmlNode contactNode = kvp.Value;
 
                 Contact c = Contacts[uri];
 
                 if (c != null)
                 {
-                    string contactID = XmlHelper.ReadXmlAttributeString(node2, "i");
+                    string contactID = XmlHelper.ReadXmlAttributeString(contactNode, "i");
                     if (!string.IsNullOrEmpty(contactID))
                     {
                         c.InternalId = contactID;
@@ -1715,16 +1715,16 @@ namespace WelreTia
                     {
                         // Defaults when attributes are missing: online notify is true and relation
                         // status is 1.
-                        ProposedData<bool> onlineNotify = new ProposedData<bool>(XmlHelper.ReadXmlAttributeBoolean(node2, "o", true));
+                        ProposedData<bool> onlineNotify = new ProposedData<bool>(XmlHelper.ReadXmlAttributeBoolean(contactNode, "o", true));
                         c.OnlineNotify = onlineNotify;
 
-                        string dn = XmlHelper.ReadXmlAttributeString(node2, "n").Trim();
+                        string dn = XmlHelper.ReadXmlAttributeString(contactNode, "n").Trim();
 
-                        int relationStatus = XmlHelper.ReadXmlAttributeInt32(node2, "r", 1);
+                        int relationStatus = XmlHelper.ReadXmlAttributeInt32(contactNode, "r", 1);
 
-                        string buddyLists = XmlHelper.ReadXmlAttributeString(node2, "l");
+                        string buddyLists = XmlHelper.ReadXmlAttributeString(contactNode, "l");
 
-                        string permissionValues = XmlHelper.ReadXmlAttributeString(node2, "p");
+                        string permissionValues = XmlHelper.ReadXmlAttributeString(contactNode, "p");
 
                         //备注名、在线关注、手机运营商
                         c.DisplayName = dn;
@@ -1741,7 +1741,7 @@ namespace WelreTia
             foreach (KeyValuePair<IicUri, XmlNode> kvp in contactResult.ToAdd)
             {
                 IicUri uri = kvp.Key;
-                XmlNode node2 = kvp.Value;
+                XmlNode contactNode = kvp.Value;
                 // The user's own sid is never added as a contact.
                 if (uri.Sid == Owner.Sid)
                 {
@@ -1757,13 +1757,13 @@ namespace WelreTia
                     }
                     else
                     {
-                        string dn = XmlHelper.ReadXmlAttributeString(node2, "n").Trim();
+                        string dn = XmlHelper.ReadXmlAttributeString(contactNode, "n").Trim();
 
-                        int relationStatus = XmlHelper.ReadXmlAttributeInt32(node2, "r", 1);
+                        int relationStatus = XmlHelper.ReadXmlAttributeInt32(contactNode, "r", 1);
 
-                        string buddyLists = XmlHelper.ReadXmlAttributeString(node2, "l");
+                        string buddyLists = XmlHelper.ReadXmlAttributeString(contactNode, "l");
 
-                        string permissionValues = XmlHelper.ReadXmlAttributeString(node2, "p");
+                        string permissionValues = XmlHelper.ReadXmlAttributeString(contactNode, "p");
                         // This is reached only for Buddy; ChatFriend is handled above. The uri
                         // type picks the class, and any type other than normal, robot or tel is
                         // skipped.
@@ -1789,9 +1789,9 @@ namespace WelreTia
                             continue;
                         }
 
-                        ProposedData<bool> onlineNotify = new ProposedData<bool>(XmlHelper.ReadXmlAttributeBoolean(node2, "o", true));
+                        ProposedData<bool> onlineNotify = new ProposedData<bool>(XmlHelper.ReadXmlAttributeBoolean(contactNode, "o", true));
                         c.OnlineNotify = onlineNotify;
-                        int nProvision = XmlHelper.ReadXmlAttributeInt32(node2, "f", 0);
+                        int nProvision = XmlHelper.ReadXmlAttributeInt32(contactNode, "f", 0);
                         // The f attribute defaults to 0 when it is absent.
                         ProposedData<int> feikeReadVersion = new ProposedData<int>(nProvision);
                         c.PersonalInfo.FeikeReadVersion = feikeReadVersion;
@@ -1805,7 +1805,7 @@ namespace WelreTia
                         c.Permissions.UpdateValues(permissionValues, Owner.PermissionManager);
                     }
 
-                    string contactID = XmlHelper.ReadXmlAttributeString(node2, "i");
+                    string contactID = XmlHelper.ReadXmlAttributeString(contactNode, "i");
                     if (!string.IsNullOrEmpty(contactID))
                     {
                         c.InternalId = contactID;

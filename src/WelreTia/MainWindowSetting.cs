@@ -366,20 +366,20 @@ namespace WelreTia
 						this.TopMost = b;
 						break;
 					case "HotKeyShowMainwindow":
-						uint ui0 = 0;
-						uint.TryParse(node.InnerText, out ui0);
-						this.HotKeyShowMainwindow = ui0;
+						uint showMainKey = 0;
+						uint.TryParse(node.InnerText, out showMainKey);
+						this.HotKeyShowMainwindow = showMainKey;
 						break;
 					case "HotKeyHideMainwindow":
-						uint ui1 = 0;
-						uint.TryParse(node.InnerText, out ui1);
-						this.HotKeyHideMainwindow = ui1;
+						uint hideMainKey = 0;
+						uint.TryParse(node.InnerText, out hideMainKey);
+						this.HotKeyHideMainwindow = hideMainKey;
 						break;
 
 					case "HotKeyCaptureScreen":
-						uint ui2 = 0;
-						uint.TryParse(node.InnerText, out ui2);
-						this.HotKeyCaptureScreen = ui2;
+						uint captureKey = 0;
+						uint.TryParse(node.InnerText, out captureKey);
+						this.HotKeyCaptureScreen = captureKey;
 						break;
 					case "AutoPopup":
 						// AutoPopup changes only on a successful parse, so bad text keeps the
@@ -516,31 +516,31 @@ namespace WelreTia
 		/// </summary>
 		public void LoadLocalUserCfgV4(XmlNode node, UserSetting userSetting)
 		{
-			foreach (XmlNode node2 in node.ChildNodes)
+			foreach (XmlNode settingNode in node.ChildNodes)
 			{
-				switch (node2.Name)
+				switch (settingNode.Name)
 				{
 					case "TreeExpandStatus":
-						this._TreeExpandStatus = node2.InnerText;
+						this._TreeExpandStatus = settingNode.InnerText;
 						break;
 					case "ShowMouseTrails":
-						bool.TryParse(node2.InnerText, out this._ShowMouseTrails);
+						bool.TryParse(settingNode.InnerText, out this._ShowMouseTrails);
 						break;
 					case "HotKeyShowMainwindow":
-						uint ui0 = 0;
-						uint.TryParse(node2.InnerText, out ui0);
-						this.HotKeyShowMainwindow = ui0;
+						uint showMainKey = 0;
+						uint.TryParse(settingNode.InnerText, out showMainKey);
+						this.HotKeyShowMainwindow = showMainKey;
 						break;
 					case "HotKeyHideMainwindow":
-						uint ui1 = 0;
-						uint.TryParse(node2.InnerText, out ui1);
-						this.HotKeyHideMainwindow = ui1;
+						uint hideMainKey = 0;
+						uint.TryParse(settingNode.InnerText, out hideMainKey);
+						this.HotKeyHideMainwindow = hideMainKey;
 						break;
 
 					case "HotKeyCaptureScreen":
-						uint ui2 = 0;
-						uint.TryParse(node2.InnerText, out ui2);
-						this.HotKeyCaptureScreen = ui2;
+						uint captureKey = 0;
+						uint.TryParse(settingNode.InnerText, out captureKey);
+						this.HotKeyCaptureScreen = captureKey;
 						break;
 					case "HiddenBanner":
 						try
@@ -548,7 +548,7 @@ namespace WelreTia
 							// On a missing or unparsable value, each flag is reset to its fixed
 							// fallback rather than kept: false, except MiniMainWndOnClickX, which
 							// falls back to true.
-							userSetting.HiddenBanner = bool.Parse(node2.InnerText);
+							userSetting.HiddenBanner = bool.Parse(settingNode.InnerText);
 						}
 						catch
 						{
@@ -558,7 +558,7 @@ namespace WelreTia
 					case "HiddenMsgType":
 						try
 						{
-							userSetting.HiddenMsgType = bool.Parse(node2.InnerText);
+							userSetting.HiddenMsgType = bool.Parse(settingNode.InnerText);
 						}
 						catch
 						{
@@ -568,7 +568,7 @@ namespace WelreTia
 					case "HiddenTab":
 						try
 						{
-							userSetting.HiddenTab = bool.Parse(node2.InnerText);
+							userSetting.HiddenTab = bool.Parse(settingNode.InnerText);
 						}
 						catch
 						{
@@ -578,7 +578,7 @@ namespace WelreTia
 					case "MiniMainWndOnClickX":
 						try
 						{
-							userSetting.MiniMainWndOnClickX = bool.Parse(node2.InnerText);
+							userSetting.MiniMainWndOnClickX = bool.Parse(settingNode.InnerText);
 						}
 						catch
 						{
@@ -588,7 +588,7 @@ namespace WelreTia
 					case "ExitOnClickX":
 						try
 						{
-							userSetting.ExitOnClickX = bool.Parse(node2.InnerText);
+							userSetting.ExitOnClickX = bool.Parse(settingNode.InnerText);
 						}
 						catch
 						{
@@ -598,7 +598,7 @@ namespace WelreTia
 					case "ColorSetting":
 						try
 						{
-							userSetting.ColorSetting = node2.InnerText;
+							userSetting.ColorSetting = settingNode.InnerText;
 						}
 						catch
 						{
@@ -608,14 +608,14 @@ namespace WelreTia
 					case "OpacitySetting":
 						try
 						{
-							double num = double.Parse(node2.InnerText);
+							double opacity = double.Parse(settingNode.InnerText);
 							// Opacity is clamped to [0.3, 1], for example 1.5 becomes 1 and 0.1
 							// becomes 0.3. Unparsable text gives 1.
-							if (num > 1)
-								num = 1;
-							else if (num < 0.3)
-								num = 0.3;
-							userSetting.OpacitySetting = num;
+							if (opacity > 1)
+								opacity = 1;
+							else if (opacity < 0.3)
+								opacity = 0.3;
+							userSetting.OpacitySetting = opacity;
 						}
 						catch
 						{
@@ -623,7 +623,7 @@ namespace WelreTia
 						}
 						break;
 					case "SkinName":
-						userSetting.SkinSetting.CurrentSkinName = new ProposedData<string>(node2.InnerText);
+						userSetting.SkinSetting.CurrentSkinName = new ProposedData<string>(settingNode.InnerText);
 						break;
 					default:
 						break;

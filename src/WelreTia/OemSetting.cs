@@ -41,14 +41,14 @@ namespace WelreTia
                     XmlNode node = document.DocumentElement.SelectSingleNode(_NN_oemShortName);
                     // A missing element gives an empty string. Present text is trimmed.
                     this._oemShortName = (node != null) ? node.InnerText.Trim() : string.Empty;
-                    XmlNode node2 = document.DocumentElement.SelectSingleNode(_NN_oemFullName);
-                    this._oemFullName = (node2 != null) ? node2.InnerText.Trim() : string.Empty;
-                    XmlNode node3 = document.DocumentElement.SelectSingleNode(_NN_oemEnglishName);
-                    this._oemEnglishName = (node3 != null) ? node3.InnerText.Trim() : string.Empty;
-                    XmlNode node4 = document.DocumentElement.SelectSingleNode(_NN_oemLogo);
-                    this._oemLogo = (node4 != null) ? node4.InnerText.Trim() : string.Empty;
-                    XmlNode node5 = document.DocumentElement.SelectSingleNode(_NN_oemTag);
-                    this._oemTag = (node5 != null) ? node5.InnerText.Trim() : string.Empty;
+                    XmlNode fullNameNode = document.DocumentElement.SelectSingleNode(_NN_oemFullName);
+                    this._oemFullName = (fullNameNode != null) ? fullNameNode.InnerText.Trim() : string.Empty;
+                    XmlNode englishNameNode = document.DocumentElement.SelectSingleNode(_NN_oemEnglishName);
+                    this._oemEnglishName = (englishNameNode != null) ? englishNameNode.InnerText.Trim() : string.Empty;
+                    XmlNode logoNode = document.DocumentElement.SelectSingleNode(_NN_oemLogo);
+                    this._oemLogo = (logoNode != null) ? logoNode.InnerText.Trim() : string.Empty;
+                    XmlNode tagNode = document.DocumentElement.SelectSingleNode(_NN_oemTag);
+                    this._oemTag = (tagNode != null) ? tagNode.InnerText.Trim() : string.Empty;
                 }
                 catch
                 {

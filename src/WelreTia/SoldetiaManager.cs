@@ -566,10 +566,10 @@ namespace WelreTia
                     if (e != null) e.AppendChild(n);
                 }
 
-                var node2 = xmlDoc.SelectSingleNode("//uploadSize");
-                if (node2 != null)
+                var uploadSizeNode = xmlDoc.SelectSingleNode("//uploadSize");
+                if (uploadSizeNode != null)
                 {
-                    node2.InnerText = _uploadSize.ToString();
+                    uploadSizeNode.InnerText = _uploadSize.ToString();
                 }
                 else
                 {
