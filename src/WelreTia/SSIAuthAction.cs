@@ -310,9 +310,9 @@ namespace WelreTia
 						}
 					}
 				}
-				catch (Exception ex2)
+				catch (Exception responseEx)
 				{
-					NotifyLoginFailed(errorMessage, ExceptionType.CommonException, ex2);
+					NotifyLoginFailed(errorMessage, ExceptionType.CommonException, responseEx);
 				}
 				// Every WebException path records a statistics entry; status is 0 when no HTTP
 				// response arrived.

@@ -109,9 +109,9 @@ namespace WelreTia
                         return DoExecute();
                     }
                 }
-                catch (Exception ex2)
+                catch (Exception responseEx)
                 {
-                    NotifyLoginFailed(errorMessage, ExceptionType.SSIAuthException, new SSIAuthException(errorMessage, ex2));
+                    NotifyLoginFailed(errorMessage, ExceptionType.SSIAuthException, new SSIAuthException(errorMessage, responseEx));
                     return false;
                 }
 
