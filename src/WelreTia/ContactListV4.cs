@@ -302,7 +302,7 @@ namespace WelreTia
                             switch (subStatusCode)
                             {
                                 case 406:
-                                    Owner.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs(((String)StringTable.MsgAddBuddy406)), op);
+                                    Owner.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs(StringTable.MsgAddBuddy406), op);
                                     break;
                                 case 486:
                                     #region 486 errorCode
@@ -314,37 +314,37 @@ namespace WelreTia
                                         // so a limit can be told apart from a general failure; the
                                         // message text names the limit.
                                         case "daily-limit":
-                                            var er = new ZenmevioErrorEventArgs((String)StringTable.Buddy.AddBuddyDailyLimit);
+                                            var er = new ZenmevioErrorEventArgs(StringTable.Buddy.AddBuddyDailyLimit);
                                             er.ErrorCode = 486;
                                             op.FireZenmevioErrorInUiThread(er);
                                             break;
                                         case "monthly-limit":
-                                            var er1 = new ZenmevioErrorEventArgs((String)StringTable.Buddy.AddBuddyMonthlyLimit);
+                                            var er1 = new ZenmevioErrorEventArgs(StringTable.Buddy.AddBuddyMonthlyLimit);
                                             er1.ErrorCode = 486;
                                             op.FireZenmevioErrorInUiThread(er1);
                                             break;
                                         case "frequently-limit":
-                                            var er2 = new ZenmevioErrorEventArgs(((String)StringTable.Buddy.AddBuddyFrequentlyLimit));
+                                            var er2 = new ZenmevioErrorEventArgs(StringTable.Buddy.AddBuddyFrequentlyLimit);
                                             er2.ErrorCode = 486;
                                             op.FireZenmevioErrorInUiThread(er2);
                                             break;
                                         case "same-user-daily-limit":
-                                            var er3 = new ZenmevioErrorEventArgs((String)StringTable.Buddy.SameUserDailyLimit);
+                                            var er3 = new ZenmevioErrorEventArgs(StringTable.Buddy.SameUserDailyLimit);
                                             er3.ErrorCode = 486;
                                             op.FireZenmevioErrorInUiThread(er3);
                                             break;
                                         case "same-user-monthly-limit":
-                                            var er4 = new ZenmevioErrorEventArgs((String)StringTable.Buddy.SameUserMonthlyLimit);
+                                            var er4 = new ZenmevioErrorEventArgs(StringTable.Buddy.SameUserMonthlyLimit);
                                             er4.ErrorCode = 486;
                                             op.FireZenmevioErrorInUiThread(er4);
                                             break;
                                         case "monthly-sms-confirm":
-                                            var er5 = new ZenmevioErrorEventArgs((String)StringTable.Buddy.AddBuddyMonthlyLimitToSMS);
+                                            var er5 = new ZenmevioErrorEventArgs(StringTable.Buddy.AddBuddyMonthlyLimitToSMS);
                                             er5.ErrorCode = 486;
                                             op.FireZenmevioErrorInUiThread(er5);
                                             break;
                                         default:
-                                            Owner.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs(((String)StringTable.Buddy.AddBuddyFail)), op);
+                                            Owner.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs(StringTable.Buddy.AddBuddyFail), op);
                                             break;
                                     }
                                     #endregion
@@ -361,30 +361,30 @@ namespace WelreTia
                                     }
                                     else
                                     {
-                                        Owner.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs((String)StringTable.Buddy.AddBuddyFail), op);
+                                        Owner.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs(StringTable.Buddy.AddBuddyFail), op);
                                     }
                                     break;
                                 case 400:
-                                    Owner.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs((String)StringTable.MsgAddBuddyFailed, ErrorCode.AddBuddyUnknow), op);
+                                    Owner.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs(StringTable.MsgAddBuddyFailed, ErrorCode.AddBuddyUnknow), op);
                                     break;
                                 case 404:
                                     if (pp.Bool1 == true)
                                     {
-                                        Owner.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs((String)StringTable.MsgMoibleNoNotExist, ErrorCode.AddBuddyNotExist), op);
+                                        Owner.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs(StringTable.MsgMoibleNoNotExist, ErrorCode.AddBuddyNotExist), op);
                                     }
                                     else
                                     {
-                                        Owner.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs((String)StringTable.MsgSidNotExist, ErrorCode.AddBuddyNotExist), op);
+                                        Owner.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs(StringTable.MsgSidNotExist, ErrorCode.AddBuddyNotExist), op);
                                     }
                                     break;
                                 case 520:
-                                    Owner.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs((String)StringTable.MsgAddMobileBuddyLimitExceeded, ErrorCode.AddBuddyExceedMobileBuddyLimit), op);
+                                    Owner.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs(StringTable.MsgAddMobileBuddyLimitExceeded, ErrorCode.AddBuddyExceedMobileBuddyLimit), op);
                                     break;
                                 case 521:
-                                    Owner.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs((String)StringTable.MsgAddBuddyAlreadyExist, ErrorCode.AddBuddyExists), op);
+                                    Owner.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs(StringTable.MsgAddBuddyAlreadyExist, ErrorCode.AddBuddyExists), op);
                                     break;
                                 default:
-                                    Owner.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs((String)StringTable.MsgAddBuddyFailed, ErrorCode.AddBuddyUnknow), op);
+                                    Owner.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs(StringTable.MsgAddBuddyFailed, ErrorCode.AddBuddyUnknow), op);
                                     break;
                             }
                         }
@@ -398,13 +398,13 @@ namespace WelreTia
                     switch (resp.Message.StatusCode)
                     {
                         case 400:
-                            Owner.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs((String)StringTable.MsgBadRequest, ErrorCode.AddBuddyUnknow), op);
+                            Owner.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs(StringTable.MsgBadRequest, ErrorCode.AddBuddyUnknow), op);
                             break;
                         case 406:
-                            Owner.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs((String)StringTable.MsgAddBuddy406), op);
+                            Owner.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs(StringTable.MsgAddBuddy406), op);
                             break;
                         case 500:
-                            Owner.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs((String)StringTable.MsgSipRespInternalServerError, ErrorCode.AddBuddyInternalServerError), op);
+                            Owner.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs(StringTable.MsgSipRespInternalServerError, ErrorCode.AddBuddyInternalServerError), op);
                             break;
                         // 420 and 421 are raised on op with an empty message, and the status code
                         // goes in ErrorCode.
@@ -415,7 +415,7 @@ namespace WelreTia
                             op.FireZenmevioErrorInUiThread(error);
                             break;
                         default:
-                            Owner.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs((String)StringTable.MsgUnknownError, ErrorCode.Unknown), op);
+                            Owner.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs(StringTable.MsgUnknownError, ErrorCode.Unknown), op);
                             break;
                     }
 
@@ -841,16 +841,16 @@ namespace WelreTia
                 switch (resp.Message.StatusCode)
                 {
                     case 400:
-                        ((SipRequestEx)resp.Request).AsyncBizOp.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs((String)StringTable.MsgBadRequest));
+                        ((SipRequestEx)resp.Request).AsyncBizOp.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs(StringTable.MsgBadRequest));
                         break;
                     case 404:
-                        ((SipRequestEx)resp.Request).AsyncBizOp.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs((String)StringTable.MsgContactNotFound));
+                        ((SipRequestEx)resp.Request).AsyncBizOp.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs(StringTable.MsgContactNotFound));
                         break;
                     case 500:
-                        ((SipRequestEx)resp.Request).AsyncBizOp.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs((String)StringTable.MsgSipRespInternalServerError));
+                        ((SipRequestEx)resp.Request).AsyncBizOp.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs(StringTable.MsgSipRespInternalServerError));
                         break;
                     default:
-                        ((SipRequestEx)resp.Request).AsyncBizOp.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs((String)StringTable.MsgUnknownError));
+                        ((SipRequestEx)resp.Request).AsyncBizOp.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs(StringTable.MsgUnknownError));
                         break;
                 }
                 return;
@@ -866,7 +866,7 @@ namespace WelreTia
             if (node == null)
             {
                 LogHelper.LogReceivedSipMessage(resp);
-                ((SipRequestEx)resp.Request).AsyncBizOp.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs((String)StringTable.MsgUnknownError));
+                ((SipRequestEx)resp.Request).AsyncBizOp.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs(StringTable.MsgUnknownError));
                 return;
             }
 
@@ -1049,26 +1049,26 @@ namespace WelreTia
                     // fires nothing at all.
                     case 400:
                         op.FireSuccessedInUiThread(EventArgs.Empty);
-                        Owner.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs((String)StringTable.MsgBadRequest));
+                        Owner.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs(StringTable.MsgBadRequest));
                         break;
                     case 404:
                         op.FireSuccessedInUiThread(EventArgs.Empty);
-                        Owner.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs((String)StringTable.MsgContactNotExist));
+                        Owner.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs(StringTable.MsgContactNotExist));
                         break;
                     case 403:
                         op.FireSuccessedInUiThread(EventArgs.Empty);
-                        Owner.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs((String)StringTable.MsgAddBuddy403));
+                        Owner.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs(StringTable.MsgAddBuddy403));
                         break;
                     case 500:
                         op.FireSuccessedInUiThread(EventArgs.Empty);
-                        Owner.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs((String)StringTable.MsgSipRespInternalServerError));
+                        Owner.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs(StringTable.MsgSipRespInternalServerError));
                         break;
                     case 522://添加手机号为好友时一个月内添加某个手机号为好友超过1次
                         op.FireSuccessedInUiThread(EventArgs.Empty);
-                        Owner.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs((String)StringTable.MsgAddBuddy522));
+                        Owner.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs(StringTable.MsgAddBuddy522));
                         break;
                     case 520:
-                        var limitError = new ZenmevioErrorEventArgs((String)StringTable.MsgAddMobileBuddyLimitExceeded);
+                        var limitError = new ZenmevioErrorEventArgs(StringTable.MsgAddMobileBuddyLimitExceeded);
                         limitError.ErrorCode = 520;
                         Owner.FireZenmevioErrorInUiThread(limitError, op);
                         break;
@@ -1076,7 +1076,7 @@ namespace WelreTia
                         break;
                     default:
                         op.FireSuccessedInUiThread(EventArgs.Empty);
-                        Owner.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs((String)StringTable.MsgUnknownError));
+                        Owner.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs(StringTable.MsgUnknownError));
                         break;
                 }
 
@@ -1151,13 +1151,13 @@ namespace WelreTia
                 switch (resp.Message.StatusCode)
                 {
                     case 400:
-                        Owner.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs((String)StringTable.BlackList.Msg_RemoveFromFailed), op);
+                        Owner.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs(StringTable.BlackList.Msg_RemoveFromFailed), op);
                         break;
                     case 500:
-                        Owner.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs((String)StringTable.BlackList.Msg_RemoveFromFailed), op);
+                        Owner.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs(StringTable.BlackList.Msg_RemoveFromFailed), op);
                         break;
                     default:
-                        Owner.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs((String)StringTable.BlackList.Msg_RemoveFromFailed), op);
+                        Owner.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs(StringTable.BlackList.Msg_RemoveFromFailed), op);
                         break;
                 }
                 return;
@@ -1176,7 +1176,7 @@ namespace WelreTia
                 if (version.Length == 0)
                 {
                     LogHelper.LogReceivedSipMessage(resp);
-                    Owner.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs((String)StringTable.BlackList.Msg_AddToFailed), op);
+                    Owner.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs(StringTable.BlackList.Msg_AddToFailed), op);
                     return;
                 }
 

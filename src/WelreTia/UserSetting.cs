@@ -593,11 +593,11 @@ namespace WelreTia
         {
             try
             {
-                WeatherReportSetting = new ProposedData<string>((string)xmlNode.InnerText);
+                WeatherReportSetting = new ProposedData<string>(xmlNode.InnerText);
             }
             catch
             {
-                WeatherReportSetting = new ProposedData<string>((string)string.Empty);
+                WeatherReportSetting = new ProposedData<string>(string.Empty);
             }
 
         }
