@@ -153,7 +153,7 @@ namespace WelreTia
         /// </summary>
         public void LoadWndXml(XmlNode xmlNode)
         {
-            bool flag;
+            bool enabled;
 
             foreach (XmlNode node in xmlNode.ChildNodes)
             {
@@ -167,12 +167,12 @@ namespace WelreTia
                     case "MsgEnabled":
                     case "SysEnabled":
                     case "LudgeEnabled":
-                        flag = false;
+                        enabled = false;
 
-                        // TryParse leaves flag false when the text does not parse. For example,
+                        // TryParse leaves enabled false when the text does not parse. For example,
                         // "yes" gives false, while "True" and "true" both give true.
-                        Boolean.TryParse(node.InnerText, out flag);
-                        InnerSetPropertyValue(node.Name, new ProposedData<bool>(flag));
+                        Boolean.TryParse(node.InnerText, out enabled);
+                        InnerSetPropertyValue(node.Name, new ProposedData<bool>(enabled));
                         break;
                     //声音路径
                     //上线提示音路径、是否获到消息提示音路径、系统提示音路径
@@ -411,7 +411,7 @@ namespace WelreTia
         public void LoadXml(XmlNode xmlNode)
         {
             int notifyOnline;
-            bool flag;
+            bool isOn;
 
             foreach (XmlNode node in xmlNode.ChildNodes)
             {
@@ -430,10 +430,10 @@ namespace WelreTia
                     // The default branch shares the boolean parsing, so an unknown element is
                     // stored as a bool. For example, <Foo>abc</Foo> is stored as false.
                     default:
-                        flag = false;
+                        isOn = false;
 
-                        Boolean.TryParse(node.InnerText, out flag);
-                        InnerSetPropertyValue(node.Name, new ProposedData<bool>(flag));
+                        Boolean.TryParse(node.InnerText, out isOn);
+                        InnerSetPropertyValue(node.Name, new ProposedData<bool>(isOn));
                         break;
                 }
             }
