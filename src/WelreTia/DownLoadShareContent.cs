@@ -22,9 +22,9 @@ namespace WelreTia
         internal void TryTcpConnect()
         {
             // Checks whether the local configuration enables TCP share-content transport.
-            bool flag = ((ShareContentType)Configuration.FixedClientSetting.ShareContentType &
+            bool tcpEnabled = (Configuration.FixedClientSetting.ShareContentType &
                          ShareContentType.Tcp) == ShareContentType.Tcp;
-            if (flag && OtherSideSharedContentOption.SupportP2PV3)
+            if (tcpEnabled && OtherSideSharedContentOption.SupportP2PV3)
             {
                 // A direct TCP connection is attempted only when the peer also advertises P2P v3.
                 // The share id goes along as the Guid's 16 bytes.
@@ -34,7 +34,7 @@ namespace WelreTia
                     new Guid(OtherSideSharedContentOption.Id).ToByteArray());
             }
 
-            if (flag)
+            if (tcpEnabled)
             {
                 if (TcpP2PSocket != null)
                 {
@@ -63,7 +63,7 @@ namespace WelreTia
         {
             try
             {
-                bool supportTcp = ((ShareContentType)Configuration.FixedClientSetting.ShareContentType & ShareContentType.Tcp) ==
+                bool supportTcp = (Configuration.FixedClientSetting.ShareContentType & ShareContentType.Tcp) ==
                         ShareContentType.Tcp;
                 // The punching result is replaced by the TCP result when a TCP socket exists, so
                 // TCP takes priority over punching.
