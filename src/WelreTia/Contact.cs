@@ -1825,8 +1825,7 @@ namespace WelreTia {
         {
             if (Node != null)
             {
-                string str = XmlHelper.ReadXmlAttributeString(Node, "shared-background-image");
-                this.SharedBackgroundImagePath = str;
+                this.SharedBackgroundImagePath = XmlHelper.ReadXmlAttributeString(Node, "shared-background-image");
             }
         }
 

@@ -727,8 +727,7 @@ namespace WelreTia
             foreach (Contact contact in inviteList)
             {
                 msg.Receivers.Add(new Player(contact.InternalId, contact.DisplayName,PlayerType.Contact));
-                string str = contact.DisplayName + "（" + contact.Uri.Sid + "）";
-                sbDes.Append(str);
+                sbDes.Append(contact.DisplayName + "（" + contact.Uri.Sid + "）");
                 sbDes.Append("、");
             }
             // This drops the trailing separator. For example, contacts A (1) and B (2) inviting to
