@@ -803,10 +803,10 @@ namespace WelreTia
                 writer.WriteEndElement();
             });
 
-            string str = sw.ToString();
+            string body = sw.ToString();
             sw.Dispose();
 
-            return str;
+            return body;
         }
 
         public void AsyncGetUserSetContactsInfo(ContactCollection contacts, bool getWithVersion, AsyncBizOperation op)

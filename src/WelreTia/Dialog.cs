@@ -2553,8 +2553,8 @@ namespace WelreTia
             ShareContentFileType fileType = ShareContentFileType.Unknown;
             if (root.ChildNodes[1].Attributes["file-type"] != null)
             {
-                string str = root.ChildNodes[1].Attributes["file-type"].Value;
-                if (str == "direct-send-image")
+                string fileTypeName = root.ChildNodes[1].Attributes["file-type"].Value;
+                if (fileTypeName == "direct-send-image")
                 {
                     fileType = ShareContentFileType.DirectSendImage;
                 }

@@ -272,7 +272,7 @@ namespace WelreTia
             SipResponse resp = e.Response;
             if (resp == null)
                 return;
-            string text = string.Empty;
+            string errorText = string.Empty;
             // Codes 201, 501, 502 and any other code leave the status unchanged and raise no
             // error.
             switch (resp.Message.StatusCode)
@@ -298,21 +298,21 @@ namespace WelreTia
                     _initialed = true;
                     break;
                 case 404://404没有找到用户
-                    text = "对方已经销号或者关闭飞信服务，发起陌生人会话失败！";
+                    errorText = "对方已经销号或者关闭飞信服务，发起陌生人会话失败！";
                     Status = DialogStatus.None;
                     break;
                 case 420://420 未知扩展版本
-                    text = "对方版本过旧，您无法向其发起陌生人消息。";
+                    errorText = "对方版本过旧，您无法向其发起陌生人消息。";
                     Status = DialogStatus.None;
                     break;
                 case 500://500 服务器错误
                 case 504://IP无效
-                    text = "发起陌生人会话失败！";
+                    errorText = "发起陌生人会话失败！";
                     Status = DialogStatus.None;
                     break;
                 case 423://频率过高
                 case 503://频率过高
-                    text = "您发起的陌生人会话过于频繁！";
+                    errorText = "您发起的陌生人会话过于频繁！";
                     Status = DialogStatus.None;
                     break;
                 case 501://501 不合法的目标
@@ -320,9 +320,9 @@ namespace WelreTia
                 default:
                     break;
             }
-            if (!string.IsNullOrEmpty(text))
+            if (!string.IsNullOrEmpty(errorText))
             {
-                RaiseErrorEvent(new ZenmevioErrorEventArgs(text));
+                RaiseErrorEvent(new ZenmevioErrorEventArgs(errorText));
             }
         }
 
@@ -424,19 +424,19 @@ namespace WelreTia
             }
             else
             {
-                string text;
+                string errorText;
                 switch (resp.Message.StatusCode)
                 {
                     case 500:
-                        text = "服务器内部错误！";
+                        errorText = "服务器内部错误！";
                         break;
                     default:
-                        text = "验证码错误，请重新输入！";
+                        errorText = "验证码错误，请重新输入！";
                         break;
                 }
                 // ValidateAgain true tells the prompt that this is a retry after a rejected code.
                 VerificationManager.ValidateAgain = true;
-                op.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs(text));
+                op.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs(errorText));
             }
         }
 

@@ -358,10 +358,10 @@ namespace WelreTia
             {
                 if (xmlNode.Attributes["version"] != null)
                 {
-                    string text = xmlNode.Attributes["version"].Value;
-                    if (text!=null)
+                    string versionText = xmlNode.Attributes["version"].Value;
+                    if (versionText!=null)
                     {
-                        int.TryParse(text, out ver);
+                        int.TryParse(versionText, out ver);
                     }
                 }
             }
@@ -382,10 +382,10 @@ namespace WelreTia
             {
                 if (xmlNode.Attributes["version"] != null)
                 {
-                    string text = xmlNode.Attributes["version"].Value;
-                    if (text != null)
+                    string versionText = xmlNode.Attributes["version"].Value;
+                    if (versionText != null)
                     {
-                        int.TryParse(text,out ver);
+                        int.TryParse(versionText,out ver);
                     }
                 }
             }
@@ -404,10 +404,10 @@ namespace WelreTia
             // NullReferenceException here instead of leaving the version at 0.
             if (xmlNode.Attributes.Count > 0)
             {
-                string text = xmlNode.Attributes["version"].Value;
-                if (text!=null)
+                string versionText = xmlNode.Attributes["version"].Value;
+                if (versionText!=null)
                 {
-                    int.TryParse(text, out ver);
+                    int.TryParse(versionText, out ver);
                 }
             }
             this.InnerSetPropertyValue<int>("SvrUriVer", ver);
@@ -435,10 +435,10 @@ namespace WelreTia
             {
                 // The "version" attribute is looked up without a null check. If the node has
                 // attributes but none named "version", this throws instead of recording version 0.
-                string text = xmlNode.Attributes["version"].Value;
-                if (!string.IsNullOrEmpty(text))
+                string versionText = xmlNode.Attributes["version"].Value;
+                if (!string.IsNullOrEmpty(versionText))
                 {
-                    int.TryParse(text, out ver);
+                    int.TryParse(versionText, out ver);
                 }
             }
             this.InnerSetPropertyValue<int>("client-config-version", ver);
@@ -456,10 +456,10 @@ namespace WelreTia
             // "version" on the node makes this line throw.
             if (xmlNode.Attributes.Count > 0)
             {
-                string text = xmlNode.Attributes["version"].Value;
-                if (text != null)
+                string versionText = xmlNode.Attributes["version"].Value;
+                if (versionText != null)
                 {
-                    int.TryParse(text, out ver);
+                    int.TryParse(versionText, out ver);
                 }
             }
             this.InnerSetPropertyValue<int>("HttpAppUriVerion", ver);
@@ -485,10 +485,10 @@ namespace WelreTia
             // are not named "version" throws here.
             if (xmlNode.Attributes.Count > 0)
             {
-                string text = xmlNode.Attributes["version"].Value;
-                if (text != null)
+                string versionText = xmlNode.Attributes["version"].Value;
+                if (versionText != null)
                 {
-                    int.TryParse(text, out ver);
+                    int.TryParse(versionText, out ver);
                 }
             }
             this.InnerSetPropertyValue<int>("HintsVer", ver);
@@ -504,10 +504,10 @@ namespace WelreTia
             // attributes but no "version" throws before ProcessValueAddedService runs.
             if (xmlNode.Attributes.Count > 0)
             {
-                string text = xmlNode.Attributes["version"].Value;
-                if (text != null)
+                string versionText = xmlNode.Attributes["version"].Value;
+                if (versionText != null)
                 {
-                    int.TryParse(text, out ver);
+                    int.TryParse(versionText, out ver);
                 }
             }
             this.InnerSetPropertyValue<int>("ServicesVersion", ver);

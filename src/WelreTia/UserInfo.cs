@@ -340,11 +340,11 @@ namespace WelreTia
                     if (char.IsUpper(column[0]))
                         continue;
 
-                    object obj = this[column];
-                    if (obj is IDataCanProposed && ((IDataCanProposed)obj).HasProposedValue)
+                    object columnData = this[column];
+                    if (columnData is IDataCanProposed && ((IDataCanProposed)columnData).HasProposedValue)
                     {
                         string value;
-                        object dataValue = ((IDataCanProposed)obj).ProposedValue;
+                        object dataValue = ((IDataCanProposed)columnData).ProposedValue;
                         if (dataValue is Enum)
                             value = ((int)dataValue).ToString();
                         else if (dataValue is bool)
@@ -382,11 +382,11 @@ namespace WelreTia
                     if (char.IsUpper(column[0]))
                         continue;
 
-                    object obj = this[column];
-                    if (obj is IDataCanProposed && ((IDataCanProposed)obj).HasProposedValue)
+                    object columnData = this[column];
+                    if (columnData is IDataCanProposed && ((IDataCanProposed)columnData).HasProposedValue)
                     {
                         string value;
-                        object dataValue = ((IDataCanProposed)obj).ProposedValue;
+                        object dataValue = ((IDataCanProposed)columnData).ProposedValue;
                         if (dataValue is Enum)
                             value = ((int)dataValue).ToString();
                         else if (dataValue is bool)
@@ -435,11 +435,11 @@ namespace WelreTia
                     if (char.IsUpper(column[0]))
                         continue;
 
-                    object obj = this[column];
-                    if (obj is IDataCanProposed && ((IDataCanProposed)obj).HasProposedValue)
+                    object columnData = this[column];
+                    if (columnData is IDataCanProposed && ((IDataCanProposed)columnData).HasProposedValue)
                     {
                         string value;
-                        object dataValue = ((IDataCanProposed)obj).ProposedValue;
+                        object dataValue = ((IDataCanProposed)columnData).ProposedValue;
                         if (dataValue is Enum)
                             value = ((int)dataValue).ToString();
                         else if (dataValue is bool)
@@ -1224,18 +1224,18 @@ namespace WelreTia
             try
             {
                 string body = e.Response.Message.Body.Trim();
-                string str = string.Empty;
+                string errorText = string.Empty;
 
                 // Status 406 is reported to the UI as bad input. Any body in the response is still
                 // parsed afterwards.
                 if (e.Response.Message.StatusCode == 406)
                 {
-                    str = "输入有误，请重新输入。";
-                    op.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs(str));
+                    errorText = "输入有误，请重新输入。";
+                    op.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs(errorText));
                 }
                 else
                 {
-                    str = "操作失败！";
+                    errorText = "操作失败！";
                 }
 
 

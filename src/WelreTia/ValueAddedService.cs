@@ -171,13 +171,13 @@ namespace WelreTia
         {
             // Produces the ids joined by commas, e.g. "1,5,9"; an empty dictionary gives an empty
             // string.
-            string str = string.Empty;
+            string serviceIds = string.Empty;
             foreach (KeyValuePair<string, ServiceInfo> pair in Services)
             {
-                str = str + pair.Value.ID + ',';
+                serviceIds = serviceIds + pair.Value.ID + ',';
             }
-            str = str.TrimEnd(new char[] { ',' });
-            return str;
+            serviceIds = serviceIds.TrimEnd(new char[] { ',' });
+            return serviceIds;
         }
 
 
@@ -330,8 +330,8 @@ namespace WelreTia
             // quota of 0 or one below the setting never lowers the limit.
             get
             {
-                int num = _user.Configuration.SystemSetting.BuddyListSetting.MaxBuddyNum;
-                return ((_addBuddyLimit > num) ? _addBuddyLimit : num);
+                int settingLimit = _user.Configuration.SystemSetting.BuddyListSetting.MaxBuddyNum;
+                return ((_addBuddyLimit > settingLimit) ? _addBuddyLimit : settingLimit);
             }
             internal set
             {
@@ -346,8 +346,8 @@ namespace WelreTia
         {
             get
             {
-                int num = _user.Configuration.SystemSetting.GroupMsgSetting.MaxSuperadminCount;
-                return ((_createGroupLimit > num) ? _createGroupLimit : num);
+                int settingLimit = _user.Configuration.SystemSetting.GroupMsgSetting.MaxSuperadminCount;
+                return ((_createGroupLimit > settingLimit) ? _createGroupLimit : settingLimit);
             }
             internal set
             {
@@ -392,7 +392,7 @@ namespace WelreTia
         {
             // Unlike the base class, this writes all fields as a series of service elements with
             // no root element, e.g. <service id="1" name="" desc="" fee="" fullname="" />.
-            string str;
+            string body;
             using (StringWriter writer = new StringWriter())
             {
                 using (XmlTextWriter xmlWriter = new XmlTextWriter(writer))
@@ -408,10 +408,10 @@ namespace WelreTia
                         xmlWriter.WriteAttributeString("fullname", pair.Value.Fullname);
                         xmlWriter.WriteEndElement();
                     }
-                    str = writer.ToString();
+                    body = writer.ToString();
                 }
             }
-            return str;
+            return body;
         }
 
 
