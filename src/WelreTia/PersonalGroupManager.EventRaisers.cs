@@ -10,14 +10,14 @@ namespace WelreTia
         /// Store of the events below that have their own add and remove; the lock guards it.
         /// </summary>
         private readonly object mEventLocker = new object();
-        private EventHandler<GroupMemberIdentifyEventArgs> ev;
-        private EventHandler<InviteJoinGroupEventArgs> ew;
-        private EventHandler<PersonalGroupEventArgs> ey;
-        private EventHandler<PersonalGroupEventArgs> ez;
-        private EventHandler<PersonalGroupEventArgs> fa;
-        private EventHandler<BuddyInviteJoinGroupEventArgs> fb;
-        private EventHandler<ApproveInviteJoinResultEventArgs> fc;
-        private EventHandler<InviteJoinResultEventArgs> fd;
+        private EventHandler<GroupMemberIdentifyEventArgs> _meIdentityChanged;
+        private EventHandler<InviteJoinGroupEventArgs> _inviteJoinGroup;
+        private EventHandler<PersonalGroupEventArgs> _webJoinGroup;
+        private EventHandler<PersonalGroupEventArgs> _updateGroupForm;
+        private EventHandler<PersonalGroupEventArgs> _getGroupTopic;
+        private EventHandler<BuddyInviteJoinGroupEventArgs> _buddyInviteJoinGroup;
+        private EventHandler<ApproveInviteJoinResultEventArgs> _approveInviteJoinResult;
+        private EventHandler<InviteJoinResultEventArgs> _inviteJoinResult;
 
         ////////////////////////////////自定义事件////////////////////////////////////
 
@@ -168,14 +168,14 @@ namespace WelreTia
             {
                 lock (mEventLocker)
                 {
-                    ev += value;
+                    _meIdentityChanged += value;
                 }
             }
             remove
             {
                 lock (mEventLocker)
                 {
-                    ev -= value;
+                    _meIdentityChanged -= value;
                 }
             }
         }
@@ -184,9 +184,9 @@ namespace WelreTia
         /// </summary>
         internal void OnMeIdentityChanged(GroupMemberIdentifyEventArgs e)
         {
-            if (null != this.ev)
+            if (null != this._meIdentityChanged)
             {
-                FuncDispatcher.InvokeEventHandlerInUiThread(this, ev, e);
+                FuncDispatcher.InvokeEventHandlerInUiThread(this, _meIdentityChanged, e);
             }
         }
         #endregion
@@ -198,22 +198,22 @@ namespace WelreTia
             {
                 lock (mEventLocker)
                 {
-                    ew += value;
+                    _inviteJoinGroup += value;
                 }
             }
             remove
             {
                 lock (mEventLocker)
                 {
-                    ew -= value;
+                    _inviteJoinGroup -= value;
                 }
             }
         }
         internal void OnInviteJoinGroup(InviteJoinGroupEventArgs e)
         {
-            if (null != this.ew)
+            if (null != this._inviteJoinGroup)
             {
-                FuncDispatcher.InvokeEventHandlerInUiThread(this, this.ew, e);
+                FuncDispatcher.InvokeEventHandlerInUiThread(this, this._inviteJoinGroup, e);
             }
         }
         #endregion
@@ -224,22 +224,22 @@ namespace WelreTia
             {
                 lock (mEventLocker)
                 {
-                    ey += value;
+                    _webJoinGroup += value;
                 }
             }
             remove
             {
                 lock (mEventLocker)
                 {
-                    ey -= value;
+                    _webJoinGroup -= value;
                 }
             }
         }
         internal void OnWebJoinGroup(PersonalGroupEventArgs e)
         {
-            if (null != ey)
+            if (null != _webJoinGroup)
             {
-                FuncDispatcher.InvokeEventHandlerInUiThread(this, ey, e);
+                FuncDispatcher.InvokeEventHandlerInUiThread(this, _webJoinGroup, e);
             }
         }
         #endregion
@@ -250,22 +250,22 @@ namespace WelreTia
             {
                 lock (mEventLocker)
                 {
-                    ez += value;
+                    _updateGroupForm += value;
                 }
             }
             remove
             {
                 lock (mEventLocker)
                 {
-                    ez -= value;
+                    _updateGroupForm -= value;
                 }
             }
         }
         internal void OnUpdateGroupForm(PersonalGroupEventArgs e)
         {
-            if (null != ez)
+            if (null != _updateGroupForm)
             {
-                FuncDispatcher.InvokeEventHandlerInUiThread(this, ez, e);
+                FuncDispatcher.InvokeEventHandlerInUiThread(this, _updateGroupForm, e);
             }
         }
         #endregion
@@ -280,22 +280,22 @@ namespace WelreTia
             {
                 lock (mEventLocker)
                 {
-                    fa += value;
+                    _getGroupTopic += value;
                 }
             }
             remove
             {
                 lock (mEventLocker)
                 {
-                    fa -= value;
+                    _getGroupTopic -= value;
                 }
             }
         }
         internal void OnGetGroupTopic(PersonalGroupEventArgs e)
         {
-            if (null != fa)
+            if (null != _getGroupTopic)
             {
-                FuncDispatcher.InvokeEventHandlerInUiThread(this, fa, e);
+                FuncDispatcher.InvokeEventHandlerInUiThread(this, _getGroupTopic, e);
             }
         }
         #endregion Group话题
@@ -330,23 +330,23 @@ namespace WelreTia
             {
                 lock (mEventLocker)
                 {
-                    fb += value;
+                    _buddyInviteJoinGroup += value;
                 }
             }
             remove
             {
                 lock (mEventLocker)
                 {
-                    fb -= value;
+                    _buddyInviteJoinGroup -= value;
                 }
             }
         }
 
         internal void OnBuddyInviteJoinGroup(BuddyInviteJoinGroupEventArgs e)
         {
-            if (this.fb != null)
+            if (this._buddyInviteJoinGroup != null)
             {
-                FuncDispatcher.InvokeEventHandlerInUiThread(this, this.fb, e);
+                FuncDispatcher.InvokeEventHandlerInUiThread(this, this._buddyInviteJoinGroup, e);
             }
         }
         #endregion
@@ -358,23 +358,23 @@ namespace WelreTia
             {
                 lock (mEventLocker)
                 {
-                    fc += value;
+                    _approveInviteJoinResult += value;
                 }
             }
             remove
             {
                 lock (mEventLocker)
                 {
-                    fc -= value;
+                    _approveInviteJoinResult -= value;
                 }
             }
         }
 
         internal void OnApproveInviteJoinResult(ApproveInviteJoinResultEventArgs e)
         {
-            if (this.fc != null)
+            if (this._approveInviteJoinResult != null)
             {
-                FuncDispatcher.InvokeEventHandlerInUiThread(this, this.fc, e);
+                FuncDispatcher.InvokeEventHandlerInUiThread(this, this._approveInviteJoinResult, e);
             }
         }
         #endregion
@@ -387,23 +387,23 @@ namespace WelreTia
             {
                 lock (mEventLocker)
                 {
-                    fd += value;
+                    _inviteJoinResult += value;
                 }
             }
             remove
             {
                 lock (mEventLocker)
                 {
-                    fd -= value;
+                    _inviteJoinResult -= value;
                 }
             }
         }
 
         internal void OnInviteJoinResult(InviteJoinResultEventArgs e)
         {
-            if (this.fd != null)
+            if (this._inviteJoinResult != null)
             {
-                FuncDispatcher.InvokeEventHandlerInUiThread(this, this.fd, e);
+                FuncDispatcher.InvokeEventHandlerInUiThread(this, this._inviteJoinResult, e);
             }
         }
         #endregion
