@@ -34,7 +34,7 @@ namespace WelreTia
         private DateTime reg1RecTime;
         private DateTime reg2RecTime;
 
-        private int flag = 1;
+        private int regStep = 1;
 
         private int sipResponseCode;
         public int SipResponseCode { get { return sipResponseCode; } }
@@ -227,10 +227,10 @@ namespace WelreTia
             //对registration和reregistration报文交换的时间进行测量
             try
             {
-                // flag alternates 1 then 2 so the first response times reg1 and the next times
+                // regStep alternates 1 then 2 so the first response times reg1 and the next times
                 // reg2; it is never reset per run, so a run that ends after one response leaves
                 // the next run measuring against reg2.
-                if (flag == 1)
+                if (regStep == 1)
                 {
                     statusCode = response.Message.StatusCode;
                     TimeSpan os = User.ServerTime - reg1RecTime;
@@ -238,17 +238,17 @@ namespace WelreTia
                     // Example: sent at 10:00:00.000 and answered 250 ms later gives c="250".
                     string y = string.Format("<QAA><reg1 a=\"{0}\" b=\"{1}\" c=\"{2}\"/></QAA>", reg1RecTime.ToString("yyyy-MM-dd HH:mm:ss"), statusCode, elapse);
                     User.SoldetiaManager.Record(y);
-                    flag = 2;
+                    regStep = 2;
                 }
 
-                else if (flag == 2)
+                else if (regStep == 2)
                 {
                     statusCode = response.Message.StatusCode;
                     TimeSpan osy = User.ServerTime - reg2RecTime;
                     int elapse = (int)osy.TotalMilliseconds;
                     string y = string.Format("<QAA><reg2 a=\"{0}\" b=\"{1}\" c=\"{2}\"/></QAA>", reg2RecTime.ToString("yyyy-MM-dd HH:mm:ss"), statusCode, elapse);
                     User.SoldetiaManager.Record(y);
-                    flag = 1;
+                    regStep = 1;
                 }
             }
             catch (Exception ex)
