@@ -230,7 +230,7 @@ namespace WelreTia.Password
             char lastChar = pwd[0];
             char c;
             char t;
-            int flag = 0;  //flag:1 升序, -1 降序， 0，既非升序也非降序
+            int direction = 0;  //direction:1 升序, -1 降序， 0，既非升序也非降序
 
             t = GetCharType(lastChar);
             for (int i = 1; i < pwd.Length; i++)
@@ -244,15 +244,15 @@ namespace WelreTia.Password
                         {
                             // The first step after a break counts in either direction. Later steps
                             // count only in the same direction, so "aba" does not grow to 2.
-                            if (flag == 0)
+                            if (direction == 0)
                             {
                                 sequenceCharCount++;
                             }
-                            if (pwd[i] == lastChar + 1 && flag == 1)
+                            if (pwd[i] == lastChar + 1 && direction == 1)
                             {
                                 sequenceCharCount++;
                             }
-                            if (pwd[i] == lastChar - 1 && flag == -1)
+                            if (pwd[i] == lastChar - 1 && direction == -1)
                             {
                                 sequenceCharCount++;
                             }
@@ -266,28 +266,28 @@ namespace WelreTia.Password
                         // keeps its count unchanged instead of resetting it.
                         if (pwd[i] == lastChar + 1)
                         {
-                            flag = 1;
+                            direction = 1;
                         }
                         if (pwd[i] == lastChar - 1)
                         {
-                            flag = -1;
+                            direction = -1;
                         }
                         if (pwd[i] != lastChar + 1 && pwd[i] != lastChar - 1)
                         {
-                            flag = 0;
+                            direction = 0;
                         }
 
                     }
                     else
                     {
                         // A class change, or a class not listed in type, breaks the run.
-                        flag = 0;
+                        direction = 0;
                         sequenceCharCount = 0;
                     }
                 }
                 else
                 {
-                    flag = 0;
+                    direction = 0;
                     sequenceCharCount = 0;
                 }
                 // The check runs after every character, so the password fails on the first run
