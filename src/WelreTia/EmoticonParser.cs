@@ -95,15 +95,15 @@ namespace WelreTia {
             int start = 0;
             int end = 0;
             while (true) {
-                object obj = InnerPeekEmoticon(user, strInput, offset, ref start, ref end);
-                if (obj == null) {
+                object emoticon = InnerPeekEmoticon(user, strInput, offset, ref start, ref end);
+                if (emoticon == null) {
                     break;
                 }
 
                 if (start > offset) {
                     objList.Add(strInput.Substring(offset, start - offset));
                 }
-                objList.Add(obj);
+                objList.Add(emoticon);
                 emoticonCount++;
                 // Continuing from the end of the matched shortcut keeps the shortcut text itself
                 // out of the plain pieces.
@@ -248,9 +248,9 @@ namespace WelreTia {
             // Tries every start position from offset onward. This costs a binary search per
             // character, so long messages with no emoticons scan the whole remainder.
             while (start < strInput.Length) {
-                object obj = InnerPeekEmoticon(user, strInput, start, ref end);
-                if (obj != null) {
-                    return obj;
+                object emoticon = InnerPeekEmoticon(user, strInput, start, ref end);
+                if (emoticon != null) {
+                    return emoticon;
                 }
                 start++;
             }

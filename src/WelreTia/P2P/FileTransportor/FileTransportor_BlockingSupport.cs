@@ -226,17 +226,17 @@ namespace WelreTia.P2P.FileTransportor
                 {
                     return null;
                 }
-                var array = FixedClientSetting.Instance.Debug_STUNServerUrl.Split(':');
-                if (array.Length != 2)
+                var hostAndPort = FixedClientSetting.Instance.Debug_STUNServerUrl.Split(':');
+                if (hostAndPort.Length != 2)
                 {
                     return null;
                 }
                 int port;
-                if (!int.TryParse(array[1], out port))
+                if (!int.TryParse(hostAndPort[1], out port))
                 {
                     port = DefaultPort;
                 }
-                return new StunUnit(array[0], port);
+                return new StunUnit(hostAndPort[0], port);
             }
 
 
