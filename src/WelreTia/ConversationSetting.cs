@@ -610,9 +610,9 @@ namespace WelreTia
 						_LastInputAreaHeight = iv;
 						break;
 					case "ShowPortrait":
-						bool bv3 = false;
-						bool.TryParse(n.InnerText, out bv3);
-						_ShowPortrait = bv3;
+						bool showPortrait = false;
+						bool.TryParse(n.InnerText, out showPortrait);
+						_ShowPortrait = showPortrait;
 						break;
 					case "LastGroupX":
 						int.TryParse(n.InnerText, out iv);
@@ -770,77 +770,77 @@ namespace WelreTia
                         break;
                     case "LastX":
                         {
-                            int iv1 = 0;
-                            int.TryParse(n.InnerText, out iv1);
-                            _lastX = iv1;
+                            int parsed = 0;
+                            int.TryParse(n.InnerText, out parsed);
+                            _lastX = parsed;
                             break;
                         }
                     case "LastY":
                         {
-                            int iv1 = 0;
-                            int.TryParse(n.InnerText, out iv1);
-                            _lastY = iv1;
+                            int parsed = 0;
+                            int.TryParse(n.InnerText, out parsed);
+                            _lastY = parsed;
                             break;
                         }
                     case "LastWidth":
                         {
-                            int iv1 = 0;
-                            int.TryParse(n.InnerText, out iv1);
-                            _lastWidth = iv1;
+                            int parsed = 0;
+                            int.TryParse(n.InnerText, out parsed);
+                            _lastWidth = parsed;
                             break;
                         }
                     case "LastHeight":
                         {
-                            int iv1 = 0;
-                            int.TryParse(n.InnerText, out iv1);
-                            _lastHeight = iv1;
+                            int parsed = 0;
+                            int.TryParse(n.InnerText, out parsed);
+                            _lastHeight = parsed;
                             break;
                         }
                     case "LastInputAreaHeight":
                         {
-                            int iv1 = 0;
-                            int.TryParse(n.InnerText, out iv1);
-                            _LastInputAreaHeight = iv1;
+                            int parsed = 0;
+                            int.TryParse(n.InnerText, out parsed);
+                            _LastInputAreaHeight = parsed;
                             break;
                         }
                     case "ShowPortrait":
-                        bool bv3 = false;
-                        bool.TryParse(n.InnerText, out bv3);
-                        _ShowPortrait = bv3;
+                        bool showPortrait = false;
+                        bool.TryParse(n.InnerText, out showPortrait);
+                        _ShowPortrait = showPortrait;
                         break;
                     case "LastGroupX":
                         {
-                            int iv1 = 0;
-                            int.TryParse(n.InnerText, out iv1);
-                            _lastGroupX = iv1;
+                            int parsed = 0;
+                            int.TryParse(n.InnerText, out parsed);
+                            _lastGroupX = parsed;
                             break;
                         }
                     case "LastGroupY":
                         {
-                            int iv1 = 0;
-                            int.TryParse(n.InnerText, out iv1);
-                            _lastGroupY = iv1;
+                            int parsed = 0;
+                            int.TryParse(n.InnerText, out parsed);
+                            _lastGroupY = parsed;
                             break;
                         }
                     case "LastGroupWidth":
                         {
-                            int iv1 = 0;
-                            int.TryParse(n.InnerText, out iv1);
-                            _lastGroupWidth = iv1;
+                            int parsed = 0;
+                            int.TryParse(n.InnerText, out parsed);
+                            _lastGroupWidth = parsed;
                             break;
                         }
                     case "LastGroupHeight":
                         {
-                            int iv1 = 0;
-                            int.TryParse(n.InnerText, out iv1);
-                            _lastGroupHeight = iv1;
+                            int parsed = 0;
+                            int.TryParse(n.InnerText, out parsed);
+                            _lastGroupHeight = parsed;
                             break;
                         }
                     case "LastGroupInputAreaHeight":
                         {
-                            int iv1 = 0;
-                            int.TryParse(n.InnerText, out iv1);
-                            _lastGroupInputAreaHeight = iv1;
+                            int parsed = 0;
+                            int.TryParse(n.InnerText, out parsed);
+                            _lastGroupInputAreaHeight = parsed;
                             break;
                         }
                     case "DefaultShareContentSavePath":
@@ -848,16 +848,16 @@ namespace WelreTia
                         break;
                     case "WindowState":
                         {
-                            int iv1 = 0;
-                            int.TryParse(n.InnerText, out iv1);
-                            _WindowState = iv1;
+                            int parsed = 0;
+                            int.TryParse(n.InnerText, out parsed);
+                            _WindowState = parsed;
                             break;
                         }
                     case "GroupWindowState":
                         {
-                            int iv1 = 0;
-                            int.TryParse(n.InnerText, out iv1);
-                            _GroupWindowState = iv1;
+                            int parsed = 0;
+                            int.TryParse(n.InnerText, out parsed);
+                            _GroupWindowState = parsed;
                             break;
                         }
                     case "ShowPersonalGroupDetail":
