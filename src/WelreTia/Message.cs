@@ -214,8 +214,7 @@ namespace WelreTia
                 // receiver of incoming multi-party messages.
                 if (IsAccept)
                 {
-                    Player me1 = new Player(OwnerDialog.Owner.InternalId, OwnerDialog.Owner.PersonalInfo.DisplayName, PlayerType.User);
-                    list.Add(me1);
+                    list.Add(new Player(OwnerDialog.Owner.InternalId, OwnerDialog.Owner.PersonalInfo.DisplayName, PlayerType.User));
                 }
             }
             else if (_dialog is PersonalGroupDialog)
