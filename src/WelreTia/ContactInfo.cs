@@ -1379,27 +1379,27 @@ namespace WelreTia
 				int value = 0;
 				foreach (XmlAttribute attribute in node.Attributes)
 				{
-					string value2 = attribute.Value.Trim();
+					string attributeValue = attribute.Value.Trim();
 					switch (attribute.Name)
 					{
 						case "local-name":
 							// An empty local name removes the user-set value, so the display name
 							// falls back to server data.
-							if (value2.Length <= 0)
+							if (attributeValue.Length <= 0)
 								Name = Name.CloneWithNoUserSetValue();
 							else
-								Name = Name.CloneWithUserSetValue(value2, string.Empty);
+								Name = Name.CloneWithUserSetValue(attributeValue, string.Empty);
 							continue;
 						case "online-notify":
 							Owner.OnlineNotify = new ProposedData<bool>((attribute.Value == "1"));
 							continue;
 						case "birth-date":
-							if (value2.Length > 0)
+							if (attributeValue.Length > 0)
 							{
 								try
 								{
 									DateTime birthDate;
-									if (DateTime.TryParse(value2, out birthDate))
+									if (DateTime.TryParse(attributeValue, out birthDate))
 										BirthDate = BirthDate.CloneWithUserSetValue(birthDate);
 								}
 								catch (Exception ex)
@@ -1412,22 +1412,22 @@ namespace WelreTia
 							}
 							continue;
 						case "birthday-valid":
-							if (string.IsNullOrEmpty(value2))
+							if (string.IsNullOrEmpty(attributeValue))
 								IsBirthdayValid = IsBirthdayValid.CloneWithNoUserSetValue();
 							else
-								IsBirthdayValid = IsBirthdayValid.CloneWithUserSetValue(value2 == "1");
+								IsBirthdayValid = IsBirthdayValid.CloneWithUserSetValue(attributeValue == "1");
 
 							continue;
 						case "nation":
-							UserNationality = UserNationality.CloneWithUserSetValue(value2, string.Empty);
+							UserNationality = UserNationality.CloneWithUserSetValue(attributeValue, string.Empty);
 							continue;
 						case "profile":
-							Notes = Notes.CloneWithUserSetValue(value2, string.Empty);
+							Notes = Notes.CloneWithUserSetValue(attributeValue, string.Empty);
 							continue;
 						case "blood-type":
-							if (value2.Length > 0)
+							if (attributeValue.Length > 0)
 							{
-								BloodType = BloodType.CloneWithUserSetValue(EnumHelper.IntStrToEnum<BloodType>(value2));
+								BloodType = BloodType.CloneWithUserSetValue(EnumHelper.IntStrToEnum<BloodType>(attributeValue));
 							}
 							else
 							{
@@ -1435,11 +1435,11 @@ namespace WelreTia
 							}
 							continue;
 						case "occupation":
-							if (value2.Length > 0)
+							if (attributeValue.Length > 0)
 							{
 								// A non-numeric value leaves the current user-set value unchanged,
 								// while an empty value clears it.
-								if (!int.TryParse(value2, out value))
+								if (!int.TryParse(attributeValue, out value))
 									continue;
 								Occupation = Occupation.CloneWithUserSetValue(value);
 							}
@@ -1449,32 +1449,32 @@ namespace WelreTia
 							}
 							continue;
 						case "job-title":
-							JobTitle = JobTitle.CloneWithUserSetValue(value2, string.Empty);
+							JobTitle = JobTitle.CloneWithUserSetValue(attributeValue, string.Empty);
 							continue;
 						case "home-phone":
-							HomePhone = HomePhone.CloneWithUserSetValue(value2, string.Empty);
+							HomePhone = HomePhone.CloneWithUserSetValue(attributeValue, string.Empty);
 							continue;
 						case "work-phone":
-							WorkPhone = WorkPhone.CloneWithUserSetValue(value2, string.Empty);
+							WorkPhone = WorkPhone.CloneWithUserSetValue(attributeValue, string.Empty);
 							continue;
 						case "other-phone":
-							OtherPhone = OtherPhone.CloneWithUserSetValue(value2, string.Empty);
+							OtherPhone = OtherPhone.CloneWithUserSetValue(attributeValue, string.Empty);
 							continue;
 						case "work-email":
-							WorkEmail = WorkEmail.CloneWithUserSetValue(value2, string.Empty);
+							WorkEmail = WorkEmail.CloneWithUserSetValue(attributeValue, string.Empty);
 							continue;
 						case "personal-email":
-							PersonalEmail = PersonalEmail.CloneWithUserSetValue(value2, string.Empty);
+							PersonalEmail = PersonalEmail.CloneWithUserSetValue(attributeValue, string.Empty);
 							continue;
 						case "other-email":
-							OtherEmail = OtherEmail.CloneWithUserSetValue(value2, string.Empty);
+							OtherEmail = OtherEmail.CloneWithUserSetValue(attributeValue, string.Empty);
 							continue;
 						case "primary-email":
-							if (value2.Length > 0)
+							if (attributeValue.Length > 0)
 							{
 								// The value is parsed as int and then cast to short, so large
 								// numbers wrap around silently.
-								if (!int.TryParse(value2, out value))
+								if (!int.TryParse(attributeValue, out value))
 									continue;
 								PrimaryEmail = PrimaryEmail.CloneWithUserSetValue((short)value);
 							}
@@ -1484,13 +1484,13 @@ namespace WelreTia
 							}
 							continue;
 						case "company":
-							Company = Company.CloneWithUserSetValue(value2, string.Empty);
+							Company = Company.CloneWithUserSetValue(attributeValue, string.Empty);
 							continue;
 						case "company-website":
-							CompanyWebsite = CompanyWebsite.CloneWithUserSetValue(value2, string.Empty);
+							CompanyWebsite = CompanyWebsite.CloneWithUserSetValue(attributeValue, string.Empty);
 							continue;
 						case "mobile-no-userset":
-							MobileNoUserSet = value2;
+							MobileNoUserSet = attributeValue;
 							continue;
 					}
 				}

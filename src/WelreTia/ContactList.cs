@@ -3077,7 +3077,7 @@ namespace WelreTia
         {
             SipRequest req = e.Request;
             DateTime recvTime = User.ServerTime;
-            string e1 = ((SipcEventHeader)req.Message.Event).Value;
+            string eventName = ((SipcEventHeader)req.Message.Event).Value;
             string i = ((SipcCallIdHeader)req.Message.CallId).Value;
             string q = req.Message.CSeq.Number.ToString();
             string strData = string.Empty;
@@ -3086,11 +3086,11 @@ namespace WelreTia
             {
                 // Every notify is recorded in the Soldetia log before any dispatch. Methods other than
                 // N and BN record an empty string.
-                strData = string.Format("<Notify t=\"{0}\" n=\"{1}\" i=\"{2}\" q=\"{3}\" />", recvTime.ToString("yyyy-MM-dd HH:mm:ss"), e1, i, q);
+                strData = string.Format("<Notify t=\"{0}\" n=\"{1}\" i=\"{2}\" q=\"{3}\" />", recvTime.ToString("yyyy-MM-dd HH:mm:ss"), eventName, i, q);
             }
             else if (string.Compare(method, "BN") == 0)
             {
-                strData = string.Format("<BENotify t=\"{0}\" n=\"{1}\" i=\"{2}\" q=\"{3}\" />", recvTime.ToString("yyyy-MM-dd HH:mm:ss"), e1, i, q);
+                strData = string.Format("<BENotify t=\"{0}\" n=\"{1}\" i=\"{2}\" q=\"{3}\" />", recvTime.ToString("yyyy-MM-dd HH:mm:ss"), eventName, i, q);
             }
 
             Owner.SoldetiaManager.Record(strData);

@@ -58,24 +58,24 @@ namespace WelreTia
         {
             if (method == null) throw new ArgumentNullException("method");
 
-            Control ctrl2;
+            Control target;
             // The host is used only when it has a handle and is visible. Otherwise the main window
             // is used.
             if (host != null && host.Handle != IntPtr.Zero && host.Visible)
             {
-                ctrl2 = host;
+                target = host;
             }
             else
             {
-                ctrl2 = _mainWnd;
+                target = _mainWnd;
             }
 
-            if (ctrl2 != null && ctrl2.IsHandleCreated)
+            if (target != null && target.IsHandleCreated)
             {
                 // BeginInvoke queues the call and returns at once. Exceptions from the method
                 // surface on the UI thread, not to this caller: Mono drops them, so they are handed
                 // to Application.ThreadException as Windows does.
-                ctrl2.BeginInvoke(new MethodInvoker(delegate
+                target.BeginInvoke(new MethodInvoker(delegate
                 {
                     try
                     {
@@ -115,21 +115,21 @@ namespace WelreTia
         {
             if (method == null) throw new ArgumentNullException("method");
 
-            Control ctrl2;
+            Control target;
             if (host != null && host.Handle != IntPtr.Zero && host.Visible)
             {
-                ctrl2 = host;
+                target = host;
             }
             else
             {
-                ctrl2 = _mainWnd;
+                target = _mainWnd;
             }
 
-            if (ctrl2 != null && ctrl2.IsHandleCreated)
+            if (target != null && target.IsHandleCreated)
             {
                 // Invoke blocks until the UI thread has run the method. Calling it from a thread
                 // the UI thread is waiting on would deadlock.
-                ctrl2.Invoke(method, args);
+                target.Invoke(method, args);
                 return;
             }
 

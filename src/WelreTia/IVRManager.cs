@@ -160,33 +160,33 @@ namespace WelreTia
             // again by Close.
             _list.Add(dialog);
 
-            IVR ivr0 = dialog.InviteContactIVR;
+            IVR invitee = dialog.InviteContactIVR;
 
             // A blocked contact is declined outright; otherwise the permission decides, and any
             // value other than Allow or Deny leaves it waiting and ringing.
-            if (ivr0.Contact.IsBlocked == true)
+            if (invitee.Contact.IsBlocked == true)
             {
-                ivr0.Status = IVRParticipantStatus.Decline;
+                invitee.Status = IVRParticipantStatus.Decline;
             }
             else
             {
-                switch (ivr0.Contact.Permissions[PermissionPointName.CanBeInvitedBySingleVoiceChat].FinalValue)
+                switch (invitee.Contact.Permissions[PermissionPointName.CanBeInvitedBySingleVoiceChat].FinalValue)
                 {
                     case (int)PermissionValue.Allow:
-                        ivr0.Status = IVRParticipantStatus.Accept;
+                        invitee.Status = IVRParticipantStatus.Accept;
                         break;
                     case (int)PermissionValue.Deny:
-                        ivr0.Status = IVRParticipantStatus.Decline;
+                        invitee.Status = IVRParticipantStatus.Decline;
                         break;
                     default:
                         break;
                 }
             }
             //当前终端设置为不接受语聊
-            if (ivr0.Status != IVRParticipantStatus.Decline)
+            if (invitee.Status != IVRParticipantStatus.Decline)
             {
                 //需要根据权限判断 
-                if (ivr0.Status == IVRParticipantStatus.Accept)
+                if (invitee.Status == IVRParticipantStatus.Accept)
                 {
                     dialog.AcceptInvite();
                 }

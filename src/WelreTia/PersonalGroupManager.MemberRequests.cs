@@ -349,22 +349,22 @@ namespace WelreTia
             StringWriter swriter = new StringWriter();
             XmlHelper.CreateXmlWriterForSipRequest(swriter, group, delegate(XmlWriter writer, object context)
             {
-                PersonalGroup group1 = context as PersonalGroup;
+                PersonalGroup targetGroup = context as PersonalGroup;
 
                 writer.WriteStartElement("personal-properties");
 
                 writer.WriteStartElement("personal-property");
-                writer.WriteAttributeString("group-uri", group1.Uri.Raw);
+                writer.WriteAttributeString("group-uri", targetGroup.Uri.Raw);
                 // Only properties with a pending proposed value are written, so the request
                 // carries just the settings the user changed.
-                if (group1.UserInfo.GroupNickName.ProposedValue != null)
-                    writer.WriteAttributeString("group-nickname", group1.UserInfo.GroupNickName.Value);
-                if (group1.UserInfo.GroupReceiveSMSPolicy.ProposedValue != null)
-                    writer.WriteAttributeString("sms-recv-policy", group1.UserInfo.GroupReceiveSMSPolicy.Value ? "1" : "2");
-                if (group1.UserInfo.GroupReceiveMessagePolicy.ProposedValue != null)
-                    writer.WriteAttributeString("msg-recv-policy", ((int)group1.UserInfo.GroupReceiveMessagePolicy.Value).ToString());
-                if (group1.UserInfo.GroupClientSetting != null)
-                    writer.WriteAttributeString("client-data", group1.UserInfo.GroupClientSetting.ToString());
+                if (targetGroup.UserInfo.GroupNickName.ProposedValue != null)
+                    writer.WriteAttributeString("group-nickname", targetGroup.UserInfo.GroupNickName.Value);
+                if (targetGroup.UserInfo.GroupReceiveSMSPolicy.ProposedValue != null)
+                    writer.WriteAttributeString("sms-recv-policy", targetGroup.UserInfo.GroupReceiveSMSPolicy.Value ? "1" : "2");
+                if (targetGroup.UserInfo.GroupReceiveMessagePolicy.ProposedValue != null)
+                    writer.WriteAttributeString("msg-recv-policy", ((int)targetGroup.UserInfo.GroupReceiveMessagePolicy.Value).ToString());
+                if (targetGroup.UserInfo.GroupClientSetting != null)
+                    writer.WriteAttributeString("client-data", targetGroup.UserInfo.GroupClientSetting.ToString());
                 writer.WriteEndElement();
 
                 writer.WriteEndElement();
@@ -578,22 +578,22 @@ namespace WelreTia
             StringWriter swriter = new StringWriter();
             XmlHelper.CreateXmlWriterForSipRequest(swriter, group, delegate(XmlWriter writer, object context)
             {
-                PersonalGroup group1 = context as PersonalGroup;
+                PersonalGroup targetGroup = context as PersonalGroup;
 
                 writer.WriteStartElement("groups");
                 writer.WriteAttributeString("attributes", "member-uri;member-nickname;member-iicnickname;member-identity;member-t6svcid");
 
 
                 writer.WriteStartElement("group");
-                writer.WriteAttributeString("uri", group1.Uri.Raw);
+                writer.WriteAttributeString("uri", targetGroup.Uri.Raw);
                 // With ForceGetIgnoreLocalVersion set, the versions are left out so the server
                 // returns the full list rather than a difference from the cached one.
                 if (!Owner.ForceGetIgnoreLocalVersion)
                 {
-                    if (!string.IsNullOrEmpty(group1.Members.MainVersion))
-                        writer.WriteAttributeString("members-major-version", group1.Members.MainVersion);
-                    if (!string.IsNullOrEmpty(group1.Members.SecondVersion))
-                        writer.WriteAttributeString("members-minor-version", group1.Members.SecondVersion);
+                    if (!string.IsNullOrEmpty(targetGroup.Members.MainVersion))
+                        writer.WriteAttributeString("members-major-version", targetGroup.Members.MainVersion);
+                    if (!string.IsNullOrEmpty(targetGroup.Members.SecondVersion))
+                        writer.WriteAttributeString("members-minor-version", targetGroup.Members.SecondVersion);
                 }
 
 

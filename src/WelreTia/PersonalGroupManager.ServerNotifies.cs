@@ -803,13 +803,13 @@ namespace WelreTia
                                         // type, so an existing entry is updated in place and keeps
                                         // its identity rather than being duplicated; only title,
                                         // URL, create date and member URI are copied across.
-                                        GroupTopicInfo groupTopic1 = pGroup.RecommendGroupTopics.GetGroupTopic(groupTopic.ID, groupTopic.TopicType);
-                                        if (groupTopic1 != null)
+                                        GroupTopicInfo existingTopic = pGroup.RecommendGroupTopics.GetGroupTopic(groupTopic.ID, groupTopic.TopicType);
+                                        if (existingTopic != null)
                                         {
-                                            groupTopic1.Title = groupTopic.Title;
-                                            groupTopic1.URL = groupTopic.URL;
-                                            groupTopic1.CreateDate = groupTopic.CreateDate;
-                                            groupTopic1.MemberUri = groupTopic.MemberUri;
+                                            existingTopic.Title = groupTopic.Title;
+                                            existingTopic.URL = groupTopic.URL;
+                                            existingTopic.CreateDate = groupTopic.CreateDate;
+                                            existingTopic.MemberUri = groupTopic.MemberUri;
                                         }
                                         else
                                         {

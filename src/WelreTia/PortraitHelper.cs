@@ -128,11 +128,11 @@ namespace WelreTia
                     }
                     catch (WebException ex)
                     {
-                        HttpWebResponse resp2 = ex.Response as HttpWebResponse;
+                        HttpWebResponse errorResponse = ex.Response as HttpWebResponse;
                         // A 404 means the server has no picture for this uri. It is logged as a
                         // business event at the default level, whereas other web errors are logged
                         // at level 10.
-                        if (resp2 != null && resp2.StatusCode == HttpStatusCode.NotFound)
+                        if (errorResponse != null && errorResponse.StatusCode == HttpStatusCode.NotFound)
                         {
                             ClientLogger.WriteBizOperation("下载头像",
                                 string.Format("不存在,uri={0},crc={1}",
@@ -143,12 +143,12 @@ namespace WelreTia
                             ClientLogger.WriteBizOperation("下载头像", ex.ToString(), 10);
                         }
 
-                        if (resp2 != null)
+                        if (errorResponse != null)
                         {
-                            resp2.Close();
+                            errorResponse.Close();
                         }
 
-                        RecordErrorToSoldetia(resp2, "下载头像发生错误");
+                        RecordErrorToSoldetia(errorResponse, "下载头像发生错误");
                     }
                     catch (Exception ex)
                     {

@@ -183,8 +183,8 @@ namespace WelreTia
                                 _collectionFrequency = currentCollectionFrequency;
                                 isModifyed = true;
                             }
-                            XmlNode xmlNode2 = xml.SelectSingleNode("//UploadSize");
-                            int currentUploadSize = XmlHelper.ReadXmlAttributeInt32(xmlNode2, "size", _uploadSize);
+                            XmlNode uploadSizeNode = xml.SelectSingleNode("//UploadSize");
+                            int currentUploadSize = XmlHelper.ReadXmlAttributeInt32(uploadSizeNode, "size", _uploadSize);
                             if (_uploadSize != currentUploadSize)
                             {
                                 _uploadSize = currentUploadSize;

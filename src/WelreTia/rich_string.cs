@@ -291,7 +291,7 @@ namespace WelreTia
     /// </summary>
     public void Draw(Graphics g, Font font, Color foreColor, RectangleF rc, StringFormat fmt, ref int offset, bool calcMode)
     {
-      using (Font f2 = new Font("Times New Roman", font.Size, font.Style|FontStyle.Bold))
+      using (Font boldFont = new Font("Times New Roman", font.Size, font.Style|FontStyle.Bold))
       using (Font fUrl = new Font(font, font.Style | FontStyle.Underline))
       using (Brush bwhite = new SolidBrush(Color.White))
       using (Brush bpurple = new SolidBrush(Color.Purple))
@@ -616,7 +616,7 @@ namespace WelreTia
             {
               RectangleF rcDrawSusp = RectangleF.FromLTRB(fxOffSuspension, fTop - 3, rcCopy.Right, fBottom);
               fmt.Trimming = StringTrimming.Character;
-              g.DrawString("...", f2, bForeColor, rcDrawSusp, fmt);
+              g.DrawString("...", boldFont, bForeColor, rcDrawSusp, fmt);
             }
             else
             {
@@ -686,7 +686,7 @@ namespace WelreTia
       {
         _szPrefered = (SizeF)Size.Empty;
       }
-      using (Font f2 = new Font("Times New Roman", font.Size, font.Style|FontStyle.Bold))
+      using (Font boldFont = new Font("Times New Roman", font.Size, font.Style|FontStyle.Bold))
       using (Brush bForeColor = new SolidBrush(foreColor))
       {
         g.MeasureString("...", font);
@@ -736,7 +736,7 @@ namespace WelreTia
                   {
                     RectangleF rcDrawEndX = RectangleF.FromLTRB(xOff + EmoticonSize, fTop - 3, fRight, fBottom);
                     fmt.Trimming = StringTrimming.None;
-                    g.DrawString("...", f2, bForeColor, rcDrawEndX, fmt);
+                    g.DrawString("...", boldFont, bForeColor, rcDrawEndX, fmt);
                     bStop = false;
                   }
                 }
@@ -744,7 +744,7 @@ namespace WelreTia
               else
               {
                 RectangleF rcDrawEndX = RectangleF.FromLTRB(xOff - 2, fTop - 3, fRight, fBottom);
-                g.DrawString("...", f2, bForeColor, rcDrawEndX, fmt);
+                g.DrawString("...", boldFont, bForeColor, rcDrawEndX, fmt);
                 bStop = false;
               }
             }
@@ -807,7 +807,7 @@ namespace WelreTia
       using (Brush bSleectUrl = new SolidBrush(Color.Purple))
       using (StringFormat fmt = new StringFormat())
       using (Brush bForeColor = new SolidBrush(foreColor))
-      using (Font f2 = new Font("Times New Roman", font.Size, font.Style|FontStyle.Bold))
+      using (Font boldFont = new Font("Times New Roman", font.Size, font.Style|FontStyle.Bold))
       {
         fmt.Alignment = StringAlignment.Near;
         fmt.LineAlignment = StringAlignment.Near;
@@ -1153,7 +1153,7 @@ namespace WelreTia
               //adjust...
               RectangleF rcDrawSusp = RectangleF.FromLTRB(fLastRight, yOff - 3, rcCopy.Right, yOff + EmoticonSize);
               fmt.Trimming = StringTrimming.Character;
-              g.DrawString("...", f2, bForeColor, rcDrawSusp, fmt);
+              g.DrawString("...", boldFont, bForeColor, rcDrawSusp, fmt);
             }
             else
             {

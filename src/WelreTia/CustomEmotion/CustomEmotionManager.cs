@@ -1078,9 +1078,9 @@ namespace WelreTia.CustomEmotion
         /// <returns></returns>
         public bool ExistEmotionImage(string id)
         {
-            string path1 = GetOwnerEmotionImagePath(id);
-            string path2 = GetReceivedCustomEmotionImagePath(id);
-            return System.IO.File.Exists(path1) || System.IO.File.Exists(path2);
+            string ownPath = GetOwnerEmotionImagePath(id);
+            string receivedPath = GetReceivedCustomEmotionImagePath(id);
+            return System.IO.File.Exists(ownPath) || System.IO.File.Exists(receivedPath);
         }
 
 

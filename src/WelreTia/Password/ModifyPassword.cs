@@ -337,9 +337,9 @@ namespace WelreTia.Password
                         eventArgs.HttpStautsCode = Convert.ToInt32(response.StatusCode);
                         using (Stream streamResponse = response.GetResponseStream())
                         {
-                            using (StreamReader streamReader1 = new StreamReader(streamResponse, System.Text.Encoding.UTF8))
+                            using (StreamReader reader = new StreamReader(streamResponse, System.Text.Encoding.UTF8))
                             {
-                                responseBody = streamReader1.ReadToEnd();
+                                responseBody = reader.ReadToEnd();
                             }
                         }
                     }
@@ -469,9 +469,9 @@ namespace WelreTia.Password
                         eventArgs.HttpStautsCode = Convert.ToInt32(response.StatusCode);
                         using (Stream streamResponse = response.GetResponseStream())
                         {
-                            using (StreamReader streamReader1 = new StreamReader(streamResponse, System.Text.Encoding.UTF8))
+                            using (StreamReader reader = new StreamReader(streamResponse, System.Text.Encoding.UTF8))
                             {
-                                responseBody = streamReader1.ReadToEnd();
+                                responseBody = reader.ReadToEnd();
                             }
                         }
                     }
