@@ -807,7 +807,7 @@ namespace WelreTia
                 if (presence == null)
                 {
                     presence = "400";
-                    if ((int)Owner.Presence.MainPresence == 899)
+                    if (Owner.Presence.MainPresence == Zenmevio.Common.MainPresence.Hidden)
                     {
                         presence = "0";
                     }
@@ -907,7 +907,7 @@ namespace WelreTia
 
                     // The local copy of the user's own presence is set with the same 899-to-0,
                     // otherwise 400, rule used when the request was built.
-                    member.Presence.RealValue = (int)Owner.Presence.MainPresence == 899 ? 0 : 400;
+                    member.Presence.RealValue = Owner.Presence.MainPresence == Zenmevio.Common.MainPresence.Hidden ? 0 : 400;
 
                     List<PersonalGroupMember> members = new List<PersonalGroupMember>();
                     members.Add(member);
