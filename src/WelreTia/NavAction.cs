@@ -62,8 +62,7 @@ namespace WelreTia
 
                 if (match.Success)
                 {
-                    string temp = match.Value.ToString().Substring(2);
-                    string host = temp.Split(':')[0];
+                    string host = match.Value.ToString().Substring(2).Split(':')[0];
                     System.Net.IPAddress[] ipAdd = System.Net.Dns.GetHostAddresses(host);  //获取域名的IP地址
 
                     // When the host cannot be resolved, or resolving throws, the candidate IP

@@ -552,8 +552,7 @@ namespace WelreTia
         {
             try
             {
-                string tmp = xmlNode.InnerText;
-                LongSmsSetting_Old = (LongSMSSetting)Enum.Parse(typeof(LongSMSSetting), tmp);
+                LongSmsSetting_Old = (LongSMSSetting)Enum.Parse(typeof(LongSMSSetting), xmlNode.InnerText);
             }
             catch
             {
@@ -565,10 +564,9 @@ namespace WelreTia
         {
             try
             {
-                string tmp = xmlNode.InnerText;
                 // An unknown name falls back to Disable here, although the property's default when
                 // unset is Enable.
-                LongSmsSetting = new ProposedData<LongSMSSetting>(((LongSMSSetting)Enum.Parse(typeof(LongSMSSetting), tmp)));
+                LongSmsSetting = new ProposedData<LongSMSSetting>(((LongSMSSetting)Enum.Parse(typeof(LongSMSSetting), xmlNode.InnerText)));
             }
             catch
             {
