@@ -124,12 +124,12 @@ namespace WelreTia
     public class LightMultiMessageReceiver
     {
         /// <summary>
-        /// num is the number of ReceiveMessage calls needed before AllMessagesReceived fires. A num
-        /// of 0 or less fires on the first call.
+        /// messageCount is the number of ReceiveMessage calls needed before AllMessagesReceived fires.
+        /// A messageCount of 0 or less fires on the first call.
         /// </summary>
-        public LightMultiMessageReceiver(int num)
+        public LightMultiMessageReceiver(int messageCount)
         {
-            _num = num;
+            _messageCount = messageCount;
 
             Reset();
         }
@@ -148,7 +148,7 @@ namespace WelreTia
         {
             lock (this)
             {
-                _counter = _num;
+                _counter = _messageCount;
                 _context = context;
             }
         }
@@ -173,7 +173,7 @@ namespace WelreTia
             if (AllMessagesReceived != null) AllMessagesReceived(this, e);
         }
 
-        private int _num;
+        private int _messageCount;
         private int _counter;
         object _context;
     }
