@@ -233,21 +233,21 @@ namespace WelreTia
                 if (regStep == 1)
                 {
                     statusCode = response.Message.StatusCode;
-                    TimeSpan os = User.ServerTime - reg1RecTime;
-                    int elapse = (int)os.TotalMilliseconds;
+                    TimeSpan roundTrip = User.ServerTime - reg1RecTime;
+                    int elapse = (int)roundTrip.TotalMilliseconds;
                     // Example: sent at 10:00:00.000 and answered 250 ms later gives c="250".
-                    string y = string.Format("<QAA><reg1 a=\"{0}\" b=\"{1}\" c=\"{2}\"/></QAA>", reg1RecTime.ToString("yyyy-MM-dd HH:mm:ss"), statusCode, elapse);
-                    User.SoldetiaManager.Record(y);
+                    string record = string.Format("<QAA><reg1 a=\"{0}\" b=\"{1}\" c=\"{2}\"/></QAA>", reg1RecTime.ToString("yyyy-MM-dd HH:mm:ss"), statusCode, elapse);
+                    User.SoldetiaManager.Record(record);
                     regStep = 2;
                 }
 
                 else if (regStep == 2)
                 {
                     statusCode = response.Message.StatusCode;
-                    TimeSpan osy = User.ServerTime - reg2RecTime;
-                    int elapse = (int)osy.TotalMilliseconds;
-                    string y = string.Format("<QAA><reg2 a=\"{0}\" b=\"{1}\" c=\"{2}\"/></QAA>", reg2RecTime.ToString("yyyy-MM-dd HH:mm:ss"), statusCode, elapse);
-                    User.SoldetiaManager.Record(y);
+                    TimeSpan roundTrip = User.ServerTime - reg2RecTime;
+                    int elapse = (int)roundTrip.TotalMilliseconds;
+                    string record = string.Format("<QAA><reg2 a=\"{0}\" b=\"{1}\" c=\"{2}\"/></QAA>", reg2RecTime.ToString("yyyy-MM-dd HH:mm:ss"), statusCode, elapse);
+                    User.SoldetiaManager.Record(record);
                     regStep = 1;
                 }
             }
@@ -350,8 +350,8 @@ namespace WelreTia
 
         private void RecordErrorToSoldetia(string code, string summary)
         {
-            string y = string.Format("<RAA a=\"{0}\" b=\"{1}\" c=\"{2}\" d=\"{3}\"/>", User.ServerTime.ToString("yyyy-MM-dd HH:mm:ss"), code, "exception", summary);
-            User.SoldetiaManager.Record(y);
+            string record = string.Format("<RAA a=\"{0}\" b=\"{1}\" c=\"{2}\" d=\"{3}\"/>", User.ServerTime.ToString("yyyy-MM-dd HH:mm:ss"), code, "exception", summary);
+            User.SoldetiaManager.Record(record);
         }
 
         private void SipcAuth(SipResponse sipResponse)
