@@ -479,17 +479,16 @@ namespace WelreTia
 			var node = doc.SelectSingleNode("//applications").SelectSingleNode("application");
 			// Defaults to 200 when the application carries no status code, treating the
 			// cancellation as accepted.
-			int statusCode1 = 200;
+			int applicationStatus = 200;
 			if (node.Attributes["status-code"] != null)
 			{
-				statusCode1 = int.Parse(node.Attributes["status-code"].Value);
-				group.GroupInfo.StatusCode = statusCode1.ToString();
+				applicationStatus = int.Parse(node.Attributes["status-code"].Value);
+				group.GroupInfo.StatusCode = applicationStatus.ToString();
 			}
-			if (statusCode1 != 200)
+			if (applicationStatus != 200)
 			{
 				string errorMessage = string.Empty;
-				int statusCode = statusCode1;
-				switch (statusCode)
+				switch (applicationStatus)
 				{
 					case 404:
 						errorMessage = "找不到该申请！";
