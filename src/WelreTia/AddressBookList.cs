@@ -1107,23 +1107,23 @@ namespace WelreTia
                 {
                     if (param.Type == ActionType.update || param.Type == ActionType.add)
                     {
-                        foreach (AddressBookContact op1 in param.Contacts)
+                        foreach (AddressBookContact bookContact in param.Contacts)
                         {
-                            op1.PersonalInfo.InnerResetProposedProperties();
+                            bookContact.PersonalInfo.InnerResetProposedProperties();
                             // This undoes a bind change the user had proposed. If a contact was
                             // newly attached it is detached, and if it was detached the original
                             // is restored, so the local state matches the server again.
-                            if (op1.IsChangedBindRelation)
+                            if (bookContact.IsChangedBindRelation)
                             {
-                                if (op1.Contact != null)
+                                if (bookContact.Contact != null)
                                 {
-                                    op1.Contact = null;
+                                    bookContact.Contact = null;
                                 }
                                 else
                                 {
-                                    op1.Contact = op1.OriginalContact;
+                                    bookContact.Contact = bookContact.OriginalContact;
                                 }
-                                op1.IsChangedBindRelation = false;
+                                bookContact.IsChangedBindRelation = false;
                             }
                         }
                     }

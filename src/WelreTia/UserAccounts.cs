@@ -456,10 +456,10 @@ namespace WelreTia
             }
 
             String strMobile = XmlHelper.ReadXmlAttributeString(element, AN_MobileNo);
-            String strSid2 = XmlHelper.ReadXmlAttributeString(element, AN_Sid);
+            String savedSid = XmlHelper.ReadXmlAttributeString(element, AN_Sid);
             String sinternaID = XmlHelper.ReadXmlAttributeString(element, AN_InternalID);
 
-            if (mobileNo == strMobile && strSid == strSid2 && sinternaID == internalID)
+            if (mobileNo == strMobile && strSid == savedSid && sinternaID == internalID)
             {
                 return false;
             }
