@@ -1072,36 +1072,36 @@ namespace WelreTia
                 //分割单个属性
                 for (int i = 0; i < 4; i++)
                 {
-                    string[] array = oneList[i].Split(new char[] { '=' });
+                    string[] nameAndValue = oneList[i].Split(new char[] { '=' });
 
-                    switch (array[0])
+                    switch (nameAndValue[0])
                     {
                         case "Name":
-                            if (array.Length >= 2)
+                            if (nameAndValue.Length >= 2)
                             {
                                 //附加单个属性值
                                 sbName.Remove(0, sbName.Length);
-                                sbName.Append(array[1]);
+                                sbName.Append(nameAndValue[1]);
                             }
                             break;
                         case "Size":
-                            if (array.Length >= 2)
+                            if (nameAndValue.Length >= 2)
                             {
                                 //附加单个属性值
-                                float.TryParse(array[1], out fSize);
+                                float.TryParse(nameAndValue[1], out fSize);
                             }
                             break;
                         case "Style":
-                            if (array.Length >= 2)
+                            if (nameAndValue.Length >= 2)
                             {
                                 //附加单个属性值
-                                fontStyle = (FontStyle)Enum.Parse(typeof(FontStyle), array[1]);
+                                fontStyle = (FontStyle)Enum.Parse(typeof(FontStyle), nameAndValue[1]);
                             }
                             break;
                         case "Color":
-                            if (array.Length >= 2)
+                            if (nameAndValue.Length >= 2)
                             {
-                                ParseColor(array[1]);
+                                ParseColor(nameAndValue[1]);
                             }
                             break;
                     }
@@ -1123,26 +1123,26 @@ namespace WelreTia
             //字符串是以点号分隔的四个整数，分别是ARGB值
             try
             {
-                string[] array = input.Split(new char[] { '.' });
+                string[] argbParts = input.Split(new char[] { '.' });
                 int a = 0;
                 int r = 0;
                 int g = 0;
                 int b = 0;
-                for (int i = 0; i < array.Length; i++)
+                for (int i = 0; i < argbParts.Length; i++)
                 {
                     switch (i)
                     {
                         case 0:
-                            int.TryParse(array[i], out a);
+                            int.TryParse(argbParts[i], out a);
                             break;
                         case 1:
-                            int.TryParse(array[i], out r);
+                            int.TryParse(argbParts[i], out r);
                             break;
                         case 2:
-                            int.TryParse(array[i], out g);
+                            int.TryParse(argbParts[i], out g);
                             break;
                         case 3:
-                            int.TryParse(array[i], out b);
+                            int.TryParse(argbParts[i], out b);
                             break;
                     }
                 }

@@ -321,10 +321,10 @@ namespace WelreTia
 		{
 			lock (this.SyncRoot)
 			{
-				foreach (object obj in this._data.Values)
+				foreach (object value in this._data.Values)
 				{
-					if (obj is IDataCanProposed
-						&& ((IDataCanProposed)obj).HasProposedValue)
+					if (value is IDataCanProposed
+						&& ((IDataCanProposed)value).HasProposedValue)
 					{
 						return true;
 					}
@@ -341,11 +341,11 @@ namespace WelreTia
 		{
 			lock (this.SyncRoot)
 			{
-				foreach (object obj in this._data.Values)
+				foreach (object value in this._data.Values)
 				{
-					if (obj is IDataCanProposed)
+					if (value is IDataCanProposed)
 					{
-						((IDataCanProposed)obj).RemoveProposedValue();
+						((IDataCanProposed)value).RemoveProposedValue();
 					}
 				}
 			}
