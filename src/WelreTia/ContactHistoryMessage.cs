@@ -70,23 +70,23 @@ namespace WelreTia
 			rs._sender = new Player(contact.InternalId, contact.PersonalInfo.DisplayName, PlayerType.Contact);
 			rs._receiver.Add(new Player(user.InternalId, user.PersonalInfo.Nickname, PlayerType.User));
 
-			string temp;
+			string contactId;
 			if (IsByMobileNo)
 			{
-				temp = contact.PersonalInfo.MobileNo;
+				contactId = contact.PersonalInfo.MobileNo;
 			}
 			else
 			{
-				temp = contact.Uri.Id;
+				contactId = contact.Uri.Id;
 			}
 
 			// A by-number request for a contact with no mobile number falls back to the URI id, so
 			// the body is filled whenever Uri.Id is.
-			if (string.IsNullOrEmpty(temp))
+			if (string.IsNullOrEmpty(contactId))
 			{
-				temp = contact.Uri.Id;
+				contactId = contact.Uri.Id;
 			}
-			rs._body = temp;
+			rs._body = contactId;
 			return rs;
 		}
 

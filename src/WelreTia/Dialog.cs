@@ -744,8 +744,8 @@ namespace WelreTia
             // Size is the full encoded SIP message, headers included, not just the body text.
             int size = ((SipcMessage)req.Message).ToBinary().Length;
             string Ssize = size.ToString();
-            TimeSpan temp = User.ServerTime - this.ConverRecSendTime;
-            int value = (int)temp.TotalMilliseconds;
+            TimeSpan elapsed = User.ServerTime - this.ConverRecSendTime;
+            int value = (int)elapsed.TotalMilliseconds;
             string eventsLog = string.Format("<QAC a=\"{0}\" b=\"{1}\" c=\"{2}\" d=\"{3}\" e=\"{4}\" f=\"{5}\" />",
                 this.ConverRecSendTime.ToString("yyyy-MM-dd HH:mm:ss"), Statuscode, "send", MsgType, value, Ssize);
             Owner.SoldetiaManager.Record(eventsLog);

@@ -809,10 +809,10 @@ namespace WelreTia
         {
             get
             {
-                bool v2 = false;
-                if (_dic.ContainsKey("UseV2Protocol") && bool.TryParse(_dic["UseV2Protocol"], out v2))
+                bool useV2 = false;
+                if (_dic.ContainsKey("UseV2Protocol") && bool.TryParse(_dic["UseV2Protocol"], out useV2))
                 {
-                    return v2;
+                    return useV2;
                 }
                 return false;
             }
