@@ -783,14 +783,13 @@ namespace WelreTia.SOLDETIA
         {
             try
             {
-                string str;
-                if ((str = recordKey) != null)
+                if (recordKey != null)
                 {
-                    if (str == "Router")
+                    if (recordKey == "Router")
                     {
                         return Tracert.GetRouterString("www.messenger.example");
                     }
-                    if (str == "NetworkInterfaceType")
+                    if (recordKey == "NetworkInterfaceType")
                     {
                         return NetworkInfo.Instance.NetworkInterfaceTypeString;
                     }
