@@ -800,7 +800,7 @@ namespace WelreTia
                 if (node.Attributes["status-code"].Value == Convert.ToString(441))
                 {
                     String uri = node.Attributes["uri"].Value;
-                    cc = (Contact)Owner.ContactList.FindContact(uri);
+                    cc = Owner.ContactList.FindContact(uri);
                     // URIs that are not in the contact list are skipped, so they are missing from
                     // the message.
                     if (cc!= null)
