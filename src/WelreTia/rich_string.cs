@@ -347,8 +347,8 @@ namespace WelreTia
           }
           else 
           {
-            //magic number 16. emoticon size...
-            if(rc.Width < 16 && rc.Width < nMinSize)
+            //emoticon size...
+            if(rc.Width < EmoticonSize && rc.Width < nMinSize)
             {
               return;
             }
