@@ -610,9 +610,9 @@ namespace WelreTia
 						_LastInputAreaHeight = iv;
 						break;
 					case "ShowPortrait":
-						bool bv3 = false;
-						bool.TryParse(n.InnerText, out bv3);
-						_ShowPortrait = bv3;
+						bool showPortrait = false;
+						bool.TryParse(n.InnerText, out showPortrait);
+						_ShowPortrait = showPortrait;
 						break;
 					case "LastGroupX":
 						int.TryParse(n.InnerText, out iv);
@@ -770,77 +770,77 @@ namespace WelreTia
                         break;
                     case "LastX":
                         {
-                            int iv1 = 0;
-                            int.TryParse(n.InnerText, out iv1);
-                            _lastX = iv1;
+                            int parsed = 0;
+                            int.TryParse(n.InnerText, out parsed);
+                            _lastX = parsed;
                             break;
                         }
                     case "LastY":
                         {
-                            int iv1 = 0;
-                            int.TryParse(n.InnerText, out iv1);
-                            _lastY = iv1;
+                            int parsed = 0;
+                            int.TryParse(n.InnerText, out parsed);
+                            _lastY = parsed;
                             break;
                         }
                     case "LastWidth":
                         {
-                            int iv1 = 0;
-                            int.TryParse(n.InnerText, out iv1);
-                            _lastWidth = iv1;
+                            int parsed = 0;
+                            int.TryParse(n.InnerText, out parsed);
+                            _lastWidth = parsed;
                             break;
                         }
                     case "LastHeight":
                         {
-                            int iv1 = 0;
-                            int.TryParse(n.InnerText, out iv1);
-                            _lastHeight = iv1;
+                            int parsed = 0;
+                            int.TryParse(n.InnerText, out parsed);
+                            _lastHeight = parsed;
                             break;
                         }
                     case "LastInputAreaHeight":
                         {
-                            int iv1 = 0;
-                            int.TryParse(n.InnerText, out iv1);
-                            _LastInputAreaHeight = iv1;
+                            int parsed = 0;
+                            int.TryParse(n.InnerText, out parsed);
+                            _LastInputAreaHeight = parsed;
                             break;
                         }
                     case "ShowPortrait":
-                        bool bv3 = false;
-                        bool.TryParse(n.InnerText, out bv3);
-                        _ShowPortrait = bv3;
+                        bool showPortrait = false;
+                        bool.TryParse(n.InnerText, out showPortrait);
+                        _ShowPortrait = showPortrait;
                         break;
                     case "LastGroupX":
                         {
-                            int iv1 = 0;
-                            int.TryParse(n.InnerText, out iv1);
-                            _lastGroupX = iv1;
+                            int parsed = 0;
+                            int.TryParse(n.InnerText, out parsed);
+                            _lastGroupX = parsed;
                             break;
                         }
                     case "LastGroupY":
                         {
-                            int iv1 = 0;
-                            int.TryParse(n.InnerText, out iv1);
-                            _lastGroupY = iv1;
+                            int parsed = 0;
+                            int.TryParse(n.InnerText, out parsed);
+                            _lastGroupY = parsed;
                             break;
                         }
                     case "LastGroupWidth":
                         {
-                            int iv1 = 0;
-                            int.TryParse(n.InnerText, out iv1);
-                            _lastGroupWidth = iv1;
+                            int parsed = 0;
+                            int.TryParse(n.InnerText, out parsed);
+                            _lastGroupWidth = parsed;
                             break;
                         }
                     case "LastGroupHeight":
                         {
-                            int iv1 = 0;
-                            int.TryParse(n.InnerText, out iv1);
-                            _lastGroupHeight = iv1;
+                            int parsed = 0;
+                            int.TryParse(n.InnerText, out parsed);
+                            _lastGroupHeight = parsed;
                             break;
                         }
                     case "LastGroupInputAreaHeight":
                         {
-                            int iv1 = 0;
-                            int.TryParse(n.InnerText, out iv1);
-                            _lastGroupInputAreaHeight = iv1;
+                            int parsed = 0;
+                            int.TryParse(n.InnerText, out parsed);
+                            _lastGroupInputAreaHeight = parsed;
                             break;
                         }
                     case "DefaultShareContentSavePath":
@@ -848,16 +848,16 @@ namespace WelreTia
                         break;
                     case "WindowState":
                         {
-                            int iv1 = 0;
-                            int.TryParse(n.InnerText, out iv1);
-                            _WindowState = iv1;
+                            int parsed = 0;
+                            int.TryParse(n.InnerText, out parsed);
+                            _WindowState = parsed;
                             break;
                         }
                     case "GroupWindowState":
                         {
-                            int iv1 = 0;
-                            int.TryParse(n.InnerText, out iv1);
-                            _GroupWindowState = iv1;
+                            int parsed = 0;
+                            int.TryParse(n.InnerText, out parsed);
+                            _GroupWindowState = parsed;
                             break;
                         }
                     case "ShowPersonalGroupDetail":
@@ -1072,36 +1072,36 @@ namespace WelreTia
                 //分割单个属性
                 for (int i = 0; i < 4; i++)
                 {
-                    string[] array = oneList[i].Split(new char[] { '=' });
+                    string[] nameAndValue = oneList[i].Split(new char[] { '=' });
 
-                    switch (array[0])
+                    switch (nameAndValue[0])
                     {
                         case "Name":
-                            if (array.Length >= 2)
+                            if (nameAndValue.Length >= 2)
                             {
                                 //附加单个属性值
                                 sbName.Remove(0, sbName.Length);
-                                sbName.Append(array[1]);
+                                sbName.Append(nameAndValue[1]);
                             }
                             break;
                         case "Size":
-                            if (array.Length >= 2)
+                            if (nameAndValue.Length >= 2)
                             {
                                 //附加单个属性值
-                                float.TryParse(array[1], out fSize);
+                                float.TryParse(nameAndValue[1], out fSize);
                             }
                             break;
                         case "Style":
-                            if (array.Length >= 2)
+                            if (nameAndValue.Length >= 2)
                             {
                                 //附加单个属性值
-                                fontStyle = (FontStyle)Enum.Parse(typeof(FontStyle), array[1]);
+                                fontStyle = (FontStyle)Enum.Parse(typeof(FontStyle), nameAndValue[1]);
                             }
                             break;
                         case "Color":
-                            if (array.Length >= 2)
+                            if (nameAndValue.Length >= 2)
                             {
-                                ParseColor(array[1]);
+                                ParseColor(nameAndValue[1]);
                             }
                             break;
                     }
@@ -1123,26 +1123,26 @@ namespace WelreTia
             //字符串是以点号分隔的四个整数，分别是ARGB值
             try
             {
-                string[] array = input.Split(new char[] { '.' });
+                string[] argbParts = input.Split(new char[] { '.' });
                 int a = 0;
                 int r = 0;
                 int g = 0;
                 int b = 0;
-                for (int i = 0; i < array.Length; i++)
+                for (int i = 0; i < argbParts.Length; i++)
                 {
                     switch (i)
                     {
                         case 0:
-                            int.TryParse(array[i], out a);
+                            int.TryParse(argbParts[i], out a);
                             break;
                         case 1:
-                            int.TryParse(array[i], out r);
+                            int.TryParse(argbParts[i], out r);
                             break;
                         case 2:
-                            int.TryParse(array[i], out g);
+                            int.TryParse(argbParts[i], out g);
                             break;
                         case 3:
-                            int.TryParse(array[i], out b);
+                            int.TryParse(argbParts[i], out b);
                             break;
                     }
                 }

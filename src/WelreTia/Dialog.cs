@@ -744,8 +744,8 @@ namespace WelreTia
             // Size is the full encoded SIP message, headers included, not just the body text.
             int size = ((SipcMessage)req.Message).ToBinary().Length;
             string Ssize = size.ToString();
-            TimeSpan temp = User.ServerTime - this.ConverRecSendTime;
-            int value = (int)temp.TotalMilliseconds;
+            TimeSpan elapsed = User.ServerTime - this.ConverRecSendTime;
+            int value = (int)elapsed.TotalMilliseconds;
             string eventsLog = string.Format("<QAC a=\"{0}\" b=\"{1}\" c=\"{2}\" d=\"{3}\" e=\"{4}\" f=\"{5}\" />",
                 this.ConverRecSendTime.ToString("yyyy-MM-dd HH:mm:ss"), Statuscode, "send", MsgType, value, Ssize);
             Owner.SoldetiaManager.Record(eventsLog);
@@ -2553,8 +2553,8 @@ namespace WelreTia
             ShareContentFileType fileType = ShareContentFileType.Unknown;
             if (root.ChildNodes[1].Attributes["file-type"] != null)
             {
-                string str = root.ChildNodes[1].Attributes["file-type"].Value;
-                if (str == "direct-send-image")
+                string fileTypeName = root.ChildNodes[1].Attributes["file-type"].Value;
+                if (fileTypeName == "direct-send-image")
                 {
                     fileType = ShareContentFileType.DirectSendImage;
                 }

@@ -183,8 +183,8 @@ namespace WelreTia
                                 _collectionFrequency = currentCollectionFrequency;
                                 isModifyed = true;
                             }
-                            XmlNode xmlNode2 = xml.SelectSingleNode("//UploadSize");
-                            int currentUploadSize = XmlHelper.ReadXmlAttributeInt32(xmlNode2, "size", _uploadSize);
+                            XmlNode uploadSizeNode = xml.SelectSingleNode("//UploadSize");
+                            int currentUploadSize = XmlHelper.ReadXmlAttributeInt32(uploadSizeNode, "size", _uploadSize);
                             if (_uploadSize != currentUploadSize)
                             {
                                 _uploadSize = currentUploadSize;
@@ -566,10 +566,10 @@ namespace WelreTia
                     if (e != null) e.AppendChild(n);
                 }
 
-                var node2 = xmlDoc.SelectSingleNode("//uploadSize");
-                if (node2 != null)
+                var uploadSizeNode = xmlDoc.SelectSingleNode("//uploadSize");
+                if (uploadSizeNode != null)
                 {
-                    node2.InnerText = _uploadSize.ToString();
+                    uploadSizeNode.InnerText = _uploadSize.ToString();
                 }
                 else
                 {

@@ -291,7 +291,7 @@ namespace WelreTia
     /// </summary>
     public void Draw(Graphics g, Font font, Color foreColor, RectangleF rc, StringFormat fmt, ref int offset, bool calcMode)
     {
-      using (Font f2 = new Font("Times New Roman", font.Size, font.Style|FontStyle.Bold))
+      using (Font boldFont = new Font("Times New Roman", font.Size, font.Style|FontStyle.Bold))
       using (Font fUrl = new Font(font, font.Style | FontStyle.Underline))
       using (Brush bwhite = new SolidBrush(Color.White))
       using (Brush bpurple = new SolidBrush(Color.Purple))
@@ -347,8 +347,8 @@ namespace WelreTia
           }
           else 
           {
-            //magic number 16. emoticon size...
-            if(rc.Width < 16 && rc.Width < nMinSize)
+            //emoticon size...
+            if(rc.Width < EmoticonSize && rc.Width < nMinSize)
             {
               return;
             }
@@ -616,7 +616,7 @@ namespace WelreTia
             {
               RectangleF rcDrawSusp = RectangleF.FromLTRB(fxOffSuspension, fTop - 3, rcCopy.Right, fBottom);
               fmt.Trimming = StringTrimming.Character;
-              g.DrawString("...", f2, bForeColor, rcDrawSusp, fmt);
+              g.DrawString("...", boldFont, bForeColor, rcDrawSusp, fmt);
             }
             else
             {
@@ -686,7 +686,7 @@ namespace WelreTia
       {
         _szPrefered = (SizeF)Size.Empty;
       }
-      using (Font f2 = new Font("Times New Roman", font.Size, font.Style|FontStyle.Bold))
+      using (Font boldFont = new Font("Times New Roman", font.Size, font.Style|FontStyle.Bold))
       using (Brush bForeColor = new SolidBrush(foreColor))
       {
         g.MeasureString("...", font);
@@ -736,7 +736,7 @@ namespace WelreTia
                   {
                     RectangleF rcDrawEndX = RectangleF.FromLTRB(xOff + EmoticonSize, fTop - 3, fRight, fBottom);
                     fmt.Trimming = StringTrimming.None;
-                    g.DrawString("...", f2, bForeColor, rcDrawEndX, fmt);
+                    g.DrawString("...", boldFont, bForeColor, rcDrawEndX, fmt);
                     bStop = false;
                   }
                 }
@@ -744,7 +744,7 @@ namespace WelreTia
               else
               {
                 RectangleF rcDrawEndX = RectangleF.FromLTRB(xOff - 2, fTop - 3, fRight, fBottom);
-                g.DrawString("...", f2, bForeColor, rcDrawEndX, fmt);
+                g.DrawString("...", boldFont, bForeColor, rcDrawEndX, fmt);
                 bStop = false;
               }
             }
@@ -807,7 +807,7 @@ namespace WelreTia
       using (Brush bSleectUrl = new SolidBrush(Color.Purple))
       using (StringFormat fmt = new StringFormat())
       using (Brush bForeColor = new SolidBrush(foreColor))
-      using (Font f2 = new Font("Times New Roman", font.Size, font.Style|FontStyle.Bold))
+      using (Font boldFont = new Font("Times New Roman", font.Size, font.Style|FontStyle.Bold))
       {
         fmt.Alignment = StringAlignment.Near;
         fmt.LineAlignment = StringAlignment.Near;
@@ -854,8 +854,8 @@ namespace WelreTia
             // recorded separately in bEndWithReturnLine.
             string[] lines = strAnalyzing.Split(sizes, StringSplitOptions.RemoveEmptyEntries);
             int ndx = 0;
-            int num1 = lines.GetUpperBound(0);
-            for (ndx = 0; ndx <= num1; ndx++)
+            int lastLine = lines.GetUpperBound(0);
+            for (ndx = 0; ndx <= lastLine; ndx++)
             {
               strAnalyzing = lines[ndx];
               SizeF sMeasure = SizeF.Empty;
@@ -900,7 +900,7 @@ namespace WelreTia
                   {
                     fmt.Trimming = StringTrimming.EllipsisCharacter;
                     RectangleF rcLine = new RectangleF(xOff, yOff, layoutArea.Width, layoutArea.Height);
-                    if (ndx + 1 < num1)
+                    if (ndx + 1 < lastLine)
                     {
                       if (xOff + sMeasure.Width + nMinSize + 1 <= fRight)
                       {
@@ -1023,7 +1023,7 @@ namespace WelreTia
                 }
               }
 
-              if (ndx != num1 && xOff != 0)
+              if (ndx != lastLine && xOff != 0)
               {
                 currentLines++;
                 if (maxLines > 0)
@@ -1153,7 +1153,7 @@ namespace WelreTia
               //adjust...
               RectangleF rcDrawSusp = RectangleF.FromLTRB(fLastRight, yOff - 3, rcCopy.Right, yOff + EmoticonSize);
               fmt.Trimming = StringTrimming.Character;
-              g.DrawString("...", f2, bForeColor, rcDrawSusp, fmt);
+              g.DrawString("...", boldFont, bForeColor, rcDrawSusp, fmt);
             }
             else
             {
@@ -1215,8 +1215,8 @@ namespace WelreTia
             string[] sizes = new string[] { "\n" };
             string[] lines = strAnalyzing.Split(sizes, StringSplitOptions.RemoveEmptyEntries);
             int ndx = 0;
-            int num1 = lines.GetUpperBound(0);
-            for (ndx = 0; ndx <= num1; ndx++)
+            int lastLine = lines.GetUpperBound(0);
+            for (ndx = 0; ndx <= lastLine; ndx++)
             {
               strAnalyzing = lines[ndx];
               SizeF sMeasure = SizeF.Empty;
@@ -1291,7 +1291,7 @@ namespace WelreTia
                 yOff += nlineHeight;
               }
 
-              if (ndx != num1 && xOff != 0)
+              if (ndx != lastLine && xOff != 0)
               {
                 currentLines++;
                 if (maxLines > 0)
@@ -1386,9 +1386,9 @@ namespace WelreTia
               string[] sizes = new string[] { "\n" };
               string[] lines = strAnalyzing.Split(sizes, StringSplitOptions.RemoveEmptyEntries);
               int ndx = 0;
-              int num1 = lines.GetUpperBound(0);
+              int lastLine = lines.GetUpperBound(0);
 
-              for (ndx = 0; ndx <= num1; ndx++)
+              for (ndx = 0; ndx <= lastLine; ndx++)
               {
                 strAnalyzing = lines[ndx];
                 SizeF sMeasure = SizeF.Empty;
@@ -1426,7 +1426,7 @@ namespace WelreTia
                 }
 
                 xOff = xOff + sMeasure.Width;
-                if (ndx != num1 && xOff != 0)
+                if (ndx != lastLine && xOff != 0)
                 {
                   if (bounds.Width < xOff)
                   {

@@ -727,8 +727,7 @@ namespace WelreTia
             foreach (Contact contact in inviteList)
             {
                 msg.Receivers.Add(new Player(contact.InternalId, contact.DisplayName,PlayerType.Contact));
-                string str = contact.DisplayName + "（" + contact.Uri.Sid + "）";
-                sbDes.Append(str);
+                sbDes.Append(contact.DisplayName + "（" + contact.Uri.Sid + "）");
                 sbDes.Append("、");
             }
             // This drops the trailing separator. For example, contacts A (1) and B (2) inviting to
@@ -801,7 +800,7 @@ namespace WelreTia
                 if (node.Attributes["status-code"].Value == Convert.ToString(441))
                 {
                     String uri = node.Attributes["uri"].Value;
-                    cc = (Contact)Owner.ContactList.FindContact(uri);
+                    cc = Owner.ContactList.FindContact(uri);
                     // URIs that are not in the contact list are skipped, so they are missing from
                     // the message.
                     if (cc!= null)
