@@ -141,7 +141,9 @@ namespace Zenmevio.Tests
                 string chess = Create(alice, "Chess Club", 3);
                 bob.Ok("PGApplyGroup", "<args><group uri=\"" + chess + "\" nickname=\"Bob\" desc=\"\"/></args>");
                 alice.Ok("PGHandleApplication", Authorize(chess, Bob, "1"));
-                // the joiner's client sets its presence in the group (PersonalGroupManager.AsyncSetPresence)
+                // the stand-in answers the owner before it adds the member: the joiner's client sets
+                // its presence in the group (PersonalGroupManager.AsyncSetPresence) once told it is in
+                bob.Event("PGJoinGroupResult");
                 Assert.Equal(200, bob.Service("PGSetPresence", "<args><groups><group uri=\"" + chess + "\"><presence><basic value=\"400\" client-type=\"PC\"/></presence></group></groups></args>").StatusCode);
                 // as LoadGroupsPresenceChangedXmlNode reads it (bob's sign-in told Tea Club before)
                 XmlNode told = null;
