@@ -1,6 +1,6 @@
 // ZenmevioServer: ring-back tones. A user's tone (Personal's ring-back-tone, or the one set for a
 // buddy alone) goes in the presence the buddy gets, as the ring-back-tone element that
-// ContactList.V4 hands to Presence.LoadCrbtXmlNode; DownloadCrbt buys the tone a buddy plays into
+// ContactListV4 hands to Presence.LoadCrbtXmlNode; DownloadCrbt buys the tone a buddy plays into
 // the user's own tones (Personal's ring-back-tones), SetCrbtToBuddy sets one of those for all
 // callers or for one buddy. Results are the Crbt codes UserPresence reads (results@code).
 using System.Collections.Generic;
