@@ -315,7 +315,7 @@ namespace Zenmevio.Tests
                 alice.PersonalInfo.Portrait.Dispose();
                 Assert.Equal(120, alice.PersonalInfo.Portrait.Width);
                 // the downloaded picture saves to a file as 保存对方头像 saves it (Image.Save)
-                string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "c12-portrait-" + server.Port + ".jpg");
+                string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "portrait-" + server.Port + ".jpg");
                 alice.PersonalInfo.Portrait.Save(file);
                 using (Image saved = Image.FromFile(file)) Assert.Equal(120, saved.Width);
                 System.IO.File.Delete(file);

@@ -22,7 +22,7 @@ namespace Zenmevio.Tests
     /// </summary>
     public class HistoryJobTests : IDisposable
     {
-        readonly string _dir = Path.Combine(Path.GetTempPath(), "f23-" + Guid.NewGuid().ToString("N"));
+        readonly string _dir = Path.Combine(Path.GetTempPath(), "history-" + Guid.NewGuid().ToString("N"));
         readonly List<string> _calls = new List<string>();
         readonly User _user;
         readonly IFrameworkWindow _framework;

@@ -26,7 +26,7 @@ namespace Zenmevio.Tests
         {
             string dir = Path.GetDirectoryName(typeof(Server).Assembly.Location);
             _server = StandIn.NewServer();
-            _updates = Path.Combine(Path.GetTempPath(), "i26-updates-" + Guid.NewGuid().ToString("N"));
+            _updates = Path.Combine(Path.GetTempPath(), "updates-" + Guid.NewGuid().ToString("N"));
             _server.UpdatesDir = _updates;
             _server.WeatherFile = Path.Combine(dir, "weather.xml");
             _server.Start();
