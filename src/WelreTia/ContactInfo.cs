@@ -884,7 +884,7 @@ namespace WelreTia
 				// The target group is recovered from the context attached to the request in
 				// AsyncSetContactInfo. If that context is missing, the local group update is
 				// skipped.
-				ParamForBiz op = ((e.Response.Request as SipRequest).Context as AsyncBizOperation).ContextForBiz as ParamForBiz;
+				ParamForBiz op = (e.Response.Request.Context as AsyncBizOperation).ContextForBiz as ParamForBiz;
 				if (!String.IsNullOrEmpty(buddyLists) && op !=null )
 				{
 					int? target = op.Int1;

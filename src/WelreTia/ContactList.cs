@@ -2015,14 +2015,14 @@ namespace WelreTia
                             Owner.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs(Zenmevio.Client.Resource.StringTable.MsgAddBuddyOperationToLimit, 156), op);
                             break;
                         case 420:
-                            ZenmevioErrorEventArgs errorEventArgs1 = new ZenmevioErrorEventArgs(Zenmevio.Client.Resource.StringTable.ContactList.ResponseOfVerifyFailed);
-                            errorEventArgs1.ErrorCode = (int)status;
-                            op.FireZenmevioErrorInUiThread(errorEventArgs1);
+                            ZenmevioErrorEventArgs verifyFailedArgs = new ZenmevioErrorEventArgs(Zenmevio.Client.Resource.StringTable.ContactList.ResponseOfVerifyFailed);
+                            verifyFailedArgs.ErrorCode = status;
+                            op.FireZenmevioErrorInUiThread(verifyFailedArgs);
                             break;
                         case 421:
-                            ZenmevioErrorEventArgs errorEventArgs2 = new ZenmevioErrorEventArgs(Zenmevio.Client.Resource.StringTable.ContactList.ResponseOfNeedVerify);
-                            errorEventArgs2.ErrorCode = (int)status;
-                            op.FireZenmevioErrorInUiThread(errorEventArgs2);
+                            ZenmevioErrorEventArgs needVerifyArgs = new ZenmevioErrorEventArgs(Zenmevio.Client.Resource.StringTable.ContactList.ResponseOfNeedVerify);
+                            needVerifyArgs.ErrorCode = status;
+                            op.FireZenmevioErrorInUiThread(needVerifyArgs);
                             break;
                         default:
                             Owner.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs(Zenmevio.Client.Resource.StringTable.MsgUnknownError, 10), op);
@@ -2116,14 +2116,14 @@ namespace WelreTia
                         Owner.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs(Zenmevio.Client.Resource.StringTable.MsgAddBuddyOperationToLimit, 156), op);
                         break;
                     case 420:
-                        ZenmevioErrorEventArgs errorEventArgs1 = new ZenmevioErrorEventArgs(Zenmevio.Client.Resource.StringTable.ContactList.ResponseOfVerifyFailed);
-                        errorEventArgs1.ErrorCode = (int)status;
-                        Owner.FireZenmevioErrorInUiThread(errorEventArgs1, op);
+                        ZenmevioErrorEventArgs verifyFailedArgs = new ZenmevioErrorEventArgs(Zenmevio.Client.Resource.StringTable.ContactList.ResponseOfVerifyFailed);
+                        verifyFailedArgs.ErrorCode = status;
+                        Owner.FireZenmevioErrorInUiThread(verifyFailedArgs, op);
                         break;
                     case 421:
-                        ZenmevioErrorEventArgs errorEventArgs2 = new ZenmevioErrorEventArgs(Zenmevio.Client.Resource.StringTable.ContactList.ResponseOfNeedVerify);
-                        errorEventArgs2.ErrorCode = (int)status;
-                        Owner.FireZenmevioErrorInUiThread(errorEventArgs2, op);
+                        ZenmevioErrorEventArgs needVerifyArgs = new ZenmevioErrorEventArgs(Zenmevio.Client.Resource.StringTable.ContactList.ResponseOfNeedVerify);
+                        needVerifyArgs.ErrorCode = status;
+                        Owner.FireZenmevioErrorInUiThread(needVerifyArgs, op);
                         break;
                     default:
                         Owner.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs(Zenmevio.Client.Resource.StringTable.MsgUnknownError, 10), op);
@@ -3077,8 +3077,8 @@ namespace WelreTia
         {
             SipRequest req = e.Request;
             DateTime recvTime = User.ServerTime;
-            string eventName = ((SipcEventHeader)req.Message.Event).Value;
-            string i = ((SipcCallIdHeader)req.Message.CallId).Value;
+            string eventName = req.Message.Event.Value;
+            string i = req.Message.CallId.Value;
             string q = req.Message.CSeq.Number.ToString();
             string strData = string.Empty;
             string method = req.Message.Method;
@@ -3095,12 +3095,12 @@ namespace WelreTia
 
             Owner.SoldetiaManager.Record(strData);
 
-            if (req.Message.Event == null || ((SipcEventHeader)req.Message.Event).Name == null)
+            if (req.Message.Event == null || req.Message.Event.Name == null)
             {
                 return;
             }
 
-            switch (((SipcEventHeader)req.Message.Event).Value)
+            switch (req.Message.Event.Value)
             {
                 case "contact":
                     notify_EventContact(req);

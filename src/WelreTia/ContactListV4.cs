@@ -261,7 +261,7 @@ namespace WelreTia
 
                 // Elapsed time is measured in whole milliseconds by server time. For example, sent
                 // at 10:00:00.250 and answered at 10:00:01.000 gives 750.
-                TimeSpan timeSpan = (TimeSpan)(User.ServerTime - _addBuddyTime);
+                TimeSpan timeSpan = User.ServerTime - _addBuddyTime;
                 int intSpan = (int)timeSpan.TotalMilliseconds;
                 // The record carries a = send time, b = status code, c = elapsed milliseconds, i =
                 // call ID and q = CSeq.

@@ -77,7 +77,7 @@ namespace WelreTia
 		/// </summary>
 		public int NewLineInterval
 		{
-			get { return (int)(ProposedData<int>)InnerGetPropertyValue("NewLineInterval", new ProposedData<int>(10)); }
+			get { return (int)InnerGetPropertyValue("NewLineInterval", new ProposedData<int>(10)); }
 		}
 
 		/// <summary>
@@ -85,7 +85,7 @@ namespace WelreTia
 		/// </summary>
 		public ProposedData<bool> ShowTimestampEveryMsg
 		{
-			get { return (ProposedData<bool>)InnerGetPropertyValue("ShowTimestampEveryMsg", new ProposedData<bool>(true)); }
+			get { return InnerGetPropertyValue("ShowTimestampEveryMsg", new ProposedData<bool>(true)); }
 			internal set { InnerSetPropertyValue("ShowTimestampEveryMsg", value); }
 		}
 
@@ -95,14 +95,14 @@ namespace WelreTia
 		[ConfigCategory( ConfigCategory.User)]
 		public ProposedData<bool> ShowLatestMessages
 		{
-			get { return (ProposedData<bool>)InnerGetPropertyValue("ShowLatestMessages", new ProposedData<bool>(false)); }
+			get { return InnerGetPropertyValue("ShowLatestMessages", new ProposedData<bool>(false)); }
 			internal set { InnerSetPropertyValue("ShowLatestMessages", value); }
 		}
 
 		[ConfigCategory(ConfigCategory.User)]
 		public ProposedData<bool> AutoReplyEnabled
 		{
-			get { return (ProposedData<bool>)InnerGetPropertyValue("AutoReplyEnabled", new ProposedData<bool>(false)); }
+			get { return InnerGetPropertyValue("AutoReplyEnabled", new ProposedData<bool>(false)); }
 			internal set { InnerSetPropertyValue("AutoReplyEnabled", value); }
 		}
 
@@ -115,7 +115,7 @@ namespace WelreTia
 		{
 			get
 			{
-				ProposedData<bool> d = (ProposedData<bool>)InnerGetPropertyValue("MessageToSMS", new ProposedData<bool>(false));
+				ProposedData<bool> d = InnerGetPropertyValue("MessageToSMS", new ProposedData<bool>(false));
 				return d; 
 			}
 			internal set { InnerSetPropertyValue("MessageToSMS", value); }
@@ -142,7 +142,7 @@ namespace WelreTia
 		[ConfigCategory(ConfigCategory.User)]
 		public ProposedData<bool> SendMessageByEnterKey
 		{
-			get { return (ProposedData<bool>)InnerGetPropertyValue("EnterToSend", new ProposedData<bool>(true)); }
+			get { return InnerGetPropertyValue("EnterToSend", new ProposedData<bool>(true)); }
 			set { InnerSetPropertyValue("EnterToSend", value); }
 		}
 
@@ -154,7 +154,7 @@ namespace WelreTia
 		{
 			get
 			{
-				return (ProposedData<int>)InnerGetPropertyValue("AutoReplyIndex", new ProposedData<int>(0));
+				return InnerGetPropertyValue("AutoReplyIndex", new ProposedData<int>(0));
 			}
 			internal set
 			{
@@ -172,7 +172,7 @@ namespace WelreTia
 		{
 			get
 			{
-				string s = (string)InnerGetPropertyValue("MsgHistoryColor", "#808080");
+				string s = InnerGetPropertyValue("MsgHistoryColor", "#808080");
 				return s;
 			}
 		}
@@ -225,7 +225,7 @@ namespace WelreTia
 		[ConfigCategory(ConfigCategory.User)]
 		public ProposedData<bool> FetionEmotionEnabled
 		{
-			get { return (ProposedData<bool>)InnerGetPropertyValue("FetionEmotionEnabled", new ProposedData<bool>(true)); }
+			get { return InnerGetPropertyValue("FetionEmotionEnabled", new ProposedData<bool>(true)); }
 			set { InnerSetPropertyValue("FetionEmotionEnabled", value); }
 		}
 
@@ -245,7 +245,7 @@ namespace WelreTia
 		[ConfigCategory(ConfigCategory.User)]
 		public ProposedData<bool> CustomEmotionEnabled
 		{
-			get { return (ProposedData<bool>)InnerGetPropertyValue("CustomEmotionEnabled", new ProposedData<bool>(true)); }
+			get { return InnerGetPropertyValue("CustomEmotionEnabled", new ProposedData<bool>(true)); }
 			set { InnerSetPropertyValue("CustomEmotionEnabled", value); }
 		}
 

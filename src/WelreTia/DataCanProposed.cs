@@ -14,7 +14,7 @@ namespace WelreTia
 
         public ProposedData()
         {
-            _original = (T)ReflectionHelper.GetDefaultValue<T>();
+            _original = ReflectionHelper.GetDefaultValue<T>();
         }
 
         public ProposedData(T val)

@@ -211,7 +211,7 @@ namespace WelreTia
             // acceptance even if sending later fails.
             this.Status = IVRParticipantStatus.Accept;
             SipInviteResponse sipInviteResp = new SipInviteResponse(_ivrRequest);
-            sipInviteResp.Message.AddHeader(new SipcFromHeader((_ivrRequest.Message.From as SipcFromHeader).Value));
+            sipInviteResp.Message.AddHeader(new SipcFromHeader(_ivrRequest.Message.From.Value));
             sipInviteResp.Message.Body = GetInviteBody();
 
 

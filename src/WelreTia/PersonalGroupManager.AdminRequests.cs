@@ -442,7 +442,7 @@ namespace WelreTia
             {
                 // Without the upload address there is nowhere to post, so the upload fails before
                 // any image work.
-                if (string.IsNullOrEmpty(((PersonalGroup)item).GroupInfo.SetGroupPortraitHds))
+                if (string.IsNullOrEmpty(item.GroupInfo.SetGroupPortraitHds))
                 {
                     if (op != null)
                     {
@@ -486,7 +486,7 @@ namespace WelreTia
                         
                         // The group URI is URL-encoded because it is passed as a query-string
                         // value.
-                        string url = ((PersonalGroup)item).GroupInfo.SetGroupPortraitHds + "?group-uri=" + HttpWebRequestHelper.UrlEncode(item.Uri.Raw);
+                        string url = item.GroupInfo.SetGroupPortraitHds + "?group-uri=" + HttpWebRequestHelper.UrlEncode(item.Uri.Raw);
                         req = ConnectionFactory.CreateHttpWebRequest(url, this.Owner, true, true);
                         req.ContentType = "image/jpeg";
                         using (Stream reqStream = req.GetRequestStream())

@@ -151,7 +151,7 @@ namespace WelreTia
 							}
 
 							int groupCount = 0;
-							var glist = doc.DocumentElement.SelectSingleNode("group-list") as XmlNode;
+							var glist = doc.DocumentElement.SelectSingleNode("group-list");
 							if (glist != null)
 							{
 								groupCount = glist.ChildNodes.Count;

@@ -23,7 +23,7 @@ namespace WelreTia
 
                 if (value != null)
                 {
-                    ((rich_string)_richGroupNickName).plane_text = value.Value;
+                    _richGroupNickName.plane_text = value.Value;
 
                     // For a member's info, the group nickname also becomes the contact's displayed
                     // name.
@@ -107,7 +107,7 @@ namespace WelreTia
         /// </summary>
         public virtual void Dispose()
         {
-            ((rich_string)_richGroupNickName).plane_text = string.Empty;
+            _richGroupNickName.plane_text = string.Empty;
         }
     }
 }

@@ -994,7 +994,7 @@ namespace WelreTia
         /// </summary>
         private void DoReceiveRegistrationNotify(SipRequest req)
         {
-            SipcEventHeader ev = req.Message.Event as SipcEventHeader;
+            SipcEventHeader ev = req.Message.Event;
             if (ev == null || ev.Value != ConstTable.SipCommand.Registration || string.IsNullOrEmpty(req.Message.Body))
             {
                 return;

@@ -158,7 +158,7 @@ namespace WelreTia
             writer.WriteAttributeString( "buddy-lists", groupIDs );
 
             // A null relation status is written as "0".
-            writer.WriteAttributeString( "relation-status", ( ( int? ) this.RelationStatus ?? 0 ).ToString() );
+            writer.WriteAttributeString( "relation-status", ( this.RelationStatus ?? 0 ).ToString() );
 
             writer.WriteAttributeString( "online-notify", ( this.OnlineNotify ? "1" : "0" ) );
             

@@ -172,7 +172,7 @@ namespace WelreTia.DataBase
             const string sqlSelect = "SELECT DISTINCT [Uri] FROM [vPlayerRef] WHERE [RefCount] = 0";
             // URIs are collected first and deleted only after the reader is closed, so the reads
             // and deletes do not overlap on the connection.
-            using (SQLiteDataReader reader = (SQLiteDataReader)_dbHelper.ExecuteReader(sqlSelect, null))
+            using (SQLiteDataReader reader = _dbHelper.ExecuteReader(sqlSelect, null))
             {
                 while (reader.Read())
                 {
@@ -198,7 +198,7 @@ namespace WelreTia.DataBase
                              + "(SELECT DISTINCT ReceiverUri FROM vMessage vMessage_1)) ORDER BY [Name]";
             try
             {
-                using (SQLiteDataReader reader = (SQLiteDataReader)_dbHelper.ExecuteReader(sql, null))
+                using (SQLiteDataReader reader = _dbHelper.ExecuteReader(sql, null))
                 {
                     List<Player> players = new List<Player>();
 
@@ -228,7 +228,7 @@ namespace WelreTia.DataBase
             const string sql = "SELECT * FROM [Player] WHERE Type = @Type ORDER BY [Name]";
             try
             {
-                using (SQLiteDataReader reader = (SQLiteDataReader)_dbHelper.ExecuteReader(sql, (int)playType))
+                using (SQLiteDataReader reader = _dbHelper.ExecuteReader(sql, (int)playType))
                 {
                     List<Player> players = new List<Player>();
 
@@ -505,7 +505,7 @@ namespace WelreTia.DataBase
                              + "AND [Status] <> 3 ORDER BY [Time] ASC";
             try
             {
-                SQLiteDataReader reader = ((SQLiteDataReader) _dbHelper.ExecuteReader(sql, (int) type));
+                SQLiteDataReader reader = _dbHelper.ExecuteReader(sql, (int) type);
                 IList<TMessage> messages = ParseMessage<TMessage>(reader);
                 return messages;
             }
@@ -521,7 +521,7 @@ namespace WelreTia.DataBase
             const string sql = "SELECT * FROM [vMessage] WHERE [Status] <> 3 ORDER BY [Time] ASC";
             try
             {
-                SQLiteDataReader reader = ((SQLiteDataReader) _dbHelper.ExecuteReader(sql, null));
+                SQLiteDataReader reader = _dbHelper.ExecuteReader(sql, null);
                 IList<TMessage> messages = ParseMessage<TMessage>(reader);
                 return messages;
             }

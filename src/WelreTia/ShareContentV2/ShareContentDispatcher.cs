@@ -1141,7 +1141,7 @@ namespace WelreTia.ShareContentV2
                         }
                         else
                         {
-                            Contact c = ((ShareContent)_sc).CurrentDialog.Participants[0].Contact;
+                            Contact c = _sc.CurrentDialog.Participants[0].Contact;
                             WelreTia.P2P.ICE.Peer peer = new WelreTia.P2P.ICE.Peer(c.Uri.Sid, c.InternalId);
                             // The receiver writes through TransportingFile, which keeps the resume
                             // temp file and its completed size.

@@ -450,7 +450,7 @@ namespace Zenmevio.Client.Pc
             {
                 // For a phone-number contact, or when the raw presence value is 499, the
                 // conversation is created at once instead of waiting for the first send.
-                if (contact.Type == Zenmevio.Common.ContactType.PhoneContact || (int)contact.Presence.RealValue == 499)
+                if (contact.Type == Zenmevio.Common.ContactType.PhoneContact || contact.Presence.RealValue == 499)
                 {
                     initConversation();
                 }

@@ -1094,7 +1094,7 @@ namespace Zenmevio.Client.Pc
                 // WM_SIZE with a wParam of 0 (SIZE_RESTORED). The first such message sets the
                 // background and scrolls history to the end; later ones only redo the background
                 // when a change was deferred while minimized.
-                if (m.WParam.ToInt32() == (int)0)
+                if (m.WParam.ToInt32() == 0)
                 {
                     if (firstShow)
                     {

@@ -373,7 +373,7 @@ namespace Zenmevio.Client.Pc
             // Leaves room for the custom title bar (0x1b = 27 px on top) and the bottom area (0x2b
             // = 43 px), so the docked login control stays inside the skinned frame.
             base.Padding = new Padding(4, 0x1b, 4, 0x2b);
-            this.Controls.Add((Control)this._main_form.AccountManager.EntryPointControl);
+            this.Controls.Add(this._main_form.AccountManager.EntryPointControl);
             this._main_form.AccountManager.EntryPointControl.Focus();
             EntryPointControl control = (EntryPointControl)this._main_form.AccountManager.EntryPointControl;
             control.SetAcceptButton(this);

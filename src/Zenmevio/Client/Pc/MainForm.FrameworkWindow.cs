@@ -411,7 +411,7 @@ namespace Zenmevio.Client.Pc
             this._mgrAccount = new UserAccountManager(this);
             this._mgrAccount.EntryPointControl.Dock = DockStyle.Fill;
             this._mgrAccount.BeforeUserLogOut += new EventHandler<ZenmevioCancelEventArgs>(this._mgrAccount_BeforeUserLogOut);
-            base.Controls.Add((Control)this.AccountManager.EntryPointControl);
+            base.Controls.Add(this.AccountManager.EntryPointControl);
             this._mgrAccount.CurrentUser.Configuration.LoadWndUserCfg();
             this._mgrAccount.CurrentUser.Configuration.UserSetting.MainWindowSetting.PropertiesChanged += new EventHandler<PropertiesChangedEventArgs>(this.MainWindowSetting_PropertiesChanged);
             this.CurrentUser.StatusChanged += new EventHandler<UserSatusChangedEventArgs>(this.CurrentUser_StatusChanged);

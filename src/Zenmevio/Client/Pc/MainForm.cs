@@ -591,7 +591,7 @@ namespace Zenmevio.Client.Pc
 						// broadcast so the running copy can react. WM_FETIONSTARTED must already
 						// be registered; the constructor registers it before any call that passes
 						// true.
-						InnerWin32.PostMessage((IntPtr)InnerWin32.HWND_BROADCAST, WM_FETIONSTARTED, 0, 0);
+						InnerWin32.PostMessage(InnerWin32.HWND_BROADCAST, WM_FETIONSTARTED, 0, 0);
 					}
 				}
 
