@@ -3839,8 +3839,7 @@ namespace WelreTia
                 return c;
             }
 
-            Contact s = Strangers[uri];
-            return s;
+            return Strangers[uri];
         }
 
         public Contact FindOrCreateContactByInternalId(string internalID, AsyncBizOperation op)

@@ -115,8 +115,7 @@ namespace WelreTia
 		{
 			get
 			{
-				ProposedData<bool> d = InnerGetPropertyValue("MessageToSMS", new ProposedData<bool>(false));
-				return d; 
+				return InnerGetPropertyValue("MessageToSMS", new ProposedData<bool>(false)); 
 			}
 			internal set { InnerSetPropertyValue("MessageToSMS", value); }
 		}
@@ -172,8 +171,7 @@ namespace WelreTia
 		{
 			get
 			{
-				string s = InnerGetPropertyValue("MsgHistoryColor", "#808080");
-				return s;
+				return InnerGetPropertyValue("MsgHistoryColor", "#808080");
 			}
 		}
 

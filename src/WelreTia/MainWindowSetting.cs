@@ -38,8 +38,7 @@ namespace WelreTia
 		{
 			get
 			{
-				ProposedData<int> value = InnerGetPropertyValue<ProposedData<int>>("GroupByMode", new ProposedData<int>(0));
-				return value;
+				return InnerGetPropertyValue<ProposedData<int>>("GroupByMode", new ProposedData<int>(0));
 			}
 			internal set
 			{
@@ -51,8 +50,7 @@ namespace WelreTia
 		{
 			get
 			{
-				ProposedData<int> value = InnerGetPropertyValue<ProposedData<int>>("DisplayMode",new ProposedData<int>(1));
-				return value;
+				return InnerGetPropertyValue<ProposedData<int>>("DisplayMode",new ProposedData<int>(1));
 			}
 			internal set
 			{

@@ -363,8 +363,7 @@ namespace WelreTia
                         return 1;
                     }
                 }
-                int ret = ((int)(x.PermissionPoint.PointName)).CompareTo((int)(y.PermissionPoint.PointName));
-                return ret;
+                return ((int)(x.PermissionPoint.PointName)).CompareTo((int)(y.PermissionPoint.PointName));
             }
         }
     }

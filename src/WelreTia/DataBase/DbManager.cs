@@ -506,8 +506,7 @@ namespace WelreTia.DataBase
             try
             {
                 SQLiteDataReader reader = _dbHelper.ExecuteReader(sql, (int) type);
-                IList<TMessage> messages = ParseMessage<TMessage>(reader);
-                return messages;
+                return ParseMessage<TMessage>(reader);
             }
             catch
             {
@@ -522,8 +521,7 @@ namespace WelreTia.DataBase
             try
             {
                 SQLiteDataReader reader = _dbHelper.ExecuteReader(sql, null);
-                IList<TMessage> messages = ParseMessage<TMessage>(reader);
-                return messages;
+                return ParseMessage<TMessage>(reader);
             }
             catch
             {

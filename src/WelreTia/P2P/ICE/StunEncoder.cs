@@ -11,8 +11,7 @@ namespace WelreTia.P2P.ICE
 		{
 			StunMessage msg=(StunMessage)obj;
 			
-			DefaultPacket packet = new DefaultPacket(msg.ToByteData());
-			return packet;
+			return new DefaultPacket(msg.ToByteData());
 		}
 
 		#endregion

@@ -292,8 +292,7 @@ namespace Zenmevio.Client.Pc
         public static string fetionID(string values)
         {
             int start = values.IndexOf(CallMeKeyword.Char.Colon) + 1;
-            string s = values.Substring(start, values.IndexOf(CallMeKeyword.Char.Fetion) - start);
-            return s;
+            return values.Substring(start, values.IndexOf(CallMeKeyword.Char.Fetion) - start);
         }
     }
 }

@@ -158,8 +158,7 @@ namespace Zenmevio.Client.Pc
                 {
                     try
                     {
-                        Rectangle rect =  Style.Positions[_current];
-                        return rect;
+                        return Style.Positions[_current];
                     }
                     catch
                     {

@@ -34,8 +34,7 @@ namespace Zenmevio.Client.Pc
                     return new Rectangle(Style._location, Style._size);
                 try
                 {
-                    Rectangle back = Style.Positions[_current];
-                    return back;
+                    return Style.Positions[_current];
 
                 }
                 catch

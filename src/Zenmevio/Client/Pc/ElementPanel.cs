@@ -287,8 +287,7 @@ namespace Zenmevio.Client.Pc
         }
         public int Add(Element control)
         {
-            int i = this.List.Add(control);
-            return i;
+            return this.List.Add(control);
         }
         public bool Contains(Element control)
         {

@@ -3024,8 +3024,7 @@ namespace Zenmevio.Client.Pc.BizControls
             {
                 text = "\r\n";
             }
-            SelectedData data = new SelectedData(text, this._richTextBox.SelectionFont, this._richTextBox.SelectionColor);
-            return data;
+            return new SelectedData(text, this._richTextBox.SelectionFont, this._richTextBox.SelectionColor);
         }
 
         #endregion
@@ -3784,8 +3783,7 @@ namespace Zenmevio.Client.Pc.BizControls
         {
             List<ChatEditImageObject> imageObjects;
             InnerGetHtml(0, -1, out imageObjects, allHtmlTag);
-            List<DirectSendImage> diretSendImages = GetDirectSendImages(imageObjects);
-            return diretSendImages;
+            return GetDirectSendImages(imageObjects);
         }
 
         /// <summary>
@@ -4083,8 +4081,7 @@ namespace Zenmevio.Client.Pc.BizControls
 
         int InsertCustomEmotion(int nPos, CustomEmotion emotion)
         {
-            int count = this.InsertCustomEmotionImage(nPos, emotion, this.SelectionFont, _richTextBox.SelectionColor);
-            return count;
+            return this.InsertCustomEmotionImage(nPos, emotion, this.SelectionFont, _richTextBox.SelectionColor);
         }
 
         /// <summary>

@@ -716,8 +716,7 @@ namespace Zenmevio.Client.Pc.BizControls
 
         private Rectangle CaculateBorder(Rectangle area)
         {
-            Rectangle newRect = new Rectangle(area.Left, area.Top - 1, area.Width, area.Height);
-            return newRect;
+            return new Rectangle(area.Left, area.Top - 1, area.Width, area.Height);
         }
 
         /// <summary>

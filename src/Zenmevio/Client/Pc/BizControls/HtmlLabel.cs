@@ -345,8 +345,7 @@ namespace Zenmevio.Client.Pc.BizControls
             FontStyle fStyle = font.Style;
             // Keeps existing bold or italic and adds an underline so links are visually distinct.
             fStyle |= FontStyle.Underline;
-            Font linkFont = new Font(font, fStyle);
-            return linkFont;
+            return new Font(font, fStyle);
         }
 
         private static bool ParserFontStyle(TagNode node, ref FontStyle style)

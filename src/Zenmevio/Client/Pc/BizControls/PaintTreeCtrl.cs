@@ -96,8 +96,7 @@ namespace Zenmevio.Client.Pc.BizControls
 			}
 			get 
 			{
-				PaintTreeNode node=base.SelectedNode as PaintTreeNode;
-				return node;
+				return base.SelectedNode as PaintTreeNode;
 			}
 		}
 		private int node_OnNodeAdded(TreeNode node)
@@ -136,8 +135,7 @@ namespace Zenmevio.Client.Pc.BizControls
 		{
 			// The border is drawn one pixel higher than the column area so that it lines up with
 			// the selection fill, which starts at Bounds.Top+1.
-			Rectangle border =new Rectangle(area.Left,area.Top-1,area.Width,area.Height);
-			return border;
+			return new Rectangle(area.Left,area.Top-1,area.Width,area.Height);
 		}
 		private Rectangle CalculateColumnRect(Graphics g,TreeNode node,int column)
 		{

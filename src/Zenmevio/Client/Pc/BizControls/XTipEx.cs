@@ -363,8 +363,7 @@ namespace Zenmevio.Client.Pc.BizControls
 							y = point.Y;
 						}
 					}
-					Size textSize = new Size(x, y);
-					return textSize;
+					return new Size(x, y);
 				}
 				else
 				{
@@ -375,8 +374,7 @@ namespace Zenmevio.Client.Pc.BizControls
 					iTextWidth = (int)width;
 					g.DrawString(sText, font, SystemBrushes.WindowText, this.ClientRectangle, sf);
 
-					Size textSize = size.ToSize();
-					return textSize;
+					return size.ToSize();
 				}
 			}
 		}

@@ -560,8 +560,7 @@ namespace Zenmevio.Client.Pc.MessageHistory2
         {
             var fileName = string.Format("{0}.txt", GetMessageTypeName(messageType));
             var filePath = Path.Combine(dirPath, fileName);
-            var path = ValidateFilePath(filePath, 0);
-            return path;
+            return ValidateFilePath(filePath, 0);
         }
 
         /// <summary>
@@ -576,8 +575,7 @@ namespace Zenmevio.Client.Pc.MessageHistory2
             // The format pads the index to three digits, e.g. 2 gives 002 and 1234 gives 1234.
             var fileName = string.Format("{0}_{1}.txt", GetMessageTypeName(messageType), fileIndex.ToString("###000"));
             var filePath = Path.Combine(dirPath, fileName);
-            var path = ValidateFilePath(filePath, 0);
-            return path;
+            return ValidateFilePath(filePath, 0);
         }
 
         /// <summary>
@@ -645,8 +643,7 @@ namespace Zenmevio.Client.Pc.MessageHistory2
             }
 
             var filePath = Path.Combine(dirPath, fileName);
-            var path = ValidateFilePath(filePath, 0);
-            return path;
+            return ValidateFilePath(filePath, 0);
         }
 
         /// <summary>

@@ -135,8 +135,7 @@ namespace Zenmevio.Client.Pc.WndlessControls
                 // Centered horizontally, and in the upper half vertically.
                 int left = (this.Left + this.Right - this.TriangleSize.Width) / 2 + 1;
                 int y = (this.Top + this.Bottom + (this.Top - this.TriangleSize.Height) * 2) / 4;
-                Rectangle rc = new Rectangle(left, y, this.TriangleSize.Width, this.TriangleSize.Height);
-                return rc;
+                return new Rectangle(left, y, this.TriangleSize.Width, this.TriangleSize.Height);
             }
         }
 
@@ -151,8 +150,7 @@ namespace Zenmevio.Client.Pc.WndlessControls
                 // Width and height are swapped relative to the upper arrow so this arrow lies on
                 // its side; it sits in the lower half.
                 int y = (this.Top + this.Bottom + (this.Bottom - this.TriangleSize.Width) * 2) / 4;
-                Rectangle rc = new Rectangle(left, y, this.TriangleSize.Height, this.TriangleSize.Width);
-                return rc;
+                return new Rectangle(left, y, this.TriangleSize.Height, this.TriangleSize.Width);
             }
         } 
 

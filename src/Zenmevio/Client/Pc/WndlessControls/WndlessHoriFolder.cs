@@ -231,8 +231,7 @@ namespace Zenmevio.Client.Pc.WndlessControls
                 // 16.
                 int left = (this.Left + this.Right - this.TriangleSize.Width) / 2;
                 int top = (this.Top + this.Bottom - this.TriangleSize.Height) / 2;
-                Rectangle recHor = new Rectangle(left, top, TriangleSize.Width, TriangleSize.Height);
-                return recHor;
+                return new Rectangle(left, top, TriangleSize.Width, TriangleSize.Height);
             }
         }
     }
