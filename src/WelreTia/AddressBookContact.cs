@@ -697,10 +697,10 @@ namespace WelreTia
                     {
 
 #pragma warning disable
-                        int compareResult1 = string.Compare(this.DisplayName, otherObj.DisplayName);
+                        int compareResult = string.Compare(this.DisplayName, otherObj.DisplayName);
 #pragma warning restore
 
-                        if (compareResult1 == 0)
+                        if (compareResult == 0)
                         {
                            
 #pragma warning disable
@@ -710,7 +710,7 @@ namespace WelreTia
                         }
                         else
                         {
-                            return compareResult1;
+                            return compareResult;
                         }
                     }
                     else
@@ -734,9 +734,7 @@ namespace WelreTia
                 }
                 else
                 {
-                    int compareResult2 = string.Compare(this.Name, otherObj.Name);
-
-                    return compareResult2;
+                    return string.Compare(this.Name, otherObj.Name);
                 }
             }
 

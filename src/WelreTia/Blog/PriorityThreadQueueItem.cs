@@ -44,9 +44,7 @@ namespace WelreTia.Blog
                 if (y == null)
                     return -1;
 
-                int retval = y.Priority.CompareTo(x.Priority);
-
-                return retval;
+                return y.Priority.CompareTo(x.Priority);
             }
         }
     }
