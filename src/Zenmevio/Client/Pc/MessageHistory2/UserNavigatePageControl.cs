@@ -61,29 +61,29 @@ namespace Zenmevio.Client.Pc.MessageHistory2
         {
             add
             {
-                EventHandler handler2;
+                EventHandler seen;
                 EventHandler firstPageClick = this.firstPageClick;
                 do
                 {
-                    handler2 = firstPageClick;
-                    EventHandler handler3 = (EventHandler)Delegate.Combine(handler2, value);
-                    firstPageClick = Interlocked.CompareExchange<EventHandler>(ref this.firstPageClick, handler3, handler2);
+                    seen = firstPageClick;
+                    EventHandler updated = (EventHandler)Delegate.Combine(seen, value);
+                    firstPageClick = Interlocked.CompareExchange<EventHandler>(ref this.firstPageClick, updated, seen);
                 }
-                while (firstPageClick != handler2);
+                while (firstPageClick != seen);
             }
             // Same retry loop for removal. Removing a handler that was never added leaves the list
             // unchanged.
             remove
             {
-                EventHandler handler2;
+                EventHandler seen;
                 EventHandler firstPageClick = this.firstPageClick;
                 do
                 {
-                    handler2 = firstPageClick;
-                    EventHandler handler3 = (EventHandler)Delegate.Remove(handler2, value);
-                    firstPageClick = Interlocked.CompareExchange<EventHandler>(ref this.firstPageClick, handler3, handler2);
+                    seen = firstPageClick;
+                    EventHandler updated = (EventHandler)Delegate.Remove(seen, value);
+                    firstPageClick = Interlocked.CompareExchange<EventHandler>(ref this.firstPageClick, updated, seen);
                 }
-                while (firstPageClick != handler2);
+                while (firstPageClick != seen);
             }
         }
 
@@ -91,27 +91,27 @@ namespace Zenmevio.Client.Pc.MessageHistory2
         {
             add
             {
-                EventHandler handler2;
+                EventHandler seen;
                 EventHandler upPageClick = this.upPageClick;
                 do
                 {
-                    handler2 = upPageClick;
-                    EventHandler handler3 = (EventHandler)Delegate.Combine(handler2, value);
-                    upPageClick = Interlocked.CompareExchange<EventHandler>(ref this.upPageClick, handler3, handler2);
+                    seen = upPageClick;
+                    EventHandler updated = (EventHandler)Delegate.Combine(seen, value);
+                    upPageClick = Interlocked.CompareExchange<EventHandler>(ref this.upPageClick, updated, seen);
                 }
-                while (upPageClick != handler2);
+                while (upPageClick != seen);
             }
             remove
             {
-                EventHandler handler2;
+                EventHandler seen;
                 EventHandler upPageClick = this.upPageClick;
                 do
                 {
-                    handler2 = upPageClick;
-                    EventHandler handler3 = (EventHandler)Delegate.Remove(handler2, value);
-                    upPageClick = Interlocked.CompareExchange<EventHandler>(ref this.upPageClick, handler3, handler2);
+                    seen = upPageClick;
+                    EventHandler updated = (EventHandler)Delegate.Remove(seen, value);
+                    upPageClick = Interlocked.CompareExchange<EventHandler>(ref this.upPageClick, updated, seen);
                 }
-                while (upPageClick != handler2);
+                while (upPageClick != seen);
             }
         }
 
@@ -119,27 +119,27 @@ namespace Zenmevio.Client.Pc.MessageHistory2
         {
             add
             {
-                EventHandler handler2;
+                EventHandler seen;
                 EventHandler downPageClick = this.downPageClick;
                 do
                 {
-                    handler2 = downPageClick;
-                    EventHandler handler3 = (EventHandler)Delegate.Combine(handler2, value);
-                    downPageClick = Interlocked.CompareExchange<EventHandler>(ref this.downPageClick, handler3, handler2);
+                    seen = downPageClick;
+                    EventHandler updated = (EventHandler)Delegate.Combine(seen, value);
+                    downPageClick = Interlocked.CompareExchange<EventHandler>(ref this.downPageClick, updated, seen);
                 }
-                while (downPageClick != handler2);
+                while (downPageClick != seen);
             }
             remove
             {
-                EventHandler handler2;
+                EventHandler seen;
                 EventHandler downPageClick = this.downPageClick;
                 do
                 {
-                    handler2 = downPageClick;
-                    EventHandler handler3 = (EventHandler)Delegate.Remove(handler2, value);
-                    downPageClick = Interlocked.CompareExchange<EventHandler>(ref this.downPageClick, handler3, handler2);
+                    seen = downPageClick;
+                    EventHandler updated = (EventHandler)Delegate.Remove(seen, value);
+                    downPageClick = Interlocked.CompareExchange<EventHandler>(ref this.downPageClick, updated, seen);
                 }
-                while (downPageClick != handler2);
+                while (downPageClick != seen);
             }
         }
 
@@ -147,27 +147,27 @@ namespace Zenmevio.Client.Pc.MessageHistory2
         {
             add
             {
-                EventHandler handler2;
+                EventHandler seen;
                 EventHandler lastPageClick = this.lastPageClick;
                 do
                 {
-                    handler2 = lastPageClick;
-                    EventHandler handler3 = (EventHandler)Delegate.Combine(handler2, value);
-                    lastPageClick = Interlocked.CompareExchange<EventHandler>(ref this.lastPageClick, handler3, handler2);
+                    seen = lastPageClick;
+                    EventHandler updated = (EventHandler)Delegate.Combine(seen, value);
+                    lastPageClick = Interlocked.CompareExchange<EventHandler>(ref this.lastPageClick, updated, seen);
                 }
-                while (lastPageClick != handler2);
+                while (lastPageClick != seen);
             }
             remove
             {
-                EventHandler handler2;
+                EventHandler seen;
                 EventHandler lastPageClick = this.lastPageClick;
                 do
                 {
-                    handler2 = lastPageClick;
-                    EventHandler handler3 = (EventHandler)Delegate.Remove(handler2, value);
-                    lastPageClick = Interlocked.CompareExchange<EventHandler>(ref this.lastPageClick, handler3, handler2);
+                    seen = lastPageClick;
+                    EventHandler updated = (EventHandler)Delegate.Remove(seen, value);
+                    lastPageClick = Interlocked.CompareExchange<EventHandler>(ref this.lastPageClick, updated, seen);
                 }
-                while (lastPageClick != handler2);
+                while (lastPageClick != seen);
             }
         }
 
@@ -175,27 +175,27 @@ namespace Zenmevio.Client.Pc.MessageHistory2
         {
             add
             {
-                EventHandler handler2;
+                EventHandler seen;
                 EventHandler boxPageTextChanged = this.boxPageTextChanged;
                 do
                 {
-                    handler2 = boxPageTextChanged;
-                    EventHandler handler3 = (EventHandler)Delegate.Combine(handler2, value);
-                    boxPageTextChanged = Interlocked.CompareExchange<EventHandler>(ref this.boxPageTextChanged, handler3, handler2);
+                    seen = boxPageTextChanged;
+                    EventHandler updated = (EventHandler)Delegate.Combine(seen, value);
+                    boxPageTextChanged = Interlocked.CompareExchange<EventHandler>(ref this.boxPageTextChanged, updated, seen);
                 }
-                while (boxPageTextChanged != handler2);
+                while (boxPageTextChanged != seen);
             }
             remove
             {
-                EventHandler handler2;
+                EventHandler seen;
                 EventHandler boxPageTextChanged = this.boxPageTextChanged;
                 do
                 {
-                    handler2 = boxPageTextChanged;
-                    EventHandler handler3 = (EventHandler)Delegate.Remove(handler2, value);
-                    boxPageTextChanged = Interlocked.CompareExchange<EventHandler>(ref this.boxPageTextChanged, handler3, handler2);
+                    seen = boxPageTextChanged;
+                    EventHandler updated = (EventHandler)Delegate.Remove(seen, value);
+                    boxPageTextChanged = Interlocked.CompareExchange<EventHandler>(ref this.boxPageTextChanged, updated, seen);
                 }
-                while (boxPageTextChanged != handler2);
+                while (boxPageTextChanged != seen);
             }
         }
 
@@ -203,27 +203,27 @@ namespace Zenmevio.Client.Pc.MessageHistory2
         {
             add
             {
-                KeyEventHandler handler2;
+                KeyEventHandler seen;
                 KeyEventHandler boxPageKeyDown = this.boxPageKeyDown;
                 do
                 {
-                    handler2 = boxPageKeyDown;
-                    KeyEventHandler handler3 = (KeyEventHandler)Delegate.Combine(handler2, value);
-                    boxPageKeyDown = Interlocked.CompareExchange<KeyEventHandler>(ref this.boxPageKeyDown, handler3, handler2);
+                    seen = boxPageKeyDown;
+                    KeyEventHandler updated = (KeyEventHandler)Delegate.Combine(seen, value);
+                    boxPageKeyDown = Interlocked.CompareExchange<KeyEventHandler>(ref this.boxPageKeyDown, updated, seen);
                 }
-                while (boxPageKeyDown != handler2);
+                while (boxPageKeyDown != seen);
             }
             remove
             {
-                KeyEventHandler handler2;
+                KeyEventHandler seen;
                 KeyEventHandler boxPageKeyDown = this.boxPageKeyDown;
                 do
                 {
-                    handler2 = boxPageKeyDown;
-                    KeyEventHandler handler3 = (KeyEventHandler)Delegate.Remove(handler2, value);
-                    boxPageKeyDown = Interlocked.CompareExchange<KeyEventHandler>(ref this.boxPageKeyDown, handler3, handler2);
+                    seen = boxPageKeyDown;
+                    KeyEventHandler updated = (KeyEventHandler)Delegate.Remove(seen, value);
+                    boxPageKeyDown = Interlocked.CompareExchange<KeyEventHandler>(ref this.boxPageKeyDown, updated, seen);
                 }
-                while (boxPageKeyDown != handler2);
+                while (boxPageKeyDown != seen);
             }
         }
 
@@ -231,27 +231,27 @@ namespace Zenmevio.Client.Pc.MessageHistory2
         {
             add
             {
-                KeyPressEventHandler handler2;
+                KeyPressEventHandler seen;
                 KeyPressEventHandler boxPageKeyPress = this.boxPageKeyPress;
                 do
                 {
-                    handler2 = boxPageKeyPress;
-                    KeyPressEventHandler handler3 = (KeyPressEventHandler)Delegate.Combine(handler2, value);
-                    boxPageKeyPress = Interlocked.CompareExchange<KeyPressEventHandler>(ref this.boxPageKeyPress, handler3, handler2);
+                    seen = boxPageKeyPress;
+                    KeyPressEventHandler updated = (KeyPressEventHandler)Delegate.Combine(seen, value);
+                    boxPageKeyPress = Interlocked.CompareExchange<KeyPressEventHandler>(ref this.boxPageKeyPress, updated, seen);
                 }
-                while (boxPageKeyPress != handler2);
+                while (boxPageKeyPress != seen);
             }
             remove
             {
-                KeyPressEventHandler handler2;
+                KeyPressEventHandler seen;
                 KeyPressEventHandler boxPageKeyPress = this.boxPageKeyPress;
                 do
                 {
-                    handler2 = boxPageKeyPress;
-                    KeyPressEventHandler handler3 = (KeyPressEventHandler)Delegate.Remove(handler2, value);
-                    boxPageKeyPress = Interlocked.CompareExchange<KeyPressEventHandler>(ref this.boxPageKeyPress, handler3, handler2);
+                    seen = boxPageKeyPress;
+                    KeyPressEventHandler updated = (KeyPressEventHandler)Delegate.Remove(seen, value);
+                    boxPageKeyPress = Interlocked.CompareExchange<KeyPressEventHandler>(ref this.boxPageKeyPress, updated, seen);
                 }
-                while (boxPageKeyPress != handler2);
+                while (boxPageKeyPress != seen);
             }
         }
 
