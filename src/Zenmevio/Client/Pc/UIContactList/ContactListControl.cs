@@ -1297,13 +1297,13 @@ namespace Zenmevio.Client.Pc.UIContactList
                     }
                     else
                     {
-                        bool b1 = _searchResult.Contains(contact);
+                        bool wasShown = _searchResult.Contains(contact);
                         // Trimmed and lower-cased the same way as in contactNodes_Add, so both
                         // paths agree on what matches.
-                        bool b2 = contact.MatchSearch(tstbSearch.Text.Trim().ToLower());
-                        if (b1)
+                        bool nowMatches = contact.MatchSearch(tstbSearch.Text.Trim().ToLower());
+                        if (wasShown)
                         {
-                            if (b2)
+                            if (nowMatches)
                             {
                                 m_buddytree_widget.update_contact_info(contact, Core.ContactEventType.InfoChanged, false, false);
                             }
@@ -1315,7 +1315,7 @@ namespace Zenmevio.Client.Pc.UIContactList
                         }
                         else
                         {
-                            if (b2)
+                            if (nowMatches)
                             {
                                 _searchResult.Add(contact);
                                 bindSearchResult();
