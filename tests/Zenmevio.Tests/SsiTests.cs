@@ -35,6 +35,19 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
+        public void A_copied_sign_in_packs_as_the_original()
+        {
+            SignInInfo info = new SignInInfo();
+            info.UserUri = "sip:100001@zenmevio.test";
+            info.Domain = "zenmevio.test";
+            info.UserMobileNo = "13800000001";
+            info.UserSid = "100001";
+            byte[] packed = BinarySerializer.GetSignInInfoString(info);
+
+            Assert.Equal(packed, BinarySerializer.GetSignInInfoString(new SignInInfo(info)));
+        }
+
+        [Fact]
         public void Empty_strings_take_no_room_and_come_back_empty()
         {
             SignInInfo info = new SignInInfo();
