@@ -45,6 +45,9 @@ namespace Zenmevio.Tests
             byte[] packed = BinarySerializer.GetSignInInfoString(info);
 
             Assert.Equal(packed, BinarySerializer.GetSignInInfoString(new SignInInfo(info)));
+            SignInInfo set = new SignInInfo();
+            set.SetSignInInfo(info);
+            Assert.Equal(packed, BinarySerializer.GetSignInInfoString(set));
         }
 
         [Fact]

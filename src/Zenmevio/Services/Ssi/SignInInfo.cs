@@ -137,8 +137,9 @@ namespace Zenmevio.Services.Ssi
             this._signInTime = signInInfo.SignInTime;
             this._signInTimeout = signInInfo.SignInTimeOut;
             this._userIp = signInInfo.UserIp;
-            this._userType = signInInfo.UserType;
+            this._domain = signInInfo.Domain;
             this._userMobileNo = signInInfo.UserMobileNo;
+            this._usersid = signInInfo.UserSid;
         }
 
         /// <summary>
