@@ -135,7 +135,7 @@ namespace WelreTia
 
 				// Query suffix for the sign-in URL; the password is sent as a digest whose type
 				// travels beside it, so both must change together.
-				string v4pwd = string.Format("&v4digest-type={0}&v4digest={1}", (int)User.PasswordType, User.Password);
+				string v4pwd = string.Format("&v4digest-type={0}&v4digest={1}", (int)User.PasswordType, Zenmevio.Utils.HttpWebRequestHelper.UrlEncode(User.Password));
 
 				// After a verification prompt, the picture id and the typed answer go with the
 				// next request.

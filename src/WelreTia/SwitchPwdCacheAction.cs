@@ -61,7 +61,7 @@ namespace WelreTia
                     throw new NullReferenceException("User.CurrentAccount should not be null.");
                 }
 
-                ssiUri = string.Format("{0}?sid={1}&digest={2}", ssiUri, this.User.Sid, this.User.Password);
+                ssiUri = string.Format("{0}?sid={1}&digest={2}", ssiUri, this.User.Sid, HttpWebRequestHelper.UrlEncode(this.User.Password));
 
                 HttpWebRequest req = ConnectionFactory.CreateHttpWebRequest(ssiUri, this.User, false, false);
                 if (req.CookieContainer == null)
