@@ -144,6 +144,21 @@ namespace Zenmevio.Tests
             Assert.Equal(1, finished);
         }
         [Fact]
+        public void The_network_check_counts_no_loopback_or_link_local_address_as_usable()
+        {
+            // the IP stage lists this machine's addresses; ::1 and fe80:: stand for no network
+            Zenmevio.Client.CommLayer.NetworkDetect.IPDetectAction ip = new Zenmevio.Client.CommLayer.NetworkDetect.IPDetectAction();
+            Zenmevio.Client.CommLayer.NetworkDetect.DetectEventArgs result = null;
+            ip.OnDetectFinished += (s, e) => result = e;
+            ip.BeginDetectAction();
+            for (int i = 0; i < 100 && result == null; i++) System.Threading.Thread.Sleep(100);
+            foreach (Zenmevio.Client.CommLayer.NetworkDetect.DetectResult detail in result.Details)
+            {
+                IPAddress address = IPAddress.Parse(detail.Desscription);
+                Assert.False(IPAddress.IsLoopback(address) || address.IsIPv6LinkLocal, detail.Desscription);
+            }
+        }
+        [Fact]
         public void Help_forum_and_feedback_go_through_the_redirect_page_the_navigator_names()
         {
             User user = new User(null);

@@ -61,9 +61,8 @@ namespace Zenmevio.Client.CommLayer.NetworkDetect
                     foreach (UnicastIPAddressInformation uniCast in properties.UnicastAddresses)//遍历所有的IP地址
                     {
                         string ip=uniCast.Address.ToString();
-                        // Only the exact IPv4 loopback text is skipped; "::1" and IPv6 link-local
-                        // addresses are still counted.
-                        if (ip != "127.0.0.1")//不检查回路地址
+                        // Loopback addresses and the IPv6 link-local ones every IPv6 adapter has are skipped.
+                        if (!IPAddress.IsLoopback(uniCast.Address) && !uniCast.Address.IsIPv6LinkLocal)//不检查回路地址
                         {
                             // This is a text prefix test, so it matches the automatic 169.254
                             // range as well as any other address starting with "169".
