@@ -116,8 +116,8 @@ namespace Zenmevio.Tests
                     resp.Message.Body = "<results><contacts version=\"2\">";
                     for (int i = 1; i <= 20; i++) resp.Message.Body += "<contact id=\"" + i + "\" status-code=\"200\"/>";
                     resp.Message.Body += "</contacts></results>";
-                    // answered a moment later: the first commit's Doimport hooks its handlers after it sends (that order is kept), so an answer at once would go unheard
-                    System.Threading.ThreadPool.QueueUserWorkItem(o => { System.Threading.Thread.Sleep(100); Zenmevio.Client.Base.Comm.SipMessageHelper.RaiseFinalResponseReceived(req, resp); });
+                    // answered at once, before the send returns: the page hears answers that come before Doimport is done
+                    Zenmevio.Client.Base.Comm.SipMessageHelper.RaiseFinalResponseReceived(req, resp);
                 }
                 return name == "NextCallId" ? (object)1L : null;
             });

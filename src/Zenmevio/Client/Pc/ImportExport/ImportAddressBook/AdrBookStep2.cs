@@ -383,12 +383,12 @@ namespace Zenmevio.Client.Pc.ImportExport.ImportAddressBook
             {
                 if (!this.IsDisposed)
                 {
-                    _framework.AddressBookManager.UpdateAddresasContacts(_opUpdate, list_update);
-                    _framework.AddressBookManager.ImportAddresasContacts(_opAdd, list_add);
                     _opUpdate.ZenmevioError += new EventHandler<ZenmevioErrorEventArgs>(_opUpdate_ZenmevioError);
                     _opUpdate.InviteErrorList += new DelegateInviteErrorListEventHandler(_opUpdate_InviteErrorList);
                     _opAdd.ZenmevioError += new EventHandler<ZenmevioErrorEventArgs>(_opAdd_ZenmevioError);
                     _opAdd.InviteErrorList += new DelegateInviteErrorListEventHandler(_opAdd_InviteErrorList);
+                    _framework.AddressBookManager.UpdateAddresasContacts(_opUpdate, list_update);
+                    _framework.AddressBookManager.ImportAddresasContacts(_opAdd, list_add);
                 }
                 else
                 {
