@@ -238,6 +238,7 @@ namespace WelreTia
 			try
 			{
 				HttpWebRequest request = ConnectionFactory.CreateHttpWebRequest(url, user, true, true);
+				request.ContentType = "application/x-www-form-urlencoded; charset= utf-8";
 				// The form body is "sids=" plus comma-joined contact ids, e.g. "sids=11,22,33"; an
 				// empty list sends just "sids=".
 				using (System.IO.Stream stream = request.GetRequestStream())
@@ -265,8 +266,6 @@ namespace WelreTia
 						writer.WriteString(sids);
 					}
 				}
-				// The content type is set after the body is written.
-				request.ContentType = "application/x-www-form-urlencoded; charset= utf-8";
 				using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
 				{
 					#region 解序列数据
