@@ -90,12 +90,6 @@ namespace WelreTia
                                 if ((!pageCount.HasValue) || (!current_Page.HasValue))
                                     return;
 
-                                if (current_Page.Value < pageCount.Value)
-                                {
-                                    // The next page is queued before this one is merged, so pages
-                                    // can arrive in any order.
-                                    GetAddressBook(_user, current_Page.Value + 1);
-                                }
                                 XmlNodeList contactlist = contacts.SelectNodes("contact");
 
                                 if ((contactlist != null) && (version != _user.MobilePhoneBook.Version))
@@ -104,8 +98,8 @@ namespace WelreTia
                                     // their adds, the clear and the save.
                                     lock (syncObj)
                                     {
-                                        // Only page 1 clears the book; if a later page is merged
-                                        // before page 1, its contacts are removed by that clear.
+                                        // Only page 1 clears the book; later pages are asked for
+                                        // only once the page before them is merged.
                                         if (current_Page.Value == 1)
                                         {
                                             _user.MobilePhoneBook.Clear();
@@ -131,6 +125,12 @@ namespace WelreTia
                                             _user.MobilePhoneBook.SavePhoneBookToLocal();
                                         }
                                     }
+                                }
+                                if (current_Page.Value < pageCount.Value)
+                                {
+                                    // The next page is queued once this one is merged, so page 1's
+                                    // clear never removes a later page's contacts.
+                                    GetAddressBook(_user, current_Page.Value + 1);
                                 }
                             }
                         }
