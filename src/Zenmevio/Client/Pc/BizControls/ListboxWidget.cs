@@ -190,7 +190,6 @@ namespace Zenmevio.Client.Pc.BizControls
                     {
                         m_drawer.draw_background(this, g);
                     }
-                    base.WndProc(ref m);
                     return;
                 }
                 else if (0x201 == m.Msg)
