@@ -286,6 +286,21 @@ namespace Zenmevio.Tests
         }
         #endregion
 
+        #region image button
+        [Fact]
+        public void An_image_button_sizes_to_its_image_only_when_told_to()
+        {
+            ImageButton button = new ImageButton();
+            button.NormalBackgroundImage = new Bitmap(30, 20);
+            button.Size = new Size(75, 25);
+
+            button.AutoSizeToImage = false;
+            Assert.Equal(new Size(75, 25), button.Size);
+            button.AutoSizeToImage = true;
+            Assert.Equal(new Size(30, 20), button.Size);
+        }
+        #endregion
+
         #region sign-in password box
         private static string FakeDigest(string userId, byte[] password)
         {

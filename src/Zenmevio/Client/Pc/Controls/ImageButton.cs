@@ -53,13 +53,13 @@ namespace Zenmevio.Client.Pc.Controls
 		public bool AutoSizeToImage
 		{
 			get { return _autoSizeToImage; }
-			// The flag is stored and the control resized only when the current state has an image;
-			// otherwise both stay unchanged, as at construction time.
+			// The flag is always stored; the control is resized only when it is set and the
+			// current state has an image.
 			set
 			{
-				if(CurrentBackgroundImage!=null)
+				_autoSizeToImage = value;
+				if(value && CurrentBackgroundImage!=null)
 				{
-					_autoSizeToImage = value;
 					Size = CurrentBackgroundImage.Size;
 				}
 			}
