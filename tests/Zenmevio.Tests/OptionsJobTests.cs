@@ -485,6 +485,20 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
+        public void Forcing_the_empty_list_panel_on_an_empty_list_shows_it()
+        {
+            bool panel = false;
+            OnSignInScreen((main, entryPoint) =>
+            {
+                Control list = main.ContactManager.ContactListControl;
+                // as a buddy list's create or edit does once done
+                list.GetType().GetMethod("SetWizardForceDisplayGroup").Invoke(list, new object[] { true });
+                panel = Field<bool>(list, "_isWizardVisible");
+            });
+            Assert.True(panel);
+        }
+
+        [Fact]
         public void A_delete_that_leaves_a_buddy_keeps_the_list_not_the_empty_list_panel()
         {
             bool panel = true;

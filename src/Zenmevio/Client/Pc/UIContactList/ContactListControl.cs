@@ -706,7 +706,7 @@ namespace Zenmevio.Client.Pc.UIContactList
             // the next refresh, delete or login.
             if (CurrentUser.ContactList.Contacts.Count <= 0 && _forceDisplayGroup == true)
             {
-                setWizardUiOnNoneContact(false);
+                setWizardUiOnNoneContact(true);
             }
         }
         public void hideBuddyFlag(Contact contact)
