@@ -284,6 +284,25 @@ namespace Zenmevio.Tests
             Assert.True(label.Width > one);
             Assert.Equal(2, label.Items.Count);
         }
+
+        [Fact]
+        public void A_score_badge_painted_offscreen_is_drawn_in_the_given_bounds()
+        {
+            WndlessScorePictureBox box = new WndlessScorePictureBox();
+            box.CupImage = box.GoldenImage = box.SilverImage = box.CopperImage = new Bitmap(10, 10);
+            using (Graphics g = Graphics.FromImage(box.CopperImage))
+                g.Clear(Color.Red);
+            box.Bounds = new Rectangle(0, 0, 134, 16);
+            box.ScoreLevel = 1; // one copper medal
+            Bitmap shot = new Bitmap(200, 50);
+
+            using (Graphics g = Graphics.FromImage(shot))
+                box.PaintDirectly(g, new Rectangle(40, 20, 134, 16));
+
+            Assert.Equal(Color.Red.ToArgb(), shot.GetPixel(45, 25).ToArgb());
+            Assert.Equal(0, shot.GetPixel(5, 5).A);
+            Assert.Equal(new Rectangle(0, 0, 134, 16), box.Bounds);
+        }
         #endregion
 
         #region image button

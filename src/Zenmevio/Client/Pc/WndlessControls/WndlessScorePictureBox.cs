@@ -252,12 +252,16 @@ namespace Zenmevio.Client.Pc.WndlessControls
 
         /// <summary>
         /// Lets a caller paint the badge onto any Graphics, for example an offscreen bitmap,
-        /// without going through the host collection.
+        /// without going through the host collection. The badge is drawn in bounds; its own
+        /// Bounds are put back after.
         /// </summary>
         public void PaintDirectly(Graphics g, Rectangle bounds)
         {
+            Rectangle own = this.Bounds;
+            this.Bounds = bounds;
             PaintEventArgs pea = new PaintEventArgs(g, bounds);
             OnPaint(pea);
+            this.Bounds = own;
         }
         #endregion
 
