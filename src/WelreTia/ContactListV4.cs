@@ -940,7 +940,7 @@ namespace WelreTia
             // The contact is looked up again by internal id to read its current relation status.
             // If it is already Bothway, the method ends with success and sends no request.
             var actContact = this.FindContactByInternalID(c.InternalId);
-            if (actContact.RelationStatus.HasValue && actContact.RelationStatus.Value == (int)ContactRelationStatus.Bothway)
+            if (actContact != null && actContact.RelationStatus.HasValue && actContact.RelationStatus.Value == (int)ContactRelationStatus.Bothway)
             {
                 op.FireSuccessedInUiThread(EventArgs.Empty);//已经是好友了
                 return false;

@@ -122,6 +122,34 @@ namespace Zenmevio.Tests
         }
 
         [Fact]
+        public void A_request_from_a_stranger_no_longer_in_the_list_is_still_answered()
+        {
+            var conns = new System.Collections.Generic.List<ISipConnection>();
+            try
+            {
+                User bob = StandIn.SignIn(_server, conns, "900002", "bob-pw");
+                var asked = new System.Threading.ManualResetEvent(false);
+                bob.ContactList.AddBuddyRequest += (s, e) => asked.Set();
+                using (RawSipc carolSipc = SignIn("900003", "carol-pw"))
+                    carolSipc.Service("AddBuddyV4", "<args><contacts><buddies><buddy uri=\"sip:900002@im.example\" buddy-lists=\"1\"/></buddies></contacts></args>");
+                Assert.True(asked.WaitOne(10000));
+                Contact carol = bob.ContactList.FindContact("sip:900003@im.example");
+                // the direct SMS window drops the strangers it looked up when it closes
+                bob.ContactList.Strangers.Remove(carol);
+                AsyncBizOperation op = new AsyncBizOperation();
+                var done = new System.Threading.ManualResetEvent(false);
+                op.Successed += (s, e) => done.Set();
+                Assert.True(bob.ContactList.AsyncHandleContactRequestV4(carol, (int)ContactRelationStatus.Agree, null, 1, false, "Carol", op));
+                Assert.True(done.WaitOne(10000));
+                Assert.NotNull(_server.Store.BySid("900002").FindBuddy(_server.Store.BySid("900003")));
+            }
+            finally
+            {
+                foreach (ISipConnection c in conns) c.Close();
+            }
+        }
+
+        [Fact]
         public void A_batch_add_answers_a_buddy_of_both_sides_521_and_keeps_his_name()
         {
             using (RawSipc alice = SignIn("900001", "alice-pw"))
