@@ -143,12 +143,12 @@ namespace WelreTia
                             ClientLogger.WriteBizOperation("下载头像", ex.ToString(), 10);
                         }
 
+                        RecordErrorToSoldetia(errorResponse, "下载头像发生错误");
+
                         if (errorResponse != null)
                         {
                             errorResponse.Close();
                         }
-
-                        RecordErrorToSoldetia(errorResponse, "下载头像发生错误");
                     }
                     catch (Exception ex)
                     {
