@@ -433,6 +433,7 @@ namespace WelreTia
                 string summary = null;
 
                 HttpWebResponse resp = ex.Response as HttpWebResponse;
+                RecordErrorToSoldetia(resp, "上载头像发生错误");
                 if (resp != null)
                 {
                     // 400 and 415 map to the invalid-portrait message and 401 to the
@@ -457,8 +458,6 @@ namespace WelreTia
                 }
 
                 _owner.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs(summary), op);
-
-                RecordErrorToSoldetia(resp, "上载头像发生错误");
             }
             catch (Exception ex)
             {
