@@ -524,6 +524,7 @@ namespace WelreTia
                         resp.Close();
                     }
                     this.AsyncDownLoadGroupPortrait(item);
+                    op.FireSuccessedInUiThread(EventArgs.Empty);
                 }
                 catch (WebException webEx)
                 {

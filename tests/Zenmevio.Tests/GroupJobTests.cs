@@ -277,9 +277,13 @@ namespace Zenmevio.Tests
                 WelreTia.PersonalGroup tea = TeaOf(user, alice);
                 System.Drawing.Image before = tea.GroupInfo.Portrait.Value, sent = new System.Drawing.Bitmap(48, 48);
                 tea.GroupInfo.Portrait.ProposedValue = sent;
-                user.PersonalGroupManager.AsyncUploadGroupPortrait(tea, new AsyncBizOperation());
+                AsyncBizOperation uploaded = new AsyncBizOperation();
+                System.Threading.ManualResetEvent told = new System.Threading.ManualResetEvent(false);
+                uploaded.Successed += (s, e) => told.Set();
+                user.PersonalGroupManager.AsyncUploadGroupPortrait(tea, uploaded);
                 string crc = bob.Event("PGGetGroupInfo").SelectSingleNode("//group").Attributes["portrait-crc"].Value;
                 Assert.NotEqual(string.Empty, crc);
+                Assert.True(told.WaitOne(5000));
                 // the answer's CRC is kept and the portrait (sent as a 120-pixel JPEG) fetched again
                 for (int i = 0; i < 200 && (tea.GroupInfo.Portrait.Value == before || tea.GroupInfo.Portrait.Value == sent || tea.GroupInfo.Portrait.Value.Width != 120); i++) System.Threading.Thread.Sleep(100);
                 Assert.Equal(120, tea.GroupInfo.Portrait.Value.Width);
