@@ -425,6 +425,7 @@ namespace WelreTia
                 // PC 客户端上载了自己的头像之后，将以 100 的**最**高的优先级下载头像
                 // 否则，头像比较大的情况下，例如 100K ， PC 客户端显示自己的头像，在 10 kbps 的连接环境下需要 1.5 分钟
                 AddDownloadQueue(_owner.PersonalInfo, 100);
+                op.FireSuccessedInUiThread(EventArgs.Empty);
             }
             catch (WebException ex)
             {

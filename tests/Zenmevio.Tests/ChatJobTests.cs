@@ -303,12 +303,16 @@ namespace Zenmevio.Tests
                 using (System.Net.HttpWebResponse rsp = (System.Net.HttpWebResponse)signIn.GetResponse()) alice.SsiCredential = rsp.Cookies["ssic"].Value;
                 var shown = new System.Threading.ManualResetEvent(false);
                 alice.PersonalInfo.PropertiesChanged += (s, e) => { if (e.ContainsProperty("Portrait")) shown.Set(); };
+                var told = new System.Threading.ManualResetEvent(false);
+                AsyncBizOperation uploaded = new AsyncBizOperation();
+                uploaded.Successed += (s, e) => told.Set();
 
                 using (Bitmap picture = new Bitmap(120, 120))
                 {
-                    alice.PortraitDownloader.AsyncUploadPortrait(picture, new AsyncBizOperation());
+                    alice.PortraitDownloader.AsyncUploadPortrait(picture, uploaded);
                     // the upload's crc, then the picture the service gives back for the uri
                     Assert.True(shown.WaitOne(10000));
+                    Assert.True(told.WaitOne(5000));
                 }
                 Assert.Equal(server.Store.BySid("900001").Personal["portrait-crc"], alice.PersonalInfo.PortraitCrc);
                 // each caller gets a picture of its own to dispose, as the buddy tree does
