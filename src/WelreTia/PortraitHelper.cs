@@ -143,12 +143,12 @@ namespace WelreTia
                             ClientLogger.WriteBizOperation("下载头像", ex.ToString(), 10);
                         }
 
+                        RecordErrorToSoldetia(errorResponse, "下载头像发生错误");
+
                         if (errorResponse != null)
                         {
                             errorResponse.Close();
                         }
-
-                        RecordErrorToSoldetia(errorResponse, "下载头像发生错误");
                     }
                     catch (Exception ex)
                     {
@@ -425,6 +425,7 @@ namespace WelreTia
                 // PC 客户端上载了自己的头像之后，将以 100 的**最**高的优先级下载头像
                 // 否则，头像比较大的情况下，例如 100K ， PC 客户端显示自己的头像，在 10 kbps 的连接环境下需要 1.5 分钟
                 AddDownloadQueue(_owner.PersonalInfo, 100);
+                op.FireSuccessedInUiThread(EventArgs.Empty);
             }
             catch (WebException ex)
             {
@@ -433,6 +434,7 @@ namespace WelreTia
                 string summary = null;
 
                 HttpWebResponse resp = ex.Response as HttpWebResponse;
+                RecordErrorToSoldetia(resp, "上载头像发生错误");
                 if (resp != null)
                 {
                     // 400 and 415 map to the invalid-portrait message and 401 to the
@@ -457,8 +459,6 @@ namespace WelreTia
                 }
 
                 _owner.FireZenmevioErrorInUiThread(new ZenmevioErrorEventArgs(summary), op);
-
-                RecordErrorToSoldetia(resp, "上载头像发生错误");
             }
             catch (Exception ex)
             {
