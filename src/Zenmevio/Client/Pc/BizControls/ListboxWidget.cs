@@ -185,6 +185,7 @@ namespace Zenmevio.Client.Pc.BizControls
                 // tells Windows the erase is done.
                 if (0x14 == m.Msg)
                 {
+                    base.WndProc(ref m);
                     m.Result = new IntPtr(0x1);
                     using (Graphics g = Graphics.FromHdc(m.WParam))
                     {
