@@ -605,10 +605,9 @@ namespace WelreTia
 
                         ClientLogger.WriteBizOperation("开通服务——获取短信验证码", orEx.ToString(), LogCategory.Error);
                     }
-                    // Any non-empty body sets an error message unless one is already set, even on
-                    // a 2xx reply. A successful send is therefore expected to return an empty
-                    // body.
-                    if (string.IsNullOrEmpty(certSmsArgs.ErrorMessage))
+                    // A body with an error code sets an error message unless one is already set;
+                    // a successful send may return a body or none.
+                    if (string.IsNullOrEmpty(certSmsArgs.ErrorMessage) && certSmsArgs.ProvisionErrorCode != 0)
                     {
                         certSmsArgs.ErrorMessage = "获取短信验证码过程中出现错误，请重试！";
                     }

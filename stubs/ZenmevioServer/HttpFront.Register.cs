@@ -82,8 +82,7 @@ namespace ZenmevioServer
 
         /// <summary>
         /// A wrong picture code is 400 (the client asks for a new picture); else a six-digit SMS
-        /// code for the number, logged and kept with the SMS the server took, and an empty body
-        /// (any body is an error to the client).
+        /// code for the number, logged and kept with the SMS the server took, and an empty body.
         /// </summary>
         private HttpAnswer SmsCode(string picId, string picCode, string mobile)
         {

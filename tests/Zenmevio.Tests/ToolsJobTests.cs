@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Security.Cryptography;
 using System.Text;
@@ -263,6 +264,45 @@ namespace Zenmevio.Tests
             Assert.NotEmpty(data.CurrentUser.GetCredential(sub.Uri, true));
             Assert.Equal(900004, data.CurrentUser.Sid);
         }
+        /// <summary>A server on this machine that answers one request with 200 and the body.</summary>
+        static string AnswerOnce(string body)
+        {
+            TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            string url = "http://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port + "/";
+            free.Stop();
+            HttpListener web = new HttpListener();
+            web.Prefixes.Add(url);
+            web.Start();
+            web.BeginGetContext(r =>
+            {
+                HttpListenerContext c = web.EndGetContext(r);
+                c.Response.Close(Encoding.UTF8.GetBytes(body), true);
+                web.Close();
+            }, null);
+            return url + "sms.aspx";
+        }
+
+        [Fact]
+        public void An_sms_code_answer_is_an_error_only_when_its_body_names_one()
+        {
+            ConnectionFactory.RegisterConnectionManager(new ConnectionManagerImp(new User(null)));
+            foreach (string body in new[] { "<results status-code=\"200\"/>", "<results><error code=\"-104\"/></results>" })
+            {
+                bool failed = body.Contains("error");
+                // the sign-up wizard's SMS step
+                ProvsionData sign = new ProvsionData();
+                sign.ProvsionUrl.UriGetSms = AnswerOnce(body);
+                CertSmsEventArgs sms = Await<CertSmsEventArgs>(h => Provisioning.OnSmsCertCodeRequestSended += h, h => Provisioning.OnSmsCertCodeRequestSended -= h, () => Provisioning.GetSmsCertCode(sign));
+                Assert.Equal(failed, !string.IsNullOrEmpty(sms.ErrorMessage));
+                // the password change's SMS step
+                WelreTia.Password.PasswordData change = new WelreTia.Password.PasswordData();
+                change.UriGetSms = AnswerOnce(body);
+                sms = Await<CertSmsEventArgs>(h => WelreTia.Password.ModifyPassword.OnSmsCertCodeRequestSended += h, h => WelreTia.Password.ModifyPassword.OnSmsCertCodeRequestSended -= h, () => WelreTia.Password.ModifyPassword.GetSmsCertCode(change));
+                Assert.Equal(failed, !string.IsNullOrEmpty(sms.ErrorMessage));
+            }
+        }
+
         [Fact]
         public void A_first_sign_in_keeps_the_remembered_password_for_the_offline_sign_in()
         {

@@ -407,10 +407,9 @@ namespace WelreTia.Password
                         ClientLogger.WriteBizOperation("修改密码——获取短信验证码", wex.ToString(), 20);
                     }
 
-                    // Any non-empty body that did not yield a specific message gets a generic one.
-                    // That includes a successful response, because only a set error message is
-                    // checked here.
-                    if (string.IsNullOrEmpty(eventArgs.ErrorMessage))
+                    // A failed request, or a body with an error code, that did not yield a specific
+                    // message gets a generic one. A successful response with a body is no error.
+                    if (string.IsNullOrEmpty(eventArgs.ErrorMessage) && (eventArgs.WebException != null || eventArgs.ProvisionErrorCode != 0))
                     {
                         if (eventArgs.WebException != null)
                         {
